@@ -1,0 +1,11 @@
+using AppKit;
+
+namespace Velvario.ProjectMac.CustomViews.SearchTemplatesPage
+{
+    public class CollectionViewDelegate
+    {
+        public CollectionViewDelegate()
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using AppKit;
+using CoreGraphics;
+using Velvario.ProjectMac.UI.Common;
+using Foundation;
+using Velvario.Common.UI;
+using Velvario.ProjectMac.CustomViews;
+
+
+namespace Velvario.ProjectMac.Dialogs.AIStatusReport
+{
+    public enum ObCongratulationAfterSaveDialogActions
+    {
+        /// <summary>
+        /// Zero marks that the dialog has not yet chosen an action.
+        /// </summary>
+        NotSet = 0,
+        
+        GenerateAIStatusReport,
+        Dismiss
+    }
+}

@@ -1,0 +1,19 @@
+using AppKit;
+using CoreGraphics;
+using Velvario.ProjectMac.UI.Common;
+using Foundation;
+using Velvario.Common.UI;
+
+
+namespace Velvario.ProjectMac.Dialogs.AIStatusReport
+{
+    public enum ObSaveToDrive365AfterScheduleReportDialogActions
+    {
+        /// <summary>
+        /// Zero means no choice was made yet.
+        /// </summary>
+        NotSet = 0,
+        NotNow,
+        SaveAndContinue
+    }
+}

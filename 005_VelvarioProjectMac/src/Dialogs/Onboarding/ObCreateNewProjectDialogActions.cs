@@ -1,0 +1,24 @@
+using AppKit;
+using CoreGraphics;
+using Velvario.ProjectMac.UI.Common;
+using Foundation;
+using Velvario.Common.UI;
+
+
+namespace Velvario.ProjectMac.Dialogs.Onboarding
+{
+    public enum ObCreateNewProjectDialogActions
+    {
+        /// <summary>
+        /// Zero means unset; the rest are user choices.
+        /// </summary>
+        NotSet = 0,
+        
+        Dismiss,
+        Skip,
+
+        CreateWithErixAi,
+        CreateBlankProject,
+        CreateFromTemplate
+    }
+}

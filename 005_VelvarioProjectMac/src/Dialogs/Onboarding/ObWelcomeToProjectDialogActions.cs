@@ -1,0 +1,21 @@
+using AppKit;
+using CoreGraphics;
+using Velvario.ProjectMac.UI.Common;
+using Foundation;
+using Velvario.Common.UI;
+
+
+namespace Velvario.ProjectMac.Dialogs.Onboarding
+{
+    public enum ObWelcomeToProjectDialogActions
+    {
+        /// <summary>
+        /// Zero means unset, which is the default value of the type.
+        /// </summary>
+        NotSet = 0,
+        
+        Skip,
+        CreateNewProject,
+        OpenExistingProject
+    }
+}

@@ -1,0 +1,37 @@
+using CoreGraphics;
+using AppKit;
+using Velvario.HPV_Solo.Screens.Resource_Graph;
+
+namespace Velvario.ProjectMac.Dialogs
+{
+    public class ResourceGraphTimescalePreview : NSView
+    {
+        Unit _unit;
+        public ResourceGraphTimescalePreview(Unit unit)
+        {
+            _unit = unit;
+        }
+
+        /// <summary>
+        /// This draws only the unit's header, meaning its timescale tiers, on a white background
+        /// that fills the view.
+        /// </summary>
+        public override void DrawRect(CGRect dirtyRect)
+        {
+            base.DrawRect(dirtyRect);
+
+            OSXGraphics graphics = new OSXGraphics(new CGRect(0, 0, dirtyRect.Width, dirtyRect.Height));
+            // The clip height uses dirtyRect.Width, and the header is then drawn at that clip's
+            // height.
+            var clip = new AlveTra.Rectangle(0, 0, (int)dirtyRect.Width, (int)dirtyRect.Width);
+
+
+            graphics.Clip = clip;
+            graphics.VisibleClipBounds = clip;
+            graphics.ClipBounds = clip;
+
+            _unit.DrawWhiteBackground(graphics);
+            _unit.DrawHeader(graphics, _unit.hDate, _unit.hPoint, graphics.VisibleClipBounds.Width, (float)graphics.VisibleClipBounds.Height, false, false);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Foundation;
+using MppPlusUtils;
+
+namespace Velvario.ProjectMac.Dialogs
+{
+/// <summary>
+/// Progress steps of a purchase restore, in the order they occur.
+/// </summary>
+public enum RestoreStateEnum
+{
+None,
+Started,
+UpdateTransactions,
+UpdateReceipt,
+UpdateSubscriptionInfo,
+}
+}

@@ -1,0 +1,38 @@
+using SolroTro.src;
+using AppKit;
+using System;
+using Velvario.MPP.Translation;
+
+namespace Velvario.ProjectMac.Dialogs.TGF
+{
+    /// <summary>
+    /// Scheduled reports list with auth cookies and JavaScript alert and confirm panels enabled.
+    /// </summary>
+    public class ScheduledReports : HtmlDialogHost
+    {
+        public ScheduledReports()
+        {
+            Url = TgfUrls.Portal.ScheduledReports;
+            Size = new CoreGraphics.CGSize(900, 700);
+            SetAuthCookies = true;
+            AddUIRunJavaScriptConfirmationPanelEvent = true;
+            AddUIRunJavaScriptAlertPanel = true;
+        }
+
+        public override bool IsAllowedUrl(string url)
+        {
+            // Preview links are checked first because they may share the list's prefix. They open
+            // in their own dialog, and navigation here is refused so the list stays in place.
+            if (url.StartsWith(TgfUrls.Portal.ScheduledReportsPreview))
+            {
+                PreviewScheduledReportDialog fd = new PreviewScheduledReportDialog(url.ToString());
+                fd.showDialog();
+                return false;
+            }
+            else
+            {
+                return url.ToString().StartsWith(TgfUrls.Portal.ScheduledReports);
+            }            
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace Velvario.ProjectMac
+{
+	partial class ScalingAccessory
+	{
+	}
+}

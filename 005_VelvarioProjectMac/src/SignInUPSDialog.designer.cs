@@ -1,0 +1,34 @@
+// WARNING
+//
+// This file has been generated automatically by Xamarin Studio from the outlets and
+// actions declared in your storyboard file.
+// Manual changes to this file will not be maintained.
+//
+using Foundation;
+using System.CodeDom.Compiler;
+
+namespace Velvario.ProjectMac
+{
+	[Register ("SignInUPSDialog")]
+	partial class SignInUPSDialog
+	{
+		[Outlet]
+		AppKit.NSProgressIndicator activityIndicator { get; set; }
+
+		[Outlet]
+		WebKit.WebView webView { get; set; }
+
+		void ReleaseDesignerOutlets ()
+		{
+			if (webView != null) {
+				webView.Dispose ();
+				webView = null;
+			}
+
+			if (activityIndicator != null) {
+				activityIndicator.Dispose ();
+				activityIndicator = null;
+			}
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Text;
+
+namespace VelvaRa
+{
+    /// <summary>
+    /// Named text encodings offered for CSV import; StringValue is the display label.
+    /// </summary>
+    public class CsvEncoding
+    {
+        public string StringValue { get; set; }
+        public Encoding Encoding { get; set; }
+
+        private CsvEncoding(string stringValue, Encoding encoding)
+        {
+            StringValue = stringValue;
+            Encoding = encoding;
+        }
+
+        /// <summary>
+        /// The "Windows (ANSI)" choice maps to Encoding.ASCII, so bytes above 127 decode as '?'
+        /// rather than as a code page character.
+        /// </summary>
+        public static CsvEncoding WindowsAnsi
+        {
+            get
+            {
+                return new CsvEncoding("Windows (ANSI)", Encoding.ASCII);
+            }
+        }
+
+        public static CsvEncoding Unicode
+        {
+            get { return new CsvEncoding("Unicode", Encoding.Unicode); }
+        }
+
+        public static List<CsvEncoding> GetAllEncodingValues()
+        {
+            return new List<CsvEncoding> { WindowsAnsi, Unicode };
+        }
+    }
+}

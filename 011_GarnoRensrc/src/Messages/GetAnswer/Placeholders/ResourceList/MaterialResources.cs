@@ -1,0 +1,23 @@
+using System.Linq;
+using ValdeTra.Mpp;
+using Resource = ValdeTra.Mpp.Resource;
+
+namespace GarnoRen.src.Messages.GetAnswer.Placeholders.ResourceList
+{
+    /// <summary>
+    /// Only Material-type resources, with null and unnamed ones left out, ordered by ID.
+    /// </summary>
+    public class MaterialResources : AbstractResourceList
+    {
+        public override string PlaceholderName => "###MATERIAL_RESOURCES_LIST###";
+        protected override Resource[] GetResources()
+        {
+
+            return ErixLocalBridge.LocalApp.CurrentMppFile.GetAllResources().Cast<Resource>()
+                .Where(resource => !resource.IsNull && !string.IsNullOrEmpty(resource.Name) && resource.Type.ResourceType == MPPResourceTypeEnum.Material)
+                .OrderBy(resource => resource.ID)
+                .ToArray();
+
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using System.Linq;
+
+using ValdeTra.Mpp;
+
+namespace GarnoRen.src.Messages.GetAnswer.Placeholders.TaskList
+{
+   /// <summary>
+   /// Lists milestones, leaving out summary tasks and the project summary task with unique ID 0.
+   /// </summary>
+   public class Milestones : AbstractTaskList
+   {
+      public override string PlaceholderName
+      {
+         get { return "###MILESTONE_TASKS_LIST###"; }
+      }
+
+      protected override Task[] GetTasks()
+      {
+         return (from task in ErixLocalBridge.LocalApp.CurrentMppFile.GetAllTasks().Cast<Task>()
+                 // Exclude Summary and Project Summary Tasks
+                 where task.UniqueID != 0
+                      && !task.IsNull
+                      && !task.Summary.Bool
+                      && task.Milestone.Bool
+                 select task).ToArray();
+      }
+   }
+}

@@ -1,0 +1,42 @@
+using Velvario.WebViewCommunication.WebView;
+using System;
+
+namespace Velvario.EnhancedCalendarView.Commands.Receiver
+{
+    /// <summary>
+    /// Reciver que se ejecuta cuando se lanza el comando
+    /// </summary>
+    internal class ForwardUndoShortcutCommandReceiver
+    {
+        /// <summary>
+        /// Nombre del comando
+        /// </summary>
+        public const string CommandName = "ForwardUndoShortcutCommand";
+
+        /// <summary>
+        /// Registrar el receiver
+        /// </summary>
+        /// <param name="webViewManager">Gestor de la ventana</param>"/>
+        /// <param name="onUndoShortcutForwarded">Delegado a ejecutar</"param>
+        public static void Register(WebViewManager webViewManager, Action onUndoShortcutForwarded)
+        {
+            // Both arguments are checked when registering, so a null fails now and not when the
+            // shortcut arrives.
+            if (webViewManager == null)
+            {
+                throw new ArgumentNullException("webViewManager");
+            }
+
+            if (onUndoShortcutForwarded == null)
+            {
+                throw new ArgumentNullException("onUndoShortcutForwarded");
+            }
+
+            // The message content is ignored; every message with this name runs the action once.
+            webViewManager.CommunicationManager.RegisterInteropMessageHandler(CommandName, message =>
+            {
+                onUndoShortcutForwarded();
+            });
+        }
+    }
+}

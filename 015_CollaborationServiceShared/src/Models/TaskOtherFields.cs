@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace CollaborationService.Shared.Models
+{
+    /// <summary>
+    /// Task field values not carried by TaskModel, keyed by task unique id.
+    /// </summary>
+    public class TaskOtherFields
+    {
+        public int UniqueId { set; get; }
+        public List<FieldTypeAndValue> FieldTypeAndValues { set; get; }
+    }
+}

@@ -1,0 +1,94 @@
+using Velvario.UI.ContextMenu;
+
+namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TaskContextMenu
+{
+    /// <summary>
+    /// Menu for a task shown as a callout. It holds the id of the right-clicked task for the
+    /// remove, info and notes actions.
+    /// </summary>
+    public sealed class CalloutContextMenu : ContextMenu
+    {
+        #region Variables
+
+        private readonly int _taskUniqueId;
+        private readonly TimelineViewController _timelineViewController;
+        private readonly MPPPCL.Mpp.Lang _lang;
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// The controller is not null-checked here or in the handlers, so a null controller throws
+        /// NullReferenceException on the first click.
+        /// </summary>
+        public CalloutContextMenu(int taskUniqueId, TimelineViewController timelineViewController, MPPPCL.Mpp.Lang lang)
+        {
+            _taskUniqueId = taskUniqueId;
+            _timelineViewController = timelineViewController;
+            _lang = lang;
+            
+            Setup();
+        }
+
+        #endregion
+
+        #region Private Methods
+
+        private void Setup()
+        {
+            // Offered only for callouts; the task menu offers the opposite conversion.
+            var displayAsTaskBarMenuItem = new Items.DisplayAsBarMenuItem(_lang.ValueForKey("kTimeline_Ribbon_Display_as_Bar"));
+            displayAsTaskBarMenuItem.Clicked += DisplayAsBar_Clicked;
+            AddItem(displayAsTaskBarMenuItem);
+
+            var removeFromTimelineMenuItem = new Items.RemoveFromTimelineMenuItem(_lang.ValueForKey("kTimeline_Ribbon_RemoveFrom_Timeline"));
+            removeFromTimelineMenuItem.Clicked += RemoveFromTimeline_Clicked;
+            AddItem(removeFromTimelineMenuItem);
+
+            AddItem(ContextMenuItemSeparator.Instance);
+
+            var informationMenuItem = new Items.InformationMenuItem(_lang.ValueForKey("kTimeline_Information"));
+            informationMenuItem.Clicked += Info_Clicked;
+            AddItem(informationMenuItem);
+
+            var notesMenuItem = new Items.NotesMenuItem(_lang.ValueForKey("kTimeline_Notes"));
+            notesMenuItem.Clicked += Notes_Clicked;
+            AddItem(notesMenuItem);
+        }
+
+        #endregion
+
+        #region Action handlers
+
+        /// <summary>
+        /// Unlike the other handlers, this passes no task id, so the controller must already know
+        /// which item is selected.
+        /// </summary>
+        private void DisplayAsBar_Clicked(object sender, System.EventArgs e)
+        {
+            _timelineViewController.DisplayAsTaskBar();
+        }
+
+        /// <summary>
+        /// Uses the id captured when the menu was built, so the item the menu was opened on is the
+        /// one removed.
+        /// </summary>
+        private void RemoveFromTimeline_Clicked(object sender, System.EventArgs e)
+        {
+           _timelineViewController.RemoveFromTimelineAction(_taskUniqueId);
+        }
+
+        private void Info_Clicked(object sender, System.EventArgs e)
+        {
+           _timelineViewController.ShowTaskInfoDialogForTask(_taskUniqueId);
+        }
+
+        private void Notes_Clicked(object sender, System.EventArgs e)
+        {
+           _timelineViewController.ShowTaskNotesDialogForTask(_taskUniqueId);
+        }
+
+        #endregion
+    }
+}

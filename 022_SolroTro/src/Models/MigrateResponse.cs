@@ -1,0 +1,11 @@
+namespace SolroTro.Models
+{
+    public class MigrateResponse
+    {
+        public string Error { get; set; }
+        /// <summary>
+        /// A reply that omits Success deserializes as false, which reads as failure.
+        /// </summary>
+        public bool Success { get; set; }
+    }
+}

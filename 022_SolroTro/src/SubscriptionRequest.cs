@@ -1,0 +1,8 @@
+namespace SolroTro
+{
+    public class SubscriptionRequest
+    {
+        public string Email { get; set; }
+        public string Token { get; set; }
+    }
+}

@@ -1,0 +1,302 @@
+using AlveTra.PseudoDrawing;
+using System;
+using ValdeTra.Mpp;
+using ValdeTra.Support.Collections;
+
+namespace AlveTra.Common
+{
+	public partial class DrawTask
+	{
+		public static Size GetMinMax(ValdeTra.Mpp.Task task, Graphics g, ValdeTra.Mpp.MPPFile mFile, string mView, SizeF mSize, int mDatePattern, Lang mLang, float mUnitSize)
+		{
+			// Width tracks the leftmost unit the labels need and Height the rightmost; they start
+			// at -1 and 1 so a task with no drawable bar still reports a range of at least one
+			// unit either side of zero.
+			Size result = new Size(-1, 1);
+			if (task.IsNull)
+			{
+				return result;
+			}
+			Format format = (Format)task.Styles[mView];
+			ArrayList barStyles = mFile.Views[mView].BarStyles;
+			TextStyle[] textStyles = mFile.Views[mView].TextStyles;
+			ScreenTypes screenType = mFile.Views[mView].ScreenType;
+			switch (screenType)
+			{
+			case ScreenTypes.Gantt:
+				foreach (BarStyleGanttChart item in barStyles)
+				{
+					if (!ValdeTra.Mpp.Task.CheckStyleGantt(task, item.Style_ShowForTasks, item.Style_HideForTasks))
+					{
+						continue;
+					}
+					BarStyleGanttChartEx barStyleGanttChartEx = null;
+					if (format != null && format.HasBarStyles)
+					{
+						foreach (BarStyleGanttChartEx barStyle in format.BarStyles)
+						{
+							if (barStyle == null)
+							{
+								throw new Exception("mLoop is null");
+							}
+							if (barStyle.Bar_Type == item.Bar_Type)
+							{
+								barStyleGanttChartEx = barStyle;
+								break;
+							}
+						}
+					}
+					double x = 0.0;
+					double y = 0.0;
+					// Styles whose start or finish cannot be placed for this task add nothing to
+					// the range.
+					if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, ref x, ref y, item.Style_From, item.Style_To, mSize.Width, mShowDeadline: true))
+					{
+						continue;
+					}
+					string text = "";
+					string text2 = "";
+					string text3 = "";
+					string text4 = "";
+					// Index 8 holds the left-label font and 9 the right-label font; these two are
+					// the only text styles read here.
+					TextStyle def = textStyles[8];
+					TextStyle def2 = textStyles[12];
+					TextStyle def3 = textStyles[9];
+					TextStyle def4 = textStyles[10];
+					TextStyle def5 = textStyles[11];
+					if (barStyleGanttChartEx != null)
+					{
+						text = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
+						text2 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
+						text3 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
+						text4 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
+					}
+					else
+					{
+						text = task.GetTaskFieldText(item.Bar_Left, mDatePattern, mLang);
+						text2 = task.GetTaskFieldText(item.Bar_Right, mDatePattern, mLang);
+						text3 = task.GetTaskFieldText(item.Bar_Top, mDatePattern, mLang);
+						text4 = task.GetTaskFieldText(item.Bar_Bottom, mDatePattern, mLang);
+					}
+					int num = 0;
+					if (text != "")
+					{
+						num = (int)g.MeasureString(text, ConvertMPP.Font(def.CellFont)).Width;
+						num += 15;
+					}
+					// Left label width plus a 15-unit gap is taken off the bar start, converted to
+					// units and widened by one more unit. Example: x = 200, label 85, unit 10
+					// gives (200 - 100) / 10 - 1 = 9.
+					int num2 = (int)((x - num) / mUnitSize) - 1;
+					if (num2 < result.Width)
+					{
+						result.Width = num2;
+					}
+					num = 0;
+					if (text2 != "")
+					{
+						num = (int)g.MeasureString(text2, ConvertMPP.Font(def3.CellFont)).Width;
+						num += 10;
+					}
+					// Right label width plus a 10-unit gap is added to the bar end and rounded out
+					// by one unit, so the right-hand text is never clipped.
+					int num3 = (int)((y + (double)num) / mUnitSize) + 1;
+					if (num3 > result.Height)
+					{
+						result.Height = num3;
+					}
+				}
+				break;
+			case ScreenTypes.Sheet:
+				break;
+			}
+			return result;
+		}
+
+		public static bool GetTaskStartPoint(ValdeTra.Mpp.Task task, ValdeTra.Mpp.MPPFile mFile, ViewData mView, float mWidth, PointF mOffset, int mRow, float mUnitSize, Point Zoom, out PointF mOffsetRet)
+		{
+			bool result = false;
+			mOffsetRet = default(PointF);
+			foreach (BarStyleGanttChart barStyle in mView.BarStyles)
+			{
+				if (barStyle.Style_Row == mRow)
+				{
+					if (!ValdeTra.Mpp.Task.CheckStyleGantt(task, barStyle.Style_ShowForTasks, barStyle.Style_HideForTasks))
+					{
+						continue;
+					}
+					// Only styles whose bar starts at field 35 and ends at 35 or 36 mark the start
+					// point; any other style is skipped.
+					if (barStyle.Style_From != 35 || (barStyle.Style_To != 35 && barStyle.Style_To != 36))
+					{
+						continue;
+					}
+					// Collapsed summary tasks are skipped when rollups are always shown but
+					// hidden.
+					if (mView.GLayout.AlwaysRollup && mView.GLayout.HideRollup && task.Summary.Bool && task.Collapsed)
+					{
+						continue;
+					}
+					double num = 0.0;
+					if (!task.Milestone.Bool)
+					{
+						double num2 = task.ProgressLineStart.MetricStart(mView.ProgressLines.ProgressLinesRelationTo.Value);
+						num = num2 * (double)mWidth;
+					}
+					if (mView.GLayout.RoundBars && mView.Timescale.BottomTier.Units >= TimescaleUnit.Day && task.Start.Date.Hour == mFile.DateTimeSettings.DefaultStartTimeAsDate.Hour && task.Start.Date.Minute == mFile.DateTimeSettings.DefaultStartTimeAsDate.Minute)
+					{
+						// Dividing by the unit size and multiplying back does not truncate,
+						// because the arithmetic is done in doubles, so num is unchanged.
+						num = num / (double)mUnitSize * (double)mUnitSize;
+					}
+					mOffsetRet.X = mOffset.X + (float)num;
+					// The point sits half a zoomed bar height below the row top, e.g. height 12 at
+					// 150% gives 12 * 150 / 100 / 2 = 9.
+					mOffsetRet.Y = mOffset.Y + mView.GLayout.BarHeight * (float)Zoom.Y / 100f / 2f;
+					result = true;
+					break;
+				}
+			}
+			return result;
+		}
+
+		public static void DrawBar(ValdeTra.Mpp.Task task, Graphics g, ValdeTra.Mpp.MPPFile mFile, bool isPrinting, ViewData mView, SizeF mSize, PointF mOffset, int mDatePattern, int mRow, bool mShowDeadline, float mUnitSize, bool mDrawText, Point zoom)
+		{
+			DrawBar(task, g, mFile, isPrinting, mView, mSize, mOffset, mDatePattern, mRow, mShowDeadline, mUnitSize, mDrawText, _3DEffect: false, zoom);
+		}
+
+		public static void DrawBar3D(ValdeTra.Mpp.Task task, Graphics g, ValdeTra.Mpp.MPPFile mFile, bool isPrinting, ViewData mView, SizeF mSize, PointF mOffset, int mDatePattern, int mRow, bool mShowDeadline, float mUnitSize, bool mDrawText, Point zoom)
+		{
+			DrawBar(task, g, mFile, isPrinting, mView, mSize, mOffset, mDatePattern, mRow, mShowDeadline, mUnitSize, mDrawText, _3DEffect: true, zoom);
+		}
+
+		public static void ComputeBarTextLengthND(ValdeTra.Mpp.Task task, ValdeTra.Mpp.MPPFile mFile, Graphics g, SizeF mSize, int mDatePattern, string mView, Lang mLang, Point Zoom)
+		{
+			ComputeBarTextLength(task, mFile, g, mSize, mDatePattern, mView, mShowDeadline: false, mLang, Zoom, null);
+		}
+
+		public static void ComputeBarTextLength(ValdeTra.Mpp.Task task, ValdeTra.Mpp.MPPFile mFile, Graphics g, SizeF mSize, int mDatePattern, string mView, Lang mLang, Point Zoom)
+		{
+			ComputeBarTextLength(task, mFile, g, mSize, mDatePattern, mView, mShowDeadline: true, mLang, Zoom, null);
+		}
+
+		public static void ComputeBarTextLength(ValdeTra.Mpp.Task task, ValdeTra.Mpp.MPPFile mFile, Graphics g, SizeF mSize, int mDatePattern, string mView, bool mShowDeadline, Lang mLang, Point Zoom, AlveTra.PseudoDrawing.Font font)
+		{
+			// Lengths are cached on the task with -1 meaning "not measured"; once both sides hold
+			// a value the task is never measured again, so callers must reset them to -1 to force
+			// a recompute.
+			if (task.LeftBarTextLength != -1 && task.RightBarTextLength != -1)
+			{
+				return;
+			}
+			try
+			{
+				ArrayList barStyles = mFile.Views[mView].BarStyles;
+				TextStyle[] textStyles = mFile.Views[mView].TextStyles;
+				Format format = (Format)task.Styles[mView];
+				double x = 0.0;
+				double y = 0.0;
+				foreach (BarStyleGanttChart barStyle in barStyles)
+				{
+					if (!ValdeTra.Mpp.Task.CheckStyleGantt(task, barStyle.Style_ShowForTasks, barStyle.Style_HideForTasks))
+					{
+						continue;
+					}
+					BarStyleGanttChartEx barStyleGanttChartEx = null;
+					if (format != null && format.HasBarStyles)
+					{
+						foreach (BarStyleGanttChartEx barStyle2 in format.BarStyles)
+						{
+							if (barStyle2.Bar_Type == barStyle.Bar_Type)
+							{
+								barStyleGanttChartEx = barStyle2;
+								break;
+							}
+						}
+					}
+					// Any failure inside a style is rethrown with a prefix, and the outer handler
+					// prefixes again, so only messages survive and the original exception type is
+					// lost.
+					try
+					{
+						if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, ref x, ref y, barStyle.Style_From, barStyle.Style_To, mSize.Width, mShowDeadline))
+						{
+							continue;
+						}
+						string text = "";
+						string text2 = "";
+						string text3 = "";
+						string text4 = "";
+						TextStyle def = textStyles[8];
+						TextStyle def2 = textStyles[9];
+						TextStyle def3 = textStyles[10];
+						TextStyle def4 = textStyles[11];
+						if (barStyleGanttChartEx != null)
+						{
+							text = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
+							text2 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
+							text3 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
+							text4 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
+						}
+						else
+						{
+							text = task.GetTaskFieldText(barStyle.Bar_Left, mDatePattern, mLang);
+							text2 = task.GetTaskFieldText(barStyle.Bar_Right, mDatePattern, mLang);
+							text3 = task.GetTaskFieldText(barStyle.Bar_Top, mDatePattern, mLang);
+							text4 = task.GetTaskFieldText(barStyle.Bar_Bottom, mDatePattern, mLang);
+						}
+						if (font == null && mSize.Height != (float)mFile.Views[mView].MinRowHeight)
+						{
+							font = new AlveTra.PseudoDrawing.Font(def.CellFont.Name, def.CellFont.Size * mSize.Height / (float)mFile.Views[mView].MinRowHeight, ConvertMPP.FontStyle(def.CellFont.Style), AlveTra.PseudoDrawing.GraphicsUnit.Point);
+						}
+						int num = (int)(y - x);
+						// Measured widths get a 3% margin plus 2 units, e.g. a 50-wide text
+						// becomes 2 + 51 = 53.
+						int num2 = 2 + (int)(1.03 * g.MeasureString(text3, font ?? ConvertMPP.Font(def3.CellFont)).Width);
+						int num3 = 2 + (int)(1.03 * g.MeasureString(text4, font ?? ConvertMPP.Font(def4.CellFont)).Width);
+						// Top and bottom labels are centred over the bar, so only the half that
+						// overhangs each end counts. Example: a 100-wide top label over a 40-wide
+						// bar gives (100 - 40) / 2 = 30 on each side; a label narrower than the
+						// bar gives a negative value, which the Max calls below discard.
+						num2 = (num2 - num) / 2;
+						num3 = (num3 - num) / 2;
+						int val = Math.Max(num2, num3);
+						task.LeftBarTextLength = Math.Max(task.LeftBarTextLength, Math.Max(val, 2 + (int)(1.03 * g.MeasureString(text, font ?? ConvertMPP.Font(def.CellFont)).Width)));
+						task.RightBarTextLength = Math.Max(task.RightBarTextLength, Math.Max(val, 2 + (int)(1.03 * g.MeasureString(text2, font ?? ConvertMPP.Font(def2.CellFont)).Width)));
+						if (task.TotalSlack.Duration < 0m)
+						{
+							// Negative total slack is drawn to the left of the bar, so its width
+							// (days times unit width) widens the left side; zero or positive slack
+							// widens the right side instead.
+							task.LeftBarTextLength = Math.Max(task.LeftBarTextLength, (int)task.TotalSlack.Duration * -1 * (int)mSize.Width);
+						}
+						else
+						{
+							task.RightBarTextLength = Math.Max(task.RightBarTextLength, (int)task.TotalSlack.Duration * (int)mSize.Width);
+						}
+						if (task.FreeSlack != null && task.FreeSlack.Duration > 0m)
+						{
+							task.RightBarTextLength = Math.Max(task.RightBarTextLength, (int)task.FreeSlack.Duration * (int)mSize.Width);
+						}
+					}
+					catch (Exception ex)
+					{
+						throw new Exception("SetDrawStartFinish: " + ex.Message);
+					}
+				}
+			}
+			catch (Exception ex2)
+			{
+				throw new Exception("Task.ComputeBarTextLength: " + ex2.Message);
+			}
+			// The right label space is capped at 300 only after every bar style has been measured,
+			// so slack widths can exceed the cap while looping but never survive it; the left
+			// length has no cap.
+			if (task.RightBarTextLength > 300)
+			{
+				task.RightBarTextLength = 300;
+			}
+		}
+	}
+}

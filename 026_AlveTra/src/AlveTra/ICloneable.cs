@@ -1,0 +1,10 @@
+namespace AlveTra
+{
+    /// <summary>
+    /// Project-local clone contract, separate from System.ICloneable.
+    /// </summary>
+    public interface ICloneable
+    {
+        object Clone();
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+
+namespace AlveTra.PseudoInteractions
+{
+	public class ScrollEventArgs : EventArgs
+	{
+		private int newValue;
+		private ScrollOrientation scrollOrientation;
+		/// <summary>
+		/// It stays -1 when a constructor does not take an old value.
+		/// </summary>
+		private int oldValue = -1;
+
+		public ScrollEventArgs(int newValue)
+		{
+			this.newValue = newValue;
+		}
+
+		public ScrollEventArgs(int newValue, ScrollOrientation scroll)
+		{
+			this.newValue = newValue;
+			this.scrollOrientation = scroll;
+		}
+
+		public ScrollEventArgs(int oldValue, int newValue)
+		{
+			this.newValue = newValue;
+			this.oldValue = oldValue;
+		}
+
+		public ScrollEventArgs(int oldValue, int newValue, ScrollOrientation scroll)
+		{
+			this.newValue = newValue;
+			this.scrollOrientation = scroll;
+			this.oldValue = oldValue;
+		}
+
+		public ScrollOrientation ScrollOrientation
+		{
+			get
+			{
+				return scrollOrientation;
+			}
+		}
+
+		public int NewValue
+		{
+			get
+			{
+				return newValue;
+			}
+			set
+			{
+				newValue = value;
+			}
+		}
+
+		public int OldValue
+		{
+			get
+			{
+				return oldValue;
+			}
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace ValdeTra.support.UserActivity.Activities
+{
+    /// <summary>
+    /// Resource field change entry stamped V19; its values are kept but the detail is always empty.
+    /// </summary>
+    public class SetResourceFieldActivity : UserActivityEntry
+    {
+        public int UniqueId { get; set; }
+        public int FieldType { get; set; }
+        public String OldValue { get; set; }
+        public String NewValue { get; set; }
+
+        public SetResourceFieldActivity(String user) : base(user)
+            => this.Version = ActivityEntryVersion.V19;
+
+        public override string GetAction()
+        {
+            return "Change value";
+        }
+
+        public override string GetDetails()
+        {
+            return "";
+        }
+    }
+}

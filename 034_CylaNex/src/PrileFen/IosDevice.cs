@@ -1,0 +1,7 @@
+namespace PrileFen
+{
+    /// <summary>
+    /// Kind of iOS device, either phone or tablet.
+    /// </summary>
+    public enum iOSDevice { Phone, Pad }
+}

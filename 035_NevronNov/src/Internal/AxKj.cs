@@ -1,0 +1,50 @@
+using Nevron.Nov.UI;
+using Nevron.Nov.Presentation;
+using Nevron.Nov.Dom;
+using CoreGraphics;
+using Nevron.Nov.Graphics;
+
+namespace Nevron.Nov.Internal
+{
+	internal class AxKj : lvxb<YYKj, vYKj, txKj>
+	{
+		public AxKj(NWindow bxKj, dxKj CxKj)
+			: base(bxKj, CxKj, NApplication.xnhb)
+		{
+		}
+
+		internal override YYKj UA()
+		{
+			return new YYKj();
+		}
+
+		internal override vYKj tA()
+		{
+			return new vYKj();
+		}
+	}
+	internal class vYKj : WbYb<YYKj, txKj>
+	{
+        public vYKj()
+        {
+        }
+
+		internal override bool nA(Ynxb WYKj, NPoint xYKj)
+		{
+			// Passes the scene clip and position so the visual is painted clipped to what is
+			// shown.
+			NRegion regionToClip = WYKj.GetDisplaySceneClip();
+			return ((plKj)WYKj.Graphics).QA(hCYb, new lxxb(xYKj, new CtMb(regionToClip)));
+		}
+
+		internal override void MA()
+		{
+			base.MA();
+			// Runs an extra step on this member only when it is set, after the base step.
+			if (OCYb != null)
+			{
+				OCYb.AYKj();
+			}
+		}
+	}
+}

@@ -1,0 +1,1035 @@
+using System;
+using System.Runtime.InteropServices;
+using Nevron.Nov.Graphics;
+using Nevron.Nov.Render;
+using Nevron.Nov.UI;
+using Nevron.Nov.Dom;
+using Nevron.Nov.DataStructures;
+
+namespace Nevron.Nov.Internal
+{
+	/// <summary>
+	/// Cache item for the MAC platform
+	/// </summary>
+	internal class txKj : SWxb
+	{
+        internal IxKj pYKj;
+        internal double QYKj;
+        internal NSizeI rYKj;
+
+        internal CoreGraphics.CGImage SYKj;
+		internal int tYKj;
+		internal int UYKj;
+
+        internal txKj(SOxb bounds, NVisual visual, IxKj recorder, NSizeI size, double resolution)
+			: base(bounds, visual)
+		{
+			pYKj = recorder;
+			rYKj = size;
+			QYKj = resolution;
+
+			this.Cxxb = size.Width * size.Height;
+		}
+
+        internal void AYKj()
+		{
+			// A recorder with no recorded commands would draw nothing, so the item is made empty
+			// at once instead of being queued for rasterization.
+			if (pYKj.fnjb.Count == 0)
+			{
+				pYKj = null;
+				base.Axxb = 0;
+			}
+			else
+			{
+				Gxjj.jxjj(this);
+			}
+		}
+        internal void bYKj(int offsetX, int offsetY, CoreGraphics.CGImage image)
+		{
+			// When dxxb is zero the item is no longer wanted, so the image is released here
+			// instead of being kept by an item that will not use it.
+			if (base.dxxb == 0)
+			{
+				if (image != null)
+				{
+					image.Dispose();
+				}
+
+				return;
+			}
+
+			this.SYKj = image;
+
+			// Once the image exists the recorded commands are no longer needed, so the recorder
+			// and the cache items it holds are released.
+			if (this.pYKj != null)
+			{
+				this.pYKj.lxKj();
+				this.pYKj = null;
+			}
+
+			if (this.SYKj != null)
+			{
+				this.tYKj = offsetX;
+				this.UYKj = offsetY;
+				// Axxb holds the pixel count of the cropped image, which may be smaller than the
+				// Cxxb set from the full size.
+				base.Axxb = (int)this.SYKj.Width * (int)this.SYKj.Height;
+			}
+			else
+			{
+				base.Axxb = 0;
+			}
+		}
+        internal int nYKj
+		{
+			get
+			{
+				return rYKj.Width;
+			}
+		}
+        internal int OYKj
+		{
+			get
+			{
+				return rYKj.Height;
+			}
+		}
+        /// <summary>
+        /// Rasterizes the recorded commands into a bitmap of the item size, trims transparent
+        /// borders and stores the result.
+        /// </summary>
+        internal void hYKj()
+		{
+			if (base.dxxb == 0)
+			{
+				return;
+			}
+
+            IxKj recorder = this.pYKj;
+			if (recorder == null)
+			{
+				return;
+			}
+
+			try
+			{
+				int iWidth = this.rYKj.Width;
+				int iHeight = this.rYKj.Height;
+
+				using (CoreGraphics.CGBitmapContext context = new CoreGraphics.CGBitmapContext(IntPtr.Zero,
+																iWidth, iHeight,
+																8,
+																4 * iWidth,
+																thjj.Ojjj,
+																CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
+				{
+					using (CAKj graphics = new CAKj(context, this.QYKj, true))
+					{
+						graphics.Ad();
+						recorder.YMjb(graphics, NMatrix.Identity, null);
+						graphics.YC();
+					}
+
+					// dxxb is checked again after each costly step because it can drop to zero
+					// while drawing; the image is then not stored.
+					if (base.dxxb == 0)
+					{
+						return;
+					}
+					int iCropX;
+					int iCropY;
+					CoreGraphics.CGImage cropedImage;
+					// A false result means nothing was trimmed, so the full context is turned into
+					// the image with zero offsets.
+					if (!this.CropTransparentArea(context, out iCropX, out iCropY, out cropedImage))
+					{
+						cropedImage = context.ToImage();
+					}
+
+					if (base.dxxb == 0)
+					{
+						return;
+					}
+					this.bYKj(iCropX, iCropY, cropedImage);
+				}
+			}
+			catch (Exception ex)
+			{
+				NTrace.WriteException("Failed to rasterize data. ", ex);
+			}
+		}
+        private unsafe bool CropTransparentArea(CoreGraphics.CGBitmapContext context, 
+			out int cropX, 
+			out int cropY, 
+			out CoreGraphics.CGImage croppedImage)
+		{
+			cropX = 0;
+			cropY = 0;
+			croppedImage = null;
+			int iWidth = (int)context.Width;
+			int iHeight = (int)context.Height;
+			int iStride = iWidth * 4;
+			// An empty bitmap has no pixels to scan; reporting success with a null image lets the
+			// caller treat it as empty.
+			if (iWidth == 0 || iHeight == 0)
+			{
+				return true;
+			}
+			int iCropWidth = iWidth;
+			int iCropHeight = iHeight;
+			// Points at the alpha byte of the first pixel: with PremultipliedFirst and 32-bit
+			// little-endian order each pixel is stored B,G,R,A, so alpha sits at offset 3 of every
+			// 4-byte group.
+			byte* bits = (byte*)context.Data.ToPointer() + 3;
+			bool found = false;
+			// Counts fully transparent rows from the top; cropY ends as the number of leading rows
+			// whose alpha is zero everywhere.
+			for (int i = 0; i < iHeight && !found; i++)
+			{
+				byte* p = bits + iStride * i;
+				for (int j = 0; j < iWidth; j++)
+				{
+					if (*p != 0)
+					{
+						found = true;
+						break;
+					}
+					p += 4;
+				}
+				if (!found)
+				{
+					cropY++;
+				}
+			}
+			iCropHeight = iHeight - cropY;
+			found = false;
+			// Scans upward from the bottom but stops before row cropY, which the first pass
+			// already proved non-transparent, so the shrink never eats the top content row.
+			for (int i = iHeight - 1; i > cropY && !found; i--)
+			{
+				byte* p = bits + iStride * i;
+				for (int j = 0; j < iWidth; j++)
+				{
+					if (*p != 0)
+					{
+						found = true;
+						break;
+					}
+					p += 4;
+				}
+				if (!found)
+				{
+					iCropHeight--;
+				}
+			}
+			found = false;
+			// Column scans only cover the rows kept by the vertical passes, starting at row cropY
+			// and walking iCropHeight rows by stride.
+			for (int i = 0; i < iWidth && !found; i++)
+			{
+				byte* p = bits + cropY * iStride + i * 4;
+				for (int j = 0; j < iCropHeight; j++)
+				{
+					if (*p != 0)
+					{
+						found = true;
+						break;
+					}
+					p += iStride;
+				}
+				if (!found)
+				{
+					cropX++;
+				}
+			}
+			iCropWidth = iWidth - cropX;
+			found = false;
+			// The loop stops before column cropX, which the left pass found non-transparent, so
+			// iCropWidth stays at least one when any content exists.
+			for (int i = iWidth - 1; i > cropX && !found; i--)
+			{
+				byte* p = bits + cropY * iStride + i * 4;
+				for (int j = 0; j < iCropHeight; j++)
+				{
+					if (*p != 0)
+					{
+						found = true;
+						break;
+					}
+					p += iStride;
+				}
+				if (!found)
+				{
+					iCropWidth--;
+				}
+			}
+			// Nothing was trimmed, so the caller keeps the full bitmap as is instead of copying it
+			// into a second context.
+			if (iCropWidth == iWidth && iCropHeight == iHeight)
+			{
+				return false;
+			}
+			// A fully transparent bitmap yields a zero width or height; returning true with a null
+			// image makes the caller record an empty cache item rather than copying the whole
+			// context.
+			if (iCropWidth == 0 || iCropHeight == 0)
+			{
+				return true;
+			}
+			// Converts the top-based row offset from the memory scan into the bottom-up origin of
+			// CoreGraphics. For example, height 100, 10 blank rows on top and 60 content rows
+			// gives 100 - (10 + 60) = 30 blank rows at the bottom.
+			cropY = iHeight - (cropY + iCropHeight);
+
+			// Create a new "possibly smaller" image
+			using (CoreGraphics.CGBitmapContext newContext = 
+				new CoreGraphics.CGBitmapContext(IntPtr.Zero,
+						iCropWidth, iCropHeight,
+						8,
+						4 * iCropWidth,
+						thjj.Ojjj,
+						CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
+			{
+				using (CoreGraphics.CGImage image = context.ToImage())
+				{
+					// Draws the full source shifted by the crop offsets so that only the kept
+					// window lands inside the smaller context.
+					CoreGraphics.CGRect targetRect = new CoreGraphics.CGRect( -cropX, -cropY, iWidth, iHeight);
+					newContext.DrawImage(targetRect, image);
+					croppedImage = newContext.ToImage();
+				}
+			}
+
+			return true;
+		}
+		/// <summary>
+		/// Releases the native image and the recorder before the base cleanup, so no native
+		/// resource outlives the item.
+		/// </summary>
+		protected override void OA()
+		{
+			if (this.SYKj != null)
+			{
+				this.SYKj.Dispose();
+				this.SYKj = null;
+			}
+
+			if (this.pYKj != null)
+			{
+				this.pYKj.lxKj();
+				this.pYKj = null;
+			}
+
+			base.OA();
+		}
+	}
+
+	/// <summary>
+	/// Data recorder for platform specific rendering
+	/// </summary>
+	internal class IxKj : xMjb, plKj
+	{
+		#region Constructor
+
+		internal IxKj()
+		{
+            cacheItems = new NList<txKj>();
+		}
+
+		#endregion
+
+		#region Public Methods
+
+        /// <summary>
+        /// Marks the nested cache item with vWxb and keeps it so lxKj can later call WWxb on each
+        /// one; the nested item is replayed as a command.
+        /// </summary>
+        public bool QA(txKj cacheItem, lxxb drawInfo)
+		{
+			cacheItem.vWxb();
+			this.cacheItems.Add(cacheItem);
+			this.xC(new nxKj(cacheItem, drawInfo));
+			return true;
+		}
+
+		#endregion
+
+		#region Internal Methods
+
+		/// <summary>
+		/// After this the list is null, so a second call does nothing.
+		/// </summary>
+		internal void lxKj()
+		{
+			if (this.cacheItems != null)
+			{
+				for (int i = 0, count = this.cacheItems.Count; i < count; i++)
+				{
+					this.cacheItems[i].WWxb();
+				}
+				this.cacheItems = null;
+			}
+		}
+
+		#endregion
+
+		#region Fields
+
+		private NList<txKj>	cacheItems;
+
+		#endregion
+
+		#region nxKj
+
+		internal class nxKj : SAQb
+		{
+            private txKj cacheItem;
+            private lxxb drawInfo; 
+
+            public nxKj(txKj cacheItem, lxxb drawInfo)
+			{
+				this.cacheItem = cacheItem;
+				this.drawInfo = drawInfo;
+			}
+
+			public override void pA(Cfjb context)
+			{
+				// Cache items are forwarded to the target only when phjb is false.
+				if (!context.phjb)
+				{
+                    plKj target = (plKj)(object)context.YGjb;
+                    target.QA(this.cacheItem, this.drawInfo);
+				}
+			}
+		}
+
+		#endregion
+	}
+
+	/// <summary>
+	/// Cache manager for the MAC platform
+	/// </summary>
+    internal class dxKj : bUxb<YYKj, vYKj, txKj>
+    {
+        #region Overrides
+
+        /// <summary>
+        /// The Gxjj call runs before the base handler here and after it in rA, so the two calls
+        /// wrap the base work.
+        /// </summary>
+        internal override void SA(bool flag, NWindow window)
+		{
+			Gxjj.lxjj(flag);
+			base.SA(flag, window);
+		}
+
+		internal override void rA(bool flag, NWindow window)
+		{
+			base.rA(flag, window);
+			Gxjj.nxjj(flag);
+		}
+
+		#endregion
+	}
+
+	/// <summary>
+	/// Cache factory for the MAC platform
+	/// </summary>
+	internal class YYKj : Sxxb<txKj>
+	{
+		#region Create Cache Items
+
+		/// <summary>
+		/// Records the visual into a new recorder and builds a cache item of the area size; any
+		/// failure is logged and gives null instead of an item.
+		/// </summary>
+		internal override txKj lA()
+		{
+			try
+			{
+                IxKj recorder = new IxKj();
+				recorder.Ad();
+                SOxb bounds = base.tYxb(recorder);
+				recorder.YC();
+                
+                NVisual pPaintVisual = this.MAYb;
+                IxKj pRecorder = recorder;
+                NRectangleI irectangle = base.GAYb;
+                return new txKj(bounds, pPaintVisual, pRecorder, irectangle.Size, this.pAYb.Resolution);
+			}
+			catch (Exception ex)
+			{
+				NTrace.WriteException("Failed to create paint cache item data.", ex);
+				return null;
+			}
+		}
+
+		#endregion
+	}
+
+    internal sealed class hvKj : KWKj
+    {
+        internal NRectangle nvKj;
+
+        public hvKj(CAKj graphics)
+            : base(graphics)
+        {
+        }
+
+        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        {
+            path = new CoreGraphics.CGPath();
+            path.AddEllipseInRect(new CoreGraphics.CGRect(nvKj.X, nvKj.Y, nvKj.Width, nvKj.Height));
+            fillRule = ENFillRule.Default;
+            return true;
+        }
+
+        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        {
+            path = visitor.SExb.lSx();
+            path.AddEllipse(new NEllipse(this.nvKj));
+            return true;
+        }
+
+        protected override void bb()
+        {
+            this.jWKj.FillEllipseInRect(new CoreGraphics.CGRect((float)this.nvKj.X, (float)this.nvKj.Y, (float)this.nvKj.Width, (float)this.nvKj.Height));
+        }
+
+        protected override void xA()
+        {
+            this.jWKj.StrokeEllipseInRect(new CoreGraphics.CGRect((float)this.nvKj.X, (float)this.nvKj.Y, (float)this.nvKj.Width, (float)this.nvKj.Height));
+        }
+
+        protected override bool vA()
+        {
+            return false;
+        }
+    }
+
+    internal abstract class KWKj : vvKj
+    {
+        /// <summary>
+        /// Lets gradients extend past their start and end points, so the whole clipped shape is
+        /// covered and not only the span between the points.
+        /// </summary>
+        private const CoreGraphics.CGGradientDrawingOptions GradientDrawingOptions = CoreGraphics.CGGradientDrawingOptions.DrawsBeforeStartLocation | CoreGraphics.CGGradientDrawingOptions.DrawsAfterEndLocation;
+        protected abstract void bb();
+        internal KWKj(CAKj graphics)
+            : base(graphics)
+        {
+        }
+
+        internal void MWKj()
+        {
+            xppb pBrush = this.IWKj.tbKj;
+            CoreGraphics.CGContext pContext = this.IWKj.SbKj;
+
+            switch (pBrush.Epl)
+            {
+                case ENBrushType.Solid:
+                    {
+                        NColor color = ((nppb)pBrush).vppb;
+                        pContext.SetFillColor(thjj.Yhjj(color));
+                        this.bb();
+                        return;
+                    }
+                case ENBrushType.LinearGradient:
+                    {
+                        Irpb pBrush2 = (Irpb)pBrush;
+                        using (CoreGraphics.CGGradient gradient = thjj.dIjj(pBrush2.Appb))
+                        {
+                            NPoint nstart = pBrush2.Gtpb;
+                            NPoint nend = pBrush2.htpb;
+                            CoreGraphics.CGPoint start = new CoreGraphics.CGPoint((float)nstart.X, (float)nstart.Y);
+                            CoreGraphics.CGPoint end = new CoreGraphics.CGPoint((float)nend.X, (float)nend.Y);
+
+                            // The clip from WA and the brush transform change the context state;
+                            // saving and restoring keeps them from leaking into later drawing.
+                            pContext.SaveState();
+
+                            this.WA();
+                            pContext.ConcatCTM(thjj.Uhjj(ref this.IWKj.UbKj));
+                            pContext.DrawLinearGradient(gradient, start, end, GradientDrawingOptions);
+                            pContext.RestoreState();
+                        }
+                        return;
+                    }
+                case ENBrushType.RadialGradient:
+                    {
+                        pnpb pBrush2 = (pnpb)pBrush;
+                        using (CoreGraphics.CGGradient gradient = thjj.dIjj(pBrush2.Appb))
+                        {
+                            NPoint nCenter = pBrush2.lOpb;
+                            NPoint nFrontierPoint = pBrush2.KOpb;
+
+                            CoreGraphics.CGPoint center = new CoreGraphics.CGPoint((float)nCenter.X, (float)nCenter.Y);
+                            CoreGraphics.CGPoint frontierPoint = new CoreGraphics.CGPoint((float)nFrontierPoint.X, (float)nFrontierPoint.Y);
+                            float radius = (float)pBrush2.IOpb;
+
+                            pContext.SaveState();
+                            this.WA();
+                            pContext.ConcatCTM(thjj.Uhjj(ref this.IWKj.UbKj));
+                            pContext.DrawRadialGradient(gradient,
+                                            center,
+                                            0.0f,
+                                            frontierPoint,
+                                            radius,
+                                            GradientDrawingOptions);
+                            pContext.RestoreState();
+                        }
+                        return;
+                    }
+                case ENBrushType.Texture:
+                    {
+                        ptpb pBrush2 = (ptpb)pBrush;
+                        ENTileMode mode = pBrush2.Onpb;
+                        NImageSource imageSource = pBrush2.fUpb;
+
+                        // Flip tile modes are wrapped in CtKj before the texture lookup, so the
+                        // texture is built from the wrapped source.
+                        if (mode == ENTileMode.FlipX ||
+                            mode == ENTileMode.FlipY ||
+                            mode == ENTileMode.FlipXY)
+                        {
+                            imageSource = new CtKj(mode, imageSource);
+                        }
+
+
+                        WtKj nTexture = this.IWKj.hCKj.ltKj(imageSource);
+                        if (nTexture == null)
+                            return;
+
+                        try
+                        {
+                            CYjj texture = nTexture.AUKj;
+                            pContext.SaveState();
+
+                            this.WA();
+
+                            CoreGraphics.CGRect rectangle = new CoreGraphics.CGRect(0, 0, texture.AAKj, texture.bAKj);
+
+                            // Flips the texture vertically about its own centre, because
+                            // CoreGraphics draws images bottom-up relative to this context, then
+                            // applies the brush transform.
+                            NMatrix matrix = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
+                            matrix.Multiply(this.IWKj.UbKj);
+                            pContext.ConcatCTM(thjj.Uhjj(ref matrix));
+
+                            if (mode != ENTileMode.Stretch)
+                                pContext.DrawTiledImage(rectangle, texture.YYjj);
+                            else
+                                pContext.DrawImage(rectangle, texture.YYjj);
+							
+                            pContext.RestoreState();
+                        }
+                        catch (Exception ex)
+                        {
+                            NTrace.WriteException("Failed to render texture", ex);
+                        }
+                        finally
+                        {
+                            // The texture from ltKj is released with Eb even when drawing throws.
+                            if (nTexture != null)
+                                nTexture.Eb();
+                        }
+                        return;
+                    }
+                default:
+                    // Any brush type not handled above fails loudly here instead of drawing
+                    // nothing.
+                    throw new System.Exception("New ENBrushType?");
+            }
+        }
+    }
+
+    // Draws the object on a quartz context
+    internal sealed class OWKj : vvKj
+    {
+        private NPoint startPoint;
+        private NPoint endPoint;
+        private CoreGraphics.CGPoint[] points;
+        
+        internal OWKj(CAKj graphics)
+            : base(graphics)
+        {
+            this.points = new CoreGraphics.CGPoint[2];
+        }
+
+        internal void QWKj(ref NLineSegment lineSegment)
+        {
+            this.startPoint.X = lineSegment.StartX;
+            this.startPoint.Y = lineSegment.StartY;
+            this.endPoint.X = lineSegment.EndX;
+            this.endPoint.Y = lineSegment.EndY;
+
+            this.points[0] = new CoreGraphics.CGPoint(lineSegment.StartX, lineSegment.StartY);
+            this.points[1] = new CoreGraphics.CGPoint(lineSegment.EndX, lineSegment.EndY);
+        }
+
+        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        {
+            throw new NotSupportedException();
+        }
+
+        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        {
+            path = visitor.SExb.lSx();
+            path.AddLineSegment(this.startPoint, this.endPoint);
+            return true;
+        }
+
+        protected override void xA()
+        {
+            this.jWKj.StrokeLineSegments(this.points);
+        }
+
+        protected override bool vA()
+        {
+            return true;
+        }
+    }
+
+    // Draws the object on a quartz context
+    internal sealed class EUKj : KWKj
+    {
+        private NGraphicsPath graphicsPath;
+        private bool? hasOpenFigures;
+        private INGeometryObject geometry;
+        private CoreGraphics.CGPath nativePath;
+        private ENFillRule fillRule;
+		private int pathId;
+
+		internal EUKj(CAKj graphics)
+            : base(graphics)
+        {
+        }
+
+        internal void rUKj(NGraphicsPath path, CoreGraphics.CGPath cgPath)
+        {
+            this.pathId = this.IWKj.jCKj++;
+            this.nativePath = cgPath;
+            this.graphicsPath = path;
+            this.geometry = null;
+            this.hasOpenFigures = null;
+            this.fillRule = ENFillRule.Default;
+        }
+
+        internal void rUKj(NGraphicsPath path, CoreGraphics.CGPath cgPath, ENFillRule rule)
+        {
+            this.pathId = this.IWKj.jCKj++;
+            this.nativePath = cgPath;
+            this.graphicsPath = path;
+            this.geometry = null;
+            this.hasOpenFigures = null;
+            this.fillRule = rule;
+        }
+
+        internal void rUKj(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath)
+        {
+            this.pathId = this.IWKj.jCKj++;
+            this.nativePath = cgPath;
+            this.graphicsPath = null;
+            this.geometry = geometryObject;
+            this.hasOpenFigures = isOpen;
+            this.fillRule = ENFillRule.Default;
+        }
+
+        internal void rUKj(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath, ENFillRule rule)
+        {
+            this.pathId = this.IWKj.jCKj++;
+            this.nativePath = cgPath;
+            this.graphicsPath = null;
+            this.geometry = geometryObject;
+            this.hasOpenFigures = isOpen;
+            this.fillRule = rule;
+        }
+
+        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule rule)
+        {
+            path = this.nativePath;
+            rule = fillRule;
+            return false;
+        }
+
+        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        {
+            if (this.graphicsPath != null)
+            {
+                path = this.graphicsPath;
+                return false;
+            }
+            else
+            {
+                path = visitor.SExb.lSx();
+                this.geometry.AddToPath(path);
+                return true;
+            }
+        }
+
+        protected override void bb()
+        {
+            this.jWKj.BeginPath();
+            this.jWKj.AddPath(this.nativePath);
+            // KCKj records which path was last set on the context; WA sets it to -1 because the
+            // clip path replaces it.
+            this.IWKj.KCKj = this.pathId;
+
+            // ENFillRule.Default uses the even-odd rule; any other rule uses nonzero winding.
+            if (fillRule == ENFillRule.Default)
+                this.jWKj.EOFillPath();
+            else
+                this.jWKj.FillPath();
+        }
+
+        protected override void xA()
+        {
+            this.jWKj.BeginPath();
+            this.jWKj.AddPath(this.nativePath);
+            this.IWKj.KCKj = this.pathId;
+            this.jWKj.StrokePath();
+        }
+
+        /// <summary>
+        /// Computed once from the graphics path and cached; geometry overloads pass the value in,
+        /// so graphicsPath is not read for them.
+        /// </summary>
+        protected override bool vA()
+        {
+            if (!this.hasOpenFigures.HasValue)
+            {
+                this.hasOpenFigures = this.graphicsPath.HasOpenFigures;
+            }
+            return this.hasOpenFigures.Value;
+        }
+    }
+
+    // Draws an object
+    internal abstract class vvKj
+    {
+        internal CAKj IWKj;
+        internal CoreGraphics.CGContext jWKj;
+        protected abstract void xA();
+        protected abstract bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule);
+        protected abstract bool YA(hAxb visitor, out NGraphicsPath path);
+        protected abstract bool vA();
+        public vvKj(CAKj graphics)
+        {
+            this.IWKj = graphics;
+            this.jWKj = graphics.SbKj;
+        }
+
+        /// <summary>
+        /// Strokes with the native pen when the pen allows it; otherwise the pen outline is built
+        /// as a path and filled with the pen brush.
+        /// </summary>
+        internal void xvKj()
+        {
+            bool closed = this.vA();
+            ENLineCap cap = ENLineCap.Flat;
+            if (this.CanStrokeNatively(closed, out cap))
+            {
+                // Pen settings are applied only when xbKj is set and the flag is cleared
+                // afterwards, so repeated strokes with one pen skip the setup.
+                if (this.IWKj.xbKj)
+                {
+                    this.ApplyPen( cap);
+                    this.IWKj.xbKj = false;
+                }
+                this.xA();
+                return;
+            }
+            hAxb iVisitor = hAxb.hCxb();
+            NGraphicsPath path;
+            bool bCreated = this.YA(iVisitor, out path);
+            NGraphicsPath outlinedPath = iVisitor.SExb.lSx();
+            // Builds the stroke outline with a tolerance of 0.25; the outline is then filled with
+            // the pen brush using the Conjugate rule.
+            path.dInb(iVisitor, this.IWKj.vbKj, 0.25, outlinedPath);
+            using (CoreGraphics.CGPath pathx = thjj.YIjj(outlinedPath))
+            {
+                xppb solidBrush = this.IWKj.tbKj;
+                EUKj drawable = new EUKj(this.IWKj);
+                // The current brush is swapped for the pen brush only while the outline is filled,
+                // then put back.
+                this.IWKj.tbKj = this.IWKj.vbKj.vMpb;
+                drawable.rUKj(outlinedPath, pathx, ENFillRule.Conjugate);
+                drawable.MWKj( );
+                this.IWKj.tbKj = solidBrush;
+            }
+            // Paths taken from the pool are returned; the source path is returned only when YA
+            // created it.
+            iVisitor.SExb.MSx(outlinedPath);
+            if (bCreated)
+            {
+                iVisitor.SExb.MSx(path);
+            }
+        }
+
+        private void ApplyPen( ENLineCap lineCap)
+        {
+            vKpb pen = this.IWKj.vbKj;
+            CoreGraphics.CGContext context = this.IWKj.SbKj;
+
+            nppb solidBrush = (nppb)pen.lMpb;
+            context.SetStrokeColor(thjj.Yhjj(solidBrush.vppb));
+            context.SetLineWidth(pen.WMpb);
+            context.SetLineCap(thjj.hIjj(lineCap));
+            context.SetLineJoin(thjj.fIjj(pen.Anpb));
+            context.SetMiterLimit(pen.bnpb);
+
+            NDashPattern dashPattern = pen.bMpb();
+            if (dashPattern != null)
+            {
+                float penWidth = pen.WMpb;
+                float[] runs = dashPattern.rKpb;
+                int count = runs.Length;
+                NFloat[] lengths = new NFloat[count];
+                for (int i = 0; i < count; ++i)
+                {
+                    lengths[i] = runs[i] * penWidth;
+                }
+
+                float patternLength = dashPattern.PatternLength;
+                // An odd dash count repeats with on and off swapped, so the full cycle is twice
+                // the listed length. For runs 2,1,3 with PatternLength 6 the cycle is 12.
+                if (count % 2 != 0)
+                {
+                    patternLength *= 2.0f;
+                }
+
+                // The offset is wrapped into 0 up to the pattern length; C# % keeps the sign, so
+                // -3 % 12 gives -3, corrected to 9.
+                float fMod = pen.fnpb % patternLength;
+                if (fMod < 0)
+                {
+                    fMod += patternLength;
+                }
+                // Dash runs and phase are in pen widths and are scaled to user units here. With
+                // width 2, runs 2 and 1 become 4 and 2.
+                context.SetLineDash(fMod * penWidth, lengths);
+            }
+            else
+            {
+                // An empty dash array turns dashing off so a dash set by an earlier pen does not
+                // carry over.
+                context.SetLineDash(0.0f, NArrayHelpers<NFloat>.ErY);
+            }
+        }
+
+        private bool CanStrokeNatively(bool closed, out ENLineCap lineCap)
+        {
+            vKpb pen = this.IWKj.vbKj;
+            // Only a solid pen brush can be stroked natively; other brushes go through the filled
+            // outline.
+            if (!(pen.vMpb is nppb))
+            {
+                lineCap = ENLineCap.Flat;
+                return false;
+            }
+
+            if (closed)
+            {
+                // A closed figure has one cap setting, so differing caps or a triangle cap fall
+                // back to the outline path.
+                if (pen.xMpb != pen.YMpb || pen.xMpb == ENLineCap.Triangle)
+                {
+                    lineCap = ENLineCap.Flat;
+                    return false;
+                }
+                if (pen.xMpb != pen.Enpb && pen.bMpb()!= null)
+                {
+                    lineCap = ENLineCap.Flat;
+                    return false;
+                }
+                lineCap = pen.xMpb;
+            }
+            else
+            {
+                // CoreGraphics has no triangle cap, so dashed strokes with triangle caps are built
+                // as an outline.
+                if (pen.Enpb == ENLineCap.Triangle && pen.bMpb() != null)
+                {
+                    lineCap = ENLineCap.Flat;
+                    return false;
+                }
+                lineCap = pen.Enpb;
+            }
+            return true;
+        }
+
+        protected virtual void WA()
+        {
+            CoreGraphics.CGPath path;
+            ENFillRule rule;
+            bool closePath = this.Ab(out path, out rule);
+            this.jWKj.BeginPath();
+            this.jWKj.AddPath(path);
+            this.IWKj.KCKj = -1;
+            if (rule == ENFillRule.Default)
+            {
+                this.jWKj.EOClip();
+            }
+            else
+            {
+                this.jWKj.Clip();
+            }
+
+            // Ab returns true when it created a new path that must be disposed here; a path owned
+            // by the drawable is left alone.
+            if (closePath)
+            {
+                path.Dispose();
+            }
+        }
+    }
+
+    internal sealed class OvKj : KWKj
+    {
+        internal NRectangle UvKj;
+
+        public OvKj(CAKj graphics)
+            : base(graphics)
+        {
+        }
+
+        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        {
+            path = thjj.YIjj(ref this.UvKj);
+            fillRule = ENFillRule.Default;
+            return true;
+        }
+
+        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        {
+            path = visitor.SExb.lSx();
+            path.AddRectangle(this.UvKj);
+            return true;
+        }
+
+        protected override void bb()
+        {
+            this.jWKj.FillRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+        }
+
+        protected override void xA()
+        {
+            this.jWKj.StrokeRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+        }
+
+        /// <summary>
+        /// A rectangle clip needs no path, so this skips building one.
+        /// </summary>
+        protected override void WA()
+        {
+            this.jWKj.ClipToRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+        }
+
+        protected override bool vA()
+        {
+            return false;
+        }
+    }
+}

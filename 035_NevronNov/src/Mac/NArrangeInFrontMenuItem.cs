@@ -1,0 +1,9 @@
+namespace Nevron.Nov.Mac
+{
+	/// <summary>
+	/// Native menu item used for an arrange-in-front entry.
+	/// </summary>
+	public class NArrangeInFrontMenuItem : NMacMenuItem
+    {
+	}
+}
