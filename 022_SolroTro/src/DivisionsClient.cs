@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 
 using SolroTro.Models;
 
-using DivisionInformation = SolroTro.src.Models.Teams.DivisionInformation;
+using DivisionInformation = SolroTro.DivisionInformation;
 using SolroTro.src.Models.Divisions;
 
 namespace SolroTro.src

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
+using Microsoft.IdentityModel.Tokens;
 using SolroTro.src.Models.Share;
 
 namespace SolroTro.Util

@@ -1,0 +1,9 @@
+namespace SolroTro.Models
+{
+    public enum StartTrialStatus
+    {
+        Ok,
+        Error,
+        TrialAlreadyStarted
+    }
+}

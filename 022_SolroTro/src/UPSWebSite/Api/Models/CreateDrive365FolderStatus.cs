@@ -1,0 +1,8 @@
+namespace UPSWebSite.Api.Models
+{
+    public enum CreateDrive365FolderStatus
+    {
+        Ok,
+        Error
+    }
+}
