@@ -1,0 +1,44 @@
+namespace ValdeTra.Mpp
+{
+    /// <summary>
+    /// The kind of value a field holds, which tells the class that carries it (see
+    /// MPPField.CreateField).
+    /// </summary>
+    public enum MPPFieldType
+    {
+        NONE,
+        INT,
+        BOOL,
+        DECIMAL,
+        STRING,
+        ENUMERATION,
+        ENUM_TYPE,
+        MPPAccrueAt,
+        MPPAccrueType,
+        MPPBookingType,
+        MPPBool,
+        MPPConstraintType,
+        MPPCost,
+        MPPCostRateTable,
+        MPPDate,
+        MPPDuration,
+        MPPDurationVariance,
+        MPPEarnedValueMethod,
+        MPPNumber,
+        MPPPercent,
+        MPPUnits,
+        MPPRate,
+        MPPRelationList,
+        MPPResourceType,
+        MPPTaskType,
+        MPPTaskMode,
+        MPPTextList,
+        MPPWork,
+        MPPWorkContour,
+        MPPWorkgroup,
+        MPXCalendar,
+        MPPStatus,
+        MPPSprint,
+        MPPBoardColumn
+    }
+}
