@@ -1,4 +1,3 @@
-using ValdeTra.Mpp.Utility;
 using ValdeTra.Mpp.Utilities;
 using ValdeTra.Respirce;
 using ValdeTra.Src.MPP;
@@ -48,8 +47,8 @@ namespace ValdeTra.Mpp
             replaceData(ref data, Props.HOURS_PER_DAY, sizeFieldSize, (int)(DefaultSettings.DefaultHoursInDay * 60));
             replaceData(ref data, Props.HOURS_PER_WEEK, sizeFieldSize, (int)(DefaultSettings.DefaultHoursInWeek * 60));
             replaceData(ref data, Props.DAYS_PER_MONTH, sizeFieldSize, (short)(int)DefaultSettings.DefaultDaysPerMonth);
-            replaceData(ref data, Props.DURATION_UNITS, sizeFieldSize, (short)Mpp.Utility.MPPUtility.getDurationUnits(Options.Schedule.DurationTypeUnits));
-            replaceData(ref data, Props.WORK_UNITS, sizeFieldSize, (short)Mpp.Utility.MPPUtility.getWorkUnits(Options.Schedule.WorkTypeUnits));
+            replaceData(ref data, Props.DURATION_UNITS, sizeFieldSize, (short)MPPUtility.getDurationUnits(Options.Schedule.DurationTypeUnits));
+            replaceData(ref data, Props.WORK_UNITS, sizeFieldSize, (short)MPPUtility.getWorkUnits(Options.Schedule.WorkTypeUnits));
             replaceData(ref data, Props.TASK_TYPE, sizeFieldSize, (short)(int)DefaultSettings.DefaultTaskType);
             replaceData(ref data, Props.TASK_MODE, sizeFieldSize, (short)(int)DefaultSettings.DefaultTaskMode);
             headerSize += replaceData(ref data, Props.CURRENCY_SYMBOL, sizeFieldSize, CurrencySettings.CurrencySymbol);
@@ -76,8 +75,8 @@ namespace ValdeTra.Mpp
             // The accumulated size change is added to both leading size fields. Only the
             // variable-length writes contribute; fixed-size replacements return 0 when the new
             // value is the same length as the old one.
-            Mpp.Utility.MPPUtility.IntAdd(data, 0, headerSize);
-            Mpp.Utility.MPPUtility.IntAdd(data, 4, headerSize);
+            MPPUtility.IntAdd(data, 0, headerSize);
+            MPPUtility.IntAdd(data, 4, headerSize);
             SetDocumentEntry(1, "", "Props", data);
             SetTasksOrResourceProps114("TBkndTask", Task_Custom_Fields);
             SetTasksOrResourceProps114("TBkndRsc", Resource_Custom_Fields);
@@ -116,12 +115,12 @@ namespace ValdeTra.Mpp
         {
             // The short at offset 12 holds the entry count. Entries are walked from headerSize
             // using the same 12-byte record header as replaceData.
-            int cnt = Mpp.Utility.MPPUtility.getShort(data, 12);
+            int cnt = MPPUtility.getShort(data, 12);
             int offset = headerSize;
             for (int i = 0; i < cnt; i++)
             {
-                int len = Mpp.Utility.MPPUtility.getInt(data, offset);
-                int keyId = Mpp.Utility.MPPUtility.getInt(data, offset + 4);
+                int len = MPPUtility.getInt(data, offset);
+                int keyId = MPPUtility.getInt(data, offset + 4);
                 if (keyId == 37753823)
                 {
                     // When the key already exists, the value is overwritten in place and 0 is
@@ -153,12 +152,12 @@ namespace ValdeTra.Mpp
 
         internal int AddOrReplacePropsAgileCustomDateKey(ref byte[] data, int headerSize)
         {
-            int cnt = Mpp.Utility.MPPUtility.getShort(data, 12);
+            int cnt = MPPUtility.getShort(data, 12);
             int offset = headerSize;
             for (int i = 0; i < cnt; i++)
             {
-                int len = Mpp.Utility.MPPUtility.getInt(data, offset);
-                int keyId = Mpp.Utility.MPPUtility.getInt(data, offset + 4);
+                int len = MPPUtility.getInt(data, offset);
+                int keyId = MPPUtility.getInt(data, offset + 4);
                 if (keyId == 37753824)
                 {
                     if (!this.ProjectHeader.IsAgileFinishDateCustom)
