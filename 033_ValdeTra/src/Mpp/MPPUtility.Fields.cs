@@ -1,3 +1,5 @@
+using System;
+
 namespace ValdeTra.Mpp
 {
     public static partial class MPPUtility
@@ -32,6 +34,14 @@ namespace ValdeTra.Mpp
         public static void setUnits(byte[] data, int offset, MPPPercent units)
         {
             setDouble(data, offset, units == null ? 0 : (double)(units.Percent * 100));
+        }
+
+        /// <summary>
+        /// A duration field is stored as its value in tenths of a minute.
+        /// </summary>
+        public static void setDuration(byte[] data, int offset, MPPDuration duration)
+        {
+            setInt(data, offset, duration == null ? 0 : (int)Math.Round(duration.MppValue));
         }
     }
 }
