@@ -3,6 +3,7 @@ namespace ValdeTra.poifs.common
     struct POIFSConstants_Fields
     {
         internal static readonly int BIG_BLOCK_SIZE = 512;
+        internal static readonly int INT_SIZE = 4;
         internal static readonly int END_OF_CHAIN = -2;
         /// <summary>
         /// Four 128-byte properties fit in one 512-byte big block.
