@@ -1,0 +1,9 @@
+// Stands in for Nevron.Nov.Layout.ENHVOrientation.
+namespace Nevron.Nov.Layout
+{
+    public enum ENHVOrientation
+    {
+        Horizontal,
+        Vertical,
+    }
+}
