@@ -441,7 +441,7 @@ namespace Microsoft.AppCenter.Analytics.MacOS.Bindings {
     }
 }
 namespace ApiDefinition {
-    internal class Messaging {
+    internal partial class Messaging {
         /// <summary>
         /// Each extern below is a separately typed view of the same objc_msgSend or
         /// objc_msgSendSuper entry point. The managed signature sets how arguments and the return

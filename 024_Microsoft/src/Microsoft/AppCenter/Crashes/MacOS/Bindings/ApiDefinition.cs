@@ -1,6 +1,5 @@
 using Foundation;
 using ObjCRuntime;
-using Microsoft.AppCenter.Bindings.MacOS;
 
 namespace Microsoft.AppCenter.Crashes.MacOS.Bindings {
 	// @interface MSErrorAttachmentLog : NSObject
