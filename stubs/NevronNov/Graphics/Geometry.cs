@@ -11,11 +11,6 @@ namespace Nevron.Nov.Graphics
 
         public double X;
         public double Y;
-
-        public override string ToString()
-        {
-            return X + ", " + Y;
-        }
     }
 
     public struct NSize
@@ -44,26 +39,6 @@ namespace Nevron.Nov.Graphics
         public double Y;
         public double Width;
         public double Height;
-
-        public double Right
-        {
-            get { return X + Width; }
-        }
-
-        public double Bottom
-        {
-            get { return Y + Height; }
-        }
-
-        public NPoint Location
-        {
-            get { return new NPoint(X, Y); }
-        }
-
-        public NSize Size
-        {
-            get { return new NSize(Width, Height); }
-        }
     }
 
     public struct NMatrix
@@ -78,19 +53,12 @@ namespace Nevron.Nov.Graphics
             Y = y;
         }
 
-        public static readonly NMatrix Identity = new NMatrix(1, 0, 0, 1, 0, 0);
-
         public double A;
         public double B;
         public double C;
         public double D;
         public double X;
         public double Y;
-
-        public NPoint TransformPoint(NPoint point)
-        {
-            return new NPoint(A * point.X + C * point.Y + X, B * point.X + D * point.Y + Y);
-        }
     }
 
     public struct NMargins

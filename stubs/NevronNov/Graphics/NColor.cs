@@ -15,30 +15,6 @@ namespace Nevron.Nov.Graphics
 
         public uint ColorInt;
         public NColorPalette Palette;
-
-        public byte A
-        {
-            get { return (byte)(ColorInt >> 24); }
-        }
-
-        public byte R
-        {
-            get { return (byte)(ColorInt >> 16); }
-        }
-
-        public byte G
-        {
-            get { return (byte)(ColorInt >> 8); }
-        }
-
-        public byte B
-        {
-            get { return (byte)ColorInt; }
-        }
-
-        public static readonly NColor Black = new NColor(0, 0, 0);
-        public static readonly NColor White = new NColor(255, 255, 255);
-        public static readonly NColor Transparent = new NColor(0, 0, 0, 0);
     }
 
     public class NColorPalette

@@ -49,7 +49,7 @@ namespace Nevron.Nov
         internal static NImageService jMhb = new NImageService();
         internal static NPaintSettings Ynhb = new NPaintSettings();
         internal static object xnhb = new object();
-        internal static bool lOhb;
+        internal static bool lOhb = false;
         internal static bool vMhb
         {
             get { return PaintCacheSettings.Enabled; }
