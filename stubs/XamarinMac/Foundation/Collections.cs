@@ -24,6 +24,8 @@ namespace Foundation
 
 		public nuint Count => (nuint) items.Count;
 
+		public NSObject [] ToArray () => items.ToArray ();
+
 		public T GetItem<T> (nuint index) where T : class, INativeObject => items [(int) index] as T;
 
 		public static NSArray FromNSObjects (params NSObject [] items) => new NSArray (items);
@@ -83,5 +85,30 @@ namespace Foundation
 
 	public class NSDictionary<TKey, TValue> : NSDictionary where TKey : class, INativeObject where TValue : class, INativeObject
 	{
+	}
+}
+
+namespace Foundation
+{
+	[Register ("NSMutableArray", true)]
+	public class NSMutableArray : NSArray
+	{
+		public NSMutableArray ()
+		{
+		}
+
+		public void Add (NSObject obj) => items.Add (obj);
+
+		public void RemoveObject (nint index) => items.RemoveAt ((int) index);
+
+		public void RemoveAllObjects () => items.Clear ();
+	}
+
+	[Register ("NSMutableDictionary", true)]
+	public class NSMutableDictionary : NSDictionary
+	{
+		public void Add (NSObject key, NSObject value) => entries [key] = value;
+
+		public void Remove (NSObject key) => entries.Remove (key);
 	}
 }

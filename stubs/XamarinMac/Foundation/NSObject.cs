@@ -16,7 +16,7 @@ namespace Foundation
 	}
 
 	[Register ("NSObject", true)]
-	public class NSObject : INativeObject, IDisposable, IEquatable<NSObject>
+	public partial class NSObject : INativeObject, IDisposable, IEquatable<NSObject>
 	{
 		static readonly Dictionary<IntPtr, WeakReference<NSObject>> objects = new Dictionary<IntPtr, WeakReference<NSObject>> ();
 		static long nextHandle = 0x100000;

@@ -1,0 +1,139 @@
+// Stands in for Apple's Foundation framework (NSUserDefaults, NSBundle, NSProcessInfo, NSUrl) on this host.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace Foundation
+{
+	// Keeps its values for the run of the program.
+	[Register ("NSUserDefaults", true)]
+	public class NSUserDefaults : NSObject
+	{
+		readonly Dictionary<string, NSObject> values = new Dictionary<string, NSObject> ();
+
+		public static NSUserDefaults StandardUserDefaults { get; } = new NSUserDefaults ();
+
+		NSObject Get (string key)
+		{
+			lock (values)
+				return key != null && values.TryGetValue (key, out var value) ? value : null;
+		}
+
+		void Set (string key, NSObject value)
+		{
+			lock (values)
+				values [key] = value;
+		}
+
+		public string StringForKey (string defaultName) => Get (defaultName)?.ToString ();
+		public bool BoolForKey (string defaultName) => Get (defaultName) is NSNumber n ? n.BoolValue : Get (defaultName) is NSString s && (s == "1" || string.Equals (s, "YES", StringComparison.OrdinalIgnoreCase) || string.Equals (s, "true", StringComparison.OrdinalIgnoreCase));
+		public nint IntForKey (string defaultName) => Get (defaultName) is NSNumber n ? (nint) n.Int64Value : long.TryParse (StringForKey (defaultName), out var l) ? (nint) l : 0;
+		public double DoubleForKey (string defaultName) => Get (defaultName) is NSNumber n ? n.DoubleValue : double.TryParse (StringForKey (defaultName), out var d) ? d : 0;
+		public NSObject [] ArrayForKey (string defaultName) => (Get (defaultName) as NSArray)?.ToArray ();
+		public NSObject ValueForKey (NSString key) => Get (key);
+
+		public void SetString (string value, string defaultName) => Set (defaultName, value is null ? null : new NSString (value));
+		public void SetBool (bool value, string defaultName) => Set (defaultName, new NSNumber (value));
+		public void SetInt (nint value, string defaultName) => Set (defaultName, new NSNumber ((long) value));
+		public void SetValueForKey (NSObject value, NSString key) => Set (key, value);
+
+		public void RemoveObject (string defaultName)
+		{
+			lock (values)
+				values.Remove (defaultName);
+		}
+
+		public bool Synchronize () => true;
+
+		public NSDictionary ToDictionary ()
+		{
+			lock (values)
+				return NSDictionary.FromObjectsAndKeys (values.Values.ToArray (), values.Keys.Select (k => (NSObject) new NSString (k)).ToArray ());
+		}
+	}
+
+	[Register ("NSBundle", true)]
+	public class NSBundle : NSObject
+	{
+		public static NSBundle MainBundle { get; } = new NSBundle ();
+
+		public string BundlePath => AppContext.BaseDirectory.TrimEnd (Path.DirectorySeparatorChar);
+
+		public string ResourcePath => BundlePath;
+
+		public string BundleIdentifier => System.Reflection.Assembly.GetEntryAssembly ()?.GetName ().Name;
+
+		public NSDictionary InfoDictionary => NSDictionary.FromObjectsAndKeys (
+			new NSObject [] { new NSString (System.Reflection.Assembly.GetEntryAssembly ()?.GetName ().Version?.ToString (3) ?? "1.0.0") },
+			new NSObject [] { new NSString ("CFBundleShortVersionString") });
+
+		public NSUrl AppStoreReceiptUrl => NSUrl.FromFilename (Path.Combine (BundlePath, "_MASReceipt", "receipt"));
+
+		public string PathForResource (string name, string ofType)
+		{
+			var path = Path.Combine (ResourcePath, string.IsNullOrEmpty (ofType) ? name : name + "." + ofType);
+			return File.Exists (path) ? path : null;
+		}
+
+		// No nib files exist on this host.
+		public bool LoadNibNamed (string nibName, NSObject owner, out NSArray topLevelObjects)
+		{
+			topLevelObjects = new NSArray ();
+			return false;
+		}
+	}
+
+	public struct NSOperatingSystemVersion
+	{
+		public nint Major;
+		public nint Minor;
+		public nint PatchVersion;
+	}
+
+	[Register ("NSProcessInfo", true)]
+	public class NSProcessInfo : NSObject
+	{
+		public static NSProcessInfo ProcessInfo { get; } = new NSProcessInfo ();
+
+		public NSOperatingSystemVersion OperatingSystemVersion => new NSOperatingSystemVersion { Major = Environment.OSVersion.Version.Major, Minor = Environment.OSVersion.Version.Minor, PatchVersion = Environment.OSVersion.Version.Build };
+
+		public string OperatingSystemVersionString => Environment.OSVersion.VersionString;
+	}
+
+	[Register ("NSUrl", true)]
+	public class NSUrl : NSObject
+	{
+		readonly Uri uri;
+
+		public NSUrl (string urlString)
+		{
+			uri = new Uri (urlString, UriKind.RelativeOrAbsolute);
+		}
+
+		public static NSUrl FromString (string s) => Uri.TryCreate (s, UriKind.Absolute, out _) ? new NSUrl (s) : null;
+
+		public static NSUrl FromFilename (string path) => new NSUrl (new Uri (System.IO.Path.GetFullPath (path)).AbsoluteUri);
+
+		public static NSUrl CreateFileUrl (string [] pathComponents) => FromFilename (System.IO.Path.Combine (pathComponents));
+
+		public string AbsoluteString => uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.OriginalString;
+		public bool IsFileUrl => uri.IsAbsoluteUri && uri.IsFile;
+		public string Path => uri.IsAbsoluteUri ? Uri.UnescapeDataString (uri.AbsolutePath) : uri.OriginalString;
+		public string RelativePath => Path;
+		public string Scheme => uri.IsAbsoluteUri ? uri.Scheme : null;
+		public string Query => uri.IsAbsoluteUri && uri.Query.Length > 0 ? uri.Query.Substring (1) : null;
+		public string LastPathComponent => System.IO.Path.GetFileName (Path.TrimEnd ('/'));
+		public string PathExtension => System.IO.Path.GetExtension (Path).TrimStart ('.');
+
+		public bool StartAccessingSecurityScopedResource () => true;
+		public void StopAccessingSecurityScopedResource ()
+		{
+		}
+
+		public override string Description => AbsoluteString;
+
+		public static implicit operator Uri (NSUrl url) => url?.uri;
+		public static implicit operator NSUrl (Uri uri) => uri is null ? null : new NSUrl (uri.OriginalString);
+	}
+}
