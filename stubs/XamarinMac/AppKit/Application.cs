@@ -1,0 +1,207 @@
+// Stands in for Apple's AppKit framework (NSApplication, its delegate and the launch the main nib drives) on this host.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Foundation;
+using Intents;
+
+namespace AppKit
+{
+	public enum NSApplicationTerminateReply : ulong
+	{
+		Cancel,
+		Now,
+		Later,
+	}
+
+	public enum NSRunResponse : long
+	{
+		Stopped = -1000,
+		Aborted = -1001,
+		Continues = -1002,
+	}
+
+	public class NSModalSession
+	{
+		internal NSWindow Window;
+		internal bool Stopped;
+		internal nint Code;
+	}
+
+	[Register ("NSApplicationDelegate", false)]
+	[Model]
+	[Protocol]
+	public class NSApplicationDelegate : NSObject
+	{
+		public virtual void WillFinishLaunching (NSNotification notification)
+		{
+		}
+
+		public virtual void DidFinishLaunching (NSNotification notification)
+		{
+		}
+
+		public virtual void WillTerminate (NSNotification notification)
+		{
+		}
+
+		public virtual NSApplicationTerminateReply ApplicationShouldTerminate (NSApplication sender) => NSApplicationTerminateReply.Now;
+
+		public virtual NSObject GetHandler (NSApplication application, INIntent intent) => null;
+	}
+
+	[Register ("NSApplication", true)]
+	public class NSApplication : NSResponder
+	{
+		public const long NSModalResponseContinue = -1002;
+
+		readonly Stack<NSModalSession> modalSessions = new Stack<NSModalSession> ();
+		bool terminated;
+
+		public static bool CheckForIllegalCrossThreadCalls { get; set; }
+
+		public static NSApplication SharedApplication { get; private set; }
+
+		public static void Init ()
+		{
+			SharedApplication ??= new NSApplication ();
+		}
+
+		public NSApplicationDelegate Delegate { get; set; }
+
+		public NSMenu MainMenu { get; set; }
+
+		public NSMenu WindowsMenu { get; set; }
+
+		public NSImage ApplicationIconImage { get; set; }
+
+		public NSAppearance Appearance { get; set; }
+
+		public NSEvent CurrentEvent { get; internal set; }
+
+		public NSWindow [] Windows => NSWindow.AllWindows.ToArray ();
+
+		public NSWindow MainWindow => NSWindow.AllWindows.LastOrDefault (w => w.IsMainWindow) ?? NSWindow.AllWindows.LastOrDefault (w => w.IsVisible);
+
+		public NSWindow KeyWindow => NSWindow.AllWindows.LastOrDefault (w => w.IsKeyWindow) ?? MainWindow;
+
+		public NSWindow ModalWindow => modalSessions.Count > 0 ? modalSessions.Peek ().Window : null;
+
+		public NSWindow WindowWithWindowNumber (nint windowNum) => NSWindow.AllWindows.FirstOrDefault (w => w.WindowNumber == windowNum);
+
+		static Type FindRegistered (string name) =>
+			AppDomain.CurrentDomain.GetAssemblies ()
+				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
+				.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name);
+
+		// What the main nib and AppKit do at launch: the delegate registered as "AppDelegate" is made
+		// and woken, launching is announced to it, the shared document controller opens each path
+		// on the command line or an untitled document, and the main loop runs until Terminate.
+		public static void Main (string [] args)
+		{
+			Init ();
+			var app = SharedApplication;
+			var delegateType = FindRegistered ("AppDelegate");
+			if (delegateType != null)
+				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
+			var controller = NSDocumentController.SharedDocumentController;
+			app.Delegate?.AwakeFromNib ();
+			controller.AwakeFromNib ();
+
+			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
+			var paths = (args ?? new string [0]).Where (a => !a.StartsWith ("-", StringComparison.Ordinal)).ToArray ();
+			foreach (var path in paths)
+				controller.OpenDocument (NSUrl.FromFilename (path), true, out NSError _);
+			app.Delegate?.DidFinishLaunching (new NSNotification ("NSApplicationDidFinishLaunchingNotification", app, null));
+			if (paths.Length == 0 && controller.Documents.Length == 0)
+				controller.OpenUntitledDocument (true, out NSError _);
+
+			MainLoop.Run (() => app.terminated);
+		}
+
+		public void Run () => MainLoop.Run (() => terminated);
+
+		public void Terminate (NSObject sender)
+		{
+			var reply = Delegate?.ApplicationShouldTerminate (this) ?? NSApplicationTerminateReply.Now;
+			if (reply != NSApplicationTerminateReply.Now)
+				return;
+			Delegate?.WillTerminate (new NSNotification ("NSApplicationWillTerminateNotification", this, null));
+			terminated = true;
+		}
+
+		public void ActivateIgnoringOtherApps (bool flag)
+		{
+		}
+
+		public void PostEvent (NSEvent theEvent, bool atStart) => BeginInvokeOnMainThread (() => KeyWindow?.SendEvent (theEvent));
+
+		// A modal window runs its own loop of the main queue until StopModal ends it.
+		public nint RunModalForWindow (NSWindow theWindow)
+		{
+			var session = BeginModalSession (theWindow);
+			MainLoop.Run (() => session.Stopped);
+			EndModalSession (session);
+			return session.Code;
+		}
+
+		public NSModalSession BeginModalSession (NSWindow theWindow)
+		{
+			var session = new NSModalSession { Window = theWindow, Code = (nint) NSModalResponseContinue };
+			theWindow?.MakeKeyAndOrderFront (this);
+			modalSessions.Push (session);
+			return session;
+		}
+
+		public nint RunModalSession (NSModalSession session)
+		{
+			MainLoop.RunOnce ();
+			return session.Stopped ? session.Code : (nint) NSModalResponseContinue;
+		}
+
+		public void EndModalSession (NSModalSession session)
+		{
+			if (modalSessions.Count > 0 && modalSessions.Peek () == session)
+				modalSessions.Pop ();
+		}
+
+		public void StopModal () => StopModalWithCode ((nint) (long) NSRunResponse.Stopped);
+
+		public void StopModalWithCode (nint returnCode)
+		{
+			if (modalSessions.Count == 0)
+				return;
+			var session = modalSessions.Peek ();
+			session.Code = returnCode;
+			session.Stopped = true;
+		}
+
+		public void AbortModal () => StopModalWithCode ((nint) (long) NSRunResponse.Aborted);
+
+		public void BeginSheet (NSWindow sheet, NSWindow docWindow)
+		{
+			docWindow?.AttachSheet (sheet);
+			sheet?.MakeKeyAndOrderFront (this);
+		}
+
+		public void EndSheet (NSWindow sheet) => EndSheet (sheet, 0);
+
+		public void EndSheet (NSWindow sheet, nint returnCode) => sheet?.SheetParent?.EndSheet (sheet, returnCode);
+	}
+
+	[Register ("NSAppearance", true)]
+	public class NSAppearance : NSObject
+	{
+		NSAppearance (string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
+
+		public static NSAppearance GetAppearance (NSString name) => new NSAppearance (name);
+
+		public static NSAppearance CurrentAppearance { get; set; } = new NSAppearance ("NSAppearanceNameAqua");
+	}
+}

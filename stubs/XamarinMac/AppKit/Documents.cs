@@ -1,0 +1,237 @@
+// Stands in for Apple's AppKit framework (NSDocumentController, NSDocument) on this host.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public delegate void NSDocumentControllerOpenPanelResultHandler (nint result);
+
+	public enum NSDocumentChangeType : ulong
+	{
+		Done,
+		Undone,
+		Cleared,
+		ReadOtherContents,
+		Autosaved,
+		Redone,
+		Discardable = 256,
+	}
+
+	[Register ("NSDocumentController", true)]
+	public class NSDocumentController : NSObject
+	{
+		static NSDocumentController shared;
+		readonly List<NSDocument> documents = new List<NSDocument> ();
+
+		public NSDocumentController ()
+		{
+			shared ??= this;
+		}
+
+		protected NSDocumentController (NativeHandle handle) : base (handle)
+		{
+			shared ??= this;
+		}
+
+		// The first controller made is the shared one; the main nib makes the application's own
+		// subclass when it has one.
+		public static NSDocumentController SharedDocumentController {
+			get {
+				if (shared == null) {
+					var type = RegisteredSubclasses (typeof (NSDocumentController)).FirstOrDefault () ?? typeof (NSDocumentController);
+					Activator.CreateInstance (type);
+				}
+				return shared;
+			}
+		}
+
+		internal static IEnumerable<Type> RegisteredSubclasses (Type baseType) =>
+			AppDomain.CurrentDomain.GetAssemblies ()
+				.Where (a => !a.IsDynamic && a != typeof (NSObject).Assembly)
+				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
+				.Where (t => baseType.IsAssignableFrom (t) && !t.IsAbstract && t.GetCustomAttribute<RegisterAttribute> (false) != null);
+
+		public NSDocument [] Documents => documents.ToArray ();
+
+		public NSDocument CurrentDocument => documents.LastOrDefault (d => d.WindowControllers.Any (c => c.Window != null && c.Window.IsMainWindow)) ?? documents.LastOrDefault ();
+
+		public string DefaultType => "mpp";
+
+		public virtual Type DocumentClassForType (string typeName) => RegisteredSubclasses (typeof (NSDocument)).FirstOrDefault ();
+
+		public NSDocument DocumentForWindow (NSWindow window) => documents.FirstOrDefault (d => d.WindowControllers.Any (c => c.Window == window));
+
+		public NSDocument DocumentForUrl (NSUrl url) => documents.FirstOrDefault (d => d.FileUrl != null && d.FileUrl.AbsoluteString == url?.AbsoluteString);
+
+		public virtual void AddDocument (NSDocument document)
+		{
+			if (!documents.Contains (document))
+				documents.Add (document);
+		}
+
+		public virtual void RemoveDocument (NSDocument document) => documents.Remove (document);
+
+		public virtual NSObject MakeUntitledDocument (string typeName, out NSError error)
+		{
+			error = null;
+			return Activator.CreateInstance (DocumentClassForType (typeName ?? DefaultType)) as NSDocument;
+		}
+
+		public virtual NSObject MakeDocument (NSUrl url, string typeName, out NSError outError)
+		{
+			var document = (NSDocument) MakeUntitledDocument (typeName, out outError);
+			if (document == null)
+				return null;
+			document.FileUrl = url;
+			document.FileType = typeName;
+			return document.ReadFromUrl (url, typeName, out outError) ? document : null;
+		}
+
+		public NSObject OpenUntitledDocument (bool displayDocument, out NSError outError)
+		{
+			var document = MakeUntitledDocument (DefaultType, out outError) as NSDocument;
+			if (document == null)
+				return null;
+			AddDocument (document);
+			if (displayDocument) {
+				document.MakeWindowControllers ();
+				document.ShowWindows ();
+			}
+			return document;
+		}
+
+		public NSObject OpenDocument (NSUrl url, bool displayDocument, out NSError outError)
+		{
+			outError = null;
+			var open = DocumentForUrl (url);
+			if (open != null)
+				return open;
+			var typeName = Path.GetExtension (url.Path).TrimStart ('.').ToLowerInvariant ();
+			var document = MakeDocument (url, typeName, out outError) as NSDocument;
+			if (document == null)
+				return null;
+			AddDocument (document);
+			if (displayDocument) {
+				document.MakeWindowControllers ();
+				document.ShowWindows ();
+			}
+			return document;
+		}
+
+		public virtual void BeginOpenPanel (NSOpenPanel openPanel, NSArray inTypes, NSDocumentControllerOpenPanelResultHandler completionHandler)
+		{
+			openPanel.BeginSheet (null, result => completionHandler?.Invoke (result));
+		}
+	}
+
+	[Register ("NSDocument", true)]
+	public class NSDocument : NSObject
+	{
+		readonly List<NSWindowController> windowControllers = new List<NSWindowController> ();
+		int changeCount;
+
+		public NSDocument ()
+		{
+		}
+
+		protected NSDocument (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual NSUrl FileUrl { get; set; }
+
+		public string FileType { get; set; }
+
+		public virtual string DisplayName {
+			get => FileUrl != null ? Path.GetFileNameWithoutExtension (FileUrl.Path) : "Untitled";
+			set { }
+		}
+
+		public NSPrintInfo PrintInfo { get; set; } = new NSPrintInfo ();
+
+		public NSWindowController [] WindowControllers => windowControllers.ToArray ();
+
+		public NSWindow WindowForSheet => windowControllers.FirstOrDefault ()?.Window;
+
+		public bool IsDocumentEdited => changeCount != 0;
+
+		public void UpdateChangeCount (NSDocumentChangeType change)
+		{
+			switch (change) {
+			case NSDocumentChangeType.Done:
+			case NSDocumentChangeType.Redone:
+				changeCount++;
+				break;
+			case NSDocumentChangeType.Undone:
+				changeCount--;
+				break;
+			case NSDocumentChangeType.Cleared:
+				changeCount = 0;
+				break;
+			}
+		}
+
+		public virtual void MakeWindowControllers ()
+		{
+			if (windowControllers.Count == 0)
+				AddWindowController (new NSWindowController (new NSWindow ()));
+		}
+
+		public void AddWindowController (NSWindowController windowController)
+		{
+			windowControllers.Add (windowController);
+			windowController.Document = this;
+		}
+
+		public void ShowWindows ()
+		{
+			foreach (var controller in windowControllers)
+				controller.ShowWindow (this);
+		}
+
+		public virtual bool ReadFromUrl (NSUrl url, string typeName, out NSError outError)
+		{
+			outError = null;
+			if (url == null || !File.Exists (url.Path))
+				return false;
+			return ReadFromData (NSData.FromArray (File.ReadAllBytes (url.Path)), typeName, out outError);
+		}
+
+		public virtual bool ReadFromData (NSData data, string typeName, out NSError outError)
+		{
+			outError = null;
+			return false;
+		}
+
+		public virtual bool WriteToUrl (NSUrl url, string typeName, out NSError outError)
+		{
+			outError = null;
+			return false;
+		}
+
+		public virtual void SaveDocument (NSObject sender)
+		{
+			if (FileUrl != null && WriteToUrl (FileUrl, FileType, out _))
+				UpdateChangeCount (NSDocumentChangeType.Cleared);
+		}
+
+		public virtual void SaveDocumentAs (NSObject sender) => SaveDocument (sender);
+
+		public virtual void CanCloseDocument (NSObject delegateObject, Selector shouldCloseSelector, nint contextInfo)
+		{
+		}
+
+		public virtual void Close ()
+		{
+			foreach (var controller in windowControllers.ToArray ())
+				controller.Close ();
+			windowControllers.Clear ();
+			NSDocumentController.SharedDocumentController.RemoveDocument (this);
+		}
+	}
+}

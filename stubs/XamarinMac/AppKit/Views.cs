@@ -1,0 +1,726 @@
+// Stands in for Apple's AppKit framework (NSResponder, NSView and the basic controls) on this host.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	public enum NSCellStateValue : long
+	{
+		Mixed = -1,
+		Off = 0,
+		On = 1,
+	}
+
+	[Flags]
+	public enum NSViewResizingMask : ulong
+	{
+		NotSizable = 0,
+		MinXMargin = 1,
+		WidthSizable = 2,
+		MaxXMargin = 4,
+		MinYMargin = 8,
+		HeightSizable = 16,
+		MaxYMargin = 32,
+	}
+
+	public enum NSTextAlignment : ulong
+	{
+		Left = 0,
+		Right = 1,
+		Center = 2,
+		Justified = 3,
+		Natural = 4,
+	}
+
+	public enum NSFocusRingType : ulong
+	{
+		Default,
+		None,
+		Exterior,
+	}
+
+	[Register ("NSResponder", true)]
+	public class NSResponder : NSObject
+	{
+		public NSResponder ()
+		{
+		}
+
+		protected NSResponder (NSObjectFlag t) : base (t)
+		{
+		}
+
+		protected internal NSResponder (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual NSResponder NextResponder { get; set; }
+
+		public virtual bool AcceptsFirstResponder () => false;
+		public virtual bool BecomeFirstResponder () => true;
+		public virtual bool ResignFirstResponder () => true;
+
+		public virtual void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
+		public virtual void MouseUp (NSEvent theEvent) => NextResponder?.MouseUp (theEvent);
+		public virtual void MouseDragged (NSEvent theEvent) => NextResponder?.MouseDragged (theEvent);
+		public virtual void MouseMoved (NSEvent theEvent) => NextResponder?.MouseMoved (theEvent);
+		public virtual void MouseEntered (NSEvent theEvent) => NextResponder?.MouseEntered (theEvent);
+		public virtual void MouseExited (NSEvent theEvent) => NextResponder?.MouseExited (theEvent);
+		public virtual void RightMouseDown (NSEvent theEvent) => NextResponder?.RightMouseDown (theEvent);
+		public virtual void RightMouseUp (NSEvent theEvent) => NextResponder?.RightMouseUp (theEvent);
+		public virtual void ScrollWheel (NSEvent theEvent) => NextResponder?.ScrollWheel (theEvent);
+		public virtual void KeyDown (NSEvent theEvent) => NextResponder?.KeyDown (theEvent);
+		public virtual void KeyUp (NSEvent theEvent) => NextResponder?.KeyUp (theEvent);
+		public virtual void FlagsChanged (NSEvent theEvent) => NextResponder?.FlagsChanged (theEvent);
+	}
+
+	[Register ("NSView", true)]
+	public class NSView : NSResponder
+	{
+		public static readonly NSString BoundsChangedNotification = new NSString ("NSViewBoundsDidChangeNotification");
+		public static readonly NSString FrameChangedNotification = new NSString ("NSViewFrameDidChangeNotification");
+
+		readonly List<NSView> subviews = new List<NSView> ();
+		CGRect frame;
+		CGRect? bounds;
+
+		public NSView ()
+		{
+		}
+
+		public NSView (CGRect frameRect)
+		{
+			frame = frameRect;
+		}
+
+		protected NSView (NSObjectFlag t) : base (t)
+		{
+		}
+
+		protected internal NSView (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public NSView (NSCoder coder)
+		{
+		}
+
+		public virtual CGRect Frame {
+			get => frame;
+			set {
+				var oldSize = frame.Size;
+				frame = value;
+				if (PostsFrameChangedNotifications)
+					NSNotificationCenter.DefaultCenter.PostNotificationName (FrameChangedNotification, this);
+				if (oldSize != value.Size)
+					ResizeSubviewsWithOldSize (oldSize);
+			}
+		}
+
+		public virtual CGRect Bounds {
+			get => bounds ?? new CGRect (CGPoint.Empty, frame.Size);
+			set {
+				bounds = value;
+				if (PostsBoundsChangedNotifications)
+					NSNotificationCenter.DefaultCenter.PostNotificationName (BoundsChangedNotification, this);
+			}
+		}
+
+		public virtual void SetFrameSize (CGSize newSize) => Frame = new CGRect (frame.Location, newSize);
+
+		public virtual void SetFrameOrigin (CGPoint newOrigin) => Frame = new CGRect (newOrigin, frame.Size);
+
+		public virtual void ResizeSubviewsWithOldSize (CGSize oldSize)
+		{
+			if (AutoresizesSubviews)
+				foreach (var view in subviews)
+					view.ResizeWithOldSuperviewSize (oldSize);
+		}
+
+		public virtual void ResizeWithOldSuperviewSize (CGSize oldSize)
+		{
+			if (Superview == null || AutoresizingMask == NSViewResizingMask.NotSizable)
+				return;
+			var dw = Superview.Frame.Width - oldSize.Width;
+			var dh = Superview.Frame.Height - oldSize.Height;
+			var f = frame;
+			if (AutoresizingMask.HasFlag (NSViewResizingMask.WidthSizable))
+				f.Width += dw;
+			else if (AutoresizingMask.HasFlag (NSViewResizingMask.MinXMargin))
+				f.X += dw;
+			if (AutoresizingMask.HasFlag (NSViewResizingMask.HeightSizable))
+				f.Height += dh;
+			else if (AutoresizingMask.HasFlag (NSViewResizingMask.MinYMargin))
+				f.Y += dh;
+			Frame = f;
+		}
+
+		public bool AutoresizesSubviews { get; set; } = true;
+		public NSViewResizingMask AutoresizingMask { get; set; }
+		public bool PostsFrameChangedNotifications { get; set; }
+		public bool PostsBoundsChangedNotifications { get; set; }
+		public virtual bool Hidden { get; set; }
+		public virtual bool WantsLayer { get; set; }
+		public virtual CoreAnimation.CALayer Layer { get; set; }
+		public virtual NSFocusRingType FocusRingType { get; set; }
+		public virtual string Identifier { get; set; }
+		public virtual string ToolTip { get; set; }
+		public virtual bool NeedsDisplay { get; set; }
+		public virtual bool NeedsLayout { get; set; }
+		public virtual bool IsFlipped => false;
+
+		public NSView Superview { get; private set; }
+
+		public NSView [] Subviews {
+			get => subviews.ToArray ();
+			set {
+				foreach (var view in subviews.ToArray ())
+					view.RemoveFromSuperview ();
+				foreach (var view in value ?? new NSView [0])
+					AddSubview (view);
+			}
+		}
+
+		NSWindow window;
+
+		public virtual NSWindow Window {
+			get => window ?? Superview?.Window;
+			internal set => window = value;
+		}
+
+		public NSScrollView EnclosingScrollView {
+			get {
+				for (var view = Superview; view != null; view = view.Superview)
+					if (view is NSScrollView scroll)
+						return scroll;
+				return null;
+			}
+		}
+
+		public virtual void AddSubview (NSView aView)
+		{
+			if (aView == null)
+				return;
+			aView.RemoveFromSuperview ();
+			subviews.Add (aView);
+			aView.Superview = this;
+			aView.NextResponder = this;
+			aView.ViewDidMoveToSuperview ();
+			aView.ViewDidMoveToWindow ();
+		}
+
+		public void AddSubview (NSView aView, NSWindowOrderingMode place, NSView otherView)
+		{
+			if (aView == null)
+				return;
+			aView.RemoveFromSuperview ();
+			var index = otherView == null ? -1 : subviews.IndexOf (otherView);
+			if (index < 0)
+				subviews.Insert (place == NSWindowOrderingMode.Below ? 0 : subviews.Count, aView);
+			else
+				subviews.Insert (place == NSWindowOrderingMode.Below ? index : index + 1, aView);
+			aView.Superview = this;
+			aView.NextResponder = this;
+			aView.ViewDidMoveToSuperview ();
+			aView.ViewDidMoveToWindow ();
+		}
+
+		public virtual void RemoveFromSuperview ()
+		{
+			if (Superview == null)
+				return;
+			Superview.subviews.Remove (this);
+			Superview = null;
+			ViewDidMoveToSuperview ();
+		}
+
+		public virtual void WillRemoveSubview (NSView subview)
+		{
+		}
+
+		public virtual void ViewDidMoveToSuperview ()
+		{
+		}
+
+		public virtual void ViewDidMoveToWindow ()
+		{
+		}
+
+		public virtual void ViewDidEndLiveResize ()
+		{
+		}
+
+		public virtual void ViewWillStartLiveResize ()
+		{
+		}
+
+		public virtual void UpdateTrackingAreas ()
+		{
+		}
+
+		public virtual void DrawRect (CGRect dirtyRect)
+		{
+		}
+
+		public virtual void Layout ()
+		{
+		}
+
+		public virtual NSView HitTest (CGPoint aPoint)
+		{
+			if (Hidden || !Frame.Contains (aPoint))
+				return null;
+			var local = new CGPoint (aPoint.X - Frame.X + Bounds.X, aPoint.Y - Frame.Y + Bounds.Y);
+			for (int i = subviews.Count - 1; i >= 0; i--) {
+				var hit = subviews [i].HitTest (local);
+				if (hit != null)
+					return hit;
+			}
+			return this;
+		}
+
+		public bool IsDescendantOf (NSView aView)
+		{
+			for (var view = this; view != null; view = view.Superview)
+				if (view == aView)
+					return true;
+			return false;
+		}
+
+		public CGPoint ConvertPointFromView (CGPoint aPoint, NSView aView) => Offset (aPoint, aView, this);
+
+		public CGPoint ConvertPointToView (CGPoint aPoint, NSView aView) => Offset (aPoint, this, aView);
+
+		public CGRect ConvertRectToView (CGRect aRect, NSView aView) => new CGRect (ConvertPointToView (aRect.Location, aView), aRect.Size);
+
+		public CGRect ConvertRectFromView (CGRect aRect, NSView aView) => new CGRect (ConvertPointFromView (aRect.Location, aView), aRect.Size);
+
+		static CGPoint Origin (NSView view)
+		{
+			nfloat x = 0, y = 0;
+			for (var v = view; v != null; v = v.Superview) {
+				x += v.Frame.X - v.Bounds.X;
+				y += v.Frame.Y - v.Bounds.Y;
+			}
+			return new CGPoint (x, y);
+		}
+
+		static CGPoint Offset (CGPoint point, NSView from, NSView to)
+		{
+			var a = Origin (from);
+			var b = Origin (to);
+			return new CGPoint (point.X + a.X - b.X, point.Y + a.Y - b.Y);
+		}
+
+		public void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
+
+		public void Display ()
+		{
+		}
+
+		public void DisplayIfNeeded ()
+		{
+		}
+
+		public virtual void AddTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Add (trackingArea);
+
+		public virtual void RemoveTrackingArea (NSTrackingArea trackingArea) => trackingAreas.Remove (trackingArea);
+
+		readonly List<NSTrackingArea> trackingAreas = new List<NSTrackingArea> ();
+
+		public NSTrackingArea [] TrackingAreas () => trackingAreas.ToArray ();
+
+		public void ScrollPoint (CGPoint aPoint) => Bounds = new CGRect (aPoint, Bounds.Size);
+
+		public virtual CGRect VisibleRect () => Bounds;
+	}
+
+	public enum NSWindowOrderingMode : long
+	{
+		Below = -1,
+		Out = 0,
+		Above = 1,
+	}
+
+	[Register ("NSControl", true)]
+	public class NSControl : NSView
+	{
+		public NSControl ()
+		{
+		}
+
+		public NSControl (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected NSControl (NSObjectFlag t) : base (t)
+		{
+		}
+
+		protected internal NSControl (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public event EventHandler Activated;
+
+		public virtual string StringValue { get; set; } = "";
+		public virtual NSAttributedString AttributedStringValue { get; set; }
+		public virtual nint IntValue { get => long.TryParse (StringValue, out var v) ? (nint) v : 0; set => StringValue = value.ToString (); }
+		public virtual double DoubleValue { get => double.TryParse (StringValue, out var v) ? v : 0; set => StringValue = value.ToString (); }
+		public virtual float FloatValue { get => (float) DoubleValue; set => DoubleValue = value; }
+		public virtual bool Enabled { get; set; } = true;
+		public virtual NSFont Font { get; set; }
+		public virtual NSTextAlignment Alignment { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual NSObject Target { get; set; }
+		public virtual Selector Action { get; set; }
+		public virtual NSCell Cell { get; set; }
+		public NSText CurrentEditor => Window?.FirstResponder as NSText;
+
+		public virtual void SizeToFit ()
+		{
+		}
+
+		// Fires the control's action, as a click or Return would.
+		public virtual bool PerformClick (NSObject sender)
+		{
+			if (!Enabled)
+				return false;
+			Activated?.Invoke (this, EventArgs.Empty);
+			return true;
+		}
+	}
+
+	public enum NSBezelStyle : ulong
+	{
+		Rounded = 1,
+		RegularSquare = 2,
+		SmallSquare = 10,
+		TexturedRounded = 11,
+		Recessed = 13,
+		Inline = 15,
+	}
+
+	public enum NSButtonType : ulong
+	{
+		MomentaryLightButton,
+		PushOnPushOff,
+		Toggle,
+		Switch,
+		Radio,
+		MomentaryChange,
+		OnOff,
+		MomentaryPushIn,
+	}
+
+	public enum NSCellImagePosition : ulong
+	{
+		NoImage,
+		ImageOnly,
+		ImageLeft,
+		ImageRight,
+		ImageBelow,
+		ImageAbove,
+		ImageOverlaps,
+	}
+
+	[Register ("NSButton", true)]
+	public class NSButton : NSControl
+	{
+		public NSButton ()
+		{
+		}
+
+		public NSButton (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected NSButton (NSObjectFlag t) : base (t)
+		{
+		}
+
+		protected internal NSButton (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual string Title { get; set; } = "";
+		public virtual NSAttributedString AttributedTitle { get; set; }
+		public virtual NSImage Image { get; set; }
+		public virtual NSImage AlternateImage { get; set; }
+		public virtual NSCellImagePosition ImagePosition { get; set; }
+		public virtual bool Bordered { get; set; } = true;
+		public virtual NSBezelStyle BezelStyle { get; set; }
+		public virtual bool AllowsMixedState { get; set; }
+		public virtual NSCellStateValue State { get; set; }
+		public virtual string KeyEquivalent { get; set; }
+
+		NSButtonType type;
+
+		public void SetButtonType (NSButtonType aType) => type = aType;
+
+		public override bool PerformClick (NSObject sender)
+		{
+			if (!Enabled)
+				return false;
+			if (type == NSButtonType.Switch || type == NSButtonType.Radio || type == NSButtonType.PushOnPushOff || type == NSButtonType.Toggle || type == NSButtonType.OnOff)
+				State = State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
+			return base.PerformClick (sender);
+		}
+	}
+
+	[Register ("NSTextField", true)]
+	public class NSTextField : NSControl
+	{
+		public NSTextField ()
+		{
+		}
+
+		public NSTextField (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected NSTextField (NSObjectFlag t) : base (t)
+		{
+		}
+
+		protected internal NSTextField (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public static NSTextField CreateLabel (string stringValue) => new NSTextField { StringValue = stringValue, Editable = false, Selectable = false, Bordered = false, DrawsBackground = false };
+
+		public event EventHandler Changed;
+		public event EventHandler EditingBegan;
+		public event EventHandler EditingEnded;
+
+		public virtual bool Editable { get; set; } = true;
+		public virtual bool Selectable { get; set; } = true;
+		public virtual bool Bordered { get; set; } = true;
+		public virtual bool Bezeled { get; set; } = true;
+		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual NSColor TextColor { get; set; }
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual string PlaceholderString { get; set; }
+		public virtual NSObject WeakDelegate { get; set; }
+
+		public override string StringValue {
+			get => base.StringValue;
+			set => base.StringValue = value ?? "";
+		}
+
+		public virtual void DidEndEditing (NSNotification notification) => EditingEnded?.Invoke (this, EventArgs.Empty);
+
+		public virtual void DidBeginEditing (NSNotification notification) => EditingBegan?.Invoke (this, EventArgs.Empty);
+
+		public virtual void DidChange (NSNotification notification) => Changed?.Invoke (this, EventArgs.Empty);
+	}
+
+	[Register ("NSSecureTextField", true)]
+	public class NSSecureTextField : NSTextField
+	{
+		public NSSecureTextField ()
+		{
+		}
+
+		public NSSecureTextField (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected internal NSSecureTextField (NativeHandle handle) : base (handle)
+		{
+		}
+	}
+
+	[Register ("NSCell", true)]
+	public class NSCell : NSObject
+	{
+		public virtual string StringValue { get; set; } = "";
+		public virtual NSFont Font { get; set; }
+		public virtual bool Wraps { get; set; }
+		public virtual bool Scrollable { get; set; }
+		public virtual bool Enabled { get; set; } = true;
+		public virtual NSLineBreakMode LineBreakMode { get; set; }
+	}
+
+	public enum NSLineBreakMode : ulong
+	{
+		ByWordWrapping,
+		CharWrapping,
+		Clipping,
+		TruncatingHead,
+		TruncatingTail,
+		TruncatingMiddle,
+	}
+
+	[Register ("NSText", true)]
+	public class NSText : NSView
+	{
+		public NSText ()
+		{
+		}
+
+		public NSText (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected internal NSText (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual string Value { get; set; } = "";
+		public virtual NSRange SelectedRange { get; set; }
+
+		public virtual void SelectAll (NSObject sender) => SelectedRange = new NSRange (0, Value.Length);
+	}
+
+	[Register ("NSImageView", true)]
+	public class NSImageView : NSControl
+	{
+		public NSImageView ()
+		{
+		}
+
+		public NSImageView (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected internal NSImageView (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual NSImage Image { get; set; }
+		public virtual NSImageScaling ImageScaling { get; set; }
+	}
+
+	public enum NSImageScaling : ulong
+	{
+		ProportionallyDown,
+		AxesIndependently,
+		None,
+		ProportionallyUpOrDown,
+	}
+
+	[Register ("NSBox", true)]
+	public class NSBox : NSView
+	{
+		public NSBox ()
+		{
+		}
+
+		public NSBox (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected internal NSBox (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual string Title { get; set; } = "";
+		public virtual NSColor FillColor { get; set; }
+		public virtual NSColor BorderColor { get; set; }
+		public virtual nfloat BorderWidth { get; set; }
+		public virtual nfloat CornerRadius { get; set; }
+		public virtual NSBoxType BoxType { get; set; }
+		public virtual bool Transparent { get; set; }
+
+		public virtual NSView ContentView {
+			get => Subviews.FirstOrDefault ();
+			set => Subviews = value == null ? new NSView [0] : new [] { value };
+		}
+	}
+
+	public enum NSBoxType : ulong
+	{
+		NSBoxPrimary,
+		NSBoxSecondary,
+		NSBoxSeparator,
+		NSBoxOldStyle,
+		NSBoxCustom,
+	}
+
+	[Register ("NSClipView", true)]
+	public class NSClipView : NSView
+	{
+		public NSClipView ()
+		{
+		}
+
+		public NSClipView (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		public virtual NSView DocumentView {
+			get => Subviews.FirstOrDefault ();
+			set => Subviews = value == null ? new NSView [0] : new [] { value };
+		}
+	}
+
+	[Register ("NSScrollView", true)]
+	public class NSScrollView : NSView
+	{
+		readonly NSClipView contentView = new NSClipView ();
+
+		public NSScrollView ()
+		{
+			AddSubview (contentView);
+		}
+
+		public NSScrollView (CGRect frameRect) : base (frameRect)
+		{
+			AddSubview (contentView);
+			contentView.Frame = new CGRect (CGPoint.Empty, frameRect.Size);
+		}
+
+		protected internal NSScrollView (NativeHandle handle) : base (handle)
+		{
+			AddSubview (contentView);
+		}
+
+		public virtual NSClipView ContentView => contentView;
+
+		public virtual NSView DocumentView {
+			get => contentView.DocumentView;
+			set => contentView.DocumentView = value;
+		}
+
+		public virtual bool HasVerticalScroller { get; set; }
+		public virtual bool HasHorizontalScroller { get; set; }
+		public virtual bool AutohidesScrollers { get; set; }
+		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual NSBorderType BorderType { get; set; }
+		public virtual NSScroller VerticalScroller { get; set; } = new NSScroller ();
+		public virtual NSScroller HorizontalScroller { get; set; } = new NSScroller ();
+		public virtual CGRect DocumentVisibleRect => contentView.Bounds;
+	}
+
+	public enum NSBorderType : ulong
+	{
+		NoBorder,
+		LineBorder,
+		BezelBorder,
+		GrooveBorder,
+	}
+
+	[Register ("NSScroller", true)]
+	public class NSScroller : NSControl
+	{
+		public NSScroller ()
+		{
+		}
+
+		public NSScroller (CGRect frameRect) : base (frameRect)
+		{
+		}
+
+		protected internal NSScroller (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public virtual nfloat KnobProportion { get; set; }
+	}
+}
