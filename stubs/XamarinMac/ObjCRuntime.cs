@@ -209,6 +209,22 @@ namespace ObjCRuntime
 		public Type Type { get; }
 	}
 
+	// A class that adopts a protocol names it; the protocol's handle is interned by name.
+	[AttributeUsage (AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class AdoptsAttribute : Attribute
+	{
+		static readonly Dictionary<string, IntPtr> handles = new Dictionary<string, IntPtr> ();
+
+		public AdoptsAttribute (string protocolType)
+		{
+			ProtocolType = protocolType;
+		}
+
+		public string ProtocolType { get; }
+
+		public IntPtr ProtocolHandle => Selector.Intern (handles, ProtocolType);
+	}
+
 	// Attributes of API definition files (interfaces the binding generator reads).
 	[AttributeUsage (AttributeTargets.Interface | AttributeTargets.Class)]
 	public sealed class BaseTypeAttribute : Attribute

@@ -47,6 +47,8 @@ namespace AppKit
 		}
 
 		public virtual NSApplicationTerminateReply ApplicationShouldTerminate (NSApplication sender) => NSApplicationTerminateReply.Now;
+		public virtual bool ApplicationShouldTerminateAfterLastWindowClosed (NSApplication sender) => false;
+		public virtual bool OpenFile (NSApplication sender, string filename) => false;
 
 		public virtual NSObject GetHandler (NSApplication application, INIntent intent) => null;
 	}

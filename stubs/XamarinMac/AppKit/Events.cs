@@ -1,4 +1,4 @@
-// Stands in for Apple's AppKit framework (NSEvent, NSTrackingArea) on this host.
+// Stands in for Apple's AppKit framework (NSEvent, NSGraphicsContext, NSTrackingArea) on this host.
 using System;
 using CoreGraphics;
 using Foundation;
@@ -66,6 +66,11 @@ namespace AppKit
 	public class NSGraphicsContext : NSObject
 	{
 		public static NSGraphicsContext CurrentContext { get; set; }
+
+		public static NSGraphicsContext FromBitmap (NSBitmapImageRep bitmapRep) =>
+			new NSGraphicsContext { GraphicsPort = new CGBitmapContext (IntPtr.Zero, bitmapRep.PixelsWide, bitmapRep.PixelsHigh, 8, bitmapRep.BytesPerRow, CGColorSpace.CreateDeviceRGB (), CGBitmapFlags.PremultipliedFirst) };
+
+		public CGContext GraphicsPort { get; private set; } = new CGContext ();
 	}
 
 	[Flags]

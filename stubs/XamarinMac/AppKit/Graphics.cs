@@ -1,4 +1,4 @@
-// Stands in for Apple's AppKit framework (NSColor, NSImage, NSFont) on this host; nothing is drawn.
+// Stands in for Apple's AppKit framework (NSColor, NSColorSpace, NSImage and its representations, NSCursor, NSFont) on this host; nothing is drawn.
 using System;
 using CoreGraphics;
 using Foundation;
@@ -89,10 +89,22 @@ namespace AppKit
 
 		public static NSImage FromStream (System.IO.Stream stream) => new NSImage ();
 
+		readonly System.Collections.Generic.List<NSImageRep> representations = new System.Collections.Generic.List<NSImageRep> ();
+
+		public NSImageRep [] Representations () => representations.ToArray ();
+
+		public void AddRepresentation (NSImageRep imageRep) => representations.Add (imageRep);
+
+		public void RemoveRepresentation (NSImageRep imageRep) => representations.Remove (imageRep);
+
 		public string Name { get; set; }
 		public CGSize Size { get; set; }
 		public bool Template { get; set; }
 		public CGImage CGImage { get; }
+
+		public void Draw (CGRect rect)
+		{
+		}
 
 		public void LockFocus ()
 		{
@@ -125,45 +137,78 @@ namespace AppKit
 		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFontBold", fontSize);
 		public static nfloat SystemFontSize => 13;
 	}
-}
 
-namespace CoreGraphics
-{
-	// Stands in for CGColor and CGImage of Apple's CoreGraphics framework: they carry their values.
-	public class CGColor
+	public static class NSColorSpace
 	{
-		public CGColor (nfloat red, nfloat green, nfloat blue, nfloat alpha)
-		{
-			Components = new [] { red, green, blue, alpha };
-		}
-
-		public nfloat [] Components { get; }
-		public nfloat Alpha => Components [3];
+		public static string DeviceRGB => "NSDeviceRGBColorSpace";
 	}
 
-	public class CGImage
+	[Register ("NSImageRep", true)]
+	public class NSImageRep : NSObject
 	{
-		public CGImage (nint width, nint height)
+		public virtual CGImage CGImage => null;
+	}
+
+	// A bitmap keeps the colours set into it; drawing it draws nothing.
+	[Register ("NSBitmapImageRep", true)]
+	public class NSBitmapImageRep : NSImageRep
+	{
+		NSColor [] colors;
+
+		public NSBitmapImageRep (IntPtr planes, nint width, nint height, nint bps, nint spp, bool alpha, bool isPlanar, string colorSpaceName, nint rBytes, nint pBits)
 		{
-			Width = width;
-			Height = height;
+			PixelsWide = width;
+			PixelsHigh = height;
+			ColorSpaceName = colorSpaceName;
+			BytesPerRow = rBytes;
 		}
 
-		public nint Width { get; }
-		public nint Height { get; }
-	}
-}
+		public nint PixelsWide { get; }
+		public nint PixelsHigh { get; }
+		public string ColorSpaceName { get; }
+		public nint BytesPerRow { get; }
 
-namespace CoreAnimation
-{
-	// Stands in for CALayer of Apple's CoreAnimation framework: it carries its values.
-	public class CALayer : Foundation.NSObject
+		public override CGImage CGImage => new CGImage (PixelsWide, PixelsHigh);
+
+		public void SetColorAt (NSColor color, nint x, nint y)
+		{
+			colors ??= new NSColor [PixelsWide * PixelsHigh];
+			colors [y * PixelsWide + x] = color;
+		}
+
+		public NSColor ColorAt (nint x, nint y) => colors?[y * PixelsWide + x];
+
+		public bool DrawInRect (CGRect rect) => true;
+	}
+
+	[Register ("NSCursor", true)]
+	public class NSCursor : NSObject
 	{
-		public CoreGraphics.CGColor BackgroundColor { get; set; }
-		public CoreGraphics.CGColor BorderColor { get; set; }
-		public nfloat BorderWidth { get; set; }
-		public nfloat CornerRadius { get; set; }
-		public bool MasksToBounds { get; set; }
-		public CoreGraphics.CGRect Frame { get; set; }
+		public NSCursor (NSImage newImage, CGPoint aPoint)
+		{
+			Image = newImage;
+			HotSpot = aPoint;
+		}
+
+		NSCursor (string name)
+		{
+			Name = name;
+		}
+
+		public NSImage Image { get; }
+		public CGPoint HotSpot { get; }
+		public string Name { get; }
+
+		public static NSCursor CurrentCursor { get; private set; }
+
+		public void Set () => CurrentCursor = this;
+
+		public static readonly NSCursor ArrowCursor = new NSCursor ("arrow");
+		public static readonly NSCursor CrosshairCursor = new NSCursor ("crosshair");
+		public static readonly NSCursor PointingHandCursor = new NSCursor ("pointingHand");
+		public static readonly NSCursor OperationNotAllowedCursor = new NSCursor ("operationNotAllowed");
+		public static readonly NSCursor IBeamCursor = new NSCursor ("IBeam");
+		public static readonly NSCursor ResizeUpDownCursor = new NSCursor ("resizeUpDown");
+		public static readonly NSCursor ResizeLeftRightCursor = new NSCursor ("resizeLeftRight");
 	}
 }

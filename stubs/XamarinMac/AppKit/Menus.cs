@@ -1,4 +1,4 @@
-// Stands in for Apple's AppKit framework (NSMenu, NSMenuItem) on this host.
+// Stands in for Apple's AppKit framework (NSMenu, NSMenuItem, NSMenuDelegate) on this host.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -81,6 +81,12 @@ namespace AppKit
 		public void CancelTracking ()
 		{
 		}
+	}
+
+	[Register ("NSMenuDelegate", false)]
+	[Model]
+	public class NSMenuDelegate : NSObject
+	{
 	}
 
 	[Register ("NSMenuItem", true)]

@@ -60,6 +60,10 @@ namespace AppKit
 		public nfloat RightMargin { get; set; } = 72;
 		public nfloat TopMargin { get; set; } = 72;
 		public nfloat BottomMargin { get; set; } = 72;
+		public NSPrintingOrientation Orientation { get; set; }
+		public NSPrinter Printer { get; set; }
+		public NSMutableDictionary PrintSettings { get; } = new NSMutableDictionary ();
+		public bool SelectionOnly { get; set; }
 	}
 
 	[Register ("NSSavePanel", true)]
@@ -73,6 +77,7 @@ namespace AppKit
 		public string Message { get; set; }
 		public string [] AllowedFileTypes { get; set; }
 		public bool CanCreateDirectories { get; set; }
+		public bool AllowsOtherFileTypes { get; set; }
 
 		// No one answers a panel on this host: it is cancelled.
 		public virtual nint RunModal () => 0;

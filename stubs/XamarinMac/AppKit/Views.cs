@@ -76,6 +76,12 @@ namespace AppKit
 		public virtual void KeyDown (NSEvent theEvent) => NextResponder?.KeyDown (theEvent);
 		public virtual void KeyUp (NSEvent theEvent) => NextResponder?.KeyUp (theEvent);
 		public virtual void FlagsChanged (NSEvent theEvent) => NextResponder?.FlagsChanged (theEvent);
+		public virtual void RightMouseDragged (NSEvent theEvent) => NextResponder?.RightMouseDragged (theEvent);
+		public virtual void OtherMouseDown (NSEvent theEvent) => NextResponder?.OtherMouseDown (theEvent);
+		public virtual void OtherMouseUp (NSEvent theEvent) => NextResponder?.OtherMouseUp (theEvent);
+		public virtual void OtherMouseDragged (NSEvent theEvent) => NextResponder?.OtherMouseDragged (theEvent);
+		public virtual void CursorUpdate (NSEvent theEvent) => NextResponder?.CursorUpdate (theEvent);
+		public virtual bool PerformKeyEquivalent (NSEvent theEvent) => false;
 	}
 
 	[Register ("NSView", true)]
@@ -172,6 +178,54 @@ namespace AppKit
 		public virtual bool NeedsDisplay { get; set; }
 		public virtual bool NeedsLayout { get; set; }
 		public virtual bool IsFlipped => false;
+		public virtual bool IsOpaque => false;
+		public bool AcceptsTouchEvents { get; set; }
+		public virtual string PrintJobTitle => Window?.Title ?? "";
+
+		public string [] RegisteredDraggedTypes { get; private set; } = new string [0];
+
+		public void RegisterForDraggedTypes (string [] newTypes) => RegisteredDraggedTypes = newTypes;
+
+		public virtual void SetBoundsOrigin (CGPoint newOrigin) => Bounds = new CGRect (newOrigin, Bounds.Size);
+
+		public virtual void SetBoundsSize (CGSize newSize) => Bounds = new CGRect (Bounds.Location, newSize);
+
+		// The backing store of this host has one pixel a point.
+		public CGSize ConvertSizeToBacking (CGSize aSize) => aSize;
+
+		public virtual void DidChangeBackingProperties ()
+		{
+		}
+
+		public virtual bool AcceptsFirstMouse (NSEvent theEvent) => false;
+
+		public virtual void DrawSheetBorder (CGSize borderSize)
+		{
+		}
+
+		public virtual void DrawFocusRingMask ()
+		{
+		}
+
+		public virtual void DrawPageBorder (CGSize borderSize)
+		{
+		}
+
+		public virtual bool CanDraw () => Window != null && !Hidden;
+
+		public virtual CGRect RectForPage (nint page) => Bounds;
+
+		public virtual bool KnowsPageRange (ref NSRange range) => false;
+
+		public virtual NSDragOperation DraggingEntered (INSDraggingInfo sender) => NSDragOperation.None;
+
+		public virtual void DraggingExited (INSDraggingInfo sender)
+		{
+		}
+
+		public virtual NSDragOperation DraggingUpdated (INSDraggingInfo sender) => NSDragOperation.None;
+
+		public virtual bool PerformDragOperation (INSDraggingInfo sender) => false;
 
 		public NSView Superview { get; private set; }
 

@@ -19,6 +19,8 @@ namespace AppKit
 		FullSizeContentView = 1 << 15,
 	}
 
+	public delegate bool NSObjectPredicate (NSObject sender);
+
 	public enum NSBackingStore : ulong
 	{
 		Retained,
@@ -100,6 +102,8 @@ namespace AppKit
 
 		public event EventHandler WillClose;
 
+		public NSObjectPredicate WindowShouldClose { get; set; }
+
 		public nint WindowNumber { get; }
 		public virtual string Title { get; set; } = "";
 		public NSWindowStyle StyleMask { get; set; }
@@ -118,7 +122,7 @@ namespace AppKit
 		public bool IsVisible { get; private set; }
 		public bool IsKeyWindow { get; private set; }
 		public bool IsMainWindow { get; private set; }
-		public bool IsZoomed { get; private set; }
+		public bool IsZoomed { get; set; }
 		public CGPoint MouseLocationOutsideOfEventStream { get; internal set; }
 
 		public NSView ContentView {
@@ -219,7 +223,7 @@ namespace AppKit
 
 		public void PerformClose (NSObject sender)
 		{
-			if (Delegate == null || Delegate.WindowShouldClose (sender))
+			if ((Delegate == null || Delegate.WindowShouldClose (sender)) && (WindowShouldClose == null || WindowShouldClose (sender)))
 				Close ();
 		}
 

@@ -110,5 +110,10 @@ namespace Foundation
 		public void Add (NSObject key, NSObject value) => entries [key] = value;
 
 		public void Remove (NSObject key) => entries.Remove (key);
+
+		public NSObject this [string key] {
+			get => this [new NSString (key)];
+			set => this [new NSString (key)] = value;
+		}
 	}
 }

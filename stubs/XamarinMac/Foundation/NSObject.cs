@@ -90,6 +90,9 @@ namespace Foundation
 		protected virtual void Dispose (bool disposing)
 		{
 		}
+
+		// No Objective-C class answers here: an object conforms to no protocol.
+		public virtual bool ConformsToProtocol (NativeHandle protocol) => false;
 	}
 
 	[AttributeUsage (AttributeTargets.Class | AttributeTargets.Interface)]

@@ -128,6 +128,23 @@ namespace Foundation
 		public nuint Length => (nuint) bytes.Length;
 
 		public byte [] ToArray () => (byte []) bytes.Clone ();
+
+		System.Runtime.InteropServices.GCHandle pin;
+
+		public IntPtr Bytes {
+			get {
+				if (!pin.IsAllocated)
+					pin = System.Runtime.InteropServices.GCHandle.Alloc (bytes, System.Runtime.InteropServices.GCHandleType.Pinned);
+				return pin.AddrOfPinnedObject ();
+			}
+		}
+
+		protected override void Dispose (bool disposing)
+		{
+			if (pin.IsAllocated)
+				pin.Free ();
+			base.Dispose (disposing);
+		}
 	}
 
 	[Register ("NSError", true)]

@@ -1,0 +1,58 @@
+using Nevron.Nov.Graphics;
+
+namespace Nevron.Nov.Internal
+{
+	/// <summary>
+	/// The native image cache under its short names; it hands on to <see cref="NativeImageCache"/>.
+	/// </summary>
+	internal sealed class KtKj
+	{
+		internal static readonly KtKj vtKj = new KtKj();
+
+		internal WtKj ltKj(NImageSource imageSource)
+		{
+			NativeImageCacheItem item = NativeImageCache.Instance.Acquire(imageSource);
+			if (item == null || item.Image == null)
+				return null;
+
+			return new WtKj(item);
+		}
+	}
+
+	/// <summary>
+	/// An acquired <see cref="NativeImageCacheItem"/>; <see cref="Eb"/> releases it.
+	/// </summary>
+	internal sealed class WtKj
+	{
+		internal WtKj(NativeImageCacheItem item)
+		{
+			m_Item = item;
+		}
+
+		internal CYjj AUKj
+		{
+			get
+			{
+				return m_Item.Image;
+			}
+		}
+
+		internal void Eb()
+		{
+			m_Item.Eb();
+		}
+
+		private readonly NativeImageCacheItem m_Item;
+	}
+
+	/// <summary>
+	/// <see cref="TiledImageSource"/> under its short name.
+	/// </summary>
+	internal class CtKj : TiledImageSource
+	{
+		internal CtKj(ENTileMode tileMode, NImageSource imageSource)
+			: base(tileMode, imageSource)
+		{
+		}
+	}
+}

@@ -1,0 +1,106 @@
+// Stands in for Apple's AppKit framework (NSPasteboard, its items and writers, dragging) on this host: a pasteboard keeps what is put on it.
+using System;
+using System.Collections.Generic;
+using CoreGraphics;
+using Foundation;
+using ObjCRuntime;
+
+namespace AppKit
+{
+	[Flags]
+	public enum NSDragOperation : ulong
+	{
+		None = 0,
+		Copy = 1,
+		Link = 2,
+		Generic = 4,
+		Private = 8,
+		Move = 16,
+		Delete = 32,
+	}
+
+	public interface INSDraggingInfo : INativeObject
+	{
+		NSDragOperation DraggingSourceOperationMask { get; }
+	}
+
+	[Register ("NSDraggingSource", false)]
+	[Model]
+	public class NSDraggingSource : NSObject
+	{
+		public virtual NSDragOperation DraggingSourceOperationMaskForLocal (bool flag) => NSDragOperation.None;
+
+		public virtual void DraggedImageMovedTo (NSImage image, CGPoint screenPoint)
+		{
+		}
+
+		public virtual void DraggedImageEndedAtOperation (NSImage image, CGPoint screenPoint, NSDragOperation operation)
+		{
+		}
+	}
+
+	[Flags]
+	public enum NSPasteboardWritingOptions : ulong
+	{
+		WritingPromised = 1 << 9,
+	}
+
+	[Register ("NSPasteboardWriting", false)]
+	[Model]
+	public class NSPasteboardWriting : NSObject
+	{
+		public virtual string [] GetWritableTypesForPasteboard (NSPasteboard pasteboard) => new string [0];
+
+		public virtual NSPasteboardWritingOptions GetWritingOptionsForType (string type, NSPasteboard pasteboard) => 0;
+
+		public virtual NSObject GetPasteboardPropertyListForType (string type) => null;
+	}
+
+	[Register ("NSPasteboardItem", true)]
+	public class NSPasteboardItem : NSObject
+	{
+		readonly Dictionary<string, NSData> data = new Dictionary<string, NSData> ();
+
+		public string [] Types => new List<string> (data.Keys).ToArray ();
+
+		public NSData GetDataForType (string type) => data.TryGetValue (type, out var value) ? value : null;
+	}
+
+	[Register ("NSPasteboard", true)]
+	public class NSPasteboard : NSObject
+	{
+		static readonly Dictionary<string, NSPasteboard> named = new Dictionary<string, NSPasteboard> ();
+		readonly List<NSPasteboardItem> items = new List<NSPasteboardItem> ();
+
+		NSPasteboard (string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
+
+		public static readonly NSString NSDragPasteboardName = new NSString ("Apple CFPasteboard drag");
+
+		public static NSPasteboard FromName (string name)
+		{
+			lock (named) {
+				if (!named.TryGetValue (name, out var pasteboard))
+					named [name] = pasteboard = new NSPasteboard (name);
+				return pasteboard;
+			}
+		}
+
+		public NSPasteboardItem [] PasteboardItems => items.ToArray ();
+
+		public string [] Types {
+			get {
+				var types = new List<string> ();
+				foreach (var item in items)
+					foreach (var type in item.Types)
+						if (!types.Contains (type))
+							types.Add (type);
+				return types.ToArray ();
+			}
+		}
+	}
+}
