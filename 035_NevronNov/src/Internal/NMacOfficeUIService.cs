@@ -1,6 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using Nevron.Nov.Graphics.Decoration;
 using Nevron.Nov.Mac;
 using Nevron.Nov.UI;
 using System;

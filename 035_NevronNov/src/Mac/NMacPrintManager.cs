@@ -1,4 +1,5 @@
 using System;
+using Nevron.Nov.Internal;
 using Nevron.Nov.UI;
 
 namespace Nevron.Nov.Mac

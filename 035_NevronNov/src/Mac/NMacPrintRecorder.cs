@@ -10,7 +10,7 @@ namespace Nevron.Nov.Mac
 	/// Renders every page of a print document into its own graphics recording before the native
 	/// print view draws them.
 	/// </summary>
-	public class NMacPrintRecorder 
+	public partial class NMacPrintRecorder
 	{
 		#region Constructors
 

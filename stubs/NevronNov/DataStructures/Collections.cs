@@ -50,6 +50,31 @@ namespace Nevron.Nov.DataStructures
         {
         }
 
+        public NList(IEnumerable<T> items) : base(items)
+        {
+        }
+
+        public T[] Items => ToArray();
+
+        public void AddFast(T item)
+        {
+            Add(item);
+        }
+
+        /// <summary>The count; setting a smaller one drops the items past it.</summary>
+        internal int tvx
+        {
+            get { return Count; }
+            set
+            {
+                if (value < Count)
+                    RemoveRange(value, Count - value);
+            }
+        }
+
+        /// <summary>The items.</summary>
+        internal T[] rvx => ToArray();
+
         public INIterator<T> GetIterator()
         {
             return new NEnumeratorIterator<T>(GetEnumerator());
@@ -65,6 +90,11 @@ namespace Nevron.Nov.DataStructures
         public void Set(TKey key, TValue value)
         {
             this[key] = value;
+        }
+
+        public bool TryGet(TKey key, out TValue value)
+        {
+            return TryGetValue(key, out value);
         }
 
         public new void Add(TKey key, TValue value)

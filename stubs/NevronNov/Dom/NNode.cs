@@ -73,6 +73,11 @@ namespace Nevron.Nov.Dom
             return new NProperty(this, name, type, defaultValue);
         }
 
+        public NProperty AddSlot(string name, NDomType type, object defaultValue)
+        {
+            return new NProperty(this, name, type.Type, defaultValue);
+        }
+
         internal static NSchema For(Type type)
         {
             lock (s_Schemas)
@@ -124,6 +129,19 @@ namespace Nevron.Nov.Dom
 
         readonly object m_DefaultValue;
         readonly Dictionary<NSchema, object> m_Defaults = new Dictionary<NSchema, object>();
+    }
+
+    public sealed class NDomType
+    {
+        NDomType(Type type)
+        {
+            Type = type;
+        }
+
+        public Type Type { get; private set; }
+
+        public static readonly NDomType Boolean = new NDomType(typeof(bool));
+        public static readonly NDomType NRectangle = new NDomType(typeof(Nevron.Nov.Graphics.NRectangle));
     }
 
     public class NChild

@@ -10,12 +10,14 @@ namespace Nevron.Nov.Graphics
         RGB24,
         ARGB32,
         PARGB32,
+        PABGR32,
         RGBA64,
     }
 
     public enum ENCodecPreference
     {
         Nov,
+        Native,
         NativeFirst,
         NETFirst,
         BestQuality,
@@ -32,7 +34,18 @@ namespace Nevron.Nov.Graphics
         public static readonly NPixelFormat RGB24 = new NPixelFormat(ENPixelFormat.RGB24, 3);
         public static readonly NPixelFormat ARGB32 = new NPixelFormat(ENPixelFormat.ARGB32, 4);
         public static readonly NPixelFormat PARGB32 = new NPixelFormat(ENPixelFormat.PARGB32, 4);
+        public static readonly NPixelFormat PABGR32 = new NPixelFormat(ENPixelFormat.PABGR32, 4);
         public static readonly NPixelFormat RGBA64 = new NPixelFormat(ENPixelFormat.RGBA64, 8);
+
+        public static NPixelFormat FromFormat(ENPixelFormat format)
+        {
+            foreach (NPixelFormat pixelFormat in new[] { RGB24, ARGB32, PARGB32, PABGR32, RGBA64 })
+            {
+                if (pixelFormat.Format == format)
+                    return pixelFormat;
+            }
+            return null;
+        }
 
         public ENPixelFormat Format { get; private set; }
         public int BytesPerPixel { get; private set; }
@@ -46,6 +59,11 @@ namespace Nevron.Nov.Graphics
             SUlb = height;
             pUlb = pixelFormat;
             QUlb = data;
+        }
+
+        public NRaster(int width, int height, NPixelFormat pixelFormat)
+            : this(width, height, pixelFormat, new byte[width * height * pixelFormat.BytesPerPixel])
+        {
         }
 
         internal int rUlb;
@@ -109,9 +127,55 @@ namespace Nevron.Nov.Graphics
         }
     }
 
-    public abstract class NImageSource
+    public abstract class NImageSource : NSealableObject
     {
         public abstract NRaster GetRaster(bool copy);
+
+        public virtual double Width => GetRaster(false)?.Width ?? 0;
+
+        public virtual double Height => GetRaster(false)?.Height ?? 0;
+
+        /// <summary>A key equal for sources showing the same image; an immutable source is its own key.</summary>
+        protected internal virtual NImageSource GetImmutableKey(bool deep)
+        {
+            return this;
+        }
+
+        public virtual NImageSourceData GetFrameData()
+        {
+            return new NImageSourceData(null, 0, GetRaster(false));
+        }
+    }
+
+    /// <summary>The data of one frame of an image: its encoded bytes or its pixels.</summary>
+    public struct NImageSourceData
+    {
+        public NImageSourceData(byte[] encodedData, int frameIndex, NRaster raster)
+        {
+            EncodedData = encodedData;
+            FrameIndex = frameIndex;
+            Raster = raster;
+        }
+
+        public byte[] EncodedData;
+        public int FrameIndex;
+        public NRaster Raster;
+    }
+
+    public struct NRasterImageInfo
+    {
+        public NRasterImageInfo(int width, int height, double resolution, NPixelFormat pixelFormat)
+        {
+            Width = width;
+            Height = height;
+            Resolution = resolution;
+            PixelFormat = pixelFormat;
+        }
+
+        public int Width;
+        public int Height;
+        public double Resolution;
+        public NPixelFormat PixelFormat;
     }
 
     public class NEncodedImageSource : NImageSource
@@ -122,6 +186,13 @@ namespace Nevron.Nov.Graphics
         }
 
         public byte[] Data { get; private set; }
+
+        public NImageFormat ImageFormat => NImageFormat.FromData(Data);
+
+        public override NImageSourceData GetFrameData()
+        {
+            return new NImageSourceData(Data, 0, null);
+        }
 
         public override NRaster GetRaster(bool copy)
         {
@@ -174,6 +245,14 @@ namespace Nevron.Nov.Graphics
     {
     }
 
+    public class NPngEncoderSettings : NImageEncoderSettings
+    {
+    }
+
+    public class NJpegEncoderSettings : NImageEncoderSettings
+    {
+    }
+
     public class NImageDecoder
     {
         /// <summary>
@@ -223,6 +302,15 @@ namespace Nevron.Nov.Graphics
 
     public class NImageService
     {
+        /// <summary>
+        /// Decodes a TIFF image with the platform codec; the stand-in carries none, so nothing is
+        /// decoded.
+        /// </summary>
+        internal virtual NRaster SKKj(byte[] data)
+        {
+            return null;
+        }
+
         public virtual NImageData EncodeRaster(NRaster raster, NImageFormat format, NImageEncoderSettings settings, ENCodecPreference preference)
         {
             if (format != NImageFormat.Png)
@@ -301,7 +389,131 @@ namespace Nevron.Nov.Graphics
         }
     }
 
+    /// <summary>The paint settings; caches created through them follow their changes.</summary>
     public class NPaintSettings
     {
+        public int ImageCacheCapacity { get; set; } = 64 * 1024 * 1024;
+
+        public event Function<NPaintSettings> Changed;
+
+        public void OnChanged()
+        {
+            if (Changed != null)
+                Changed(this);
+        }
+
+        /// <summary>Creates a cache that follows these settings.</summary>
+        internal Nevron.Nov.Internal.ftx<TKey, TValue> hlhb<TKey, TValue>()
+        {
+            Nevron.Nov.Internal.ftx<TKey, TValue> cache = new Nevron.Nov.Internal.ftx<TKey, TValue>();
+            Klhb(cache);
+            return cache;
+        }
+
+        /// <summary>Applies these settings to cache.</summary>
+        internal void Klhb<TKey, TValue>(Nevron.Nov.Internal.ftx<TKey, TValue> cache)
+        {
+            cache.Capacity = ImageCacheCapacity;
+        }
+    }
+}
+
+namespace Nevron.Nov.Internal
+{
+    using Nevron.Nov.Graphics;
+
+    /// <summary>
+    /// Writes a raster in the toolkit's own raster encoding: width, height and pixel format, then the
+    /// pixel bytes.
+    /// </summary>
+    internal sealed class rflb
+    {
+        internal byte[] Encode(NRaster raster)
+        {
+            MemoryStream stream = new MemoryStream();
+            using (BinaryWriter writer = new BinaryWriter(stream))
+            {
+                writer.Write(raster.Width);
+                writer.Write(raster.Height);
+                writer.Write((int)raster.PixelFormat.Format);
+                writer.Write(raster.Data);
+            }
+            return stream.ToArray();
+        }
+    }
+
+    /// <summary>Reads a raster written by <see cref="rflb"/>.</summary>
+    internal sealed class CGlb : NImageDecoder
+    {
+        internal CGlb(byte[] data)
+        {
+            m_Data = data;
+        }
+
+        public override NRaster CreateFrameRaster(int index)
+        {
+            using (BinaryReader reader = new BinaryReader(new MemoryStream(m_Data)))
+            {
+                int width = reader.ReadInt32();
+                int height = reader.ReadInt32();
+                NPixelFormat format = NPixelFormat.FromFormat((ENPixelFormat)reader.ReadInt32());
+                return new NRaster(width, height, format, reader.ReadBytes(width * height * format.BytesPerPixel));
+            }
+        }
+
+        readonly byte[] m_Data;
+    }
+
+    /// <summary>The PNG decoder; the stand-in carries no pixel codecs.</summary>
+    internal sealed class MClb : NImageDecoder
+    {
+        internal MClb(byte[] data)
+        {
+        }
+    }
+
+    /// <summary>The JPEG decoder; the stand-in carries no pixel codecs.</summary>
+    internal sealed class pllb : NImageDecoder
+    {
+        internal pllb(byte[] data)
+        {
+        }
+    }
+}
+
+namespace Nevron.Nov.Internal
+{
+    using Nevron.Nov.Graphics;
+
+    /// <summary>An image source that makes its pixels itself.</summary>
+    internal abstract class Sxrb : NImageSource
+    {
+        /// <summary>The size, resolution and pixel format, set by <see cref="UpdateImageInfo"/>.</summary>
+        internal NRasterImageInfo rGQb;
+
+        protected abstract void UpdateImageInfo();
+
+        /// <summary>Makes the pixels.</summary>
+        internal abstract NRaster Ib();
+
+        public override double Width
+        {
+            get
+            {
+                UpdateImageInfo();
+                return rGQb.Width;
+            }
+        }
+
+        public override double Height
+        {
+            get
+            {
+                UpdateImageInfo();
+                return rGQb.Height;
+            }
+        }
+
+        public override NRaster GetRaster(bool copy) => Ib();
     }
 }

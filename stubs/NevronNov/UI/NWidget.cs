@@ -185,6 +185,33 @@ namespace Nevron.Nov.UI
             get { return (NWidget)GetChild(ContentChild); }
             set { SetChild(ContentChild, value); }
         }
+
+        /// <summary>Dots per inch of the device the window shows on.</summary>
+        public double Resolution { get; private set; } = 96;
+
+        public NSize Size { get; set; }
+
+        /// <summary>The area that waits to be painted.</summary>
+        public NRectangle InvalidRect { get; private set; }
+
+        public void Invalidate(NRectangle rect)
+        {
+            InvalidRect = rect;
+        }
+
+        /// <summary>The peer tells the resolution of its device.</summary>
+        internal void ACM(double resolution)
+        {
+            Resolution = resolution;
+        }
+
+        /// <summary>Paints the window into context; what was invalid is left to be shown.</summary>
+        internal void bCM(Nevron.Nov.Internal.rCS context)
+        {
+            if (InvalidRect.Width > 0 && InvalidRect.Height > 0)
+                context.DirtyRegion = NRegion.FromRectangle(InvalidRect);
+            InvalidRect = NRectangle.Zero;
+        }
     }
 
     public class NChildWindow : NWindow

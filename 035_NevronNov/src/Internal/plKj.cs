@@ -1,0 +1,10 @@
+namespace Nevron.Nov.Internal
+{
+	/// <summary>
+	/// A graphics that can paint a cached item where the paint cache places it.
+	/// </summary>
+	internal interface plKj
+	{
+		bool QA(txKj cacheItem, lxxb drawInfo);
+	}
+}

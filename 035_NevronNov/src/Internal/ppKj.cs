@@ -1,0 +1,11 @@
+namespace Nevron.Nov.Internal
+{
+	/// <summary>
+	/// The kind of a clipboard format: one of the toolkit's own or a native pasteboard type.
+	/// </summary>
+	internal enum ppKj
+	{
+		mpKj,
+		SpKj,
+	}
+}
