@@ -129,11 +129,6 @@ namespace Nevron.Nov.Graphics
                 (B * X - A * Y) / determinant);
         }
 
-        public NPoint TransformPoint(NPoint point)
-        {
-            return new NPoint(A * point.X + C * point.Y + X, B * point.X + D * point.Y + Y);
-        }
-
         /// <summary>Makes first the transform that applies first and then second.</summary>
         internal static void QSnb(ref NMatrix first, ref NMatrix second)
         {

@@ -392,15 +392,20 @@ namespace Nevron.Nov.Graphics
     /// <summary>The paint settings; caches created through them follow their changes.</summary>
     public class NPaintSettings
     {
-        public int ImageCacheCapacity { get; set; } = 64 * 1024 * 1024;
+        public int ImageCacheCapacity
+        {
+            get { return m_ImageCacheCapacity; }
+            set
+            {
+                m_ImageCacheCapacity = value;
+                if (Changed != null)
+                    Changed(this);
+            }
+        }
+
+        int m_ImageCacheCapacity = 64 * 1024 * 1024;
 
         public event Function<NPaintSettings> Changed;
-
-        public void OnChanged()
-        {
-            if (Changed != null)
-                Changed(this);
-        }
 
         /// <summary>Creates a cache that follows these settings.</summary>
         internal Nevron.Nov.Internal.ftx<TKey, TValue> hlhb<TKey, TValue>()

@@ -9,11 +9,6 @@ namespace Nevron.Nov.Graphics
     {
         public bool IsSealed { get; protected set; }
 
-        public void Seal()
-        {
-            IsSealed = true;
-        }
-
         public virtual object DeepClone()
         {
             NSealableObject clone = (NSealableObject)MemberwiseClone();
@@ -49,12 +44,6 @@ namespace Nevron.Nov.Graphics
 
     public struct NGradientStop
     {
-        public NGradientStop(double position, NColor color)
-        {
-            Position = position;
-            Color = color;
-        }
-
         public double Position;
         public NColor Color;
     }
@@ -64,8 +53,6 @@ namespace Nevron.Nov.Graphics
     {
         public int Count => m_Stops.Count;
         public NGradientStop this[int index] => m_Stops[index];
-
-        public void Add(NGradientStop stop) => m_Stops.Add(stop);
 
         readonly NList<NGradientStop> m_Stops = new NList<NGradientStop>();
     }
@@ -189,10 +176,6 @@ namespace Nevron.Nov.Internal
     /// <summary>A pen: width, brush, joins, caps and dashes.</summary>
     internal class vKpb : NSealableObject
     {
-        internal vKpb()
-        {
-        }
-
         internal vKpb(vKpb pen)
         {
             WMpb = pen.WMpb;

@@ -310,8 +310,6 @@ namespace Nevron.Nov.Graphics
 
         public static readonly NUnit Point = new NUnit("pt", 72);
         public static readonly NUnit DIP = new NUnit("dip", 96);
-        public static readonly NUnit Inch = new NUnit("in", 1);
-        public static readonly NUnit Millimeter = new NUnit("mm", 25.4);
         /// <summary>A device pixel: as many a inch as the resolution says.</summary>
         public static readonly NUnit Pixel = new NUnit("px", 0);
 

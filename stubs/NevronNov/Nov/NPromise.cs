@@ -21,33 +21,19 @@ namespace Nevron.Nov
         public static NPromise<T> Create(Action<NPromise<T>> executor)
         {
             NPromise<T> promise = new NPromise<T>();
-            try
-            {
-                executor(promise);
-            }
-            catch (Exception exception)
-            {
-                promise.Reject(exception);
-            }
+            executor(promise);
             return promise;
         }
 
         public bool IsFulfilled { get; private set; }
-        public bool IsRejected => Error != null;
         public T Value { get; private set; }
         public int Code { get; private set; }
-        public Exception Error { get; private set; }
 
         public void Fulfill(T value, int code)
         {
             Value = value;
             Code = code;
             IsFulfilled = true;
-        }
-
-        public void Reject(Exception error)
-        {
-            Error = error;
         }
     }
 }

@@ -43,9 +43,9 @@ namespace Nevron.Nov.Office
         public abstract bool IsStoreApp { get; }
         public abstract bool IsAnotherInstanceRunning { get; }
 
-        public string ServerBaseUri { get; private set; }
-        public bool UseServerResources { get; private set; }
-        public bool UseServerLicensing { get; private set; }
+        public string ServerUri { get; private set; }
+        public bool ResourcesFromServer { get; private set; }
+        public bool LicensingFromServer { get; private set; }
 
         public abstract NPromise<INOfficeMainWindow> GetMainWindowAsync();
         public abstract NPromise<NUndefined> OnAfterInitUIAsync();
@@ -60,9 +60,9 @@ namespace Nevron.Nov.Office
 
         protected void InitServer(string serverBaseUri, bool useServerResources, bool useServerLicensing)
         {
-            ServerBaseUri = serverBaseUri;
-            UseServerResources = useServerResources;
-            UseServerLicensing = useServerLicensing;
+            ServerUri = serverBaseUri;
+            ResourcesFromServer = useServerResources;
+            LicensingFromServer = useServerLicensing;
         }
 
         protected virtual void ShowErrorDialog(Exception exception, bool fatal)
@@ -107,16 +107,6 @@ namespace Nevron.Nov.Office
     public abstract class NOfficeMainWindowStateWorkspaceItem : NElement
     {
         public static readonly NSchema NOfficeMainWindowStateWorkspaceItemSchema = NSchema.Create(typeof(NOfficeMainWindowStateWorkspaceItem), null);
-
-        public void StoreState()
-        {
-            StoreStateCore();
-        }
-
-        public void RestoreState()
-        {
-            RestoreStateCore();
-        }
 
         protected abstract void StoreStateCore();
         protected abstract void RestoreStateCore();

@@ -23,8 +23,6 @@ namespace Nevron.Nov.UI
             m_Store = store;
         }
 
-        public bool IsReadOnly => m_Store.IsReadOnly();
-        public void SetData(NDataFormat format, object data) => m_Store.SetData(format, data);
         public bool ContainsData(NDataFormat format) => m_Store.ContainsData(format);
         public NDataFormat[] GetFormats() => m_Store.GetFormats();
         public object GetData(NDataFormat format) => m_Store.GetData(format);
@@ -90,8 +88,6 @@ namespace Nevron.Nov.UI
 
             return data != null;
         }
-
-        public override string ToString() => Name;
 
         static readonly Dictionary<string, NDataFormat> s_Formats = new Dictionary<string, NDataFormat>();
     }

@@ -19,8 +19,6 @@ namespace Nevron.Nov.UI
 
     public class NOpenFileDialog
     {
-        public string Title { get; set; }
-        public bool MultiSelect { get; set; }
     }
 
     public class NOpenFileDialogResult : NCommonDialogResult
@@ -37,7 +35,6 @@ namespace Nevron.Nov.UI
 
     public class NSaveFileDialog
     {
-        public string Title { get; set; }
         public string DefaultExtension { get; set; }
     }
 

@@ -176,8 +176,6 @@ namespace AppKit
 			colors [y * PixelsWide + x] = color;
 		}
 
-		public NSColor ColorAt (nint x, nint y) => colors?[y * PixelsWide + x];
-
 		public bool DrawInRect (CGRect rect) => true;
 	}
 
