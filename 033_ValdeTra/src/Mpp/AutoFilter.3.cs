@@ -1,6 +1,5 @@
 using ValdeTra.Support.Collections;
 using ValdeTra.Util;
-using VelvarioStatisticsModel_PCL;
 using System;
 using System.Collections.Generic;
 using System.Linq;

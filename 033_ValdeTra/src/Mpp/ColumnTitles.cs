@@ -1,4 +1,3 @@
-using ValdeTra.Mpp.Unknown.Support;
 
 namespace ValdeTra.Mpp
 {

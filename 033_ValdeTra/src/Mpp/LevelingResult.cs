@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValdeTra.Extensions;
-using ValdeTra.Mpp.KeyStorageModels;
 
 namespace ValdeTra.Mpp
 {

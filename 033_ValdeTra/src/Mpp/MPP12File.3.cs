@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Mpp.proj;
 using ValdeTra.poifs.filesystem;
 using System.IO;
 

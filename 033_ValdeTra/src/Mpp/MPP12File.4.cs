@@ -1,4 +1,3 @@
-using ValdeTra.mpp;
 using System;
 using System.Collections;
 using System.Collections.Generic;

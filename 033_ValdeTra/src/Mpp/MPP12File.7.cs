@@ -4,9 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using ValdeTra.Support.Collections;
 
-using ValdeTra.Support.Diagnostics;
-using ValdeTra.Support.Text;
-using ValdeTra.Support.Runtime;
 using ValdeTra.poifs.filesystem;
 using ValdeTra;
 

@@ -8,16 +8,11 @@ using ValdeTra.poifs.filesystem.store;
 using ValdeTra.poifs.filesystem.util;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Ansi;
-using ValdeTra.Units;
 using System.Diagnostics;
 using ValdeTra.Enums;
 using ValdeTra.src.schedule;
 using ValdeTra.src.schedule.TimelineXmlStructure;
 using System.Xml.Serialization;
-using com.google.zxing.common;
-using Velvario.Utilities;
-using ValdeTra.Views.Timeline;
 
 namespace ValdeTra.Mpp
 {

@@ -1,7 +1,5 @@
 using System;
-using ValdeTra.Support.ADO;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.PropertyBag;
 
 namespace ValdeTra.Mpp
 {

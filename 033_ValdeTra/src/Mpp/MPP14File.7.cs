@@ -1,8 +1,4 @@
 using System;
-using Velvario.UPS;
-using Velvario.ICal;
-using Velvario.Core;
-using ValdeTra.Model;
 
 namespace ValdeTra.Mpp
 {

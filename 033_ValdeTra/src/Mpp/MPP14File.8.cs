@@ -7,8 +7,7 @@ using ValdeTra.Support.Collections;
 using ValdeTra.util;
 using String = System.String;
 using DateTime = System.DateTime;
-using StringBuilder = ValdeTra.util.StringBuilder2;
-using StringWriter = ValdeTra.util.StringWriter2;
+using StringBuilder = System.Text.StringBuilder;
 
 namespace ValdeTra.Mpp
 {

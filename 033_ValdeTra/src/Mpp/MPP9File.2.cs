@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using ValdeTra.Support.Zlib;
 using ValdeTra.poifs.filesystem;
 using ValdeTra.Support.Collections;
-using ValdeTra.TimephasedWork;
 
 namespace ValdeTra.Mpp
 {

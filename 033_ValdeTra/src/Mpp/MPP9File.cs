@@ -6,8 +6,6 @@ using System;
 
 using System.Linq;
 
-using ValdeTra.Support.Buffered;
-using ValdeTra.Support.Types;
 using ValdeTra.Support;
 
 namespace ValdeTra.Mpp

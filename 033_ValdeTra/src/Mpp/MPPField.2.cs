@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Velvario.HandleXmlData.Settings;
 
 namespace ValdeTra.Mpp
 {

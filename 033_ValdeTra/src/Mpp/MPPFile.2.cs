@@ -4,14 +4,9 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using Velvario.KeyValueStore;
-using ValdeTra.Shared.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.support.UserActivity;
 using ValdeTra.util;
-using ValdeTra.Mpp.Reader.Exceptions;
-using ValdeTra.Mpp.Reader.Extensions;
-using ValdeTra.Mpp.Reader.Utils;
-using ValdeTra.Mpp.Reader.Varmeta;
 
 namespace ValdeTra.Mpp
 {

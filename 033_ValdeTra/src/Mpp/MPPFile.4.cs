@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using SolroTro.src.Models.Onboarding;
 using ValdeTra.Support.Collections;
-using ValdeTra.src.Encodings;
 using ValdeTra.src.support.Tracking;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
 using Newtonsoft.Json.Linq;
 using System.Globalization;
 using Velvario.Views.Timeline.SharedModels.Models;
-using CylaNex.SharedModels.src.Models.Reports;
 using System.Runtime.Serialization;
 using Velvario.KeyValueStore;
 

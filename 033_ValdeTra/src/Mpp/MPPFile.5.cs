@@ -4,10 +4,7 @@ using System.Linq;
 using ValdeTra.Support.Collections;
 using Newtonsoft.Json.Linq;
 using ValdeTra.src.schedule.PDM;
-using ValdeTra.src.schedule.property;
 using ValdeTra.src.schedule;
-using ValdeTra.src.gui.grid.gantt;
-using ValdeTra.Mpp.Timeline;
 
 namespace ValdeTra.Mpp
 {

@@ -1,11 +1,5 @@
-using ValdeTra.Mpp.Utility;
-using ValdeTra.Mpp.Utilities;
-using ValdeTra.Respirce;
-using ValdeTra.Src.MPP;
-using ValdeTra.src.mpd.HCTree;
 using ValdeTra.src.mpp;
 using ValdeTra.src.mpp.Agile;
-using ValdeTra.src.mpp.Shared.Exceptions;
 using ValdeTra.src.schedule.PDM;
 using ValdeTra.Support.Collections;
 using Newtonsoft.Json;
@@ -15,7 +9,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using ValdeTra.src.models.mpp.Behaviours;
 
 namespace ValdeTra.Mpp
 {

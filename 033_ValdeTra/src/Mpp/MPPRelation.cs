@@ -9,7 +9,6 @@ namespace ValdeTra.Mpp
 
     using System;
 
-    using FieldContainer = ValdeTra.FieldContainer;
 
     /// <summary>
     /// This class represents a task relation as found in an MPP file. 

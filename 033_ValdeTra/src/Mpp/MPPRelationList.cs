@@ -12,7 +12,6 @@ namespace ValdeTra.Mpp
 
     using System;
 
-    using FieldContainer = ValdeTra.FieldContainer;
     using ArrayList = ValdeTra.Support.Collections.ArrayList;
 
     /// <summary>

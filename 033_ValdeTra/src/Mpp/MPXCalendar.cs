@@ -1,5 +1,4 @@
 using ValdeTra.src.support.CalendarHoursCache;
-using ValdeTra.src.support.Tree;
 using ValdeTra.src.util;
 using ValdeTra.Support.Collections;
 using System;

@@ -1,5 +1,4 @@
 using ValdeTra.src.mpp.Agile;
-using ValdeTra.Mpp.Proj;
 using ValdeTra.poifs.filesystem;
 using ValdeTra.Support.Collections;
 using System;

@@ -1,12 +1,5 @@
 using System;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.CompoundFiles;
-using ValdeTra.Support.KeyValueStore;
-using ValdeTra.Support.Views.Timeline;
-using ValdeTra.Support.Views.EnhancedCalendar;
-using ValdeTra.Views.Timeline.SharedModels;
-using ValdeTra.EnhancedCalendar.SharedModels;
-using ValdeTra.Reports.SharedModels;
 
 namespace ValdeTra.Mpp
 {

@@ -1,4 +1,3 @@
-using ValdeTra.Support.CoreCompat;
 
 namespace ValdeTra.Mpp
 {

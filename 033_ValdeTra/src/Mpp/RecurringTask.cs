@@ -5,7 +5,6 @@ namespace ValdeTra.Mpp
 
     using System;
 
-    using FieldContainer = ValdeTra.FieldContainer;
 
     /// <summary>
     /// This class represents a recurring task condition

@@ -2,7 +2,6 @@ using System;
 
 
 using ValdeTra.Mpp;
-using ChartableData.Mpp;
 using ValdeTra.Support.Collections;
 
 namespace ValdeTra.Mpp

@@ -1,13 +1,8 @@
 using ValdeTra.Support.Collections;
 using Newtonsoft.Json;
-using Velvario.ViewTimeline.Utilities.MS360JSON.Converters;
-using ValdeTra.CustomData;
 using System;
-using static ValdeTra.Mpp.Calendar;
 using System.Collections.Generic;
-using ValdeTra.Calendar_Services;
 using System.Linq;
-using Velvario.ViewTimeline.Utilities.MS360JSON;
 
 namespace ValdeTra.Mpp {
     /// <summary> This method stores all of the resource information defined in the file </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using ValdeTra.Support.Collections;
 using System.Collections.Generic;
-using ValdeTra.MppObjects;
 using ValdeTra.Mpp;
 using System.Linq;
 

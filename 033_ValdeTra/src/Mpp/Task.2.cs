@@ -1,12 +1,7 @@
-using ValdeTra.ObjectQuery;
-using ValdeTra.src.mppcreator;
 using ValdeTra.src.support;
-using ValdeTra.src.taskpaste;
-using ValdeTra.SupportingClasses;
 using System;
 using System.Linq;
 using ValdeTra.Support.Collections;
-using ValdeTra.oledata;
 
 namespace ValdeTra.Mpp
 {

@@ -1,5 +1,3 @@
-using ValdeTra.MF;
-using ValdeTra.Mpp.CrossReference;
 using ValdeTra.Support.Collections;
 using System;
 using System.ComponentModel.Design;

@@ -1,18 +1,10 @@
 using Newtonsoft.Json;
-using ValdeTra.MPP;
 using ValdeTra.Mpp;
 using ValdeTra.src.schedule;
 using ValdeTra.src.schedule.MultipleBaselines;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Diagrams;
-using ValdeTra.Support.ErrorHandling;
-using ValdeTra.Support.FileAccess;
-using ValdeTra.Support.Numerics;
-using ValdeTra.Support.StringFormatters;
-using Velvario.Support.StringFormatters;
 using System;
 using System.Collections.Generic;
-using static ValdeTra.Mpp.Constants;
 
 namespace ValdeTra.Mpp
 {

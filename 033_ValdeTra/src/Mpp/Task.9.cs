@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using ValdeTra.Support.Output;
 using ValdeTra.Support.Collections;
 using ValdeTra.Support.Interfaces;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using ValdeTra.Mpp;
 using ValdeTra.support.SharedMPPFieldTypes;
-using ValdeTra.support.Utilities;
 using Task = ValdeTra.Mpp.Task;
 using Resource = ValdeTra.Mpp.Resource;
 

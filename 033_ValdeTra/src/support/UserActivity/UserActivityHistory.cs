@@ -1,9 +1,5 @@
 using ValdeTra.Mpp;
-using ValdeTra.src.configuration;
-using ValdeTra.src.support.eLearning;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.src.support.UserActivity;
-using ValdeTra.src.support.UserActivity.Activities;
 using ValdeTra.support.Compressor;
 using ValdeTra.support.UserActivity.Activities;
 using Newtonsoft.Json;

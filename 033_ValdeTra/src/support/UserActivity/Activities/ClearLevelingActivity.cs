@@ -1,5 +1,5 @@
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.LevelingOptions;
+using static ValdeTra.Mpp.LevelingOptions;
 using System.Collections.Generic;
 
 namespace ValdeTra.support.UserActivity.Activities

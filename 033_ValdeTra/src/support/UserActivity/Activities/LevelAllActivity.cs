@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValdeTra.Mpp.LevelingOptions;
+using static ValdeTra.Mpp.LevelingOptions;
 
 namespace ValdeTra.support.UserActivity.Activities
 {
