@@ -177,14 +177,6 @@ namespace ValdeTra.Mpp
         /// </summary>
         public delegate void ShowWarningDelegate(string warningMsgKey, params object[] args);
 
-        public enum MergePoolCheckResult
-        {
-            OK,
-            Format,
-            Empty,
-            Duplicate
-        }
-
         public enum AlertType
         {
             START_NONWORKING,

@@ -206,11 +206,6 @@ namespace ValdeTra.Mpp
         }
 
         #region ResourceAssignments
-        public ArrayList ResourceAssignments
-        {
-            get { return m_assignments; }
-        }
-
         public ResourceAssignment addResourceAssignment(ResourceAssignment ra)
         {
             // This keeps the list free of duplicates and returns the argument either way, even

@@ -2380,12 +2380,6 @@ namespace ValdeTra.Mpp {
         private static int RESOURCE_RTF_NOTES;
 
         /// <summary>
-        /// Static list of field numbers shared by every resource instance. Changing it affects all
-        /// resources at once.
-        /// </summary>
-        private static List<int> varFields;
-
-        /// <summary>
         /// Compile-time constant, so its value is fixed into any code that uses it.
         /// </summary>
         private const int RESOURCE_UNKNOWN = 739;

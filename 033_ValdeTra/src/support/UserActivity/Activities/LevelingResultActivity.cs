@@ -1,4 +1,5 @@
 using System;
+using ValdeTra.Mpp;
 
 namespace ValdeTra.support.UserActivity.Activities
 {
