@@ -14,7 +14,6 @@ namespace ValdeTra.Mpp
             if (intervals != null) { intervals.Clear(); intervals = null; }
             if (Children != null) { Children.Clear(); Children = null; }
             if (RollupAssignmentsGroup != null) { RollupAssignmentsGroup.Clear(); RollupAssignmentsGroup = null; }
-            m_ParentResource = null;
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.OutlineCode;
+using static ValdeTra.Mpp.OutlineCode;
 using ValdeTra.Support.Collections;
 using static ValdeTra.Mpp.Group;
 

@@ -2,6 +2,7 @@ using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Compressor;
 using ValdeTra.support.UserActivity.Activities;
+using LevelingResult = ValdeTra.support.UserActivity.Activities.LevelingResult;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,5 +1,4 @@
 using System;
-using ValdeTra.Mpp;
 
 namespace ValdeTra.support.UserActivity.Activities
 {
