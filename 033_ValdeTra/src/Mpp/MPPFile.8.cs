@@ -1,67 +1,13 @@
 using System;
 using System.Collections.Generic;
-using System.DrawingCore;
 using System.IO;
 using System.IO.IsolatedStorage;
 using Newtonsoft.Json;
-using DrawingColor = ValdeTra.src.support.ProjectColor;
-using ValdeTra.src.support.Network;
 using ValdeTra.src.support.Password;
-using ValdeTra.src.support.Urls;
-using ValdeTra.src.support.Xml;
-using ValdeTra.src.support.Native;
-using ValdeTra.src.support.Util;
-using TimelineModels.Models.Tasks;
-using ReportModels.Models.GanttChart;
-using EnhancedCalendarModels.Models.Calendar;
-using ICal.Standard.src.support.PortabilityLayer;
 using SolroTro.src.Models.Onboarding;
-using SolroTro.src.Services;
 using System.Text.RegularExpressions;
-using KeyValueStoreModel;
-using VelvarioStatisticsModel;
-using StatisticsModel.Models;
 using System.IO.Compression;
-using ValdeTra.src.support.Utility;
-using MPPDataParams;
-using VelvarioStatisticsModel.Models.Digest;
-using Velvario.ICal.Standard.src.support.Sorters.Version;
 using ValdeTra.src.support;
-using ValdeTra.src.support.AdobeSheet;
-using ValdeTra.src.support.Bitmap;
-using ValdeTra.src.support.Cite;
-using ValdeTra.src.support.Data;
-using ValdeTra.src.support.Datalink;
-using ValdeTra.src.support.DataSource;
-using ValdeTra.src.support.Document;
-using ValdeTra.src.support.File;
-using ValdeTra.src.support.Font;
-using ValdeTra.src.support.Graphics;
-using ValdeTra.src.support.Items;
-using ValdeTra.src.support.Json;
-using ValdeTra.src.strawman.Language;
-using ValdeTra.src.support.MacroScript;
-using ValdeTra.src.support.Marker;
-using ValdeTra.src.support.Masterformat;
-using ValdeTra.src.support.MatrixArith;
-using ValdeTra.src.support.Media;
-using ValdeTra.src.support.MeetingScheduler;
-using ValdeTra.src.support.Message;
-using ValdeTra.src.support.MmsParser;
-using ValdeTra.src.support.Mpp;
-using ValdeTra.src.support.Mpx;
-using ValdeTra.src.support.Mspdi;
-using ValdeTra.src.support.Mstr;
-using ValdeTra.src.support.Opml;
-using ValdeTra.src.support.ProjectColor;
-using ValdeTra.src.support.Properties;
-using ValdeTra.src.support.ProxyData;
-using ValdeTra.src.support.Serialization;
-using ValdeTra.src.support.Settings;
-using ValdeTra.src.support.Swagger;
-using ValdeTra.src.support.Uscompustat;
-using ValdeTra.src.support.Usda;
-using ValdeTra.src.support.WebService;
 
 namespace ValdeTra.Mpp
 {
@@ -230,14 +176,6 @@ namespace ValdeTra.Mpp
         /// Receives a message key and its format arguments, not a finished message text.
         /// </summary>
         public delegate void ShowWarningDelegate(string warningMsgKey, params object[] args);
-
-        public enum MergePoolCheckResult
-        {
-            OK,
-            Format,
-            Empty,
-            Duplicate
-        }
 
         public enum AlertType
         {
