@@ -1,0 +1,6 @@
+namespace ValdeTra.Support.Collections
+{
+    public interface ICloneable : System.ICloneable
+    {
+    }
+}
