@@ -2263,9 +2263,9 @@ namespace ValdeTra.Mpp
         private ProgressLineInfo m_ProgressLineStart;
 
         /// <summary>
-        /// Public metrics object. It may be null until some other code creates it.
+        /// Public metrics object.
         /// </summary>
-        public TaskMetrics Metrics;
+        public TaskMetrics Metrics = new TaskMetrics();
 
         /// <summary>
         /// Plain bool, not MPPBool, so it has no separate unset state. It starts as false.
