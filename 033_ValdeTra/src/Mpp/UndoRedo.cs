@@ -1,7 +1,6 @@
 using ValdeTra.src.support.UndoSystem.EditActions;
 using ValdeTra.src.support.UndoSystem.UndoRedoActions;
 using ValdeTra.src.support.Collections;
-using ValdeTra.Support.Enums;
 using System;
 using System.Collections.Generic;
 using ValdeTra;
