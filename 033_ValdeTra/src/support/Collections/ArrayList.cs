@@ -19,6 +19,12 @@ namespace ValdeTra.Support.Collections
         {
         }
 
+        public new int Add(object value)
+        {
+            base.Add(value);
+            return Count - 1;
+        }
+
         public void AddRange(IEnumerable c)
         {
             base.AddRange(c.Cast<object>());

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace ValdeTra.Support.Collections
@@ -13,7 +14,15 @@ namespace ValdeTra.Support.Collections
         {
         }
 
+        public Hashtable(IEqualityComparer equalityComparer) : base(new KeyComparer(equalityComparer))
+        {
+        }
+
         public Hashtable(IDictionary<object, object> d) : base(d)
+        {
+        }
+
+        public Hashtable(IDictionary<object, object> d, IEqualityComparer<object> comparer) : base(d, comparer)
         {
         }
 
@@ -37,7 +46,27 @@ namespace ValdeTra.Support.Collections
 
         public virtual object Clone()
         {
-            return new Hashtable(this);
+            return new Hashtable(this, Comparer);
+        }
+
+        private sealed class KeyComparer : IEqualityComparer<object>
+        {
+            private readonly IEqualityComparer m_comparer;
+
+            public KeyComparer(IEqualityComparer comparer)
+            {
+                m_comparer = comparer;
+            }
+
+            public new bool Equals(object x, object y)
+            {
+                return m_comparer.Equals(x, y);
+            }
+
+            public int GetHashCode(object obj)
+            {
+                return m_comparer.GetHashCode(obj);
+            }
         }
     }
 }
