@@ -1,16 +1,10 @@
 namespace ValdeTra.src.support.UndoSystem.EditActions
 {
     /// <summary>
-    /// A value typed into a cell of a task, resource or assignment row. The row gets its earlier
-    /// values back and the project is scheduled again, so dates that followed from the edit
-    /// follow back.
+    /// A value typed into a cell of a task, resource or assignment row. The whole project is
+    /// kept, since the edit can move other tasks, assign resources or change rollups.
     /// </summary>
-    public class CellUndoEditAction : ItemUndoEditAction
+    public class CellUndoEditAction : ProjectUndoEditAction
     {
-        protected override void Switch()
-        {
-            base.Switch();
-            File.CalculateProject();
-        }
     }
 }
