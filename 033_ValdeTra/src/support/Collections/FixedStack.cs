@@ -5,6 +5,7 @@ namespace ValdeTra.src.support.Collections
 {
     /// <summary>
     /// A stack holding at most Capacity items: pushing onto a full stack drops the oldest item.
+    /// Peek on an empty stack gives the default value; Pop on an empty stack throws.
     /// </summary>
     public class FixedStack<T>
     {
