@@ -1,5 +1,4 @@
 using ValdeTra.Support.Collections;
-using ValdeTra.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,17 +3,8 @@ using ValdeTra.poifs.filesystem;
 
 namespace ValdeTra.Mpp
 {
-    internal class MPP12File
+    internal partial class MPP12File
     {
-        #region Variables and Constants
-
-        private readonly int TABLE_COLUMN_DATA;
-        internal const int ASSIGNMENT_START = 12;
-        internal const int ASSIGNMENT_FINISH = 16;
-
-        private readonly int TABLE_COLUMN_DATA_EX;
-
-        #endregion
 
         #region Process Methods
 

@@ -7,7 +7,7 @@ using ValdeTra.Support.Collections;
 using ValdeTra.util;
 using String = System.String;
 using DateTime = System.DateTime;
-using StringBuilder = System.Text.StringBuilder;
+using StringBuilder = ValdeTra.util.StringBuilder2;
 
 namespace ValdeTra.Mpp
 {

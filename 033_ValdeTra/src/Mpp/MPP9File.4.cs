@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using ValdeTra.poifs.filesystem;
 using ValdeTra.Support.Collections;
-using ValdeTra.Util;
 
 namespace ValdeTra.Mpp
 {

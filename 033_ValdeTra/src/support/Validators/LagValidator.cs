@@ -1,4 +1,5 @@
 using ValdeTra.Mpp;
+using ValdeTra.Support;
 using System;
 using System.Globalization;
 
