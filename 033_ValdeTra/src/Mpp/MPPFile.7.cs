@@ -1,10 +1,3 @@
-<<<<<<< HEAD
-using ValdeTra.Mpp.Utilities;
-using ValdeTra.Respirce;
-using ValdeTra.Src.MPP;
-using ValdeTra.src.mpd.HCTree;
-=======
->>>>>>> views2
 using ValdeTra.src.mpp;
 using ValdeTra.src.mpp.Agile;
 using ValdeTra.src.schedule.PDM;

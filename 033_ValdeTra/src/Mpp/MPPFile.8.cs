@@ -7,12 +7,6 @@ using ValdeTra.src.support.Password;
 using SolroTro.src.Models.Onboarding;
 using System.Text.RegularExpressions;
 using System.IO.Compression;
-<<<<<<< HEAD
-using ValdeTra.src.support.Utility;
-using MPPDataParams;
-using Velvario.ICal.Standard.src.support.Sorters.Version;
-=======
->>>>>>> views2
 using ValdeTra.src.support;
 
 namespace ValdeTra.Mpp
