@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using ValdeTra.support.SharedMPPFieldTypes;
 
 namespace CollaborationService.Shared.Models
 {

@@ -149,7 +149,7 @@ namespace ValdeTra.Mpp
                 {
                     mAllItems = new ArrayList();
                     AutoFilterListItemGenericTag all = new AutoFilterListItemGenericTag(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All, MPPFieldType.NONE);
-                    AutoFilterListItemGenericTag custom = new AutoFilterListItemGenericTag(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.Custom, Support.Conversion.GetFieldType.GetType(FieldType, ClassType, null));
+                    AutoFilterListItemGenericTag custom = new AutoFilterListItemGenericTag(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.Custom, GetFieldType.GetType(FieldType, ClassType, null));
                     AutoFilterListItemValueTag[] filters = AutoFilterListItemValueTag.CreateArrayWithSpecificFilter(mFile, ClassType, FieldType);
                     mAllItems.Add(all);
                     mAllItems.Add(custom);
@@ -197,7 +197,7 @@ namespace ValdeTra.Mpp
         {
             this.mFieldType = mFieldType;
             this.mClassType = mClassType;
-            MPPFieldType oMPPFieldType = Support.Conversion.GetFieldType.GetType(FieldType, ClassType, null);
+            MPPFieldType oMPPFieldType = GetFieldType.GetType(FieldType, ClassType, null);
             AutoFilterListItemGenericTag aux = new AutoFilterListItemGenericTag(mFile, InformationTypes, oMPPFieldType);
             mSelectedItem = aux;            
             this.mScreenTypes = mScreenTypes;
@@ -211,7 +211,7 @@ namespace ValdeTra.Mpp
         {
             // Resetting replaces only the selection with "All"; cached lists and relations are
             // kept.
-            MPPFieldType oMPPFieldType = Support.Conversion.GetFieldType.GetType(FieldType, ClassType, null);            
+            MPPFieldType oMPPFieldType = GetFieldType.GetType(FieldType, ClassType, null);            
             AutoFilterListItemGenericTag aux = new AutoFilterListItemGenericTag(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All, oMPPFieldType);
             mSelectedItem = aux;   
         }

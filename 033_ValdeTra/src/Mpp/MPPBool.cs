@@ -57,6 +57,13 @@ namespace ValdeTra.Mpp
             return m_file.Lang.ValueForKey(m_bool ? "kBool_yes" : "kBool_no");
         }
 
+        public string ToString(Lang lang)
+        {
+            if (lang == null)
+                return ToString();
+            return lang.ValueForKey(m_bool ? "kBool_yes" : "kBool_no");
+        }
+
         /// <summary>
         /// The values offered in the filter and field editors: Yes, No.
         /// </summary>

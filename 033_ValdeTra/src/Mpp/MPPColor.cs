@@ -26,6 +26,14 @@ namespace ValdeTra.Mpp
             return m_argb;
         }
 
+        /// <summary>
+        /// The packed value the file stores: alpha, blue, green, red from the high byte down.
+        /// </summary>
+        public int MPPRGB()
+        {
+            return (A << 24) | (B << 16) | (G << 8) | R;
+        }
+
         public static MPPColor FromArgb(int argb)
         {
             return new MPPColor(argb);

@@ -486,6 +486,10 @@ namespace ValdeTra.Mpp
         {
             Init(_file, _number);
         }
+        public MPPNumber(MPPFile _file, int _number)
+        {
+            Init(_file, _number);
+        }
         public MPPNumber(MPPFile _file,
                                 double _mppnumber)
         {

@@ -77,6 +77,10 @@ namespace ValdeTra.Mpp
         InvalidSyntax,
         SelfReference,
         SplittingPredecessors,
-        CIRCULAR_DEPENDENCY
+        CIRCULAR_DEPENDENCY,
+        InvalidId,
+        NoException = None,
+        kNone = None,
+        kInvalidId = InvalidId
     }
 }

@@ -1,4 +1,4 @@
-namespace CollaborationService.Shared.Models
+namespace ValdeTra.support.SharedMPPFieldTypes
 {
     /// <summary>
     /// One task field value keyed by its numeric field type; Value is untyped and depends on that
