@@ -10,20 +10,11 @@ namespace ValdeTra.Mpp
         public ProjectHeader ProjectHeader = new ProjectHeader();
 
         /// <summary>
-        /// The file format version read from CompObj (8, 9, 12, 13 or 14) and the application
-        /// that wrote it.
+        /// The culture the project was written in, read from its properties.
         /// </summary>
-        public int FormatVersion = 14;
-        public string ApplicationName = "";
-        public string ApplicationBuild = "";
         public int CultureID = 0;
 
-        public bool IsGlobal = false;
-        public bool IsFrom2008 = false;
         public bool IsFrom2010 = false;
-        public bool IsFrom2013 = false;
-        public bool IsFrom2016 = false;
-        public bool IsFrom2017 = false;
         public bool IsFromHPP = false;
         public bool IsFromXMain = false;
         public bool IsXML = false;
@@ -32,7 +23,6 @@ namespace ValdeTra.Mpp
         public bool IsDashboardFile = false;
         public bool IsResourcePool = false;
         public bool HasResourcePool = false;
-        public bool IsSubProject = false;
 
         /// <summary>
         /// Path of the file as recorded inside it, the path it was opened from, and the project
@@ -41,13 +31,7 @@ namespace ValdeTra.Mpp
         public string Path = "";
         public string ProjectPath = "";
         public string Project = "";
-        internal string mFileName = "";
 
-        public string PasswordProtection = null;
-        public bool Protected = false;
-
-        public bool OpenNoErrors = false;
-        public TimeSpan OpenDuration = TimeSpan.Zero;
         public bool ImportIsRunning = false;
 
         public string DefaultViewName = string.Empty;
@@ -68,6 +52,5 @@ namespace ValdeTra.Mpp
         public DateTime PageSetupTimescaleDateRangeFinish = DateTime.MinValue;
 
         internal bool m_IsResourceDataDirty = true;
-        internal int m_fileType = 14;
     }
 }
