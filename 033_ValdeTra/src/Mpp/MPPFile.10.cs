@@ -190,7 +190,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// When each of the eleven baselines (Baseline, Baseline1 ... Baseline10) was last saved.
         /// </summary>
-        public DateTime[] BaselineLastSaveDate = new DateTime[11];
+        public Dictionary<int, DateTime> BaselineLastSaveDate = Enumerable.Range(0, 11).ToDictionary(i => i, i => DateTime.MinValue);
 
         public ArrayList DefaultVisibleItems;
         public List<Task> PasteTasks = new List<Task>();
@@ -200,7 +200,7 @@ namespace ValdeTra.Mpp
         public List<Report> CustomReports = new List<Report>();
         public SortedList Reports = new SortedList();
         public SortedList MPPFonts = new SortedList();
-        public List<int> TaskUpdateEditableTaskFields = new List<int>();
+        public HashSet<int> TaskUpdateEditableTaskFields = new HashSet<int>();
 
         internal List<CustomGanttPlaceholder> customGanttPlaceholders = new List<CustomGanttPlaceholder>();
         public Dictionary<ViewData, CustomGanttPlaceholder> UsedCustomGanttPlaceholders = new Dictionary<ViewData, CustomGanttPlaceholder>();

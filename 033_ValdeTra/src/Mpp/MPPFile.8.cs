@@ -179,8 +179,8 @@ namespace ValdeTra.Mpp
 
         public enum AlertType
         {
-            START_NONWORKING,
-            FINISH_NONWORKING,
+            START_NONWORKINGDAY,
+            FINISH_NONWORKINGDAY,
             START_BEFOREPROJECTSTART,
             START_BEFORELINKFINSIH,
             NONE,

@@ -7,7 +7,7 @@ namespace ValdeTra.Mpp
     public partial class MPPFile
     {
         internal POIFSFileSystem fs;
-        private MPPFile formatFile;
+        internal MPPFile formatFile;
         private int m_fileType;
         internal string mFileName = "";
 

@@ -174,7 +174,7 @@ namespace ValdeTra.Mpp {
                 // stored base unique ID is overwritten with it.
                 if (m_BaseCalendar == null && !m_IsBaseCalendar) {
                     if (ParentFile != null && ParentFile.BaseCalendars != null) {
-                        foreach (var calendar in ParentFile.BaseCalendars) {
+                        foreach (MPXCalendar calendar in ParentFile.BaseCalendars) {
                             if (calendar.UniqueID == m_BaseCalendarUniqueID) {
                                 m_BaseCalendar = calendar;
                                 m_BaseCalendarName = calendar.Name;
