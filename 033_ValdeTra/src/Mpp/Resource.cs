@@ -1,13 +1,8 @@
 using ValdeTra.Support.Collections;
 using Newtonsoft.Json;
-using Velvario.ViewTimeline.Utilities.MS360JSON.Converters;
-using ValdeTra.CustomData;
 using System;
-using static ValdeTra.Mpp.Calendar;
 using System.Collections.Generic;
-using ValdeTra.Calendar_Services;
 using System.Linq;
-using Velvario.ViewTimeline.Utilities.MS360JSON;
 
 namespace ValdeTra.Mpp {
     /// <summary> This method stores all of the resource information defined in the file </summary>
@@ -2383,12 +2378,6 @@ namespace ValdeTra.Mpp {
         /// Static value shared by every resource instance, not stored per resource.
         /// </summary>
         private static int RESOURCE_RTF_NOTES;
-
-        /// <summary>
-        /// Static list of field numbers shared by every resource instance. Changing it affects all
-        /// resources at once.
-        /// </summary>
-        private static List<int> varFields;
 
         /// <summary>
         /// Compile-time constant, so its value is fixed into any code that uses it.

@@ -1,11 +1,8 @@
 using ValdeTra.Mpp;
-using ValdeTra.src.configuration;
-using ValdeTra.src.support.eLearning;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.src.support.UserActivity;
-using ValdeTra.src.support.UserActivity.Activities;
 using ValdeTra.support.Compressor;
 using ValdeTra.support.UserActivity.Activities;
+using LevelingResult = ValdeTra.support.UserActivity.Activities.LevelingResult;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
