@@ -120,7 +120,13 @@ namespace ValdeTra.Mpp
                 string contentType;
                 using (var memoryStream = this.Save(format, out contentType))
                 {
-                    this.CheckExportedMppStream(memoryStream, (format == "MPP") ? this.PasswordProtection : null);
+                    if (string.Equals(format, "XML", System.StringComparison.OrdinalIgnoreCase))
+                    {
+                        this.Compare(this, this.OpenXML(memoryStream));
+                        memoryStream.Seek(0L, SeekOrigin.Begin);
+                    }
+                    else
+                        this.CheckExportedMppStream(memoryStream, (format == "MPP") ? this.PasswordProtection : null);
 
                     memoryStream.CopyTo(stream);
                     stream.Flush();

@@ -59,7 +59,7 @@ namespace ValdeTra.Mpp
                 new XElement(MSPDI + "Calendars", Calendars.Cast<MPXCalendar>().Select(CalendarToXml)),
                 new XElement(MSPDI + "Tasks", tasks.Select(TaskToXml)),
                 new XElement(MSPDI + "Resources", AllResources.Cast<Resource>().Select(ResourceToXml)),
-                new XElement(MSPDI + "Assignments", tasks.SelectMany(t => t.ResourceAssignments.Cast<ResourceAssignment>()).Select(AssignmentToXml)));
+                new XElement(MSPDI + "Assignments", tasks.SelectMany<Task, ResourceAssignment>(t => t.ResourceAssignments.Cast<ResourceAssignment>()).Select(AssignmentToXml)));
 
             new XDocument(new XDeclaration("1.0", "UTF-8", "yes"), project).Save(stream);
         }
@@ -404,8 +404,9 @@ namespace ValdeTra.Mpp
 
         private static string XmlSpan(double minutes)
         {
-            long seconds = (long)Math.Round(Math.Abs(minutes) * 60);
-            return (minutes < 0 ? "-" : "") + "PT" + (seconds / 3600) + "H" + (seconds / 60 % 60) + "M" + (seconds % 60) + "S";
+            double seconds = Math.Round(Math.Abs(minutes) * 60, 3);
+            long whole = (long)Math.Floor(seconds);
+            return (minutes < 0 ? "-" : "") + "PT" + (whole / 3600) + "H" + (whole / 60 % 60) + "M" + (seconds - whole + whole % 60).ToString("0.###", CultureInfo.InvariantCulture) + "S";
         }
 
         /// <summary>
@@ -678,10 +679,6 @@ namespace ValdeTra.Mpp
             foreach (XElement node in XmlChildren(resourcesNode, "Resource").OrderBy(n => XmlInt(n, "ID") ?? 0))
             {
                 int uid = XmlInt(node, "UID") ?? 0;
-                // Project writes an unnamed resource 0 that stands for no resource.
-                if (uid == 0 && string.IsNullOrEmpty(XmlText(node, "Name")))
-                    continue;
-
                 Resource res = addResource();
                 res.InitFields();
                 res.Schedule(false);
