@@ -236,6 +236,8 @@ namespace ValdeTra.Mpp
                 XmlValue("EarlyFinish", XmlDateOf(t.EarlyFinish)),
                 XmlValue("LateStart", XmlDateOf(t.LateStart)),
                 XmlValue("LateFinish", XmlDateOf(t.LateFinish)),
+                XmlValue("FreeSlack", t.FreeSlack != null ? (int)Math.Round(t.FreeSlack.MppValue) : 0),
+                XmlValue("TotalSlack", t.TotalSlack != null ? (int)Math.Round(t.TotalSlack.MppValue) : 0),
                 XmlValue("FixedCost", t.FixedCost?.Cost),
                 XmlValue("PercentComplete", t.PercentComplete != null ? (int)Math.Round(t.PercentComplete.Percent) : 0),
                 XmlValue("PercentWorkComplete", t.PercentWorkComplete != null ? (int)Math.Round(t.PercentWorkComplete.Percent) : 0),
@@ -455,9 +457,9 @@ namespace ValdeTra.Mpp
                 MPXCalendar cal;
                 if (XmlBool(node, "IsBaseCalendar") == false)
                 {
-                    MPXCalendar baseCalendar;
-                    calendars.TryGetValue(XmlInt(node, "BaseCalendarUID") ?? -1, out baseCalendar);
-                    cal = addResourceCalendar(baseCalendar != null ? baseCalendar.UniqueID : -1);
+                    // An unknown base falls back to the Standard calendar; -1 would make a base calendar.
+                    int baseUid = XmlInt(node, "BaseCalendarUID") ?? 0;
+                    cal = addResourceCalendar(baseUid == -1 ? 0 : baseUid);
                 }
                 else
                 {
@@ -512,6 +514,14 @@ namespace ValdeTra.Mpp
                         if (working && !WorkingTimesFromXml(day, hours))
                             hours.SetDefaultIntervals(this);
                     }
+                }
+
+                for (int day = 1; day <= 7 && cal.IsBaseCalendar; day++)
+                {
+                    if (cal.Hours[day - 1] == null && cal.isWorkingDay(day))
+                        cal.addCalendarHours(day).SetDefaultIntervals(this);
+                    else if (cal.Hours[day - 1] == null)
+                        cal.addCalendarHours(day);
                 }
 
                 calendars[uid] = cal;
@@ -634,6 +644,11 @@ namespace ValdeTra.Mpp
                 task.ConstraintType = new MPPConstraintType(this, XmlInt(node, "ConstraintType") ?? 0);
                 task.ConstraintDate = new MPPDate(this, XmlDate(node, "ConstraintDate") ?? DateTime.MinValue);
                 task.Deadline = new MPPDate(this, XmlDate(node, "Deadline") ?? DateTime.MinValue);
+                task.ScheduledStart = new MPPDate(this, task.Start.Date);
+                task.ScheduledFinish = new MPPDate(this, task.Finish.Date);
+                task.ScheduledDuration = new MPPDuration(this, task.Duration);
+                task.TotalSlack = new MPPDuration(this, XmlNumber(node, "TotalSlack") ?? 0, 7, false);
+                task.FreeSlack = new MPPDuration(this, XmlNumber(node, "FreeSlack") ?? 0, 7, false);
 
                 string notes = XmlText(node, "Notes");
                 if (!string.IsNullOrEmpty(notes))
@@ -647,6 +662,7 @@ namespace ValdeTra.Mpp
                     task.TaskCalendar = calendar;
 
                 BaselinesFromXml(node, task);
+                task.SetStatus();
 
                 tasks[task.UniqueID] = task;
                 allTasks[task.UniqueID] = task;
