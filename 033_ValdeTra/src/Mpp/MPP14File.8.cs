@@ -8,7 +8,6 @@ using ValdeTra.util;
 using String = System.String;
 using DateTime = System.DateTime;
 using StringBuilder = ValdeTra.util.StringBuilder2;
-using StringWriter = ValdeTra.util.StringWriter2;
 
 namespace ValdeTra.Mpp
 {

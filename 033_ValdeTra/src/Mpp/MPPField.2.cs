@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Velvario.HandleXmlData.Settings;
 
 namespace ValdeTra.Mpp
 {
@@ -484,6 +483,10 @@ namespace ValdeTra.Mpp
         }
         public MPPNumber(MPPFile _file,
                                 decimal _number)
+        {
+            Init(_file, _number);
+        }
+        public MPPNumber(MPPFile _file, int _number)
         {
             Init(_file, _number);
         }

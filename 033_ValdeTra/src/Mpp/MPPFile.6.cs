@@ -10,7 +10,6 @@ using ValdeTra.poifs.filesystem;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp;
 using ValdeTra.src.support.BubbleView;
-using ValdeTra.src.support.CrossPlatformMethods;
 using ValdeTra.src.support.Password;
 using ValdeTra.src.support.TaskStatusMethod;
 using ValdeTra.src.support.Tracking;
@@ -121,7 +120,13 @@ namespace ValdeTra.Mpp
                 string contentType;
                 using (var memoryStream = this.Save(format, out contentType))
                 {
-                    this.CheckExportedMppStream(memoryStream, (format == "MPP") ? this.PasswordProtection : null);
+                    if (string.Equals(format, "XML", System.StringComparison.OrdinalIgnoreCase))
+                    {
+                        this.Compare(this, this.OpenXML(memoryStream));
+                        memoryStream.Seek(0L, SeekOrigin.Begin);
+                    }
+                    else
+                        this.CheckExportedMppStream(memoryStream, (format == "MPP") ? this.PasswordProtection : null);
 
                     memoryStream.CopyTo(stream);
                     stream.Flush();

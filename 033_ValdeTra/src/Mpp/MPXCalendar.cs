@@ -1,5 +1,4 @@
 using ValdeTra.src.support.CalendarHoursCache;
-using ValdeTra.src.support.Tree;
 using ValdeTra.src.util;
 using ValdeTra.Support.Collections;
 using System;
@@ -175,7 +174,7 @@ namespace ValdeTra.Mpp {
                 // stored base unique ID is overwritten with it.
                 if (m_BaseCalendar == null && !m_IsBaseCalendar) {
                     if (ParentFile != null && ParentFile.BaseCalendars != null) {
-                        foreach (var calendar in ParentFile.BaseCalendars) {
+                        foreach (MPXCalendar calendar in ParentFile.BaseCalendars) {
                             if (calendar.UniqueID == m_BaseCalendarUniqueID) {
                                 m_BaseCalendar = calendar;
                                 m_BaseCalendarName = calendar.Name;
