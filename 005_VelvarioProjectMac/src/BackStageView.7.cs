@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using AppKit;
 using CollaborationService.Shared.Models.DTO;
 using CoreGraphics;
-using CoreServices;
 using Foundation;
 using ValdeTra.src.support.Tracking;
 using Velvario.Server.Edit.MPPPCL;

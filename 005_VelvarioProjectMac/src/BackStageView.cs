@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using Accounts;
 using AppKit;
 using CollaborationService.Shared;
 using CoreGraphics;

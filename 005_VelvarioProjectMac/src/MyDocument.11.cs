@@ -58,7 +58,6 @@ using Velvario.Views.Timeline;
 using CylaNex;
 using CylaNex.Gantt;
 using Velvario.ProjectPlanReports;
-using CoreImage;
 using Velvario.ProjectMac.LibraryAppointments;
 using MPPAppMac.GanttChartScreens.TaskViewer;
 using Velvario.ProjectMac.CustomViews.FontController;

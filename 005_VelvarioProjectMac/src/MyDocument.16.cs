@@ -7,7 +7,6 @@ using Velvario.ProjectMac.CustomViews.CustomControls;
 using AlveTra.PseudoInteractions;
 using CoreGraphics;
 using ValdeTra;
-using CloudKit;
 using CollaborationService.Shared;
 using System.Security.Cryptography;
 using System.Net.Http;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using CoreGraphics;
-using CloudKit;
 using ObjCRuntime;
 using Velvario.HPV_Solo.Screens.Task_Usage;
 using AlveTra;

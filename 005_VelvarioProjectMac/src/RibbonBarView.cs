@@ -1,6 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using CoreLocation;
 using Foundation;
 using ObjCRuntime;
 using System;

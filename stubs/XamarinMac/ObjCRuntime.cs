@@ -62,6 +62,16 @@ namespace ObjCRuntime
 	{
 		static readonly Dictionary<string, IntPtr> handles = new Dictionary<string, IntPtr> ();
 
+		public Class (Type type)
+		{
+			Type = type;
+			Handle = GetHandle (type.Name);
+		}
+
+		public Type Type { get; }
+
+		public IntPtr Handle { get; }
+
 		public static IntPtr GetHandle (string name) => Selector.Intern (handles, name);
 	}
 

@@ -6,7 +6,6 @@ using ObjCRuntime;
 using WebKit;
 using Newtonsoft.Json;
 using CoreGraphics;
-using CommonCrypto;
 using SolroTro;
 using GarnoRen.src;
 using System.Security.Principal;

@@ -6,7 +6,6 @@ using System.IO;
 using Velvario.Crypto;
 using ValdeTra.src.support.Tracking;
 using ObjCRuntime;
-using MapKit;
 using CoreGraphics;
 using SolroTro.Funks;
 using System.Security.Cryptography;

@@ -144,9 +144,66 @@ namespace CoreGraphics
 	}
 
 	// A context draws nothing on this host.
+	public enum CGPathDrawingMode
+	{
+		Fill,
+		EOFill,
+		Stroke,
+		FillStroke,
+		EOFillStroke,
+	}
+
+	public enum CGBlendMode
+	{
+		Normal,
+		Multiply,
+		Screen,
+		Overlay,
+		Darken,
+		Lighten,
+		ColorDodge,
+		ColorBurn,
+		SoftLight,
+		HardLight,
+		Difference,
+		Exclusion,
+		Hue,
+		Saturation,
+		Color,
+		Luminosity,
+		Clear,
+		Copy,
+		SourceIn,
+		SourceOut,
+		SourceAtop,
+		DestinationOver,
+		DestinationIn,
+		DestinationOut,
+		DestinationAtop,
+		XOR,
+		PlusDarker,
+		PlusLighter,
+	}
+
 	public class CGContext : IDisposable
 	{
 		internal CGContext ()
+		{
+		}
+
+		public CGBlendMode BlendMode { get; private set; }
+
+		public void SetBlendMode (CGBlendMode mode) => BlendMode = mode;
+
+		public void TranslateCTM (nfloat tx, nfloat ty)
+		{
+		}
+
+		public void RotateCTM (nfloat angle)
+		{
+		}
+
+		public void DrawPath (CGPathDrawingMode mode)
 		{
 		}
 

@@ -94,6 +94,16 @@ namespace CoreGraphics
 
 		public bool Contains (CGPoint point) => point.X >= X && point.X < Right && point.Y >= Y && point.Y < Bottom;
 
+		public CGRect Inset (nfloat dx, nfloat dy) => new CGRect (X + dx, Y + dy, Width - 2 * dx, Height - 2 * dy);
+
+		public void Inflate (nfloat x, nfloat y)
+		{
+			Location = new CGPoint (X - x, Y - y);
+			Size = new CGSize (Width + 2 * x, Height + 2 * y);
+		}
+
+		public void Offset (nfloat dx, nfloat dy) => Location = new CGPoint (X + dx, Y + dy);
+
 		public static bool operator == (CGRect l, CGRect r) => l.Location == r.Location && l.Size == r.Size;
 		public static bool operator != (CGRect l, CGRect r) => !(l == r);
 		public bool Equals (CGRect other) => this == other;

@@ -28,6 +28,8 @@ namespace Foundation
 
 		public T GetItem<T> (nuint index) where T : class, INativeObject => items [(int) index] as T;
 
+		public IntPtr ValueAt (nuint idx) => items [(int) idx]?.Handle ?? IntPtr.Zero;
+
 		public static NSArray FromNSObjects (params NSObject [] items) => new NSArray (items);
 
 		public static T [] ArrayFromHandle<T> (IntPtr handle) where T : class, INativeObject
@@ -50,9 +52,12 @@ namespace Foundation
 		{
 		}
 
-		public NSDictionary (NSObject key, NSObject value)
+		// Keys and values alternate: key, value, key, value ...
+		public NSDictionary (NSObject first, NSObject second, params NSObject [] args)
 		{
-			entries [key] = value;
+			entries [first] = second;
+			for (int i = 0; i + 1 < args.Length; i += 2)
+				entries [args [i]] = args [i + 1];
 		}
 
 		public static NSDictionary FromObjectsAndKeys (NSObject [] objects, NSObject [] keys)
@@ -114,6 +119,160 @@ namespace Foundation
 		public NSObject this [string key] {
 			get => this [new NSString (key)];
 			set => this [new NSString (key)] = value;
+		}
+	}
+}
+
+namespace Foundation
+{
+	[Register ("NSSet", true)]
+	public class NSSet : NSObject, IEnumerable<NSObject>
+	{
+		readonly List<NSObject> items = new List<NSObject> ();
+
+		public NSSet (params NSObject [] objs)
+		{
+			foreach (var obj in objs)
+				if (!items.Contains (obj))
+					items.Add (obj);
+		}
+
+		public NSSet (params string [] strings) : this (strings.Select (s => (NSObject) new NSString (s)).ToArray ())
+		{
+		}
+
+		public static NSSet MakeNSObjectSet<T> (T [] values) where T : NSObject => new NSSet (values);
+
+		public nuint Count => (nuint) items.Count;
+
+		public bool Contains (NSObject obj) => items.Contains (obj);
+
+		public T [] ToArray<T> () where T : class, INativeObject => items.OfType<T> ().ToArray ();
+
+		public IEnumerator<NSObject> GetEnumerator () => items.GetEnumerator ();
+
+		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+
+	[Register ("NSIndexSet", true)]
+	public class NSIndexSet : NSObject, IEnumerable<nuint>
+	{
+		protected readonly SortedSet<nuint> indexes = new SortedSet<nuint> ();
+
+		public NSIndexSet ()
+		{
+		}
+
+		public NSIndexSet (nuint index)
+		{
+			indexes.Add (index);
+		}
+
+		public NSIndexSet (nint index) : this ((nuint) index)
+		{
+		}
+
+		public NSIndexSet (int index) : this ((nuint) index)
+		{
+		}
+
+		public static NSIndexSet FromArray (nuint [] items)
+		{
+			var set = new NSIndexSet ();
+			foreach (var index in items)
+				set.indexes.Add (index);
+			return set;
+		}
+
+		public static NSIndexSet FromArray (int [] items) => FromArray (items.Select (i => (nuint) i).ToArray ());
+
+		public static NSIndexSet FromNSRange (NSRange indexRange)
+		{
+			var set = new NSIndexSet ();
+			for (nint i = 0; i < indexRange.Length; i++)
+				set.indexes.Add ((nuint) (indexRange.Location + i));
+			return set;
+		}
+
+		public nuint Count => (nuint) indexes.Count;
+
+		public nuint FirstIndex => indexes.Count > 0 ? indexes.Min : nuint.MaxValue;
+
+		public nuint LastIndex => indexes.Count > 0 ? indexes.Max : nuint.MaxValue;
+
+		public bool Contains (nuint index) => indexes.Contains (index);
+
+		public nuint [] ToArray () => indexes.ToArray ();
+
+		public IEnumerator<nuint> GetEnumerator () => indexes.GetEnumerator ();
+
+		IEnumerator IEnumerable.GetEnumerator () => GetEnumerator ();
+	}
+
+	[Register ("NSMutableIndexSet", true)]
+	public class NSMutableIndexSet : NSIndexSet
+	{
+		public NSMutableIndexSet ()
+		{
+		}
+
+		public NSMutableIndexSet (nuint index) : base (index)
+		{
+		}
+
+		public void Add (nuint index) => indexes.Add (index);
+
+		public void Add (NSIndexSet other)
+		{
+			foreach (var index in other)
+				indexes.Add (index);
+		}
+
+		public void Remove (nuint index) => indexes.Remove (index);
+
+		public void Clear () => indexes.Clear ();
+	}
+
+	[Register ("NSSortDescriptor", true)]
+	public class NSSortDescriptor : NSObject
+	{
+		public NSSortDescriptor (string key, bool ascending)
+		{
+			Key = key;
+			Ascending = ascending;
+		}
+
+		public string Key { get; }
+
+		public bool Ascending { get; }
+
+		public NSSortDescriptor ReversedSortDescriptor => new NSSortDescriptor (Key, !Ascending);
+	}
+
+	// Archived data stands for the archived object for the run of the program.
+	[Register ("NSKeyedArchiver", true)]
+	public class NSKeyedArchiver : NSCoder
+	{
+		internal static readonly Dictionary<Guid, NSObject> archived = new Dictionary<Guid, NSObject> ();
+
+		public static NSData GetArchivedData (NSObject root)
+		{
+			var key = Guid.NewGuid ();
+			lock (archived)
+				archived [key] = root;
+			return NSData.FromArray (key.ToByteArray ());
+		}
+	}
+
+	[Register ("NSKeyedUnarchiver", true)]
+	public class NSKeyedUnarchiver : NSCoder
+	{
+		public static NSObject UnarchiveObject (NSData data)
+		{
+			if (data is null || data.Length != 16)
+				return null;
+			lock (NSKeyedArchiver.archived)
+				return NSKeyedArchiver.archived.TryGetValue (new Guid (data.ToArray ()), out var root) ? root : null;
 		}
 	}
 }

@@ -6,13 +6,39 @@ using System.Linq;
 
 namespace Foundation
 {
-	// Keeps its values for the run of the program.
+	public enum NSUserDefaultsType
+	{
+		UserName,
+		SuiteName,
+	}
+
+	// Keeps its values for the run of the program; each suite keeps its own.
 	[Register ("NSUserDefaults", true)]
 	public class NSUserDefaults : NSObject
 	{
-		readonly Dictionary<string, NSObject> values = new Dictionary<string, NSObject> ();
+		static readonly Dictionary<string, Dictionary<string, NSObject>> suites = new Dictionary<string, Dictionary<string, NSObject>> ();
+
+		readonly Dictionary<string, NSObject> values;
 
 		public static NSUserDefaults StandardUserDefaults { get; } = new NSUserDefaults ();
+
+		public NSUserDefaults ()
+		{
+			values = new Dictionary<string, NSObject> ();
+		}
+
+		public NSUserDefaults (string name, NSUserDefaultsType type)
+		{
+			lock (suites) {
+				if (!suites.TryGetValue (type + ":" + name, out values))
+					suites [type + ":" + name] = values = new Dictionary<string, NSObject> ();
+			}
+		}
+
+		public NSObject this [string key] {
+			get => Get (key);
+			set => Set (key, value);
+		}
 
 		NSObject Get (string key)
 		{
@@ -31,12 +57,14 @@ namespace Foundation
 		public nint IntForKey (string defaultName) => Get (defaultName) is NSNumber n ? (nint) n.Int64Value : long.TryParse (StringForKey (defaultName), out var l) ? (nint) l : 0;
 		public double DoubleForKey (string defaultName) => Get (defaultName) is NSNumber n ? n.DoubleValue : double.TryParse (StringForKey (defaultName), out var d) ? d : 0;
 		public NSObject [] ArrayForKey (string defaultName) => (Get (defaultName) as NSArray)?.ToArray ();
-		public NSObject ValueForKey (NSString key) => Get (key);
+		public override NSObject ValueForKey (NSString key) => Get (key);
 
 		public void SetString (string value, string defaultName) => Set (defaultName, value is null ? null : new NSString (value));
 		public void SetBool (bool value, string defaultName) => Set (defaultName, new NSNumber (value));
 		public void SetInt (nint value, string defaultName) => Set (defaultName, new NSNumber ((long) value));
-		public void SetValueForKey (NSObject value, NSString key) => Set (key, value);
+		public void SetDouble (double value, string defaultName) => Set (defaultName, new NSNumber (value));
+		public void SetFloat (float value, string defaultName) => Set (defaultName, new NSNumber (value));
+		public override void SetValueForKey (NSObject value, NSString key) => Set (key, value);
 
 		public void RemoveObject (string defaultName)
 		{
@@ -102,7 +130,7 @@ namespace Foundation
 	}
 
 	[Register ("NSUrl", true)]
-	public class NSUrl : NSObject
+	public partial class NSUrl : NSObject
 	{
 		readonly Uri uri;
 

@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using ObjCRuntime;
 
 namespace Foundation
 {
@@ -27,6 +29,7 @@ namespace Foundation
 		{
 			public string Name;
 			public NSObject Sender;
+			public NSObject Target;
 			public Action<NSNotification> Handler;
 		}
 
@@ -44,10 +47,22 @@ namespace Foundation
 			return observer;
 		}
 
+		// The observer's method exported under the selector is called with the notification.
+		public void AddObserver (NSObject observer, Selector aSelector, NSString aName, NSObject anObject)
+		{
+			var method = observer.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault (m => m.GetCustomAttribute<ExportAttribute> ()?.Selector == aSelector.Name || m.GetCustomAttribute<ExportAttribute> ()?.Selector == aSelector.Name + ":");
+			var entry = new Observer { Name = aName, Sender = anObject, Target = observer, Handler = n => method?.Invoke (observer, method.GetParameters ().Length == 1 ? new object [] { n } : null) };
+			lock (observers)
+				observers.Add (entry);
+		}
+
 		public void RemoveObserver (NSObject observer)
 		{
-			lock (observers)
+			lock (observers) {
 				observers.Remove (observer as Observer);
+				observers.RemoveAll (o => o.Target == observer);
+			}
 		}
 
 		public void PostNotificationName (string aName, NSObject anObject) => PostNotificationName (aName, anObject, null);

@@ -1,4 +1,4 @@
-// Stands in for Apple's Foundation framework (the main run loop and main-thread calls) on this host.
+// Stands in for Apple's Foundation framework (the main run loop, timers, main-thread calls) on this host.
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -56,6 +56,22 @@ namespace Foundation
 			}
 		}
 
+		// Runs the next piece of queued work, waiting for it until the limit.
+		public static bool RunOne (DateTime limitUtc)
+		{
+			mainThread ??= Thread.CurrentThread;
+			var wait = limitUtc - DateTime.UtcNow;
+			depth++;
+			try {
+				if (!queue.TryTake (out var action, wait > TimeSpan.FromMilliseconds (int.MaxValue) ? Timeout.Infinite : Math.Max (0, (int) wait.TotalMilliseconds)))
+					return false;
+				action ();
+				return true;
+			} finally {
+				depth--;
+			}
+		}
+
 		public static bool RunOnce ()
 		{
 			if (!queue.TryTake (out var action))
@@ -86,5 +102,99 @@ namespace Foundation
 			default: return new NSString (obj.ToString ());
 			}
 		}
+	}
+}
+
+namespace Foundation
+{
+	public enum NSRunLoopMode
+	{
+		Default,
+		Common,
+		EventTracking,
+		ModalPanel,
+	}
+
+	[Register ("NSRunLoop", true)]
+	public class NSRunLoop : NSObject
+	{
+		public static readonly NSString NSDefaultRunLoopMode = new NSString ("kCFRunLoopDefaultMode");
+
+		public static NSRunLoop Current { get; } = new NSRunLoop ();
+
+		public static NSRunLoop Main => Current;
+
+		// Runs the main queue until one piece of work has run or the date has come.
+		public void RunUntil (NSRunLoopMode mode, NSDate date) => MainLoop.RunOne ((DateTime) date);
+
+		public void RunUntil (NSString mode, NSDate date) => MainLoop.RunOne ((DateTime) date);
+
+		public void RunUntil (NSDate date) => MainLoop.RunOne ((DateTime) date);
+
+		public void AddTimer (NSTimer timer, NSRunLoopMode forMode) => timer.Schedule ();
+	}
+
+	// A timer fires its action on the main queue.
+	[Register ("NSTimer", true)]
+	public class NSTimer : NSObject
+	{
+		readonly Action<NSTimer> action;
+		Timer timer;
+
+		public NSTimer (NSDate date, double seconds, Action<NSTimer> action, bool repeats)
+		{
+			FireDate = date;
+			TimeInterval = seconds;
+			Repeats = repeats;
+			this.action = action;
+		}
+
+		public NSDate FireDate { get; }
+
+		public double TimeInterval { get; }
+
+		public bool Repeats { get; }
+
+		public bool IsValid { get; private set; } = true;
+
+		public static NSTimer CreateScheduledTimer (double seconds, Action<NSTimer> block) => CreateScheduledTimer (seconds, false, block);
+
+		public static NSTimer CreateScheduledTimer (double seconds, bool repeats, Action<NSTimer> block)
+		{
+			var result = new NSTimer (NSDate.FromTimeIntervalSinceNow (seconds), seconds, block, repeats);
+			result.Schedule ();
+			return result;
+		}
+
+		public static NSTimer CreateRepeatingScheduledTimer (double seconds, Action<NSTimer> block) => CreateScheduledTimer (seconds, true, block);
+
+		public static NSTimer CreateTimer (double seconds, Action<NSTimer> block) => new NSTimer (NSDate.FromTimeIntervalSinceNow (seconds), seconds, block, false);
+
+		internal void Schedule ()
+		{
+			var due = TimeSpan.FromSeconds (Math.Max (0, TimeInterval));
+			timer = new Timer (_ => MainLoop.Post (() => {
+				if (IsValid)
+					Fire ();
+			}), null, due, Repeats ? due : Timeout.InfiniteTimeSpan);
+		}
+
+		public void Fire ()
+		{
+			if (!Repeats)
+				Invalidate ();
+			action?.Invoke (this);
+		}
+
+		public void Invalidate ()
+		{
+			IsValid = false;
+			timer?.Dispose ();
+		}
+	}
+
+	[Register ("NSAutoreleasePool", true)]
+	public class NSAutoreleasePool : NSObject
+	{
 	}
 }

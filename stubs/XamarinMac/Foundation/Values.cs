@@ -1,6 +1,7 @@
 // Stands in for Apple's Foundation framework (strings, numbers, dates, data, errors) on this host.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ObjCRuntime;
 
 namespace Foundation
@@ -34,6 +35,17 @@ namespace Foundation
 		}
 
 		public static string FromHandle (IntPtr handle) => (Runtime.GetNSObject (handle) as NSString)?.value;
+
+		public static NSString FromData (NSData data, NSStringEncoding encoding)
+		{
+			if (data is null)
+				return null;
+			try {
+				return new NSString (NSData.GetEncoding (encoding).GetString (data.ToArray ()));
+			} catch (System.Text.DecoderFallbackException) {
+				return null;
+			}
+		}
 
 		static readonly List<NSString> natives = new List<NSString> ();
 
@@ -106,6 +118,12 @@ namespace Foundation
 
 		public static NSDate Now => new NSDate ();
 
+		public static NSDate DistantFuture { get; } = new NSDate (63113904000);
+
+		public static NSDate DistantPast { get; } = new NSDate (-63114076800);
+
+		public static NSDate FromTimeIntervalSinceNow (double secs) => new NSDate (Now.SecondsSinceReferenceDate + secs);
+
 		public static NSDate FromTimeIntervalSinceReferenceDate (double secs) => new NSDate (secs);
 
 		public static explicit operator DateTime (NSDate d) => reference.AddSeconds (d.SecondsSinceReferenceDate);
@@ -123,7 +141,57 @@ namespace Foundation
 			this.bytes = bytes;
 		}
 
+		public NSData (string base64String, NSDataBase64DecodingOptions options)
+		{
+			if (options.HasFlag (NSDataBase64DecodingOptions.IgnoreUnknownCharacters))
+				base64String = new string (base64String.Where (c => char.IsLetterOrDigit (c) || c == '+' || c == '/' || c == '=').ToArray ());
+			bytes = Convert.FromBase64String (base64String);
+		}
+
 		public static NSData FromArray (byte [] buffer) => new NSData ((byte []) buffer.Clone ());
+
+		public static NSData FromStream (System.IO.Stream stream)
+		{
+			using (var copy = new System.IO.MemoryStream ()) {
+				stream.CopyTo (copy);
+				return new NSData (copy.ToArray ());
+			}
+		}
+
+		public static NSData FromString (string s, NSStringEncoding encoding) => s is null ? null : new NSData (GetEncoding (encoding).GetBytes (s));
+
+		public static NSData FromString (string s) => FromString (s, NSStringEncoding.UTF8);
+
+		// Reads file URLs; no other URL is fetched here.
+		public static NSData FromUrl (NSUrl url) => url != null && url.IsFileUrl && System.IO.File.Exists (url.Path) ? new NSData (System.IO.File.ReadAllBytes (url.Path)) : null;
+
+		public static NSData FromFile (string path) => System.IO.File.Exists (path) ? new NSData (System.IO.File.ReadAllBytes (path)) : null;
+
+		public string GetBase64EncodedString (NSDataBase64EncodingOptions options) => Convert.ToBase64String (bytes);
+
+		public bool Save (string file, bool auxiliaryFile)
+		{
+			try {
+				System.IO.File.WriteAllBytes (file, bytes);
+				return true;
+			} catch (System.IO.IOException) {
+				return false;
+			}
+		}
+
+		public System.IO.Stream AsStream () => new System.IO.MemoryStream (bytes, false);
+
+		internal static System.Text.Encoding GetEncoding (NSStringEncoding encoding)
+		{
+			switch (encoding) {
+			case NSStringEncoding.ASCIIStringEncoding: return System.Text.Encoding.ASCII;
+			case NSStringEncoding.Unicode: return System.Text.Encoding.Unicode;
+			case NSStringEncoding.UTF16BigEndian: return System.Text.Encoding.BigEndianUnicode;
+			case NSStringEncoding.UTF16LittleEndian: return System.Text.Encoding.Unicode;
+			case NSStringEncoding.ISOLatin1: return System.Text.Encoding.Latin1;
+			default: return new System.Text.UTF8Encoding (false, true);
+			}
+		}
 
 		public nuint Length => (nuint) bytes.Length;
 
@@ -147,6 +215,55 @@ namespace Foundation
 		}
 	}
 
+	public enum NSStringEncoding : ulong
+	{
+		ASCIIStringEncoding = 1,
+		UTF8 = 4,
+		ISOLatin1 = 5,
+		Unicode = 10,
+		UTF16BigEndian = 0x90000100,
+		UTF16LittleEndian = 0x94000100,
+	}
+
+	[Flags]
+	public enum NSDataBase64DecodingOptions : ulong
+	{
+		None = 0,
+		IgnoreUnknownCharacters = 1,
+	}
+
+	[Flags]
+	public enum NSDataBase64EncodingOptions : ulong
+	{
+		None = 0,
+	}
+
+	[Register ("NSUUID", true)]
+	public class NSUuid : NSObject
+	{
+		readonly Guid value;
+
+		public NSUuid ()
+		{
+			value = Guid.NewGuid ();
+		}
+
+		public NSUuid (string str)
+		{
+			value = Guid.Parse (str);
+		}
+
+		public string AsString () => value.ToString ().ToUpperInvariant ();
+
+		public override string Description => AsString ();
+	}
+
+	[Register ("NSNull", true)]
+	public class NSNull : NSObject
+	{
+		public static NSNull Null { get; } = new NSNull ();
+	}
+
 	[Register ("NSError", true)]
 	public class NSError : NSObject
 	{
@@ -160,7 +277,9 @@ namespace Foundation
 		public string Domain { get; }
 		public nint Code { get; }
 		public NSDictionary UserInfo { get; }
-		public virtual string LocalizedDescription => Domain + " " + Code;
+		public virtual string LocalizedDescription => UserInfo? [new NSString ("NSLocalizedDescription")]?.ToString () ?? Domain + " " + Code;
+		public string DebugDescription => Description;
+		public override string Description => "Error Domain=" + Domain + " Code=" + Code + " \"" + LocalizedDescription + "\"";
 	}
 
 	[Register ("NSCoder", true)]

@@ -5,7 +5,6 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using ValdeTra.Mpp;
-using CoreLocation;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
 
