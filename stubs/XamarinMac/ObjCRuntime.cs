@@ -65,10 +65,14 @@ namespace ObjCRuntime
 		public Class (Type type)
 		{
 			Type = type;
-			Handle = GetHandle (type.Name);
+			var register = (RegisterAttribute) Attribute.GetCustomAttribute (type, typeof (RegisterAttribute), false);
+			Name = string.IsNullOrEmpty (register?.Name) ? type.Name : register.Name;
+			Handle = GetHandle (Name);
 		}
 
 		public Type Type { get; }
+
+		public string Name { get; }
 
 		public IntPtr Handle { get; }
 

@@ -124,7 +124,11 @@ namespace CoreGraphics
 
 		public void MoveToPoint (nfloat x, nfloat y) => elements++;
 
+		public void MoveToPoint (CGPoint point) => elements++;
+
 		public void AddLineToPoint (nfloat x, nfloat y) => elements++;
+
+		public void AddLineToPoint (CGPoint point) => elements++;
 
 		public void AddCurveToPoint (nfloat cp1x, nfloat cp1y, nfloat cp2x, nfloat cp2y, nfloat x, nfloat y) => elements++;
 
@@ -369,6 +373,19 @@ namespace CoreGraphics
 		{
 		}
 
+		public CGBitmapContext (byte [] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
+			: this (data is null ? default : GCHandle.Alloc (data, GCHandleType.Pinned), width, height, bitsPerComponent, bytesPerRow, colorSpace, (CGBitmapFlags) bitmapInfo)
+		{
+		}
+
+		CGBitmapContext (GCHandle pin, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
+			: this (pin.IsAllocated ? pin.AddrOfPinnedObject () : IntPtr.Zero, width, height, bitsPerComponent, bytesPerRow, colorSpace, bitmapInfo)
+		{
+			this.pin = pin;
+		}
+
+		GCHandle pin;
+
 		public nint Width { get; }
 		public nint Height { get; }
 		public nint BytesPerRow { get; }
@@ -383,6 +400,8 @@ namespace CoreGraphics
 				Marshal.FreeHGlobal (owned);
 				owned = IntPtr.Zero;
 			}
+			if (pin.IsAllocated)
+				pin.Free ();
 			base.Dispose (disposing);
 		}
 	}

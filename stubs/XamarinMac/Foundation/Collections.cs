@@ -79,6 +79,16 @@ namespace Foundation
 			set => entries [key] = value;
 		}
 
+		public NSObject this [NSString key] {
+			get => this [(NSObject) key];
+			set => this [(NSObject) key] = value;
+		}
+
+		public NSObject this [string key] {
+			get => this [new NSString (key)];
+			set => this [new NSString (key)] = value;
+		}
+
 		public NSObject ObjectForKey (NSObject key) => this [key];
 
 		public bool ContainsKey (NSObject key) => entries.ContainsKey (key);
@@ -115,11 +125,6 @@ namespace Foundation
 		public void Add (NSObject key, NSObject value) => entries [key] = value;
 
 		public void Remove (NSObject key) => entries.Remove (key);
-
-		public NSObject this [string key] {
-			get => this [new NSString (key)];
-			set => this [new NSString (key)] = value;
-		}
 	}
 }
 

@@ -110,6 +110,8 @@ namespace Foundation
 			return change;
 		}
 
+		public Class Class => new Class (GetType ());
+
 		public bool IsKindOfClass (Class aClass) => aClass?.Type != null && aClass.Type.IsInstanceOfType (this);
 	}
 }

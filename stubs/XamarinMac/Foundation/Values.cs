@@ -11,6 +11,10 @@ namespace Foundation
 	{
 		readonly string value;
 
+		public NSString () : this ("")
+		{
+		}
+
 		public NSString (string str)
 		{
 			value = str;
@@ -91,6 +95,12 @@ namespace Foundation
 		public float FloatValue => Convert.ToSingle (value);
 
 		public override string Description => Convert.ToString (value, System.Globalization.CultureInfo.InvariantCulture);
+
+		public static explicit operator bool (NSNumber source) => source.BoolValue;
+		public static explicit operator int (NSNumber source) => source.Int32Value;
+		public static explicit operator long (NSNumber source) => source.Int64Value;
+		public static explicit operator double (NSNumber source) => source.DoubleValue;
+		public static explicit operator float (NSNumber source) => source.FloatValue;
 
 		public static implicit operator NSNumber (bool value) => new NSNumber (value);
 		public static implicit operator NSNumber (int value) => new NSNumber (value);

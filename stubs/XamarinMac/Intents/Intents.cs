@@ -8,6 +8,10 @@ namespace Intents
 	[Register ("INIntent", true)]
 	public class INIntent : NSObject
 	{
+		public INIntent ()
+		{
+		}
+
 		protected INIntent (NSObjectFlag t) : base (t)
 		{
 		}
@@ -110,5 +114,14 @@ namespace Intents
 		public NSUuid Identifier { get; } = new NSUuid ();
 		public string InvocationPhrase { get; }
 		public INShortcut Shortcut { get; }
+	}
+
+	// No voice shortcut has been recorded on this host.
+	[Register ("INVoiceShortcutCenter", true)]
+	public class INVoiceShortcutCenter : NSObject
+	{
+		public static INVoiceShortcutCenter SharedCenter { get; } = new INVoiceShortcutCenter ();
+
+		public void GetAllVoiceShortcuts (Action<INVoiceShortcut [], NSError> completionHandler) => completionHandler (new INVoiceShortcut [0], null);
 	}
 }

@@ -42,6 +42,10 @@ namespace WebKit
 			IsForMainFrameOnly = forMainFrameOnly;
 		}
 
+		public WKUserScript (string source, WKUserScriptInjectionTime injectionTime, bool forMainFrameOnly) : this (new NSString (source), injectionTime, forMainFrameOnly)
+		{
+		}
+
 		public NSString Source { get; }
 		public WKUserScriptInjectionTime InjectionTime { get; }
 		public bool IsForMainFrameOnly { get; }

@@ -87,7 +87,7 @@ namespace WebKit
 		public WebFrameLoadDelegate FrameLoadDelegate { get; set; }
 		public NSObject PolicyDelegate { get; set; }
 		public NSObject UIDelegate { get; set; }
-		public string MainFrameUrl { get; private set; } = "";
+		public string MainFrameUrl { get; set; } = "";
 		public string MainFrameTitle => "";
 		public bool DrawsBackground { get; set; } = true;
 		public string CustomUserAgent { get; set; }
