@@ -49,6 +49,8 @@ namespace CoreGraphics
 
 		public bool IsEmpty => Width == 0 && Height == 0;
 
+		public static implicit operator CGSize (System.Drawing.Size size) => new CGSize (size.Width, size.Height);
+
 		public static bool operator == (CGSize l, CGSize r) => l.Width == r.Width && l.Height == r.Height;
 		public static bool operator != (CGSize l, CGSize r) => !(l == r);
 		public bool Equals (CGSize other) => this == other;

@@ -145,6 +145,8 @@ namespace Foundation
 
 		public static NSUrl CreateFileUrl (string [] pathComponents) => FromFilename (System.IO.Path.Combine (pathComponents));
 
+		public static NSUrl CreateFileUrl (string path, NSUrl relativeToUrl) => FromFilename (relativeToUrl is null ? path : System.IO.Path.Combine (relativeToUrl.Path, path));
+
 		public string AbsoluteString => uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.OriginalString;
 		public bool IsFileUrl => uri.IsAbsoluteUri && uri.IsFile;
 		public string Path => uri.IsAbsoluteUri ? Uri.UnescapeDataString (uri.AbsolutePath) : uri.OriginalString;
