@@ -79,7 +79,7 @@ namespace Foundation
 
 		public override string ToString () => Description;
 
-		public bool Equals (NSObject other) => ReferenceEquals (this, other);
+		public bool Equals (NSObject other) => Equals ((object) other);
 
 		public void Dispose ()
 		{
