@@ -3,7 +3,6 @@ namespace ValdeTra.Mpp
 	using System;
 
 	using ValdeTra.Support.Collections;
-	using Task = ValdeTra.Mpp.Task;
 
 	/// <summary>
 	/// Reads MPP9 file format for MS Project.
