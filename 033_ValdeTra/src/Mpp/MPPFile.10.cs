@@ -82,6 +82,7 @@ namespace ValdeTra.Mpp
             this.Sprints = new Sprints(this);
             this.BoardColumns = new BoardColumns(this);
             this.ProjectTaskStatusMethod = new TaskStatusMethod();
+            this.ProjectGoalsList = new ProjectGoals(this);
             this.RestrictionManager = new ProjectRestrictionManager(this);
             this.InitializeCustomGanttPlaceholders();
         }

@@ -480,7 +480,7 @@ namespace ValdeTra.Mpp
 					outlineDefinition.Item = MPPUtility.getInt(field2, 4);
 					outlineDefinition.Parent = MPPUtility.getInt(field2, 8);
 					outlineDefinition.Level = MPPUtility.getShort(field2, 12);
-					outlineDefinition.Id = MPPUtility.GetGUID(field5, 18);
+					outlineDefinition.Id = MPPUtility.GetGUID(field5, 16);
 
 					// Definitions are keyed by Item. The first definition for an Item is kept and
 					// later ones are ignored.
