@@ -1,4 +1,4 @@
-using static AlveTra.PseudoDrawing;
+using AlveTra.PseudoDrawing;
 
 namespace AlveTra
 {

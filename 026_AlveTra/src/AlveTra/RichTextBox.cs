@@ -1,6 +1,6 @@
 using System;
 using Velvario.Tools;
-using static AlveTra.PseudoDrawing;
+using AlveTra.PseudoDrawing;
 
 namespace AlveTra
 {

@@ -1,6 +1,6 @@
 using Velvario.Tools;
 using ValdeTra.Mpp;
-using static AlveTra.PseudoDrawing;
+using AlveTra.PseudoDrawing;
 
 namespace AlveTra
 {

@@ -1,7 +1,5 @@
-using AlveTra.PseudoDrawingInterfaces;
 using System;
 
-using AlveTra.Extensions;
 
 namespace AlveTra.PseudoDrawing
 {
