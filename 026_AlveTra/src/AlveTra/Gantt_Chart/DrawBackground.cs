@@ -9,7 +9,7 @@ using AlveTra.Views.Gantt_View;
 using AlveTra.Views.Multiple_View;
 using Graphics = AlveTra.PseudoDrawing.Graphics;
 using PointF = AlveTra.PseudoDrawing.PointF;
-using RectangleF = AlveTra.PseudoDrawing.RectangleF;
+using RectangleF = AlveTra.RectangleF;
 using SizeF = AlveTra.PseudoDrawing.SizeF;
 
 namespace AlveTra.Gantt_Chart

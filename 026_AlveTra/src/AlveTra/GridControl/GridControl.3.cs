@@ -6,7 +6,6 @@ using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
-using Span = AlveTra.PseudoDrawing.Span;
 using Point = AlveTra.PseudoDrawing.Point;
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;

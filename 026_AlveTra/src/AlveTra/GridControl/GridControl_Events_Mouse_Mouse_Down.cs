@@ -29,11 +29,7 @@ using AlveTra.ProjectTreeView;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 
-using Paragraph = AlveTra.PseudoDrawing.Paragraph;
 using Table = ValdeTra.Mpp.Table;
-using XmlText = AlveTra.PseudoDrawing.XmlText;
-using XmlElement = AlveTra.PseudoDrawing.XmlElement;
-using XmlDocument = AlveTra.PseudoDrawing.XmlDocument;
 
 namespace AlveTra.GridControl
 {
