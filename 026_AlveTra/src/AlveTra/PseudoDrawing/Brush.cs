@@ -33,29 +33,17 @@ namespace AlveTra.PseudoDrawing
             mBack = backColor;
             Color = foreColor;
         }
-
-        public HatchStyle HatchStyle => mHS;
-        public Color ForegroundColor => mFore;
-        public Color BackgroundColor => mBack;
     }
 
     /// <summary>
-    /// A gradient from the first colour to the second across the rectangle, along the angle in degrees.
-    /// Painted flat, it gives the mean of the two colours.
+    /// A gradient from the first colour to the second; painted flat, it gives the mean of the two.
     /// </summary>
     public class LinearGradientBrush : Brush
     {
         public LinearGradientBrush(RectangleF rect, Color color1, Color color2, float angle)
         {
-            Rectangle = rect;
-            LinearColors = new[] { color1, color2 };
-            Angle = angle;
             Color = Color.FromArgb((color1.A + color2.A) / 2, (color1.R + color2.R) / 2, (color1.G + color2.G) / 2, (color1.B + color2.B) / 2);
         }
-
-        public RectangleF Rectangle { get; }
-        public Color[] LinearColors { get; }
-        public float Angle { get; }
     }
 
     public static class Brushes

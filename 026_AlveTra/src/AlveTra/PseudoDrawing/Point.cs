@@ -12,8 +12,6 @@ namespace AlveTra.PseudoDrawing
             Y = y;
         }
 
-        public Point(Size size) : this(size.Width, size.Height) { }
-
         public int X { get; set; }
         public int Y { get; set; }
 
@@ -25,8 +23,6 @@ namespace AlveTra.PseudoDrawing
             Y += dy;
         }
 
-        public void Offset(Point p) => Offset(p.X, p.Y);
-
         public static Point Round(PointF value) => new Point((int)Math.Round(value.X), (int)Math.Round(value.Y));
         public static Point Truncate(PointF value) => new Point((int)value.X, (int)value.Y);
         public static Point Ceiling(PointF value) => new Point((int)Math.Ceiling(value.X), (int)Math.Ceiling(value.Y));
@@ -37,7 +33,6 @@ namespace AlveTra.PseudoDrawing
         public static bool operator !=(Point left, Point right) => !(left == right);
 
         public static implicit operator PointF(Point p) => new PointF(p.X, p.Y);
-        public static explicit operator Size(Point p) => new Size(p.X, p.Y);
 
         public bool Equals(Point other) => this == other;
         public override bool Equals(object obj) => obj is Point p && this == p;
@@ -68,8 +63,6 @@ namespace AlveTra.PseudoDrawing
 
         public static PointF operator +(PointF pt, SizeF sz) => new PointF(pt.X + sz.Width, pt.Y + sz.Height);
         public static PointF operator -(PointF pt, SizeF sz) => new PointF(pt.X - sz.Width, pt.Y - sz.Height);
-        public static PointF operator +(PointF pt, Size sz) => new PointF(pt.X + sz.Width, pt.Y + sz.Height);
-        public static PointF operator -(PointF pt, Size sz) => new PointF(pt.X - sz.Width, pt.Y - sz.Height);
         public static bool operator ==(PointF left, PointF right) => left.X == right.X && left.Y == right.Y;
         public static bool operator !=(PointF left, PointF right) => !(left == right);
 

@@ -86,24 +86,11 @@ namespace AlveTra
             Height += 2 * height;
         }
 
-        public static Rectangle Inflate(Rectangle rect, int x, int y)
-        {
-            Rectangle r = rect;
-            r.Inflate(x, y);
-            return r;
-        }
-
         public void Offset(int x, int y)
         {
             X += x;
             Y += y;
         }
-
-        public void Offset(Point pos) => Offset(pos.X, pos.Y);
-
-        public static Rectangle Round(RectangleF value) => new Rectangle((int)Math.Round(value.X), (int)Math.Round(value.Y), (int)Math.Round(value.Width), (int)Math.Round(value.Height));
-        public static Rectangle Truncate(RectangleF value) => new Rectangle((int)value.X, (int)value.Y, (int)value.Width, (int)value.Height);
-        public static Rectangle Ceiling(RectangleF value) => new Rectangle((int)Math.Ceiling(value.X), (int)Math.Ceiling(value.Y), (int)Math.Ceiling(value.Width), (int)Math.Ceiling(value.Height));
 
         public static bool operator ==(Rectangle left, Rectangle right) => left.X == right.X && left.Y == right.Y && left.Width == right.Width && left.Height == right.Height;
         public static bool operator !=(Rectangle left, Rectangle right) => !(left == right);

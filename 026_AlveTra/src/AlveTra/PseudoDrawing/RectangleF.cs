@@ -64,15 +64,6 @@ namespace AlveTra
 
         public void Intersect(RectangleF rect) => this = Intersect(rect, this);
 
-        public static RectangleF Union(RectangleF a, RectangleF b)
-        {
-            float x1 = Math.Min(a.X, b.X);
-            float x2 = Math.Max(a.X + a.Width, b.X + b.Width);
-            float y1 = Math.Min(a.Y, b.Y);
-            float y2 = Math.Max(a.Y + a.Height, b.Y + b.Height);
-            return new RectangleF(x1, y1, x2 - x1, y2 - y1);
-        }
-
         public void Inflate(float x, float y)
         {
             X -= x;
@@ -86,8 +77,6 @@ namespace AlveTra
             X += x;
             Y += y;
         }
-
-        public void Offset(PointF pos) => Offset(pos.X, pos.Y);
 
         public static implicit operator RectangleF(Rectangle r) => new RectangleF(r.X, r.Y, r.Width, r.Height);
 

@@ -12,15 +12,11 @@ namespace AlveTra.PseudoDrawing
             Height = height;
         }
 
-        public Size(Point pt) : this(pt.X, pt.Y) { }
-
         public int Width { get; set; }
         public int Height { get; set; }
 
         public bool IsEmpty => Width == 0 && Height == 0;
 
-        public static Size Round(SizeF value) => new Size((int)Math.Round(value.Width), (int)Math.Round(value.Height));
-        public static Size Truncate(SizeF value) => new Size((int)value.Width, (int)value.Height);
         public static Size Ceiling(SizeF value) => new Size((int)Math.Ceiling(value.Width), (int)Math.Ceiling(value.Height));
 
         public static Size operator +(Size sz1, Size sz2) => new Size(sz1.Width + sz2.Width, sz1.Height + sz2.Height);
@@ -29,7 +25,6 @@ namespace AlveTra.PseudoDrawing
         public static bool operator !=(Size left, Size right) => !(left == right);
 
         public static implicit operator SizeF(Size s) => new SizeF(s.Width, s.Height);
-        public static explicit operator Point(Size s) => new Point(s.Width, s.Height);
 
         public bool Equals(Size other) => this == other;
         public override bool Equals(object obj) => obj is Size s && this == s;
@@ -47,14 +42,10 @@ namespace AlveTra.PseudoDrawing
             Height = height;
         }
 
-        public SizeF(SizeF size) : this(size.Width, size.Height) { }
-
         public float Width { get; set; }
         public float Height { get; set; }
 
         public bool IsEmpty => Width == 0f && Height == 0f;
-
-        public Size ToSize() => Size.Truncate(this);
 
         public static SizeF operator +(SizeF sz1, SizeF sz2) => new SizeF(sz1.Width + sz2.Width, sz1.Height + sz2.Height);
         public static SizeF operator -(SizeF sz1, SizeF sz2) => new SizeF(sz1.Width - sz2.Width, sz1.Height - sz2.Height);
