@@ -115,6 +115,11 @@ namespace ValdeTra.Mpp
             return m_file.OptionsViewDate.GetShortDate(m_date);
         }
 
+        public string ToShortDateString()
+        {
+            return m_date.ToShortDateString();
+        }
+
         public int CompareTo(object obj)
         {
             if (obj is MPPDate)

@@ -453,6 +453,18 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// A base or resource calendar of the project.
+        /// </summary>
+        public MPXCalendar getCalendarByUniqueID(int uniqueID)
+        {
+            foreach (MPXCalendar c in m_calendars)
+            {
+                if (c.UniqueID == uniqueID) return c;
+            }
+            return getBaseCalendarByUniqueID(uniqueID);
+        }
+
+        /// <summary>
         /// The calendar named in the project header, else the standard base calendar, else the
         /// first base calendar.
         /// </summary>
