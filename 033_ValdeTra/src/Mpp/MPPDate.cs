@@ -120,6 +120,14 @@ namespace ValdeTra.Mpp
             return m_date.ToShortDateString();
         }
 
+        /// <summary>
+        /// True when no date is set (NA), as a manually scheduled task leaves its start or finish.
+        /// </summary>
+        public bool IsManualValue()
+        {
+            return !IsValid();
+        }
+
         public int CompareTo(object obj)
         {
             if (obj is MPPDate)

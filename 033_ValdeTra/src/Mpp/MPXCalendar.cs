@@ -1209,7 +1209,7 @@ namespace ValdeTra.Mpp {
             int days = 0;
             // MppValue is in tenths of minutes, and 4800 is one 8-hour day. For example, 48000 (10
             // days) at 50% gives 5 working days.
-            int mins = (int)(Math.Floor(duration.MppValue / 4800.0 * complete.Percent / 100.0));
+            int mins = (int)(Math.Floor(duration.MppValue / 4800.0 * (double)complete.Percent / 100.0));
             if (mins == 0) return start;
             // A weekend start is counted as if it were Monday.
             int offset = (start.DayOfWeek == DayOfWeek.Sunday || start.DayOfWeek == DayOfWeek.Saturday) ? (int)DayOfWeek.Monday : (int)start.DayOfWeek;
@@ -1544,6 +1544,51 @@ namespace ValdeTra.Mpp {
             if (isWorkingDay((int)date.DayOfWeek + 1) == true) return (0);
             else return (2);
 
+        }
+
+        /// <summary>
+        /// The codes of GetWorkingStatus, named after what the day's status rests on.
+        /// </summary>
+        public static class WorkingStatus {
+            public const int BASECALENDAR = 2;
+            public const int bEXCEPTION = 1;
+            public const int bEXCEPTION_NonWorking = 3;
+            public const int CALENDAR = 4;
+            public const int WORKWEEK = 5;
+        }
+
+        /// <summary>
+        /// The codes of GetWorkingStatus as a day of the calendar view shows them; a working day
+        /// of the default work week (0) has no mark.
+        /// </summary>
+        public enum DAY_WORKING {
+            DATE_EXCEPTION_WORKINGDAY = 1,
+            DATE_NONWORKING = 2,
+            DATE_EXCEPTION_NON_WORK_DAY = 3,
+            DATE_WORKING = 4,
+            DATE_WORKWEEK_NON_WORKING = 5
+        }
+
+        /// <summary>
+        /// The last exception of this calendar holding the date, else the base calendar's.
+        /// </summary>
+        public MPXCalendarException GetLastException(DateTime date) {
+            date = date.Date;
+            MPXCalendarException result = m_exceptions.LastOrDefault(ex => ex.contains(date));
+            if (result == null && m_IsBaseCalendar == false && m_BaseCalendar != null)
+                result = m_BaseCalendar.GetLastException(date);
+            return result;
+        }
+
+        /// <summary>
+        /// The last work week of this calendar holding the date, else the base calendar's.
+        /// </summary>
+        public MPXCalendarWorkWeek GetLastWorkWeekCalendar(DateTime date) {
+            date = date.Date;
+            MPXCalendarWorkWeek result = m_weeks.LastOrDefault(ww => ww.contains(date));
+            if (result == null && m_IsBaseCalendar == false && m_BaseCalendar != null)
+                result = m_BaseCalendar.GetLastWorkWeekCalendar(date);
+            return result;
         }
 
         /// <summary>

@@ -516,7 +516,7 @@ namespace ValdeTra.src.schedule.PDM
                 if (forSuccessors)
                 {
                     MPPRelationList preList = element.Predecessors;
-                    foreach (var relation in preList)
+                    foreach (MPPRelation relation in preList)
                     {
                         if (relation.RelTask.IsManual)
                             continue;
