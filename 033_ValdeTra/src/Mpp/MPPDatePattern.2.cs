@@ -47,7 +47,6 @@ namespace ValdeTra.Mpp
             { (int)UnitsTypes.Hours, 38, 78, 79, 39, 76, 77 },
             { (int)UnitsTypes.Days, 40, 55, 56, 41, 53, 54 },
             { (int)UnitsTypes.Weeks, 42, 69, 70, 43, 67, 68 },
-            { (int)UnitsTypes.ThirdsOfMonths, -1, -1, -1, -1, -1, -1 },
             { (int)UnitsTypes.Months, 44, 60, 61, 45, 58, 59 },
             { (int)UnitsTypes.Quarters, 46, 65, 66, 47, 63, 64 },
             { (int)UnitsTypes.HalfYears, 130, 131, 132, 133, 134, 135 },
