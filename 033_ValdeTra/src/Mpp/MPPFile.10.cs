@@ -239,9 +239,9 @@ namespace ValdeTra.Mpp
         public ProjectGoals ProjectGoalsList;
         public AiStatusReportHistory AiStatusReportHistory;
         public ProjectRestrictionManager RestrictionManager;
-        public ReportsCollection VisualReports;
+        public src.support.Collections.ReportsCollection VisualReports = new src.support.Collections.ReportsCollection();
         public EnhancedCalendarDefinition EnhancedCalendarDefinition;
-        public BubbleViewData BubbleViewData;
+        public src.support.BubbleView.BubbleViewData BubbleViewData;
         public PageSetupTimescaleType PageSetupTimescaleType;
 
         public ViewData ActiveViewData;

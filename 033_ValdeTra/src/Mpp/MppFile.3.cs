@@ -284,8 +284,8 @@ namespace ValdeTra.Mpp
                     t.Text12 = (!String.IsNullOrEmpty (t.Text10) && !String.IsNullOrEmpty (t.Text11)) ? ((thisTask.Finish - otherTask2.Finish).ToString ()) : t.Text12;
                     // Predecessors and resource names are compared only as text. Any change in
                     // order or format counts as varies.
-                    t.Text13 = thisTask != null ? thisTask.Predecessors.ToString (Support.Views.Timeline.RelationTypeEnum.DEFAULT) : String.Empty;
-                    t.Text14 = otherTask2 != null ? otherTask2.Predecessors.ToString (Support.Views.Timeline.RelationTypeEnum.DEFAULT) : String.Empty;
+                    t.Text13 = thisTask != null ? thisTask.Predecessors.ToString (RelationTypeEnum.DEFAULT) : String.Empty;
+                    t.Text14 = otherTask2 != null ? otherTask2.Predecessors.ToString (RelationTypeEnum.DEFAULT) : String.Empty;
                     t.Text15 = thisTask != null && otherTask2 != null ? (t.Text13 != t.Text14 ? varies : equal) : String.Empty;
                     t.Text16 = thisTask != null ? thisTask.ResourceNames.ToString () : String.Empty;
                     t.Text17 = otherTask2 != null ? otherTask2.ResourceNames.ToString () : String.Empty;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Interfaces;
 
 using ValdeTra.src.schedule.MultipleBaselines;
 
@@ -783,7 +782,7 @@ namespace ValdeTra.Mpp
                 while (prntfile.ParentTask != null)
                     prntfile = prntfile.ParentTask.ParentFile;
 
-                Views.ViewData vd = prntfile.ActiveViewData;
+                ViewData vd = prntfile.ActiveViewData;
 
                 if (prntfile.ProjectHeader.ShowSummaryTasks)
                 {

@@ -1582,7 +1582,7 @@ namespace ValdeTra.Mpp
 
                     // All three tiers receive the same unit, count and label from the single
                     // timeline zoom.
-                    Timescale.TopTier.Units = Timescale.MiddleTier.Units = Timescale.BottomTier.Units = zoomLevel.Unit;
+                    Timescale.TopTier.Units = Timescale.MiddleTier.Units = Timescale.BottomTier.Units = (UnitsTypes)zoomLevel.Unit;
 
                     Timescale.TopTier.Count = Timescale.MiddleTier.Count = Timescale.BottomTier.Count = zoomLevel.Count;
 
