@@ -10,7 +10,6 @@ using ValdeTra.poifs.filesystem;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp;
 using ValdeTra.src.support.BubbleView;
-using ValdeTra.src.support.Password;
 using ValdeTra.src.support.TaskStatusMethod;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.AiStatusReport;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using Newtonsoft.Json;
-using ValdeTra.src.support.Password;
 using SolroTro.src.Models.Onboarding;
 using System.Text.RegularExpressions;
 using System.IO.Compression;

@@ -8,6 +8,32 @@ using System.Linq;
 
 namespace ValdeTra.Mpp {
     public partial class Resource : ValdeTra.Support.Collections.ICloneable, IDisposable {
+        internal bool hasBaseline1Any { get { return hasBaseline1Work || hasBaseline1Cost; } }
+        internal bool hasBaseline1Cost { get { return m_Baseline1Cost != null && m_Baseline1Cost.Cost != 0; } }
+        internal bool hasBaseline1Work { get { return m_Baseline1Work != null && m_Baseline1Work.Work != 0; } }
+        internal bool hasBaseline2Any { get { return hasBaseline2Work || hasBaseline2Cost; } }
+        internal bool hasBaseline2Cost { get { return m_Baseline2Cost != null && m_Baseline2Cost.Cost != 0; } }
+        internal bool hasBaseline2Work { get { return m_Baseline2Work != null && m_Baseline2Work.Work != 0; } }
+        internal bool hasBaseline3Any { get { return hasBaseline3Work || hasBaseline3Cost; } }
+        internal bool hasBaseline3Cost { get { return m_Baseline3Cost != null && m_Baseline3Cost.Cost != 0; } }
+        internal bool hasBaseline3Work { get { return m_Baseline3Work != null && m_Baseline3Work.Work != 0; } }
+        internal bool hasBaseline4Any { get { return hasBaseline4Work || hasBaseline4Cost; } }
+        internal bool hasBaseline4Cost { get { return m_Baseline4Cost != null && m_Baseline4Cost.Cost != 0; } }
+        internal bool hasBaseline4Work { get { return m_Baseline4Work != null && m_Baseline4Work.Work != 0; } }
+        internal bool hasBaseline5Any { get { return hasBaseline5Work || hasBaseline5Cost; } }
+        internal bool hasBaseline5Cost { get { return m_Baseline5Cost != null && m_Baseline5Cost.Cost != 0; } }
+        internal bool hasBaseline5Work { get { return m_Baseline5Work != null && m_Baseline5Work.Work != 0; } }
+        internal bool hasBaseline6Any { get { return hasBaseline6Work || hasBaseline6Cost; } }
+        internal bool hasBaseline6Cost { get { return m_Baseline6Cost != null && m_Baseline6Cost.Cost != 0; } }
+        internal bool hasBaseline6Work { get { return m_Baseline6Work != null && m_Baseline6Work.Work != 0; } }
+        internal bool hasBaseline7Any { get { return hasBaseline7Work || hasBaseline7Cost; } }
+        internal bool hasBaseline7Cost { get { return m_Baseline7Cost != null && m_Baseline7Cost.Cost != 0; } }
+        internal bool hasBaseline7Work { get { return m_Baseline7Work != null && m_Baseline7Work.Work != 0; } }
+        internal bool hasBaseline8Any { get { return hasBaseline8Work || hasBaseline8Cost; } }
+        internal bool hasBaseline8Cost { get { return m_Baseline8Cost != null && m_Baseline8Cost.Cost != 0; } }
+        internal bool hasBaseline8Work { get { return m_Baseline8Work != null && m_Baseline8Work.Work != 0; } }
+        internal bool hasBaseline9Any { get { return hasBaseline9Work || hasBaseline9Cost; } }
+
         /// <summary>
         /// Baselines 9 and 10 count as present only when they hold a nonzero cost or work, so a
         /// baseline of zero reads the same as no baseline.
