@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 
 namespace ValdeTra.Mpp
 {
@@ -505,6 +507,149 @@ namespace ValdeTra.Mpp
 
         #region Writing
 
+        /// <summary>
+        /// Appends the task's fixed records under TBkndTask in the 2010 layout the MPP14 reader
+        /// reads back; the variable values follow in TaskVar. The summary task (unique ID 0) comes
+        /// first and takes the place of the one in the template.
+        /// </summary>
+        internal void SetData()
+        {
+            AddTaskFixedMeta();
+            AddTaskFixedData();
+            AddTaskFixed2Meta();
+            AddTaskFixed2Data();
+        }
+
+        private const int TASK_FIXED_SIZE = 264;
+        private const int TASK_FIXED2_SIZE = 48;
+
+        private byte[] GetTaskBlock(string name, bool meta)
+        {
+            byte[] old = ParentFile.GetDocumentEntry(1, "TBkndTask", name);
+            if (m_UniqueID != 0) return old;
+            if (!meta) return new byte[0];
+            byte[] header = new byte[16];
+            Buffer.BlockCopy(old, 0, header, 0, 16);
+            MPPUtility.setInt(header, 8, 0);
+            MPPUtility.setInt(header, 12, 0);
+            return header;
+        }
+
+        private int AddMetaItem(string name, byte[] item, int dataSize)
+        {
+            byte[] meta = GetTaskBlock(name, true);
+            int offset = MPPUtility.getInt(meta, 12);
+            MPPUtility.IntAdd(meta, 8, 1);
+            MPPUtility.IntAdd(meta, 12, dataSize);
+            MPPUtility.setInt(item, 4, offset);
+            ParentFile.SetDocumentEntry(1, "TBkndTask", name, meta, item);
+            return offset;
+        }
+
+        internal void AddTaskFixedMeta()
+        {
+            byte[] item = (byte[])ParentFile.Items["Task_FixedMeta"].Clone();
+            if (m_isnull)
+            {
+                item[0] = (byte)FLAGS.NULL;
+            }
+            else
+            {
+                MPPUtility.setFlag(item, 8, 0x40, Critical != null && Critical.Bool);
+                MPPUtility.setFlag(item, 8, 0x20, Milestone != null && Milestone.Bool);
+                MPPUtility.setFlag(item, 9, 0x40, Marked != null && Marked.Bool);
+                MPPUtility.setFlag(item, 10, 0x80, HideBar != null && HideBar.Bool);
+                MPPUtility.setFlag(item, 10, 0x08, Rollup != null && Rollup.Bool);
+                MPPUtility.setFlag(item, 10, 0x02, IgnoreResourceCalendar != null && IgnoreResourceCalendar.Bool);
+                MPPUtility.setFlag(item, 11, 0x10, EffortDriven != null && EffortDriven.Bool);
+                MPPUtility.setFlag(item, 12, 0x02, Collapsed);
+                MPPUtility.setFlag(item, 13, 0x04, LevelAssignments != null && LevelAssignments.Bool);
+                MPPUtility.setFlag(item, 13, 0x02, LevelingCanSplit != null && LevelingCanSplit.Bool);
+                // Flag1 and Flag2 are the two high bits of byte 35, Flag3 to Flag20 run on from bit 0
+                // of byte 36.
+                MPPBool[] flags = { Flag1, Flag2, Flag3, Flag4, Flag5, Flag6, Flag7, Flag8, Flag9, Flag10,
+                    Flag11, Flag12, Flag13, Flag14, Flag15, Flag16, Flag17, Flag18, Flag19, Flag20 };
+                for (int i = 0; i < flags.Length; i++)
+                {
+                    int bit = i + 6;
+                    MPPUtility.setFlag(item, 35 + bit / 8, 1 << (bit % 8), flags[i] != null && flags[i].Bool);
+                }
+            }
+            AddMetaItem("FixedMeta", item, TASK_FIXED_SIZE);
+        }
+
+        internal void AddTaskFixedData()
+        {
+            byte[] data = (byte[])ParentFile.Items["Task_FixedData"].Clone();
+            MPPUtility.setInt(data, 0, m_UniqueID);
+            MPPUtility.setInt(data, 4, m_ID);
+            if (m_isnull)
+            {
+                // A blank row is ordered by the key at 8, where other tasks keep their early finish.
+                MPPUtility.setDouble(data, 8, m_ID);
+            }
+            else
+            {
+                int units = Duration != null ? Duration.TypeAsInt : 7;
+                int actual = ActualDuration != null ? (int)ActualDuration.MppValue : 0;
+                MPPUtility.setTimestamp(data, 8, (EarlyFinish ?? Finish).Date);
+                MPPUtility.setTimestamp(data, 12, (LateStart ?? Start).Date);
+                MPPUtility.setTimestamp(data, 16, Stop != null ? Stop.Date : DateTime.MinValue);
+                MPPUtility.setTimestamp(data, 20, Resume != null ? Resume.Date : DateTime.MinValue);
+                MPPUtility.setInt(data, 24, FreeSlack != null ? (int)FreeSlack.MppValue : 0);
+                MPPUtility.setShort(data, 40, OutlineLevel);
+                MPPUtility.setInt(data, 42, ScheduledDuration != null ? (int)ScheduledDuration.MppValue : Duration != null ? (int)Duration.MppValue : 0);
+                MPPUtility.setShort(data, 46, units);
+                MPPUtility.setInt(data, 48, actual);
+                MPPUtility.setInt(data, 52, (Duration != null ? (int)Duration.MppValue : 0) - actual);
+                MPPUtility.setShort(data, 56, ConstraintType != null ? (int)ConstraintType.Type : 0);
+                MPPUtility.setTimestamp(data, 64, (ScheduledStart ?? Start).Date);
+                MPPUtility.setTimestamp(data, 68, (ScheduledFinish ?? Finish).Date);
+                MPPUtility.setTimestamp(data, 72, ActualStart != null ? ActualStart.Date : DateTime.MinValue);
+                MPPUtility.setTimestamp(data, 76, ActualFinish != null ? ActualFinish.Date : DateTime.MinValue);
+                MPPUtility.setTimestamp(data, 80, ConstraintDate != null ? ConstraintDate.Date : DateTime.MinValue);
+                MPPUtility.setShort(data, 88, Priority);
+                MPPUtility.setShort(data, 90, PercentComplete != null ? (int)Math.Round(PercentComplete.Percent) : 0);
+                MPPUtility.setShort(data, 92, PercentWorkComplete != null ? (int)Math.Round(PercentWorkComplete.Percent) : 0);
+                MPPUtility.setShort(data, 94, Type != null ? (int)Type.TaskType : 0);
+                MPPUtility.setShort(data, 96, FixedCostAccrual != null ? (int)FixedCostAccrual.Type : 0);
+                MPPUtility.setTimestamp(data, 98, Created != null ? Created.Date : DateTime.MinValue);
+                MPPUtility.setTimestamp(data, 106, (EarlyStart ?? Start).Date);
+                MPPUtility.setTimestamp(data, 110, (LateFinish ?? Finish).Date);
+                MPPUtility.setInt(data, 118, TaskCalendar != null ? TaskCalendar.UniqueID : -1);
+                MPPUtility.setTimestamp(data, 122, Deadline != null ? Deadline.Date : DateTime.MinValue);
+                MPPUtility.setDouble(data, 126, Work != null ? Work.MppValueRaw : 0);
+                MPPUtility.setDouble(data, 134, ActualWork != null ? ActualWork.MppValueRaw : 0);
+                MPPUtility.setDouble(data, 142, RemainingWork != null ? RemainingWork.MppValueRaw : 0);
+                MPPUtility.setDouble(data, 150, Cost != null ? (double)Cost.Cost * 100.0 : 0);
+                MPPUtility.setDouble(data, 158, FixedCost != null ? (double)FixedCost.Cost * 100.0 : 0);
+                MPPUtility.setDouble(data, 166, ActualCost != null ? (double)ActualCost.Cost * 100.0 : 0);
+                MPPUtility.setDouble(data, 174, RemainingCost != null ? (double)RemainingCost.Cost * 100.0 : 0);
+            }
+            ParentFile.SetDocumentEntry(1, "TBkndTask", "FixedData", GetTaskBlock("FixedData", false), data);
+        }
+
+        internal void AddTaskFixed2Meta()
+        {
+            byte[] item = (byte[])ParentFile.Items["Task_Fixed2Meta"].Clone();
+            if (!m_isnull)
+            {
+                MPPUtility.setFlag(item, 8, 0x04, Active == null || Active.Bool);
+                MPPUtility.setFlag(item, 8, 0x08, TaskMode == null || TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED);
+                MPPUtility.setFlag(item, 9, 0x40, Agile != null && Agile.Bool);
+            }
+            AddMetaItem("Fixed2Meta", item, TASK_FIXED2_SIZE);
+        }
+
+        internal void AddTaskFixed2Data()
+        {
+            byte[] data = (byte[])ParentFile.Items["Task_Fixed2Data"].Clone();
+            MPPUtility.setGuid(data, 0, GUID);
+            // Tasks are read back in the order of this key, the ID as a double; the summary task keeps 0.
+            MPPUtility.setDouble(data, 16, m_ID);
+            ParentFile.SetDocumentEntry(1, "TBkndTask", "Fixed2Data", GetTaskBlock("Fixed2Data", false), data);
+        }
+
         internal byte[] getData(int fieldId)
         {
             return ParentFile.getData(MPPFields.GetTaskPropertyValue(fieldId, this), false);
@@ -534,6 +679,11 @@ namespace ValdeTra.Mpp
 
         static Task()
         {
+            // The variable values the 2010 reader reads back under their own field ids, sorted.
+            Regex varField = new Regex(@"^TASK_(NAME|CONTACT|(TEXT|START|FINISH|COST|DATE)[0-9]+|NUMBER([16-9]|1[0-9]|20)|BASELINE[0-9]*_(COST|WORK)|BASELINE_(START|FINISH))$");
+            varFields = typeof(Column).GetFields(BindingFlags.Public | BindingFlags.Static)
+                .Where(f => f.IsLiteral && f.FieldType == typeof(int) && varField.IsMatch(f.Name))
+                .Select(f => (int)f.GetRawConstantValue()).Distinct().OrderBy(f => f).ToList();
             m_TimephasedFloatValues = new Dictionary<TaskTimephasedFields, GetTimephasedFloatValueDelegate>
             {
                 { TaskTimephasedFields.Work, (t, s, f) => (float)t.WorkBetween(s, f, false) },
