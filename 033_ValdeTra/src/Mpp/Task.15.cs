@@ -535,7 +535,7 @@ namespace ValdeTra.Mpp
             return header;
         }
 
-        private int AddMetaItem(string name, byte[] item, int dataSize)
+        private void AddMetaItem(string name, byte[] item, int dataSize)
         {
             byte[] meta = GetTaskBlock(name, true);
             int offset = MPPUtility.getInt(meta, 12);
@@ -543,7 +543,6 @@ namespace ValdeTra.Mpp
             MPPUtility.IntAdd(meta, 12, dataSize);
             MPPUtility.setInt(item, 4, offset);
             ParentFile.SetDocumentEntry(1, "TBkndTask", name, meta, item);
-            return offset;
         }
 
         internal void AddTaskFixedMeta()
