@@ -6,15 +6,10 @@ using AppKit;
 using ObjCRuntime;
 using ValdeTra.Mpp;
 using AlveTra;
-using AlveTra._11.Main.Class;
 using Velvario.Views.Timeline.src.Data;
-using VelvarioWindowDialog;
 using ValdeTra.Support.Collections;
-using AlveTra.Main.Class;
 using SolroTro.Funks;
-using GarnoRen.VersionTracking;
 using ValdeTra.src.support.Tracking;
-using AlveTra.src.Dialog.LicenseTypeNag;
 
 namespace Velvario.ProjectMac
 {

@@ -9,16 +9,11 @@ using Foundation;
 using Velvario.Graph.Mpp;
 using ValdeTra;
 using ValdeTra.plus;
-using Velvario.ProjectMac.ImportFromMsProjectHmm;
-using Velvario.ProjectMac.ImportFromMsProjectHmm.Models;
-using Velvario.TimeLine.SharedModels;
-using MonoMac.Nevron.Pgl;
 using Nevron.Nov;
 using Nevron.Nov.Host.Mac;
 using Nevron.Nov.IO;
 using Nevron.Nov.Shared;
 using Nevron.Nov.UI;
-using Xamarin;
 using ErrorHandler = Velvario.ProjectMac.ErrorHandler;
 
 namespace Velvario.ProjectMac

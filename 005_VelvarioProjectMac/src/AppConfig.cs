@@ -3,7 +3,7 @@ using System;
 namespace Velvario.ProjectMac
 {
     using System.IO;
-    using MPPPCL.Mpp;
+    using ValdeTra.Mpp;
     using ValdeTra.Support.License;
 
     using Newtonsoft.Json;
@@ -116,7 +116,7 @@ namespace Velvario.ProjectMac
                 // A missing ProductKey entry throws and yields null.
                 string key = _configDictionary["ProductKey"];
 
-                MPPPCL.Support.License.LicenseLogic.ProductType productType = AppDelegate.HPPMode ? LicenseLogic.ProductType.VelvarioProjectPlan : LicenseLogic.ProductType.Velvario;
+                ValdeTra.Support.License.LicenseLogic.ProductType productType = AppDelegate.HPPMode ? LicenseLogic.ProductType.VelvarioProjectPlan : LicenseLogic.ProductType.Velvario;
                 LicenseLogic.VersionType versionType = LicenseLogic.CurrentVersion;
                 // Enterprise and store builds validate as Corporate, all others as Personal.
                 LicenseLogic.RestrictionType restrictionType = ((AppDelegate.Enterprise || AppDelegate.InStore) ? LicenseLogic.RestrictionType.Corporate : LicenseLogic.RestrictionType.Personal);

@@ -5,7 +5,6 @@ using Foundation;
 using StoreKit;
 using System.IO;
 using System.Security.Cryptography;
-using MPP4Mac;
 using System.Net;
 using Newtonsoft.Json.Linq;
 using Velvario.ProjectMac.Dialogs;

@@ -15,9 +15,6 @@ using Exceptionless;
 using Exceptionless;
 using ValdeTra.src.cost;
 using ValdeTra.Mpp;
-using VelvarioMPP.Renderer;
-using Velvario.MPP.connectors;
-using MSPDI;
 using ValdeTra.src.parsers;
 using ValdeTra.src.constant;
 using CoreFoundation;
@@ -43,7 +40,6 @@ using ValdeTra.src.graphics2;
 using system = System.IO;
 using ValdeTra.src.report;
 using ValdeTra.src.schedule.MultipleBaselines;
-using HPPPCLUtils.Storage;
 
 namespace Velvario.ProjectMac
 {

@@ -4,21 +4,15 @@ using System.Collections.Generic;
 using Foundation;
 using AppKit;
 using Newtonsoft.Json;
-using MonoMac.LibUPS;
 using MimeKit;
 
 
 using ValdeTra.src.support.RiskManagement;
 using CylaNex;
-using CylaNex.PageSetup;
-using CylaNex.FRMReports;
 using CylaNex.SharedModels;
-using CylaNex.SharedModels.PageSetup;
-using CylaNex.SharedModels.FRMReports;
 using Velvario.WebViewCommunication;
 
 using Velvario.KeyValueStore;
-using Velvario.ExportToExcel;
 using ValdeTra.src.support.AppCenterSetup;
 using Microsoft.AppCenter.Crashes;
 using static ValdeTra.src.support.TimelineView.TimelineView;
@@ -125,7 +119,7 @@ namespace Velvario.ProjectMac
                                     }
 
                                     else
-                                        document.SwitchToView(mView.Name, true, MPPPCL.src.support.Tracking.Tracking.SwitchViewTrigger.ApplicationUI);
+                                        document.SwitchToView(mView.Name, true, ValdeTra.src.support.Tracking.Tracking.SwitchViewTrigger.ApplicationUI);
                                 }
                                 catch (Exception ex)
                                 {
@@ -164,7 +158,7 @@ namespace Velvario.ProjectMac
         /// <returns>The correct display calendar name.</returns>
         /// <param name="viewName">View name.</param>
         /// <param name="lang">Lang.</param>
-        public static string GetCorrectDisplayCalendarName(string viewName, MPPPCL.Mpp.Lang lang)
+        public static string GetCorrectDisplayCalendarName(string viewName, ValdeTra.Mpp.Lang lang)
         {
             // The display and internal names are swapped in a cycle. The internal EnhancedCalendar
             // is shown as Calendar, and the internal Calendar is shown as MSCalendar. Any other
@@ -186,7 +180,7 @@ namespace Velvario.ProjectMac
         /// <returns>The correct internal view calendar name.</returns>
         /// <param name="viewName">View name.</param>
         /// <param name="lang">Lang.</param>
-        public static string GetCorrectInternalViewCalendarName(string viewName, MPPPCL.Mpp.Lang lang)
+        public static string GetCorrectInternalViewCalendarName(string viewName, ValdeTra.Mpp.Lang lang)
         {
             // This reverses GetCorrectDisplayCalendarName. MSCalendar maps back to Calendar, and
             // Calendar maps back to EnhancedCalendar. A null viewName throws here, because Equals
@@ -361,7 +355,7 @@ namespace Velvario.ProjectMac
 
             // These feature flags copy HPPMode once, at this point. A later change to HPPMode does
             // not reach them unless they are set again.
-            MPPPCL.src.support.RiskManagement.RiskManagementSystem.FeatureAvailable = HPPMode;
+            ValdeTra.src.support.RiskManagement.RiskManagementSystem.FeatureAvailable = HPPMode;
             Dialogs.ExportToMyCalendar.ExportToMyCalendarDialogController.FeatureAvailable = HPPMode;
 
             openBtn.Image = MacUtils.loadImageFromBundle("Images/Ribbon/Computer.png");
@@ -502,7 +496,7 @@ namespace Velvario.ProjectMac
             };
             newFromExistingMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Existing);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Existing);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewFromExisting();
             };
             newFromExcelMenuItem.Activated += (sender, e) =>
@@ -511,88 +505,88 @@ namespace Velvario.ProjectMac
                 // right. Otherwise the click does nothing.
                 if (MyDocument.CurrentDocument != null && MyDocument.CurrentDocument.CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.newProject))
                 {
-                    MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.NewFromExcel);
+                    ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.NewFromExcel);
                     ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenExcelCSVFiles(MyDocument.CurrentDocument);
                 }
             };
             newFromComercialMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Construction);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Construction);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Commercial Construction");
             };
             newFromAnnualMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_AnnualReport);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_AnnualReport);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Annual Report Preparation");
             };
             newFromCustomerMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Customer);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Customer);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Customer Service");
             };
             newFromMarketMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Market);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Market);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Market Research Schedule");
             };
             newFromMergerMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Merger);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Merger);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Merger or Acquisition Evaluation");
             };
             newFromBusinessMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_BusinessPlan);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_BusinessPlan);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("New Business Plan");
             };
             newFromSoftwareMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Software);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Software);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Software Development Plan");
             };
             newFromTrainingMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Training);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Training);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Training rollout initiative and plan");
             };
             newFromManagMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Management);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Management);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Project management institute process");
             };
             newFromStagegateMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Stagegate);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Stagegate);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Stage-Gate Process");
             };
             newFromResidentialMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Residential);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Residential);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("Residential Construction");
             };
             newFromPmoMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_PMO);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_PMO);
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenTemplateMpp("New PMO");
             };
             newFromScrumMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Scrum);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Scrum);
                 // Methodology has to be set before OpenNewMpp, since the new project is created
                 // from it.
-                this.Methodology = MPPPCL.Mpp.MPPFile.AgileMethodologies.Scrum;
+                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Scrum;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             newFromKanbanMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Kanban);
-                this.Methodology = MPPPCL.Mpp.MPPFile.AgileMethodologies.Kanban;
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Kanban);
+                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Kanban;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             newFromWaterfallMenuItem.Activated += (sender, e) =>
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromBackstage(MPPPCL.src.support.Tracking.Tracking.BackstageButtons.New_Waterfall);
-                this.Methodology = MPPPCL.Mpp.MPPFile.AgileMethodologies.Waterfall;
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Waterfall);
+                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Waterfall;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             // Titles are localized before the application name is replaced, so any translated

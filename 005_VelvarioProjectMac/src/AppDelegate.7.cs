@@ -7,20 +7,10 @@ using AppKit;
 using CylaNex;
 using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.Dashboard;
-using Velvario.ProjectMac.Dialogs.Options;
-using Velvario.ProjectMac.Dialogs.Options.Schedule;
-using Velvario.ProjectMac.Dialogs.Options.Calendar;
-using Velvario.ProjectMac.Dialogs.Share;
-using Velvario.ProjectMac.Dialogs.Edit.ViewDialogs;
-using Velvario.ProjectMac.Dialogs.GlobalTemplate;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.util;
 using ValdeTra.util.Conversion;
-using Velvario.ProjectMac.Dialogs.Common;
-using Velvario.ProjectMac.Dialogs.Detail;
-using Velvario.ProjectMac.OS;
-using Velvario.ProjectMac.util;
 using AlveTra;
 using Nevron.Nov.Dom;
 using Nevron.Nov.Graphics;
@@ -29,13 +19,13 @@ namespace Velvario.ProjectMac
 {
 	public partial class AppDelegate : NSApplicationDelegate
 	{
-		public void ConstructDashboard(MPPPCL.Mpp.MPPFile newFile, string fileName, MyDocument _document, bool quickprocessing = true)
+		public void ConstructDashboard(ValdeTra.Mpp.MPPFile newFile, string fileName, MyDocument _document, bool quickprocessing = true)
 		{
 			bool error = false;
 
 			try
 			{
-				MPPPCL.Mpp.Task projTask = MPPPCL.util.DashboardUtility.CreateTask(newFile, 0);
+				ValdeTra.Mpp.Task projTask = ValdeTra.util.DashboardUtility.CreateTask(newFile, 0);
 				projTask.Schedule();
 				newFile.ProjectTask = projTask;
 
@@ -57,7 +47,7 @@ namespace Velvario.ProjectMac
 
 				foreach (string proj in newFile.DashboardProjects)
 				{
-					MPPPCL.Mpp.MPPFile file = new ValdeTra.Mpp.MPPFile();
+					ValdeTra.Mpp.MPPFile file = new ValdeTra.Mpp.MPPFile();
 					// Entries must start with "type:", then one digit for the source kind, then
 					// "path:" and the location; any other shape is counted as a load failure and
 					// skipped.
@@ -268,61 +258,61 @@ namespace Velvario.ProjectMac
 
 				// The overview summary task gets fixed duration and zeroed baselines, so values
 				// left over from creation do not show through.
-				task1.Active = new MPPPCL.Mpp.MPPBool(newFile, true);
+				task1.Active = new ValdeTra.Mpp.MPPBool(newFile, true);
 				task1.Project = task1.Name;
-				task1.Recurring = new MPPPCL.Mpp.MPPBool(newFile, false);
+				task1.Recurring = new ValdeTra.Mpp.MPPBool(newFile, false);
 				task1.IsSubproject = false;
-				task1.Type.TaskType = MPPPCL.Mpp.MPPTaskTypeEnum.FIXED_DURATION;
-				task1.Baseline1Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline2Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline3Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline4Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline5Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline6Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline7Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline8Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline9Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline10Cost = new MPPPCL.Mpp.MPPCost(newFile, 0);
-				task1.Baseline1Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline2Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline3Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline4Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline5Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline6Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline7Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline8Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline9Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline10Duration = new MPPPCL.Mpp.MPPDuration(newFile, 0, 3);
-				task1.Baseline1Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline2Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline3Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline4Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline5Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline6Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline7Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline8Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline9Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline10Finish = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline1Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline2Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline3Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline4Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline5Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline6Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline7Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline8Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline9Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline10Start = new MPPPCL.Mpp.MPPDate(newFile, DateTime.MinValue);
-				task1.Baseline1Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline2Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline3Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline4Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline5Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline6Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline7Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline8Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline9Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
-				task1.Baseline10Work = new MPPPCL.Mpp.MPPWork(newFile, 0);
+				task1.Type.TaskType = ValdeTra.Mpp.MPPTaskTypeEnum.FIXED_DURATION;
+				task1.Baseline1Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline2Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline3Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline4Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline5Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline6Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline7Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline8Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline9Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline10Cost = new ValdeTra.Mpp.MPPCost(newFile, 0);
+				task1.Baseline1Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline2Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline3Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline4Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline5Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline6Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline7Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline8Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline9Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline10Duration = new ValdeTra.Mpp.MPPDuration(newFile, 0, 3);
+				task1.Baseline1Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline2Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline3Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline4Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline5Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline6Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline7Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline8Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline9Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline10Finish = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline1Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline2Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline3Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline4Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline5Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline6Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline7Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline8Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline9Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline10Start = new ValdeTra.Mpp.MPPDate(newFile, DateTime.MinValue);
+				task1.Baseline1Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline2Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline3Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline4Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline5Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline6Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline7Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline8Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline9Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
+				task1.Baseline10Work = new ValdeTra.Mpp.MPPWork(newFile, 0);
 				newFile.SetMetricsForTask(task1);
 				newFile.PostProcessing();
 
@@ -426,7 +416,7 @@ namespace Velvario.ProjectMac
 					vd.Table = t;
 				}
 
-				if (vd.ItemsType == MPPPCL.Mpp.ClassType.CLASS_TASK)
+				if (vd.ItemsType == ValdeTra.Mpp.ClassType.CLASS_TASK)
 				{
 					// The view sorts a clone, so reordering it does not change the file's own task
 					// or resource order.
@@ -457,7 +447,7 @@ namespace Velvario.ProjectMac
 					ValdeTra.Support.Collections.ArrayList tempDefaultVisibleList =
 						(ValdeTra.Support.Collections.ArrayList) vd.AllTasks.Clone();
 
-					if (vd.ItemsType == MPPPCL.Mpp.ClassType.CLASS_TASK)
+					if (vd.ItemsType == ValdeTra.Mpp.ClassType.CLASS_TASK)
 					{
 						vd.AllTasks.Clear();
 						foreach (Task t in tempDefaultVisibleList)
@@ -515,7 +505,7 @@ namespace Velvario.ProjectMac
 				}
 				else if (vd.Filter != null && !vd.Filter.IsNoFilter && !vd.Filter.RequestValues)
 				{
-					if (vd.ItemsType == MPPPCL.Mpp.ClassType.CLASS_TASK)
+					if (vd.ItemsType == ValdeTra.Mpp.ClassType.CLASS_TASK)
 					{
 						vd.AllTasks = vd.Filter.FilterList(vd.AllTasks, false, vd.Name);
 					}
@@ -525,12 +515,12 @@ namespace Velvario.ProjectMac
 					}
 				}
 
-				if (vd.ItemsType == MPPPCL.Mpp.ClassType.CLASS_TASK && _document.mppFile.AutoFilterActive)
+				if (vd.ItemsType == ValdeTra.Mpp.ClassType.CLASS_TASK && _document.mppFile.AutoFilterActive)
 				{
 					vd.AllTasks = vd.AutoFilter.AutoFilterList(vd.AllTasks, vd.Name);
 				}
 
-				if (vd.ItemsType == MPPPCL.Mpp.ClassType.CLASS_TASK)
+				if (vd.ItemsType == ValdeTra.Mpp.ClassType.CLASS_TASK)
 				{
 					vd.AllTasks = vd.Group.GroupList(vd.AllTasks, _document.mppFile, vd.Name);
 				}
@@ -539,7 +529,7 @@ namespace Velvario.ProjectMac
 					vd.AllResources = vd.Group.GroupList(vd.AllResources, _document.mppFile, vd.Name);
 				}
 
-				_document.UnassignedRes = new MPPPCL.Mpp.Resource(_document.mppFile, true);
+				_document.UnassignedRes = new ValdeTra.Mpp.Resource(_document.mppFile, true);
 				Global.app.UnassignedRes = _document.UnassignedRes; //Para el FilterEditor
 
 				// Old subviews are removed before switching views so the new default view is not

@@ -23,7 +23,6 @@ using PrinoZa;
 using ProjectMac.Dialogs.TGF;
 using Velvario.ProjectMac.Dialogs.TGF;
 using Velvario.ProjectMac.VelvarioTracking;
-using NSMacTemplate;
 using Velvario.ProjectMac.Dialogs;
 using Microsoft.AppCenter.Analytics;
 

@@ -7,29 +7,21 @@ using CoreGraphics;
 using CoreText;
 using Velvario.ProjectMac;
 using ValdeTra;
-using Velvario.Drawing;
-using net.openmind.lib;
 using Exceptionless;
 using Newtonsoft.Json;
-using Velvario.ErixLocalEngine;
-using Velvario.CloudService;
 using System.Net.Http;
-using Velvario.GlobalTemplates;
 using System.Runtime.CompilerServices;
 using System.Net.Mail;
 using SolroTro;
 using SolroTro.Funks;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.VelvarioTracking;
-using Velvario.ProjectMac.CloudStorage;
 using AppCenter = Microsoft.AppCenter.AppCenter;
 using Analytics = Microsoft.AppCenter.Analytics.Analytics;
 using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 using OutlineView = AppKit.NSOutlineView;
 using ValdeTra.Settings;
 using AlveTra;
-using AlveTra.Settings;
-using AlveTra.Viewport;
 
 namespace Velvario.ProjectMac
 {

@@ -5,9 +5,6 @@ using Foundation;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.Dialogs.TGF;
 using Velvario.ProjectMac.VelvarioTracking;
-using Velvario.ProjectMac.Models;
-using Velvario.ProjectMac.Models.TGF;
-using Velvario.UPSClient;
 
 namespace Velvario.ProjectMac
 {

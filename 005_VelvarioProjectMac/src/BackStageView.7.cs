@@ -3,17 +3,13 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using AppKit;
-using CollaborationService.Shared.Models.DTO;
 using CoreGraphics;
 using CoreServices;
 using Foundation;
 using ValdeTra.src.support.Tracking;
-using Velvario.Server.Edit.MPPPCL;
 using Velvario.WebViewCommunication;
 using AlveTra;
-using AlveTra.Setting;
 using ValdeTra;
-using MoonKit;
 using Nevron.Nov.Host.Mac;
 using ObjCRuntime;
 

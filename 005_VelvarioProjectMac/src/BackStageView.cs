@@ -19,8 +19,6 @@ using ValdeTra.src.support;
 using ValdeTra.src.support.Common.Common.Support;
 using ValdeTra.src.support.Man.Sterling.support.Dialogs;
 using ValdeTra.src.support.Tracking;
-using Velvario.MPPShared;
-using Velvario.MPPShared.src.draw;
 using Velvario.ProjectMac.CustomViews.BackStage.SaveAs;
 using CylaNex.SharedModels;
 using CylaNex;
@@ -28,13 +26,8 @@ using Velvario.ProjectMac.VelvarioTracking;
 using Velvario.ProjectMac;
 using VelvaRa;
 using ObjCRuntime;
-using UPSClient;
 using UPSHelper = Velvario.MPPShared.UPSHelper;
-using Velvario.Plugin;
 using Intents;
-using Velvario.MPPSERVER.Utils;
-using Velvario.MPPDrawing;
-using VelvarioCommonAppLogic_PCL;
 
 #endregion
 

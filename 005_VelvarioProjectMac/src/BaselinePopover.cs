@@ -48,7 +48,7 @@ namespace Velvario.ProjectMac
             
             clearBaselineButton.Activated += delegate
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.kBaselineClear);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.kBaselineClear);
 
                 // The popover is closed before the protection check, so it closes even when the
                 // action is refused.
@@ -63,7 +63,7 @@ namespace Velvario.ProjectMac
 
             setBaselineButton.Activated += delegate
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.kBaselineSet);
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.kBaselineSet);
 
                 document.BaselinePopover.Close();
                 if (document.ShowProjectIsProtectedWarning())
@@ -79,14 +79,14 @@ namespace Velvario.ProjectMac
             {
                 setBaselineButton.ParentDocument = document;
                 setBaselineButton.IsRibbonFunctionality = true;
-                setBaselineButton.ButtonTypeProperty = MPPPCL.src.util.RibbonButtonItemsManager.RibbonButtonItemType.baselineSet;
+                setBaselineButton.ButtonTypeProperty = ValdeTra.src.util.RibbonButtonItemsManager.RibbonButtonItemType.baselineSet;
             }
 
             if (clearBaselineButton != null)
             {
                 clearBaselineButton.ParentDocument = document;
                 clearBaselineButton.IsRibbonFunctionality = true;
-                clearBaselineButton.ButtonTypeProperty = MPPPCL.src.util.RibbonButtonItemsManager.RibbonButtonItemType.baselineClear;                
+                clearBaselineButton.ButtonTypeProperty = ValdeTra.src.util.RibbonButtonItemsManager.RibbonButtonItemType.baselineClear;                
             }
 		}
         
@@ -96,7 +96,7 @@ namespace Velvario.ProjectMac
         /// </summary>
         void ShowSetBaselineDialogDialog()
         {
-            List<MPPPCL.Mpp.Task> selectedTasks = document.GetSelectedTasks();
+            List<ValdeTra.Mpp.Task> selectedTasks = document.GetSelectedTasks();
 			this.document.EndCurrentEditingGridCellIfNeed ();
             
             SetBaselineDialog setBaselineDialog = new SetBaselineDialog(document.mppFile, selectedTasks, document);
@@ -112,7 +112,7 @@ namespace Velvario.ProjectMac
         /// </summary>
         void ShowClearBaselineDialogDialog()
         {
-            List<MPPPCL.Mpp.Task> selectedTasks = document.GetSelectedTasks();
+            List<ValdeTra.Mpp.Task> selectedTasks = document.GetSelectedTasks();
 			this.document.EndCurrentEditingGridCellIfNeed ();
 
             ClearBaselineDialog clearBaselineDialog = new ClearBaselineDialog(document.mppFile, selectedTasks, document);

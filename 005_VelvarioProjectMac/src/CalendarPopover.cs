@@ -61,7 +61,7 @@ namespace Velvario.ProjectMac
 
             this.moreViewsButton.Activated += delegate 
             {
-                MPPPCL.src.support.Tracking.Tracking.Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.kViewsMoreViews);                              
+                ValdeTra.src.support.Tracking.Tracking.Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.kViewsMoreViews);                              
                 new MoreViewsDialog(document, AlveTra.Global.app.mFile, document.CurrentScreen.viewName).showDialog();
             };
 

@@ -10,14 +10,11 @@ using Velvario.CommonAppLogic.Useful;
 using Velvario.ProjectMac.VelvarioTracking;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
-using AlveTra.GridChart;
-using AlveTra.IGanttChart;
 using ValdeTra.src.importexport;
 using PrinoZa;
 using ValdeTra.Fields;
 using ValdeTra.src.documentviewdata;
 using ValdeTra.src.documentviewdata.Util;
-using Velvario.ProjectMac.Util;
 
 namespace Velvario.ProjectMac
 {

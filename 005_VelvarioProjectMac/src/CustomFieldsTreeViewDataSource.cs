@@ -172,7 +172,7 @@ namespace Velvario.ProjectMac
                 }
                 catch (Exception e)
                 {
-                    MPPPCL.src.support.Tracking.Tracking.TrackError(e, null);
+                    ValdeTra.src.support.Tracking.Tracking.TrackError(e, null);
                 }
             }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using AppKit;
-using BaseUtils;
 using CoreGraphics;
 using Foundation;
 using ValdeTra;
@@ -10,9 +9,7 @@ using ValdeTra.src.support.UndoSystem.EditActions.Reports;
 using ValdeTra.src.util;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.Dialogs.ChartsTypeDialog;
-using Velvario.ProjectMac.Dialogs.ReportsOrganizer;
 using Velvario.ProjectMac.VelvarioTracking;
-using CylaNex.Extensions;
 using CylaNex.Helpers;
 using CylaNex.SharedModels;
 using CylaNex.SharedModels.Models;

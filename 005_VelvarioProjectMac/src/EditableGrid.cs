@@ -9,7 +9,6 @@ using Velvario.CommonAppLogic;
 using ValdeTra;
 using CoreText;
 using System.Linq;
-using Velvario.DrawingPCL;
 using System.Threading.Tasks;
 using GridCellViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage;
 
@@ -167,7 +166,7 @@ namespace Velvario.ProjectMac
 		
 		public GridPoint NewSelectedCell = new GridPoint(-1, -1);
 
-		public MPPPCL.Mpp.ClassType itemsType = (ClassType)(-1);
+		public ValdeTra.Mpp.ClassType itemsType = (ClassType)(-1);
 
 		protected Boolean headerDirty = true;
 		Foundation.NSObject observer;
@@ -1060,7 +1059,7 @@ namespace Velvario.ProjectMac
 		/// saved copy and reuse the anchor, so dragging or Shift-arrowing redraws the rectangle
 		/// instead of piling ranges on top of each other.
 		/// </summary>
-		private void expandSelection(MPPPCL.BitMatrix.Coord from, MPPPCL.BitMatrix.Coord to)
+		private void expandSelection(ValdeTra.BitMatrix.Coord from, ValdeTra.BitMatrix.Coord to)
 		{
 			if (selectionWhenExpandingStarted == null)
 			{
@@ -1563,13 +1562,13 @@ namespace Velvario.ProjectMac
 						ret.fieldEditor.datePickerShowsClock = cellPackage.datePickerShowsClock;
 						ret.fieldEditor.negativeDuration = cellPackage.negativeDuration;
 
-						if (cellPackage.mppItem is MPPPCL.Mpp.Task)
+						if (cellPackage.mppItem is ValdeTra.Mpp.Task)
 						{
-							ret.fieldEditor.parentFile = (cellPackage.mppItem as MPPPCL.Mpp.Task).ParentFile;
+							ret.fieldEditor.parentFile = (cellPackage.mppItem as ValdeTra.Mpp.Task).ParentFile;
 						}
-						else if(cellPackage.mppItem is MPPPCL.Mpp.Resource)
+						else if(cellPackage.mppItem is ValdeTra.Mpp.Resource)
 						{
-							ret.fieldEditor.parentFile = (cellPackage.mppItem as MPPPCL.Mpp.Resource).ParentFile;
+							ret.fieldEditor.parentFile = (cellPackage.mppItem as ValdeTra.Mpp.Resource).ParentFile;
 						}
 						
 						ret.fieldEditor.PopupContainer = grid;

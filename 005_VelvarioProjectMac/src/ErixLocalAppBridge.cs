@@ -1,9 +1,7 @@
-using copy;
 using Velvario.Graph.Mpp;
 using ValdeTra;
 using ValdeTra.Mpp;
 using GarnoRen.src;
-using ProjectPlan365.Helpers;
 
 namespace Velvario.ProjectMac
 {

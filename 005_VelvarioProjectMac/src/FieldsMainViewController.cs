@@ -4,7 +4,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using VelvarioCommonAppLogic;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using ValdeTra.src.support.VisualReports;
 using CylaNex.SharedModels.Models.ReportDefinition;

@@ -5,7 +5,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using Velvario.EnhancedCalendarLib;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support;

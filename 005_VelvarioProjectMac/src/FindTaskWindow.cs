@@ -5,7 +5,6 @@ using CoreGraphics;
 using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using VelvarioCommonAppLogic_PCL.Controls;
 using AlveTra.Screens;
 using ValdeTra;
 using SolroTro.Funks;
@@ -14,15 +13,11 @@ using AppKit;
 using Foundation;
 using Velvario.GlobalTemplate.Standard;
 using ValdeTra.src.support.Tracking;
-using Velvario.UI.Utils;
-using Velvario.UI.ContextMenu.Controller;
 using ValdeTra;
 using AlveTra.Screens;
 using SolroTro.Funks;
-using VelvarioCommonAppLogic_PCL.Controls;
 using ValdeTra.ViewData;
 using TaskUse = ValdeTra.ViewData.TaskUse;
-using SolroTro.Localisation.Translators;
 using ObjCRuntime;
 
 namespace Velvario.ProjectMac

@@ -7,10 +7,6 @@ using ValdeTra.Mpp;
 using static ValdeTra.Mpp.MppPlusUtils;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.controllers;
-using Velvario.UI.ContextMenu.View.Colors;
-using Velvario.UI.Colors;
-using Velvario.UI.Colors.Models;
-using Velvario.UI.Colors.ViewControllers;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac

@@ -9,13 +9,9 @@ using ValdeTra.Support.Collections;
 using ValdeTra.src.support.Tracking;
 using MppPlusUtils;
 using SolroTro.Funks;
-using VelvarioUtilsStandard;
 using AlveTra;
 using AlveTra.Collaborative_Gantt_Chart;
 using PrinoZa;
-using VelvarioCommonAppLogic_PCL;
-using AlveTra.Charts.DrawUtils;
-using AlveTra.Global_Utils;
 
 namespace Velvario.ProjectMac
 {

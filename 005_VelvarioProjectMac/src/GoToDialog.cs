@@ -4,7 +4,6 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using SolroTro.Funks;
-using CollaborationService.Shared.Helpers;
 using ValdeTra.Mpp;
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;

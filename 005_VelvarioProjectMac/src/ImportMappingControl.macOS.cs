@@ -5,7 +5,6 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using VelvaRa;
-using Velvario.CommonAppLogic.Localization;
 
 namespace Velvario.ProjectMac
 {

@@ -5,9 +5,7 @@ using Foundation;
 using AppKit;
 using Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra.src.support.Tracking;
-using Velvario.Wrappers.ImmutableStructs;
 using VelvaRa;
-using VelvaRa.ImportPackage;
 
 namespace Velvario.ProjectMac
 {

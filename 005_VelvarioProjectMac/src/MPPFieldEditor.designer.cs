@@ -13,7 +13,6 @@ using System.Threading.Tasks;
 using System.Linq;
 using Velvario.GlobalTemplate;
 using CylaNex.SharedModels;
-using Velvario.GlobalTemplate.SearchableOption;
 
 namespace Velvario.ProjectMac
 {

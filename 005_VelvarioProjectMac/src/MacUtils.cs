@@ -573,7 +573,7 @@ namespace Velvario.ProjectMac
             if (!DateUtil.HasTextExplicitTime(text, startDate, new HashSet<string> { CultureInfo.CurrentUICulture.DateTimeFormat.TimeSeparator, CultureInfo.CurrentCulture.DateTimeFormat.TimeSeparator, ":" }.ToArray()))
             {
                 // The default time of day is added only when the typed text held no explicit time.
-                startDate = MPPPCL.src.util.DateUtil.AddDefaultStartOrEndTimeOfDay(file, startDate, false);
+                startDate = ValdeTra.src.util.DateUtil.AddDefaultStartOrEndTimeOfDay(file, startDate, false);
             }
             return startDate;
         }

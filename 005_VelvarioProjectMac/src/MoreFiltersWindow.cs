@@ -7,7 +7,6 @@ using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using Microsoft.AppCenter.Crashes;
 using System.Security;
-using Velvario.CommonAppLogic.Infrastructure;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac

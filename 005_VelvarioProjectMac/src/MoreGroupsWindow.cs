@@ -7,10 +7,7 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 
-using MakeHouse.Core;
-using THTML.Storage;
 using Velvario.MppPlus;
-using Velvario.Cloud;
 
 namespace Velvario.ProjectMac
 {	

@@ -1,7 +1,6 @@
 namespace Velvario.ProjectMac
 {
     using AppKit;
-    using Drawing;
     using Foundation;
     using Velvario.GlobalTemplate.Standard;
     using ValdeTra.Mpp;

@@ -19,72 +19,39 @@ using ValdeTra.src.support.Logging;
 
 using Nevron.Nov.DataFormats;
 
-using Velvario.ProjectMac.Dialogs.Common;
 
 using CylaNex;
 
 using CylaNex.SharedModels;
 
-using Velvario.ProjectMac.ViewModels;
 using Velvario.ProjectMac;
-using VelvarioMPP;
-using AlveTra.CommonInterfaces;
 using System.Linq;
 using System.Net.Http;
-using Velvario.ProjectMac.HttpsServer;
 using VelvaRa;
 using JalveZo;
 using Velvario.ProjectMac.VelvarioTracking;
 
-using Velvario.ProjectMac.RibbonViews;
-using Velvario.ProjectMac.Views;
 using System.Threading.Tasks;
 using ValdeTra.src.support.IntegrationHandlers;
-using Velvario.ProjectMac.Dialogs.Preferences;
 using Velvario.ProjectMac.PVScreens;
-using Velvario.ProjectMac.ProjectActivation;
 using Velvario.ProjectMac.Dialogs.TGF;
-using Velvario.ProjectMac.Dialogs.EnhancedCalendar;
-using Velvario.ProjectMac.Template;
-using Velvario.ProjectMac.ContextMenu;
-using Velvario.Timer;
-using Velvario.Views.Scrum;
-using Velvario.Views.Kanban.SharedModels;
-using Velvario.Views.Kanban.Presentation;
 
-using CollaborationService.Shared.Events;
-using CollaborationService.Shared.Events.SubscriptionUpgradeStatus;
-using Velvario.ProjectMac.AutomationsView;
 using Velvario.Views.Timeline;
 using Velvario.Views.Timeline.SharedModels;
-using Velvario.ProjectMac.Dialogs.Views;
 using SolroTro;
 using ToggleableFunctionalities = Velvario.ProjectMac.ViewModels.MppPlusUtils.ToggleableFunctionalities;
-using Velvario.ProjectMac.Dialogs.GroupTransform;
-using SeldazaSiriIntents;
-using Velvario.ProjectMac.ProjectStatus;
 using System.Runtime.CompilerServices;
 using Microsoft.AppCenter.Crashes;
-using Velvario.ProjectMac.ErixGantt;
 using Newtonsoft.Json;
 using Nevron.Nov.UI;
-using Velvario.ProjectMac.Export;
 using ValdeTra;
 using ValdeTra.MppAttachments;
-using Velvario.ProjectMac.FileFormatConversion;
 using Nevron.Nov.Diagnostics;
-using Velvario.ProjectMac.Import;
-using CommonPopupFeatures.Presentation.Popup;
-using Computable;
 using Nevron.Nov.IO;
 using ValdeTra.src.support.KeyValueStore;
 using Nevron.Nov.Presentation;
-using Velvario.ProjectMac.UI;
 using System.Timers;
-using Velvario.Views.CreateAssistant;
 using Timer = System.Threading.Timer;
-using Velvario.ProjectMac.Views.PopoverSearch;
-using Velvario.ProjectMac.Dialogs.OneProject;
 
 namespace Velvario.ProjectMac
 {

@@ -9,39 +9,22 @@ using System.Net;
 using System.Web;
 using System.Collections.Concurrent;
 
-using CloudStorage.Interfaces;
-using CloudStorage.OAuth;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using Velvario.IMPORTFROMEXCELCSV;
 
-using App_iOS.BackStage;
 using System.Threading.Tasks.Dataflow;
 using Velvario.ProjectMac.Dialogs.GoogleDrivePicker;
 using Velvario.ProjectMac.Dialogs;
-using Velvario.ProjectMac.Modules.Chart;
-using Velvario.ProjectMac.Drive365;
 using ValdeTra.Mpp.Config;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
-using Velvario.ProjectMac.Exceptions;
 using SolroTro;
 using CollaborationService.Shared;
 using Velvario.ProjectMac.VelvarioTracking;
-using Velvario.ProjectMac.Drive365.BlobCollaboration;
-using Velvario.ProjectMac.MainMenuScreens.Insert;
-using Velvario.NewCloudStorage_PCL;
-using App_iOS;
-using Velvario.Views.Timeline.Import;
 using Velvario.KeyValueStore;
-using Velvario.SharedForMacWindows;
 using Velvario.EnhancedCalendarView;
 using Velvario.EnhancedCalendar.SharedModels;
-using Velvario.TeamScheduling.Constants;
-using UPSClient;
-using CylaNex.Sharing;
 using CylaNex;
-using Velvario.Views.Timeline.TimelineDateUtils;
 
 namespace Velvario.ProjectMac
 {
@@ -115,7 +98,7 @@ namespace Velvario.ProjectMac
                     recentFolderItem.IsDefaultLocation);
 			}
 			catch (Exception ex) {
-				MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+				ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
 				//Our Dropbox app may not have write permissions to this particular folder
 				//(a limitation of dropbox: https://www.dropbox.com/developers/blog/main/limiting-our-api-to-small-and-standard-apps).
 				//Should show standard "save as..." dialog
@@ -157,7 +140,7 @@ namespace Velvario.ProjectMac
 							newUrl.StopAccessingSecurityScopedResource();
 							if (err != null)
 							{
-								MPPPCL.src.support.Tracking.Tracking.TrackError(new Exception(err.DebugDescription));
+								ValdeTra.src.support.Tracking.Tracking.TrackError(new Exception(err.DebugDescription));
 								new NSAlert { MessageText = err.DebugDescription }.RunModal();
 								if (useNormalSaveFlow != null)
 									useNormalSaveFlow();
@@ -178,14 +161,14 @@ namespace Velvario.ProjectMac
 						}
 						catch (Exception ex)
 						{
-							MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+							ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
 							if (useNormalSaveFlow != null)
 								useNormalSaveFlow();
 						}
 					}
 					else
 					{ // Bookmark is outdated for some reason - probably, the folder was moved. Save user's attempt to open on error log
-						MPPPCL.src.support.Tracking.Tracking.TrackError(new Exception("Bookmark is stale for URL: " + newUrl));
+						ValdeTra.src.support.Tracking.Tracking.TrackError(new Exception("Bookmark is stale for URL: " + newUrl));
 						return;
 					}
 				}
@@ -289,10 +272,10 @@ namespace Velvario.ProjectMac
 							    || (cloud is PrinoZa.DropboxConsumer && ((ex as WebException).Response as HttpWebResponse)?.StatusCode == HttpStatusCode.Conflict)))
 								error = AppDelegate.lang.ValueForKey("kFile_SaveForbidden");
 							else {
-							        MPPPCL.src.support.Tracking.Tracking.TrackError(ex, new Dictionary<string, string> { { "CloudName", !string.IsNullOrEmpty(cloudName) ? cloudName : "Not Set" } });
+							        ValdeTra.src.support.Tracking.Tracking.TrackError(ex, new Dictionary<string, string> { { "CloudName", !string.IsNullOrEmpty(cloudName) ? cloudName : "Not Set" } });
 							}
 							// For MPX errors, the exception message is a localization key.
-							if (ex is MPPPCL.Mpp.MPXException)
+							if (ex is ValdeTra.Mpp.MPXException)
 							    error = AppDelegate.lang.ValueForKey(ex.Message);
 							ErrorHandler.ShowMessage(error);
 						}
@@ -405,9 +388,9 @@ namespace Velvario.ProjectMac
 								error = openDialog.SelectedFile != null ? AppDelegate.lang.ValueForKey("kProjectsExplorer_OverwriteForbidden") : AppDelegate.lang.ValueForKey("kFile_SaveForbidden");
 							else
                             {
-                                MPPPCL.src.support.Tracking.Tracking.TrackError(ex, new Dictionary<string, string>{{ "CloudName" , !string.IsNullOrEmpty(cloudName) ? cloudName : "Not Set" }});
+                                ValdeTra.src.support.Tracking.Tracking.TrackError(ex, new Dictionary<string, string>{{ "CloudName" , !string.IsNullOrEmpty(cloudName) ? cloudName : "Not Set" }});
 				  			}
-							if (ex is MPPPCL.Mpp.MPXException)
+							if (ex is ValdeTra.Mpp.MPXException)
 								error = AppDelegate.lang.ValueForKey(ex.Message);
 							ErrorHandler.ShowMessage(error);
 						}
@@ -460,7 +443,7 @@ namespace Velvario.ProjectMac
 			};
 			ChangesWereMade = true;
 			Tracking.WriteLocalLogLine($"Tried to save new file on cloud [{cloudName}].");
-			MPPPCL.src.support.Tracking.Tracking.TrackError(new ProjectSaveOnCloudFailedException(), new Dictionary<string, string>{{ "CloudName" , !string.IsNullOrEmpty(cloudName) ? cloudName : "Empty" }});
+			ValdeTra.src.support.Tracking.Tracking.TrackError(new ProjectSaveOnCloudFailedException(), new Dictionary<string, string>{{ "CloudName" , !string.IsNullOrEmpty(cloudName) ? cloudName : "Empty" }});
 			ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kProjectSaveTimedOutMsg"));
 		}
 

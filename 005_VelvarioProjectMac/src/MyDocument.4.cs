@@ -6,12 +6,9 @@ using ObjCRuntime;
 using System.Collections.Generic;
 
 using System.Linq;
-using Velvario.CloudStorage.Model;
-using Velvario.MPP.Model;
 using Velvario.ProjectMac;
 using CoreGraphics;
 using ValdeTra.src.util;
-using Velvario.ErixInterop;
 
 namespace Velvario.ProjectMac
 {

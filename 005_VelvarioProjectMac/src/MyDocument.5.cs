@@ -14,31 +14,21 @@ using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.Mpp.UndoRedo;
 using AlveTra.Screens;
-using Velvario.ProjectMac.Screens.Collaborative_Gantt_Chart;
 using Velvario.Views.Timeline.SharedModels;
 using ValdeTra.src.support.Tracking;
-using Velvario.MpProj.Desktop.Shape;
-using Velvario.GlobalTemplate.Standard.ServicesLogic;
 using Velvario.ProjectMac.PopoversRibbon;
-using Velvario.Springboard.Mac.Shared_Classes.UI;
-using Velvario.Integration.Desktop.ICore;
 using System.Timers;
 using Velvario.ProjectMac.Dialogs;
 using ValdeTra.Util;
 using ES = Velvario.Integration.Desktop.ICore.Serializer;
 using Velvario.CommonAppLogic.Useful;
 
-using Velvario.ProjectMac.Screens.Types;
 using EventTracker = Velvario.IntegratedClient.Desktop.EventTracker;
-using Velvario.Springboard.Mac.Shared_Classes.UPS;
 using ICModel = Velvario.IntegratedClient.Desktop.Model;
 using ICLocation = Velvario.IntegratedClient.Desktop.Location;
 using Image = AppKit.NSImage;
 using Point = CoreGraphics.CGPoint;
 using System.Drawing;
-using VelvarioCommonAppLogic_PCL.Shared_Classes.Utils;
-using Velvario.ProjectMac.Common.Support.Tracking;
-using Velvario.ProjectMac.Dialogs.Filters;
 using Velvario.CommonAppLogic.Useful;
 using ValdeTra.FunkyLibraries;
 
@@ -46,13 +36,7 @@ using Nevron.Nov;
 using Nevron.Nov.DataFormats;
 using Nevron.Nov.Diagram;
 using Nevron.Nov.IO;
-using Velvario.ProjectMac.Dlg;
 using Velvario.ProjectSummaries;
-using CollaborationService.Shared.Templates;
-using CollaborationService.Shared.WBS;
-using CollaborationService.Shared.Gantt;
-using CollaborationService.Shared.Projects;
-using Velvario.ProjectMac.Common;
 using System.Drawing;
 
 namespace Velvario.ProjectMac

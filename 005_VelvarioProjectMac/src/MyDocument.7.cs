@@ -1,37 +1,12 @@
 using AppKit;
-using ExceptionlessClient;
 using Foundation;
-using Velvario.DataEntities;
-using Velvario.DeepLink;
-using Velvario.DefaultGlobalTemplateUtils;
-using Velvario.DefaultMessageUtils;
-using Velvario.ExportToExcel;
-using Velvario.GraphicUtils;
-using Velvario.Import;
-using Velvario.KPIs;
-using Velvario.KPIs.KPI_2._0;
-using Velvario.ManageDefaultGlobalTemplate;
-using Velvario.ManageGlobalTemplateContent.Standard;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.Mpp.ProjectServer;
 using ValdeTra.Mpp.UDF;
-using Velvario.ProjectMac.GraphicUtils;
-using Velvario.ProjectSummaries.Shared;
-using Velvario.Properties;
-using Velvario.Utils;
-using Velvario.Views.Timeline.Shared;
 using AlveTra;
-using AlveTra.Base_Classes;
 using AlveTra.Collaborative_Gantt_Chart;
-using AlveTra.FeatureLimits;
-using AlveTra.VelvarioShapes;
-using AlveTra.Rounded;
 using AlveTra.Screens;
-using AlveTra.Screens.SettingsScreens;
-using AlveTra.Screens.TableScreens;
-using VelvarioGraph;
-using VelvarioTeamsBasedProject.GanttChart.Base_Classes;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
@@ -47,12 +22,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CollaborationService.Shared;
-using VelvarioBackgroundTasks;
-using VelvarioTeamsBasedProject.GanttChart;
-using VelvarioCrypto_Standard;
-using AlveTra.Screens.Modules.Files;
-using VelvarioGraph.ProjectServer;
-using IntentHandling;
+using Velvario.Crypto;
 using SolroTro;
 using static MPP_UNIVERSAL_CONVERTER_PCL.ConvertersFacade;
 using static System.Math;
@@ -122,7 +92,7 @@ namespace Velvario.ProjectMac
         /// </summary>
         private void RefreshAllItems()
         {
-            if (mppFile.ActiveViewData.ItemsType == MPPPCL.Mpp.ClassType.Task)
+            if (mppFile.ActiveViewData.ItemsType == ValdeTra.Mpp.ClassType.Task)
             {
                 mppFile.ActiveViewData.AllItems = mppFile.ActiveViewData.AllTasks;
             }

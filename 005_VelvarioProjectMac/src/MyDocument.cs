@@ -7,12 +7,8 @@ using ObjCRuntime;
 using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.CustomViews;
 using System.Diagnostics;
-using Velvario.ProjectMac.Commands;
-using Velvario.ProjectMac.Helpers;
-using Velvario.ProjectMac.CustomViews.Resource;
 using System.Threading.Tasks;
 using CoreGraphics;
-using Velvario.ProjectMac.ErixControllers.ViewControllers;
 using System.IO;
 using System.Linq;
 using ValdeTra.Mpp;
@@ -21,51 +17,22 @@ using Velvario.ProjectMac.CustomViews.CollaborationControls;
 using Velvario.ProjectMac.CustomViews.ViewNames;
 using ValdeTra.Views.FontStyle;
 using ValdeTra.Support;
-using Velvario.ProjectMac.ExtendedClasses.TimelineViewControllerExtended.Helpers;
-using Velvario.Drawing;
-using Velvario.ProjectMac.DialogControllers;
-using VersionChecker;
-using Velvario.ProjectMac.CustomViews.Tablet.Filter;
-using Velvario.ProjectMac.CustomViews.TableLayout;
 using ValdeTra.Mpp.CriticalPath.Algorithm.Murphy;
-using Velvario.ProjectMac.CustomViews.Screens.GanttChart;
 using ValdeTra.Support.DataSheet.Filters;
 using ValdeTra.Views.Screens.Outline;
-using Velvario.ProjectMac.ExtendedClasses.ResourceUsageExtended;
-using Velvario.ProjectMac.ExtendedClasses.MainWindowCommands;
-using Velvario.ProjectMac.ExtendedClasses;
-using Velvario.ProjectMac.ErixControllers;
-using Velvario.ProjectMac.View.TableMenu;
-using Velvario.ProjectMac.CustomViews.Screens.Menu;
 
-using Velvario.ProjectMac.CustomViews.Screens;
-using Velvario.ProjectMac.CustomViews.TableLayout.Initializers;
 using ValdeTra.Views.FontStyle.Column;
 using PrinoZa;
 using CylaNex;
 using Nevron.Nov;
 using Velvario.Views.Timeline.TimelineView;
 using ValdeTra.Views.FontStyle.ProjectMinorFont;
-using Velvario.ProjectMac.Dialogs.ExportMailView;
-using Velvario.GraphView.ExtendedClasses;
-using Velvario.ProjectMac.View.ViewMenu;
-using Velvario.ProjectMac.Erix;
-using Velvario.TeamScheduling.Commands;
-using Velvario.GraphView.Extended.MPPGanttChart;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
-using Velvario.ProjectMac.CustomViews.TabViewControllers;
-using Velvario.DrawingScreen.Controller.ExtendedClasses;
 using Velvario.KeyValueStore;
-using Velvario.ProjectMac.TemplateController;
-using Velvario.ProjectMac.ExtendedClasses.BackStageView;
-using Velvario.ProjectMac.CustomViews.Task.KanbanBoard;
 
 #if !NET8_0
-using Velvario.Windows.NSTaskDialogAlert;
 #endif
-using Velvario.ProjectUtilityClasses;
-using MigrationsAndUpgrades;
 
 namespace Velvario.ProjectMac
 {

@@ -10,8 +10,6 @@ using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.CustomAlerts;
 using SolroTro.Funks;
 using Velvario.ProjectMac.VelvarioTracking;
-using Velvario.ProjectMac.Source.Extensions;
-using Velvario.UI.ContextMenu.Extentions;
 using Microsoft.AppCenter.Analytics;
 using SolroTro;
 using SolroTro.Util.CustomProtocol;

@@ -7,9 +7,6 @@ using Velvario.CommonAppLogic;
 using System.Timers;
 using System.Threading.Tasks;
 using Velvario.UI;
-using Velvario.Drawing.Mac;
-using Velvario.DataRow.EditGrid;
-using Velvario.Drawing;
 using System.Linq.Expressions;
 using Task = ValdeTra.Mpp.Task;
 

@@ -4,7 +4,6 @@ using Foundation;
 using CoreGraphics;
 using System.Drawing;
 using RectangleF = CoreGraphics.CGRect;
-using Velvario.DataRow.EditGrid;
 using Velvario.CommonAppLogic;
 using ValdeTra.Mpp;
 namespace Velvario.ProjectMac

@@ -6,7 +6,6 @@ using CoreGraphics;
 using ObjCRuntime;
 
 using Velvario.ProjectMac;
-using Velvario.ProjectMac.Dialogs.profile;
 
 namespace Velvario.ProjectMac
 {

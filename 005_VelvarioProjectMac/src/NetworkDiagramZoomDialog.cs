@@ -12,7 +12,7 @@ namespace Velvario.ProjectMac {
     public partial class NetworkDiagramZoomDialog : NSWindowController {
         NetworkDiagram _networkDiagram;
         PanelNetwork _panelNetwork;
-        MPPPCL.Mpp.MPPFile _file;
+        ValdeTra.Mpp.MPPFile _file;
         public int Zoom = 100;
         #region Constructors
 
@@ -25,7 +25,7 @@ namespace Velvario.ProjectMac {
             Initialize ();
         }
 
-        public NetworkDiagramZoomDialog (PanelNetwork panelNetwork, NetworkDiagram networkDiagram, MPPPCL.Mpp.MPPFile file) : base ("NetworkDiagramZoomDialog")
+        public NetworkDiagramZoomDialog (PanelNetwork panelNetwork, NetworkDiagram networkDiagram, ValdeTra.Mpp.MPPFile file) : base ("NetworkDiagramZoomDialog")
         {
             // The dialog starts at the diagram's current zoom; Zoom holds the result read by the
             // caller after the modal loop ends.
@@ -94,7 +94,7 @@ namespace Velvario.ProjectMac {
         void SetValues() {
             // The custom stepper is held to 25–400 percent in steps of 1.
             numericUpAndDownCustom.mppData = new TextFieldWithStepper.StepperModel () { Min = 25, Max = 400, Increment = 1, Value = this.Zoom, SpaceBeforeSuffix = false };
-            numericUpAndDownCustom.mppDataType = MPPPCL.Mpp.MPPFieldType.IntegerList;
+            numericUpAndDownCustom.mppDataType = ValdeTra.Mpp.MPPFieldType.IntegerList;
             numericUpAndDownCustom.parentFile = this._file;
             numericUpAndDownCustom.SetText (numericUpAndDownCustom.mppData.ToString());
             numericUpAndDownCustom.IsPlaceHolderShown = false;

@@ -1,11 +1,8 @@
 using System;
 using AppKit;
 using CoreGraphics;
-using Velvario.HPV_Mac;
 using Foundation;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
-using Velvario.HPV_Solo.Views;
-using AlveTra.PseudoControls;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
 using ObjCRuntime;

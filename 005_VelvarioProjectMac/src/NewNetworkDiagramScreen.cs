@@ -6,7 +6,6 @@ using Foundation;
 using ObjCRuntime;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
 using AlveTra;
-using AlveTra.Rendering;
 using System.Runtime.InteropServices;
 
 namespace Velvario.ProjectMac

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Velvario.HPV_Solo.Screens.Resource_Sheet;
 using AlveTra.GridControl;
 using AlveTra.Screens;
-using AlveTra.Global;
 using ObjCRuntime;
 
 namespace Velvario.ProjectMac

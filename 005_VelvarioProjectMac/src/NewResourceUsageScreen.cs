@@ -4,13 +4,11 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using AlveTra.GridControl;
-using Velvario.GlobalScreenInterface;
 using System.Collections.Generic;
 using AlveTra.Gantt_Chart;
 using Velvario.HPV_Solo.Screens.Resource_Usage;
 using CoreAnimation;
 using AlveTra.PseudoDrawing;
-using AlveTra.Global;
 using ObjCRuntime;
 
 namespace Velvario.ProjectMac

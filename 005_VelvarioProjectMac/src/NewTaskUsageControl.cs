@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using Velvario.HMPP.CFGPDFViewer;
 using Velvario.HPV_Solo.Screens.Task_Usage;
 using AlveTra;
 using AlveTra.PseudoInteractions;

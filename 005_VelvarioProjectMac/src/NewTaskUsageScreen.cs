@@ -10,7 +10,6 @@ using Velvario.HPV_Solo.Screens.Task_Usage;
 using AlveTra;
 using AlveTra.Screens;
 using AlveTra.GridControl;
-using AlveTra.Properties;
 using AlveTra.Gantt_Chart;
 
 namespace Velvario.ProjectMac

@@ -3,7 +3,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using Velvario.HMPP.CFGPDFViewer;
 using Velvario.HPV_Solo.Screens.Team_Planner;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.ContextMenus.ContextMenusForGantt;

@@ -4,13 +4,11 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using ObjCRuntime;
-using Velvario.Document;
 using ValdeTra.Mpp;
 using Velvario.HPV_Solo.Screens.Team_Planner;
 using AlveTra;
 using AlveTra.Screens;
 using AlveTra.Gantt_Chart;
-using Velvario.SL_Solo.Screens.Team_Planner;
 using System.Drawing;
 using Velvario.HPV_Solo;
 

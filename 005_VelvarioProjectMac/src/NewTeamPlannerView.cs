@@ -5,20 +5,13 @@ using Foundation;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 using ObjCRuntime;
-using ResourceLibrary;
-using Velvario.HPV_Solo.Screens.Project_Sheet;
 using Size = AlveTra.PseudoDrawing.Size;
 using AlveTra.Screens;
 using ValdeTra.Support.Collections;
 using ValdeTra.Mpp;
 using AlveTra;
 using ValdeTra.Common.Shared;
-using AlveTra.Screens.Timeline;
-using Velvario.HPV_Solo.Platform;
-using Velvario.HPVLibraryNetStandard;
-using Velvario.ComplexConverters;
 using Microsoft.AppCenter.Analytics;
-using Velvario.MacStandardLibrary;
 
 namespace Velvario.ProjectMac
 {

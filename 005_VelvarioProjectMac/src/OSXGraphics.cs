@@ -4,7 +4,7 @@ using AppKit;
 using CoreGraphics;
 using CoreText;
 using Foundation;
-using AlveTra.Common.DrawShape;
+using static AlveTra.Common.DrawShape;
 using AlveTra.PseudoDrawing;
 using CylaNex;
 using ObjCRuntime;

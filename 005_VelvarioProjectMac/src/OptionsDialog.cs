@@ -18,8 +18,6 @@ using ValdeTra.src.support.Collections;
 using static MppPlusUtils;
 using System.Drawing;
 using AlveTra;
-using AlveTra.mpp;
-using CollaborationService.Shared.Helpers;
 using ValdeTra.src.support.Tracking;
 using System.IO;
 using CoreGraphics;

@@ -631,7 +631,7 @@ namespace Velvario.ProjectMac
                 this.tablesCancelButton.Title = this.sCancelU;
             }
             List<Mpp.Table> list = new List<Mpp.Table>();
-            MPPPCL.Support.Collections.ArrayList tables = oFile.Tables;
+            ValdeTra.Support.Collections.ArrayList tables = oFile.Tables;
             // When the tracked file's table count differs from the open document's, the open
             // document's tables are listed instead.
             if (_document.mppFile.Tables.Count != tables.Count)
@@ -722,7 +722,7 @@ namespace Velvario.ProjectMac
             {
                 this.reportsCancelButton.Title = this.sCancelU;
             }
-            var list = new List<MPPPCL.src.mpp.Report>();
+            var list = new List<ValdeTra.src.mpp.Report>();
             
             foreach (var item in oFile.CustomReports)
 	        {
@@ -736,7 +736,7 @@ namespace Velvario.ProjectMac
                 this.FileLeft = oFile;
                 this.reportsSelectedFileLeftLabel.StringValue = "'" + oFile + "':";
                 {
-                    this.reportsLeftTableView.DataSource = new TableViewDataSource<MPPPCL.src.mpp.Report>(list);
+                    this.reportsLeftTableView.DataSource = new TableViewDataSource<ValdeTra.src.mpp.Report>(list);
                     this.reportsLeftTableView.ReloadData();
                     if ((this.ActiveLeft && list.Count > 0))
                     {
@@ -750,7 +750,7 @@ namespace Velvario.ProjectMac
                 this.FileRight = oFile;
                 this.reportsSelectedFileRightLabel.StringValue = "'" + oFile + "':";
                 {
-                    this.reportsRightTableView.DataSource = new TableViewDataSource<MPPPCL.src.mpp.Report>(list);
+                    this.reportsRightTableView.DataSource = new TableViewDataSource<ValdeTra.src.mpp.Report>(list);
                     this.reportsRightTableView.ReloadData();
                     if ((!this.ActiveLeft && list.Count > 0))
                     {
@@ -2216,8 +2216,8 @@ namespace Velvario.ProjectMac
             var selFile = this.ActiveLeft ? this.FileLeft : this.FileRight;
             var selFileOther = this.ActiveLeft ? this.FileRight : this.FileLeft;
             var selItem = this.ActiveLeft
-                ? this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsLeftTableView)
-                : this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsRightTableView);
+                ? this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsLeftTableView)
+                : this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsRightTableView);
             if (selItem == null)
             {
                 return;
@@ -2268,8 +2268,8 @@ namespace Velvario.ProjectMac
         {
             var selFile = this.ActiveLeft ? this.FileLeft : this.FileRight;
             var selItem = this.ActiveLeft
-                ? this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsLeftTableView)
-                : this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsRightTableView);
+                ? this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsLeftTableView)
+                : this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsRightTableView);
             if (selItem == null)
             {
                 return;
@@ -2316,8 +2316,8 @@ namespace Velvario.ProjectMac
         {
             var selFile = this.ActiveLeft ? this.FileLeft : this.FileRight;
             var selItem = this.ActiveLeft
-                ? this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsLeftTableView)
-                : this.getSelectedItemFromTableView<MPPPCL.src.mpp.Report>(reportsRightTableView);
+                ? this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsLeftTableView)
+                : this.getSelectedItemFromTableView<ValdeTra.src.mpp.Report>(reportsRightTableView);
             if (selItem == null)
             {
                 return;
@@ -2343,7 +2343,7 @@ namespace Velvario.ProjectMac
             }
         }
 
-        private bool CheckReport(MPPPCL.src.mpp.Report selItem)
+        private bool CheckReport(ValdeTra.src.mpp.Report selItem)
         {
             bool check = true;
             return check;

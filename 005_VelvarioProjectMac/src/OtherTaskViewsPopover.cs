@@ -4,8 +4,6 @@ using AppKit;
 using ObjCRuntime;
 using System.Collections.Generic;
 using ValdeTra.src.support;
-using Velvario.MPPCommonAppLogic.Mpp;
-using Velvario.CommonAppLogic.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
 

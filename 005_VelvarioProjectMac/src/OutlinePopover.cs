@@ -5,7 +5,6 @@ using AppKit;
 using Foundation;
 using Velvario.CommonAppLogic;
 using Velvario.CommonAppLogic.Useful;
-using Velvario.CommonAppLogic.View;
 using CoreGraphics;
 using ValdeTra.Mpp;
 using ValdeTra.BitMatrix;

@@ -5,7 +5,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.src.util.default_locations;
-using Velvario.Support;
 using Newtonsoft.Json;
 using SolroTro.src;
 

@@ -6,8 +6,6 @@ using CoreGraphics;
 using ObjCRuntime;
 
 using CylaNex;
-using CylaNex.Reports.TeamUsage;
-using CylaNex.Reports.Summaries.ProjectTeam;
 using PrileFen.Reports.NewVisualReports;
 
 namespace Velvario.ProjectMac

@@ -3,7 +3,6 @@ using ValdeTra.Mpp;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using ReportsPCL;
 using AlveTra;
 
 namespace Velvario.ProjectMac

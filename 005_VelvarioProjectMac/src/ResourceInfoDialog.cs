@@ -2,21 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using AppKit;
-using CollaborationService.Shared.Models.Users;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.MPPPCL.Mpp;
 using ValdeTra.MPPPCL.Mpp.MathHelpClasses;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using Velvario.ProjectMac.CustomViews.Controllers;
 using Velvario.ProjectMac.CustomViews.PMO.WorkSchedule;
 using Velvario.ProjectMac.Unify.Team;
 using ObjCRuntime;
 using SolroTro;
 using SolroTro.Funks;
 using SolroTro.Models;
-using SolroTro.Models.GetTeamMembersInfoResponse;
 
 namespace Velvario.ProjectMac
 {

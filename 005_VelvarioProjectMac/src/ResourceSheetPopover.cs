@@ -6,16 +6,7 @@ using ObjCRuntime;
 using CoreGraphics;
 using ValdeTra.src.support.Tracking;
 using AlveTra;
-using Monitoring;
-using AlveTra.controller;
-using AlveTra.model;
-using AlveTra.Formatter;
-using AlveTra.support.mpp_data;
-using AlveTra.widget;
 using VelvaRa;
-using Velvario.MPPGraphMAC;
-using Velvario.GraphMPP.TimelineView;
-using Velvario.MPPGraph;
 using System.Net.Mail;
 
 

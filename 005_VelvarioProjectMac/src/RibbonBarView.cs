@@ -11,7 +11,6 @@ using Microsoft.AppCenter.Analytics;
 using static Nevron.Collections.NUndoRedoManager;
 using Nevron.Collections;
 using ValdeTra.src.ui.view;
-using Velvario.Graph.Services;
 
 namespace Velvario.ProjectMac
 {

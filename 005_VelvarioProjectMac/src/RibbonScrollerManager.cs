@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Driver;
-using Velvario.UI.TabRibbon.SafeNSViewStructures;
-using Velvario.UI.TabRibbon.UITabRibbon.Common;
 using System.Linq;
 
 namespace Velvario.ProjectMac

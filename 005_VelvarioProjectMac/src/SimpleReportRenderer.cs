@@ -1,5 +1,4 @@
 using Foundation;
-using Velvario.ProjectMac.Helpers;
 using CylaNex;
 using AppKit;
 using CoreGraphics;

@@ -115,12 +115,12 @@ namespace Velvario.ProjectMac
 			LockableButton computerButtonLB = computerButton as LockableButton;
 			if (computerButtonLB != null) {
 				computerButtonLB.IsRibbonFunctionality = true;
-				computerButtonLB.ButtonTypeProperty = MPPPCL.src.util.RibbonButtonItemsManager.RibbonButtonItemType.kFile_Subprojects_InsertCompter;
+				computerButtonLB.ButtonTypeProperty = ValdeTra.src.util.RibbonButtonItemsManager.RibbonButtonItemType.kFile_Subprojects_InsertCompter;
 			}
 			LockableButton drive365ButtonLB = drive365Button as LockableButton;
 			if (drive365ButtonLB != null) {
 				drive365ButtonLB.IsRibbonFunctionality = true;
-				drive365ButtonLB.ButtonTypeProperty = MPPPCL.src.util.RibbonButtonItemsManager.RibbonButtonItemType.kFile_Subprojects_InsertDrive365;
+				drive365ButtonLB.ButtonTypeProperty = ValdeTra.src.util.RibbonButtonItemsManager.RibbonButtonItemType.kFile_Subprojects_InsertDrive365;
 			}
 		}
 

@@ -2,7 +2,6 @@ using System;
 using Foundation;
 using AppKit;
 using ObjCRuntime;
-using Velvario.SubscriptionServer;
 using Newtonsoft.Json;
 using Nevron.Nov.Editing.Operations;
 

@@ -1,6 +1,5 @@
 namespace Velvario.ProjectMac
 {
-    using Velvario.WebViewCommunication.CollaborationService;
 
     using System;
     using System.Collections.Generic;
@@ -13,11 +12,9 @@ namespace Velvario.ProjectMac
 
     using CollaborationService.Shared;
 
-    using ExoticUIParts.ComboBox;
 
     using ValdeTra.Mpp;
     using ValdeTra.src.support.Tracking;
-    using Velvario.ProjectMac.src.support;
 
     using Velvario.WebViewCommunication;
 

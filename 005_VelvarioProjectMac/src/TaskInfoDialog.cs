@@ -16,7 +16,7 @@ using Velvario.Views.Timeline.TimelineView;
 using SolroTro;
 using SolroTro.Funks;
 using AppKit;
-using TextFieldWithStepper;
+using static TextFieldWithStepper;
 using GridViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage;
 using ConstraintTypeEnum = ValdeTra.Mpp.ConstraintTypeEnum;
 using MPPFile = ValdeTra.Mpp.MPPFile;

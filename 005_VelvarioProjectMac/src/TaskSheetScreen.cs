@@ -5,7 +5,6 @@ using Velvario.CommonAppLogic;
 using ValdeTra.Mpp;
 using ObjCRuntime;
 using System.Collections.Generic;
-using Velvario.DrawingKit.GridView;
 using AppKit;
 
 namespace Velvario.ProjectMac {

@@ -7,13 +7,12 @@ using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.CustomViews.PMO.WorkSchedule;
 using Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner;
-using Velvario.ProjectMac.Documents.PMO.TeamMemberPlanner;
 using Velvario.TeamScheduling;
 using Velvario.TeamScheduling.API.Models;
 using System;
 using System.Linq;
 using SolroTro;
-using SolroTro.Models.TemplateOptions;
+using static SolroTro.Models.TemplateOptions;
 
 namespace Velvario.ProjectMac
 {

@@ -8,10 +8,8 @@ using AlveTra;
 using System;
 using ValdeTra;
 using System.Collections.Generic;
-using Velvario.ProjectMac.ResourceSharingSubSystem;
 using Nevron.Nov.Text.Formats;
 using System.Linq;
-using LocalizationUtilities;
 
 namespace Velvario.ProjectMac
 {

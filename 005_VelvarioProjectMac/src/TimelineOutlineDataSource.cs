@@ -4,10 +4,6 @@ using AppKit;
 using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
-using AlveTra.Main.Class;
-using AlveTra.Main.Class.App.ClientFile;
-using AlveTra.src.Service;
-using AlveTra.src.Utils.String;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac

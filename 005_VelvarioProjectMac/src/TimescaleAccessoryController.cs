@@ -2,13 +2,10 @@
 
 using System;
 using Foundation;
-using View;
 using AppKit;
 using ObjCRuntime;
-using MPPPCL;
+using ValdeTra;
 using AlveTra;
-using MarkEditor;
-using ReportsPCL;
 
 namespace Velvario.ProjectMac
 {

@@ -12,7 +12,6 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
 
 using AlveTra;
-using AlveTra.Global;
 using AlveTra.Gantt_Chart;
 
 using SolroTro.Funks;

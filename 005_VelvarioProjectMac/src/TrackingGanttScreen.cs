@@ -1,7 +1,6 @@
 using System;
 using Foundation;
 using System.Collections.Generic;
-using Velvario.DrawingKit.GanttView;
 using ObjCRuntime;
 
 namespace Velvario.ProjectMac {

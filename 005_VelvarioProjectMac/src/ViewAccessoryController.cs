@@ -1,14 +1,11 @@
 using System;
 using Foundation;
-using View;
 using System.Collections.Generic;
 using AppKit;
 using ObjCRuntime;
-using MPPPCL;
+using ValdeTra;
 using AlveTra;
-using MarkEditor;
 using System.Drawing;
-using ReportsPCL;
 
 namespace Velvario.ProjectMac
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using ObjCRuntime;
-using Velvario.Drawing._base.OS.macOS;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using CylaNex.Presets.Reports;

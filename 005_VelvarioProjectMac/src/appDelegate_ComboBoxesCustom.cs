@@ -5,14 +5,11 @@ using CoreGraphics;
 using ObjCRuntime;
 using System.Collections.Generic;
 using CollaborationService.Shared;
-using SolroTro.SubscriptionResponse;
 using System.Linq;
-using SolroTro.api.rest.http;
 using SolroTro;
 using Exceptionless;
 using System.Dynamic;
 using AlveTra;
-using Velvario.DTO.Project;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.support.Tracking;
 

@@ -1,7 +1,6 @@
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using Velvario.FRM;
 using ValdeTra.src.support;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.PopoversRibbon;

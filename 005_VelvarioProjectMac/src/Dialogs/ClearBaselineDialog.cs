@@ -4,7 +4,6 @@ using Foundation;
 using AppKit;
 using ValdeTra.src.schedule.MultipleBaselines;
 using ValdeTra.src.schedule.Export;
-using Velvario.FRM;
 using ValdeTra.Mpp;
 using System.Collections.Generic;
 using ValdeTra.src.support.Tracking;

@@ -2,7 +2,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using VelvarioCommonAppLogic_PCL.Settings;
 using VelvaRa;
 using Nevron.Nov.Graphics;
 

@@ -6,7 +6,7 @@ using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp.Agile;
 using ValdeTra.support.Validators;
-using TextFieldWithStepper;
+using static TextFieldWithStepper;
 using Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Linq;
 using ValdeTra.src.support.Tracking;

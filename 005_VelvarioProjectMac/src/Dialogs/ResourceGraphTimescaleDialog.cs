@@ -7,11 +7,7 @@ using CoreGraphics;
 using Velvario.HPV_Solo.Screens;
 using Velvario.HPV_Solo.Screens.Resource_Graph;
 using Nevron.Nov.Dom;
-using Velvario.HPV_Solo.Printer;
-using Velvario.HPV_Solo.Screens.Gantt_Chart;
 using System.Runtime;
-using Velvario.MacHpv.Converters;
-using Velvario.MacHpv.Controls.UserTxtField;
 using Nevron.J2N.Text;
 using SolroTro.Funks;
 
@@ -80,7 +76,7 @@ namespace Velvario.ProjectMac.Dialogs
         public override void WindowDidLoad()
         {
             base.WindowDidLoad();
-            MPPPCL.src.support.Tracking.Tracking.Track_DialogOpened(GetType().Name);
+            ValdeTra.src.support.Tracking.Tracking.Track_DialogOpened(GetType().Name);
         }
 
         public override void AwakeFromNib()

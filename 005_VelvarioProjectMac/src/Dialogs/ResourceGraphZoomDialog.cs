@@ -97,7 +97,7 @@ namespace Velvario.ProjectMac.Dialogs
         public override void WindowDidLoad()
         {
             base.WindowDidLoad();
-            MPPPCL.src.support.Tracking.Tracking.Track_DialogOpened(GetType().Name);
+            ValdeTra.src.support.Tracking.Tracking.Track_DialogOpened(GetType().Name);
         }
 
         public override void AwakeFromNib()

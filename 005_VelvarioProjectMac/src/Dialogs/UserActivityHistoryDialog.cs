@@ -5,7 +5,6 @@ using AppKit;
 using CoreGraphics;
 using ObjCRuntime;
 using Velvario.CommonAppLogic.GridViewModelPackage;
-using Velvario.MppLibNetStandard.UPSCommonLogic;
 using ValdeTra.Mpp;
 using ValdeTra.support.Common;
 using ValdeTra.src.support.Tracking;

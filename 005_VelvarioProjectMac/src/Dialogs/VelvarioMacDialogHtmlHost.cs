@@ -10,7 +10,6 @@ using Velvario.ProjectMac.VelvarioTracking;
 
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
-using Velvario.PCL.src.support;
 
 using ObjCRuntime;
 using SolroTro;

@@ -84,7 +84,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
         /// </summary>
         void NewBlankReportBtn_Activated(object sender, EventArgs e)
         {
-            Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.NewBlankReport);
+            Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.NewBlankReport);
             HTrack.TrackEvent(HTrack.Events.HPM_VR_Ribbon_NewBlank);
 
             if (Document == null) { return; }
@@ -111,7 +111,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 
         void NewTableReportBtn_Activated(object sender, EventArgs e)
         {
-            Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.NewTableReport);
+            Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.NewTableReport);
             HTrack.TrackEvent(HTrack.Events.HPM_VR_Ribbon_NewBlankTable);
 
             if (Document == null) { return; }
@@ -135,7 +135,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 
         void NewChartReportBtn_Activated(object sender, EventArgs e)
         {
-            Track_ClickFromRibbon(MPPPCL.src.support.Tracking.Tracking.RibbonButtons.NewChartReport);
+            Track_ClickFromRibbon(ValdeTra.src.support.Tracking.Tracking.RibbonButtons.NewChartReport);
             HTrack.TrackEvent(HTrack.Events.HPM_VR_Ribbon_NewBlankChart);
 
             if (Document == null) { return; }

@@ -235,7 +235,7 @@ namespace Velvario.ProjectMac.ReportDesigner
         /// Search order: the current project, then the main, modal, event and parent windows that
         /// carry an attached file, then this screen's document, and last the current document.
         /// </summary>
-        public MPPPCL.Mpp.MPPFile GetProjectFile()
+        public ValdeTra.Mpp.MPPFile GetProjectFile()
         {
             var project = AppDelegate.Instance.GetCurrentProject();
             

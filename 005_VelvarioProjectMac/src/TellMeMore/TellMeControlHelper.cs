@@ -7,9 +7,6 @@ using System.Linq;
 using AppKit;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.PVScreens.EnhancedCalendarView;
-using Velvario.ProjectMac.ResourceScreens;
-using Velvario.ProjectMac.MSTeams;
-using Velvario.ProjectMac.PVScreens.Timeline;
 using AlveTra.GridControl;
 
 namespace Velvario.ProjectMac.TellMeMore

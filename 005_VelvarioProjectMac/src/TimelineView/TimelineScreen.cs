@@ -3,10 +3,6 @@ using Foundation;
 using AppKit;
 using System.Linq;
 using Velvario.Graph.Mpp;
-using Velvario.Drawing.SharedModels;
-using Velvario.ExportToExcel;
-using Velvario.ImportFromExcel;
-using CollaborationService.Shared.Functions;
 using CollaborationService.Shared.Models;
 using CoreGraphics;
 using ObjCRuntime;
@@ -24,7 +20,7 @@ namespace Velvario.ProjectMac.TimelineView {
     /// </summary>
     [Register("TimelineScreen")]
     public class TimelineScreen : AbstractPVScreen, IApplicationDriver {
-        private MPPPCL.Mpp.MPPFile _mFile;
+        private ValdeTra.Mpp.MPPFile _mFile;
         public Velvario.Views.Timeline.TimelineView.TimelineViewController Controller { get; private set; }
 
         private NSPrintInfo _printInfo;
@@ -114,7 +110,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     Controller.Zoom(Data.TimelineDataExtractor.ZoomType.Screen);
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -157,8 +153,8 @@ namespace Velvario.ProjectMac.TimelineView {
         /// key window. If no window has a project, it falls back to the document, the current
         /// document, the last cached file, and finally the application's current project.
         /// </summary>
-        public MPPPCL.Mpp.MPPFile GetProjectFile() {
-            var retVal = (MPPPCL.Mpp.MPPFile)null;
+        public ValdeTra.Mpp.MPPFile GetProjectFile() {
+            var retVal = (ValdeTra.Mpp.MPPFile)null;
 
             var mainWindow = NSApplication.SharedApplication.MainWindow?.WindowController as IAttachedMpp ??
                              NSApplication.SharedApplication.ModalWindow?.WindowController as IAttachedMpp ??
@@ -209,9 +205,9 @@ namespace Velvario.ProjectMac.TimelineView {
             if (currentView == null) {
                 throw new NullReferenceException("currentView");
             }
-            var timelineView = currentView.ScreenType == MPPPCL.Mpp.ScreenTypes.Timeline
+            var timelineView = currentView.ScreenType == ValdeTra.Mpp.ScreenTypes.Timeline
                 ? currentView
-                : mppFile.Views.Values.FirstOrDefault(vd => vd.ScreenType == MPPPCL.Mpp.ScreenTypes.Timeline);
+                : mppFile.Views.Values.FirstOrDefault(vd => vd.ScreenType == ValdeTra.Mpp.ScreenTypes.Timeline);
             if (timelineView == null) {
                 throw new NullReferenceException("timelineView");
             }
@@ -248,7 +244,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     Document?.ShowTaskInfoDialog(task, isNotSubprojectTask);
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -262,7 +258,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     Document?.ShowTaskNotesDialog(task, isNotSubprojectTask);
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -270,7 +266,7 @@ namespace Velvario.ProjectMac.TimelineView {
         /// In HPPMode the id may point to a subproject task, so the lookup goes through the main
         /// file together with its subproject tasks. Otherwise the lookup is a plain search by id.
         /// </summary>
-        private MPPPCL.Mpp.Task GetTaskByVisibleUniqueId(int taskUniqueId) {
+        private ValdeTra.Mpp.Task GetTaskByVisibleUniqueId(int taskUniqueId) {
             var mppFile = GetProjectFile();
 
             if (mppFile == null) {
@@ -301,7 +297,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     addExistingTasksDialog.showDialog();
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -310,7 +306,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 var changeDateRange = new Dialogs.TimelineDialogs.ChangeDateRange(Controller, Document);
                 changeDateRange.showDialog();
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -339,9 +335,9 @@ namespace Velvario.ProjectMac.TimelineView {
             if (currentView == null) {
                 throw new NullReferenceException("currentView");
             }
-            var timelineView = currentView.ScreenType == MPPPCL.Mpp.ScreenTypes.Timeline
+            var timelineView = currentView.ScreenType == ValdeTra.Mpp.ScreenTypes.Timeline
                 ? currentView
-                : mppFile.Views.Values.FirstOrDefault(vd => vd.ScreenType == MPPPCL.Mpp.ScreenTypes.Timeline);
+                : mppFile.Views.Values.FirstOrDefault(vd => vd.ScreenType == ValdeTra.Mpp.ScreenTypes.Timeline);
             if (timelineView == null) {
                 throw new NullReferenceException("timelineView");
             }
@@ -363,7 +359,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 var data = NSData.FromArray(base64ImageData);
                 pboard.SetDataForType(data, NSPasteboard.NSPasteboardTypePNG);
             } catch (FormatException ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
 
@@ -489,7 +485,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     alert.RunModal();
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
 
             if (!success) {
@@ -559,7 +555,7 @@ namespace Velvario.ProjectMac.TimelineView {
                     alert.RunModal();
                 }
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
 
             if (!success) {

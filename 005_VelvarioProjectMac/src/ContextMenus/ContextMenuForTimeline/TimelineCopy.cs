@@ -1,7 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using Velvario.ProjectMac.ContextMenus.ContextMenuForGanttScreen;
-using AlveTra.TimelineControl;
 using MppPlusUtils;
 namespace Velvario.ProjectMac.ContextMenus.ContextMenuForTimeline
 {

@@ -6,8 +6,6 @@ using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.support.Fill;
 using ValdeTra.Utility.DBBackup;
-using CylaNex.SharedModels.SharedModels;
-using VelvarioTracking_Common;
 using MppPlusUtils;
 
 namespace Velvario.ProjectMac.ContextMenus.ContextMenusForGridCell

@@ -8,7 +8,6 @@ using ValdeTra.tasks;
 using static AlveTra.Global;
 using ValdeTra.Mpp;
 using System.Linq;
-using DrawingPCL;
 using SolroTro.Funks;
 using AlveTra;
 

@@ -4,8 +4,6 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using Velvario.ProjectMac.CustomViews.CustomControls;
-using Velvario.ProjectMac.CustomViews.Popovers;
-using Velvario.ProjectMac.Services;
 
 namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer
 {

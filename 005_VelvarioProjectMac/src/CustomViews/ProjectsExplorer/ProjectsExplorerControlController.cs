@@ -10,7 +10,6 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using PrinoZa;
-using PrinoZa.CloudUtils;
 using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
@@ -20,7 +19,7 @@ using Velvario.ProjectMac.Dialogs.SaveMpp.SaveOptions;
 using Velvario.ProjectMac.VelvarioTracking;
 using SolroTro;
 using WebKit;
-using static PrinoZa.CloudUtils.CloudUtils;
+using static PrinoZa.CloudUtils;
 
 namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
     [Register("ProjectsExplorerControlController")]

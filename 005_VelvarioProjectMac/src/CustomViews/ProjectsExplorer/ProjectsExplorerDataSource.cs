@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Velvario.CEngine;
 using Velvario.ProjectMac.ContextMenus.ContextMenusForProjectsExplorer;
-using Velvario.ProjectMac.CustomViews.Ribbon;
-using Velvario.ProjectMac.DocumentViewControllerManagement;
-using Velvario.ProjectMac.Stack;
 using PrinoZa;
 using AlveTra;
-using VelvarioMPP;
-using PrileFen.ReportDatasource.IProjectPlan365ReportDataSource;
-using PrileFen.UnderlayReportControl;
 using Nevron.Nov.Drawing;
 using static Nevron.Nov.Drawing.NPath;
 

@@ -7,7 +7,6 @@ using ValdeTra.Mpp;
 using ValdeTra.src.support;
 using System.Linq;
 using ValdeTra.src.support.Tracking;
-using Velvario.ProjectMac.Support;
 using Velvario.ProjectMac.CustomViews.CustomControls;
 using CoreGraphics;
 

@@ -1,8 +1,6 @@
 using AppKit;
 using CoreGraphics;
-using Velvario.ProjectMac.UI.Common;
 using Foundation;
-using Velvario.Common.UI;
 using Velvario.ProjectMac.CustomViews;
 
 

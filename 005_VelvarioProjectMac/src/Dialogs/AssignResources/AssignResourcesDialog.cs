@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CustomGridView;
 using Foundation;
 using ObjCRuntime;
 using Velvario.CommonAppLogic;
@@ -13,7 +12,7 @@ using ValdeTra.support.Validators;
 using MppPlusUtils;
 
 using AppKit;
-using TextFieldWithStepper;
+using static TextFieldWithStepper;
 using GridCellViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage;
 #pragma warning disable CS0168
 

@@ -8,7 +8,6 @@ using AppKit;
 using System.Threading.Tasks;
 
 using AlveTra;
-using AlveTra.Lang;
 
 namespace Velvario.ProjectMac.Dialogs.Collaborative
 {

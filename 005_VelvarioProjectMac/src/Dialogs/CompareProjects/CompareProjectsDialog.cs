@@ -11,7 +11,6 @@ using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.support.Tracking;
-using TalveTecUtils;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac.Dialogs.CompareProjects

@@ -542,7 +542,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 			// The preview takes its values from the first task; when the project has no tasks,
 			// AllTasks[0] is out of range here, so every caller of RefreshPreviewGrid needs at
 			// least one task in the file.
-			MPPPCL.Mpp.Task task = (MPPPCL.Mpp.Task)_file.AllTasks [0];
+			ValdeTra.Mpp.Task task = (ValdeTra.Mpp.Task)_file.AllTasks [0];
 			Resource resource = null;
 			// A project with no resources previews empty strings for resource fields rather than
 			// failing.
@@ -553,7 +553,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 			if (_mappingType == ExportToExcelMappingType.Assignments) {
 				// The first task that has any assignment supplies the sample assignment; if there
 				// is none, every cell is empty.
-				MPPPCL.Mpp.Task assignmentTask = (MPPPCL.Mpp.Task)_file.AllTasks.Find (candidateTask => ((MPPPCL.Mpp.Task)candidateTask).ResourceAssignments.Count != 0);
+				ValdeTra.Mpp.Task assignmentTask = (ValdeTra.Mpp.Task)_file.AllTasks.Find (candidateTask => ((ValdeTra.Mpp.Task)candidateTask).ResourceAssignments.Count != 0);
 				if (assignmentTask != null) {
 					assignment = (ResourceAssignment)assignmentTask.ResourceAssignments [0];
 				}

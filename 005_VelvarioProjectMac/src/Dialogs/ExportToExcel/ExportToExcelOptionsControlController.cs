@@ -4,8 +4,6 @@ using ObjCRuntime;
 using JalveZo;
 
 using ValdeTra.src.support.Tracking;
-using Velvario.ProjectMac.DataModels;
-using Velvario.ProjectMac.Reports.MapCreation;
 
 namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 {

@@ -8,7 +8,7 @@ using AlveTra;
 using AlveTra.Common;
 using AlveTra.PseudoDrawing;
 using AlveTra.Screens;
-using AlveTra.TimescaleDialog;
+using static AlveTra.TimescaleDialog;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using System.Linq;

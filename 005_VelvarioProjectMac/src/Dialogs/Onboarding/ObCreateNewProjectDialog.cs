@@ -3,7 +3,6 @@ using System;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using MacUtils;
 
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.CustomViews.CustomControls;

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 
 using AppKit;
 using CoreGraphics;
-using MacUtils;
 using Newtonsoft.Json;
 
 using ValdeTra.src.support.Tracking;

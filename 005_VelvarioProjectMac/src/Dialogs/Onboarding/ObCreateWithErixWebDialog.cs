@@ -10,7 +10,6 @@ using CoreGraphics;
 using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using Velvario.ProjectMac.Dialogs.UPS;
 using Velvario.ProjectMac.CustomViews.CustomControls;
 using Velvario.ProjectMac.CustomViews.InAppMessages;
 using Microsoft.AppCenter.Analytics;

@@ -12,7 +12,6 @@ using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
-using Velvario.Platform;
 using SolroTro.Funks;
 using static ValdeTra.Mpp.ProgressLinesLineStyle;
 

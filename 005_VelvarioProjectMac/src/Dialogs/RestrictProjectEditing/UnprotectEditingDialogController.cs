@@ -4,7 +4,6 @@ using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.support.RestrictProjectEditing;
 using SolroTro;
-using SolroTro.Funks.MasterItem.MasterItemSupport.Application;
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.VelvarioTracking;

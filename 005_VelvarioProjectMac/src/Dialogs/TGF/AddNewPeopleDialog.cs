@@ -40,7 +40,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			// success, and the dialog closes.
 			if (url == validRequestUrl) 
 			{				
-				MPPPCL.src.support.Tracking.Tracking.TrackEvent(MPPPCL.src.support.Tracking.Tracking.TrackedEvents.kTrackingAddPeopleToTeam);
+				ValdeTra.src.support.Tracking.Tracking.TrackEvent(ValdeTra.src.support.Tracking.Tracking.TrackedEvents.kTrackingAddPeopleToTeam);
 				PeopleAdded = true;
 				Close ();
 			} 

@@ -40,7 +40,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 		{
 			if (url.StartsWith (ValidRequestUrl)) 
 			{
-				MPPPCL.src.support.Tracking.Tracking.TrackEvent(MPPPCL.src.support.Tracking.Tracking.TrackedEvents.kTrackingAddNewTeamMemberSuccess);
+				ValdeTra.src.support.Tracking.Tracking.TrackEvent(ValdeTra.src.support.Tracking.Tracking.TrackedEvents.kTrackingAddNewTeamMemberSuccess);
 				NewTeamMemberEmailAddress = this.GetValueFromInputById("Email");
 				PeopleAdded = true;
 				Close ();
@@ -67,7 +67,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 		public override void OnClosePressed ()
 		{
 			base.OnClosePressed ();
-			MPPPCL.src.support.Tracking.Tracking.TrackEvent(MPPPCL.src.support.Tracking.Tracking.TrackedEvents.kTrackingClosePeopleDialog);
+			ValdeTra.src.support.Tracking.Tracking.TrackEvent(ValdeTra.src.support.Tracking.Tracking.TrackedEvents.kTrackingClosePeopleDialog);
 		}
 	}
 }

@@ -1,7 +1,6 @@
 namespace Velvario.ProjectMac.Dialogs.TGF
 {
   using System;
-  using SolroTro.src.Helpers;
   using SolroTro.src;
 
   /// <summary>

@@ -1,4 +1,3 @@
-using AlveTra.Misc;
 
 namespace Velvario.ProjectMac.Dialogs.TGF
 {

@@ -5,7 +5,6 @@ namespace Velvario.ProjectMac.Dialogs.TGF
   using System;
   using System.Drawing;
   using SolroTro.src;
-  using SolroTro.src.Helpers;
 
   /// <summary>
   /// Enterprise reports list; designer URLs are handed off to a separate designer dialog instead of

@@ -2,7 +2,6 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 {
   using System;
   using System.Drawing;
-  using SolroTro.src.Helpers;
   using SolroTro.src;
 
   /// <summary>

@@ -2,7 +2,6 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 {
   using ValdeTra.src.support.Tracking;
   using System.Drawing;
-  using SolroTro.src.Helpers;
   using SolroTro.src;
 
   /// <summary>

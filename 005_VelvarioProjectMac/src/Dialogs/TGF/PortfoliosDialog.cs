@@ -1,7 +1,6 @@
 using SolroTro.src;
 using AppKit;
 using System;
-using Velvario.MPP.Translation;
 
 namespace Velvario.ProjectMac.Dialogs.TGF
 {

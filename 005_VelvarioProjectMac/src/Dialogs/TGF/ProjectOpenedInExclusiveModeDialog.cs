@@ -4,8 +4,6 @@ using System;
 using System.Drawing;
 
 using AlveTra;
-using Velvario.MPP.Translation;
-using VelvarioPluginData;
 
 namespace Velvario.ProjectMac.Dialogs.TGF
 {

@@ -4,11 +4,8 @@ using System;
 using System.Drawing;
 
 using AlveTra;
-using Velvario.MPP.Translation;
 using ValdeTra.src.support.Tracking;
 using SolroTro.src;
-using support;
-using soulwire;
 
 namespace Velvario.ProjectMac.Dialogs.TGF
 {

@@ -4,7 +4,6 @@ using System;
 using System.Drawing;
 
 using AlveTra;
-using Velvario.MPP.Translation;
 using ValdeTra.src.support.Tracking;
 
 namespace Velvario.ProjectMac.Dialogs.TGF

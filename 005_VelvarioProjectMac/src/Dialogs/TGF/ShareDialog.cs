@@ -9,8 +9,8 @@ using System.Threading.Tasks;
 using AppKit;
 using Foundation;
 using AlveTra;
-using SolroTro.Models.GetTeamMembersInfoResponse;
-using SolroTro.SubscriptionResponse;
+using static SolroTro.Models.GetTeamMembersInfoResponse;
+using static SolroTro.SubscriptionResponse;
 using static ValdeTra.src.support.Tracking.Tracking;
 
 namespace Velvario.ProjectMac.Dialogs.TGF

@@ -8,8 +8,6 @@ using Foundation;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.CustomViews.GoogleSignInControlOverlay;
 using PrinoZa.Utils.Authorization;
-using VelvarioCommonAppLogic_PCL.utils;
-using AlveTra.SFactory;
 using SolroTro.src;
 
 namespace Velvario.ProjectMac.Dialogs.TGF

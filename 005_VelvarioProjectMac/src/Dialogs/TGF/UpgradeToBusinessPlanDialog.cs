@@ -3,7 +3,6 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 using CollaborationService.Shared;
-using SolroTro.Services;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.core.Helpers;
 using System.Drawing;

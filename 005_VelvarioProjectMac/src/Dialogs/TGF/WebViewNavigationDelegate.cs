@@ -4,7 +4,6 @@ using Foundation;
 using WebKit;
 using Microsoft.AppCenter.Crashes;
 using CoreGraphics;
-using Velvario.MPP.Exceptionless;
 using ValdeTra.src.support.Tracking;
 using SolroTro.src;
 

@@ -97,7 +97,7 @@ namespace Velvario.ProjectMac.Dialogs.TimelineDialogs
 		public override void WindowDidLoad ()
 		{
 			base.WindowDidLoad ();
-			MPPPCL.src.support.Tracking.Tracking.Track_DialogOpened (this.GetType().Name);
+			ValdeTra.src.support.Tracking.Tracking.Track_DialogOpened (this.GetType().Name);
 		}
 
 		public override void AwakeFromNib ()

@@ -24,7 +24,7 @@ namespace Velvario.ProjectMac.TimelineView.WebView {
                 _timelineViewWebMessageHandler.WebView.OnWindowMessageReceived(messageAsString);
 
             } catch (Exception ex) {
-                MPPPCL.src.support.Tracking.Tracking.TrackError(ex);
+                ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
             }
         }
     }

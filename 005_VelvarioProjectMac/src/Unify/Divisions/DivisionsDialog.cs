@@ -5,7 +5,6 @@ using AppKit;
 using SolroTro;
 using SolroTro.Models;
 using SolroTro.Funks;
-using VelvarioMPP.SharedViews;
 using System.Threading.Tasks;
 using Foundation;
 

@@ -1,6 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using VelvarioMPP.SharedViews;
 
 namespace Velvario.ProjectMac.Unify.Divisions
 {

@@ -1,10 +1,8 @@
 using System;
 using AppKit;
 using Foundation;
-using Velvario.Divisions;
 using System.Linq;
 using CoreGraphics;
-using Velvario.Drawing.ProjectMac;
 using Velvario.ProjectMac.VelvarioTracking;
 
 namespace Velvario.ProjectMac.Unify.GlobalSettings

@@ -3,8 +3,6 @@ using AppKit;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using AlveTra.Ribbon;
-using VelvarioProjectManagerPCL;
 using SolroTro;
 using SolroTro.Models;
 using SolroTro.Funks;

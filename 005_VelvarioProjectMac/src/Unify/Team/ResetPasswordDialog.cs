@@ -6,7 +6,6 @@ using CoreGraphics;
 using ObjCRuntime;
 using SolroTro.Models;
 using SolroTro.Funks;
-using VelvarioProjectManagerPCL;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

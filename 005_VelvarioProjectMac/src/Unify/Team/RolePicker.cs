@@ -3,9 +3,7 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using System;
-using Velvario.ProjectMac.Unify.Extensions;
 using SolroTro;
-using UPSclient_Desktop;
 using Velvario.GlobalTemplate.Standard;
 using System.Threading.Tasks;
 

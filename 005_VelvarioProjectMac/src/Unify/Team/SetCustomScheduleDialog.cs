@@ -3,10 +3,9 @@ using System;
 using CoreGraphics;
 using Foundation;
 using AppKit;
-using SolroTro.Models.TemplateOptions;
+using static SolroTro.Models.TemplateOptions;
 using Velvario.GlobalTemplate.Standard;
 using ValdeTra.Mpp;
-using UPSclient_Desktop;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

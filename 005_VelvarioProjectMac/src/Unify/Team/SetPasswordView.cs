@@ -1,8 +1,6 @@
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Velvario.ProjectMac.Unify.Extensions;
-using Velvario.Mac;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

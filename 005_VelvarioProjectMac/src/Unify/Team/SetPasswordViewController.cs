@@ -2,9 +2,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using System;
-using UPSclient_Desktop;
 using System.Text.RegularExpressions;
-using Velvario.ProjectMac.Unify.Extensions;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using SolroTro.Models;
-using SolroTro.Models.GetTeamMembersInfoResponse;
+using static SolroTro.Models.GetTeamMembersInfoResponse;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

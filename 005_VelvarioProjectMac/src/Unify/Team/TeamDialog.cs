@@ -10,7 +10,7 @@ using ObjCRuntime;
 using SolroTro;
 using SolroTro.Funks;
 using SolroTro.Models;
-using SolroTro.Models.GetTeamMembersInfoResponse;
+using static SolroTro.Models.GetTeamMembersInfoResponse;
 
 namespace Velvario.ProjectMac.Unify.Team
 {

@@ -19,7 +19,7 @@ namespace Velvario.ProjectMac.Unify.Team
 	using Velvario.ProjectMac.Unify.GlobalSettings;
 
 	using SolroTro.Models;
-	using SolroTro.Models.TemplateOptions;
+	using static SolroTro.Models.TemplateOptions;
 
 	public partial class TeamMemberInformationViewController : NSViewController
 	{

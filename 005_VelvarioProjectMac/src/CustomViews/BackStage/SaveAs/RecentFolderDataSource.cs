@@ -4,7 +4,6 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Velvario.ProjectMac.Misc;
 
 namespace Velvario.ProjectMac.CustomViews.BackStage.SaveAs
 {

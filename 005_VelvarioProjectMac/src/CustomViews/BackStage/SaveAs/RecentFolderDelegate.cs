@@ -1,7 +1,6 @@
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using Velvario.ProjectMac.Misc;
 
 namespace Velvario.ProjectMac.CustomViews.BackStage.SaveAs
 {

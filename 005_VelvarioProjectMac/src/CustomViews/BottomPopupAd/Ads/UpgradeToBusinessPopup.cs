@@ -1,7 +1,6 @@
 using AppKit;
 using Foundation;
 using Velvario.ProjectMac.VelvarioTracking;
-using Velvario.ProjectMac.Product.Pricing;
 
 namespace Velvario.ProjectMac.CustomViews.BottomPopupAd.Ads
 {

@@ -6,7 +6,6 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using Velvario.ProjectMac.CustomViews.CustomControls;
-using Velvario.ProjectMac.Main_Window;
 using Velvario.ProjectMac.Unify.Team;
 using SolroTro;
 using SolroTro.Funks;

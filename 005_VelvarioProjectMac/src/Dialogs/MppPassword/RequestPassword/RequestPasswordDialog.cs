@@ -6,7 +6,6 @@ using ObjCRuntime;
 
 using ValdeTra.src.support.Tracking;
 
-using CollaborationService.Shared.Extensions;
 
 namespace Velvario.ProjectMac.Dialogs.MppPassword.RequestPassword
 {

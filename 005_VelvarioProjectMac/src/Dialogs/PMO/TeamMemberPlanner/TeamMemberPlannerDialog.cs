@@ -4,7 +4,6 @@ using System;
 using System.Linq;
 using Foundation;
 using ObjCRuntime;
-using CommonAppLogic_PCL;
 using System.Timers;
 using ValdeTra.src.support.UndoSystem.EditActions;
 using ValdeTra.Mpp;
@@ -25,9 +24,6 @@ using Velvario.TeamScheduling;
 using System.Threading.Tasks;
 using System.Net.Http;
 using SolroTro.Funks;
-using Velvario.TeamScheduling.Calendar;
-using Velvario.TeamScheduling.Calendar.Models;
-using AlveTra.PSM;
 
 namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 {

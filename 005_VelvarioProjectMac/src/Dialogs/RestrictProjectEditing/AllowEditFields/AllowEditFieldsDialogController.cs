@@ -6,7 +6,6 @@ using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.support.RestrictProjectEditing.Model;
 using SolroTro;
-using SolroTro.Funks.MasterItem.MasterItemSupport.Application;
 using ValdeTra.src.support;
 using Velvario.ProjectMac.VelvarioTracking;
 using ValdeTra.src.support.Tracking;
