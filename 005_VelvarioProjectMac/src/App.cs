@@ -8,7 +8,6 @@ using CoreVideo;
 using Foundation;
 using Velvario.Graph.Mpp;
 using ValdeTra;
-using ValdeTra.plus;
 using Nevron.Nov;
 using Nevron.Nov.Host.Mac;
 using Nevron.Nov.IO;

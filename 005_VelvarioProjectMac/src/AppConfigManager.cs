@@ -1,5 +1,4 @@
 using System;
-using ValdeTra.src.support.AppConfig;
 using ValdeTra.src.support.Tracking;
 using SolroTro.src;
 using SolroTro.src.Models.AppConfig;

@@ -24,7 +24,6 @@ using CollaborationService.Shared;
 using Microsoft.AppCenter.Crashes;
 using System.Text;
 using Microsoft.AppCenter;
-using ValdeTra.src.support.mpp;
 using GarnoRen.src;
 
 namespace Velvario.ProjectMac

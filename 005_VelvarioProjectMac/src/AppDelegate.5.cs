@@ -13,7 +13,6 @@ using CylaNex.SharedModels;
 using Velvario.WebViewCommunication;
 
 using Velvario.KeyValueStore;
-using ValdeTra.src.support.AppCenterSetup;
 using Microsoft.AppCenter.Crashes;
 using static ValdeTra.src.support.TimelineView.TimelineView;
 

@@ -10,7 +10,6 @@ using Velvario.ProjectMac.Dialogs.Dashboard;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.util;
-using ValdeTra.util.Conversion;
 using AlveTra;
 using Nevron.Nov.Dom;
 using Nevron.Nov.Graphics;

@@ -6,7 +6,6 @@ using AppKit;
 using ValdeTra.Mpp;
 using PrinoZa;
 using CylaNex;
-using ValdeTra.Mpp.Extensions;
 using ValdeTra.src.support.Tracking;
 using CylaNex.SharedModels;
 using Velvario.EnhancedCalendar.SharedModels;

@@ -20,7 +20,6 @@ using AppCenter = Microsoft.AppCenter.AppCenter;
 using Analytics = Microsoft.AppCenter.Analytics.Analytics;
 using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 using OutlineView = AppKit.NSOutlineView;
-using ValdeTra.Settings;
 using AlveTra;
 
 namespace Velvario.ProjectMac

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ValdeTra.Engine;
 using CoreGraphics;
 using Foundation;
 using AppKit;
@@ -9,19 +8,14 @@ using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.TGF;
 using Velvario.Graph.Mpp;
 using ValdeTra.Mpp;
-using ValdeTra.src.support.UPS;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.Dialogs.UpgradeToBusinessTrial;
 using Velvario.ProjectMac.VelvarioTracking;
-using ValdeTra.src.support.VelvarioCloud;
-using ValdeTra.src.support.CloudStorage;
 using System.Drawing;
 using Nevron.Nov.UI;
 using CoreText;
 using System.Threading.Tasks;
 using StoreKit;
-using ValdeTra.src.support.Collaboration;
-using ValdeTra.Oxml.Excel;
 using Microsoft.AppCenter.Analytics;
 
 namespace Velvario.ProjectMac

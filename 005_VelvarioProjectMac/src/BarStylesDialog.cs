@@ -5,11 +5,10 @@ using AppKit;
 using ObjCRuntime;
 using System.Collections.Generic;
 using ValdeTra.Mpp;
-using ValdeTra.Source.Code.DataModel.Document;
 using CoreGraphics;
 using ValdeTra.Support.Collections;
-using ValdeTra.BitMatrix;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static ValdeTra.BitMatrix;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra;
 using Velvario.ProjectMac.NSUtils;
 

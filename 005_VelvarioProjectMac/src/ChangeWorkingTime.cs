@@ -8,8 +8,7 @@ using CoreGraphics;
 using ObjCRuntime;
 using Newtonsoft.Json;
 using Velvario.CommonAppLogic;
-using Velvario.CommonAppLogic.GridViewModelPackage;
-using ValdeTra.Formula;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.util;
@@ -18,7 +17,6 @@ using Velvario.ProjectMac.NSUtils;
 using SolroTro.Funks;
 using AlveTra;
 using Global = AlveTra.Global;
-using ValdeTra.MPPResource;
 using static ValdeTra.Mpp.MPXCalendarException;
 
 namespace Velvario.ProjectMac

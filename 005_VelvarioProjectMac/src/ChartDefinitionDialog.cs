@@ -4,7 +4,7 @@ using CoreGraphics;
 using System.Collections.Generic;
 using ValdeTra.Mpp;
 using SolroTro.Funks;
-using ValdeTra.src.mpp.Report;
+using static ValdeTra.src.mpp.Report;
 using Foundation;
 using System.Linq;
 using ValdeTra.src.support.Tracking;

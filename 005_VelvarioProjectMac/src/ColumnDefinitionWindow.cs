@@ -10,11 +10,7 @@ using Velvario.CommonAppLogic.Useful;
 using Velvario.ProjectMac.VelvarioTracking;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
-using ValdeTra.src.importexport;
 using PrinoZa;
-using ValdeTra.Fields;
-using ValdeTra.src.documentviewdata;
-using ValdeTra.src.documentviewdata.Util;
 
 namespace Velvario.ProjectMac
 {

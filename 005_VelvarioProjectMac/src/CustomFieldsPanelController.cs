@@ -11,7 +11,6 @@ using Velvario.VisualReports;
 using ValdeTra.Mpp;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
-using ValdeTra.src.support.Extentions;
 using ValdeTra.src.support.ProjectGoals;
 using ValdeTra.src.support.RiskManagement;
 using ValdeTra.src.support.Tracking;

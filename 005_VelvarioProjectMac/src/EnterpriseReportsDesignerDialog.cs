@@ -1,6 +1,5 @@
 using AppKit;
 using PrileFen;
-using ValdeTra.src.Reports;
 using Foundation;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.Dialogs;

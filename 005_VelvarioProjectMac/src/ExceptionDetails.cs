@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;

@@ -9,7 +9,6 @@ using ValdeTra.Support;
 using Exceptionless;
 using Exceptionless.Services;
 using Exceptionless.Logging;
-using ValdeTra.src.Urls;
 using System.Security.Cryptography;
 
 using Microsoft.AppCenter.Analytics;
@@ -17,7 +16,6 @@ using Microsoft.AppCenter.Crashes;
 
 using PrinoZa;
 using ValdeTra.Mpp;
-using ValdeTra.src.support.support;
 using GarnoRen;
 
 namespace Velvario.ProjectMac

@@ -16,7 +16,6 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra;
 using AlveTra.Screens;
 using SolroTro.Funks;
-using ValdeTra.ViewData;
 using TaskUse = ValdeTra.ViewData.TaskUse;
 using ObjCRuntime;
 

@@ -6,7 +6,6 @@ using Velvario.GlobalTemplate.Standard;
 using ValdeTra.Mpp;
 using static ValdeTra.Mpp.MppPlusUtils;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.src.controllers;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac

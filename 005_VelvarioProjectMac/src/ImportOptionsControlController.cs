@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CoreGraphics;
 using Foundation;
 using AppKit;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra.src.support.Tracking;
 using VelvaRa;
 

@@ -2,7 +2,6 @@ using AppKit;
 using System;
 using System.Security.Cryptography;
 using Foundation;
-using ValdeTra.MPPLicence;
 
 namespace Velvario.ProjectMac
 {

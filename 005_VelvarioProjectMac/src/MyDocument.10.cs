@@ -4,7 +4,7 @@ using System.Linq;
 using Foundation;
 using AppKit;
 using CoreGraphics;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using Velvario.HPV_Solo.src.Screens.Task_Board;
 using ValdeTra;
 using ValdeTra.Mpp;

@@ -10,10 +10,8 @@ using System.Net.Sockets;
 using System.Net.Mail;
 
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.Report;
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.src.CalendarHelpers;
 
 using Velvario.ProjectMac.PVScreens;
 
@@ -49,9 +47,9 @@ using static Velvario.Views.Timeline.ViewModels.MilestonesViewModel;
 using static Velvario.Views.Timeline.ViewModels.MasterActivityViewModel;
 using static Velvario.Views.Timeline.ViewModels.PhaseViewModel;
 using MPPPCL = ValdeTra;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 using Velvario.GlobalTemplate.Standard;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using System.Net.Http;
 using AlveTra;
 using AlveTra.Collaborative_Gantt_Chart;

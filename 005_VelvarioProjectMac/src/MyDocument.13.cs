@@ -16,7 +16,6 @@ using FontStyle = AlveTra.FontStyle;
 using static Velvario.ExpressionHelper.ExpressionEngine;
 using CoreGraphics;
 using static ValdeTra.src.support.Tracking.Tracking;
-using ValdeTra.src.Utils;
 using static ValdeTra.Mpp.MPPFile;
 using Microsoft.AppCenter.Crashes;
 using static ValdeTra.src.support.Tracking.Tracking;

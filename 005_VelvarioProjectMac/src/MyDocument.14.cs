@@ -11,7 +11,6 @@ using Velvario.ProjectMac.PopoversRibbon;
 using Velvario.ProjectSummaries;
 using CoreGraphics;
 using ValdeTra.Mpp;
-using ValdeTra.XMLParser;
 using CylaNex;
 using System.Collections.Generic;
 using Velvario.Views.Timeline;

@@ -7,11 +7,8 @@ using AppKit;
 using Foundation;
 using CoreGraphics;
 
-using ValdeTra.src.modelCreation;
 using ValdeTra.Mpp;
 using ValdeTra.src.support;
-using ValdeTra.src.support.Security;
-using ValdeTra.src.licence;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
 using AlveTra;
@@ -32,7 +29,6 @@ using JalveZo;
 using Velvario.ProjectMac.VelvarioTracking;
 
 using System.Threading.Tasks;
-using ValdeTra.src.support.IntegrationHandlers;
 using Velvario.ProjectMac.PVScreens;
 using Velvario.ProjectMac.Dialogs.TGF;
 
@@ -45,10 +41,8 @@ using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Nevron.Nov.UI;
 using ValdeTra;
-using ValdeTra.MppAttachments;
 using Nevron.Nov.Diagnostics;
 using Nevron.Nov.IO;
-using ValdeTra.src.support.KeyValueStore;
 using Nevron.Nov.Presentation;
 using System.Timers;
 using Timer = System.Threading.Timer;

@@ -15,7 +15,6 @@ using ValdeTra.src.support.Tracking;
 using System.Threading.Tasks.Dataflow;
 using Velvario.ProjectMac.Dialogs.GoogleDrivePicker;
 using Velvario.ProjectMac.Dialogs;
-using ValdeTra.Mpp.Config;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.AppCenter.Analytics;
 using SolroTro;

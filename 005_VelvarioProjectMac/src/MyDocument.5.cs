@@ -12,14 +12,13 @@ using System.CodeDom.Compiler;
 using System.ComponentModel.Design;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using AlveTra.Screens;
 using Velvario.Views.Timeline.SharedModels;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.PopoversRibbon;
 using System.Timers;
 using Velvario.ProjectMac.Dialogs;
-using ValdeTra.Util;
 using ES = Velvario.Integration.Desktop.ICore.Serializer;
 using Velvario.CommonAppLogic.Useful;
 
@@ -30,7 +29,6 @@ using Image = AppKit.NSImage;
 using Point = CoreGraphics.CGPoint;
 using System.Drawing;
 using Velvario.CommonAppLogic.Useful;
-using ValdeTra.FunkyLibraries;
 
 using Nevron.Nov;
 using Nevron.Nov.DataFormats;

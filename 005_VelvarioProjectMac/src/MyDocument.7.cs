@@ -2,8 +2,6 @@ using AppKit;
 using Foundation;
 using ValdeTra;
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.ProjectServer;
-using ValdeTra.Mpp.UDF;
 using AlveTra;
 using AlveTra.Collaborative_Gantt_Chart;
 using AlveTra.Screens;

@@ -15,18 +15,12 @@ using ValdeTra.Mpp;
 using Velvario.ProjectMac.CustomViews.FontController;
 using Velvario.ProjectMac.CustomViews.CollaborationControls;
 using Velvario.ProjectMac.CustomViews.ViewNames;
-using ValdeTra.Views.FontStyle;
 using ValdeTra.Support;
-using ValdeTra.Mpp.CriticalPath.Algorithm.Murphy;
-using ValdeTra.Support.DataSheet.Filters;
-using ValdeTra.Views.Screens.Outline;
 
-using ValdeTra.Views.FontStyle.Column;
 using PrinoZa;
 using CylaNex;
 using Nevron.Nov;
 using Velvario.Views.Timeline.TimelineView;
-using ValdeTra.Views.FontStyle.ProjectMinorFont;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Velvario.KeyValueStore;

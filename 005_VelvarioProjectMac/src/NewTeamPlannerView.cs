@@ -10,7 +10,6 @@ using AlveTra.Screens;
 using ValdeTra.Support.Collections;
 using ValdeTra.Mpp;
 using AlveTra;
-using ValdeTra.Common.Shared;
 using Microsoft.AppCenter.Analytics;
 
 namespace Velvario.ProjectMac

@@ -21,7 +21,7 @@ using AlveTra;
 using ValdeTra.src.support.Tracking;
 using System.IO;
 using CoreGraphics;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Xml;
  
 namespace Velvario.ProjectMac

@@ -7,7 +7,7 @@ using Velvario.CommonAppLogic;
 using Velvario.CommonAppLogic.Useful;
 using CoreGraphics;
 using ValdeTra.Mpp;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 
 namespace Velvario.ProjectMac
 {

@@ -3,11 +3,10 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using CoreGraphics;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using Velvario.CommonAppLogic.Useful;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
-using ValdeTra.src.support.Mpp;
 using ValdeTra.src.support.Tracking;
 using System.Collections.Generic;
 

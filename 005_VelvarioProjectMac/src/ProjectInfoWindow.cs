@@ -7,14 +7,11 @@ using CoreGraphics;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Logic;
 using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.AdvancedProperties;
 using MppPlusUtils;
 using SolroTro.Funks;
 using System.Threading.Tasks;
-using ValdeTra.src.BackstageTabs.Services;
-using ValdeTra.src.Reporting;
 using Newtonsoft.Json;
 using System.Globalization;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using ValdeTra.src.util.default_locations;
 using Newtonsoft.Json;
 using SolroTro.src;
 

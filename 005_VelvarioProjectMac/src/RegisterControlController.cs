@@ -4,8 +4,6 @@ using CoreGraphics;
 using ObjCRuntime;
 using ValdeTra.src.UPS;
 using Microsoft.Win32;
-using ValdeTra.src.platform;
-using ValdeTra.src.graph.data;
 
 namespace Velvario.ProjectMac
 {

@@ -5,7 +5,6 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.MPPPCL.Mpp;
-using ValdeTra.MPPPCL.Mpp.MathHelpClasses;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.CustomViews.PMO.WorkSchedule;

@@ -1,18 +1,14 @@
 using System;
 using System.Collections.Generic;
 using AppKit;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.controller.controls;
 using ValdeTra.src.objects.custom_fields;
 using AlveTra;
-using ValdeTra.src.objects.enterprise_resources;
-using ValdeTra.src.objects.enterprise_resources.enums;
 using ValdeTra.src.objects.project.enums;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.Mpp.src.objects.routines;
 using Velvario.ProjectMac.VelvarioTracking;
 
 namespace Velvario.ProjectMac

@@ -10,7 +10,6 @@ using System.Linq;
 using Microsoft.AppCenter.Analytics;
 using static Nevron.Collections.NUndoRedoManager;
 using Nevron.Collections;
-using ValdeTra.src.ui.view;
 
 namespace Velvario.ProjectMac
 {

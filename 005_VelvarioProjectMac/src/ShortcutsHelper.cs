@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Velvario.ProjectMac.TellMeMore;
 using Foundation;
 using AppKit;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 
 
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Intents;
 using ValdeTra.Mpp;
-using ValdeTra.Support.Utility;
 using System.Threading.Tasks;
 using GalraNo;
 

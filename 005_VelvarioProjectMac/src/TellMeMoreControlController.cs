@@ -3,7 +3,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 
 namespace Velvario.ProjectMac
 {

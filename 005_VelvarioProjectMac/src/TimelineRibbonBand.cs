@@ -8,7 +8,7 @@ using ObjCRuntime;
 using System.Threading.Tasks;
 using System.Linq;
 using ValdeTra.Mpp;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 using Velvario.ProjectMac.CustomViews;
 using Velvario.ProjectMac.Dialogs.TimelineDialogs;
 using Velvario.ProjectMac.VelvarioTracking;

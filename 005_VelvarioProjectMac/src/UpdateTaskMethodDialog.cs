@@ -9,7 +9,6 @@ using Nevron.Nov;
 using Nevron.Nov.Graphics;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
-using ValdeTra.src.support.Dates;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
 

@@ -6,7 +6,7 @@ using AppKit;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ObjCRuntime;
 using Velvario.CommonAppLogic;
 using SolroTro.Funks;

@@ -8,7 +8,6 @@ using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using SolroTro.Funks;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.Utils;
 using AlveTra;
 using AlveTra.Gantt_Chart;
 using MppPlusUtils;

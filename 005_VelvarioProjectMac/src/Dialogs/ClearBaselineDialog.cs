@@ -3,7 +3,6 @@ using System;
 using Foundation;
 using AppKit;
 using ValdeTra.src.schedule.MultipleBaselines;
-using ValdeTra.src.schedule.Export;
 using ValdeTra.Mpp;
 using System.Collections.Generic;
 using ValdeTra.src.support.Tracking;

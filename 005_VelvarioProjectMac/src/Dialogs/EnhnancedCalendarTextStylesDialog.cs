@@ -5,7 +5,7 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using FieldListType = System.Collections.Generic.Dictionary<string, bool>;
 using Velvario.EnhancedCalendar.SharedModels.Models;
 using Velvario.EnhancedCalendar.SharedModels.Enums;

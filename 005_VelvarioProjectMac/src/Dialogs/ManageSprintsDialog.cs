@@ -7,7 +7,7 @@ using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp.Agile;
 using ValdeTra.support.Validators;
 using static TextFieldWithStepper;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Linq;
 using ValdeTra.src.support.Tracking;
 using Velvario.CommonAppLogic;

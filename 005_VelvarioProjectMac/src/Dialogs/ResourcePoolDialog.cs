@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Foundation;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra.Mpp;
 
 namespace Velvario.ProjectMac.Dialogs {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 using ValdeTra.src.support.Tracking;
 using System;
 using CoreGraphics;

@@ -6,7 +6,6 @@ using Velvario.Graph.Mpp;
 using CollaborationService.Shared.Models;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.RegionalSettings;
 using Velvario.ProjectMac.Dialogs.TimelineDialogs;
 using Velvario.Views.Timeline;
 using Velvario.Views.Timeline.SharedModels.Models;

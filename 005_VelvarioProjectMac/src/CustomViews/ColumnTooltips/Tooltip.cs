@@ -4,7 +4,6 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
-using ValdeTra.tasks;
 using static AlveTra.Global;
 using ValdeTra.Mpp;
 using System.Linq;

@@ -10,7 +10,7 @@ using AlveTra;
 using ValdeTra.Support.Collections;
 using ValdeTra.Support;
 using ValdeTra.Mpp;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 using Velvario.Views.Timeline.TimelineView;
 using Velvario.Views.Timeline.TimelineView.TextStyles;
 using System.Text.RegularExpressions;

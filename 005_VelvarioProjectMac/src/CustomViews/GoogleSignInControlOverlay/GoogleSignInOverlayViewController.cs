@@ -3,7 +3,6 @@ using AppKit;
 using ObjCRuntime;
 using WebKit;
 using CoreGraphics;
-using ValdeTra.Pref;
 
 namespace Velvario.ProjectMac.CustomViews.GoogleSignInControlOverlay
 {

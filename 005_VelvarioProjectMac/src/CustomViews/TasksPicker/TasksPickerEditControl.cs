@@ -6,7 +6,7 @@ using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
 using ValdeTra.Mpp;
-using ValdeTra.src.support.Validators;
+using ValdeTra.support.Validators;
 using Velvario.ProjectMac.CustomViews.TasksPicker.TreeView;
 
 namespace Velvario.ProjectMac.CustomViews.TasksPicker

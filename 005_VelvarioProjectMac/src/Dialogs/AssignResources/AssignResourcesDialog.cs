@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Foundation;
 using ObjCRuntime;
 using Velvario.CommonAppLogic;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Validators;

@@ -7,7 +7,7 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;

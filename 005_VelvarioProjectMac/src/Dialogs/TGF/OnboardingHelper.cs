@@ -3,8 +3,6 @@ namespace Velvario.ProjectMac.Dialogs.TGF
     using AppKit;
     using CoreGraphics;
     using Foundation;
-    using ValdeTra.src.Constants;
-    using ValdeTra.src.support.Helpers;
     using ValdeTra.src.support.Tracking;
     using Microsoft.AppCenter.Analytics;
     using Newtonsoft.Json;

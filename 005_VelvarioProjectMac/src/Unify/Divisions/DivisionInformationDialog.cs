@@ -9,7 +9,7 @@ using ObjCRuntime;
 using SolroTro;
 using System.Collections.Generic;
 using SolroTro.src.Models.Divisions;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using SolroTro.src;
 using SolroTro.Models;
 using SolroTro.Funks;

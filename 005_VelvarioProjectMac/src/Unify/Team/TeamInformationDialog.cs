@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 using AppKit;
 using CoreGraphics;
 using Foundation;
-using ValdeTra.src.gui.team.model;
 using SolroTro.Models;
 
 namespace Velvario.ProjectMac.Unify.Team
