@@ -7,9 +7,9 @@ namespace Velvario.TeamScheduling
     using API.Models;
     using GlobalTemplate.Standard;
     using models;
-    using MPPPCL.Mpp;
-    using MPPPCL.src.support.Tracking;
-    using MPPPCL.Support.Collections;
+    using ValdeTra.Mpp;
+    using ValdeTra.src.support.Tracking;
+    using ValdeTra.Support.Collections;
     using SolroTro.Models.TemplateOptions;
 
     /// <summary>

@@ -1,7 +1,7 @@
 namespace Velvario.TeamScheduling
 {
     using System;
-    using MPPPCL.Mpp;
+    using ValdeTra.Mpp;
 
     /// <summary>
     /// Hooks the host application replaces at startup; until then each returns a neutral default

@@ -319,9 +319,9 @@ namespace CylaNex.ReportDesigner
                 formatCustomCells.Add(cellFormat);
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             visualElementDefinition.CustomCellsFormat = formatCustomCells.ToArray();
         }
@@ -349,7 +349,7 @@ namespace CylaNex.ReportDesigner
                 return;
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
             ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
@@ -498,7 +498,7 @@ namespace CylaNex.ReportDesigner
 
             // No delete command is sent back to the web view because the web app has already
             // removed the element itself.
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.DeleteVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.DeleteVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.RemoveVisualElementByGuid(visualElementGuid);
         }
@@ -519,7 +519,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             textBoxDefinition.Content = htmlContent;
         }
@@ -539,7 +539,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             tableDefinition.ColumnWidths = widthsDistribution;
         }
@@ -580,7 +580,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             definition.Left = x;
             definition.Top = y;
@@ -935,9 +935,9 @@ namespace CylaNex.ReportDesigner
                 return;
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(imageVisualElement);
 
@@ -1016,7 +1016,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(chartDefinition);
 
@@ -1081,7 +1081,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(tableVisualElement);
 
@@ -1149,7 +1149,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(textBoxVisualElement);
 
@@ -1191,7 +1191,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             switch (definition.Type)
             {

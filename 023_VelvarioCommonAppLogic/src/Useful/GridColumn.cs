@@ -12,7 +12,7 @@ namespace Velvario.CommonAppLogic.Useful
         private String m_ColumnTitle = "";
         private bool m_Fixed = false;
         private MPPColor m_CColor = MPPColor.Black;
-        private ClassType m_ColumnType = MPPPCL.Mpp.ClassType.TASK;
+        private ClassType m_ColumnType = ValdeTra.Mpp.ClassType.TASK;
 
         static string[] sHorizontalAlign = new string[] { "left", "center", "right" };
         private bool m_HasImage = false;

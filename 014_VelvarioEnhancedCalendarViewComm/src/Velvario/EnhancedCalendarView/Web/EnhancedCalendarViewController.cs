@@ -21,7 +21,7 @@ namespace Velvario.EnhancedCalendarView.Web
         private IApplicationEnhancedCalendarDriver _applicationDriver;
 
         private WebViewCommunication.WebView.WebViewManager _webViewManager;
-        private MPPPCL.Mpp.MPPFile _projectFile;
+        private ValdeTra.Mpp.MPPFile _projectFile;
 
         private PaperSize _ExportPaperSize;
         public PaperSize ExportPaperSize
@@ -253,7 +253,7 @@ namespace Velvario.EnhancedCalendarView.Web
         {
             // This is looked up by ID. If no task matches, null is passed on to the dialog and to
             // OnTaskInfo.
-            var tasks = _projectFile.GetAllTasks().Cast<MPPPCL.Mpp.Task>().ToList();
+            var tasks = _projectFile.GetAllTasks().Cast<ValdeTra.Mpp.Task>().ToList();
             var task = tasks.FirstOrDefault(t => t.ID == taskId);
 
             _applicationDriver.ShowTaskInfoDialog(task);
@@ -284,7 +284,7 @@ namespace Velvario.EnhancedCalendarView.Web
             ToggleLeftSideViewCommand.SetArguments(!_projectFile.EnhancedCalendarDefinition.HideLeftSideElements).Call(_webViewManager);
         }
 
-        public void ApplyFilter(MPPPCL.Support.Collections.ArrayList tasks, string filterName)
+        public void ApplyFilter(ValdeTra.Support.Collections.ArrayList tasks, string filterName)
         {
             // The project file is fetched again when it is null. When no calendar definition
             // exists yet, the filter is skipped and nothing is sent to the page.
@@ -547,9 +547,9 @@ namespace Velvario.EnhancedCalendarView.Web
             }
         }
 
-        private List<MPPPCL.Mpp.Task> GetCalendarTasks(MPPPCL.Mpp.MPPFile projectFile)
+        private List<ValdeTra.Mpp.Task> GetCalendarTasks(ValdeTra.Mpp.MPPFile projectFile)
         {
-            return projectFile.GetAllTasks().Cast<MPPPCL.Mpp.Task>().ToList();
+            return projectFile.GetAllTasks().Cast<ValdeTra.Mpp.Task>().ToList();
         }
 
         private List<int> GetFilteredTasksByResourceAssign()
@@ -562,9 +562,9 @@ namespace Velvario.EnhancedCalendarView.Web
                 .ToList();
         }
 
-        private void FilterTasks(MPPPCL.Support.Collections.ArrayList tasks)
+        private void FilterTasks(ValdeTra.Support.Collections.ArrayList tasks)
         {
-            var filteredTasks = tasks.Cast<MPPPCL.Mpp.Task>().ToList();
+            var filteredTasks = tasks.Cast<ValdeTra.Mpp.Task>().ToList();
 
             // Filtering can run before the page load has built the data, so the data is extracted
             // here first and its Tasks are then replaced by the filtered set.

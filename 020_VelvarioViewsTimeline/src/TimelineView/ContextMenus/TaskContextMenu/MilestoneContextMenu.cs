@@ -15,7 +15,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TaskContextMenu
         /// exact name.
         /// </summary>
         private readonly TimelineViewController _timelinewViewController;
-        private readonly MPPPCL.Mpp.Lang _lang;
+        private readonly ValdeTra.Mpp.Lang _lang;
 
         #endregion
 
@@ -25,7 +25,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TaskContextMenu
         /// The controller is not null-checked, so a null controller throws NullReferenceException
         /// on the first click.
         /// </summary>
-        public MilestoneContextMenu(int taskUniqueId, TimelineViewController timelineViewController, MPPPCL.Mpp.Lang lang)
+        public MilestoneContextMenu(int taskUniqueId, TimelineViewController timelineViewController, ValdeTra.Mpp.Lang lang)
         {
             _taskUniqueId = taskUniqueId;
             _timelinewViewController = timelineViewController;

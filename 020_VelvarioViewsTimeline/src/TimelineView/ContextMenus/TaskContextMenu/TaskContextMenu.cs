@@ -12,7 +12,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TaskContextMenu
 
         private readonly int _taskUniqueId;
         private readonly TimelineViewController _timelineViewController;
-        private readonly MPPPCL.Mpp.Lang _lang;
+        private readonly ValdeTra.Mpp.Lang _lang;
 
         #endregion
 
@@ -22,7 +22,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TaskContextMenu
         /// The controller is not null-checked, so a null controller throws NullReferenceException
         /// on the first click.
         /// </summary>
-        public TaskContextMenu(int taskUniqueId, TimelineViewController timelineViewController, MPPPCL.Mpp.Lang lang)
+        public TaskContextMenu(int taskUniqueId, TimelineViewController timelineViewController, ValdeTra.Mpp.Lang lang)
         {
             _taskUniqueId = taskUniqueId;
             _timelineViewController = timelineViewController;

@@ -12,7 +12,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TimelineContextMenu
 
         private readonly TimelineViewController _timelineViewController;
         private readonly bool _isInsertEnabled;
-        private readonly MPPPCL.Mpp.Lang _lang;
+        private readonly ValdeTra.Mpp.Lang _lang;
 
         #endregion
 
@@ -22,7 +22,7 @@ namespace Velvario.Views.Timeline.TimelineView.ContextMenus.TimelineContextMenu
         /// isInsertEnabled is only passed on to the insert submenu; when false that submenu keeps
         /// just the existing-task entry.
         /// </summary>
-        public TimelineContextMenu(TimelineViewController timelineViewController, MPPPCL.Mpp.Lang lang,  bool isInsertEnabled = true)
+        public TimelineContextMenu(TimelineViewController timelineViewController, ValdeTra.Mpp.Lang lang,  bool isInsertEnabled = true)
         {
             _timelineViewController = timelineViewController;
             _isInsertEnabled = isInsertEnabled;

@@ -20,7 +20,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 		AlveTra.Screens.ScreenControl Screen;
 		ValdeTra.Mpp.ViewData View;
 
-		public MPPPCL.Mpp.Timescale mTimescale = new MPPPCL.Mpp.Timescale();
+		public ValdeTra.Mpp.Timescale mTimescale = new ValdeTra.Mpp.Timescale();
 		DateTime startDate;
 		DateTime endDate;
 		public Unit unit;
@@ -100,14 +100,14 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 		public ArrayList resourceList;
 		ResGraph.VisRes visRes;
 		ResGraph.VisRes pVisRes;
-		public MPPPCL.Mpp.Resource res;
+		public ValdeTra.Mpp.Resource res;
 		bool peakUnits = true;
 		bool isMaterial = false;
 		public bool ok = false;
 		public int resStart = 0;
 		public bool isEmpty = false;
 
-		public ResGraph(MPPPCL.Mpp.MPPFile mFile_ref, MPPPCL.Mpp.ViewData mView, ScreenControl mScreen)
+		public ResGraph(ValdeTra.Mpp.MPPFile mFile_ref, ValdeTra.Mpp.ViewData mView, ScreenControl mScreen)
 		{
 			Screen = mScreen;
 			View = mView;
@@ -373,7 +373,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 		/// a start of the 1st and a finish of the 10th give 10 rows. Non-working days of the
 		/// resource calendar, or of the project calendar when the resource has none, stay 0.
 		/// </summary>
-		public void GenerateVisResAll(MPPPCL.Mpp.Resource res)
+		public void GenerateVisResAll(ValdeTra.Mpp.Resource res)
 		{
 			try
 			{

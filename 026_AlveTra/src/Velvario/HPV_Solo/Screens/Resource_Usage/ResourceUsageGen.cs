@@ -13,7 +13,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
     using ValdeTra.Mpp;
     using ValdeTra.Support.Collections;
     using AlveTra.Common;
-    using MPPPCL.Support;
+    using ValdeTra.Support;
 
     public class ResourceUsageGen : IDisposable
     {
