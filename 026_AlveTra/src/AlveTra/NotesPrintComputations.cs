@@ -1,7 +1,6 @@
 using System;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
-using Velvario.TeamSchedulingPCL.Support;
 using AlveTra.PseudoDrawing;
 namespace AlveTra
 {

@@ -1,6 +1,4 @@
 using System;
-using Velvario.TeamSchedulingPCL;
-using Velvario.TeamSchedulingPCL.Support;
 using AlveTra.PseudoDrawing;
 namespace AlveTra
 {

@@ -1,8 +1,5 @@
 using System;
 using ValdeTra.Support.Collections;
-using Velvario.TeamSchedulingPCL.Members;
-using Velvario.TeamSchedulingPCL.Misc;
-using Velvario.TeamSchedulingPCL.Support;
 using AlveTra.PseudoDrawing;
 namespace AlveTra
 {

@@ -1,13 +1,10 @@
 using System;
-using AlveTra.Common.DrawShape;
-using AlveTra.Exceptions;
-using AlveTra.Extensions;
+using static AlveTra.Common.DrawShape;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Utils;
 using Global = ValdeTra.Global;
 
 namespace AlveTra

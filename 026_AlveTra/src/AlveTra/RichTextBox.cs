@@ -1,5 +1,4 @@
 using System;
-using Velvario.Tools;
 using AlveTra.PseudoDrawing;
 
 namespace AlveTra

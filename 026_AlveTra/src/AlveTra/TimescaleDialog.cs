@@ -1,4 +1,3 @@
-using Velvario.Tools;
 using ValdeTra.Mpp;
 using AlveTra.PseudoDrawing;
 

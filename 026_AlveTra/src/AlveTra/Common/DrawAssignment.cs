@@ -6,7 +6,6 @@ namespace AlveTra.Common
 
     using ValdeTra.Mpp;
 
-    using AlveTra.DrawShape;
 
     using ValdeTra.Support.Collections;
 

@@ -4,7 +4,7 @@ namespace AlveTra.Common
 
     using AlveTra.PseudoDrawing;
     using ValdeTra.Mpp;
-    using AlveTra.DrawShape;
+    using static AlveTra.Common.DrawShape;
 
     using Drawing = ValdeTra.Mpp.Drawing;
 

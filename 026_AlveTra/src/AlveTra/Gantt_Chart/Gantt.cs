@@ -8,7 +8,7 @@ using AlveTra.Common;
 using AlveTra.GridControl;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
-using AlveTra.Common.DrawShape;
+using static AlveTra.Common.DrawShape;
 
 namespace AlveTra.Gantt_Chart
 {

@@ -2,7 +2,6 @@ using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using AlveTra.Common;
 using AlveTra.Gantt_Chart;
-using AlveTra.GridControl.Events;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 using System;

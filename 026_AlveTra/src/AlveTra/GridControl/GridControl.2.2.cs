@@ -2,7 +2,6 @@ using ValdeTra.Mpp;
 
 using AlveTra.PseudoInteractions;
 using AlveTra.PseudoDrawing;
-using AlveTra.PseudoApp;
 
 namespace AlveTra.GridControl
 {

@@ -9,7 +9,6 @@ using AlveTra.Screens;
 using Point = AlveTra.PseudoDrawing.Point;
 using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.ModelObject;
 
 
 namespace AlveTra.GridControl

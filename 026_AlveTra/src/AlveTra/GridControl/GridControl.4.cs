@@ -1,6 +1,5 @@
 using AlveTra.PseudoInteractions;
 using Markup = System.Collections.Generic.Dictionary<string, string>;
-using AlveTra.PseudoMetro;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,8 +5,6 @@ using ValdeTra.Mpp;
 using AlveTra.PseudoInteractions;
 using AlveTra.PseudoDrawing;
 using System.Linq;
-using Velvario.M4J.Remote;
-using AlveTra.Drawing;
 
 namespace AlveTra.GridControl
 {

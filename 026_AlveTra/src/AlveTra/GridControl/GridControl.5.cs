@@ -1,20 +1,13 @@
 using System;
 using System.Collections.Generic;
 using ValdeTra;
-using ValdeTra.API;
-using ValdeTra.core;
 using ValdeTra.Global;
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using ValdeTra.src.support.Logging;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Exchange;
-using ValdeTra.Support.MigraDatoXml;
-using ValdeTra.Support.MppObject;
-using ValdeTra.Support.Shared;
 using ValdeTra.support.CopyPasteCutDelete;
-using ValdeTra.support.Printing;
 using AlveTra.Screens;
 using CollaborationService.Shared.Models;
 using static ValdeTra.src.support.Tracking.Tracking;
@@ -22,11 +15,9 @@ using AlveTra.Collaborative_Gantt_Chart;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using ValdeTra.Global.Errors;
 using System.Linq;
 using Task = ValdeTra.Mpp.Task;
 using ValdeTra.support.SharedMPPFieldTypes;
-using ValdeTra.Mpp.RTFEditor;
 using AlveTra.PseudoDrawing;
 
 namespace AlveTra.GridControl

@@ -1,5 +1,4 @@
 using ValdeTra.support.CopyPasteCutDelete;
-using AADataObjects;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,14 +6,11 @@ using ValdeTra.Mpp;
 using ValdeTra.support.Fill;
 using AlveTra.Collaborative_Gantt_Chart;
 using AlveTra.PseudoDrawing;
-using AlveTra.PseudoHandling;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
-using ValdeTra.support.Sorting;
-using AlveTra.Common.DrawShape;
+using static AlveTra.Common.DrawShape;
 using ValdeTra.Support.Collections;
 using CollaborationService.Shared.Models;
-using ValdeTra.support.Formulas;
 using ValdeTra;
 
 namespace AlveTra.GridControl

@@ -1,5 +1,5 @@
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using ValdeTra.Support.Collections;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;

@@ -4,28 +4,13 @@ using System.Linq;
 using System.Dynamic;
 using System.Threading.Tasks;
 
-using ValdeTra.Views;
 using ValdeTra.Mpp;
 using ValdeTra;
 using ValdeTra.support;
 using ValdeTra.util;
 
 using AlveTra.Screens;
-using AlveTra.ChartDialogs;
-using AlveTra.ConversionDialogs;
-using AlveTra.CustomFieldsDialogs;
-using AlveTra.FilterDialogs;
-using AlveTra.GanttView.Shapes;
 using AlveTra.GridControl;
-using AlveTra.VelvarioDrawing;
-using AlveTra.VelvarioDrawing.Horizontal_Resource_Histogram.util;
-using AlveTra.VelvarioDrawing.Network_Diagram;
-using AlveTra.VelvarioDrawing.Network_Diagram.GridTemplates;
-using AlveTra.VelvarioDrawing.Network_Diagram.util;
-using AlveTra.VelvarioDrawing.ResourcePool;
-using AlveTra.VelvarioDrawing.Team_Planner;
-using AlveTra.PanelsDrawing;
-using AlveTra.ProjectTreeView;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 

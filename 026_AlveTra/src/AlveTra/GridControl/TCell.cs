@@ -12,7 +12,7 @@ using Velvario.TeamScheduling.API.Models;
 using AlveTra.Common;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
-using SolroTro.Models.TemplateOptions;
+using static SolroTro.Models.TemplateOptions;
 
 namespace AlveTra.GridControl
 {

@@ -6,11 +6,9 @@ using System.Linq;
 using System.Text;
 using AlveTra.Screens;
 using ValdeTra.Mpp;
-using AlveTra.Local;
 using System.Globalization;
 using AlveTra.PseudoDrawing;
 using ValdeTra.Support.Collections;
-using AlveTra.TaskWindow;
 
 namespace AlveTra.GridControl
 {

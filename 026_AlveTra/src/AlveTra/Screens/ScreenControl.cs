@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
-using ValdeTra.mpp.propertyInfo.map;
 using ValdeTra.Mpp;
 using ValdeTra.src.util;
 using ValdeTra.Support.Collections;
@@ -12,7 +11,6 @@ using Velvario.TeamScheduling;
 using ValdeTra.support.Fill;
 using AlveTra.GridControl;
 using AlveTra.PseudoDrawing;
-using AlveTra.screens;
 
 namespace AlveTra.Screens
 {

@@ -4,7 +4,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
     using System.Collections.Generic;
     using Gantt_Chart;
     using PMO.TeamMembersPlanner.Models;
-    using AlveTra.Common.DrawShape;
+    using static AlveTra.Common.DrawShape;
     using ValdeTra.Mpp;
     using Velvario.TeamScheduling;
 

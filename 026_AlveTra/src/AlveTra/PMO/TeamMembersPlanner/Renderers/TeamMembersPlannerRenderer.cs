@@ -5,7 +5,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
     using System.Linq;
     using Gantt_Chart;
     using PMO.TeamMembersPlanner.Models;
-    using AlveTra.Common.DrawShape;
+    using static AlveTra.Common.DrawShape;
     using ValdeTra.Mpp;
     using Velvario.TeamScheduling;
 

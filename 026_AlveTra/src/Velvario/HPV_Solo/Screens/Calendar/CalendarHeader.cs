@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using AlveTra;
 using AlveTra.PseudoDrawing;
-using Velvario.MppProcessing;
-using Velvario.ProjectFile;
-using Velvario.Scheduling;
-using Velvario.MppCalendar;
 using VelvarioTaskData =  Velvario.ProjectFile.Task;
 using Newtonsoft.Json;
 using Velvario.TeamScheduling;
-using Velvario.TeamScheduling.Users;
 
 namespace Velvario.HPV_Solo.Screens.Calendar
 {

@@ -2,7 +2,7 @@ using System;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using AlveTra;
-using AlveTra.Common.DrawShape;
+using static AlveTra.Common.DrawShape;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 

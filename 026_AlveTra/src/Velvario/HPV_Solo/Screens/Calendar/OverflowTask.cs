@@ -1,25 +1,14 @@
 using System.Collections.Concurrent;
 using AlveTra;
-using Velvario.MppCalendar;
-using Velvario.MppManager;
-using Velvario.ProjectFile;
-using Velvario.Scheduling;
-using Velvario.MppProcessing;
 using Velvario.HPV_Solo.Screens;
 using Velvario.HPV_Solo.Screens.Calendar;
 using VelvarioTaskData = Velvario.ProjectFile.Task;
 using Timer = System.Timers.Timer;
-using VelvarioMPP.Screens;
-using Collaboration;
-using VelvarioMPP.Collaboration.Windows;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
 using Velvario.TeamScheduling;
-using Velvario.TeamScheduling.Users;
 using CollaborationService.Shared;
-using ResourcesView;
 using AlveTra.Global;
-using AlveTra.Click;
 using AlveTra.PseudoDrawing;
 
 

@@ -7,11 +7,9 @@ using AlveTra;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
-using AlveTra.Common.Extension;
 
 using AlveTra.Common;
-using AlveTra.Common.DrawShape;
-using AlveTra.Common.DisciplineExtension;
+using static AlveTra.Common.DrawShape;
 
 namespace Velvario.HPV_Solo.Screens.Network_Diagram
 {

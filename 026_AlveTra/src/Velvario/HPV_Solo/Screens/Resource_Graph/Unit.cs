@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using Velvario.TeamScheduling;
 using ValdeTra.Mpp;
-using AlveTra.Screens.Resource_Graph.Class;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
 using AlveTra;
 using AlveTra.PseudoDrawing;
-using AlveTra.Screens.Dialog.Network_Diagram.Calendar;
 
 namespace Velvario.HPV_Solo.Screens.Resource_Graph
 {

@@ -9,7 +9,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
     using P = AlveTra.PseudoInteractions;
     using AlveTra.Screens;
     using Velvario.HPV_Solo.Screens.Task_Usage;
-    using AlveTra.Common.DrawShape;
+    using static AlveTra.Common.DrawShape;
     using ValdeTra.Mpp;
     using ValdeTra.Support.Collections;
     using AlveTra.Common;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ValdeTra.Collections;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;

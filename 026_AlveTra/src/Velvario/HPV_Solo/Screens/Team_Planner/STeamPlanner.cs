@@ -1,37 +1,20 @@
 using System;
 
-using Velvario.TeamScheduling.Timers;
 
-using ValdeTra.Support.Exceptions;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
-using ValdeTra.Help;
 using ValdeTra.Support.Collections;
 
-using Velvario.HPV_Solo.Forms;
-using Velvario.HPV_Solo.GridControl;
 using Velvario.HPV_Solo.Screens;
-using Velvario.HPV_Solo.Options;
 using Velvario.HPV_Solo.Screens.Team_Planner;
-using Velvario.HPV_Solo.Options.Subclasses;
 
 
-using ValdeTra.Formating;
 
-using ValdeTra.Drawing;
 
 using ValdeTra.support.Fill;
 
-using ValdeTra.Formating.Themes;
 
-using Velvario.HPV_Solo.Comparing;
-using Velvario.HPV_Solo.Comparing.UI;
 
-using ValdeTra.Tools.Import_Export;
-using ValdeTra.Support.Constants;
-using CollaborationService.Shared.Data.Data.tObject.dProperty;
-using ValdeTra.Tests;
-using ValdeTra.Mpp.Resources.Assign;
 
 using AlveTra;
 using AlveTra.PseudoDrawing;

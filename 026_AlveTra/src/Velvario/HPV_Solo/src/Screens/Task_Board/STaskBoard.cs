@@ -8,7 +8,7 @@ using PseudoDrawing = AlveTra.PseudoDrawing;
 using PseudoInteractions = AlveTra.PseudoInteractions;
 
 using ValdeTra.Mpp;
-using ValdeTra.Mpp.UndoRedo;
+using static ValdeTra.Mpp.UndoRedo;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp.Agile;
 
