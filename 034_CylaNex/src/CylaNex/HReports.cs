@@ -3,7 +3,6 @@ using ValdeTra.Mpp;
 using AlveTra;
 using AlveTra.PseudoDrawing;
 using PrileFen.Reports;
-using PrileFen.VisualReport;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp;
 using System;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.IO;
 using AlveTra;
-using AlveTra.Printing;
 using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
 using ValdeTra.Support;

@@ -1,13 +1,11 @@
 namespace CylaNex
 {
-    using Velvario.Base;
     using ValdeTra.Mpp;
     using ValdeTra.Support.Collections;
     using Velvario.Print;
     using AlveTra;
     using AlveTra.Common;
     using AlveTra.PseudoDrawing;
-    using AlveTra.PseudoDrawing.Printing;
     using PrileFen.Reports.NewVisualReports.VisualElements;
     using System;
     using System.Collections;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ValdeTra.Mpp;
-using ValdeTra.Support.FieldsPrecision;
 using AlveTra;
 using AlveTra.PseudoDrawing;
 using Platform = AlveTra.Platform;

@@ -1,6 +1,6 @@
 using PrileFen.Reports.NewVisualReports.VisualElements;
 using System.Collections.Generic;
-using ValdeTra.src.mpp.Report.ChartDefinition;
+using static ValdeTra.src.mpp.Report.ChartDefinition;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 

@@ -8,7 +8,7 @@ using OxyPlot.Series;
 using OxyPlot.WindowsForms;
 using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
-using ValdeTra.src.mpp.Report;
+using static ValdeTra.src.mpp.Report;
 
 namespace PrileFen.Reports.NewVisualReports.VisualElements
 {
