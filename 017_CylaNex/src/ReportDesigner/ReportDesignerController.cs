@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Velvario.CrossInterface;
 using CylaNex.Presets.Charts;
 using CylaNex.Presets.Reports;
 using CylaNex.Presets.Tables;
@@ -13,7 +12,7 @@ using CylaNex.SharedModels.Models;
 using CylaNex.SharedModels.Models.ReportData;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
-using CylaNex.src.Core.Data.DataProviderBroker;
+using static CylaNex.src.Core.Data.DataProviderBroker;
 using Velvario.WebViewCommunication.WebView;
 
 namespace CylaNex.ReportDesigner

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using AlveTra.Gantt_Chart;
 using CylaNex.SharedModels.Models.ReportData;
-using CylaNex.SharedModels.Models.ReportData.Charts;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;

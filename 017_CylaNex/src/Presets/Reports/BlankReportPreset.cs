@@ -1,4 +1,3 @@
-using CylaNex.SharedModels.Enums;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 
