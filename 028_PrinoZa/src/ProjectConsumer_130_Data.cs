@@ -11,8 +11,6 @@ using System.IO;
 using System.Dynamic;
 using ValdeTra.Mpp;
 
-using PrinoZa.Tasks;
-using PrinoZa.Custom;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

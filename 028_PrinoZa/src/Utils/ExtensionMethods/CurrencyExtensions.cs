@@ -1,4 +1,3 @@
-using ProjectConsumer;
 
 namespace PrinoZa.Utils.ExtensionMethods
 {
