@@ -8,7 +8,6 @@ using Velvario.EnhancedCalendarView.Commands;
 using Velvario.EnhancedCalendarView.Commands.Receiver;
 using ValdeTra.Mpp;
 using CylaNex.ReportDesigner.Models;
-using Velvario.WebViewCommunication.Commands.Receiver;
 using Velvario.WebViewCommunication.WebView;
 
 namespace Velvario.EnhancedCalendarView.Web
