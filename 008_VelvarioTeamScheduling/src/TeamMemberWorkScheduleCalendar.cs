@@ -6,11 +6,10 @@ namespace Velvario.TeamScheduling
     using System.Text;
     using API.Models;
     using GlobalTemplate.Standard;
-    using models;
     using ValdeTra.Mpp;
     using ValdeTra.src.support.Tracking;
     using ValdeTra.Support.Collections;
-    using SolroTro.Models.TemplateOptions;
+    using static SolroTro.Models.TemplateOptions;
 
     /// <summary>
     /// Availability of one team member, matched by Email, against the assignments handed in by

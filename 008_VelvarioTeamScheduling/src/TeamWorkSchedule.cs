@@ -9,7 +9,6 @@ using Velvario.TeamScheduling.API;
 using Velvario.TeamScheduling.API.Models;
 using Velvario.TeamScheduling.Metadata;
 
-using SolroTro.Models.TemplateOptions;
 
 namespace Velvario.TeamScheduling
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Velvario.GlobalTemplate.Standard;
 using Velvario.TeamScheduling.API.Models;
 using Velvario.TeamScheduling.Models;
-using SolroTro.Models.TemplateOptions;
+using static SolroTro.Models.TemplateOptions;
 
 namespace Velvario.TeamScheduling
 {
