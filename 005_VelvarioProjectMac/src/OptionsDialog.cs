@@ -18,12 +18,10 @@ using ValdeTra.src.support.Collections;
 using static MppPlusUtils;
 using System.Drawing;
 using AlveTra;
-using AlveTra.mpp;
-using CollaborationService.Shared.Helpers;
 using ValdeTra.src.support.Tracking;
 using System.IO;
 using CoreGraphics;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Xml;
  
 namespace Velvario.ProjectMac

@@ -10,8 +10,6 @@ using System.Linq;
 using Microsoft.AppCenter.Analytics;
 using static Nevron.Collections.NUndoRedoManager;
 using Nevron.Collections;
-using ValdeTra.src.ui.view;
-using Velvario.Graph.Services;
 
 namespace Velvario.ProjectMac
 {

@@ -4,11 +4,9 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using CoreGraphics;
-using ValdeTra.tasks;
 using static AlveTra.Global;
 using ValdeTra.Mpp;
 using System.Linq;
-using DrawingPCL;
 using SolroTro.Funks;
 using AlveTra;
 
