@@ -3,16 +3,12 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using AppKit;
-using CollaborationService.Shared.Models.DTO;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.src.support.Tracking;
-using Velvario.Server.Edit.MPPPCL;
 using Velvario.WebViewCommunication;
 using AlveTra;
-using AlveTra.Setting;
 using ValdeTra;
-using MoonKit;
 using Nevron.Nov.Host.Mac;
 using ObjCRuntime;
 

@@ -3,11 +3,9 @@ using System.Collections.Generic;
 using CoreGraphics;
 using Foundation;
 using AppKit;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra.src.support.Tracking;
-using Velvario.Wrappers.ImmutableStructs;
 using VelvaRa;
-using VelvaRa.ImportPackage;
 
 namespace Velvario.ProjectMac
 {

@@ -5,10 +5,9 @@ using AppKit;
 using Foundation;
 using Velvario.CommonAppLogic;
 using Velvario.CommonAppLogic.Useful;
-using Velvario.CommonAppLogic.View;
 using CoreGraphics;
 using ValdeTra.Mpp;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 
 namespace Velvario.ProjectMac
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Velvario.CrossInterface;
 using CylaNex.Presets.Charts;
 using CylaNex.Presets.Reports;
 using CylaNex.Presets.Tables;
@@ -13,7 +12,7 @@ using CylaNex.SharedModels.Models;
 using CylaNex.SharedModels.Models.ReportData;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
-using CylaNex.src.Core.Data.DataProviderBroker;
+using static CylaNex.src.Core.Data.DataProviderBroker;
 using Velvario.WebViewCommunication.WebView;
 
 namespace CylaNex.ReportDesigner
@@ -319,9 +318,9 @@ namespace CylaNex.ReportDesigner
                 formatCustomCells.Add(cellFormat);
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             visualElementDefinition.CustomCellsFormat = formatCustomCells.ToArray();
         }
@@ -349,7 +348,7 @@ namespace CylaNex.ReportDesigner
                 return;
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
             ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
@@ -498,7 +497,7 @@ namespace CylaNex.ReportDesigner
 
             // No delete command is sent back to the web view because the web app has already
             // removed the element itself.
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.DeleteVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.DeleteVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.RemoveVisualElementByGuid(visualElementGuid);
         }
@@ -519,7 +518,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             textBoxDefinition.Content = htmlContent;
         }
@@ -539,7 +538,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             tableDefinition.ColumnWidths = widthsDistribution;
         }
@@ -580,7 +579,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             definition.Left = x;
             definition.Top = y;
@@ -935,9 +934,9 @@ namespace CylaNex.ReportDesigner
                 return;
             }
 
-            MPPPCL.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
+            ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(imageVisualElement);
 
@@ -1016,7 +1015,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(chartDefinition);
 
@@ -1081,7 +1080,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(tableVisualElement);
 
@@ -1149,7 +1148,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.InsertVisualElementUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             Report.Definition.Insert(textBoxVisualElement);
 
@@ -1191,7 +1190,7 @@ namespace CylaNex.ReportDesigner
 
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
-            MPPPCL.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
+            ValdeTra.src.support.UndoSystem.EditActions.Reports.UpdateVisualElementDefinitionUndoEditAction.Register(Report.Definition.Guid, projectFile);
 
             switch (definition.Type)
             {

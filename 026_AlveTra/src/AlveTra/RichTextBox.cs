@@ -1,6 +1,5 @@
 using System;
-using Velvario.Tools;
-using static AlveTra.PseudoDrawing;
+using AlveTra.PseudoDrawing;
 
 namespace AlveTra
 {

@@ -3,7 +3,6 @@ namespace ValdeTra.Mpp
 	using System;
 
 	using ValdeTra.Support.Collections;
-	using Task = ValdeTra.Mpp.Task;
 
 	/// <summary>
 	/// Reads MPP9 file format for MS Project.
@@ -759,6 +758,14 @@ namespace ValdeTra.Mpp
 		private static bool HasBytes(byte[] buffer, int offset, int count)
 		{
 			return offset >= 0 && count >= 0 && offset <= buffer.Length - count;
+		}
+
+		/// <summary>
+		/// Checks that the date lies within the supported years (1984 to 2050).
+		/// </summary>
+		private bool ValidateDate(DateTime mDate)
+		{
+			return mDate.Year >= 1984 && mDate.Year <= 2050;
 		}
 	}
 }

@@ -82,6 +82,7 @@ namespace ValdeTra.Mpp
             this.Sprints = new Sprints(this);
             this.BoardColumns = new BoardColumns(this);
             this.ProjectTaskStatusMethod = new TaskStatusMethod();
+            this.ProjectGoalsList = new ProjectGoals(this);
             this.RestrictionManager = new ProjectRestrictionManager(this);
             this.InitializeCustomGanttPlaceholders();
         }
@@ -239,9 +240,9 @@ namespace ValdeTra.Mpp
         public ProjectGoals ProjectGoalsList;
         public AiStatusReportHistory AiStatusReportHistory;
         public ProjectRestrictionManager RestrictionManager;
-        public ReportsCollection VisualReports;
+        public src.support.Collections.ReportsCollection VisualReports = new src.support.Collections.ReportsCollection();
         public EnhancedCalendarDefinition EnhancedCalendarDefinition;
-        public BubbleViewData BubbleViewData;
+        public src.support.BubbleView.BubbleViewData BubbleViewData;
         public PageSetupTimescaleType PageSetupTimescaleType;
 
         public ViewData ActiveViewData;
@@ -450,6 +451,18 @@ namespace ValdeTra.Mpp
                 if (c.UniqueID == uniqueID) return c;
             }
             return null;
+        }
+
+        /// <summary>
+        /// A base or resource calendar of the project.
+        /// </summary>
+        public MPXCalendar getCalendarByUniqueID(int uniqueID)
+        {
+            foreach (MPXCalendar c in m_calendars)
+            {
+                if (c.UniqueID == uniqueID) return c;
+            }
+            return getBaseCalendarByUniqueID(uniqueID);
         }
 
         /// <summary>

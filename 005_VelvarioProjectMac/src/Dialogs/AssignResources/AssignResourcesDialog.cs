@@ -2,18 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using CustomGridView;
 using Foundation;
 using ObjCRuntime;
 using Velvario.CommonAppLogic;
-using ValdeTra.BitMatrix;
+using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Validators;
 using MppPlusUtils;
 
 using AppKit;
-using TextFieldWithStepper;
+using static TextFieldWithStepper;
 using GridCellViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage;
 #pragma warning disable CS0168
 

@@ -4,12 +4,9 @@ using ValdeTra.Support;
 using ValdeTra.Support.Collections;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
-using AlveTra.Views;
-using AlveTra.Views.Gantt_View;
-using AlveTra.Views.Multiple_View;
 using Graphics = AlveTra.PseudoDrawing.Graphics;
 using PointF = AlveTra.PseudoDrawing.PointF;
-using RectangleF = AlveTra.PseudoDrawing.RectangleF;
+using RectangleF = AlveTra.RectangleF;
 using SizeF = AlveTra.PseudoDrawing.SizeF;
 
 namespace AlveTra.Gantt_Chart
