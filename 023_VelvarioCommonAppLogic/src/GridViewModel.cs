@@ -420,25 +420,25 @@ namespace Velvario.CommonAppLogic {
 							DateTime tStart = (DateTime)t.Start;
 							DateTime tFinish = (DateTime)t.Finish;
 							if (percentComplete < 100) {
-								ConstraintTypeEnum constraintType = t.ConstraintType != null ? (ConstraintTypeEnum)t.ConstraintType.Type : ConstraintTypeEnum.CONSTRAIN_AS_SOON_AS_POSSIBLE;
+								ConstraintTypeEnum constraintType = t.ConstraintType != null ? (ConstraintTypeEnum)t.ConstraintType.Type : ConstraintTypeEnum.AS_SOON_AS_POSSIBLE;
 								DateTime constraintDate = t.ConstraintDate != null ? (DateTime)t.ConstraintDate.Date : DateTime.MinValue;
 								switch (constraintType) {
-									case ConstraintTypeEnum.CONSTRAIN_MUST_START_ON:
-									case ConstraintTypeEnum.CONSTRAIN_MUST_FINISH_ON:
-									case ConstraintTypeEnum.CONSTRAIN_START_NO_LATER_THAN:
-									case ConstraintTypeEnum.CONSTRAIN_FINISH_NO_LATER_THAN: {
+									case ConstraintTypeEnum.MUST_START_ON:
+									case ConstraintTypeEnum.MUST_FINISH_ON:
+									case ConstraintTypeEnum.START_NO_LATER_THAN:
+									case ConstraintTypeEnum.FINISH_NO_LATER_THAN: {
 											// The not-scheduled icon appears only when a "no later
 											// than" constraint is broken. Must-start-on and
 											// must-finish-on only show the inflexible icon.
-											if ((constraintType == ConstraintTypeEnum.CONSTRAIN_FINISH_NO_LATER_THAN && tFinish > constraintDate) ||
-												(constraintType == ConstraintTypeEnum.CONSTRAIN_START_NO_LATER_THAN && tStart > constraintDate)) {
+											if ((constraintType == ConstraintTypeEnum.FINISH_NO_LATER_THAN && tFinish > constraintDate) ||
+												(constraintType == ConstraintTypeEnum.START_NO_LATER_THAN && tStart > constraintDate)) {
 												ret.Add("not_scheduled.gif");
 											}
 											ret.Add("inflexible_constraint.gif");
 										}
 										break;
-									case ConstraintTypeEnum.CONSTRAIN_START_NO_EARLIER_THAN:
-									case ConstraintTypeEnum.CONSTRAIN_FINISH_NO_EARLIER_THAN: {
+									case ConstraintTypeEnum.START_NO_EARLIER_THAN:
+									case ConstraintTypeEnum.FINISH_NO_EARLIER_THAN: {
 											ret.Add("flexible_constraint.gif");
 										}
 										break;
@@ -573,23 +573,23 @@ namespace Velvario.CommonAppLogic {
 							DateTime tStart = (DateTime)t.Start;
 							DateTime tFinish = (DateTime)t.Finish;
 							if (percentComplete < 100) {
-								ConstraintTypeEnum constraintType = t.ConstraintType != null ? (ConstraintTypeEnum)t.ConstraintType.Type : ConstraintTypeEnum.CONSTRAIN_AS_SOON_AS_POSSIBLE;
+								ConstraintTypeEnum constraintType = t.ConstraintType != null ? (ConstraintTypeEnum)t.ConstraintType.Type : ConstraintTypeEnum.AS_SOON_AS_POSSIBLE;
 								DateTime constraintDate = t.ConstraintDate != null ? (DateTime)t.ConstraintDate.Date : DateTime.MinValue;
 								switch (constraintType) {
-									case ConstraintTypeEnum.CONSTRAIN_MUST_START_ON:
-									case ConstraintTypeEnum.CONSTRAIN_MUST_FINISH_ON:
-									case ConstraintTypeEnum.CONSTRAIN_START_NO_LATER_THAN:
-									case ConstraintTypeEnum.CONSTRAIN_FINISH_NO_LATER_THAN: {
-											if ((constraintType == ConstraintTypeEnum.CONSTRAIN_FINISH_NO_LATER_THAN && tFinish > constraintDate) ||
-												(constraintType == ConstraintTypeEnum.CONSTRAIN_START_NO_LATER_THAN && tStart > constraintDate)) {
+									case ConstraintTypeEnum.MUST_START_ON:
+									case ConstraintTypeEnum.MUST_FINISH_ON:
+									case ConstraintTypeEnum.START_NO_LATER_THAN:
+									case ConstraintTypeEnum.FINISH_NO_LATER_THAN: {
+											if ((constraintType == ConstraintTypeEnum.FINISH_NO_LATER_THAN && tFinish > constraintDate) ||
+												(constraintType == ConstraintTypeEnum.START_NO_LATER_THAN && tStart > constraintDate)) {
 												ret.Add(new ImageAndTooltipModel("not_scheduled.gif", ""));
 											}
 											mouseover = language.ValueForKey("kTooltip_Indicators_Constraint").Replace("%1", t.ConstraintType.ToString()).Replace("%2", t.ConstraintDate.ToString());
 											ret.Add(new ImageAndTooltipModel("inflexible_constraint.gif", mouseover));
 										}
 										break;
-									case ConstraintTypeEnum.CONSTRAIN_START_NO_EARLIER_THAN:
-									case ConstraintTypeEnum.CONSTRAIN_FINISH_NO_EARLIER_THAN: {
+									case ConstraintTypeEnum.START_NO_EARLIER_THAN:
+									case ConstraintTypeEnum.FINISH_NO_EARLIER_THAN: {
 											mouseover = language.ValueForKey("kTooltip_Indicators_Constraint").Replace("%1", t.ConstraintType.ToString()).Replace("%2", t.ConstraintDate.ToString());
 											ret.Add(new ImageAndTooltipModel("flexible_constraint.gif", mouseover));
 										}

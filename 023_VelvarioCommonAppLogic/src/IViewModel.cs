@@ -1,5 +1,4 @@
 using ValdeTra.Mpp;
-using ValdeTra.DataAccess;
 
 namespace Velvario.CommonAppLogic
 {

@@ -95,10 +95,10 @@ namespace Velvario.CommonAppLogic
         /// </summary>
         public IViewModelPackage GenerateViewModelPackage(MPPFile mppFile)
         {
-            var visibleTasks = new List<MPPPCL.Mpp.Task>();
+            var visibleTasks = new List<ValdeTra.Mpp.Task>();
             var layoutTasks = new Dictionary<int, NetworkDiagramViewModelPackage.NetworkDiagramNodeViewModelPackage>();
             var sizeBlocks = new MPPPoint(0, 0);
-            foreach (MPPPCL.Mpp.Task task in mppFile.ActiveViewData.AllItems)
+            foreach (ValdeTra.Mpp.Task task in mppFile.ActiveViewData.AllItems)
             {
                 if (!task.IsHidden && !task.IsNull)
                 {

@@ -73,7 +73,7 @@ namespace Velvario.CommonAppLogic
                             if (asgmt != null && asgmt.Task == task && asgmt.Resource != null)
                             {
                                 MPXDuration tpd = asgmt.TPDList.GetDurationForInterval(start, finish, false);
-                                if (asgmt.Resource.Type.ResourceType == MPPResourceTypeEnum.Material)
+                                if (asgmt.Resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                                 {
                                     tpd.ResourceMaterialLabel = " ";
                                 }
@@ -165,7 +165,7 @@ namespace Velvario.CommonAppLogic
                         MPXDuration total = new MPXDuration(0, 1);
                         total.Overallocated = false;
 
-                        if (res.Type.ResourceType == MPPResourceTypeEnum.Material)
+                        if (res.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                         {
                             total.ResourceMaterialLabel = " ";
                         }
@@ -173,7 +173,7 @@ namespace Velvario.CommonAppLogic
                         foreach (ResourceAssignment asgmt in res.ResourceAssignments)
                         {
                             MPXDuration tpd = asgmt.TPDList.GetDurationForInterval(start, finish, false);
-                            if (asgmt.Resource.Type.ResourceType == MPPResourceTypeEnum.Material)
+                            if (asgmt.Resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                             {
                                 tpd.ResourceMaterialLabel = " ";
                             }

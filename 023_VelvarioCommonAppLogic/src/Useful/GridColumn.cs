@@ -12,7 +12,7 @@ namespace Velvario.CommonAppLogic.Useful
         private String m_ColumnTitle = "";
         private bool m_Fixed = false;
         private MPPColor m_CColor = MPPColor.Black;
-        private ClassType m_ColumnType = MPPPCL.Mpp.ClassType.TASK;
+        private ClassType m_ColumnType = ValdeTra.Mpp.ClassType.TASK;
 
         static string[] sHorizontalAlign = new string[] { "left", "center", "right" };
         private bool m_HasImage = false;
@@ -161,7 +161,7 @@ namespace Velvario.CommonAppLogic.Useful
             c.Width = this.Width;
             // Header height is 2 for the border plus 14 more when the timescale is shown, so it is
             // either 2 or 16.
-            c.Height = /* the total height + border */ 2 + (m_CView.Timescale.Show ? 14 : 0);
+            c.Height = /* the total height + border */ 2 + (m_CView.Timescale.Show > 0 ? 14 : 0);
             // Header cells always ask for the fixed style, whatever the column's own Fixed flag.
             TextStyle textStyle = TextStyles.GetStyle(m_CView, this, null, true);
             GetStyle(textStyle, c.Style, true, this.Fixed);
