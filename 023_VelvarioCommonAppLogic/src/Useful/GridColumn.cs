@@ -110,6 +110,10 @@ namespace Velvario.CommonAppLogic.Useful
         {
             get { return m_BaseColumn.TextWrapping; }
         }
+        public bool ContentWrapping
+        {
+            get { return m_BaseColumn.ContentWrapping; }
+        }
 
         public GraphicalIndicators Indicators
         {
