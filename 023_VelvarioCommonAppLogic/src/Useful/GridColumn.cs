@@ -110,6 +110,10 @@ namespace Velvario.CommonAppLogic.Useful
         {
             get { return m_BaseColumn.TextWrapping; }
         }
+        public bool ContentWrapping
+        {
+            get { return m_BaseColumn.ContentWrapping; }
+        }
 
         public GraphicalIndicators Indicators
         {
@@ -161,7 +165,7 @@ namespace Velvario.CommonAppLogic.Useful
             c.Width = this.Width;
             // Header height is 2 for the border plus 14 more when the timescale is shown, so it is
             // either 2 or 16.
-            c.Height = /* the total height + border */ 2 + (m_CView.Timescale.Show ? 14 : 0);
+            c.Height = /* the total height + border */ 2 + (m_CView.Timescale.Show > 0 ? 14 : 0);
             // Header cells always ask for the fixed style, whatever the column's own Fixed flag.
             TextStyle textStyle = TextStyles.GetStyle(m_CView, this, null, true);
             GetStyle(textStyle, c.Style, true, this.Fixed);
