@@ -96,6 +96,14 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// The text colour; "automatic" reads black.
+        /// </summary>
+        public MPPColor CellColor
+        {
+            get { return MPPColors.GetColor(color, colorRGB); }
+        }
+
+        /// <summary>
         /// True when the colour stands for "automatic" rather than a chosen colour.
         /// </summary>
         public bool IsAutoColor(int colorValue, bool rgb)
