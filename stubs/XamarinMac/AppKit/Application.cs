@@ -20,10 +20,47 @@ namespace AppKit
 		Stopped = -1000,
 		Aborted = -1001,
 		Continues = -1002,
+		Continue = Continues,
 	}
 
-	public class NSModalSession
+	public enum NSModalResponse : long
 	{
+		OK = 1,
+		Cancel = 0,
+		Stop = -1000,
+		Abort = -1001,
+		Continue = -1002,
+	}
+
+	public enum NSApplicationResponse : long
+	{
+		Stopped = -1000,
+		Aborted = -1001,
+		Continue = -1002,
+	}
+
+	public static class NSApplicationUI
+	{
+		public const long NSModalResponseContinue = -1002;
+	}
+
+	public enum NSPanelButtonType : long
+	{
+		Cancel = 0,
+		Ok = 1,
+	}
+
+	public enum NSAlertButtonReturn : long
+	{
+		First = 1000,
+		Second = 1001,
+		Third = 1002,
+		Default = First,
+	}
+
+	class NSModalSession
+	{
+		internal nint Id;
 		internal NSWindow Window;
 		internal bool Stopped;
 		internal nint Code;
@@ -59,6 +96,7 @@ namespace AppKit
 		public const long NSModalResponseContinue = -1002;
 
 		readonly Stack<NSModalSession> modalSessions = new Stack<NSModalSession> ();
+		nint nextSession;
 		bool terminated;
 
 		public static bool CheckForIllegalCrossThreadCalls { get; set; }
@@ -142,29 +180,31 @@ namespace AppKit
 		// A modal window runs its own loop of the main queue until StopModal ends it.
 		public nint RunModalForWindow (NSWindow theWindow)
 		{
-			var session = BeginModalSession (theWindow);
+			var id = BeginModalSession (theWindow);
+			var session = modalSessions.Peek ();
 			MainLoop.Run (() => session.Stopped);
-			EndModalSession (session);
+			EndModalSession (id);
 			return session.Code;
 		}
 
-		public NSModalSession BeginModalSession (NSWindow theWindow)
+		public nint BeginModalSession (NSWindow theWindow)
 		{
-			var session = new NSModalSession { Window = theWindow, Code = (nint) NSModalResponseContinue };
+			var session = new NSModalSession { Id = ++nextSession, Window = theWindow, Code = (nint) NSModalResponseContinue };
 			theWindow?.MakeKeyAndOrderFront (this);
 			modalSessions.Push (session);
-			return session;
+			return session.Id;
 		}
 
-		public nint RunModalSession (NSModalSession session)
+		public nint RunModalSession (nint session)
 		{
 			MainLoop.RunOnce ();
-			return session.Stopped ? session.Code : (nint) NSModalResponseContinue;
+			var running = modalSessions.FirstOrDefault (s => s.Id == session);
+			return running == null || running.Stopped ? running?.Code ?? (nint) (long) NSRunResponse.Aborted : (nint) NSModalResponseContinue;
 		}
 
-		public void EndModalSession (NSModalSession session)
+		public void EndModalSession (nint session)
 		{
-			if (modalSessions.Count > 0 && modalSessions.Peek () == session)
+			if (modalSessions.Count > 0 && modalSessions.Peek ().Id == session)
 				modalSessions.Pop ();
 		}
 
@@ -203,6 +243,9 @@ namespace AppKit
 		public string Name { get; }
 
 		public static NSAppearance GetAppearance (NSString name) => new NSAppearance (name);
+
+		public static NSString NameAqua { get; } = new NSString ("NSAppearanceNameAqua");
+		public static NSString NameDarkAqua { get; } = new NSString ("NSAppearanceNameDarkAqua");
 
 		public static NSAppearance CurrentAppearance { get; set; } = new NSAppearance ("NSAppearanceNameAqua");
 	}

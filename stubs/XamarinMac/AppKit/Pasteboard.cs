@@ -104,3 +104,22 @@ namespace AppKit
 		}
 	}
 }
+
+namespace AppKit
+{
+	[Register ("NSDraggingSession", true)]
+	public class NSDraggingSession : NSObject
+	{
+		public virtual NSDraggingFormation DraggingFormation { get; set; }
+		public virtual bool AnimatesToStartingPositionsOnCancelOrFail { get; set; } = true;
+	}
+
+	public enum NSDraggingFormation : long
+	{
+		Default,
+		None,
+		Pile,
+		List,
+		Stack,
+	}
+}

@@ -1,5 +1,8 @@
 // Stands in for Apple's AppKit and Foundation text types (NSAttributedString, NSRange) on this host.
 using System;
+using System.Collections.Generic;
+using AppKit;
+using CoreGraphics;
 using Foundation;
 
 namespace Foundation
@@ -31,9 +34,34 @@ namespace Foundation
 			Attributes = attributes;
 		}
 
+		public NSAttributedString (string str, NSStringAttributes attributes) : this (str, attributes?.Dictionary)
+		{
+		}
+
+		public NSAttributedString (string str, NSFont font = null, NSColor foregroundColor = null, NSColor backgroundColor = null, NSColor strokeColor = null, NSColor underlineColor = null, NSColor strikethroughColor = null, NSUnderlineStyle underlineStyle = NSUnderlineStyle.None, NSUnderlineStyle strikethroughStyle = NSUnderlineStyle.None, NSParagraphStyle paragraphStyle = null, float strokeWidth = 0, NSShadow shadow = null, NSUrl link = null, bool superscript = false, NSTextAttachment attachment = null, NSLigatureType ligature = NSLigatureType.Default, float baselineOffset = 0, float kerningAdjustment = 0, float obliqueness = 0, float expansion = 0, NSCursor cursor = null, string toolTip = null, int characterShape = 0, NSGlyphInfo glyphInfo = null, NSArray writingDirection = null, bool markedClauseSegment = false, NSTextLayoutOrientation verticalGlyphForm = NSTextLayoutOrientation.Horizontal, NSTextAlternatives textAlternatives = null, NSSpellingState spellingState = NSSpellingState.None)
+			: this (str, new NSStringAttributes {
+				Font = font,
+				ForegroundColor = foregroundColor,
+				BackgroundColor = backgroundColor,
+				ParagraphStyle = paragraphStyle,
+				Link = link,
+				UnderlineStyle = underlineStyle == NSUnderlineStyle.None ? null : (int) underlineStyle,
+				StrikethroughStyle = strikethroughStyle == NSUnderlineStyle.None ? null : (int) strikethroughStyle,
+			})
+		{
+		}
+
 		public string Value { get; protected set; }
 		public NSDictionary Attributes { get; }
 		public nint Length => Value.Length;
+
+		public CGSize Size => TextMetrics.Measure (Value, TextMetrics.FontOf (Attributes), 0);
+
+		public CGRect BoundingRectWithSize (CGSize size, NSStringDrawingOptions options) => new CGRect (CGPoint.Empty, TextMetrics.Measure (Value, TextMetrics.FontOf (Attributes), size.Width));
+
+		public void DrawInRect (CGRect rect)
+		{
+		}
 
 		public override string Description => Value;
 	}
@@ -41,11 +69,35 @@ namespace Foundation
 	[Register ("NSMutableAttributedString", true)]
 	public class NSMutableAttributedString : NSAttributedString
 	{
+		readonly List<(NSString Key, NSObject Value, NSRange Range)> ranges = new List<(NSString, NSObject, NSRange)> ();
+
+		public NSMutableAttributedString () : base ("")
+		{
+		}
+
 		public NSMutableAttributedString (string str) : base (str)
 		{
 		}
 
+		public NSMutableAttributedString (string str, NSDictionary attributes) : base (str, attributes)
+		{
+		}
+
+		public NSMutableAttributedString (string str, NSStringAttributes attributes) : base (str, attributes)
+		{
+		}
+
 		public void Append (NSAttributedString attrString) => Value += attrString?.Value;
+
+		public void AddAttribute (NSString attributeName, NSObject value, NSRange range) => ranges.Add ((attributeName, value, range));
+
+		public void BeginEditing ()
+		{
+		}
+
+		public void EndEditing ()
+		{
+		}
 	}
 }
 

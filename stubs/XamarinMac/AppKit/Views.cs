@@ -58,6 +58,10 @@ namespace AppKit
 		{
 		}
 
+		public NSResponder (NSCoder coder)
+		{
+		}
+
 		public virtual NSResponder NextResponder { get; set; }
 
 		public virtual bool AcceptsFirstResponder () => false;
@@ -111,7 +115,7 @@ namespace AppKit
 		{
 		}
 
-		public NSView (NSCoder coder)
+		public NSView (NSCoder coder) : base (coder)
 		{
 		}
 
@@ -166,6 +170,59 @@ namespace AppKit
 		}
 
 		public bool AutoresizesSubviews { get; set; } = true;
+		public virtual bool TranslatesAutoresizingMaskIntoConstraints { get; set; } = true;
+		public virtual NSAppearance Appearance { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual CGSize IntrinsicContentSize => new CGSize (-1, -1);
+		public virtual CGSize FittingSize => frame.Size;
+
+		public NSLayoutXAxisAnchor LeadingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Leading);
+		public NSLayoutXAxisAnchor TrailingAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Trailing);
+		public NSLayoutXAxisAnchor LeftAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Left);
+		public NSLayoutXAxisAnchor RightAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.Right);
+		public NSLayoutXAxisAnchor CenterXAnchor => new NSLayoutXAxisAnchor (this, NSLayoutAttribute.CenterX);
+		public NSLayoutYAxisAnchor TopAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Top);
+		public NSLayoutYAxisAnchor BottomAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.Bottom);
+		public NSLayoutYAxisAnchor CenterYAnchor => new NSLayoutYAxisAnchor (this, NSLayoutAttribute.CenterY);
+		public NSLayoutDimension WidthAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Width);
+		public NSLayoutDimension HeightAnchor => new NSLayoutDimension (this, NSLayoutAttribute.Height);
+
+		readonly List<NSGestureRecognizer> gestureRecognizers = new List<NSGestureRecognizer> ();
+
+		public virtual NSGestureRecognizer [] GestureRecognizers => gestureRecognizers.ToArray ();
+
+		public virtual void AddGestureRecognizer (NSGestureRecognizer gestureRecognizer)
+		{
+			gestureRecognizers.Add (gestureRecognizer);
+			gestureRecognizer.View = this;
+		}
+
+		public virtual void RemoveGestureRecognizer (NSGestureRecognizer gestureRecognizer) => gestureRecognizers.Remove (gestureRecognizer);
+
+		public NSView ViewWithTag (nint aTag)
+		{
+			if (Tag == aTag)
+				return this;
+			foreach (var view in subviews) {
+				var found = view.ViewWithTag (aTag);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		public virtual void ViewWillDraw ()
+		{
+		}
+
+		public bool NeedsToDraw (CGRect rect) => NeedsDisplay;
+
+		public NSBitmapImageRep BitmapImageRepForCachingDisplayInRect (CGRect rect) =>
+			new NSBitmapImageRep (IntPtr.Zero, (nint) (double) rect.Width, (nint) (double) rect.Height, 8, 4, true, false, NSColorSpace.DeviceRGB, (nint) (double) rect.Width * 4, 32);
+
+		public void CacheDisplay (CGRect rect, NSBitmapImageRep bitmapImageRep)
+		{
+		}
 		public NSViewResizingMask AutoresizingMask { get; set; }
 		public bool PostsFrameChangedNotifications { get; set; }
 		public bool PostsBoundsChangedNotifications { get; set; }
@@ -419,6 +476,10 @@ namespace AppKit
 		{
 		}
 
+		public NSControl (NSCoder coder) : base (coder)
+		{
+		}
+
 		public event EventHandler Activated;
 
 		public virtual string StringValue { get; set; } = "";
@@ -429,11 +490,31 @@ namespace AppKit
 		public virtual bool Enabled { get; set; } = true;
 		public virtual NSFont Font { get; set; }
 		public virtual NSTextAlignment Alignment { get; set; }
-		public virtual nint Tag { get; set; }
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
 		public virtual NSCell Cell { get; set; }
 		public NSText CurrentEditor => Window?.FirstResponder as NSText;
+		public virtual bool RefusesFirstResponder { get; set; }
+		public virtual NSLineBreakMode LineBreakMode { get; set; }
+		public virtual bool UsesSingleLineMode { get; set; }
+		public virtual bool AllowsExpansionToolTips { get; set; }
+		public virtual NSControlSize ControlSize { get; set; }
+
+		public override nint Tag { get; set; }
+
+		public virtual CGSize SizeThatFits (CGSize size) => FittingSize;
+
+		public virtual nint SendActionOn (NSEventType mask) => 0;
+
+		public virtual void SelectCell (NSCell aCell)
+		{
+		}
+
+		public virtual bool AbortEditing () => true;
+
+		public virtual void ValidateEditing ()
+		{
+		}
 
 		public virtual void SizeToFit ()
 		{
@@ -449,10 +530,20 @@ namespace AppKit
 		}
 	}
 
+	public enum NSControlTint : ulong
+	{
+		Default = 0,
+		Blue = 1,
+		Graphite = 6,
+		Clear = 7,
+	}
+
 	public enum NSBezelStyle : ulong
 	{
 		Rounded = 1,
 		RegularSquare = 2,
+		ShadowlessSquare = 6,
+		RoundRect = 12,
 		SmallSquare = 10,
 		TexturedRounded = 11,
 		Recessed = 13,
@@ -480,6 +571,8 @@ namespace AppKit
 		ImageBelow,
 		ImageAbove,
 		ImageOverlaps,
+		ImageLeading,
+		ImageTrailing,
 	}
 
 	[Register ("NSButton", true)]
@@ -501,6 +594,10 @@ namespace AppKit
 		{
 		}
 
+		public NSButton (NSCoder coder) : base (coder)
+		{
+		}
+
 		public virtual string Title { get; set; } = "";
 		public virtual NSAttributedString AttributedTitle { get; set; }
 		public virtual NSImage Image { get; set; }
@@ -511,6 +608,12 @@ namespace AppKit
 		public virtual bool AllowsMixedState { get; set; }
 		public virtual NSCellStateValue State { get; set; }
 		public virtual string KeyEquivalent { get; set; }
+		public virtual NSColor ContentTintColor { get; set; }
+		public virtual NSImageScaling ImageScaling { get; set; }
+		public virtual string AlternateTitle { get; set; } = "";
+		public virtual bool ShowsBorderOnlyWhileMouseInside { get; set; }
+
+		public override CGSize FittingSize => TextMetrics.Measure (Title, Font, 0) is var size ? new CGSize (size.Width + 16, NMath.Max (size.Height, 21)) : default;
 
 		NSButtonType type;
 
@@ -545,6 +648,10 @@ namespace AppKit
 		{
 		}
 
+		public NSTextField (NSCoder coder) : base (coder)
+		{
+		}
+
 		public static NSTextField CreateLabel (string stringValue) => new NSTextField { StringValue = stringValue, Editable = false, Selectable = false, Bordered = false, DrawsBackground = false };
 
 		public event EventHandler Changed;
@@ -560,6 +667,19 @@ namespace AppKit
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual string PlaceholderString { get; set; }
 		public virtual NSObject WeakDelegate { get; set; }
+		public virtual NSTextFieldDelegate Delegate { get; set; }
+		public virtual NSTextFieldBezelStyle BezelStyle { get; set; }
+		public virtual nint MaximumNumberOfLines { get; set; }
+		public virtual nfloat PreferredMaxLayoutWidth { get; set; }
+		public virtual NSAttributedString PlaceholderAttributedString { get; set; }
+
+		public override CGSize IntrinsicContentSize => TextMetrics.Measure (StringValue, Font, PreferredMaxLayoutWidth);
+
+		public override CGSize FittingSize => IntrinsicContentSize;
+
+		public override CGSize SizeThatFits (CGSize size) => TextMetrics.Measure (StringValue, Font, size.Width);
+
+		public virtual void SelectText (NSObject sender) => Window?.MakeFirstResponder (this);
 
 		public override string StringValue {
 			get => base.StringValue;
@@ -587,12 +707,59 @@ namespace AppKit
 		protected internal NSSecureTextField (NativeHandle handle) : base (handle)
 		{
 		}
+
+		public NSSecureTextField (NSCoder coder) : base (coder)
+		{
+		}
 	}
 
 	[Register ("NSCell", true)]
 	public class NSCell : NSObject
 	{
+		public NSCell ()
+		{
+		}
+
+		public NSCell (string aString)
+		{
+			StringValue = aString ?? "";
+		}
+
+		protected internal NSCell (NativeHandle handle) : base (handle)
+		{
+		}
+
 		public virtual string StringValue { get; set; } = "";
+		public virtual string Title { get => StringValue; set => StringValue = value ?? ""; }
+		public virtual NSAttributedString AttributedStringValue { get; set; }
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual NSTextAlignment Alignment { get; set; }
+		public virtual NSWritingDirection BaseWritingDirection { get; set; }
+		public virtual NSUserInterfaceLayoutDirection UserInterfaceLayoutDirection { get; set; }
+		public virtual bool Bordered { get; set; }
+		public virtual bool Bezeled { get; set; }
+		public virtual bool Editable { get; set; }
+		public virtual bool Selectable { get; set; }
+		public virtual bool Highlighted { get; set; }
+		public virtual bool TruncatesLastVisibleLine { get; set; }
+		public virtual bool UsesSingleLineMode { get; set; }
+		public virtual nint Tag { get; set; }
+		public virtual NSCellStateValue State { get; set; }
+		public virtual NSBackgroundStyle BackgroundStyle { get; set; }
+		public virtual NSControlSize ControlSize { get; set; }
+		public virtual NSCellType Type { get; set; }
+		public virtual CGSize CellSize => TextMetrics.Measure (StringValue, Font, 0);
+		public bool SendsActionOnEndEditing { get; private set; }
+
+		public void SetSendsActionOnEndEditing (bool flag) => SendsActionOnEndEditing = flag;
+
+		public virtual void DrawWithFrame (CGRect cellFrame, NSView inView)
+		{
+		}
+
+		public virtual void DrawInteriorWithFrame (CGRect cellFrame, NSView inView)
+		{
+		}
 		public virtual NSFont Font { get; set; }
 		public virtual bool Wraps { get; set; }
 		public virtual bool Scrollable { get; set; }
@@ -608,6 +775,13 @@ namespace AppKit
 		TruncatingHead,
 		TruncatingTail,
 		TruncatingMiddle,
+		ByTruncatingTail = TruncatingTail,
+	}
+
+	public enum NSUserInterfaceLayoutDirection : long
+	{
+		LeftToRight,
+		RightToLeft,
 	}
 
 	[Register ("NSText", true)]
@@ -621,7 +795,33 @@ namespace AppKit
 		{
 		}
 
+		protected NSText (NSObjectFlag t) : base (t)
+		{
+		}
+
 		protected internal NSText (NativeHandle handle) : base (handle)
+		{
+		}
+
+		public NSText (NSCoder coder) : base (coder)
+		{
+		}
+
+		public virtual bool Editable { get; set; } = true;
+		public virtual bool Selectable { get; set; } = true;
+		public virtual bool RichText { get; set; } = true;
+		public virtual bool FieldEditor { get; set; }
+		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual bool HorizontallyResizable { get; set; }
+		public virtual bool VerticallyResizable { get; set; } = true;
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual NSColor TextColor { get; set; }
+		public virtual NSFont Font { get; set; }
+		public virtual NSTextAlignment Alignment { get; set; }
+		public virtual CGSize MaxSize { get; set; }
+		public virtual CGSize MinSize { get; set; }
+
+		public virtual void SizeToFit ()
 		{
 		}
 
@@ -646,8 +846,38 @@ namespace AppKit
 		{
 		}
 
+		public NSImageView (NSCoder coder) : base (coder)
+		{
+		}
+
 		public virtual NSImage Image { get; set; }
+		public virtual bool Animates { get; set; }
+		public virtual bool Editable { get; set; }
+		public virtual NSImageAlignment ImageAlignment { get; set; }
+		public virtual NSImageFrameStyle ImageFrameStyle { get; set; }
 		public virtual NSImageScaling ImageScaling { get; set; }
+	}
+
+	public enum NSImageAlignment : ulong
+	{
+		Center,
+		Top,
+		TopLeft,
+		TopRight,
+		Left,
+		Bottom,
+		BottomLeft,
+		BottomRight,
+		Right,
+	}
+
+	public enum NSImageFrameStyle : ulong
+	{
+		None,
+		Photo,
+		GrayBezel,
+		Groove,
+		Button,
 	}
 
 	public enum NSImageScaling : ulong
@@ -673,6 +903,10 @@ namespace AppKit
 		{
 		}
 
+		public NSBox (NSCoder coder) : base (coder)
+		{
+		}
+
 		public virtual string Title { get; set; } = "";
 		public virtual NSColor FillColor { get; set; }
 		public virtual NSColor BorderColor { get; set; }
@@ -680,11 +914,25 @@ namespace AppKit
 		public virtual nfloat CornerRadius { get; set; }
 		public virtual NSBoxType BoxType { get; set; }
 		public virtual bool Transparent { get; set; }
+		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
+		public virtual NSFont TitleFont { get; set; }
+		public virtual CGSize ContentViewMargins { get; set; }
 
 		public virtual NSView ContentView {
 			get => Subviews.FirstOrDefault ();
 			set => Subviews = value == null ? new NSView [0] : new [] { value };
 		}
+	}
+
+	public enum NSTitlePosition : ulong
+	{
+		NoTitle,
+		AboveTop,
+		AtTop,
+		BelowTop,
+		AboveBottom,
+		AtBottom,
+		BelowBottom,
 	}
 
 	public enum NSBoxType : ulong
@@ -706,6 +954,16 @@ namespace AppKit
 		public NSClipView (CGRect frameRect) : base (frameRect)
 		{
 		}
+
+		public NSClipView (NSCoder coder) : base (coder)
+		{
+		}
+
+		public virtual bool DrawsBackground { get; set; } = true;
+		public virtual NSColor BackgroundColor { get; set; }
+		public virtual NSAccessibilityOrientation AccessibilityOrientation { get; set; }
+
+		public virtual void ScrollToPoint (CGPoint newOrigin) => SetBoundsOrigin (newOrigin);
 
 		public virtual NSView DocumentView {
 			get => Subviews.FirstOrDefault ();
@@ -734,6 +992,31 @@ namespace AppKit
 			AddSubview (contentView);
 		}
 
+		public NSScrollView (NSCoder coder) : base (coder)
+		{
+			AddSubview (contentView);
+		}
+
+		public virtual NSScrollElasticity HorizontalScrollElasticity { get; set; }
+		public virtual NSScrollElasticity VerticalScrollElasticity { get; set; }
+		public virtual bool RulersVisible { get; set; }
+		public virtual bool HasHorizontalRuler { get; set; }
+		public virtual bool HasVerticalRuler { get; set; }
+		public virtual NSScrollerStyle ScrollerStyle { get; set; }
+		public virtual bool ScrollsDynamically { get; set; } = true;
+		public virtual nfloat LineScroll { get; set; } = 10;
+		public virtual NSEdgeInsets ContentInsets { get; set; }
+		public virtual bool AutomaticallyAdjustsContentInsets { get; set; } = true;
+		public virtual CGSize ContentSize => contentView.Frame.Size;
+
+		public virtual void ReflectScrolledClipView (NSClipView cView)
+		{
+		}
+
+		public virtual void Tile ()
+		{
+		}
+
 		public virtual NSClipView ContentView => contentView;
 
 		public virtual NSView DocumentView {
@@ -752,9 +1035,30 @@ namespace AppKit
 		public virtual CGRect DocumentVisibleRect => contentView.Bounds;
 	}
 
+	public enum NSScrollElasticity : long
+	{
+		Automatic,
+		None,
+		Allowed,
+	}
+
+	public enum NSScrollerStyle : long
+	{
+		Legacy,
+		Overlay,
+	}
+
+	public enum NSAccessibilityOrientation : long
+	{
+		Unknown,
+		Vertical,
+		Horizontal,
+	}
+
 	public enum NSBorderType : ulong
 	{
 		NoBorder,
+		None = NoBorder,
 		LineBorder,
 		BezelBorder,
 		GrooveBorder,
@@ -775,6 +1079,14 @@ namespace AppKit
 		{
 		}
 
+		public NSScroller (NSCoder coder) : base (coder)
+		{
+		}
+
 		public virtual nfloat KnobProportion { get; set; }
+		public virtual NSScrollerStyle ScrollerStyle { get; set; }
+		public virtual NSControlTint ControlTint { get; set; }
+
+		public static nfloat GetScrollerWidth (NSControlSize controlSize, NSScrollerStyle scrollerStyle) => scrollerStyle == NSScrollerStyle.Overlay ? 0 : 15;
 	}
 }

@@ -16,10 +16,22 @@ namespace AppKit
 		Closable = 2,
 		Miniaturizable = 4,
 		Resizable = 8,
+		UnifiedTitleAndToolbar = 1 << 12,
 		FullSizeContentView = 1 << 15,
 	}
 
 	public delegate bool NSObjectPredicate (NSObject sender);
+
+	public enum NSWindowButton : ulong
+	{
+		CloseButton,
+		MiniaturizeButton,
+		ZoomButton,
+		ToolbarButton,
+		DocumentIconButton,
+		DocumentVersionsButton = 6,
+		FullScreenButton,
+	}
 
 	public enum NSBackingStore : ulong
 	{
@@ -99,6 +111,16 @@ namespace AppKit
 			WindowNumber = ++nextNumber;
 			ContentView = contentView0;
 		}
+
+		public NSWindow (NSCoder coder) : this ()
+		{
+		}
+
+		readonly Dictionary<NSWindowButton, NSButton> standardButtons = new Dictionary<NSWindowButton, NSButton> ();
+
+		public NSButton StandardWindowButton (NSWindowButton b) => standardButtons.TryGetValue (b, out var button) ? button : standardButtons [b] = new NSButton ();
+
+		public nfloat BackingScaleFactor => Screen.BackingScaleFactor;
 
 		public event EventHandler WillClose;
 
@@ -337,6 +359,10 @@ namespace AppKit
 		{
 		}
 
+		public NSWindowController (NSCoder coder) : base (coder)
+		{
+		}
+
 		public string WindowNibName { get; }
 
 		public NSDocument Document { get; set; }
@@ -394,6 +420,12 @@ namespace AppKit
 		protected internal NSViewController (NativeHandle handle) : base (handle)
 		{
 		}
+
+		public NSViewController (NSCoder coder) : base (coder)
+		{
+		}
+
+		public virtual CGSize PreferredContentSize { get; set; }
 
 		public virtual NSView View {
 			get {
