@@ -30,6 +30,11 @@ namespace AppKit
 		protected internal NSActionCell (NativeHandle handle) : base (handle)
 		{
 		}
+
+		public event EventHandler Activated;
+
+		// Fires the cell's action, as a click in it would.
+		public virtual void PerformClick (NSObject sender) => Activated?.Invoke (this, EventArgs.Empty);
 	}
 
 	[Register ("NSTextFieldCell", true)]
@@ -72,10 +77,9 @@ namespace AppKit
 		{
 		}
 
-		public virtual NSImage Image { get; set; }
 		public virtual NSBezelStyle BezelStyle { get; set; }
 		public virtual NSCellImagePosition ImagePosition { get; set; }
-		public virtual NSImageScaling ImageScaling { get; set; }
+		public virtual NSImageScale ImageScaling { get; set; }
 
 		public virtual void SetButtonType (NSButtonType aType)
 		{
@@ -93,8 +97,7 @@ namespace AppKit
 		{
 		}
 
-		public virtual NSImage Image { get; set; }
-		public virtual NSImageScaling ImageScaling { get; set; }
+		public virtual NSImageScale ImageScaling { get; set; }
 	}
 
 	[Register ("NSPopUpButton", true)]
@@ -244,6 +247,18 @@ namespace AppKit
 
 		protected internal NSComboBoxCell (NativeHandle handle) : base (handle)
 		{
+		}
+
+		readonly List<NSObject> items = new List<NSObject> ();
+
+		public virtual nint Count => items.Count;
+
+		public virtual void Add (NSObject value) => items.Add (value);
+
+		public virtual void SelectItem (nint itemIndex)
+		{
+			if (itemIndex >= 0 && itemIndex < items.Count)
+				StringValue = items [(int) itemIndex]?.ToString () ?? "";
 		}
 	}
 
@@ -781,5 +796,11 @@ namespace AppKit
 		}
 
 		public virtual void SelectCell (nint row, nint column) => SelectedCell = row >= 0 && row < Cells.Length ? Cells [row] : null;
+
+		public virtual void SetState (nint value, nint row, nint column)
+		{
+			if (row >= 0 && row < Cells.Length)
+				Cells [row].State = (NSCellStateValue) (long) value;
+		}
 	}
 }

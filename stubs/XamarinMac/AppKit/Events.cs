@@ -35,9 +35,72 @@ namespace AppKit
 		DeviceIndependentModifierFlagsMask = 0xffff0000,
 	}
 
+	[Flags]
+	public enum NSEventMask : ulong
+	{
+		LeftMouseDown = 1 << 1,
+		LeftMouseUp = 1 << 2,
+		RightMouseDown = 1 << 3,
+		RightMouseUp = 1 << 4,
+		MouseMoved = 1 << 5,
+		LeftMouseDragged = 1 << 6,
+		MouseEntered = 1 << 8,
+		MouseExited = 1 << 9,
+		KeyDown = 1 << 10,
+		KeyUp = 1 << 11,
+		FlagsChanged = 1 << 12,
+		ScrollWheel = 1 << 22,
+		AnyEvent = ulong.MaxValue,
+	}
+
+	public enum NSKey : ulong
+	{
+		Return = 0x24,
+		Tab = 0x30,
+		Space = 0x31,
+		Delete = 0x33,
+		Escape = 0x35,
+		ForwardDelete = 0x75,
+		LeftArrow = 0x7B,
+		RightArrow = 0x7C,
+		DownArrow = 0x7D,
+		UpArrow = 0x7E,
+	}
+
+	public delegate NSEvent LocalEventHandler (NSEvent theEvent);
+
 	[Register ("NSEvent", true)]
 	public class NSEvent : NSObject
 	{
+		sealed class Monitor : NSObject
+		{
+			internal NSEventMask Mask;
+			internal LocalEventHandler Handler;
+		}
+
+		static readonly System.Collections.Generic.List<Monitor> monitors = new System.Collections.Generic.List<Monitor> ();
+
+		public static NSObject AddLocalMonitorForEventsMatchingMask (NSEventMask mask, LocalEventHandler handler)
+		{
+			var monitor = new Monitor { Mask = mask, Handler = handler };
+			monitors.Add (monitor);
+			return monitor;
+		}
+
+		public static void RemoveMonitor (NSObject eventMonitor) => monitors.Remove (eventMonitor as Monitor);
+
+		// The local monitors see an event before the window does; one may change it or swallow it.
+		internal static NSEvent PassMonitors (NSEvent theEvent)
+		{
+			foreach (var monitor in monitors.ToArray ()) {
+				if (theEvent == null)
+					break;
+				if (((ulong) monitor.Mask & (1UL << (int) theEvent.Type)) != 0)
+					theEvent = monitor.Handler (theEvent);
+			}
+			return theEvent;
+		}
+
 		public NSEventType Type { get; private set; }
 		public CGPoint LocationInWindow { get; private set; }
 		public NSEventModifierMask ModifierFlags { get; private set; }
@@ -71,6 +134,8 @@ namespace AppKit
 			new NSGraphicsContext { GraphicsPort = new CGBitmapContext (IntPtr.Zero, bitmapRep.PixelsWide, bitmapRep.PixelsHigh, 8, bitmapRep.BytesPerRow, CGColorSpace.CreateDeviceRGB (), CGBitmapFlags.PremultipliedFirst) };
 
 		public CGContext GraphicsPort { get; private set; } = new CGContext ();
+
+		public CGContext CGContext => GraphicsPort;
 	}
 
 	[Flags]
@@ -91,6 +156,10 @@ namespace AppKit
 	[Register ("NSTrackingArea", true)]
 	public class NSTrackingArea : NSObject
 	{
+		public NSTrackingArea ()
+		{
+		}
+
 		public NSTrackingArea (CGRect rect, NSTrackingAreaOptions options, NSObject owner, NSDictionary userInfo)
 		{
 			Rect = rect;

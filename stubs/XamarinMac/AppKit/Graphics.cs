@@ -60,10 +60,40 @@ namespace AppKit
 		public static NSColor DisabledControlText => Gray;
 		public static NSColor WindowBackground => new NSColor (0.93f, 0.93f, 0.93f, 1);
 		public static NSColor SelectedControl => new NSColor (0.7f, 0.84f, 1, 1);
+		public static NSColor AlternateSelectedControl => new NSColor (0.02f, 0.39f, 0.86f, 1);
+		public static NSColor Yellow => new NSColor (1, 1, 0, 1);
+		public static NSColor Brown => new NSColor (0.6f, 0.4f, 0.2f, 1);
+		public static NSColor Grid => new NSColor (0.8f, 0.8f, 0.8f, 1);
+		public static NSColor Link => new NSColor (0, 0.41f, 0.85f, 1);
+		public static NSColor SystemBlue => new NSColor (0, 0.48f, 1, 1);
+		public static NSColor SystemGray => new NSColor (0.56f, 0.56f, 0.58f, 1);
+		public static NSColor SystemGreen => new NSColor (0.2f, 0.78f, 0.35f, 1);
+		public static NSColor TextBackground => White;
+
+		public static NSColor FromCalibratedWhite (nfloat white, nfloat alpha) => new NSColor (white, white, white, alpha);
+
+		// A pattern colour fills with the image; here it carries the image and paints nothing.
+		public static NSColor FromPatternImage (NSImage image) => new NSColor (0, 0, 0, 0) { PatternImage = image };
+
+		public NSImage PatternImage { get; private set; }
+
+		public NSColor UsingColorSpace (string colorSpaceName) => this;
+
+		public void GetRgba (out nfloat red, out nfloat green, out nfloat blue, out nfloat alpha)
+		{
+			red = RedComponent;
+			green = GreenComponent;
+			blue = BlueComponent;
+			alpha = AlphaComponent;
+		}
+
+		public void DrawSwatchInRect (CGRect rect)
+		{
+		}
 	}
 
 	[Register ("NSImage", true)]
-	public class NSImage : NSObject
+	public class NSImage : NSObject, INSPasteboardWriting
 	{
 		public NSImage ()
 		{
@@ -101,6 +131,10 @@ namespace AppKit
 		public CGSize Size { get; set; }
 		public bool Template { get; set; }
 		public CGImage CGImage { get; }
+		public NSImageResizingMode ResizingMode { get; set; }
+
+		public CGImage AsCGImage (ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) =>
+			CGImage ?? new CGImage ((nint) (double) Size.Width, (nint) (double) Size.Height);
 
 		public void Draw (CGRect rect)
 		{
@@ -113,6 +147,12 @@ namespace AppKit
 		public void UnlockFocus ()
 		{
 		}
+	}
+
+	public enum NSImageResizingMode : long
+	{
+		Tile,
+		Stretch,
 	}
 
 	public enum NSFontWeight
@@ -136,11 +176,14 @@ namespace AppKit
 		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFont", fontSize);
 		public static NSFont BoldSystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFontBold", fontSize);
 		public static nfloat SystemFontSize => 13;
+		public static nfloat SmallSystemFontSize => 11;
+		public static NSFont LabelFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFont", fontSize);
 	}
 
 	public static class NSColorSpace
 	{
 		public static string DeviceRGB => "NSDeviceRGBColorSpace";
+		public static string CalibratedRGB => "NSCalibratedRGBColorSpace";
 	}
 
 	[Register ("NSImageRep", true)]
@@ -168,6 +211,13 @@ namespace AppKit
 		public string ColorSpaceName { get; }
 		public nint BytesPerRow { get; }
 
+		public NSBitmapImageRep (CGImage cgImage) : this (IntPtr.Zero, cgImage?.Width ?? 0, cgImage?.Height ?? 0, 8, 4, true, false, NSColorSpace.DeviceRGB, (cgImage?.Width ?? 0) * 4, 32)
+		{
+		}
+
+		// No encoder runs here: the representation is an empty file of the type asked for.
+		public NSData RepresentationUsingTypeProperties (NSBitmapImageFileType storageType, NSDictionary properties = null) => NSData.FromArray (new byte [0]);
+
 		public override CGImage CGImage => new CGImage (PixelsWide, PixelsHigh);
 
 		public void SetColorAt (NSColor color, nint x, nint y)
@@ -177,6 +227,16 @@ namespace AppKit
 		}
 
 		public bool DrawInRect (CGRect rect) => true;
+	}
+
+	public enum NSBitmapImageFileType : ulong
+	{
+		Tiff,
+		Bmp,
+		Gif,
+		Jpeg,
+		Png,
+		Jpeg2000,
 	}
 
 	[Register ("NSCursor", true)]

@@ -70,8 +70,13 @@ namespace AppKit
 		}
 
 		// Nothing is shown; the menu simply stays open until an item is performed.
+		public NSMenuDelegate Delegate { get; set; }
+
+		// Nothing is shown here: the menu is told it opens and closes, so its delegate can fill it.
 		public static void PopUpContextMenu (NSMenu menu, NSEvent theEvent, NSView view)
 		{
+			menu?.Delegate?.MenuWillOpen (menu);
+			menu?.Delegate?.MenuDidClose (menu);
 		}
 
 		public bool PopUpMenu (NSMenuItem item, CGPoint location, NSView view) => true;
@@ -87,6 +92,21 @@ namespace AppKit
 	[Model]
 	public class NSMenuDelegate : NSObject
 	{
+		public virtual void MenuWillOpen (NSMenu menu)
+		{
+		}
+
+		public virtual void MenuDidClose (NSMenu menu)
+		{
+		}
+
+		public virtual void MenuWillHighlightItem (NSMenu menu, NSMenuItem item)
+		{
+		}
+
+		public virtual void NeedsUpdate (NSMenu menu)
+		{
+		}
 	}
 
 	[Register ("NSMenuItem", true)]

@@ -1,6 +1,7 @@
 // Stands in for Apple's AppKit framework (NSPasteboard, its items and writers, dragging) on this host: a pasteboard keeps what is put on it.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
@@ -22,6 +23,11 @@ namespace AppKit
 	public interface INSDraggingInfo : INativeObject
 	{
 		NSDragOperation DraggingSourceOperationMask { get; }
+		NSPasteboard DraggingPasteboard { get; }
+	}
+
+	public interface INSPasteboardWriting : INativeObject, IDisposable
+	{
 	}
 
 	[Register ("NSDraggingSource", false)]
@@ -59,11 +65,29 @@ namespace AppKit
 	[Register ("NSPasteboardItem", true)]
 	public class NSPasteboardItem : NSObject
 	{
-		readonly Dictionary<string, NSData> data = new Dictionary<string, NSData> ();
+		readonly Dictionary<string, NSObject> data = new Dictionary<string, NSObject> ();
 
 		public string [] Types => new List<string> (data.Keys).ToArray ();
 
-		public NSData GetDataForType (string type) => data.TryGetValue (type, out var value) ? value : null;
+		public NSData GetDataForType (string type) => data.TryGetValue (type, out var value) ? value as NSData : null;
+
+		public string GetStringForType (string type) => data.TryGetValue (type, out var value) ? (value as NSString)?.ToString () : null;
+
+		internal NSObject GetObjectForType (string type) => data.TryGetValue (type, out var value) ? value : null;
+
+		public bool SetDataForType (NSData data, string type)
+		{
+			this.data [type] = data;
+			return true;
+		}
+
+		public bool SetStringForType (string str, string type)
+		{
+			data [type] = new NSString (str);
+			return true;
+		}
+
+		internal void SetObjectForType (NSObject value, string type) => data [type] = value;
 	}
 
 	[Register ("NSPasteboard", true)]
@@ -80,6 +104,51 @@ namespace AppKit
 		public string Name { get; }
 
 		public static readonly NSString NSDragPasteboardName = new NSString ("Apple CFPasteboard drag");
+		public static readonly NSString NSPasteboardTypeString = new NSString ("public.utf8-plain-text");
+		public static readonly NSString NSPasteboardTypePNG = new NSString ("public.png");
+		public static readonly NSString NSPasteboardTypeTIFF = new NSString ("public.tiff");
+
+		public static NSPasteboard GeneralPasteboard => FromName ("Apple CFPasteboard general");
+
+		nint changeCount;
+
+		public nint ChangeCount => changeCount;
+
+		public nint ClearContents ()
+		{
+			items.Clear ();
+			return ++changeCount;
+		}
+
+		public nint DeclareTypes (string [] newTypes, NSObject newOwner) => ClearContents ();
+
+		NSPasteboardItem First {
+			get {
+				if (items.Count == 0)
+					items.Add (new NSPasteboardItem ());
+				return items [0];
+			}
+		}
+
+		public bool SetStringForType (string str, string dataType) => First.SetStringForType (str, dataType);
+
+		public bool SetDataForType (NSData data, string dataType) => First.SetDataForType (data, dataType);
+
+		public string GetStringForType (string dataType) => items.Select (i => i.GetStringForType (dataType)).FirstOrDefault (v => v != null);
+
+		public NSData GetDataForType (string dataType) => items.Select (i => i.GetDataForType (dataType)).FirstOrDefault (v => v != null);
+
+		// An image goes on as TIFF, anything else under its class name.
+		public bool WriteObjects (INSPasteboardWriting [] objects)
+		{
+			foreach (var obj in objects) {
+				var item = new NSPasteboardItem ();
+				item.SetObjectForType ((NSObject) obj, obj is NSImage ? (string) NSPasteboardTypeTIFF : obj.GetType ().Name);
+				items.Add (item);
+			}
+			changeCount++;
+			return true;
+		}
 
 		public static NSPasteboard FromName (string name)
 		{

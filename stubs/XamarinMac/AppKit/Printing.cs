@@ -23,9 +23,26 @@ namespace AppKit
 		public static NSPrinter PrinterWithName (string name) => new NSPrinter (name);
 	}
 
+	public interface INSPrintPanelAccessorizing : ObjCRuntime.INativeObject, IDisposable
+	{
+	}
+
 	[Register ("NSPrintPanel", true)]
 	public class NSPrintPanel : NSObject
 	{
+		readonly System.Collections.Generic.List<NSViewController> accessoryControllers = new System.Collections.Generic.List<NSViewController> ();
+
+		public NSViewController [] AccessoryControllers () => accessoryControllers.ToArray ();
+
+		public void AddAccessoryController (NSViewController accessoryController) => accessoryControllers.Add (accessoryController);
+
+		public nint RunModalWithPrintInfo (NSPrintInfo printInfo) => 0;
+	}
+
+	[Register ("NSPageLayout", true)]
+	public class NSPageLayout : NSObject
+	{
+		// No one answers the page setup sheet here: it is cancelled and the print info stays as it was.
 		public nint RunModalWithPrintInfo (NSPrintInfo printInfo) => 0;
 	}
 
@@ -39,12 +56,16 @@ namespace AppKit
 
 		public NSView View { get; }
 		public NSPrintInfo PrintInfo { get; set; } = new NSPrintInfo ();
+		public NSPrintPanel PrintPanel { get; set; } = new NSPrintPanel ();
 		public bool ShowsPrintPanel { get; set; } = true;
 		public nint CurrentPage { get; private set; }
 
 		public static NSPrintOperation CurrentOperation { get; private set; }
 
-		public static NSPrintOperation FromView (NSView view) => new NSPrintOperation (view);
+		// The operation made last is the current one: views made for it read its print info while they lay out.
+		public static NSPrintOperation FromView (NSView view) => CurrentOperation = new NSPrintOperation (view);
+
+		public static NSPrintOperation FromView (NSView view, NSPrintInfo printInfo) => CurrentOperation = new NSPrintOperation (view) { PrintInfo = printInfo };
 
 		public bool RunOperation () => false;
 	}

@@ -30,6 +30,7 @@ namespace AppKit
 		None,
 		Default,
 		All,
+		Standard = Default,
 	}
 
 	public enum NSTextLayoutOrientation : long

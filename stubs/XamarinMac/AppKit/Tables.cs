@@ -183,6 +183,8 @@ namespace AppKit
 		}
 
 		public virtual NSTableView TableView { get; set; }
+
+		public virtual nint GetColumn (CGPoint point) => TableView?.GetColumn (point) ?? -1;
 	}
 
 	[Register ("NSTableHeaderCell", true)]
@@ -524,6 +526,10 @@ namespace AppKit
 		// Nothing is laid out on screen: a view for a cell is asked of the delegate when wanted.
 		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary) =>
 			makeIfNecessary && column >= 0 && column < columns.Count ? Delegate?.GetViewForItem (this, columns [(int) column], row) : null;
+
+		public virtual NSView GetView (nint column, nint row) => GetView (column, row, true);
+
+		public virtual NSObject [] AccessibilityColumns => TableColumns ();
 
 		public virtual NSTableRowView GetRowView (nint row, bool makeIfNecessary) =>
 			makeIfNecessary ? Delegate?.CoreGetRowView (this, row) ?? new NSTableRowView () : null;

@@ -103,19 +103,71 @@ namespace Foundation
 
 namespace AppKit
 {
+	public enum NSPrintingPaginationMode : ulong
+	{
+		Auto,
+		Fit,
+		Clip,
+	}
+
 	[Register ("NSPrintInfo", true)]
 	public class NSPrintInfo : NSObject
 	{
+		// The attribute dictionary of a print info: a print info made from it copies its owner's settings.
+		sealed class AttributeDictionary : NSMutableDictionary
+		{
+			internal NSPrintInfo Owner;
+		}
+
+		public NSPrintInfo ()
+		{
+			Dictionary = new AttributeDictionary { Owner = this };
+		}
+
+		public NSPrintInfo (NSDictionary attributes) : this ()
+		{
+			if (attributes is AttributeDictionary { Owner: var from }) {
+				PaperName = from.PaperName;
+				PaperSize = from.PaperSize;
+				LeftMargin = from.LeftMargin;
+				RightMargin = from.RightMargin;
+				TopMargin = from.TopMargin;
+				BottomMargin = from.BottomMargin;
+				Orientation = from.Orientation;
+				ScalingFactor = from.ScalingFactor;
+				HorizontallyCentered = from.HorizontallyCentered;
+				VerticallyCentered = from.VerticallyCentered;
+				HorizontalPagination = from.HorizontalPagination;
+				VerticalPagination = from.VerticalPagination;
+				JobDisposition = from.JobDisposition;
+				Printer = from.Printer;
+			}
+			if (attributes != null)
+				foreach (var entry in attributes)
+					Dictionary.Add (entry.Key, entry.Value);
+		}
+
 		public static NSPrintInfo SharedPrintInfo { get; set; } = new NSPrintInfo ();
+		public NSMutableDictionary Dictionary { get; }
+		public string PaperName { get; set; } = "na-letter";
 		public CoreGraphics.CGSize PaperSize { get; set; } = new CoreGraphics.CGSize (612, 792);
 		public nfloat LeftMargin { get; set; } = 72;
 		public nfloat RightMargin { get; set; } = 72;
 		public nfloat TopMargin { get; set; } = 72;
 		public nfloat BottomMargin { get; set; } = 72;
+		public nfloat ScalingFactor { get; set; } = 1;
+		public bool HorizontallyCentered { get; set; } = true;
+		public bool VerticallyCentered { get; set; } = true;
+		public NSPrintingPaginationMode HorizontalPagination { get; set; } = NSPrintingPaginationMode.Clip;
+		public NSPrintingPaginationMode VerticalPagination { get; set; }
+		public string JobDisposition { get; set; } = "NSPrintSpoolJob";
 		public NSPrintingOrientation Orientation { get; set; }
 		public NSPrinter Printer { get; set; }
 		public NSMutableDictionary PrintSettings { get; } = new NSMutableDictionary ();
 		public bool SelectionOnly { get; set; }
+
+		// No printer driver reports its margins here: the paper is printable but for a quarter inch a side.
+		public CoreGraphics.CGRect ImageablePageBounds => new CoreGraphics.CGRect (18, 18, PaperSize.Width - 36, PaperSize.Height - 36);
 	}
 
 	[Register ("NSSavePanel", true)]

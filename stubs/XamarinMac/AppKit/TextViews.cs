@@ -47,6 +47,15 @@ namespace AppKit
 		public virtual bool AllowsUndo { get; set; }
 		public virtual NSDictionary TypingAttributes { get; set; }
 
+		public event EventHandler TextDidChange;
+
+		public virtual nuint CharacterIndex (CGPoint point)
+		{
+			var width = (double) TextMetrics.Measure ("x", Font, 0).Width;
+			var index = (long) Math.Max (0, Math.Floor ((double) point.X / width));
+			return (nuint) Math.Min (index, (Value ?? "").Length);
+		}
+
 		public virtual void InsertText (NSObject insertString)
 		{
 			var range = SelectedRange;
@@ -56,6 +65,7 @@ namespace AppKit
 			var inserted = insertString?.ToString () ?? "";
 			Value = text.Substring (0, start) + inserted + text.Substring (start + length);
 			SelectedRange = new NSRange (start + inserted.Length, 0);
+			TextDidChange?.Invoke (this, EventArgs.Empty);
 		}
 	}
 

@@ -427,7 +427,21 @@ namespace AppKit
 			return new CGPoint (point.X + a.X - b.X, point.Y + a.Y - b.Y);
 		}
 
-		public void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
+		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
+
+		public virtual void DisplayRect (CGRect rect)
+		{
+		}
+
+		public virtual NSMenu Menu { get; set; }
+
+		public virtual NSMenu MenuForEvent (NSEvent theEvent) => Menu;
+
+		public virtual nfloat AlphaValue { get; set; } = 1;
+
+		public virtual nfloat BoundsRotation { get; set; }
+
+		public void RotateByAngle (nfloat angle) => BoundsRotation += angle;
 
 		public void Display ()
 		{
@@ -509,6 +523,12 @@ namespace AppKit
 		public virtual void SelectCell (NSCell aCell)
 		{
 		}
+
+		public virtual void EndEditing (NSText textObj)
+		{
+		}
+
+		public virtual bool ShouldBeginEditing (NSText textObject) => true;
 
 		public virtual bool AbortEditing () => true;
 
@@ -609,7 +629,7 @@ namespace AppKit
 		public virtual NSCellStateValue State { get; set; }
 		public virtual string KeyEquivalent { get; set; }
 		public virtual NSColor ContentTintColor { get; set; }
-		public virtual NSImageScaling ImageScaling { get; set; }
+		public virtual NSImageScale ImageScaling { get; set; }
 		public virtual string AlternateTitle { get; set; } = "";
 		public virtual bool ShowsBorderOnlyWhileMouseInside { get; set; }
 
@@ -747,7 +767,8 @@ namespace AppKit
 		public virtual NSCellStateValue State { get; set; }
 		public virtual NSBackgroundStyle BackgroundStyle { get; set; }
 		public virtual NSControlSize ControlSize { get; set; }
-		public virtual NSCellType Type { get; set; }
+		public virtual NSCellType CellType { get; set; }
+		public virtual NSImage Image { get; set; }
 		public virtual CGSize CellSize => TextMetrics.Measure (StringValue, Font, 0);
 		public bool SendsActionOnEndEditing { get; private set; }
 
@@ -855,7 +876,7 @@ namespace AppKit
 		public virtual bool Editable { get; set; }
 		public virtual NSImageAlignment ImageAlignment { get; set; }
 		public virtual NSImageFrameStyle ImageFrameStyle { get; set; }
-		public virtual NSImageScaling ImageScaling { get; set; }
+		public virtual NSImageScale ImageScaling { get; set; }
 	}
 
 	public enum NSImageAlignment : ulong
@@ -880,7 +901,7 @@ namespace AppKit
 		Button,
 	}
 
-	public enum NSImageScaling : ulong
+	public enum NSImageScale : ulong
 	{
 		ProportionallyDown,
 		AxesIndependently,
@@ -1010,6 +1031,10 @@ namespace AppKit
 		public virtual CGSize ContentSize => contentView.Frame.Size;
 
 		public virtual void ReflectScrolledClipView (NSClipView cView)
+		{
+		}
+
+		public virtual void FlashScrollers ()
 		{
 		}
 

@@ -141,7 +141,7 @@ namespace AppKit
 		public virtual NSUrl RepresentedUrl { get; set; }
 		public NSScreen Screen => NSScreen.MainScreen;
 		public NSResponder FirstResponder { get; private set; }
-		public bool IsVisible { get; private set; }
+		public bool IsVisible { get; set; }
 		public bool IsKeyWindow { get; private set; }
 		public bool IsMainWindow { get; private set; }
 		public bool IsZoomed { get; set; }
@@ -253,6 +253,9 @@ namespace AppKit
 
 		public virtual void SendEvent (NSEvent theEvent)
 		{
+			theEvent = NSEvent.PassMonitors (theEvent);
+			if (theEvent == null)
+				return;
 			var target = FirstResponder ?? contentView;
 			switch (theEvent.Type) {
 			case NSEventType.KeyDown: target?.KeyDown (theEvent); break;
