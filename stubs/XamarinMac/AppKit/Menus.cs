@@ -103,10 +103,6 @@ namespace AppKit
 		public virtual void MenuWillHighlightItem (NSMenu menu, NSMenuItem item)
 		{
 		}
-
-		public virtual void NeedsUpdate (NSMenu menu)
-		{
-		}
 	}
 
 	[Register ("NSMenuItem", true)]
