@@ -222,6 +222,11 @@ namespace AppKit
 
 		public virtual void SaveDocumentAs (NSObject sender) => SaveDocument (sender);
 
+		// No printer is attached on this host: printing the document prints nothing.
+		public virtual void PrintDocument (NSObject sender)
+		{
+		}
+
 		public virtual void CanCloseDocument (NSObject delegateObject, Selector shouldCloseSelector, nint contextInfo)
 		{
 		}

@@ -190,6 +190,7 @@ namespace AppKit
 	public class NSImageRep : NSObject
 	{
 		public virtual CGImage CGImage => null;
+		public CGSize Size { get; set; }
 	}
 
 	// A bitmap keeps the colours set into it; drawing it draws nothing.
@@ -204,6 +205,7 @@ namespace AppKit
 			PixelsHigh = height;
 			ColorSpaceName = colorSpaceName;
 			BytesPerRow = rBytes;
+			Size = new CGSize (width, height);
 		}
 
 		public nint PixelsWide { get; }

@@ -429,6 +429,8 @@ namespace AppKit
 
 		public virtual void SetNeedsDisplayInRect (CGRect invalidRect) => NeedsDisplay = true;
 
+		public void SetNeedsDisplay () => NeedsDisplay = true;
+
 		public virtual void DisplayRect (CGRect rect)
 		{
 		}
