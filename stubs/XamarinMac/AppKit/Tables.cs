@@ -519,6 +519,14 @@ namespace AppKit
 			return -1;
 		}
 
+		public virtual NSRange RowsInRect (CGRect rect)
+		{
+			var height = RowHeight + IntercellSpacing.Height;
+			var first = (nint) Math.Max (0, Math.Floor ((double) (rect.Y / height)));
+			var last = (nint) Math.Min ((double) RowCount, Math.Ceiling ((double) (rect.Bottom / height)));
+			return new NSRange (first, Math.Max (0, last - first));
+		}
+
 		public virtual nint RowForView (NSView view) => -1;
 
 		public virtual nint ColumnForView (NSView view) => -1;

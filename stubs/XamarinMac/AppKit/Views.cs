@@ -431,6 +431,24 @@ namespace AppKit
 
 		public void SetNeedsDisplay () => NeedsDisplay = true;
 
+		public virtual bool InLiveResize => false;
+
+		public virtual bool ScrollRectToVisible (CGRect aRect)
+		{
+			var scroll = EnclosingScrollView;
+			if (scroll == null)
+				return false;
+			var visible = scroll.DocumentVisibleRect;
+			if (aRect.X >= visible.X && aRect.Y >= visible.Y && aRect.Right <= visible.Right && aRect.Bottom <= visible.Bottom)
+				return false;
+			scroll.ContentView.ScrollToPoint (new CGPoint (aRect.X < visible.X ? aRect.X : NMath.Max (visible.X, aRect.Right - visible.Width), aRect.Y < visible.Y ? aRect.Y : NMath.Max (visible.Y, aRect.Bottom - visible.Height)));
+			return true;
+		}
+
+		public void RemoveAllToolTips ()
+		{
+		}
+
 		public virtual void DisplayRect (CGRect rect)
 		{
 		}
@@ -634,6 +652,7 @@ namespace AppKit
 		public virtual NSImageScale ImageScaling { get; set; }
 		public virtual string AlternateTitle { get; set; } = "";
 		public virtual bool ShowsBorderOnlyWhileMouseInside { get; set; }
+		public virtual bool ImageHugsTitle { get; set; }
 
 		public override CGSize FittingSize => TextMetrics.Measure (Title, Font, 0) is var size ? new CGSize (size.Width + 16, NMath.Max (size.Height, 21)) : default;
 

@@ -145,6 +145,8 @@ namespace AppKit
 		public bool IsKeyWindow { get; private set; }
 		public bool IsMainWindow { get; private set; }
 		public bool IsZoomed { get; set; }
+		public CGSize MinSize { get; set; }
+		public CGSize MaxSize { get; set; }
 		public CGPoint MouseLocationOutsideOfEventStream { get; internal set; }
 
 		public NSView ContentView {
