@@ -38,6 +38,11 @@ namespace AppKit
 			shared ??= this;
 		}
 
+		public NSDocumentController (NSCoder coder)
+		{
+			shared ??= this;
+		}
+
 		// The first controller made is the shared one; the main nib makes the application's own
 		// subclass when it has one.
 		public static NSDocumentController SharedDocumentController {

@@ -109,6 +109,11 @@ namespace AppKit
 			Name = fileName;
 		}
 
+		// No decoder runs here: an image made from data has no size until one is set.
+		public NSImage (NSData data)
+		{
+		}
+
 		public NSImage (CGImage cgImage, CGSize size)
 		{
 			CGImage = cgImage;

@@ -198,6 +198,10 @@ namespace AppKit
 		{
 		}
 
+		public NSTableHeaderCell (NSCoder coder) : base (coder)
+		{
+		}
+
 		protected internal NSTableHeaderCell (NativeHandle handle) : base (handle)
 		{
 		}
