@@ -1,8 +1,11 @@
 // Stands in for Apple's AppKit framework (NSApplication, its delegate and the launch the main nib drives) on this host.
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Foundation;
 using Intents;
 
@@ -146,8 +149,9 @@ namespace AppKit
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
-			app.Delegate?.AwakeFromNib ();
-			controller.AwakeFromNib ();
+			if (app.Delegate != null)
+				Nib.Load (app.Delegate, null);
+			Nib.Load (controller, null);
 
 			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
 			var paths = (args ?? new string [0]).Where (a => !a.StartsWith ("-", StringComparison.Ordinal)).ToArray ();
@@ -157,10 +161,38 @@ namespace AppKit
 			if (paths.Length == 0 && controller.Documents.Length == 0)
 				controller.OpenUntitledDocument (true, out NSError _);
 
-			MainLoop.Run (() => app.terminated);
+			ReadCommands (Console.In);
+			MainLoop.Run (() => Poll () || app.terminated);
 		}
 
-		public void Run () => MainLoop.Run (() => terminated);
+		// The user's clicks come as lines on standard input: "<OwnerClass>.<outlet>" clicks that control, "quit" terminates.
+		static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string> ();
+
+		static void ReadCommands (TextReader input)
+		{
+			var reader = new Thread (() => {
+				string line;
+				while ((line = input.ReadLine ()) != null)
+					commands.Enqueue (line.Trim ());
+			}) { IsBackground = true, Name = "standard input" };
+			reader.Start ();
+		}
+
+		// Runs the commands that came in, on the main loop; answers false, so a loop goes on.
+		static bool Poll ()
+		{
+			while (commands.TryDequeue (out var command)) {
+				if (command.Length == 0)
+					continue;
+				if (command == "quit")
+					SharedApplication.Terminate (null);
+				else if (!Nib.Fire (command))
+					Console.Error.WriteLine ("No control " + command);
+			}
+			return false;
+		}
+
+		public void Run () => MainLoop.Run (() => Poll () || terminated);
 
 		public void Terminate (NSObject sender)
 		{
@@ -169,6 +201,8 @@ namespace AppKit
 				return;
 			Delegate?.WillTerminate (new NSNotification ("NSApplicationWillTerminateNotification", this, null));
 			terminated = true;
+			foreach (var session in modalSessions)
+				session.Stopped = true;
 		}
 
 		public void ActivateIgnoringOtherApps (bool flag)
@@ -182,7 +216,7 @@ namespace AppKit
 		{
 			var id = BeginModalSession (theWindow);
 			var session = modalSessions.Peek ();
-			MainLoop.Run (() => session.Stopped);
+			MainLoop.Run (() => Poll () || session.Stopped);
 			EndModalSession (id);
 			return session.Code;
 		}
@@ -197,6 +231,7 @@ namespace AppKit
 
 		public nint RunModalSession (nint session)
 		{
+			Poll ();
 			MainLoop.RunOnce ();
 			var running = modalSessions.FirstOrDefault (s => s.Id == session);
 			return running == null || running.Stopped ? running?.Code ?? (nint) (long) NSRunResponse.Aborted : (nint) NSModalResponseContinue;

@@ -160,8 +160,10 @@ namespace AppKit
 		// Fires the item's Activated handler, as choosing it in the menu does.
 		public void PerformClick ()
 		{
-			if (Enabled)
-				Activated?.Invoke (this, EventArgs.Empty);
+			if (!Enabled)
+				return;
+			Activated?.Invoke (this, EventArgs.Empty);
+			Nib.SendAction (Action, Target, this);
 		}
 	}
 }

@@ -1,5 +1,8 @@
-// Stands in for Apple's AppKit framework (NSNib) on this host: no nib file exists here, so a nib instantiates nothing.
+// Stands in for Apple's AppKit framework (NSNib and what loading a nib does for its owner) on this host, and for the user at the controls: no nib file exists here, so each outlet of an object the application loads gets an object of its declared type, and a line on standard input naming "<OwnerClass>.<outlet>" clicks that control.
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 using Foundation;
 using ObjCRuntime;
 
@@ -19,6 +22,161 @@ namespace AppKit
 		{
 			topLevelObjects = new NSArray ();
 			return false;
+		}
+	}
+
+	internal static class Nib
+	{
+		const BindingFlags Members = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+		static readonly List<WeakReference<NSObject>> owners = new List<WeakReference<NSObject>> ();
+
+		// Loading a nib for its owner: each [Outlet] still empty gets an object of its declared type,
+		// made as a nib makes it (from a coder when the type takes one); the views made go into the
+		// nib's top view; every object made is woken, then the owner.
+		internal static void Load (NSObject owner, NSView topView)
+		{
+			lock (owners)
+				owners.Add (new WeakReference<NSObject> (owner));
+			var made = new List<NSObject> ();
+			Fill (owner, topView, made, 0);
+			foreach (var obj in made)
+				obj.AwakeFromNib ();
+			owner.AwakeFromNib ();
+		}
+
+		static void Fill (NSObject owner, NSView topView, List<NSObject> made, int depth)
+		{
+			foreach (var outlet in Outlets (owner.GetType ())) {
+				if (outlet.GetValue (owner) != null || outlet.GetSetMethod (true) == null)
+					continue;
+				var obj = Make (outlet.PropertyType);
+				if (obj == null)
+					continue;
+				outlet.SetValue (owner, obj);
+				made.Add (obj);
+				if (obj is NSView view && topView != null && view.Superview == null)
+					topView.AddSubview (view);
+				if (depth < 2)
+					Fill (obj, obj as NSView, made, depth + 1);
+			}
+		}
+
+		internal static IEnumerable<PropertyInfo> Outlets (Type type)
+		{
+			for (var t = type; t != null && t.Assembly != typeof (Nib).Assembly; t = t.BaseType)
+				foreach (var property in t.GetProperties (Members))
+					if (property.GetCustomAttribute<OutletAttribute> () != null && property.GetIndexParameters ().Length == 0)
+						yield return property;
+		}
+
+		internal static NSObject Make (Type type)
+		{
+			if (type == null || type.IsAbstract || !typeof (NSObject).IsAssignableFrom (type))
+				return null;
+			var fromCoder = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new [] { typeof (NSCoder) }, null);
+			if (fromCoder != null)
+				return (NSObject) fromCoder.Invoke (new object [] { new NSCoder () });
+			var plain = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			return (NSObject) plain?.Invoke (null);
+		}
+
+		// The type a controller's nib gives its window or view: the one its own Window or View property declares.
+		internal static Type Declared (object controller, string name, Type baseType)
+		{
+			for (var t = controller.GetType (); t != null && t.Assembly != typeof (Nib).Assembly; t = t.BaseType) {
+				var property = t.GetProperty (name, Members);
+				if (property != null && baseType.IsAssignableFrom (property.PropertyType))
+					return property.PropertyType;
+			}
+			return baseType;
+		}
+
+		static IEnumerable<NSObject> Live ()
+		{
+			var app = NSApplication.SharedApplication;
+			var found = new List<NSObject> ();
+			lock (owners)
+				foreach (var reference in owners)
+					if (reference.TryGetTarget (out var obj))
+						found.Add (obj);
+			found.Reverse ();
+			found.Add (app?.Delegate);
+			foreach (var window in NSWindow.AllWindows.AsEnumerable ().Reverse ()) {
+				found.Add (window);
+				found.Add (window.WindowController);
+				found.Add (window.WindowController?.Document);
+			}
+			return found.Where (o => o != null);
+		}
+
+		static bool IsA (object obj, string className)
+		{
+			for (var t = obj.GetType (); t != null; t = t.BaseType)
+				if (t.Name == className)
+					return true;
+			return false;
+		}
+
+		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
+		// the owner's action method of that name.
+		internal static bool Fire (string name)
+		{
+			var dot = name.LastIndexOf ('.');
+			if (dot <= 0)
+				return false;
+			var member = name.Substring (dot + 1);
+			foreach (var owner in Live ().Where (o => IsA (o, name.Substring (0, dot)))) {
+				for (var t = owner.GetType (); t != null; t = t.BaseType) {
+					var property = t.GetProperty (member, Members);
+					if (property != null && property.GetIndexParameters ().Length == 0)
+						return Click (property.GetValue (owner));
+					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
+					if (action != null) {
+						action.Invoke (owner, new object [] { null });
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		static bool Click (object control)
+		{
+			switch (control) {
+			case NSMenuItem item:
+				item.PerformClick ();
+				return true;
+			case NSControl button:
+				return button.PerformClick (null);
+			case NSActionCell cell:
+				cell.PerformClick (null);
+				return true;
+			case NSView view when view.GestureRecognizers.Length > 0:
+				foreach (var recognizer in view.GestureRecognizers)
+					recognizer.Recognize ();
+				return true;
+			}
+			return false;
+		}
+
+		// Sends an action as AppKit does: to its target, or else up the chain of the key window's
+		// controller, its document and the application's delegate, to the first that has the method.
+		internal static void SendAction (Selector action, NSObject target, NSObject sender)
+		{
+			if (action == null)
+				return;
+			var app = NSApplication.SharedApplication;
+			var controller = app?.KeyWindow?.WindowController;
+			var chain = target != null ? new [] { target } : new NSObject [] { controller, controller?.Document, app?.Delegate };
+			foreach (var receiver in chain.Where (r => r != null)) {
+				var method = receiver.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+					.FirstOrDefault (m => m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == action.Name));
+				if (method != null) {
+					method.Invoke (receiver, method.GetParameters ().Length == 1 ? new object [] { sender } : null);
+					return;
+				}
+			}
 		}
 	}
 }

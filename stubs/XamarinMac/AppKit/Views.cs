@@ -566,6 +566,7 @@ namespace AppKit
 			if (!Enabled)
 				return false;
 			Activated?.Invoke (this, EventArgs.Empty);
+			Nib.SendAction (Action, Target, this);
 			return true;
 		}
 	}

@@ -354,7 +354,10 @@ namespace AppKit
 		public NSWindowController (string windowNibName, NSObject owner)
 		{
 			WindowNibName = windowNibName;
+			Owner = owner;
 		}
+
+		public NSObject Owner { get; }
 
 		protected NSWindowController (NSObjectFlag t) : base (t)
 		{
@@ -372,13 +375,17 @@ namespace AppKit
 
 		public NSDocument Document { get; set; }
 
-		// No nib exists here: a controller without a window gets a plain one, as if loaded.
+		// No nib file exists here: a controller without a window gets one as if its nib were loaded,
+		// of the class its Window property declares, with its owner's outlets filled.
 		public virtual NSWindow Window {
 			get {
 				if (window == null && !loaded) {
 					loaded = true;
 					WindowWillLoad ();
-					Window = new NSWindow ();
+					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
+					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
+					if (fromNib)
+						Nib.Load (Owner ?? this, window.ContentView);
 					WindowDidLoad ();
 				}
 				return window;
@@ -416,7 +423,10 @@ namespace AppKit
 
 		public NSViewController (string nibNameOrNull, NSBundle nibBundleOrNull)
 		{
+			NibName = nibNameOrNull;
 		}
+
+		public string NibName { get; }
 
 		protected NSViewController (NSObjectFlag t) : base (t)
 		{
@@ -447,7 +457,16 @@ namespace AppKit
 
 		public virtual string Title { get; set; }
 
-		public virtual void LoadView () => view ??= new NSView ();
+		// No nib file exists here: a view from a nib is of the class the View property declares, with the outlets filled.
+		public virtual void LoadView ()
+		{
+			if (view != null)
+				return;
+			var fromNib = NibName != null || Nib.Outlets (GetType ()).Any ();
+			view = fromNib ? (NSView) Nib.Make (Nib.Declared (this, nameof (View), typeof (NSView))) ?? new NSView () : new NSView ();
+			if (fromNib)
+				Nib.Load (this, view);
+		}
 
 		public virtual void ViewDidLoad ()
 		{
