@@ -73,8 +73,6 @@ namespace AppKit
 
 		public string GetStringForType (string type) => data.TryGetValue (type, out var value) ? (value as NSString)?.ToString () : null;
 
-		internal NSObject GetObjectForType (string type) => data.TryGetValue (type, out var value) ? value : null;
-
 		public bool SetDataForType (NSData data, string type)
 		{
 			this.data [type] = data;
