@@ -1,7 +1,5 @@
-// Stands in for Apple's AppKit and Foundation frameworks (NSWorkspace, NSAppleEventManager, NSAppleEventDescriptor, NSHost) on this host: no other application or Apple event answers here.
+// Stands in for Apple's AppKit framework (NSWorkspace) on this host: no other application answers here.
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using Foundation;
 using ObjCRuntime;
 
@@ -28,61 +26,5 @@ namespace AppKit
 		public virtual NSImage IconForFile (string fullPath) => new NSImage ();
 
 		public virtual NSImage IconForFileType (string fileType) => new NSImage ();
-	}
-}
-
-namespace Foundation
-{
-	public enum AEEventClass : uint
-	{
-		Internet = 0x4755524c,
-		AppleEvent = 0x61657674,
-	}
-
-	public enum AEEventID : uint
-	{
-		GetUrl = 0x4755524c,
-		OpenDocuments = 0x6f646f63,
-	}
-
-	[Register ("NSAppleEventDescriptor", true)]
-	public class NSAppleEventDescriptor : NSObject
-	{
-		readonly Dictionary<uint, NSAppleEventDescriptor> parameters = new Dictionary<uint, NSAppleEventDescriptor> ();
-
-		public NSAppleEventDescriptor ()
-		{
-		}
-
-		public static NSAppleEventDescriptor DescriptorWithString (string str) => new NSAppleEventDescriptor { StringValue = str };
-
-		public string StringValue { get; private set; }
-
-		public NSAppleEventDescriptor ParamDescriptorForKeyword (uint keyword) => parameters.TryGetValue (keyword, out var value) ? value : null;
-
-		public void SetParamDescriptorforKeyword (NSAppleEventDescriptor descriptor, uint keyword) => parameters [keyword] = descriptor;
-	}
-
-	[Register ("NSAppleEventManager", true)]
-	public class NSAppleEventManager : NSObject
-	{
-		public static NSAppleEventManager SharedAppleEventManager { get; } = new NSAppleEventManager ();
-
-		readonly Dictionary<(AEEventClass, AEEventID), (NSObject Handler, Selector Selector)> handlers = new Dictionary<(AEEventClass, AEEventID), (NSObject, Selector)> ();
-
-		public void SetEventHandler (NSObject handler, Selector handleEventSelector, AEEventClass eventClass, AEEventID eventID) =>
-			handlers [(eventClass, eventID)] = (handler, handleEventSelector);
-
-		public void RemoveEventHandler (AEEventClass eventClass, AEEventID eventID) => handlers.Remove ((eventClass, eventID));
-	}
-
-	[Register ("NSHost", true)]
-	public class NSHost : NSObject
-	{
-		public static NSHost Current { get; } = new NSHost ();
-
-		public string LocalizedName => Environment.MachineName;
-
-		public string Name => Environment.MachineName;
 	}
 }

@@ -28,6 +28,8 @@ namespace Foundation
 			StringValue = stringValue;
 		}
 
+		public static NSAppleEventDescriptor DescriptorWithString (string str) => new NSAppleEventDescriptor (str);
+
 		public string StringValue { get; }
 
 		public NSAppleEventDescriptor ParamDescriptorForKeyword (uint keyword) => parameters.TryGetValue (keyword, out var value) ? value : null;

@@ -189,6 +189,10 @@ namespace Foundation
 			return set;
 		}
 
+		public static NSIndexSet FromIndex (nint index) => new NSIndexSet (index);
+
+		public static NSIndexSet FromArray (nint [] items) => FromArray (items.Select (i => (nuint) i).ToArray ());
+
 		public static NSIndexSet FromArray (int [] items) => FromArray (items.Select (i => (nuint) i).ToArray ());
 
 		public static NSIndexSet FromNSRange (NSRange indexRange)
@@ -208,6 +212,8 @@ namespace Foundation
 		public bool Contains (nuint index) => indexes.Contains (index);
 
 		public nuint [] ToArray () => indexes.ToArray ();
+
+		public T [] ToArray<T> () => indexes.Select (i => (T) Convert.ChangeType ((ulong) i, typeof (T))).ToArray ();
 
 		public IEnumerator<nuint> GetEnumerator () => indexes.GetEnumerator ();
 
@@ -247,11 +253,18 @@ namespace Foundation
 			Ascending = ascending;
 		}
 
+		public NSSortDescriptor (string key, bool ascending, Selector selector) : this (key, ascending)
+		{
+			Selector = selector;
+		}
+
 		public string Key { get; }
 
 		public bool Ascending { get; }
 
-		public NSSortDescriptor ReversedSortDescriptor => new NSSortDescriptor (Key, !Ascending);
+		public Selector Selector { get; }
+
+		public NSSortDescriptor ReversedSortDescriptor => new NSSortDescriptor (Key, !Ascending, Selector);
 	}
 
 	// Archived data stands for the archived object for the run of the program.
