@@ -603,9 +603,9 @@ namespace ValdeTra.Mpp
 
             switch (mValue.ValueType)
             {
-                // NONE is treated like VALUE, so the condition's stored values are compared
+                // READ is treated like VALUE, so the condition's stored values are compared
                 // directly.
-                case AutoFilterValue.ValueEnum.NONE:
+                case AutoFilterValue.ValueEnum.READ:
                 case AutoFilterValue.ValueEnum.VALUE:
                     Value1 = mValue.First;
                     Value2 = mValue.Second;

@@ -223,7 +223,7 @@ namespace ValdeTra.Mpp
         public List<Object> GetTreeItems()
         {
             List<Object> list = new List<Object>();
-            if (IsActive && SelectedItem != null && SelectedItem.AndOr == AutoFilter.AndOrEnum.None && SelectedItem.Value1 != null && SelectedItem.Value2 != null && SelectedItem.Value1.FilterType == AutoFilter.FilterType.FilterTypesEnum.EQUALS_ARRAY && SelectedItem.Value2.FilterType == AutoFilter.FilterType.FilterTypesEnum.None)                
+            if (IsActive && SelectedItem != null && SelectedItem.AndOr == AutoFilter.AndOrEnum.DEFAULT && SelectedItem.Value1 != null && SelectedItem.Value2 != null && SelectedItem.Value1.FilterType == AutoFilter.FilterType.FilterTypesEnum.EQUALS_ARRAY && SelectedItem.Value2.FilterType == AutoFilter.FilterType.FilterTypesEnum.NONE)                
                 if (SelectedItem.Value1.First != null && SelectedItem.Value1.First is ArrayList)
                     list.AddRange((ArrayList)SelectedItem.Value1.First);
             return list;

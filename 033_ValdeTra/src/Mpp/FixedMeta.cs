@@ -47,6 +47,29 @@ namespace ValdeTra.Mpp
             Init(mInputStream, itemSize, headerCount, allItems);
         }
 
+        /// <summary>
+        /// The item size is the first of itemSizes that divides what follows the header into no fewer
+        /// entries than otherItemCount, with the fewest entries to spare.
+        /// </summary>
+        public FixedMeta(Stream mInputStream, int[] itemSizes, int otherItemCount)
+        {
+            if (readInt(mInputStream) != MAGIC) throw new IOException("Bad magic number");
+            readInt(mInputStream);
+            readInt(mInputStream);
+            int headerCount = readInt(mInputStream);
+            long available = mInputStream.Length - mInputStream.Position;
+            int itemSize = itemSizes[0];
+            long spare = long.MaxValue;
+            foreach (int size in itemSizes)
+            {
+                if (available % size != 0 || available / size < otherItemCount || available / size - otherItemCount >= spare)
+                    continue;
+                itemSize = size;
+                spare = available / size - otherItemCount;
+            }
+            Init(mInputStream, itemSize, headerCount, false);
+        }
+
         private void Init(Stream mInputStream, int itemSize, int headerCount, bool allItems)
         {
             m_itemSize = itemSize;

@@ -1770,8 +1770,8 @@ namespace ValdeTra.Mpp {
                 defaults.setDefaultHoursInDay = props12.getInt(Props.HOURS_PER_DAY) / 60.0f;
                 defaults.setDefaultHoursInWeek = props12.getInt(Props.HOURS_PER_WEEK) / 60.0f;
                 // Both stored rates are taken as amounts per hour.
-                defaults.setDefaultOvertimeRate = new MPXRate(props12.getDouble(Props.OVERTIME_RATE), TimeUnitsEnum.HOURS);
-                defaults.setDefaultStandardRate = new MPXRate(props12.getDouble(Props.STANDARD_RATE), TimeUnitsEnum.HOURS);
+                defaults.setDefaultOvertimeRate = new MPXRate(props12.getDouble(Props.OVERTIME_RATE), TimeUnits.HOURS);
+                defaults.setDefaultStandardRate = new MPXRate(props12.getDouble(Props.STANDARD_RATE), TimeUnits.HOURS);
                 defaults.setSplitInProgressTasks = props12.getBoolean(Props.SPLIT_TASKS);
                 defaults.setUpdatingTaskStatusUpdatesResourceStatus = props12.getBoolean(Props.TASK_UPDATES_RESOURCE);
                 // The stored short is cast straight to the enum, so a value with no named member

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Linq;
 using ValdeTra.poifs.filesystem;
-using ValdeTra.poifs.filesystem.store;
-using ValdeTra.poifs.filesystem.util;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
 using System.Diagnostics;
@@ -412,7 +410,7 @@ namespace ValdeTra.Mpp
                                         andOr.AndOr = (AutoFilter.AndOrEnum)column;
                                         break;
                                     case AutoFilter.ColumnTypes.TEST:
-                                        if (!(test != null && test.FilterType == AutoFilter.FilterType.FilterTypesEnum.IGNORE_FILTER) || andOr.AndOr == AutoFilter.AndOrEnum.DEFAULT)
+                                        if (!(test != null && test.FilterType == AutoFilter.FilterType.FilterTypesEnum.NONE) || andOr.AndOr == AutoFilter.AndOrEnum.DEFAULT)
                                         {
                                             test = new AutoFilterValue();
                                             if (ocsMax == 2)

@@ -525,7 +525,7 @@ namespace ValdeTra.Mpp
             SortedList resourceMap = createResourceMap(fixedMeta, fixedData, file);
 
             int[] blockID = outlineCodeVarMeta.UniqueIdentifiers;
-            double workUnitsPerMinute = MPPUtility.getWorkUnits((int)file.Options.Schedule.WorkTypeUnits);
+            double workUnitsPerMinute = (int)MPPUtility.getWorkUnits((int)file.Options.Schedule.WorkTypeUnits);
             int durationTimeUnits = (int)file.Options.Schedule.DurationTypeUnits;
             int resourceID;
             int offset;

@@ -759,13 +759,5 @@ namespace ValdeTra.Mpp
 		{
 			return offset >= 0 && count >= 0 && offset <= buffer.Length - count;
 		}
-
-		/// <summary>
-		/// Checks that the date lies within the supported years (1984 to 2050).
-		/// </summary>
-		private bool ValidateDate(DateTime mDate)
-		{
-			return mDate.Year >= 1984 && mDate.Year <= 2050;
-		}
 	}
 }

@@ -426,7 +426,7 @@ namespace ValdeTra.Mpp
                 task = (Task) m_allTasks[i];
                 j = task.ID;
                 task.ID = i + parentFileTaskPlusOneID;
-                if (TasksIDs.Contains(task.ID)) {
+                if (TasksIDs.ContainsKey(task.ID)) {
                     TasksIDs[task.ID] = task;
                 } else {
                     TasksIDs.Add(task.ID, task);
@@ -461,7 +461,7 @@ namespace ValdeTra.Mpp
                             newTask.IsFromSubProject = _SPInfo;
                             m_allTasks.Insert(i, newTask);
                             TasksUniqueIDs.Add(newTask.UniqueID, newTask);
-                            if (TasksIDs.Contains(newTask.ID))
+                            if (TasksIDs.ContainsKey(newTask.ID))
                             {
                                 TasksIDs[newTask.ID] = newTask;
                             }
@@ -670,7 +670,7 @@ namespace ValdeTra.Mpp
                 task = (Task) m_allTasks[i];
                 j = task.ID;
                 task.ID = i + parentFileTaskPlusOneID;
-                if (TasksIDs.Contains(task.ID)) {
+                if (TasksIDs.ContainsKey(task.ID)) {
                     TasksIDs[task.ID] = task;
                 } else {
                     TasksIDs.Add(task.ID, task);
@@ -696,7 +696,7 @@ namespace ValdeTra.Mpp
                             newTask.IsFromSubProject = _SPInfo;
                             m_allTasks.Insert(i, newTask);
                             TasksUniqueIDs.Add(newTask.UniqueID, newTask);
-                            if (TasksIDs.Contains(newTask.ID))
+                            if (TasksIDs.ContainsKey(newTask.ID))
                             {
                                 TasksIDs[newTask.ID] = newTask;
                             }

@@ -14,7 +14,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// Streams of the built-in template, by "&lt;item&gt;_&lt;name&gt;", read again for each save.
         /// </summary>
-        internal System.Collections.Hashtable Items = new System.Collections.Hashtable();
+        internal System.Collections.Generic.Dictionary<string, byte[]> Items = new System.Collections.Generic.Dictionary<string, byte[]>();
 
         /// <summary>
         /// Opens nothing yet: the file is read by Reprocess. uidDelay shifts the unique IDs of its

@@ -613,8 +613,8 @@ namespace ValdeTra.Mpp
 
             // The lists are replaced rather than cleared because they were iterated above; this
             // also detaches them from the unique-id lists set in InitFields.
-            Predecessors = new MPPRelationList(m_parentfile);
-            Successors = new MPPRelationList(m_parentfile);
+            Predecessors = new MPPRelationList();
+            Successors = new MPPRelationList();
 
             if (refreshDates)
             {

@@ -533,7 +533,7 @@ namespace ValdeTra.Mpp
             // count of 0 sets the layout defaults.
             if (ScreenType == ScreenTypes.TEAM_PLANNER)
             {
-                if (Guid == Utils.TeamMembersPlannerGuid)
+                if (Guid == src.util.Utils.TeamMembersPlannerGuid)
                 {
                     Table t = new Table("Team Members Planner", true, mFile.Lang);
                     TableName = "Team Members Planner";

@@ -279,6 +279,14 @@ namespace ValdeTra.src.util
 			Backstage_OpenFrom_Url = 232,
 
 			Ribbon_TellMe = 233,
+
+			New = 234,
+			Formatting = 235,
+			Support = 236,
+			Rank = 237,
+			Edit = 238,
+			GanttSettings = 239,
+			DesignerView = 240,
 		}
 
 		/// <summary>
@@ -287,6 +295,17 @@ namespace ValdeTra.src.util
 		/// </summary>
 		public class RibbonButtonItem
 		{
+			public RibbonButtonItem(string tooltipTitleLangKey, RibbonButtonItemType buttonType, string imageName, string tooltipMessageLangKey, List<ScreenTypes> availableOnScreenTypes)
+			{
+				TooltipTitleLangKey = tooltipTitleLangKey;
+				ButtonType = buttonType;
+				ImageName = imageName;
+				TooltipMessageLangKey = tooltipMessageLangKey;
+				AvailableOnScreenTypes = availableOnScreenTypes;
+			}
+
+			public string ImageName { get; set; }
+
             public string TooltipTitleLangKey { get; set; }
 
 			public string TooltipMessageLangKey { get; set; }

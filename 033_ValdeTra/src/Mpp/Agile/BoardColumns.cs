@@ -177,7 +177,7 @@ namespace ValdeTra.src.mpp.Agile
                 return DeleteResult.CannotDeleteFirst;
             }
 
-            foreach (var task in ParentFile.AllTasks)
+            foreach (Task task in ParentFile.AllTasks)
             {
                 if (task.BoardStatus == null)
                     continue;

@@ -194,7 +194,7 @@ namespace ValdeTra.src.mpp.Agile
                     clonedSprintsList.Remove(sprintToRemove.Key);
 
                     //update the tasks that contains removed sprints to 0:No Sprint
-                    foreach (var task in ParentFile.AllTasks)
+                    foreach (Task task in ParentFile.AllTasks)
                     {
                         // Tasks are moved to whatever uid 0 resolves to, which is the lowest
                         // index.

@@ -809,7 +809,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                                 }
                             }
                         }
-                        foreach (var predecessor in task.Predecessors)
+                        foreach (MPPRelation predecessor in task.Predecessors)
                         {
                             int predecessorId = predecessor.RelTask.ID;
                             string type = predecessor.TypeString;
