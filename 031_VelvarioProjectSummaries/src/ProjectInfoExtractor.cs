@@ -74,7 +74,7 @@ namespace Velvario.ProjectSummaries
         {
             // Only the first entry of AllTasks is summarized, and the file must hold at least one
             // task, or the indexer throws.
-            var task = _file.AllTasks[0];
+            var task = (Task)_file.AllTasks[0];
 
             var model = new ProjectModel
             {
@@ -130,7 +130,7 @@ namespace Velvario.ProjectSummaries
             {
                 requestedFields.Add(1284);
             }
-            var task = _file.AllTasks[0];
+            var task = (Task)_file.AllTasks[0];
 
             foreach (var fieldType in requestedFields)
             {

@@ -58,7 +58,7 @@ namespace Velvario.AIStatusReport.SharedModels.DataBuilder
                 Tasks = allLeafTasks.Select(task => task.Name)
                     .Where(name => !string.IsNullOrWhiteSpace(name))
                     .ToList(),
-                LateTasks = allLeafTasks.Where(task => task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.Late)
+                LateTasks = allLeafTasks.Where(task => task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.LATE)
                     .Select(task => task.Name)
                     .Where(name => !string.IsNullOrWhiteSpace(name))
                     .ToList(),
@@ -93,7 +93,7 @@ namespace Velvario.AIStatusReport.SharedModels.DataBuilder
                 ResourceNames = task.ResourceNames?.ToString(),
                 Duration = task.Duration?.ToString() ?? string.Empty,
                 Notes = task.Notes,
-                IsLate = task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.Late,
+                IsLate = task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.LATE,
                 IsOnCriticalPath = task.Critical != null && task.Critical.Bool,
                 WbsParentName = task.ParentTask != null && !task.ParentTask.IsNull ? task.ParentTask.Name : null,
                 BaselineFinish = task.BaselineFinish != null ? GetNullableDate(task.BaselineFinish.Date) : null,
@@ -113,9 +113,9 @@ namespace Velvario.AIStatusReport.SharedModels.DataBuilder
                     ScheduledDate = task.Start != null ? GetNullableDate(task.Start.Date) : null,
                     ActualCompletionDate = task.ActualFinish != null ? GetNullableDate(task.ActualFinish.Date) : null,
                     PercentComplete = task.PercentComplete?.Percent ?? 0m,
-                    Status = task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.Complete
+                    Status = task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.COMPLETE
                         ? "Achieved"
-                        : task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.Late
+                        : task.Status != null && task.Status.StatusType == MPPStatusTypeEnum.LATE
                             ? "Late"
                             : "Pending"
                 })
