@@ -4,6 +4,7 @@ using ValdeTra.Support.Collections;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using File = ValdeTra.Mpp.MPPFile;
@@ -19,6 +20,7 @@ namespace JalveZo
         private File _file;
         private XLWorkbook _xLWorkbook;
         private ExportToExcelModel _exportModel;
+        private XLDataType _cellDataType;
 
         private ArrayList _filteredTasksList;
         private ArrayList _filteredResourcesList;
@@ -124,10 +126,25 @@ namespace JalveZo
                     // The data type is applied before the value is set; keep this order when
                     // changing how cells are written.
                     FormatCell(worksheet.Cell(row, column + 1), valueList[column].Type);
-                    worksheet.Cell(row, column + 1).Value = valueList[column].Value;
+                    worksheet.Cell(row, column + 1).Value = GetCellValue(valueList[column].Value);
                 }
                 row++;
             }
+        }
+        /// <summary>
+        /// Text is stored as the number or date the column's field type chose when it reads as
+        /// one; any other value keeps its own type.
+        /// </summary>
+        private XLCellValue GetCellValue(object value)
+        {
+            if (value is string text)
+            {
+                if (_cellDataType == XLDataType.Number && double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var number))
+                    return number;
+                if (_cellDataType == XLDataType.DateTime && DateTime.TryParse(text, out var date))
+                    return date;
+            }
+            return XLCellValue.FromObject(value);
         }
         private void CreateTaskSheetBasedOnUserPreferences()
         {
@@ -232,53 +249,53 @@ namespace JalveZo
         {
             if(columnType == typeof(int))
             {
-                cell.DataType = XLDataType.Number;
+                _cellDataType = XLDataType.Number;
 			}
 			else if (columnType == typeof(MPPCost))
 			{
-				cell.DataType = XLDataType.Number;
+				_cellDataType = XLDataType.Number;
 				cell.Style.NumberFormat.Format = _file.CurrencySettings.CurrencySymbol + "0.00";
 			}
 			else if (columnType == typeof(MPPWork) || columnType == typeof(MPPDuration))
 			{
 				// Work and duration are written as text, keeping the file's own formatted strings.
-				cell.DataType = XLDataType.Text;
+				_cellDataType = XLDataType.Text;
 			}
 			else if (columnType == typeof(MPPNumber))
 			{
-				cell.DataType = XLDataType.Number;
+				_cellDataType = XLDataType.Number;
 			}
 			else if (columnType == typeof(MPPRate))
 			{
-				cell.DataType = XLDataType.Number;
+				_cellDataType = XLDataType.Number;
 				cell.Style.NumberFormat.Format = _file.CurrencySettings.CurrencySymbol + "0.00\"/h\"";
 			}
 			else if (columnType == typeof(MPPPercent) || columnType == typeof(MPPUnits))
 			{
                 cell.Style.NumberFormat.Format = "0.00\"%\"";
-				cell.DataType = XLDataType.Number;
+				_cellDataType = XLDataType.Number;
 			}
 			else if (columnType == typeof(MPPDate))
 			{
 				// If the value cannot be taken as a date, the cell falls back to text.
 				try
 				{
-					cell.DataType = XLDataType.DateTime;
+					_cellDataType = XLDataType.DateTime;
 				}
 				catch (Exception)
 				{
-					cell.DataType = XLDataType.Text;
+					_cellDataType = XLDataType.Text;
 				}
 			}
 			else if (columnType == typeof(MPPBool))
 			{
-				cell.DataType = XLDataType.Boolean;
+				_cellDataType = XLDataType.Boolean;
 			}
 			else
 			{
 				// Any unlisted type is forced to text with the "@" format so Excel keeps it as
 				// entered.
-				cell.DataType = XLDataType.Text;
+				_cellDataType = XLDataType.Text;
 				cell.Style.NumberFormat.Format = "@";
 			}
 		}
