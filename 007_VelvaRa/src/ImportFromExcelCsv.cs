@@ -912,7 +912,7 @@ namespace VelvaRa
                 viewData.mFile.SetStartDate((DateTime)((Task)viewData.mFile.AllTasks[0]).Start);
             }
             
-            PDM.PDM.CalculateProject(viewData.mFile, false);
+            ValdeTra.src.schedule.PDM.PDM.CalculateProject(viewData.mFile, false);
         }
 
         /// <summary>
