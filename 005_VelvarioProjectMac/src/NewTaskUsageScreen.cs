@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using CoreGraphics;
-using CloudKit;
 using ObjCRuntime;
 using Velvario.HPV_Solo.Screens.Task_Usage;
 using AlveTra;
 using AlveTra.Screens;
 using AlveTra.GridControl;
-using AlveTra.Properties;
 using AlveTra.Gantt_Chart;
 
 namespace Velvario.ProjectMac

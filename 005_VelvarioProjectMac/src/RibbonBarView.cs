@@ -1,6 +1,5 @@
 using AppKit;
 using CoreGraphics;
-using CoreLocation;
 using Foundation;
 using ObjCRuntime;
 using System;
@@ -10,8 +9,6 @@ using System.Linq;
 using Microsoft.AppCenter.Analytics;
 using static Nevron.Collections.NUndoRedoManager;
 using Nevron.Collections;
-using ValdeTra.src.ui.view;
-using Velvario.Graph.Services;
 
 namespace Velvario.ProjectMac
 {

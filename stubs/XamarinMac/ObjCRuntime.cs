@@ -62,6 +62,20 @@ namespace ObjCRuntime
 	{
 		static readonly Dictionary<string, IntPtr> handles = new Dictionary<string, IntPtr> ();
 
+		public Class (Type type)
+		{
+			Type = type;
+			var register = (RegisterAttribute) Attribute.GetCustomAttribute (type, typeof (RegisterAttribute), false);
+			Name = string.IsNullOrEmpty (register?.Name) ? type.Name : register.Name;
+			Handle = GetHandle (Name);
+		}
+
+		public Type Type { get; }
+
+		public string Name { get; }
+
+		public IntPtr Handle { get; }
+
 		public static IntPtr GetHandle (string name) => Selector.Intern (handles, name);
 	}
 

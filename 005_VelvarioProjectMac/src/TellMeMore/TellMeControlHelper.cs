@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ValdeTra.src.util.RibbonButtonItemsManager;
+using static ValdeTra.src.util.RibbonButtonItemsManager;
 using ValdeTra.src.support.Tracking;
 using System;
 using CoreGraphics;
@@ -7,9 +7,6 @@ using System.Linq;
 using AppKit;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.PVScreens.EnhancedCalendarView;
-using Velvario.ProjectMac.ResourceScreens;
-using Velvario.ProjectMac.MSTeams;
-using Velvario.ProjectMac.PVScreens.Timeline;
 using AlveTra.GridControl;
 
 namespace Velvario.ProjectMac.TellMeMore

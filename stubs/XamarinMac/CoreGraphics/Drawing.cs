@@ -124,7 +124,11 @@ namespace CoreGraphics
 
 		public void MoveToPoint (nfloat x, nfloat y) => elements++;
 
+		public void MoveToPoint (CGPoint point) => elements++;
+
 		public void AddLineToPoint (nfloat x, nfloat y) => elements++;
+
+		public void AddLineToPoint (CGPoint point) => elements++;
 
 		public void AddCurveToPoint (nfloat cp1x, nfloat cp1y, nfloat cp2x, nfloat cp2y, nfloat x, nfloat y) => elements++;
 
@@ -144,9 +148,66 @@ namespace CoreGraphics
 	}
 
 	// A context draws nothing on this host.
+	public enum CGPathDrawingMode
+	{
+		Fill,
+		EOFill,
+		Stroke,
+		FillStroke,
+		EOFillStroke,
+	}
+
+	public enum CGBlendMode
+	{
+		Normal,
+		Multiply,
+		Screen,
+		Overlay,
+		Darken,
+		Lighten,
+		ColorDodge,
+		ColorBurn,
+		SoftLight,
+		HardLight,
+		Difference,
+		Exclusion,
+		Hue,
+		Saturation,
+		Color,
+		Luminosity,
+		Clear,
+		Copy,
+		SourceIn,
+		SourceOut,
+		SourceAtop,
+		DestinationOver,
+		DestinationIn,
+		DestinationOut,
+		DestinationAtop,
+		XOR,
+		PlusDarker,
+		PlusLighter,
+	}
+
 	public class CGContext : IDisposable
 	{
 		internal CGContext ()
+		{
+		}
+
+		public CGBlendMode BlendMode { get; private set; }
+
+		public void SetBlendMode (CGBlendMode mode) => BlendMode = mode;
+
+		public void TranslateCTM (nfloat tx, nfloat ty)
+		{
+		}
+
+		public void RotateCTM (nfloat angle)
+		{
+		}
+
+		public void DrawPath (CGPathDrawingMode mode)
 		{
 		}
 
@@ -312,6 +373,19 @@ namespace CoreGraphics
 		{
 		}
 
+		public CGBitmapContext (byte [] data, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGImageAlphaInfo bitmapInfo)
+			: this (data is null ? default : GCHandle.Alloc (data, GCHandleType.Pinned), width, height, bitsPerComponent, bytesPerRow, colorSpace, (CGBitmapFlags) bitmapInfo)
+		{
+		}
+
+		CGBitmapContext (GCHandle pin, nint width, nint height, nint bitsPerComponent, nint bytesPerRow, CGColorSpace colorSpace, CGBitmapFlags bitmapInfo)
+			: this (pin.IsAllocated ? pin.AddrOfPinnedObject () : IntPtr.Zero, width, height, bitsPerComponent, bytesPerRow, colorSpace, bitmapInfo)
+		{
+			this.pin = pin;
+		}
+
+		GCHandle pin;
+
 		public nint Width { get; }
 		public nint Height { get; }
 		public nint BytesPerRow { get; }
@@ -326,6 +400,8 @@ namespace CoreGraphics
 				Marshal.FreeHGlobal (owned);
 				owned = IntPtr.Zero;
 			}
+			if (pin.IsAllocated)
+				pin.Free ();
 			base.Dispose (disposing);
 		}
 	}

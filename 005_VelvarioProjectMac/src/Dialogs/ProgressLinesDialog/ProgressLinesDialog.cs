@@ -7,12 +7,11 @@ using AppKit;
 using CoreGraphics;
 using Foundation;
 using ObjCRuntime;
-using Velvario.CommonAppLogic.GridViewModelPackage;
+using static Velvario.CommonAppLogic.GridViewModelPackage;
 using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
-using Velvario.Platform;
 using SolroTro.Funks;
 using static ValdeTra.Mpp.ProgressLinesLineStyle;
 
