@@ -14,7 +14,7 @@ namespace GarnoRen.src.Messages.GetAnswer.Placeholders.ResourceList
         {
 
             return ErixLocalBridge.LocalApp.CurrentMppFile.GetAllResources().Cast<Resource>()
-                .Where(resource => !resource.IsNull && !string.IsNullOrEmpty(resource.Name) && resource.Type.ResourceType == MPPResourceTypeEnum.Material)
+                .Where(resource => !resource.IsNull && !string.IsNullOrEmpty(resource.Name) && resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                 .OrderBy(resource => resource.ID)
                 .ToArray();
 

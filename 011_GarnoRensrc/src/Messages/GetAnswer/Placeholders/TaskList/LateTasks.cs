@@ -20,7 +20,7 @@ namespace GarnoRen.src.Messages.GetAnswer.Placeholders.TaskList
                  // Exclude the Project Summary Task
                  where task.UniqueID != 0
                       && !task.IsNull
-                      && task.Status.StatusType == MPPStatusTypeEnum.Late
+                      && task.Status.StatusType == MPPStatusTypeEnum.LATE
                  select task).ToArray();
       }
    }
