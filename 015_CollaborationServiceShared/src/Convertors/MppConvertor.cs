@@ -345,14 +345,14 @@ namespace CollaborationService.Shared.Convertors
                     object mppObject = SharedMPPFieldUtils.GetMPPObject(_file, fieldTypeAndValue.Value, fieldTypeAndValue.FieldType, true);
                     // Date fields are rebuilt by parsing the string form of the converted object.
                     // This throws if GetMPPObject returned null for a date.
-                    if (GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType_Fields.DATE)
+                    if (GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType.MPPDate)
                     {
                         mppObject = new MPPDate(_file, DateTime.Parse(mppObject.ToString()));
                     }
                     
                     if (mppObject == null)
                     {
-                        if (GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType_Fields.RELATION_LIST)
+                        if (GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType.MPPRelationList)
                         {
                             mppObject = new MPPRelationList(_file, fieldTypeAndValue.Value.ToString(), null);
                         }
@@ -507,7 +507,7 @@ namespace CollaborationService.Shared.Convertors
 
                 // Manual duration, start and finish texts are restored only for manually scheduled
                 // tasks.
-                if (tasksModel.Mode == MPPTaskModeEnum.MANUAL)
+                if (tasksModel.Mode == MPPTaskModeEnum.MANUALLY_SCHEDULED)
                 {
                     task.ManualDurationText = tasksModel.ManualDuration;
                     task.ManualStartText = tasksModel.ManualStart;

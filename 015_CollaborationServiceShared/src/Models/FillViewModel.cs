@@ -13,7 +13,7 @@ namespace CollaborationService.Shared.Models
 
         public List<int> FillFromUniqueIds { set; get; }
         public List<int> SelectedFieldType { set; get; }
-        public Fill.FillType Type { set; get; }
+        public ValdeTra.support.Fill.FillType Type { set; get; }
         public List<int> FillToItemsRowIndex {set;get;}
 
 

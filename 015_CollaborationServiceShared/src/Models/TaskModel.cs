@@ -2,7 +2,7 @@ using ValdeTra.Mpp;
 using ValdeTra.support;
 using System;
 using System.Collections.Generic;
-using static ValdeTra.support.SharedMPPFieldTypes;
+using ValdeTra.support.SharedMPPFieldTypes;
 
 namespace CollaborationService.Shared.Models
 {

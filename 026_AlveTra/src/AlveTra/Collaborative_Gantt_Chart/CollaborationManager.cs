@@ -13,7 +13,7 @@ using Microsoft.AspNet.SignalR.Client;
 using Newtonsoft.Json;
 using CollaborationService.Shared.Convertors;
 using CollaborationService.Shared.Models;
-using CollaborationService.Shared.Utils;
+using ValdeTra.support.Compressor;
 using ValdeTra.support.CopyPasteCutDelete;
 using ValdeTra.support.SharedMPPFieldTypes;
 using Task = System.Threading.Tasks.Task;
@@ -463,7 +463,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
             await getProjectCompressed;
             var projectModel =
                 JsonConvert.DeserializeObject<ProjectModel>(
-                    StringCompressor.DecompressString(getProjectCompressed.Result));
+                    StringCompressor.DecompressString(Convert.FromBase64String(getProjectCompressed.Result)));
 
             // Only fields outside the standard TaskModel set are fetched separately. An empty set
             // skips the extra round trip.
@@ -504,7 +504,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
             await getOtherFields;
             var taskOtherFieldsValues =
                 JsonConvert.DeserializeObject<List<TaskOtherFields>>(
-                    StringCompressor.DecompressString(getOtherFields.Result));
+                    StringCompressor.DecompressString(Convert.FromBase64String(getOtherFields.Result)));
             return taskOtherFieldsValues;
         }
 
