@@ -74,10 +74,10 @@ namespace Velvario.Graph.Mpp {
         throw new ArgumentNullException(nameof(query));
       }
 
-      var queryRequest = QueryRequestBuilder.New()
-        .SetQuery(query)
+      var queryRequest = OperationRequestBuilder.New()
+        .SetDocument(query)
         .SetGraphMppFileProvider(_mppFileProvider)
-        .Create();
+        .Build();
 
       var resultTask = _requestExecutor.ExecuteAsync(queryRequest);
 
@@ -105,17 +105,17 @@ namespace Velvario.Graph.Mpp {
       // receives a dictionary.
       variables = (variables == null) ? new Dictionary<string, object>() : variables;
 
-      var queryRequest = QueryRequestBuilder.New()
-        .SetQuery(query)
+      var queryRequest = OperationRequestBuilder.New()
+        .SetDocument(query)
         .SetGraphMppFileProvider(_mppFileProvider)
         .SetVariableValues(variables)
-        .Create();
+        .Build();
 
       var result = _requestExecutor.Execute(queryRequest);
 
-      // The cast assumes the synchronous result is a QueryResult; any other result type throws
+      // The cast assumes the synchronous result is an IOperationResult; any other result type throws
       // InvalidCastException here.
-      var queryResult = new ExecuteQueryResult((QueryResult)result);
+      var queryResult = new ExecuteQueryResult((IOperationResult)result);
 
       return queryResult;
     }

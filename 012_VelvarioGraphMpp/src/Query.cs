@@ -113,7 +113,7 @@ namespace Velvario.Graph.Mpp
 			var tasksCount = mpp.GetAllTasks()
 				.Cast<Task>()
 				.Skip(1)
-				.Where(t => !t.IsNull && t.Status.StatusType == MPPStatusTypeEnum.MPPStatusTypeLate)
+				.Where(t => !t.IsNull && t.Status.StatusType == MPPStatusTypeEnum.LATE)
 				.Count();
 
 			return tasksCount;
@@ -414,7 +414,7 @@ namespace Velvario.Graph.Mpp
 
 				var tasksListGoal = mpp.ProjectGoalsList
 					.ProjectGoalsList
-					.Where(g => g.Criteria == ProjectGoalCriteriaType.MPPProjectGoalCriterionCost && !g.Status)
+					.Where(g => g.Criteria == ProjectGoalCriteriaType.Cost && !g.Status)
 					.ToList();
 
 				var res = tasksListGoal
@@ -468,7 +468,7 @@ namespace Velvario.Graph.Mpp
 					{
 						var tasksListGoal = mpp.ProjectGoalsList
 							.ProjectGoalsList
-							.Where(g => g.Criteria == ProjectGoalCriteriaType.MPPProjectGoalCriterionCost
+							.Where(g => g.Criteria == ProjectGoalCriteriaType.Cost
 								&& g.CostCriteriaValue < cost)
 							.ToList();
 
@@ -550,7 +550,7 @@ namespace Velvario.Graph.Mpp
 			{
 				var projectGoals = mpp.ProjectGoalsList
 					.ProjectGoalsList
-					.Where(g => g.Criteria == ProjectGoalCriteriaType.MPPProjectGoalCriterionDeadline && g.DeadlineCriteriaValue < endDate)
+					.Where(g => g.Criteria == ProjectGoalCriteriaType.Deadline && g.DeadlineCriteriaValue < endDate)
 					.Select(g => GoalModel.FromMpp(mpp, g));
 
 				return projectGoals.AsQueryable();

@@ -11,8 +11,8 @@ namespace Velvario.Graph.Mpp.Extensions
         /// GetGraphMppFileProvider reads. Throws only for a null builder; a null provider is stored
         /// as given.
         /// </summary>
-        public static IQueryRequestBuilder SetGraphMppFileProvider(
-            this IQueryRequestBuilder queryRequestBuilder,
+        public static OperationRequestBuilder SetGraphMppFileProvider(
+            this OperationRequestBuilder queryRequestBuilder,
             IGraphMppFileProvider graphMppFileProvider)
         {
             if (queryRequestBuilder == null)
@@ -20,7 +20,7 @@ namespace Velvario.Graph.Mpp.Extensions
                 throw new ArgumentNullException(nameof(queryRequestBuilder));
             }
 
-            queryRequestBuilder.SetProperty(nameof(IGraphMppFileProvider), graphMppFileProvider);
+            queryRequestBuilder.SetGlobalState(nameof(IGraphMppFileProvider), graphMppFileProvider);
 
             return queryRequestBuilder;
         }

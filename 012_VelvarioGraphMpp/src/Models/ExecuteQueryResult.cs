@@ -25,7 +25,7 @@ public class ExecuteQueryResult
     /// Recursive step: nested maps become dictionaries and lists become lists of dictionaries; leaf
     /// values are copied as they are.
     /// </summary>
-    public static Dictionary<string, object> ConvertResultMapToDictionary(IResultMap resultMap)
+    public static Dictionary<string, object> ConvertResultMapToDictionary(ObjectResult resultMap)
     {
         var dictionary = new Dictionary<string, object>();
         
@@ -37,13 +37,13 @@ public class ExecuteQueryResult
 
         foreach (var resultValue in resultMap)
         {
-            if (resultValue.Value is ResultMapList)
+            if (resultValue.Value is ListResult)
             {
-                dictionary[resultValue.Name] = ConvertResultMapList(resultValue.Value as ResultMapList);
+                dictionary[resultValue.Name] = ConvertResultMapList(resultValue.Value as ListResult);
             }
-            else if (resultValue.Value is ResultMap)
+            else if (resultValue.Value is ObjectResult)
             {
-                dictionary[resultValue.Name] = ConvertResultMapToDictionary(resultValue.Value as ResultMap);
+                dictionary[resultValue.Name] = ConvertResultMapToDictionary(resultValue.Value as ObjectResult);
             }
             else
                 dictionary[resultValue.Name] = resultValue.Value;
@@ -55,19 +55,19 @@ public class ExecuteQueryResult
     /// <summary>
     /// Every element is converted as a map, so each list item becomes its own dictionary.
     /// </summary>
-    public static List<object> ConvertResultMapList(ResultMapList resultMapList)
+    public static List<object> ConvertResultMapList(ListResult resultMapList)
     {
         var list = new List<object>();
         foreach (var resultValue in resultMapList)
         {
-            var dictionary = ConvertResultMapToDictionary(resultValue);
+            var dictionary = ConvertResultMapToDictionary(resultValue as ObjectResult);
             list.Add(dictionary);
         }
 
         return list;
     }
 
-    public ExecuteQueryResult(QueryResult queryResult)
+    public ExecuteQueryResult(IOperationResult queryResult)
     {
         // Data stays null rather than empty so callers can tell an absent result from an empty
         // one.
@@ -80,14 +80,14 @@ public class ExecuteQueryResult
             foreach (var item in queryResult.Data)
             {
                 // Top-level values that are neither a map nor a list are not copied into Data.
-                if (item.Value is ResultMap)
+                if (item.Value is ObjectResult)
                 {
-                    var resultMap = item.Value as ResultMap;
+                    var resultMap = item.Value as ObjectResult;
                     _data[item.Key] = ConvertResultMapToDictionary(resultMap);
                 }
-                else if (item.Value is ResultMapList)
+                else if (item.Value is ListResult)
                 {
-                    var resultMapList = item.Value as ResultMapList;
+                    var resultMapList = item.Value as ListResult;
                     _data[item.Key] = ConvertResultMapList(resultMapList);
                 }
             }

@@ -27,9 +27,9 @@ public sealed class ResourceModel
     {
         switch (mppResourceType)
         {
-            case MPPResourceTypeEnum.Cost:
+            case MPPResourceTypeEnum.COST:
                 return ResourceTypes.Cost;
-            case MPPResourceTypeEnum.Material:
+            case MPPResourceTypeEnum.MATERIAL:
                 return ResourceTypes.Material;
             default:
                 return ResourceTypes.Work;
@@ -46,9 +46,9 @@ public sealed class ResourceModel
             ResourceType = GetResourceTypeFromMppType(mppResource.Type.ResourceType),
             IsOverallocated = mppResource.Overallocated,
             HasLateTasks = HasLateTasksAssigned(file, mppResource.ID),
-            IsWorkResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.Work,
-            IsCostResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.Cost,
-            IsMaterialResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.Material,
+            IsWorkResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.WORK,
+            IsCostResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.COST,
+            IsMaterialResource = mppResource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL,
             Cost = mppResource.Cost.Cost,
             StandardRate = mppResource.StandardRate.Cost,
             CostString = mppResource.Cost.Cost.ToString("C", System.Globalization.CultureInfo.CurrentCulture),
@@ -79,7 +79,7 @@ public sealed class ResourceModel
             if (task.IsNull || task.Summary.Bool)
                 continue;
 
-            if (task.Status.StatusType != MPPStatusTypeEnum.Late)
+            if (task.Status.StatusType != MPPStatusTypeEnum.LATE)
                 continue;
 
             var assign =

@@ -149,10 +149,10 @@ namespace Velvario.Graph.Mpp.Models
                 IsCriticalTask = mppTask.Critical.Bool,
                 IsMilestone = mppTask.Milestone.Bool,
                 IsSummary = mppTask.Summary.Bool,
-                IsSplitTask = mppTask.HasSplit,
-                IsLateTask = mppTask.Status.StatusType == MPPStatusTypeEnum.Late,
+                IsSplitTask = mppTask.hasSplit,
+                IsLateTask = mppTask.Status.StatusType == MPPStatusTypeEnum.LATE,
                 IsOverallocated = mppTask.Overallocated.Bool,
-                Mode = mppTask.TaskMode.TaskMode == MPPTaskModeEnum.Manually_Scheduled
+                Mode = mppTask.TaskMode.TaskMode == MPPTaskModeEnum.MANUALLY_SCHEDULED
                     ? TaskModes.ManuallyScheduled
                     : TaskModes.AutomaticallyScheduled,
                 Predecessors = mppTask.Predecessors.Select(rel => FromMpp(file, (rel as MPPRelation).RelTask)).ToArray(),
@@ -160,7 +160,7 @@ namespace Velvario.Graph.Mpp.Models
                 Notes = mppTask.NotesText,
                 TaskCalendar = CalendarModel.FromMpp(mppTask.GetCalendar(false, false)),
                 Constraint = ConstraintModel.FromMpp(mppTask.ConstraintType, mppTask.ConstraintDate),
-                IsFeatureTask = mppTask.Status.StatusType == MPPStatusTypeEnum.Future,
+                IsFeatureTask = mppTask.Status.StatusType == MPPStatusTypeEnum.FUTURE_TASK,
                 TaskWeek = GetTaskWeekRelativeToProjectStart(file.ProjectHeader.StartDate, mppTask.Start.Date),
                 CostString = mppTask.Cost.Cost.ToString("C", CultureInfo.CurrentCulture),
                 RemainingCostString = mppTask.RemainingCost.Cost.ToString("C", CultureInfo.CurrentCulture),
