@@ -207,7 +207,7 @@ namespace Velvario.EnhancedCalendarView.Web
                 // becomes a string for SetField. Any exception from the lookup, the update or the
                 // rebuild sets the error flag instead of escaping, and the page always gets a
                 // reply.
-                _projectFile.GetTaskById(taskId).SetField((int)TaskField.Start, newStartDate.ToLocalTime().ToString(), true);
+                _projectFile.GetTaskById(taskId).SetField((int)Column.TASK_START, newStartDate.ToLocalTime().ToString(), true);
 
                 // The whole event list is rebuilt from every task in the project, not only the
                 // moved one, because changing one task's dates can move others too. This also
@@ -233,7 +233,7 @@ namespace Velvario.EnhancedCalendarView.Web
             try
             {
                 // This works the same way as the start-date move above, but sets the Finish field.
-                _projectFile.GetTaskById(taskId).SetField((int)TaskField.Finish, newFinishDate.ToLocalTime().ToString(), true);
+                _projectFile.GetTaskById(taskId).SetField((int)Column.TASK_FINISH, newFinishDate.ToLocalTime().ToString(), true);
 
                 EnhancedCalendarData.Tasks = ProjectDataExtractor.GetEvents(_projectFile,
                                                                             GetCalendarTasks(_projectFile),
@@ -581,7 +581,7 @@ namespace Velvario.EnhancedCalendarView.Web
 
         /// <summary>
         /// These are the fallback text styles for a new definition. Colours are hex RGB with no
-        /// "#", and FieldsList holds TaskField values whose text makes up the event title.
+        /// "#", and FieldsList holds the task field ids whose text makes up the event title.
         /// </summary>
         private List<EnhancedCalendarTaskTextStyle> GetDefaultStyles()
         {
@@ -591,7 +591,7 @@ namespace Velvario.EnhancedCalendarView.Web
                 //priority 0
                 new EnhancedCalendarTaskTextStyle()
                 {
-                    Type = EnhancedCalendarTextStyleTypeEnum.Normal,
+                    Type = EnhancedCalendarTextStyleTypeEnum.All,
                     HtmlTextColor = "000000",
                     HtmlBackgroundColor = "FFFFFF",
                     Bold = false,
@@ -602,14 +602,14 @@ namespace Velvario.EnhancedCalendarView.Web
                     FontSize = "12",
                     FieldsList = new List<int>
                     {
-                        (int) TaskField.Name,
-                        (int) TaskField.ResourceNames
+                        (int) Column.TASK_NAME,
+                        (int) Column.TASK_RESOURCE_NAMES
                     }
                 },
                 //priority 1
                 new EnhancedCalendarTaskTextStyle()
                 {
-                    Type = EnhancedCalendarTextStyleTypeEnum.Milestone,
+                    Type = EnhancedCalendarTextStyleTypeEnum.MilestoneTasks,
                     HtmlTextColor = "FFFFFF",
                     HtmlBackgroundColor = "FF5050",
                     Bold = true,
@@ -620,13 +620,13 @@ namespace Velvario.EnhancedCalendarView.Web
                     FontSize = "12",
                     FieldsList = new List<int>
                     {
-                        (int) TaskField.Name
+                        (int) Column.TASK_NAME
                     }
                 },
                 //priority 2
                 new EnhancedCalendarTaskTextStyle()
                 {
-                    Type = EnhancedCalendarTextStyleTypeEnum.Critic,
+                    Type = EnhancedCalendarTextStyleTypeEnum.CriticalTasks,
                     HtmlTextColor = "FF0000",
                     HtmlBackgroundColor = "FFFF00",
                     Bold = true,
@@ -637,13 +637,13 @@ namespace Velvario.EnhancedCalendarView.Web
                     FontSize = "13",
                     FieldsList = new List<int>
                     {
-                        (int) TaskField.Name
+                        (int) Column.TASK_NAME
                     }
                 },
                 //priority 3
                 new EnhancedCalendarTaskTextStyle()
                 {
-                    Type = EnhancedCalendarTextStyleTypeEnum.Summary,
+                    Type = EnhancedCalendarTextStyleTypeEnum.InactiveTasks,
                     HtmlTextColor = "000000",
                     HtmlBackgroundColor = "D3D3D3",
                     Bold = false,
@@ -654,7 +654,7 @@ namespace Velvario.EnhancedCalendarView.Web
                     FontSize = "12",
                     FieldsList = new List<int>
                     {
-                        (int) TaskField.Name
+                        (int) Column.TASK_NAME
                     }
                 }
             };

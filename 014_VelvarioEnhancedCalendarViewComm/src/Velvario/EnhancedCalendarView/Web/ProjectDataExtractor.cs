@@ -118,13 +118,13 @@ namespace Velvario.EnhancedCalendarView.Web
             // Milestone style.
             if ((bool)task.Milestone)
             {
-                return EnhancedCalendarTextStyleTypeEnum.Milestone;
+                return EnhancedCalendarTextStyleTypeEnum.MilestoneTasks;
             }
             else if (!task.IsActive)
             {
-                return EnhancedCalendarTextStyleTypeEnum.Inactive;
+                return EnhancedCalendarTextStyleTypeEnum.InactiveTasks;
             }
-            return EnhancedCalendarTextStyleTypeEnum.Normal;
+            return EnhancedCalendarTextStyleTypeEnum.All;
         }
 
         /// <summary>
@@ -164,12 +164,12 @@ namespace Velvario.EnhancedCalendarView.Web
                     nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Weekly.ToString();
                     nonWorkingTimeEvent.ByDay = MapToFullCalendarDayIndices(exception.WeekDays);
                     break;
-                case MPXCalendarException.RecurrenceType.Monthly1:
-                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Monthly1.ToString();
+                case MPXCalendarException.RecurrenceType.Monthly:
+                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Monthly.ToString();
                     nonWorkingTimeEvent.ByDay = new List<int> { exception.MonthDay.Day };
                     break;
-                case MPXCalendarException.RecurrenceType.Monthly2:
-                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Monthly2.ToString();
+                case MPXCalendarException.RecurrenceType.MonthlyAdv:
+                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.MonthlyAdv.ToString();
                     // Shifts the weekday value down by one to match the view's day numbering.
                     nonWorkingTimeEvent.ByDay = new List<int> { (int)exception.WeekDay - 1 };
                     // The last week of the month is sent as position -1. Other weeks are sent as
@@ -183,13 +183,13 @@ namespace Velvario.EnhancedCalendarView.Web
                         nonWorkingTimeEvent.ByPos = new List<int> { ((int)exception.MonthWeek) + 1 };
                     }
                     break;
-                case MPXCalendarException.RecurrenceType.Yearly1:
-                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Yearly1.ToString();
+                case MPXCalendarException.RecurrenceType.Yearly:
+                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Yearly.ToString();
                     nonWorkingTimeEvent.ByDay = new List<int> { exception.YearDate.Day };
                     nonWorkingTimeEvent.ByMonth = exception.YearDate.Month;
                     break;
-                case MPXCalendarException.RecurrenceType.Yearly2:
-                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.Yearly2.ToString();
+                case MPXCalendarException.RecurrenceType.YearlyAdv:
+                    nonWorkingTimeEvent.RecurrenceType = MPXCalendarException.RecurrenceType.YearlyAdv.ToString();
                     nonWorkingTimeEvent.ByDay = new List<int> { (int)exception.WeekDay - 1 };
                     nonWorkingTimeEvent.ByMonth = exception.YearMonth;
                     if (exception.MonthWeek == MPXCalendarException.MonthWeekType.Last)
