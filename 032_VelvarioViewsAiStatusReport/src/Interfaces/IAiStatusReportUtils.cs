@@ -1,0 +1,9 @@
+namespace Velvario.Views.AiStatusReport.Interfaces
+{
+    public interface IAiStatusReportUtils
+    {
+        bool IsEditor();
+
+        string GetCurrentUserEmail();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Velvario.Views.AiStatusReport.Models
+{
+    public enum AiStatusReportDialogActions
+    {
+        Save,
+        Discard,
+        Cancel
+    }
+}
