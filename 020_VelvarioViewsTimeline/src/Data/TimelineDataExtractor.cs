@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System;
 using ValdeTra.src.support.Tracking;
 using Velvario.Views.Timeline.SharedModels.Models;
+using TimelineData = Velvario.Views.Timeline.SharedModels.Models.TimelineData;
 using ValdeTra.Mpp;
 using Velvario;
 using Velvario.Views.Timeline.TimelineView;

@@ -17,6 +17,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FMathHelper = Velvario.Views.Timeline.TimelineView.TextStyles.FormatHelper;
+using TimelineData = Velvario.Views.Timeline.SharedModels.Models.TimelineData;
 
 namespace Velvario.Views.Timeline.TimelineView
 {

@@ -32,9 +32,9 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
             TextStyleTypes.Timescale,
             TextStyleTypes.SummaryLabel,
             TextStyleTypes.SummaryDate,
-            TextStyleTypes.TaskName,
+            TextStyleTypes.TaskLabel,
             TextStyleTypes.TaskDate,
-            TextStyleTypes.MilestoneName,
+            TextStyleTypes.MilestoneLabel,
             TextStyleTypes.MilestoneDate,
             TextStyleTypes.CalloutLabel,
             TextStyleTypes.CalloutDate,
@@ -206,9 +206,9 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 var task = timelineDefinition.Tasks.Find(t => t.TaskUniqueID == itemTaskUid && t.OnTimeline);
                 if (task != null)
                 {
-                    var formatId = UpdateTypographicalStyle(timelineDefinition, task.FormatId, TextStyleTypes.TaskName,
+                    var formatId = UpdateTypographicalStyle(timelineDefinition, task.FormatId, TextStyleTypes.TaskLabel,
                         TextStyleTypes.TaskDate,
-                        FormatItemType.Task, bold, TypographicalStyleType);
+                        FormatItemType.TaskBar, bold, TypographicalStyleType);
                     // A failed update keeps the existing FormatId and still refreshes the view.
                     if (formatId.HasValue)
                         task.FormatId = formatId;
@@ -219,7 +219,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 var mile = timelineDefinition.Milestones.Find(t => t.TaskUniqueID == itemTaskUid && t.OnTimeline);
                 if (mile != null)
                 {
-                    var formatId = UpdateTypographicalStyle(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneName,
+                    var formatId = UpdateTypographicalStyle(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneLabel,
                         TextStyleTypes.MilestoneDate,
                         FormatItemType.Milestone, bold, TypographicalStyleType);
                     if (formatId.HasValue)
@@ -259,9 +259,9 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 var task = timelineDefinition.Tasks.Find(t => t.TaskUniqueID == itemTaskUid && t.OnTimeline);
                 if (task != null)
                 {
-                    var formatId = UpdateFontTextStyles(timelineDefinition, task.FormatId, TextStyleTypes.TaskName,
+                    var formatId = UpdateFontTextStyles(timelineDefinition, task.FormatId, TextStyleTypes.TaskLabel,
                         TextStyleTypes.TaskDate,
-                        FormatItemType.Task, value, fontTextStyle);
+                        FormatItemType.TaskBar, value, fontTextStyle);
                     if (formatId.HasValue)
                         task.FormatId = formatId;
                     controller.Refresh(false);
@@ -271,7 +271,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 var mile = timelineDefinition.Milestones.Find(t => t.TaskUniqueID == itemTaskUid && t.OnTimeline);
                 if (mile != null)
                 {
-                    var formatId = UpdateFontTextStyles(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneName,
+                    var formatId = UpdateFontTextStyles(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneLabel,
                         TextStyleTypes.MilestoneDate,
                         FormatItemType.Milestone, value, fontTextStyle);
                     if (formatId.HasValue)
@@ -554,7 +554,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 {
                     var model = new FormatLabelsModel()
                     {
-                        LabelTextStyleType = TextStyleTypes.TaskName,
+                        LabelTextStyleType = TextStyleTypes.TaskLabel,
                         DateTextStyleType = TextStyleTypes.TaskDate
                     };
                     if (task.FormatId != null)
@@ -569,7 +569,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 {
                     var model = new FormatLabelsModel()
                     {
-                        LabelTextStyleType = TextStyleTypes.MilestoneName,
+                        LabelTextStyleType = TextStyleTypes.MilestoneLabel,
                         DateTextStyleType = TextStyleTypes.MilestoneDate
                     };
                     if (mile.FormatId != null)
@@ -793,7 +793,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 // without a format but sharing the uid lets a milestone or callout match.
                 if (task != null && task.FormatId != null)
                 {
-                    DeleteFormatAndStyles(timelineDefinition, task.FormatId, TextStyleTypes.TaskName, TextStyleTypes.TaskDate, FormatItemType.Task);
+                    DeleteFormatAndStyles(timelineDefinition, task.FormatId, TextStyleTypes.TaskLabel, TextStyleTypes.TaskDate, FormatItemType.TaskBar);
                     task.FormatId = null;
                     controller.Refresh(false);
                     return;
@@ -802,7 +802,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 var mile = timelineDefinition.Milestones.Find(t => t.TaskUniqueID == itemTaskUid && t.OnTimeline);
                 if (mile != null && mile.FormatId != null)
                 {
-                    DeleteFormatAndStyles(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneName, TextStyleTypes.MilestoneDate, FormatItemType.Milestone);
+                    DeleteFormatAndStyles(timelineDefinition, mile.FormatId, TextStyleTypes.MilestoneLabel, TextStyleTypes.MilestoneDate, FormatItemType.Milestone);
                     mile.FormatId = null;
                     controller.Refresh(false);
                     return;
@@ -1054,7 +1054,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
             // Compares against the translated display names, so the same Lang must be used as in
             // GetEnumName. Text that matches nothing maps to All.
             if (enumName.Equals(lang.ValueForKey("kTimeline_StylesItemType_TaskName")))
-                return TextStyleTypes.TaskName;
+                return TextStyleTypes.TaskLabel;
 
             if (enumName.Equals(lang.ValueForKey("kTimeline_StylesItemType_TaskDate")))
                 return TextStyleTypes.TaskDate;
@@ -1066,7 +1066,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                 return TextStyleTypes.CalloutDate;
 
             if (enumName.Equals(lang.ValueForKey("kTimeline_StylesItemType_MilestoneName")))
-                return TextStyleTypes.MilestoneName;
+                return TextStyleTypes.MilestoneLabel;
 
             if (enumName.Equals(lang.ValueForKey("kTimeline_StylesItemType_MilestoneDate")))
                 return TextStyleTypes.MilestoneDate;
@@ -1124,7 +1124,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
         {
             switch (enumValue)
             {
-                case TextStyleTypes.TaskName:
+                case TextStyleTypes.TaskLabel:
                     return lang.ValueForKey("kTimeline_StylesItemType_TaskName");
                 case TextStyleTypes.TaskDate:
                     return lang.ValueForKey("kTimeline_StylesItemType_TaskDate");
@@ -1132,7 +1132,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                     return lang.ValueForKey("kTimeline_StylesItemType_CalloutLabel");
                 case TextStyleTypes.CalloutDate:
                     return lang.ValueForKey("kTimeline_StylesItemType_CalloutDate");
-                case TextStyleTypes.MilestoneName:
+                case TextStyleTypes.MilestoneLabel:
                     return lang.ValueForKey("kTimeline_StylesItemType_MilestoneName");
                 case TextStyleTypes.MilestoneDate:
                     return lang.ValueForKey("kTimeline_StylesItemType_MilestoneDate");
@@ -1163,10 +1163,10 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
 
             foreach (var item in TextStylesOrder)
             {
-                // TextStylesOrder never contains Markers or Page, so this check never skips
+                // TextStylesOrder never contains BarLabel or PanZoom, so this check never skips
                 // anything as the list stands. It would only take effect if those kinds were added
                 // to the order.
-                if (item == TextStyleTypes.Markers || item == TextStyleTypes.Page)
+                if (item == TextStyleTypes.BarLabel || item == TextStyleTypes.PanZoom)
                     continue;
 
                 try
@@ -1202,7 +1202,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
 
             foreach (var item in TextStylesOrder)
             {
-                if (item == TextStyleTypes.Markers || item == TextStyleTypes.Page)
+                if (item == TextStyleTypes.BarLabel || item == TextStyleTypes.PanZoom)
                     continue;
 
                 try
@@ -1256,14 +1256,14 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                             textStyleDefinition = textStyles.LastOrDefault(s => s.Type == type);
                         }
                         break;
-                    case TextStyleTypes.Page:
+                    case TextStyleTypes.PanZoom:
                         textStyleDefinition = textStyles.LastOrDefault(s => s.Id == definition.Options.PanZoomTextStyle);
                         if (textStyleDefinition == null)
                         {
                             textStyleDefinition = textStyles.LastOrDefault(s => s.Type == type);
                         }
                         break;
-                    case TextStyleTypes.Markers:
+                    case TextStyleTypes.BarLabel:
                         textStyleDefinition = textStyles.LastOrDefault(s => s.Id == definition.Options.LabelTextStyle);
                         if (textStyleDefinition == null)
                         {
@@ -1320,7 +1320,7 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
             var types =
                 TextStylesOrder.ToArray()
                     .Cast<TextStyleTypes>()
-                    .Where(type => type != TextStyleTypes.Markers && type != TextStyleTypes.Page)
+                    .Where(type => type != TextStyleTypes.BarLabel && type != TextStyleTypes.PanZoom)
                     .Select(type => GetEnumName(type, lang))
                     .ToList();
 
@@ -1370,14 +1370,14 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                             textStyleDefinition = textStyles.LastOrDefault(s => s.Type == type);
                         }
                         break;
-                    case TextStyleTypes.Page:
+                    case TextStyleTypes.PanZoom:
                         textStyleDefinition = textStyles.LastOrDefault(s => s.Id == timelineDefinition.Options.PanZoomTextStyle);
                         if (textStyleDefinition == null)
                         {
                             textStyleDefinition = textStyles.LastOrDefault(s => s.Type == type);
                         }
                         break;
-                    case TextStyleTypes.Markers:
+                    case TextStyleTypes.BarLabel:
                         textStyleDefinition = textStyles.LastOrDefault(s => s.Id == timelineDefinition.Options.LabelTextStyle);
                         if (textStyleDefinition == null)
                         {
@@ -1422,8 +1422,8 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                     // The kinds with one style per item are updated through their first style
                     // here. The kinds with their own ids are handled in the loop below.
                     if (type == TextStyleTypes.All || type == TextStyleTypes.TodayLabel ||
-                        type == TextStyleTypes.Timescale || type == TextStyleTypes.Page
-                        || type == TextStyleTypes.Markers)
+                        type == TextStyleTypes.Timescale || type == TextStyleTypes.PanZoom
+                        || type == TextStyleTypes.BarLabel)
                         continue;
 
                     var textStyleDefinition = textStyles.FirstOrDefault(s => s.Type == type);
@@ -1433,12 +1433,12 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                     }
                 }
 
-                // Loops over every enum value, not TextStylesOrder. That is how Page and Markers
+                // Loops over every enum value, not TextStylesOrder. That is how PanZoom and BarLabel
                 // get updated, even though they are not in the order list.
                 foreach (TextStyleTypes type in Enum.GetValues(typeof(TextStyleTypes)))
                 {
                     if (type == TextStyleTypes.TodayLabel || type == TextStyleTypes.Timescale
-                        || type == TextStyleTypes.Page || type == TextStyleTypes.Markers)
+                        || type == TextStyleTypes.PanZoom || type == TextStyleTypes.BarLabel)
                     {
                         UpdateStylesAndDefinitionStylesId(timelineDefinition, textStyleModel, type);
                     }
@@ -1491,37 +1491,37 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
                             SetStylesForTextStyleDefinition(timeScaleTextStyle, textStyleModel);
                         }
                         break;
-                    case TextStyleTypes.Page:
-                        var pageNumbering = textStyles.Count(s => s.Type == TextStyleTypes.Page);
+                    case TextStyleTypes.PanZoom:
+                        var pageNumbering = textStyles.Count(s => s.Type == TextStyleTypes.PanZoom);
                         if (pageNumbering <= 1)
                         {
                             var nextId = GetNextStyleId(textStyles);
-                            var pageStyle = CreateNewStyleForType(TextStyleTypes.Page, textStyleModel);
+                            var pageStyle = CreateNewStyleForType(TextStyleTypes.PanZoom, textStyleModel);
                             pageStyle.Id = nextId;
                             textStyles.Add(pageStyle);
                             timelineDefinition.Options.PanZoomTextStyle = nextId;
                         }
                         else
                         {
-                            var pageTextStyle = textStyles.LastOrDefault(s => s.Type == TextStyleTypes.Page && s.Id == timelineDefinition.Options.PanZoomTextStyle);
+                            var pageTextStyle = textStyles.LastOrDefault(s => s.Type == TextStyleTypes.PanZoom && s.Id == timelineDefinition.Options.PanZoomTextStyle);
                             SetStylesForTextStyleDefinition(pageTextStyle, textStyleModel);
                         }
                         break;
-                    case TextStyleTypes.Markers:
-                        var calloutLabel = textStyles.Count(s => s.Type == TextStyleTypes.Markers);
-                        // The same rule as for Timescale, applied to Markers and the
+                    case TextStyleTypes.BarLabel:
+                        var calloutLabel = textStyles.Count(s => s.Type == TextStyleTypes.BarLabel);
+                        // The same rule as for Timescale, applied to BarLabel and the
                         // LabelTextStyle id.
                         if (calloutLabel <= 1)
                         {
                             var nextId = GetNextStyleId(textStyles);
-                            var labelStyle = CreateNewStyleForType(TextStyleTypes.Markers, textStyleModel);
+                            var labelStyle = CreateNewStyleForType(TextStyleTypes.BarLabel, textStyleModel);
                             labelStyle.Id = nextId;
                             textStyles.Add(labelStyle);
                             timelineDefinition.Options.LabelTextStyle = nextId;
                         }
                         else
                         {
-                            var labelTextStyle = textStyles.LastOrDefault(s => s.Type == TextStyleTypes.Markers && s.Id == timelineDefinition.Options.LabelTextStyle);
+                            var labelTextStyle = textStyles.LastOrDefault(s => s.Type == TextStyleTypes.BarLabel && s.Id == timelineDefinition.Options.LabelTextStyle);
                             SetStylesForTextStyleDefinition(labelTextStyle, textStyleModel);
                         }
                         break;
