@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using AppKit;
 using CoreGraphics;
-using CoreServices;
 using Foundation;
 using ValdeTra.src.support.Tracking;
 using Velvario.WebViewCommunication;

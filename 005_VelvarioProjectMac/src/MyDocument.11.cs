@@ -33,7 +33,6 @@ using Velvario.ProjectMac.CustomViews;
 using Velvario.ProjectMac.Dialogs.Collaborative;
 using Velvario.Views.Timeline;
 using CylaNex;
-using CoreImage;
 using Velvario.ProjectMac.CustomViews.FontController;
 using Velvario.WebViewCommunication;
 using Velvario.TeamScheduling;

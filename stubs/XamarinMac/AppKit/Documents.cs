@@ -38,6 +38,11 @@ namespace AppKit
 			shared ??= this;
 		}
 
+		public NSDocumentController (NSCoder coder)
+		{
+			shared ??= this;
+		}
+
 		// The first controller made is the shared one; the main nib makes the application's own
 		// subclass when it has one.
 		public static NSDocumentController SharedDocumentController {
@@ -221,6 +226,11 @@ namespace AppKit
 		}
 
 		public virtual void SaveDocumentAs (NSObject sender) => SaveDocument (sender);
+
+		// No printer is attached on this host: printing the document prints nothing.
+		public virtual void PrintDocument (NSObject sender)
+		{
+		}
 
 		public virtual void CanCloseDocument (NSObject delegateObject, Selector shouldCloseSelector, nint contextInfo)
 		{

@@ -70,8 +70,13 @@ namespace AppKit
 		}
 
 		// Nothing is shown; the menu simply stays open until an item is performed.
+		public NSMenuDelegate Delegate { get; set; }
+
+		// Nothing is shown here: the menu is told it opens and closes, so its delegate can fill it.
 		public static void PopUpContextMenu (NSMenu menu, NSEvent theEvent, NSView view)
 		{
+			menu?.Delegate?.MenuWillOpen (menu);
+			menu?.Delegate?.MenuDidClose (menu);
 		}
 
 		public bool PopUpMenu (NSMenuItem item, CGPoint location, NSView view) => true;
@@ -87,6 +92,17 @@ namespace AppKit
 	[Model]
 	public class NSMenuDelegate : NSObject
 	{
+		public virtual void MenuWillOpen (NSMenu menu)
+		{
+		}
+
+		public virtual void MenuDidClose (NSMenu menu)
+		{
+		}
+
+		public virtual void MenuWillHighlightItem (NSMenu menu, NSMenuItem item)
+		{
+		}
 	}
 
 	[Register ("NSMenuItem", true)]
@@ -144,8 +160,10 @@ namespace AppKit
 		// Fires the item's Activated handler, as choosing it in the menu does.
 		public void PerformClick ()
 		{
-			if (Enabled)
-				Activated?.Invoke (this, EventArgs.Empty);
+			if (!Enabled)
+				return;
+			Activated?.Invoke (this, EventArgs.Empty);
+			Nib.SendAction (Action, Target, this);
 		}
 	}
 }
