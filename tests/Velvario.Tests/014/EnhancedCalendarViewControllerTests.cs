@@ -90,7 +90,7 @@ namespace Velvario.Tests.EnhancedCalendar014
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheProjectAndAResourceClickFiltersItsTasks()
         {
-            var file = new MPPFile(new Lang(), true);
+            var file = new MPPFile(new Lang(), setOptions: true);
             var design = file.ActiveViewData.InsertTask(0);
             design.SetField(Column.TASK_NAME, "Design");
             var launch = file.ActiveViewData.InsertTask(1);

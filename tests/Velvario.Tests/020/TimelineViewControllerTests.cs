@@ -100,7 +100,7 @@ namespace Velvario.Tests.Timeline020
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheTimelineTasksAndACalloutCommandReachesIt()
         {
-            var file = new MPPFile(new Lang(), true);
+            var file = new MPPFile(new Lang(), setOptions: true);
             var design = file.ActiveViewData.InsertTask(0);
             design.SetField(Column.TASK_NAME, "Design");
             var launch = file.ActiveViewData.InsertTask(1);
