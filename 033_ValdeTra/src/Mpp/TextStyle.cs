@@ -104,6 +104,34 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// The font with this style's weight, slant, underline and strike-through.
+        /// </summary>
+        public MPPFont CellFont
+        {
+            get
+            {
+                MPPFontStyle style = MPPFontStyle.Regular;
+                if (Bold) style |= MPPFontStyle.Bold;
+                if (Italic) style |= MPPFontStyle.Italic;
+                if (Underline) style |= MPPFontStyle.Underline;
+                if (Strike) style |= MPPFontStyle.Strikeout;
+                return MPPFont.Get(FontName, FontSize, style);
+            }
+        }
+
+        /// <summary>
+        /// The cell fill: the back colour in the back pattern over white; "automatic" is white.
+        /// </summary>
+        public MPPBackground CellBackground
+        {
+            get
+            {
+                MPPColor back = IsAutoColor(backColor, colorRGB) ? MPPColor.White : MPPColors.GetColor(backColor, colorRGB);
+                return new MPPBackground(back, MPPColor.White, backPattern);
+            }
+        }
+
+        /// <summary>
         /// True when the colour stands for "automatic" rather than a chosen colour.
         /// </summary>
         public bool IsAutoColor(int colorValue, bool rgb)

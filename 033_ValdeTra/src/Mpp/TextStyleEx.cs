@@ -12,6 +12,11 @@ namespace ValdeTra.Mpp
         public bool isBackColorUnset = false;
 
         /// <summary>
+        /// Set when the items this style stands for differ in bold or italic, so neither is applied.
+        /// </summary>
+        public bool isStyleUnset = false;
+
+        /// <summary>
         /// Background used in the dark appearance (ARGB).
         /// </summary>
         public int darkBackColor = 0;
@@ -36,6 +41,11 @@ namespace ValdeTra.Mpp
                 isBackColorUnset = ex.isBackColorUnset;
                 darkBackColor = ex.darkBackColor;
             }
+        }
+
+        public void SetStyle(bool styleUnset)
+        {
+            isStyleUnset = styleUnset;
         }
 
         public override bool Equals(object obj)
