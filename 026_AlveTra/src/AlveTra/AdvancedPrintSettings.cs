@@ -605,7 +605,7 @@ namespace AlveTra
                         case "File":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetName(mFile.mFileName));
                             }
                             catch
                             {
@@ -615,7 +615,7 @@ namespace AlveTra
                         case "File Name and Path":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetFullName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetFullName(mFile.mFileName));
                             }
                             catch
                             {
@@ -625,7 +625,7 @@ namespace AlveTra
                         case "Saved Date":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetLastSavedDate(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetLastSavedDate(mFile.mFileName));
                             }
                             catch
                             {

@@ -5,7 +5,7 @@ using AlveTra.PseudoInteractions;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using Global = ValdeTra.Global;
+using Global = AlveTra.Global;
 
 namespace AlveTra
 {
@@ -295,7 +295,7 @@ namespace AlveTra
                         g.DrawImage(print.Lgd_Image,
                                    new RectangleF(rect.Left, rect.Top,
                                                  iLegendWidth,
-                                                  (int)Global.Platform == (int)Global.Platforms.NET && iLegendWidth < rect.Height ?
+                                                  Global.Platform == Platform.Windows && iLegendWidth < rect.Height ?
                                                       iLegendWidth :          // for .NET save the logo's ratio
                                                       rect.Height));
                     }

@@ -392,7 +392,7 @@ namespace AlveTra.Gantt_Chart
             BLColor = TimescaleDialog.GetColor(mTimescale.Color, mTimescale.ColorRGB);
             // On WPF, the default light grey is darkened slightly, from 247 to 243, on every
             // channel.
-            if(Global.Platform == PlatformTypes.WPF && BLColor.R == 247 && BLColor.G == 247 && BLColor.B == 247 && BLColor.A == 255)
+            if(Global.Platform == Platform.Windows && BLColor.R == 247 && BLColor.G == 247 && BLColor.B == 247 && BLColor.A == 255)
             {
                 BLColor = Color.FromArgb(255, 243, 243, 243);
             }

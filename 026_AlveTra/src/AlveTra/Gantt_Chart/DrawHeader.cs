@@ -319,7 +319,7 @@ namespace AlveTra.Gantt_Chart
                     // different platforms have different ways of sizing strings..
                     // on windows here though, we decided to let the user
                     // control cell text padding in the top front tier cells
-                    if (Global.Platform == Platform.WINDOWS || Global.Platform == Platform.IOS)
+                    if (Global.Platform == Platform.Windows || Global.Platform == Platform.IOS)
                         g.DrawString(mBText, mBFont, mBBrush, new RectangleF(mBRect.X - fudgeFactor, mBRect.Y, mBRect.Width, mBRect.Height), mBSf, 0, forPrinting);
                     else  g.DrawString(mBText, mBFont, mBBrush, mBRect, mBSf, 0, false);
                 }

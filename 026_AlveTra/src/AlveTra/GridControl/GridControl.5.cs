@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ValdeTra;
-using ValdeTra.Global;
 using ValdeTra.Mpp;
 using static ValdeTra.Mpp.UndoRedo;
 using ValdeTra.src.support.Logging;

@@ -311,7 +311,7 @@ namespace AlveTra.GridControl
                     {
                         if (Text != null)
                         {
-                            if (PColumn.FieldType != (int)FieldType.ResourceNames
+                            if (PColumn.FieldType != Column.TASK_RESOURCE_NAMES
                                 || !(this.Tag is ValdeTra.Mpp.Task))
                             {
                                 _TextWidth = 4 + (int)GraphicsForMeasurement.MeasureString(this.Text, this.mFont).Width;
@@ -387,16 +387,16 @@ namespace AlveTra.GridControl
             // column whose row holds a matching task or resource.
             UseImages = (PColumn.FieldType == 205 && isTaskColumn)
                 || (PColumn.FieldType == 86 && isResourceColumn)
-                || (PColumn.FieldType == (int)FieldType.TaskStatus && isTaskColumn)
-                || (PColumn.FieldType == (int)FieldType.TaskMode && isTaskColumn);
+                || (PColumn.FieldType == Column.TASK_STATUS && isTaskColumn)
+                || (PColumn.FieldType == Column.TASK_TASK_MODE && isTaskColumn);
             isIndicator = (PColumn.FieldType == 205 && isTaskColumn) || (PColumn.FieldType == 86 && isResourceColumn);
             GI = PColumn.Indicators != null
                 && (isTaskColumn ? PRow.Tag is ValdeTra.Mpp.Task : PRow.Tag is ValdeTra.Mpp.Resource);
             UseImages = UseImages || GI;
-            UseIndent = (PColumn.FieldType == (int)FieldType.TaskName && isTaskColumn)
-                || (PColumn.FieldType == (int)FieldType.ResourceName && isResourceColumn);
-            ShowPlusMinus = (PColumn.FieldType == (int)FieldType.TaskName && isTaskColumn)
-                || (PColumn.FieldType == (int)FieldType.ResourceName && isResourceColumn);
+            UseIndent = (PColumn.FieldType == Column.TASK_NAME && isTaskColumn)
+                || (PColumn.FieldType == Column.RESOURCE_NAME && isResourceColumn);
+            ShowPlusMinus = (PColumn.FieldType == Column.TASK_NAME && isTaskColumn)
+                || (PColumn.FieldType == Column.RESOURCE_NAME && isResourceColumn);
             DisableOutline = (PRow.Tag is ValdeTra.Mpp.Task && ((ValdeTra.Mpp.Task)PRow.Tag).IsNull) || PRow.ParentGrid.IsGroup();
 
             // These field id ranges mark hyperlink columns for tasks and for resources.
@@ -436,7 +436,7 @@ namespace AlveTra.GridControl
                 flags |= TextFormatFlags.HorizontalCenter;
             flags |= TextFormatFlags.Top;
             flags |= TextFormatFlags.NoPrefix;
-            if (PColumn.ContentWrapping || PColumn.FieldType == (int)FieldType.TaskName)
+            if (PColumn.ContentWrapping || PColumn.FieldType == Column.TASK_NAME)
                 flags |= TextFormatFlags.WordBreak;
             return flags;
         }
@@ -447,7 +447,7 @@ namespace AlveTra.GridControl
         {
             if (!TeamWorkSchedule.Active)
                 return;
-            if (PColumn.FieldType != (int)FieldType.ResourceNames)
+            if (PColumn.FieldType != Column.TASK_RESOURCE_NAMES)
                 return;
 
             if (m_ResourceInfoMouseOver != teamMemberResourceInfo)
@@ -474,7 +474,7 @@ namespace AlveTra.GridControl
         {
             if (!TeamWorkSchedule.Active)
                 return;
-            if (PColumn.FieldType != (int)FieldType.ResourceNames)
+            if (PColumn.FieldType != Column.TASK_RESOURCE_NAMES)
                 return;
             if (m_ResourceInfoMouseOver == null)
                 return;
@@ -499,7 +499,7 @@ namespace AlveTra.GridControl
         {
             if (!Global.app.CanUseTeamScheduling())
                 return;
-            if (PColumn.FieldType != (int)FieldType.ResourceNames)
+            if (PColumn.FieldType != Column.TASK_RESOURCE_NAMES)
                 return;
 
             // The panel is only reopened for a different resource, or when it has been closed.
@@ -557,7 +557,7 @@ namespace AlveTra.GridControl
 
             if (TeamWorkSchedule.Active)
             {
-                if (PColumn.FieldType == (int)FieldType.ResourceNames)
+                if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
                 {
                     // Hit testing uses only the X ranges recorded by the last Draw. The cache is
                     // empty until a draw has positioned the names, and then nothing matches.
@@ -607,7 +607,7 @@ namespace AlveTra.GridControl
         {
             IsMouseEntered = true;
 
-            if (PColumn.FieldType == (int)FieldType.ResourceNames)
+            if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
             {
                 // Resetting to zero on entry means a hover callback queued before the last leave
                 // may still match the id if the counter returns to the same value.
@@ -622,7 +622,7 @@ namespace AlveTra.GridControl
         {
             IsMouseEntered = false;
 
-            if (PColumn.FieldType == (int)FieldType.ResourceNames)
+            if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
             {
                 if (m_ResourceInfoMouseOver != null)
                 {
@@ -662,7 +662,7 @@ namespace AlveTra.GridControl
         {
             string value = Text;
 
-            if (PColumn.ParentGrid.mView.ItemsType == ClassType.Task && PColumn.FieldType == (int)FieldType.TaskName && PColumn.ParentGrid.mFile.ProjectHeader.ShowOutlineNumber)
+            if (PColumn.ParentGrid.mView.ItemsType == ClassType.Task && PColumn.FieldType == Column.TASK_NAME && PColumn.ParentGrid.mFile.ProjectHeader.ShowOutlineNumber)
             {
                 value = value.Substring(value.IndexOf(' ') + 1);
             }
@@ -693,7 +693,7 @@ namespace AlveTra.GridControl
             if (!UseImages)
             {
                 _Text = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
-                if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == (int)FieldType.ResourceNames && !string.IsNullOrEmpty(_Text))
+                if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == Column.TASK_RESOURCE_NAMES && !string.IsNullOrEmpty(_Text))
                 {
                     GetResourceNames();
                 }
@@ -704,7 +704,7 @@ namespace AlveTra.GridControl
                     switch (PColumn.ColumnType)
                     {
                         case ClassType.Task:
-                            if (PColumn.FieldType != (int)FieldType.TaskName)
+                            if (PColumn.FieldType != Column.TASK_NAME)
                             {
                                 if (_Text != null && RgxUrl.IsMatch(_Text))
                                 {
@@ -713,7 +713,7 @@ namespace AlveTra.GridControl
                             }
                             break;
                         case ClassType.Resource:
-                            if (PColumn.FieldType != (int)FieldType.ResourceName)
+                            if (PColumn.FieldType != Column.RESOURCE_NAME)
                             {
                                 if (_Text != null && RgxUrl.IsMatch(_Text))
                                     isHyperlink = true;
@@ -752,7 +752,7 @@ namespace AlveTra.GridControl
                 string NewText = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
                 if (_Text != NewText)
                     Text = NewText;
-                if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == (int)FieldType.ResourceNames)
+                if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
                 {
                     GetResourceNames();
                 }
@@ -791,7 +791,7 @@ namespace AlveTra.GridControl
 
                 if (!GI)
                 {
-                    if (PColumn.FieldType == (int)FieldType.TaskMode && PColumn.ColumnType == ClassType.Task)
+                    if (PColumn.FieldType == Column.TASK_TASK_MODE && PColumn.ColumnType == ClassType.Task)
                     {
                         if (ModeIndicators.taskMode != null)
                         {
@@ -811,7 +811,7 @@ namespace AlveTra.GridControl
                             }
                         }
                     }
-                    else if (PColumn.FieldType == (int)FieldType.TaskStatus && PColumn.ColumnType == ClassType.Task)
+                    else if (PColumn.FieldType == Column.TASK_STATUS && PColumn.ColumnType == ClassType.Task)
                     {
                         if (s.Length != 0)
                             s.Append("\n");
@@ -1558,13 +1558,13 @@ namespace AlveTra.GridControl
                 else
                 {
 
-                    if (PRow.ParentGrid.ScreenType == ScreenTypes.Team_Members && PColumn.FieldType == (int)FieldType.Name)
+                    if (PRow.ParentGrid.ScreenType == ScreenTypes.Team_Members && PColumn.FieldType == Column.RESOURCE_NAME)
                     {
                         if (Tag != null && ((ValdeTra.Mpp.Resource)Tag).Overallocated.Bool)
                             mColor = Color.Red;
                     }
 
-                    if (PRow.ParentGrid.ScreenType == ScreenTypes.Team_Members && PColumn.FieldType == (int)FieldType.WPName)
+                    if (PRow.ParentGrid.ScreenType == ScreenTypes.Team_Members && PColumn.FieldType == Column.RESOURCE_ASSIGNMENT)
                     {
 
                         int textlines = PRow.ParentGrid.mView.TPLayout.Textlines;
@@ -1737,7 +1737,7 @@ namespace AlveTra.GridControl
 
                                 if (!print)
                                 {
-                                    if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == (int)FieldType.ResourceNames)
+                                    if (PColumn.ColumnType == ClassType.Task && PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
                                     {
                                         ResourceNamesDrawingCache cache = m_ResourceNamesDrawingCache;
                                         // With no team members the names are drawn as one joined
@@ -1995,7 +1995,7 @@ namespace AlveTra.GridControl
             {
                 switch (PColumn.FieldType)
                 {
-                    case (int)FieldType.TaskName:
+                    case Column.TASK_NAME:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
@@ -2015,7 +2015,7 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.CompleteUpAndDown;
                         break;
-                    case (int)FieldType.StartDate:
+                    case Column.TASK_START:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task))
@@ -2023,7 +2023,7 @@ namespace AlveTra.GridControl
                         else
                             parametersForEditor = TodayAtTimeOf(PColumn.ParentGrid.mFile.DateTimeSettings.DefaultStartTimeAsDate);
                         break;
-                    case (int)FieldType.FinishDate:
+                    case Column.TASK_FINISH:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task))
@@ -2031,7 +2031,7 @@ namespace AlveTra.GridControl
                         else
                             parametersForEditor = TodayAtTimeOf(PColumn.ParentGrid.mFile.DateTimeSettings.DefaultEndTimeAsDate);
                         break;
-                    case (int)FieldType.RemainingDuration:
+                    case Column.TASK_DURATION:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DurationUpAndDown;
                         break;
@@ -2043,7 +2043,7 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case (int)FieldType.ResourceNames:
+                    case Column.TASK_RESOURCE_NAMES:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithCheckBoxes;
                         break;
@@ -2051,7 +2051,7 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case (int)FieldType.TaskMode:
+                    case Column.TASK_TASK_MODE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
@@ -2063,11 +2063,11 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case (int)FieldType.ConstraintType:
+                    case Column.TASK_CONSTRAINT_TYPE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case (int)FieldType.ConstraintDate:
+                    case Column.TASK_CONSTRAINT_DATE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task) && ((ValdeTra.Mpp.Task)Tag).ConstraintDate != null && ((ValdeTra.Mpp.Task)Tag).ConstraintDate.Date != DateTime.MinValue)
@@ -2366,13 +2366,13 @@ namespace AlveTra.GridControl
             {
                 switch (PColumn.FieldType)
                 {
-                    case (int)FieldType.ResourceName:
+                    case Column.RESOURCE_NAME:
                     case 28:
                     case 2:
                     case 6:
                     case 10:
                     case 18:
-                    case (int)FieldType.BaselineMaterial:
+                    case Column.RESOURCE_MATERIAL_LABEL:
                     case 3:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
@@ -2600,10 +2600,10 @@ namespace AlveTra.GridControl
                     var CGC = (Collaborative_Gantt_Chart.CollaborativeGanttChart)Global.app.activeView;
                     CGC.WasEditting = true;
                     ValdeTra.Mpp.Task ta = ((ValdeTra.Mpp.Task)(CGC.gridControl.FocusedCell.Tag));
-                    bool specialConstraintTypeCase = PColumn.FieldType == (int)FieldType.ConstraintType;
+                    bool specialConstraintTypeCase = PColumn.FieldType == Column.TASK_CONSTRAINT_TYPE;
 
                     Global.TeamMember[] teamMembers = new Global.TeamMember[0];
-                    if (PColumn.FieldType == (int)FieldType.ResourceNames && Global.UPSGetTeamMembers != null)
+                    if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES && Global.UPSGetTeamMembers != null)
                     {
                         teamMembers = Global.UPSGetTeamMembers().ToArray();
                     }
@@ -2677,7 +2677,7 @@ namespace AlveTra.GridControl
                             // The resource list is copied before the edit, so resources created by
                             // typing names can be found by difference afterwards.
                             System.Collections.Generic.List<ValdeTra.Mpp.Resource> oldResources = null;
-                            if (PColumn.FieldType == (int)FieldType.ResourceNames)
+                            if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
                             {
                                 oldResources = t.ParentFile.GetAllResources().Select(r => (ValdeTra.Mpp.Resource)r).ToList();
                             }
@@ -2688,7 +2688,7 @@ namespace AlveTra.GridControl
                                 {
                                     bool modified;
 
-                                    if (PColumn.FieldType == (int)FieldType.ConstraintType)
+                                    if (PColumn.FieldType == Column.TASK_CONSTRAINT_TYPE)
                                     {
                                         modified = this.SetConstraintType(mFile, t, newText, true, -1);
                                     }
@@ -2712,7 +2712,7 @@ namespace AlveTra.GridControl
                                         ex.GetPredecessorExceptionMessage(mFile.Lang));
                                 }
 
-                                if (PColumn.FieldType == (int)FieldType.ResourceNames)
+                                if (PColumn.FieldType == Column.TASK_RESOURCE_NAMES)
                                 {
                                     // Get newly added resources
                                     var allResourcesNow = t.ParentFile.GetAllResources().Select(r => (ValdeTra.Mpp.Resource)r).ToList();
@@ -2736,13 +2736,13 @@ namespace AlveTra.GridControl
 
                                             if (resource.Name != matchingTeamMember.Name && !string.IsNullOrEmpty(matchingTeamMember.Name))
                                             {
-                                                resource.SetField((int)FieldType.Name, matchingTeamMember.Name, null, false);
+                                                resource.SetField(Column.RESOURCE_NAME, matchingTeamMember.Name, null, false);
                                                 resourceUpdated = true;
                                             }
 
                                             if (resource.EmailAddress != matchingTeamMember.Email)
                                             {
-                                                resource.SetField((int)FieldType.EmailAddress, matchingTeamMember.Email, null, false);
+                                                resource.SetField(Column.RESOURCE_EMAIL_ADDRESS, matchingTeamMember.Email, null, false);
                                                 resourceUpdated = true;
                                             }
                                         }
@@ -2791,7 +2791,7 @@ namespace AlveTra.GridControl
                                 Text = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
                                 Global.app.changesWereMade = true;
 
-                                if (PColumn.FieldType == (int)FieldType.Name)
+                                if (PColumn.FieldType == Column.RESOURCE_NAME)
                                 {
                                     if (Global.UPSGetTeamMembers != null)
                                     {
@@ -2823,7 +2823,7 @@ namespace AlveTra.GridControl
                                             if (canAdd)
                                             {
                                                 mFile.undoManager.IsRegisteringPaused = true;
-                                                res.SetField((int)FieldType.EmailAddress, teamMember.Email, null, false);
+                                                res.SetField(Column.RESOURCE_EMAIL_ADDRESS, teamMember.Email, null, false);
                                                 mFile.undoManager.IsRegisteringPaused = false;
                                             }
                                         }
@@ -2857,7 +2857,7 @@ namespace AlveTra.GridControl
 
                             bool modified = false;
 
-                            if (PColumn.FieldType == (int)FieldType.ConstraintType)
+                            if (PColumn.FieldType == Column.TASK_CONSTRAINT_TYPE)
                             {
                                 modified = this.SetConstraintType(mFile, t, newText, false, -1);
                             }
@@ -2868,7 +2868,7 @@ namespace AlveTra.GridControl
                                     try
                                     {
                                         // The third argument is false only for the name field.
-                                        modified = t.SetField(PColumn.FieldType, newText, PColumn.FieldType != (int)FieldType.TaskName, false);
+                                        modified = t.SetField(PColumn.FieldType, newText, PColumn.FieldType != Column.TASK_NAME, false);
                                     }
                                     catch (MPPPredecessorsException ex)
                                     {
@@ -2927,7 +2927,7 @@ namespace AlveTra.GridControl
                             bool modified = rsrc.SetField(PColumn.FieldType, newText, null, false);
                             Global.app.changesWereMade = modified;
 
-                            if (PColumn.FieldType == (int)FieldType.Name & modified)
+                            if (PColumn.FieldType == Column.RESOURCE_NAME & modified)
                             {
                                 if ((Global.UPSGetTeamMembers != null))
                                 {
@@ -2955,7 +2955,7 @@ namespace AlveTra.GridControl
                                         }
 
                                         if (canAdd)
-                                            rsrc.SetField((int)FieldType.EmailAddress, teamMember.Email, null, false);
+                                            rsrc.SetField(Column.RESOURCE_EMAIL_ADDRESS, teamMember.Email, null, false);
                                     }
                                 }
                             }
@@ -3051,18 +3051,18 @@ namespace AlveTra.GridControl
                 if (!Global.app.InCollaboration)
                 {
                     if (isConstraintDateSupportsLessThingNull)
-                        modified = currentTask.SetField((int)FieldType.ConstraintDate, constraintDate.ToString(), true, false);
+                        modified = currentTask.SetField(Column.TASK_CONSTRAINT_DATE, constraintDate.ToString(), true, false);
                     // The type write is evaluated first, so both writes always run and modified
                     // reports whether either changed.
-                    modified = currentTask.SetField((int)FieldType.ConstraintType, constraintTypeEnum.ToString(), true, false) || modified;
+                    modified = currentTask.SetField(Column.TASK_CONSTRAINT_TYPE, constraintTypeEnum.ToString(), true, false) || modified;
                 }
                 else
                 {
                     if (isConstraintDateSupportsLessThingNull)
                         Collaborative_Gantt_Chart.CollaborationManager.Instance.SetField(
-                            collabUniqueID, (int)FieldType.ConstraintDate, constraintDate.ToString(), null);
+                            collabUniqueID, Column.TASK_CONSTRAINT_DATE, constraintDate.ToString(), null);
                     Collaborative_Gantt_Chart.CollaborationManager.Instance.SetField(
-                        collabUniqueID, (int)FieldType.ConstraintType, constraintTypeEnum.ToString(), null);
+                        collabUniqueID, Column.TASK_CONSTRAINT_TYPE, constraintTypeEnum.ToString(), null);
                     modified = true;
                 }
             }
@@ -3098,7 +3098,7 @@ namespace AlveTra.GridControl
 
             switch (PColumn.FieldType)
             {
-                case (int)FieldType.TaskName:
+                case Column.TASK_NAME:
                     fFlag = true;
                     break;
 
@@ -3110,10 +3110,10 @@ namespace AlveTra.GridControl
                     fFlag = true;
                     break;
 
-                case (int)FieldType.ResourceNames:
+                case Column.TASK_RESOURCE_NAMES:
                     return true;
 
-                case (int)FieldType.ResourceName:
+                case Column.RESOURCE_NAME:
                     fFlag = true;
                     break;
 
@@ -3162,24 +3162,24 @@ namespace AlveTra.GridControl
                 {
                     if (PColumn.FieldType == 28
                         || PColumn.FieldType == 31
-                        || PColumn.FieldType == (int)FieldType.ResourceNames
+                        || PColumn.FieldType == Column.TASK_RESOURCE_NAMES
                         || PColumn.FieldType == 47
                         || PColumn.FieldType == 0)
                         return true;
 
                     if (!task.IsManual)
                     {
-                        if (PColumn.FieldType == (int)FieldType.StartDate
-                            || PColumn.FieldType == (int)FieldType.FinishDate
-                            || PColumn.FieldType == (int)FieldType.RemainingDuration)
+                        if (PColumn.FieldType == Column.TASK_START
+                            || PColumn.FieldType == Column.TASK_FINISH
+                            || PColumn.FieldType == Column.TASK_DURATION)
                             return true;
                     }
                 }
 
                 if (task.IsManual)
                 {
-                    if (PColumn.FieldType == (int)FieldType.ConstraintDate
-                        || PColumn.FieldType == (int)FieldType.ConstraintType)
+                    if (PColumn.FieldType == Column.TASK_CONSTRAINT_DATE
+                        || PColumn.FieldType == Column.TASK_CONSTRAINT_TYPE)
                         return true;
                 }
             }
@@ -3190,7 +3190,7 @@ namespace AlveTra.GridControl
 
                 if (!r.IsMaterial())
                 {
-                    if (PColumn.FieldType == (int)FieldType.BaselineMaterial)
+                    if (PColumn.FieldType == Column.RESOURCE_MATERIAL_LABEL)
                         return true;
                 }
             }

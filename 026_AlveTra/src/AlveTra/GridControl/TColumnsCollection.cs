@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AlveTra.GridControl;
-using MH = ValdeTra.GlobalMethod;
 using VelvarioMPP = ValdeTra.Mpp;
 using ValdeTra.Mpp;
 

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using System.Threading.Tasks;
 using Velvario.TeamScheduling;
 using CollaborationService.Shared;
-using AlveTra.Global;
 using AlveTra.PseudoDrawing;
 
 
