@@ -100,7 +100,7 @@ namespace AlveTra.BubbleView
             {
                 BackgroundColor = "#ff0000",
                 TextColor = "#ffffff",
-                Field = (int)TaskField.Critical,
+                Field = Column.TASK_CRITICAL,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kBool_yes")
             });
@@ -133,7 +133,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(StatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Status,
+                Field = Column.TASK_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kTaskStatus_Complete"),
                 BackgroundColor = "#31752f",
@@ -141,7 +141,7 @@ namespace AlveTra.BubbleView
             });
             AddGroupFormatRule(StatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Status,
+                Field = Column.TASK_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kTaskStatus_OnSchedule"),
                 BackgroundColor = "#53c750",
@@ -149,7 +149,7 @@ namespace AlveTra.BubbleView
             });
             AddGroupFormatRule(StatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Status,
+                Field = Column.TASK_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kTaskStatus_Late"),
                 BackgroundColor = "#c5303f",
@@ -158,7 +158,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(StatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Status,
+                Field = Column.TASK_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kTaskStatus_FutureTask"),
                 BackgroundColor = "#0078d4",
@@ -167,7 +167,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(BoardStatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Board_Status,
+                Field = Column.TASK_BOARD_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kAgileNotStarted"),
                 BackgroundColor = "#f5bb00",
@@ -176,7 +176,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(BoardStatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Board_Status,
+                Field = Column.TASK_BOARD_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kAgileBacklog"),
                 BackgroundColor = "#f5bb00",
@@ -185,7 +185,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(BoardStatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Board_Status,
+                Field = Column.TASK_BOARD_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kAgileNextUp"),
                 BackgroundColor = "#0078d4",
@@ -194,7 +194,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(BoardStatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Board_Status,
+                Field = Column.TASK_BOARD_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kAgileInProgress"),
                 BackgroundColor = "#53c750",
@@ -203,7 +203,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(BoardStatusGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Board_Status,
+                Field = Column.TASK_BOARD_STATUS,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kAgileDone"),
                 BackgroundColor = "#31752f",
@@ -213,7 +213,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(CriticalGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Critical,
+                Field = Column.TASK_CRITICAL,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kBool_yes"),
                 BackgroundColor = "#c5303f",
@@ -221,7 +221,7 @@ namespace AlveTra.BubbleView
             });
             AddGroupFormatRule(CriticalGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Critical,
+                Field = Column.TASK_CRITICAL,
                 Test = (int)TestType.is_equal,
                 Value1 = m_MppFile.Lang.ValueForKey("kBool_no"),
                 BackgroundColor = "#ec9f05",
@@ -230,7 +230,7 @@ namespace AlveTra.BubbleView
 
             AddGroupFormatRule(ProgressGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Pct_Complete,
+                Field = Column.TASK_PERCENT_COMPLETE,
                 Test = (int)TestType.is_equal,
                 Value1 = "0",
                 BackgroundColor = "#0078d4",
@@ -238,7 +238,7 @@ namespace AlveTra.BubbleView
             });
             AddGroupFormatRule(ProgressGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Pct_Complete,
+                Field = Column.TASK_PERCENT_COMPLETE,
                 Test = (int)TestType.is_between,
                 Value1 = "1",
                 Value2 = "99",
@@ -247,7 +247,7 @@ namespace AlveTra.BubbleView
             });
             AddGroupFormatRule(ProgressGroupUniqueId, new FormatRule()
             {
-                Field = (int)TaskField.Pct_Complete,
+                Field = Column.TASK_PERCENT_COMPLETE,
                 Test = (int)TestType.is_equal,
                 Value1 = "100",
                 BackgroundColor = "#31752f",
@@ -471,10 +471,10 @@ namespace AlveTra.BubbleView
             }
             // new task is a subtask of root task
 
-            task.SetField((int)TaskField.Name, "<New Task>");
+            task.SetField(Column.TASK_NAME, "<New Task>");
             // Outline level 1 puts the task directly under the project task. Fill then rebuilds
             // the view so it shows up.
-            task.SetField((int)TaskField.Outline_Level, "1");
+            task.SetField(Column.TASK_OUTLINE_LEVEL, "1");
             ViewData.Fill(m_MppFile, "Bubble View");
 
             return task;
@@ -510,7 +510,7 @@ namespace AlveTra.BubbleView
             ViewData.MoveTask(originalIndex, destIndex);
 
             // then promote to a rango compatible with parent task
-            subTask.SetField((int)TaskField.Outline_Level, (parentTask.OutlineLevel + 1).ToString());
+            subTask.SetField(Column.TASK_OUTLINE_LEVEL, (parentTask.OutlineLevel + 1).ToString());
             ViewData.Fill(m_MppFile, "Bubble View");
 
             // Always returns false, whatever the outcome.
@@ -522,7 +522,7 @@ namespace AlveTra.BubbleView
             var subTask = m_MppFile.getTaskByUniqueID(taskUniqueId);
 
             // promote it in outline structure in order to put it in rango 1
-            subTask.SetField((int)TaskField.Outline_Level, "1");
+            subTask.SetField(Column.TASK_OUTLINE_LEVEL, "1");
             ViewData.Fill(m_MppFile, "Bubble View");
         }
 
@@ -837,7 +837,7 @@ namespace AlveTra.BubbleView
 
         private void AddStatusGrouping()
         {
-            Grouping.Grouping statusGrouping = new Grouping.Grouping(StatusGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Status"), (int)TaskField.Status);
+            Grouping.Grouping statusGrouping = new Grouping.Grouping(StatusGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Status"), Column.TASK_STATUS);
 
             statusGrouping.AddGroup(new Grouping.Group()
             {
@@ -940,7 +940,7 @@ namespace AlveTra.BubbleView
             {
                 m_Groups.Remove(m_AgileGrouping);
             }
-            m_AgileGrouping = new Grouping.Grouping(BoardStatusGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Agile"), (int)TaskField.Board_Status);
+            m_AgileGrouping = new Grouping.Grouping(BoardStatusGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Agile"), Column.TASK_BOARD_STATUS);
 
             for (int i = 0; i < m_MppFile.BoardColumns.Count; i++)
             {
@@ -960,7 +960,7 @@ namespace AlveTra.BubbleView
 
         private void AddCriticalGrouping()
         {
-            Grouping.Grouping criticalGrouping = new Grouping.Grouping(CriticalGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Critical"), (int)TaskField.Critical);
+            Grouping.Grouping criticalGrouping = new Grouping.Grouping(CriticalGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Critical"), Column.TASK_CRITICAL);
 
             criticalGrouping.AddGroup(new Grouping.Group()
             {
@@ -990,7 +990,7 @@ namespace AlveTra.BubbleView
                 m_Groups.Remove(m_ResourcesGrouping);
             }
 
-            m_ResourcesGrouping = new ResourcesGrouping(ResourcesGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Resources"), (int)TaskField.Resource_Names);
+            m_ResourcesGrouping = new ResourcesGrouping(ResourcesGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Resources"), Column.TASK_RESOURCE_NAMES);
 
             m_ResourcesGrouping.AddGroup(new Grouping.Group()
             {
@@ -1033,7 +1033,7 @@ namespace AlveTra.BubbleView
 
         private void AddProgressGrouping()
         {
-            Grouping.Grouping progressGrouping = new Grouping.Grouping(ProgressGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Progress"), (int)TaskField.Pct_Complete);
+            Grouping.Grouping progressGrouping = new Grouping.Grouping(ProgressGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Progress"), Column.TASK_PERCENT_COMPLETE);
 
             progressGrouping.AddGroup(new Grouping.Group()
             {
@@ -1071,7 +1071,7 @@ namespace AlveTra.BubbleView
 
         private void AddMilestonesGrouping()
         {
-            Grouping.Grouping milestonesGrouping = new Grouping.Grouping(MilestonesGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Milestones"), (int)TaskField.Milestone);
+            Grouping.Grouping milestonesGrouping = new Grouping.Grouping(MilestonesGroupUniqueId, 0, m_MppFile.Lang.ValueForKey("kBubbleView_Group_Milestones"), Column.TASK_MILESTONE);
 
             milestonesGrouping.AddGroup(new Grouping.Group()
             {

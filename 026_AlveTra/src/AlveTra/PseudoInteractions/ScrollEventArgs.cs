@@ -1,4 +1,5 @@
 using System;
+using Velvario.HPV_Solo.Screens.Task_Usage;
 
 namespace AlveTra.PseudoInteractions
 {
@@ -10,6 +11,7 @@ namespace AlveTra.PseudoInteractions
 		/// It stays -1 when a constructor does not take an old value.
 		/// </summary>
 		private int oldValue = -1;
+		private ScrollEventType type;
 
 		public ScrollEventArgs(int newValue)
 		{
@@ -20,6 +22,12 @@ namespace AlveTra.PseudoInteractions
 		{
 			this.newValue = newValue;
 			this.scrollOrientation = scroll;
+		}
+
+		public ScrollEventArgs(ScrollEventType type, int newValue)
+		{
+			this.type = type;
+			this.newValue = newValue;
 		}
 
 		public ScrollEventArgs(int oldValue, int newValue)
@@ -33,6 +41,14 @@ namespace AlveTra.PseudoInteractions
 			this.newValue = newValue;
 			this.scrollOrientation = scroll;
 			this.oldValue = oldValue;
+		}
+
+		public ScrollEventType Type
+		{
+			get
+			{
+				return type;
+			}
 		}
 
 		public ScrollOrientation ScrollOrientation

@@ -584,7 +584,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
                 // range, then cached until set to null.
                 if (_ResourceGraphPrintComputations == null)
                 {
-                    AlveTra.PseudoDrawing.SizeF totalSize = PrintEngine.GetUsefulAreaOfThePage(PageSettings.DefaultPageSettings).Size;
+                    AlveTra.PseudoDrawing.SizeF totalSize = PrintEngine.GetUsefulAreaOfThePage(PageSettings).Size;
                     ScreenControl.PrintStart(this, ref totalSize);
 
                     DateTime start = mppFile.PageSetupTimescaleType == ValdeTra.Mpp.PageSetupTimescaleType.AllDates ? mppFile.EarliestStart : mppFile.PageSetupTimescaleDateRangeStart;

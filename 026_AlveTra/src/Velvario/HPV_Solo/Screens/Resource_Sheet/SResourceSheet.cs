@@ -34,7 +34,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Sheet
             // flipped together, so the scroll bar is disabled for as long as a cell is being
             // edited.
             gridControl.EditControlChanged += delegate (object sender) { vScrollBar.Enabled = !(IsInEditMode = sender != null); };
-            FindTasks_status.FieldType = TaskField.taskUnique;
+            FindTasks_status.FieldType = Column.RESOURCE_NAME;
 
         }
 
