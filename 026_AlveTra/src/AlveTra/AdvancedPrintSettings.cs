@@ -66,7 +66,7 @@ namespace AlveTra
                     HasViewCalendar = true;
                     this.PrintLegend = ValdeTra.Mpp.LegendType.LayoutOnly;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.ganttChart:
+                case ValdeTra.Mpp.ScreenTypes.GANTT_CHART:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = true;
@@ -82,7 +82,7 @@ namespace AlveTra
                     PrintColumnsCount = 3;
                     TRName = "Tasks";
                     break;
-                case ValdeTra.Mpp.ScreenTypes.networkDiagram:
+                case ValdeTra.Mpp.ScreenTypes.NETWORK_DIAGRAM:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -105,7 +105,7 @@ namespace AlveTra
                     HasColumns = false;
                     HasAllColumns = false;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.taskUsage:
+                case ValdeTra.Mpp.ScreenTypes.TASK_USAGE:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -133,7 +133,7 @@ namespace AlveTra
                     PrintLegend = ValdeTra.Mpp.LegendType.LayoutOnly;
                     PrintColumnsCount = 3;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.resourceUsage:
+                case ValdeTra.Mpp.ScreenTypes.RESOURCE_USAGE:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -888,7 +888,7 @@ namespace AlveTra
             // height, the legend is forced to 7 rows by 3 columns inside 100 pixels. Cell height
             // is 100 / 7 + 2 = 16, bar height 16 / 3 = 5 and bar width one 25th of the page width,
             // with a 1 inch text area.
-            if (screen == ValdeTra.Mpp.ScreenTypes.ganttChart && boundsHeight > 0 && PrintLegendTextHeight > boundsHeight - recalcInPrevForTheSake)
+            if (screen == ValdeTra.Mpp.ScreenTypes.GANTT_CHART && boundsHeight > 0 && PrintLegendTextHeight > boundsHeight - recalcInPrevForTheSake)
             {
                 this.RowsCount = 7;
                 this.ColumnsCount = 3;

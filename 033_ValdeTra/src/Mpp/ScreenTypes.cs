@@ -143,6 +143,10 @@ namespace ValdeTra.Mpp
         BubbleView = 154,
         ASSIGNMENT_SHEET = 155,
         ASSIGNMENT_SCHEDULE = 156,
-        MultipleProjectSheet = 157
+        MultipleProjectSheet = 157,
+        CalItemDetailed = 158,
+        trackingGantt = 159,
+        teamPlanner = 160,
+        bordersSheet = 161
     }
 }

@@ -843,11 +843,11 @@ namespace AlveTra.BubbleView
             {
                 // Filter
                 Name = m_MppFile.Lang.ValueForKey("kTaskStatus_Late"),
-                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.Late,
+                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.LATE,
                 // Group Task customization
                 OnCreateGroupTask = (task) => task.Status = new MPPStatus(m_MppFile)
                 {
-                    StatusType = MPPStatusTypeEnum.Late
+                    StatusType = MPPStatusTypeEnum.LATE
                 },
             });
 
@@ -855,11 +855,11 @@ namespace AlveTra.BubbleView
             {
                 // Filter
                 Name = m_MppFile.Lang.ValueForKey("kTaskStatus_OnSchedule"),
-                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.OnSchedule,
+                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.ON_SCHEDULE,
                 // Group Task customization
                 OnCreateGroupTask = (task) => task.Status = new MPPStatus(m_MppFile)
                 {
-                    StatusType = MPPStatusTypeEnum.OnSchedule
+                    StatusType = MPPStatusTypeEnum.ON_SCHEDULE
                 }
             });
 
@@ -867,11 +867,11 @@ namespace AlveTra.BubbleView
             {
                 // Filter
                 Name = m_MppFile.Lang.ValueForKey("kTaskStatus_Complete"),
-                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.Completed,
+                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.COMPLETE,
                 // Group Task customization
                 OnCreateGroupTask = (task) => task.Status = new MPPStatus(m_MppFile)
                 {
-                    StatusType = MPPStatusTypeEnum.Completed
+                    StatusType = MPPStatusTypeEnum.COMPLETE
                 }
             });
 
@@ -879,11 +879,11 @@ namespace AlveTra.BubbleView
             {
                 // Filter
                 Name = m_MppFile.Lang.ValueForKey("kTaskStatus_FutureTask"),
-                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.FutureTask,
+                Predicate = task => task.Status.StatusType == MPPStatusTypeEnum.FUTURE_TASK,
                 // Group Task customization
                 OnCreateGroupTask = (task) => task.Status = new MPPStatus(m_MppFile)
                 {
-                    StatusType = MPPStatusTypeEnum.FutureTask
+                    StatusType = MPPStatusTypeEnum.FUTURE_TASK
                 }
             });
 

@@ -30,10 +30,10 @@ namespace AlveTra.Common
                 if (ra.Task.ExternalTask != null && !ra.Task.ExternalTask.Bool)
                     result = false;
             if (mType == 6)
-                if (ra.Task.TaskMode == null || ra.Task.TaskMode.TaskMode == MPPTaskModeEnum.Automatic)
+                if (ra.Task.TaskMode == null || ra.Task.TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED)
                     result = false;
             if (mType == 7)
-                if (ra.Task.TaskMode != null && ra.Task.TaskMode.TaskMode != MPPTaskModeEnum.Automatic)
+                if (ra.Task.TaskMode != null && ra.Task.TaskMode.TaskMode != MPPTaskModeEnum.AUTO_SCHEDULED)
                     result = false;
             // Type 5 holds only when both task dates fall before the status date; a Stop of
             // DateTime.MinValue counts as having no finish.

@@ -73,9 +73,9 @@ namespace AlveTra.Common
         {
             // The current progress line takes the "current" style; every other type takes the "all
             // other" style.
-            mPen = (mItem.Type == ProgressLineDataItem.ProgressLineType.Current) ? GetPenCurrent(progresslines.ProgressLinesLineStyle) : GetPenOther(progresslines.ProgressLinesLineStyle);
-            mPointShape = (mItem.Type == ProgressLineDataItem.ProgressLineType.Current) ? progresslines.ProgressLinesLineStyle.LinePointShapeCurrent : progresslines.ProgressLinesLineStyle.LinePointShapeAllOther;
-            mPointColor = (mItem.Type == ProgressLineDataItem.ProgressLineType.Current) ? progresslines.ProgressLinesLineStyle.LinePointColorCurrent : progresslines.ProgressLinesLineStyle.LinePointColorAllOther;
+            mPen = (mItem.Type == ProgressLineDataItem.ProgressLineType.CURRENT) ? GetPenCurrent(progresslines.ProgressLinesLineStyle) : GetPenOther(progresslines.ProgressLinesLineStyle);
+            mPointShape = (mItem.Type == ProgressLineDataItem.ProgressLineType.CURRENT) ? progresslines.ProgressLinesLineStyle.LinePointShapeCurrent : progresslines.ProgressLinesLineStyle.LinePointShapeAllOther;
+            mPointColor = (mItem.Type == ProgressLineDataItem.ProgressLineType.CURRENT) ? progresslines.ProgressLinesLineStyle.LinePointColorCurrent : progresslines.ProgressLinesLineStyle.LinePointColorAllOther;
         }
 
         public static void ProgressLinesDraw(ProgressLines progresslines, MPPFile mFile, PseudoDrawing.Graphics g, ViewData mView, PseudoDrawing.SizeF AreaSize, float mWidth, float mUnitSize, PseudoDrawing.Point zoom)
@@ -89,7 +89,7 @@ namespace AlveTra.Common
             float lMarkerSize = (float)(12 * zoom.Y / 100.0);
             switch (progresslines.ProgressLinesType.Type)
             {
-                case ProgressLinesType.TypeEnum.ALongEachTask:
+                case ProgressLinesType.TypeEnum.LEFT_TOP:
                     // For Each item
                     foreach (ProgressLineDataItem mItem in progresslines.ProgressLineDates.Values)
                     {
@@ -122,7 +122,7 @@ namespace AlveTra.Common
                             // When lines are measured against the baseline start, a task without a
                             // baseline has nothing to measure against, so it also gets a straight
                             // segment.
-                            bool l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.StartBaseline && !mTask.HasBaseline;
+                            bool l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN && !mTask.HasBaseline;
                             if (!lDraw || l)
                             {
                                 #region each date normal
@@ -175,7 +175,7 @@ namespace AlveTra.Common
                         g.DrawLine(lPen, mItem.Left, mY, mItem.Left, AreaSize.Height);
                     }
                     break;
-                case ProgressLinesType.TypeEnum.AcrossFirstlastTask:
+                case ProgressLinesType.TypeEnum.RIGHT_TOP:
                     foreach (ProgressLineDataItem mItem in progresslines.ProgressLineDates.Values)
                     {
                         if (!mItem.Visible) continue;
@@ -193,7 +193,7 @@ namespace AlveTra.Common
                             bool lIs100 = mTask.PercentComplete != null && mTask.PercentComplete.Percent == 100;
                             bool lIsAfter = lIs100 && !(DateTime.Compare(lFinish.Date.Date, mItem.Data) > 0);
                             lDraw = (!mTask.ProgressLineStart.Middle.IsEmpty && !(lIsBefore || lIsAfter));
-                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.StartBaseline && !mTask.HasBaseline;
+                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN && !mTask.HasBaseline;
                             // Tasks that cannot jog are skipped entirely here, so the line only
                             // links the jog points of tasks that can.
                             if (!lDraw || l) continue;
@@ -263,7 +263,7 @@ namespace AlveTra.Common
                         }
                     }
                     break;
-                case ProgressLinesType.TypeEnum.AcrossEachTask:
+                case ProgressLinesType.TypeEnum.LEFT_BOTTOM:
                     foreach (ProgressLineDataItem mItem in progresslines.ProgressLineDates.Values)
                     {
                         if (!mItem.Visible) continue;
@@ -282,7 +282,7 @@ namespace AlveTra.Common
                             bool lIs100 = mTask.PercentComplete != null && mTask.PercentComplete.Percent == 100;
                             bool lIsAfter = lIs100 && !(DateTime.Compare(lFinish.Date.Date, mItem.Data) > 0);
                             lDraw = (!mTask.ProgressLineStart.Middle.IsEmpty && !(lIsBefore || lIsAfter));
-                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.StartBaseline && !mTask.HasBaseline;
+                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN && !mTask.HasBaseline;
                             if (!lDraw || l)
                             {
                                 g.DrawLine(lPen, mItem.Left, mTask.ProgressLineStart.Top, mItem.Left, mTask.ProgressLineStart.Bottom);
@@ -331,7 +331,7 @@ namespace AlveTra.Common
                         g.DrawLine(lPen, mItem.Left, mLY, mItem.Left, AreaSize.Height);
                     }
                     break;
-                case ProgressLinesType.TypeEnum.DownLongEachTask:
+                case ProgressLinesType.TypeEnum.RIGHT_BOTTOM:
                     foreach (ProgressLineDataItem mItem in progresslines.ProgressLineDates.Values)
                     {
                         if (!mItem.Visible) continue;
@@ -349,7 +349,7 @@ namespace AlveTra.Common
                             bool lIs100 = mTask.PercentComplete != null && mTask.PercentComplete.Percent == 100;
                             bool lIsAfter = lIs100 && !(DateTime.Compare(lFinish.Date.Date, mItem.Data) > 0);
                             lDraw = (!mTask.ProgressLineStart.Middle.IsEmpty && !(lIsBefore || lIsAfter));
-                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.StartBaseline && !mTask.HasBaseline;
+                            l = mView.ProgressLines.ProgressLinesRelationTo.Value == ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN && !mTask.HasBaseline;
                             if (!lDraw || l) continue;
                             PseudoDrawing.PointF lStart = GetProgressLineStart(mTask, mFile, mItem.Data, mView, mWidth, mUnitSize);
                             if (mLast == null)
@@ -425,7 +425,7 @@ namespace AlveTra.Common
                 {
                     if (!mItem.Visible) continue;
                     string mText = mItem.Title;
-                    int mColor = (mItem.Type == ProgressLineDataItem.ProgressLineType.Current) ? progresslines.ProgressLinesLineStyle.LineColorCurrent : progresslines.ProgressLinesLineStyle.LineColorAllOther;
+                    int mColor = (mItem.Type == ProgressLineDataItem.ProgressLineType.CURRENT) ? progresslines.ProgressLinesLineStyle.LineColorCurrent : progresslines.ProgressLinesLineStyle.LineColorAllOther;
                     PseudoDrawing.SolidBrush mBrush = new PseudoDrawing.SolidBrush(ConvertMPP.Color(ProgressLinesLineStyle.GetColor(mColor, progresslines.ProgressLinesLineStyle.ColorRGB)));
                     PseudoDrawing.Size mSize = PseudoDrawing.TextRenderer.MeasureText(g, mText, ConvertMPP.Font(progresslines.ProgressLinesDateDisplay.Label));
                     // The label box is centred on the date column, shifted left by 3 zoomed units;

@@ -229,7 +229,7 @@ namespace AlveTra.GridControl
                 if (column == curr_column || column == curr_column + 1) return;
 
 
-                mFile.undoManager.RegisterAction(UndoRedo.ActionType.ChangeColumnOrder);
+                mFile.undoManager.RegisterAction(UndoRedo.ActionType.Column);
                 MoveColumn(curr_column);
 
 

@@ -786,7 +786,7 @@ namespace AlveTra.GridControl
 
 
             // DE21801
-            if (mView != null && mView.ScreenType == MPP.ScreenTypes.Timephased && cIndex == 2)
+            if (mView != null && mView.ScreenType == MPP.ScreenTypes.TEAM_PLANNER && cIndex == 2)
             {
                 // In the timephased view, column 2 hit-tests assignment bars. Only the first
                 // unscheduled assignment under the pointer opens its task info, with no field

@@ -525,7 +525,7 @@ namespace AlveTra.GridControl
         {
             // One undo entry is registered before the loop, so clearing the whole selection is
             // undone as a single step.
-            this.mFile.undoManager.RegisterAction(ActionType.SET_TEXT_FORMAT, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
             // If one or more full rows selected, clear formatting for all tasks of these rows
             if (SelectedRows.Count > 0)
             {
@@ -554,7 +554,7 @@ namespace AlveTra.GridControl
 
         public void UpdateTextStyle(TextStyleFields _field, object value)
         {
-            this.mFile.undoManager.RegisterAction(ActionType.SET_TEXT_FORMAT, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
             // If one or more full rows selected, set style for all tasks of these rows
             if (SelectedRows.Count > 0)
             {
@@ -582,7 +582,7 @@ namespace AlveTra.GridControl
 
         public void SetTextStyle(TextStyleEx style)
         {
-            this.mFile.undoManager.RegisterAction(ActionType.SET_TEXT_FORMAT, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
             // In a shared session, only task UniqueIDs with their field types are sent. Formatting
             // is applied when the session applies it, and nothing is changed or refreshed locally.
             if(IsCollaborative)

@@ -207,7 +207,7 @@ namespace AlveTra.GridControl
 
             // The undo action is registered before any cell or column is removed, so the removal
             // can be undone.
-            mFile.undoManager.RegisterAction(ActionType.HideColumn);
+            mFile.undoManager.RegisterAction(ActionType.Column);
 
             List<TColumn> colSelected = SelectedColumns.Count > 0 ? SelectedColumns.ToList() : new List<TColumn>() { FocusedCell.PColumn };
 

@@ -243,7 +243,7 @@ namespace AlveTra.GridControl
                                                         {
                                                             // Expanding or collapsing a subproject is recorded
                                                             // with the undo manager before the change is raised.
-                                                            mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Modify, task, ClassType.Task, 28673, null);
+                                                            mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Cell, task, ClassType.Task, 28673, null);
                                                         }
                                                         if (TRows[y].Expanded)
                                                         {

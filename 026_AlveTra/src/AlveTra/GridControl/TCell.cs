@@ -820,15 +820,15 @@ namespace AlveTra.GridControl
                         {
                             switch (task.Status.StatusType)
                             {
-                                case MPPStatusTypeEnum.MPPSTComplete:
+                                case MPPStatusTypeEnum.COMPLETE:
                                     images.Add(StatusIndicators.taskstatus.Images[0]);
                                     s.Append(PRow.mppFile.Lang.ValueForKey("kTooltip_StatusIndicators_Complete").Replace("%1", task.SubprojectFile));
                                     break;
-                                case MPPStatusTypeEnum.MPPSTOnSchedule:
+                                case MPPStatusTypeEnum.ON_SCHEDULE:
                                     images.Add(StatusIndicators.taskstatus.Images[1]);
                                     s.Append(PRow.mppFile.Lang.ValueForKey("kTooltip_StatusIndicators_OnSchedule").Replace("%1", task.SubprojectFile));
                                     break;
-                                case MPPStatusTypeEnum.MPPSTLate:
+                                case MPPStatusTypeEnum.LATE:
                                     images.Add(StatusIndicators.taskstatus.Images[2]);
                                     s.Append(PRow.mppFile.Lang.ValueForKey("kTooltip_StatusIndicators_Late").Replace("%1", task.SubprojectFile));
                                     break;
@@ -891,17 +891,17 @@ namespace AlveTra.GridControl
                             {
                                 switch (task.ConstraintType.Type)
                                 {
-                                    case ConstraintTypeEnum.MSO:
-                                    case ConstraintTypeEnum.FNLT:
-                                    case ConstraintTypeEnum.SNLT:
-                                    case ConstraintTypeEnum.MFO:
+                                    case ConstraintTypeEnum.MUST_START_ON:
+                                    case ConstraintTypeEnum.FINISH_NO_LATER_THAN:
+                                    case ConstraintTypeEnum.START_NO_LATER_THAN:
+                                    case ConstraintTypeEnum.MUST_FINISH_ON:
                                         images.Add(Indicators.constraint.Images[1]);
                                         if (s.Length != 0)
                                             s.Append("\n");
                                         s.Append(PRow.mppFile.Lang.ValueForKey("kTooltip_Indicators_Constraint").Replace("%1", task.ConstraintType.ToString()).Replace("%2", task.ConstraintDate.ToString()));
                                         break;
-                                    case ConstraintTypeEnum.SNET:
-                                    case ConstraintTypeEnum.FNET:
+                                    case ConstraintTypeEnum.START_NO_EARLIER_THAN:
+                                    case ConstraintTypeEnum.FINISH_NO_EARLIER_THAN:
                                         images.Add(Indicators.constraint.Images[0]);
                                         if (s.Length != 0)
                                             s.Append("\n");
@@ -2727,7 +2727,7 @@ namespace AlveTra.GridControl
                                             // Only new work resources without an email are matched
                                             // to team members. The match is by name, ignoring
                                             // case, or by the name equal to a member's email.
-                                            if (resource == null || resource.Type.ResourceType != MPPResourceTypeEnum.MPD_RES_Work || !string.IsNullOrEmpty(resource.EmailAddress)) continue;
+                                            if (resource == null || resource.Type.ResourceType != MPPResourceTypeEnum.WORK || !string.IsNullOrEmpty(resource.EmailAddress)) continue;
 
                                             var matchingTeamMember = allTeamMembers.FirstOrDefault(tm => (!string.IsNullOrEmpty(tm.Name) && tm.Name.ToLower() == resource.Name.ToLower())
                                                 || tm.Email == resource.Name.ToLower());
@@ -2980,7 +2980,7 @@ namespace AlveTra.GridControl
         private bool SetConstraintType(MPPFile mFile,
             ValdeTra.Mpp.Task currentTask, string newText, bool newlyCreatedTask, int collabUniqueID = -1)
         {
-            ConstraintTypeEnum constraintTypeEnum = ConstraintTypeEnum.ASAP;
+            ConstraintTypeEnum constraintTypeEnum = ConstraintTypeEnum.AS_SOON_AS_POSSIBLE;
             DateTime constraintDate = DateTime.MinValue;
 
             // The typed text is matched, ignoring case, against the display names of the first 8
@@ -3000,8 +3000,8 @@ namespace AlveTra.GridControl
             // ASAP and ALAP carry no date. Other types default to the task's start, or to its
             // finish for the finish-based types. Without a task, they use today at the default
             // start or end time.
-            if (constraintTypeEnum == ConstraintTypeEnum.ASAP ||
-                constraintTypeEnum == ConstraintTypeEnum.ALAP)
+            if (constraintTypeEnum == ConstraintTypeEnum.AS_SOON_AS_POSSIBLE ||
+                constraintTypeEnum == ConstraintTypeEnum.AS_LATE_AS_POSSIBLE)
             {
                 constraintDate = DateTime.MinValue;
             }
@@ -3019,9 +3019,9 @@ namespace AlveTra.GridControl
                         constraintDate = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, defStart.Hour, defStart.Minute, defStart.Second, defStart.Millisecond);
                     }
 
-                    if (constraintTypeEnum == ConstraintTypeEnum.FNLT ||
-                        constraintTypeEnum == ConstraintTypeEnum.FNET ||
-                        constraintTypeEnum == ConstraintTypeEnum.MFO)
+                    if (constraintTypeEnum == ConstraintTypeEnum.FINISH_NO_LATER_THAN ||
+                        constraintTypeEnum == ConstraintTypeEnum.FINISH_NO_EARLIER_THAN ||
+                        constraintTypeEnum == ConstraintTypeEnum.MUST_FINISH_ON)
                     {
                         if (currentTask?.Finish != null)
                         {
@@ -3207,7 +3207,7 @@ namespace AlveTra.GridControl
             else
             {
                 // Material resources return 0, other types 1, and a null resource -1.
-                return r.Type.ResourceType == MPPResourceTypeEnum.MPD_RES_Material ? 0 : 1;
+                return r.Type.ResourceType == MPPResourceTypeEnum.MATERIAL ? 0 : 1;
             }
         }
 

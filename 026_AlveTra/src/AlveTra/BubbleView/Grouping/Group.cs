@@ -36,7 +36,7 @@ namespace AlveTra.BubbleView.Grouping
                 // the stuff below is all pretty much guessing the right attribute values
                 Name = Name,
 
-                TaskMode = new MPPTaskMode(mppFile, MPPTaskModeEnum.ManuallyScheduled),
+                TaskMode = new MPPTaskMode(mppFile, MPPTaskModeEnum.MANUALLY_SCHEDULED),
                 Summary = new MPPBool(mppFile, true),
                 GroupBySummary = new MPPBool(mppFile, true),
                 ResourceNames = new MPPTextList(""),

@@ -65,7 +65,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
                             MPXDuration dur;
                             dur = ass.TPDList.GetDurationForInterval(start, finish, false);
                             //----MATERIAL----
-                            if (ass.Resource.Type.ResourceType == MPPResourceTypeEnum.Material)
+                            if (ass.Resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                                 dur.ResourceMaterialLabel = " ";
                             // Scales the interval duration by peak units; for example 8 hours at
                             // 0.5 units stores 4 hours.

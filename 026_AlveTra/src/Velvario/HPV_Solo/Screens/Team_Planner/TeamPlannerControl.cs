@@ -650,7 +650,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                                 else
                                 {
                                     task.SetField(18, newDateTime.ToString());
-                                    task.SetField(17, ConstraintTypeEnum.SNET.ToString());
+                                    task.SetField(17, ConstraintTypeEnum.START_NO_EARLIER_THAN.ToString());
                                 }
 
                                 // Rollups are recalculated before the screen is filled again, so

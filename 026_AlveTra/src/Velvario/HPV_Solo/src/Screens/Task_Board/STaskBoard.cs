@@ -1715,7 +1715,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
         private void MoveTaskTo(Task task, int dstColumnIndex, int dstRowIndex, int initialColumnIndex)
         { 
             // The undo action is registered before any field changes.
-            mppFile.undoManager.RegisterAction(isSprintPlanningBoard? ActionType.SPBUpdateTask:ActionType.TaskBoardUpdateTask, task);
+            mppFile.undoManager.RegisterAction(isSprintPlanningBoard? ActionType.SprintChanged:ActionType.BoardStatusChanged, task);
 
             bool needToSort = true;
             Task? aboveTask;
