@@ -1,5 +1,6 @@
 using System;
 using ValdeTra;
+using Mpp = ValdeTra.Mpp;
 
 namespace AlveTra.Common
 {

@@ -279,9 +279,9 @@ namespace AlveTra.GridControl
         {
             // column is the field MoveColumn reads as the source index. It is reset to 0 at the
             // end.
-            column = TColumns.FindIndex(c => c.GetColumnBase().FieldType == (int)FieldTypes.Indicators); // for removing Indicators from list
+            column = TColumns.FindIndex(c => c.GetColumnBase().FieldType == Column.TASK_INDICATORS); // for removing Indicators from list
 
-            int filterColRealIndex = TColumns.FindIndex(c => c.GetColumnBase().FieldType == (int)FieldTypes.Filler);
+            int filterColRealIndex = TColumns.FindIndex(c => c.GetColumnBase().FieldType == Column.TASK_ID);
             MoveColumn(filterColRealIndex);
 
             RefreshPlaceHolderLocation();

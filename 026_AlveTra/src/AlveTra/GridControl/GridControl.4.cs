@@ -869,7 +869,7 @@ namespace AlveTra.GridControl
                     SetAllItems();
                     // A blank insert keeps the new task unnamed.
                     if (!blank)
-                        newTask.SetField((int)TaskFields.Name, "<New Task>");
+                        newTask.SetField(Column.TASK_NAME, "<New Task>");
                     Global.app.changesWereMade = true;
                     SelectedCells.Clear();
                     ScreenControlParent.RefreshScreen(true, false);
@@ -917,7 +917,7 @@ namespace AlveTra.GridControl
             if (count == countAfter)
                 return;
             Task t = (Task)FocusedCell.PRow.Tag;
-            t.SetField((int)TaskFields.Name, "<New Summary Task>");
+            t.SetField(Column.TASK_NAME, "<New Summary Task>");
             TCell c = NextRow(FocusedCell);
             SelectCell(c, true);
             Task nextRow;
@@ -963,11 +963,11 @@ namespace AlveTra.GridControl
                 return null;
             }
             Task t = (Task)FocusedCell.PRow.Tag;
-            t.SetField((int)TaskFields.Name, "<New Milestone Task>");
-            t.SetField((int)TaskFields.Start, mFile.ProjectHeader.StartDate.ToLongDateString());
+            t.SetField(Column.TASK_NAME, "<New Milestone Task>");
+            t.SetField(Column.TASK_START, mFile.ProjectHeader.StartDate.ToLongDateString());
             // A milestone gets zero duration, zero actual duration and the project start date.
-            t.SetField((int)TaskFields.Duration,"0 day?");
-            t.SetField((int)TaskFields.ActualDuration, "0");
+            t.SetField(Column.TASK_DURATION,"0 day?");
+            t.SetField(Column.TASK_ACTUAL_DURATION, "0");
             t.Milestone = new MPPBool(mFile, "true");
             t.Milestone.Bool = true;
             TCell cell = FocusedCell;
@@ -1072,7 +1072,7 @@ namespace AlveTra.GridControl
             newTask = mView.InsertTask(currentIndex, null);
             if (newTask == null)
                 return newTask;
-            newTask.SetField((int)TaskFields.Name, "<New Task>");
+            newTask.SetField(Column.TASK_NAME, "<New Task>");
             SetAllItems();
             Global.app.changesWereMade = true;
             return newTask;

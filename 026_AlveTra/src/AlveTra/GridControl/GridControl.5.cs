@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ValdeTra;
 using ValdeTra.Mpp;
 using static ValdeTra.Mpp.UndoRedo;
-using ValdeTra.src.support.Logging;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
 using ValdeTra.support.CopyPasteCutDelete;
@@ -479,7 +478,7 @@ namespace AlveTra.GridControl
             {
                 // Rows with no item, and items without a style, are skipped.
                 IEnumerable<TextStyleEx> ret = SelectedRows.Cast<TRow>().Where(t => t != null && t.Tag != null)
-                    .Select(r => mView.GetItemTextStyle(r.Tag, (int)TaskView.FieldListType.Gantt))
+                    .Select(r => mView.GetItemTextStyle(r.Tag))
                     .Where(ts => ts != null);
                 style = ret.FirstOrDefault();
                 // When the styles disagree on bold or italic, the first style is marked unset so
@@ -493,7 +492,7 @@ namespace AlveTra.GridControl
             if (SelectedRows.Count == 1)
             {
                 TRow r = (TRow)SelectedRows[0];
-                style = mView.GetItemTextStyle(r.Tag, (int)TaskView.FieldListType.Gantt);
+                style = mView.GetItemTextStyle(r.Tag);
                 return style;
             }
             // If no full rows are selected, then get the style of the cells
@@ -525,13 +524,13 @@ namespace AlveTra.GridControl
         {
             // One undo entry is registered before the loop, so clearing the whole selection is
             // undone as a single step.
-            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1));
             // If one or more full rows selected, clear formatting for all tasks of these rows
             if (SelectedRows.Count > 0)
             {
                 foreach (TRow r in SelectedRows)
                 {
-                    mView.ClearFormatting(r.Tag, (int)TaskView.FieldListType.Gantt);
+                    mView.ClearFormatting(r.Tag);
                 }
             }
             else
@@ -554,13 +553,13 @@ namespace AlveTra.GridControl
 
         public void UpdateTextStyle(TextStyleFields _field, object value)
         {
-            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1));
             // If one or more full rows selected, set style for all tasks of these rows
             if (SelectedRows.Count > 0)
             {
                 foreach (TRow r in SelectedRows)
                 {
-                    mView.UpdateItemTextStyle(r.Tag, _field, value, (int)TaskView.FieldListType.Gantt);
+                    mView.UpdateItemTextStyle(r.Tag, _field, value);
                 }
             }
             else
@@ -582,7 +581,7 @@ namespace AlveTra.GridControl
 
         public void SetTextStyle(TextStyleEx style)
         {
-            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1), (int)TaskView.FieldListType.Gantt);
+            this.mFile.undoManager.RegisterAction(ActionType.Style, null, (ClassType)(-1));
             // In a shared session, only task UniqueIDs with their field types are sent. Formatting
             // is applied when the session applies it, and nothing is changed or refreshed locally.
             if(IsCollaborative)
@@ -596,7 +595,7 @@ namespace AlveTra.GridControl
                         var task = ((Task)r.Tag);
                         if (task == null)
                             continue;
-                        tasks.Add(new UniqueIdAndFieldType(task.UniqueID, (int)TaskView.FieldListType.Gantt));
+                        tasks.Add(new UniqueIdAndFieldType(task.UniqueID, 65535));
                     }
                 }
                 else
@@ -634,12 +633,12 @@ namespace AlveTra.GridControl
                         if (someStyle.isStyleUnset)
                         {
                             style = new TextStyleEx(someStyle);
-                            TextStyleEx _style = mView.GetItemTextStyle(r.Tag, (int)TaskView.FieldListType.Gantt);
+                            TextStyleEx _style = mView.GetItemTextStyle(r.Tag);
                             style.Bold = _style.Bold;
                             style.Italic = _style.Italic;
                         }
 
-                        mView.SetItemTextStyle(r.Tag, style, (int)TaskView.FieldListType.Gantt);
+                        mView.SetItemTextStyle(r.Tag, style);
                     }
                 }
                 else

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using AlveTra;
 using AlveTra.PseudoDrawing;
-using VelvarioTaskData =  Velvario.ProjectFile.Task;
 using Newtonsoft.Json;
 using Velvario.TeamScheduling;
 

@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using AlveTra;
 using Velvario.HPV_Solo.Screens;
 using Velvario.HPV_Solo.Screens.Calendar;
-using VelvarioTaskData = Velvario.ProjectFile.Task;
 using Timer = System.Timers.Timer;
 using Newtonsoft.Json;
 using System.Threading.Tasks;
