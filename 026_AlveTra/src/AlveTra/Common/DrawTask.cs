@@ -50,7 +50,7 @@ namespace AlveTra.Common
 					double y = 0.0;
 					// Styles whose start or finish cannot be placed for this task add nothing to
 					// the range.
-					if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, ref x, ref y, item.Style_From, item.Style_To, mSize.Width, mShowDeadline: true))
+					if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, out x, out y, item.Style_From, item.Style_To, mSize.Width, mShowDeadline: true))
 					{
 						continue;
 					}
@@ -220,7 +220,7 @@ namespace AlveTra.Common
 					// lost.
 					try
 					{
-						if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, ref x, ref y, barStyle.Style_From, barStyle.Style_To, mSize.Width, mShowDeadline))
+						if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, out x, out y, barStyle.Style_From, barStyle.Style_To, mSize.Width, mShowDeadline))
 						{
 							continue;
 						}

@@ -8,6 +8,7 @@ using Graphics = AlveTra.PseudoDrawing.Graphics;
 using PointF = AlveTra.PseudoDrawing.PointF;
 using RectangleF = AlveTra.RectangleF;
 using SizeF = AlveTra.PseudoDrawing.SizeF;
+using SortedList = System.Collections.Generic.SortedList<object, ValdeTra.Mpp.ProgressLineDataItem>;
 
 namespace AlveTra.Gantt_Chart
 {
@@ -17,7 +18,7 @@ namespace AlveTra.Gantt_Chart
         private PointF mDrawPoint = new PointF(0, 0);
         private bool mSkip;
 
-        public DrawBackground(ViewData _View, Timescale _Timescale, DateTime _Start, DateTime _EarliestStartDate, DateTime _ProjectFinishDate, MPPDatePattern _DatePattern, Panel _Panel, float _Height) : base(_View, _Timescale, _Start, _EarliestStartDate, _ProjectFinishDate, _DatePattern, _Panel, _Height)
+        public DrawBackground(ViewData _View, Timescale _Timescale, DateTime _Start, DateTime _EarliestStartDate, DateTime _ProjectFinishDate, MPPDatePattern _DatePattern, Panel _Panel, float _Height = -1) : base(_View, _Timescale, _Start, _EarliestStartDate, _ProjectFinishDate, _DatePattern, _Panel, _Height)
         {
 
         }
@@ -346,10 +347,8 @@ namespace AlveTra.Gantt_Chart
             var mHSize = GanttUnit.GetStep(mTimescale, mDatePattern, mTimescale.BottomTier.Units, mTimescale.Size, mTimescale.BottomTier.Count, (mTimescale.BottomTier.Units == mTimescale.MiddleTier.Units && mTimescale.BottomTier.Count == mTimescale.MiddleTier.Count), xZoom);
 
 
-            // Dates is cast to the generic SortedList and every value must be a
-            // ProgressLineDataItem, or the cast or loop throws. Items are updated in place;
-            // nothing is drawn here.
-            foreach (ProgressLineDataItem ddt in ((SortedList<object, object>)Dates).Values) {
+            // Items are updated in place; nothing is drawn here.
+            foreach (ProgressLineDataItem ddt in Dates.Values) {
 
                 // A day is 864000000000 ticks, so this is whole days from the start date plus one;
                 // long division truncates before the float conversion. Example: a date 2.5 days

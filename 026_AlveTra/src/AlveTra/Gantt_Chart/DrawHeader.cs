@@ -21,7 +21,7 @@ namespace AlveTra.Gantt_Chart
 		public PointF mDrawPoint = new PointF(0, 0);
 
         public DrawHeader(ViewData _View, Timescale _Timescale, DateTime _Start, 
-            DateTime _EarliestStart, DateTime _ProjectFinish, MPPDatePattern _DatePattern, Panel _Panel, float _Heigth)
+            DateTime _EarliestStart, DateTime _ProjectFinish, MPPDatePattern _DatePattern, Panel _Panel, float _Heigth = -1)
 			: base(_View, _Timescale, _Start, _EarliestStart, _ProjectFinish,
             _DatePattern, _Panel, _Heigth)
 		{
@@ -190,7 +190,7 @@ namespace AlveTra.Gantt_Chart
             DateTime mTEndCount = GanttUnit.AddUnit(mTStartCount, mTimescale.TopTier.Units, mTimescale.TopTier.Count);
 
             // proceed with drawing the chart cells
-            float fUnitSize = GanttUnit.GetUnitSize(mTimescale, mDatePattern, xZoom, mUnitSize != -1, (float)mUnitSize);
+            float fUnitSize = GanttUnit.GetUnitSize(mTimescale, mDatePattern, xZoom, mUnitSize != -1, (int)mUnitSize);
 
             // easy way to account for a middle tier count more
             // than 1, that will for example ignore a step unit other than day

@@ -419,7 +419,7 @@ namespace AlveTra.Gantt_Chart
         /// Returns the drawn width in pixels of one day. Both Timescale.Size and xZoom are
         /// percentages. Example: 20 * 100 / 100 * 150 / 100 = 30.
         /// </summary>
-        public static float GetUnitSize(Timescale mTimescale, MPPDatePattern mDatePattern, int xZoom, bool mUseSpecifiedUnitSize, int mUnitSize)
+        public static float GetUnitSize(Timescale mTimescale, MPPDatePattern mDatePattern, int xZoom, bool mUseSpecifiedUnitSize, int mUnitSize = 0)
         {
             // This value is overwritten on the next line that assigns result; only mUnitSize is
             // used.
@@ -432,7 +432,7 @@ namespace AlveTra.Gantt_Chart
             return result;
         }
 
-        public static float GetStep(Timescale mTimescale, MPPDatePattern mDatePattern, UnitsTypes mUnitType, int mSize, int mCount, bool mSame, int xZoom)
+        public static float GetStep(Timescale mTimescale, MPPDatePattern mDatePattern, UnitsTypes mUnitType, int mSize, int mCount, bool mSame, int xZoom = 100)
         {
             return GetStep(mTimescale, mDatePattern, mUnitType, mSize, mCount, mSame, xZoom, -1);
         }

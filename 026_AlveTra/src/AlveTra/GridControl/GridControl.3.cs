@@ -1126,7 +1126,7 @@ namespace AlveTra.GridControl
                     {
                         if (mView.ItemsType == ClassType.Resource)
                         {
-                            ScreenControlParent.RefreshScreen(needCreateCopy:true, needAutoFilter:true);
+                            ScreenControlParent.RefreshScreen(true);
                         }
                         else
                         {
@@ -1168,7 +1168,7 @@ namespace AlveTra.GridControl
                                 {
                                     if (mView.ItemsType == ClassType.Resource)
                                     {
-                                        ScreenControlParent.RefreshScreen(needCreateCopy:true, needAutoFilter:false);
+                                        ScreenControlParent.RefreshScreen(true);
                                     }
                                     else
                                     {

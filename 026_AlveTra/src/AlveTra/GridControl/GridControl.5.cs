@@ -257,7 +257,7 @@ namespace AlveTra.GridControl
                     {
                         mView.DeleteSubTask(t);
                         Global.app.changesWereMade = true;
-                        ScreenControlParent.RefreshScreen();
+                        ScreenControlParent.RefreshScreen(true);
                         return;
                     }
                 }
@@ -277,14 +277,14 @@ namespace AlveTra.GridControl
                     SaveSelection();
                     DeleteManager.DeteleForSelection(mView, selectedCells);
                     Global.app.changesWereMade = true;
-                    ScreenControlParent.RefreshScreen();
+                    ScreenControlParent.RefreshScreen(true);
                     RestoreSelection();
                 }
                 catch (SelectionException e)
                 {
                     // When the selection cannot be deleted, the screen is still refreshed and no
                     // message is shown.
-                    ScreenControlParent.RefreshScreen();
+                    ScreenControlParent.RefreshScreen(true);
                 }                
             }
         }
@@ -662,7 +662,7 @@ namespace AlveTra.GridControl
                         }
                     }
                 }
-                ScreenControlParent.RefreshScreen();
+                ScreenControlParent.RefreshScreen(false);
             }
         }
 

@@ -386,7 +386,7 @@ namespace AlveTra.GridControl
 
                 FillManager.FillForSelection(Global.app.activeView.View, items2, items1, columnSelected.ToList(), type, fillManagerUniqueId, !Global.app.InCollaboration);
 
-                Global.app.activeView.RefreshScreen();
+                Global.app.activeView.RefreshScreen(false);
                 Global.app.changesWereMade = true;
                 RestoreSelection();
             }

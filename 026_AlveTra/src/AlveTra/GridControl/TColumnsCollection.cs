@@ -666,7 +666,7 @@ namespace AlveTra.GridControl {
             }
             // Fallback style, used when there is no view, the view has no styles, the screen type
             // has no case above, or no rule chose a style.
-            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(7.9), 0, 16, 1);
+            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(7.9), 0, 16, 1, false, false, false);
             return mStyle;
         }
 
@@ -781,7 +781,7 @@ namespace AlveTra.GridControl {
                 }
             }
             // Fallback header style, used when no tier style was found.
-            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(8), 0, 16, 1);
+            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(8), 0, 16, 1, false, false, false);
             return mStyle;
         }
     }

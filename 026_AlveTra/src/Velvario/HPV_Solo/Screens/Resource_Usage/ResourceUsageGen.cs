@@ -204,7 +204,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
                 g.Clear(T.Color.White);
                 // Without a timescale or file the column width falls back to 50 pixels.
                 unit.width = mTimescale != null && mFile != null
-                    ? (int)GanttUnit.GetStep((MPXTimescale)mTimescale, mFile.DatePattern, mTimescale.BottomTier.Units, mTimescale.Size, mTimescale.BottomTier.Count, mTimescale.BottomTier.Units == mTimescale.MiddleTier.Units && mTimescale.BottomTier.Count == mTimescale.MiddleTier.Count)
+                    ? (int)GanttUnit.GetStep((Timescale)mTimescale, mFile.DatePattern, mTimescale.BottomTier.Units, mTimescale.Size, mTimescale.BottomTier.Count, mTimescale.BottomTier.Units == mTimescale.MiddleTier.Units && mTimescale.BottomTier.Count == mTimescale.MiddleTier.Count)
                     : 50;
                 if (mFile != null)
                 {
@@ -243,7 +243,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
                 T.Pen p = new T.Pen(T.Brushes.Black, wight);
                 p.DashStyle = T.DashStyle.Dot;
 
-                float unitSize = GanttUnit.GetUnitSize((MPXTimescale)mTimescale, mFile.DatePattern, ZoomX, false);
+                float unitSize = GanttUnit.GetUnitSize((Timescale)mTimescale, mFile.DatePattern, ZoomX, false);
 
                 MPXCalendar cal = null;
                 if (mTimescale != null && Global.app.mFile != null)
@@ -1260,7 +1260,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
                 lfinish = GanttUnit.SetFinishCount(lstart, mFinish, mTimescale.BottomTier.Units, mTimescale.BottomYearStartMonth, mTimescale.WeekStart, mTimescale.BottomTier.Count);
             }
             int dif = GanttUnit.UnitsDifCount(lstart, lfinish, mTimescale.BottomTier.Units, mTimescale.BottomTier.Count);
-            float unitSize = GanttUnit.GetUnitSize((MPXTimescale)mTimescale, mFile.DatePattern, 100);
+            float unitSize = GanttUnit.GetUnitSize((Timescale)mTimescale, mFile.DatePattern, 100);
 
             // Average pixels per column over all pages, e.g. widths 800 and 600 over 3 pages and
             // 40 columns give 50; this is the upper bound of the search.
@@ -1276,7 +1276,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
 
                     // The percentage is lowered until the real unit size, which may be rounded,
                     // fits in the chosen pixel width.
-                    while (GanttUnit.GetUnitSize((MPXTimescale)mTimescale, mFile.DatePattern, zoomX) > i)
+                    while (GanttUnit.GetUnitSize((Timescale)mTimescale, mFile.DatePattern, zoomX) > i)
                         zoomX--;
                     break;
                 }

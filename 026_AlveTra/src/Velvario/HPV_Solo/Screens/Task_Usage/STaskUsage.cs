@@ -1064,7 +1064,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
                 if (_GridTimescaleViewsPrintComputations == null)
                 {
                     Cursor = PseudoInteractions.Cursors.WaitCursor;
-                    _GridTimescaleViewsPrintComputations = GridTimescaleViewsPrintComputations.GetGridTimescaleViewsPrintComputationsFor(PageSettings, mppTree, taskUsage.mTimescale, View.Split);
+                    _GridTimescaleViewsPrintComputations = GridTimescaleViewsPrintComputations.GetGridTimescaleViewsPrintComputationsFor(PageSettings, mppTree, taskUsage.mTimescale, View.Split, -1);
                     Cursor = PseudoInteractions.Cursors.Default;
                 }
 

@@ -1102,7 +1102,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
 
             double x1 = 0.0;
             double x2 = 0.0;
-            ((Task)AllTasks[0]).SetDrawStartFinish(ref x1, ref x2, startDate, finishDate, step, View);
+            ((Task)AllTasks[0]).SetDrawStartFinish(out x1, out x2, startDate, finishDate, step, View);
 
             return (int)(x2 - x1);
         }
