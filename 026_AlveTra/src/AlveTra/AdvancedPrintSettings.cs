@@ -200,7 +200,7 @@ namespace AlveTra
             this.AdjustTo = ViewData.AdjustTo;
             Scaling = ViewData.IsScaledToAdjust ? ScalingType.Adjust : ScalingType.Fit;
             FitTo = new Size(ViewData.FitToXPagesWide, ViewData.FitByYTall);
-            Borders = ViewData.BordersAroundEveryPage ? BordersType.EveryPage : BordersType.FirstAndLastPages;
+            Borders = ViewData.BordersAroundEveryPage ? BordersType.EveryPage : BordersType.None;
 
             // These values from the view replace the column count and blank-page choice set by the
             // switch above.

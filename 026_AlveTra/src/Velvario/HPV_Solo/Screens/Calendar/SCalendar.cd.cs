@@ -374,7 +374,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
       // A calendar page is printed when overflow pages are off, or when the project is not
       // finished and pages come after each page but nothing is pending; otherwise, with pages
       // after the last page, calendars go on until the end and only then overflow pages follow.
-      if (!(PrintOverflow || mEndOfProject) || ((AddType == AdditionalType.AfterEachPage) && (overflows.Count == 0) && (!mEndOfProject)))
+      if (!(PrintOverflow || mEndOfProject) || ((AddType == AdditionalType.AfterEveryPage) && (overflows.Count == 0) && (!mEndOfProject)))
         mPrintCalendar = true;
       else 
         mPrintCalendar = AddType == AdditionalType.AfterLastPage && !mEndOfProject;

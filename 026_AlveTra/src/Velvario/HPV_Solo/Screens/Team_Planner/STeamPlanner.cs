@@ -19,7 +19,6 @@ using ValdeTra.support.Fill;
 using AlveTra;
 using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
-using MText = CollaborationService.Shared.Data.Data.Messages.Properties.MessageGanttProperty.MessageText;
 using AlveTra.GridControl;
 using static AlveTra.PseudoDrawing.Brushes;
 using static AlveTra.PseudoDrawing.Pens;
@@ -51,8 +50,8 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
         private Panel panel;
         
         public VScrollBarAdv vScrollBar;
-        public GridControl.GridControl gridControl;
-        public GridControl.GridControl gridControlUnassigned;
+        public GridControl gridControl;
+        public GridControl gridControlUnassigned;
         public TeamPlannerControl teamPlannerControl;
         public TeamPlannerControl teamPlannerControlUnassigned;
 
@@ -90,7 +89,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                 this.UpdateSplitterPosition(tSplitPosition);
             }
 
-            this.gridControl.NumberOfRowsForRowChanged += new GridControl.GridControl.DelegateNumberOfRowsForRowChanged(this.gridControl_NumberOfRowsForRowChanged);
+            this.gridControl.NumberOfRowsForRowChanged += new GridControl.DelegateNumberOfRowsForRowChanged(this.gridControl_NumberOfRowsForRowChanged);
 
             this.gridControl.Focus();
             // Each timeline reads row layout from the grid beside it.
@@ -107,9 +106,9 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
             this.panel = new Panel();
             this.panelGrid = new Panel();
             this.panelGridUnassigned = new Panel();
-            this.gridControl = new GridControl.GridControl();
+            this.gridControl = new GridControl();
             this.gridControl.ScreenControlParent = this;
-            this.gridControlUnassigned = new GridControl.GridControl();
+            this.gridControlUnassigned = new GridControl();
             this.gridControlUnassigned.ScreenControlParent = this;
 
             this.splitter = new Splitter();
@@ -157,8 +156,8 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
             this.gridControl.Name = "gridControl";
             this.gridControl.Location = new Point(0, 0);
             this.gridControl.Size = new Size(600, 348);
-            this.gridControl.AfterCollapse += new GridControl.GridControl.RowAfterCollapseDelegate(gridControl_AfterCollapse);
-            this.gridControl.AfterExpand += new GridControl.GridControl.RowAfterExpandDelegate(gridControl_AfterExpand);
+            this.gridControl.AfterCollapse += new GridControl.RowAfterCollapseDelegate(gridControl_AfterCollapse);
+            this.gridControl.AfterExpand += new GridControl.RowAfterExpandDelegate(gridControl_AfterExpand);
             //
             // gridControlUnassigned
             //

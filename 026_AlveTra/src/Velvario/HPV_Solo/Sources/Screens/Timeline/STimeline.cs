@@ -1845,7 +1845,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
             {
                 if (_TimelinePrintComputations == null)
                 {
-                    SizeF UsefulAreaOfThePage=PrintEngine.GetUsefulAreaOfThePage(AlveTra.PageSettings.GetPrinterSettings().DefaultPageSettings).Size;
+                    SizeF UsefulAreaOfThePage=PrintEngine.GetUsefulAreaOfThePage(base.PageSettings.GetPrinterSettings().DefaultPageSettings).Size;
                     PrintStart(this, ref UsefulAreaOfThePage);
                     DateTime entireProjStartDate = (mFile.PageSetupTimescaleType == PageSetupTimescaleType.EntireProject) ?
                         mFile.EarliestStart : mFile.PageSetupTimescaleDateRangeStart;
@@ -1937,7 +1937,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
         /// <summary>
         /// Get the printer settings associated with this object
         /// </summary>
-        PageSettings IPrintable.PageSettings { get { return AlveTra.PageSettings.GetPrinterSettings().DefaultPageSettings; } }
+        PageSettings IPrintable.PageSettings { get { return base.PageSettings.GetPrinterSettings().DefaultPageSettings; } }
        
 
         public int NumberOfPages { get { return TimelinePrintComputations.NumberOfPages; } }
