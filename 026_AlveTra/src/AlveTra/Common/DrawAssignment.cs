@@ -55,7 +55,7 @@ namespace AlveTra.Common
             mFinish = double.NaN;
             DateTime refDate = ra.ParentFile.EarliestStart.Date;
             // Only for timescales of days or longer
-            if (!(mView.Timescale.BottomTier.Units < TimescaleUnitTypes.Days))
+            if (!(mView.Timescale.BottomTier.Units < UnitsTypes.Days))
             {
                 // Here we have to do weird stuff because The Task object has no Setting info.
                 // But the Assignment object does.

@@ -1829,7 +1829,7 @@ namespace AlveTra.Gantt_Chart
                         float RF = (((DateTime)B.Finish).Ticks - mSDate.Ticks) / (float)TimeSpan.TicksPerDay * b;
 
                         // round values to parts of day
-                        if (mView.GLayout.RoundBars && (int)mTimescale.BottomTier.Units <= (int)TimeUnitEnum.DAYS)
+                        if (mView.GLayout.RoundBars && mTimescale.BottomTier.Units <= UnitsTypes.Days)
                         {
                             float sy1 = Math.Min(b, GanttUnit.GetUnitSize(mTimescale, mFile.DatePattern, Scale));
                             if (AS == AF || (bool)A.Milestone)

@@ -476,7 +476,7 @@ namespace AlveTra.GridControl
                 {
                     ClassType ViewItemType = Global.app.upperView.View.ItemsType;
                     int ColumnFieldType = definition.FieldType;
-                    ColumnAutoFilter ValueCol = new ColumnAutoFilter(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.Value, ColumnFieldType, ViewItemType, ScreenType);
+                    ColumnAutoFilter ValueCol = new ColumnAutoFilter(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All, ColumnFieldType, ViewItemType, ScreenType);
                     Global.app.upperView.View.AutoFilter.AddColumn(ColumnFieldType, ValueCol);
                 }
             }
@@ -1111,7 +1111,7 @@ namespace AlveTra.GridControl
                     newCol.RightButton.FieldType = newCol.FieldType;
                     FocusedCell.PColumn.RightButton.Dispose();
                 }
-                ColumnAutoFilter newAutoFilter = new ColumnAutoFilter(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.Value,
+                ColumnAutoFilter newAutoFilter = new ColumnAutoFilter(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All,
                     newCol.FieldType, mView.ItemsType, mView.ScreenType);
                 Global.app.upperView.View.AutoFilter.AddColumn(newCol.FieldType, newAutoFilter);
                 

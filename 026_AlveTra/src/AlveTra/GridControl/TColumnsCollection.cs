@@ -62,7 +62,7 @@ namespace AlveTra.GridControl {
                 {
                     foreach (Column column in _Table.Columns)
                     {
-                        ColumnAutoFilter mfil = new ColumnAutoFilter(grid.mFile, AutoFilterListItemGenericTag.GenericInformationTypes.fieldInformation, column.FieldType, grid.mView.ItemsType, grid.mView.ScreenType);
+                        ColumnAutoFilter mfil = new ColumnAutoFilter(grid.mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All, column.FieldType, grid.mView.ItemsType, grid.mView.ScreenType);
                         Global.app.upperView.View.AutoFilter.AddColumn(column.FieldType, mfil);
                     }
                 }

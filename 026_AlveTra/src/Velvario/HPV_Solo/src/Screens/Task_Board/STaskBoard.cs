@@ -322,12 +322,12 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             {
                 BoardColumn column = mppFile.BoardColumns[currentColumnIndex];
                 BoardColumns.DeleteResult result = mppFile.BoardColumns.Delete(column);
-                if (result == BoardColumns.DeleteResult.Success)
+                if (result == BoardColumns.DeleteResult.Deleted)
                 {
                     RefreshScreen(true);
                     Global.app.changesWereMade = true;
                 }
-                else if (result == BoardColumns.DeleteResult.NotEmpty)
+                else if (result == BoardColumns.DeleteResult.StillHasTasks)
                 {
                     ShowMessageBox?.Invoke(Global.lang.HPVDictionary["kAgileTaskBoardNotEmptyColumn"].ToString(), Global.ProductName);
                 }
@@ -937,13 +937,13 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             if (!string.IsNullOrEmpty(newColumnName))
             {
                 var result = mppFile.BoardColumns.Add(newColumnName);
-                if (result == ValdeTra.src.mpp.Agile.BoardColumns.AddBoardColumnResult.Success)
+                if (result == ValdeTra.src.mpp.Agile.BoardColumns.AddBoardColumnResult.Added)
                 {
                     this.mustRefreshDrawOffsetsCache = true;
                     RegenerateCache(true);
                     Global.app.changesWereMade = true;
                 }
-                else if (result == ValdeTra.src.mpp.Agile.BoardColumns.AddBoardColumnResult.NameAlreadyExists)
+                else if (result == ValdeTra.src.mpp.Agile.BoardColumns.AddBoardColumnResult.AlreadyExists)
                 {
                     ShowMessageBox?.Invoke(Global.lang.HPVDictionary["kAgileTaskBoardColumnNameAlreadyExists"].ToString(), Global.ProductName);
                 }
