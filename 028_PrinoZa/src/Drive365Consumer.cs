@@ -610,6 +610,51 @@ namespace PrinoZa
 			return result;
 		}
 
+        [Obsolete("It is best advised to retrieve files in a folder based manner, using ListFilesInFolder() in conjunction with GetRootFolderId()")]
+        public override List<CloudItem> ListAllFiles(IEnumerable<string> fileExtensions)
+        {
+            var client = CreateClient();
+            var list = new List<CloudItem>();
+            ManualResetEvent evt = new ManualResetEvent(false);
+            Exception innerException = null;
+            client.ListFilesInPersonalFolderCompleted += (sender, args) =>
+            {
+                innerException = TryGetExceptionAndSetResetEvent(() => list.AddRange(args.Result.Where(item => fileExtensions.Any(fileExtension => item.Name.ToLower().EndsWith(fileExtension.ToLower()))).Select(CreateCloudItem)), evt);
+            };
+            Task.Run(() => { client.ListFilesInPersonalFolderAsync(Credentials.Email, Credentials.Token, UseBetaService); });
+            evt.WaitOne(30000);
+            if (innerException != null)
+            {
+                throw innerException;
+            }
+            return list;
+        }
+
+        public override int GetFileSize(string fileId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override bool HasPermissionToEditFile(string fileId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override List<CloudFileCollaborator> GetFileCollaborators(string fileId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override bool GrantCollaboratorAccess(string fileId, List<CloudFileCollaborator> list)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override CloudItem CreateFolder(string folderName, string folderId = null)
+        {
+            throw new NotSupportedException();
+        }
+
 		#endregion
 	}
 }

@@ -529,6 +529,58 @@ namespace PrinoZa
         }
 
         // new function doesn't have permissions functionality
+        public override bool RenameItem(CloudItem item, string newName)
+        {
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + item.Id);
+            webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
+            webRequest.Method = "PATCH";
+            webRequest.ContentType = "application/json";
+
+            byte[] byteArray = Encoding.UTF8.GetBytes(new JObject { ["name"] = newName }.ToString());
+            using (Stream postStream = webRequest.GetRequestStream())
+            {
+                postStream.Write(byteArray, 0, byteArray.Length);
+            }
+
+            HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
+            webRequest.Abort();
+            return response.StatusCode == HttpStatusCode.OK;
+        }
+
+        public override bool DeleteFile(CloudItem item)
+        {
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + item.Id);
+            webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
+            webRequest.Method = "DELETE";
+
+            HttpWebResponse response = (HttpWebResponse)webRequest.GetResponse();
+            webRequest.Abort();
+            return response.StatusCode == HttpStatusCode.NoContent;
+        }
+
+        public override CloudItem CreateFolder(string folderName, string folderId = null)
+        {
+            if (folderId == null)
+            {
+                folderId = getRootFolderId();
+            }
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + folderId + "/children");
+            webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
+            webRequest.Method = "POST";
+            webRequest.ContentType = "application/json";
+
+            byte[] byteArray = Encoding.UTF8.GetBytes(new JObject { ["name"] = folderName, ["folder"] = new JObject() }.ToString());
+            using (Stream postStream = webRequest.GetRequestStream())
+            {
+                postStream.Write(byteArray, 0, byteArray.Length);
+            }
+
+            WebResponse response = webRequest.GetResponse();
+            JObject jObject = JObject.Parse(new StreamReader(response.GetResponseStream()).ReadToEnd());
+            webRequest.Abort();
+            return parseMetadataJObject(jObject);
+        }
+
         public override bool HasPermissionToEditFile(string fileId)
         {
             throw new NotSupportedException();

@@ -39,7 +39,7 @@ namespace PrinoZa
 				// LookupTable.Entries.
 				if (projectField.LookupTable.Entries != null)
 				{
-					field.CustomAttribute = CustomField.CustomAttributes.LOOKUP_TABLE;
+					field.CustomAttribute = CustomField.CustomAttributes.ValueList;
 					foreach (var projectLookupEntry in projectField.LookupTable.Entries.Items)
 					{
 						field.LookupTable.Add(projectLookupEntry.InternalName, projectLookupEntry.FullValue);
@@ -48,17 +48,17 @@ namespace PrinoZa
 
 				// Field types not listed here keep the CustomField default type.
 				if (projectField.FieldType == CustomFieldType.COST)
-					field.Type = CustomField.FieldType.COST;
+					field.Type = CustomField.FieldType.Cost;
 				if (projectField.FieldType == CustomFieldType.DATE)
-					field.Type = CustomField.FieldType.DATE;
+					field.Type = CustomField.FieldType.Date;
 				if (projectField.FieldType == CustomFieldType.DURATION)
-					field.Type = CustomField.FieldType.DURATION;
+					field.Type = CustomField.FieldType.Duration;
 				if (projectField.FieldType == CustomFieldType.FINISHDATE)
-					field.Type = CustomField.FieldType.FINISH_DATE;
+					field.Type = CustomField.FieldType.Finish;
 				if (projectField.FieldType == CustomFieldType.FLAG)
-					field.Type = CustomField.FieldType.FLAG;
+					field.Type = CustomField.FieldType.Flag;
 				if (projectField.FieldType == CustomFieldType.NUMBER)
-					field.Type = CustomField.FieldType.NUMBER;
+					field.Type = CustomField.FieldType.Number;
 
 				// A field whose entity type is neither Task nor Resource is numbered but goes into
 				// neither dictionary.
@@ -159,7 +159,7 @@ namespace PrinoZa
 						{
 							object val = null;
 							var customField2 = (CustomField)ecf.Task_Fields[projCustomField.fieldId];
-							if (customField2.CustomAttribute == CustomField.CustomAttributes.LOOKUP_TABLE)
+							if (customField2.CustomAttribute == CustomField.CustomAttributes.ValueList)
 							{
 								val = projCustomField.LookupTable.Entries.Items.Where((item) => item.InternalName == (string)customField.Value).FirstOrDefault()?.FullValue;
 							}
@@ -176,7 +176,7 @@ namespace PrinoZa
 					if (curTask.UniqueID == 0 && file.ProjectHeader.IsFirst)
 					{
 						file.ProjectHeader.Priority = curTask.Priority;
-						file.ProjectHeader.StartSoon = curTask.ConstraintType.Type == ConstraintTypeEnum.ASAP;
+						file.ProjectHeader.StartSoon = curTask.ConstraintType.Type == ConstraintTypeEnum.AS_SOON_AS_POSSIBLE;
 					}
 
 					if (curTask.UniqueID >= 0)
@@ -258,7 +258,7 @@ namespace PrinoZa
 
 			// Both indexes are rebuilt after sorting so they match the new order of AllTasks.
 			file.TasksUniqueIDs = new ValdeTra.Support.Collections.SortedList();
-			file.TasksIDs = new ValdeTra.Support.Collections.SortedList();
+			file.TasksIDs = new ValdeTra.Support.Collections.SortedList<int, Task>();
 
 			int currentOutline = 0;
 
@@ -566,7 +566,7 @@ namespace PrinoZa
 						object val = null;
 
 						var customField2 = (CustomField)ecf.Resource_Fields[projCustomField.fieldId];
-						if (customField2.CustomAttribute == CustomField.CustomAttributes.LOOKUP_TABLE)
+						if (customField2.CustomAttribute == CustomField.CustomAttributes.ValueList)
 						{
 							val = projCustomField.LookupTable.Entries.Items.Where((item) => item.InternalName == (string)customField.Value).FirstOrDefault()?.FullValue;
 						}

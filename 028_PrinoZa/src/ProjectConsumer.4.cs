@@ -27,7 +27,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
 
                     var converter = new ExpandoObjectConverter();
                     // The JSON is parsed a second time as a dynamic tree. The typed populate above
@@ -179,7 +179,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
                 }
                 catch { }
             }
@@ -284,7 +284,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
                 }
                 catch { }
             }
@@ -362,7 +362,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
                 }
                 catch { }
             }
@@ -400,7 +400,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
                 }
                 catch { }
             }
@@ -429,7 +429,7 @@ namespace PrinoZa
                 try
                 {
                     var results = JObject.Parse(json)["d"]["results"];
-                    JsonConvert.PopulateObject(results.ToString(), Items, js);
+                    JsonConvert.PopulateObject(results.ToString(), Items, ClientObject.js);
                 }
                 catch { }
             }

@@ -477,7 +477,7 @@ namespace PrinoZa
                 // Blocks until the queued delete job reports 100 percent, then waits a further 5
                 // seconds before checking the status.
                 WaitJob(response);
-                Task.Delay(5000).Wait();
+                System.Threading.Tasks.Task.Delay(5000).Wait();
                 ret = ProjectCheckStatus(id, false, "", "");
             }
             return ret;

@@ -180,7 +180,7 @@ namespace PrinoZa
 			draftTask.IsMarked = task.Marked.Bool;
 			draftTask.IsMilestone = task.Milestone.Bool;
 			draftTask.Priority = task.Priority;
-			draftTask.TaskType = task.Type.TaskType;
+			draftTask.TaskType = (TaskType)task.Type.TaskType;
 			// The draft enum is offset by one from the file's constraint type.
 			draftTask.ConstraintType = (ConstraintType)task.ConstraintType.Type + 1;
 
@@ -302,8 +302,6 @@ namespace PrinoZa
 		{
 			return new ValdeTra.Mpp.MPPFile(lang, true, global, false, false);
 		}
-
-		private static string invalid = new string(Path.GetInvalidFileNameChars()) + @"'°^!§$%&/()=?´`+*#,;:";
 
 		private JArray GetProjects(bool isRest = true)
 		{

@@ -1,3 +1,4 @@
+using static PrinoZa.ProjectConsumer;
 
 namespace PrinoZa.Utils.ExtensionMethods
 {
