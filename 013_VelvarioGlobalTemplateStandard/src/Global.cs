@@ -526,9 +526,9 @@ namespace Velvario.GlobalTemplate.Standard
                     FromDate = holiday.GetStartDate(),
                     ToDate = holiday.GetFinishDate(),
                     Name = holiday.Name,
-                    Units = StringToBool(holiday.Yearly) ? MPXCalendarException.RecurrenceType.YEAR : MPXCalendarException.RecurrenceType.DAY
+                    Units = StringToBool(holiday.Yearly) ? MPXCalendarException.RecurrenceType.Yearly : MPXCalendarException.RecurrenceType.Daily
                 };
-                if (calendarException.Units == MPXCalendarException.RecurrenceType.YEAR)
+                if (calendarException.Units == MPXCalendarException.RecurrenceType.Yearly)
                     calendarException.YearDate = calendarException.FromDate;
                 calendarException.setOccurrences();
                 calendarException.Index = exceptionIndex++;
@@ -628,9 +628,9 @@ namespace Velvario.GlobalTemplate.Standard
                     FromDate = timeOff.GetStartDate(),
                     ToDate = timeOff.GetFinishDate(),
                     Name = timeOff.Name,
-                    Units = StringToBool(timeOff.Yearly) ? MPXCalendarException.RecurrenceType.YEAR : MPXCalendarException.RecurrenceType.DAY
+                    Units = StringToBool(timeOff.Yearly) ? MPXCalendarException.RecurrenceType.Yearly : MPXCalendarException.RecurrenceType.Daily
                 };
-                if (calendarException.Units == MPXCalendarException.RecurrenceType.YEAR)
+                if (calendarException.Units == MPXCalendarException.RecurrenceType.Yearly)
                     calendarException.YearDate = calendarException.FromDate;
                 calendarException.setOccurrences();
                 calendarException.Index = exceptionIndex++;

@@ -50,10 +50,10 @@ namespace Velvario.GlobalTemplate.Standard
                 mpp.ProjectHeader.Company = organizationName;
 
                 MemoryStream stream = new MemoryStream();
-                // Save fills instance through ref, and that value goes to SaveCreateDocument with
+                // Save fills instance through out, and that value goes to SaveCreateDocument with
                 // the stream.
                 string instance = "";
-                stream = mpp.Save("MPP", ref instance);
+                stream = mpp.Save("MPP", out instance);
 
                 ci = drive365.SaveCreateDocument(stream, fileName, instance, organizationFolderId);
 
