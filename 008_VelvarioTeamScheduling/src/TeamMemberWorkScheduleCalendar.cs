@@ -5,6 +5,7 @@ namespace Velvario.TeamScheduling
     using System.Linq;
     using System.Text;
     using API.Models;
+    using Models;
     using GlobalTemplate.Standard;
     using ValdeTra.Mpp;
     using ValdeTra.src.support.Tracking;
@@ -154,7 +155,7 @@ namespace Velvario.TeamScheduling
             var statusBasedOnCalendar = -1;
             if (resourceCalendar != null)
             {
-                statusBasedOnCalendar = resourceCalendar.GetWorkingStatus(day, ref workingException, ref workWeek);
+                statusBasedOnCalendar = resourceCalendar.GetWorkingStatus(day, out workingException, out workWeek);
                 if (statusBasedOnCalendar == NonWorkingOnDefaultWorkWeek ||
                     statusBasedOnCalendar == NonWorkingOnException ||
                     statusBasedOnCalendar == NonWorkingOnNonDefaultWorkWeek)

@@ -77,7 +77,7 @@ namespace Velvario.TeamScheduling.Metadata
                         Id = (tasks.Count + 1)*-1,
                         TaskUniqueId = task.UniqueID,
                         Name = task.Name,
-                        PercentComplete = task.PercentComplete.Percent/100.0,
+                        PercentComplete = (double)task.PercentComplete.Percent/100.0,
                         TeamProjectId = project.Id,
                         HasAssignments = false, // see below
                         FinishDate = (DateTime)task.Finish
