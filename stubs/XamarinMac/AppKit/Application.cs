@@ -1,8 +1,11 @@
 // Stands in for Apple's AppKit framework (NSApplication, its delegate and the launch the main nib drives) on this host.
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Foundation;
 using Intents;
 
@@ -20,10 +23,47 @@ namespace AppKit
 		Stopped = -1000,
 		Aborted = -1001,
 		Continues = -1002,
+		Continue = Continues,
 	}
 
-	public class NSModalSession
+	public enum NSModalResponse : long
 	{
+		OK = 1,
+		Cancel = 0,
+		Stop = -1000,
+		Abort = -1001,
+		Continue = -1002,
+	}
+
+	public enum NSApplicationResponse : long
+	{
+		Stopped = -1000,
+		Aborted = -1001,
+		Continue = -1002,
+	}
+
+	public static class NSApplicationUI
+	{
+		public const long NSModalResponseContinue = -1002;
+	}
+
+	public enum NSPanelButtonType : long
+	{
+		Cancel = 0,
+		Ok = 1,
+	}
+
+	public enum NSAlertButtonReturn : long
+	{
+		First = 1000,
+		Second = 1001,
+		Third = 1002,
+		Default = First,
+	}
+
+	class NSModalSession
+	{
+		internal nint Id;
 		internal NSWindow Window;
 		internal bool Stopped;
 		internal nint Code;
@@ -59,6 +99,7 @@ namespace AppKit
 		public const long NSModalResponseContinue = -1002;
 
 		readonly Stack<NSModalSession> modalSessions = new Stack<NSModalSession> ();
+		nint nextSession;
 		bool terminated;
 
 		public static bool CheckForIllegalCrossThreadCalls { get; set; }
@@ -108,8 +149,9 @@ namespace AppKit
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
-			app.Delegate?.AwakeFromNib ();
-			controller.AwakeFromNib ();
+			if (app.Delegate != null)
+				Nib.Load (app.Delegate, null);
+			Nib.Load (controller, null);
 
 			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
 			var paths = (args ?? new string [0]).Where (a => !a.StartsWith ("-", StringComparison.Ordinal)).ToArray ();
@@ -119,10 +161,38 @@ namespace AppKit
 			if (paths.Length == 0 && controller.Documents.Length == 0)
 				controller.OpenUntitledDocument (true, out NSError _);
 
-			MainLoop.Run (() => app.terminated);
+			ReadCommands (Console.In);
+			MainLoop.Run (() => Poll () || app.terminated);
 		}
 
-		public void Run () => MainLoop.Run (() => terminated);
+		// The user's clicks come as lines on standard input: "<OwnerClass>.<outlet>" clicks that control, "quit" terminates.
+		static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string> ();
+
+		static void ReadCommands (TextReader input)
+		{
+			var reader = new Thread (() => {
+				string line;
+				while ((line = input.ReadLine ()) != null)
+					commands.Enqueue (line.Trim ());
+			}) { IsBackground = true, Name = "standard input" };
+			reader.Start ();
+		}
+
+		// Runs the commands that came in, on the main loop; answers false, so a loop goes on.
+		static bool Poll ()
+		{
+			while (commands.TryDequeue (out var command)) {
+				if (command.Length == 0)
+					continue;
+				if (command == "quit")
+					SharedApplication.Terminate (null);
+				else if (!Nib.Fire (command))
+					Console.Error.WriteLine ("No control " + command);
+			}
+			return false;
+		}
+
+		public void Run () => MainLoop.Run (() => Poll () || terminated);
 
 		public void Terminate (NSObject sender)
 		{
@@ -131,6 +201,8 @@ namespace AppKit
 				return;
 			Delegate?.WillTerminate (new NSNotification ("NSApplicationWillTerminateNotification", this, null));
 			terminated = true;
+			foreach (var session in modalSessions)
+				session.Stopped = true;
 		}
 
 		public void ActivateIgnoringOtherApps (bool flag)
@@ -142,29 +214,32 @@ namespace AppKit
 		// A modal window runs its own loop of the main queue until StopModal ends it.
 		public nint RunModalForWindow (NSWindow theWindow)
 		{
-			var session = BeginModalSession (theWindow);
-			MainLoop.Run (() => session.Stopped);
-			EndModalSession (session);
+			var id = BeginModalSession (theWindow);
+			var session = modalSessions.Peek ();
+			MainLoop.Run (() => Poll () || session.Stopped);
+			EndModalSession (id);
 			return session.Code;
 		}
 
-		public NSModalSession BeginModalSession (NSWindow theWindow)
+		public nint BeginModalSession (NSWindow theWindow)
 		{
-			var session = new NSModalSession { Window = theWindow, Code = (nint) NSModalResponseContinue };
+			var session = new NSModalSession { Id = ++nextSession, Window = theWindow, Code = (nint) NSModalResponseContinue };
 			theWindow?.MakeKeyAndOrderFront (this);
 			modalSessions.Push (session);
-			return session;
+			return session.Id;
 		}
 
-		public nint RunModalSession (NSModalSession session)
+		public nint RunModalSession (nint session)
 		{
+			Poll ();
 			MainLoop.RunOnce ();
-			return session.Stopped ? session.Code : (nint) NSModalResponseContinue;
+			var running = modalSessions.FirstOrDefault (s => s.Id == session);
+			return running == null || running.Stopped ? running?.Code ?? (nint) (long) NSRunResponse.Aborted : (nint) NSModalResponseContinue;
 		}
 
-		public void EndModalSession (NSModalSession session)
+		public void EndModalSession (nint session)
 		{
-			if (modalSessions.Count > 0 && modalSessions.Peek () == session)
+			if (modalSessions.Count > 0 && modalSessions.Peek ().Id == session)
 				modalSessions.Pop ();
 		}
 
@@ -203,6 +278,9 @@ namespace AppKit
 		public string Name { get; }
 
 		public static NSAppearance GetAppearance (NSString name) => new NSAppearance (name);
+
+		public static NSString NameAqua { get; } = new NSString ("NSAppearanceNameAqua");
+		public static NSString NameDarkAqua { get; } = new NSString ("NSAppearanceNameDarkAqua");
 
 		public static NSAppearance CurrentAppearance { get; set; } = new NSAppearance ("NSAppearanceNameAqua");
 	}

@@ -16,10 +16,22 @@ namespace AppKit
 		Closable = 2,
 		Miniaturizable = 4,
 		Resizable = 8,
+		UnifiedTitleAndToolbar = 1 << 12,
 		FullSizeContentView = 1 << 15,
 	}
 
 	public delegate bool NSObjectPredicate (NSObject sender);
+
+	public enum NSWindowButton : ulong
+	{
+		CloseButton,
+		MiniaturizeButton,
+		ZoomButton,
+		ToolbarButton,
+		DocumentIconButton,
+		DocumentVersionsButton = 6,
+		FullScreenButton,
+	}
 
 	public enum NSBackingStore : ulong
 	{
@@ -100,6 +112,16 @@ namespace AppKit
 			ContentView = contentView0;
 		}
 
+		public NSWindow (NSCoder coder) : this ()
+		{
+		}
+
+		readonly Dictionary<NSWindowButton, NSButton> standardButtons = new Dictionary<NSWindowButton, NSButton> ();
+
+		public NSButton StandardWindowButton (NSWindowButton b) => standardButtons.TryGetValue (b, out var button) ? button : standardButtons [b] = new NSButton ();
+
+		public nfloat BackingScaleFactor => Screen.BackingScaleFactor;
+
 		public event EventHandler WillClose;
 
 		public NSObjectPredicate WindowShouldClose { get; set; }
@@ -119,10 +141,12 @@ namespace AppKit
 		public virtual NSUrl RepresentedUrl { get; set; }
 		public NSScreen Screen => NSScreen.MainScreen;
 		public NSResponder FirstResponder { get; private set; }
-		public bool IsVisible { get; private set; }
+		public bool IsVisible { get; set; }
 		public bool IsKeyWindow { get; private set; }
 		public bool IsMainWindow { get; private set; }
 		public bool IsZoomed { get; set; }
+		public CGSize MinSize { get; set; }
+		public CGSize MaxSize { get; set; }
 		public CGPoint MouseLocationOutsideOfEventStream { get; internal set; }
 
 		public NSView ContentView {
@@ -231,6 +255,9 @@ namespace AppKit
 
 		public virtual void SendEvent (NSEvent theEvent)
 		{
+			theEvent = NSEvent.PassMonitors (theEvent);
+			if (theEvent == null)
+				return;
 			var target = FirstResponder ?? contentView;
 			switch (theEvent.Type) {
 			case NSEventType.KeyDown: target?.KeyDown (theEvent); break;
@@ -327,7 +354,10 @@ namespace AppKit
 		public NSWindowController (string windowNibName, NSObject owner)
 		{
 			WindowNibName = windowNibName;
+			Owner = owner;
 		}
+
+		public NSObject Owner { get; }
 
 		protected NSWindowController (NSObjectFlag t) : base (t)
 		{
@@ -337,17 +367,25 @@ namespace AppKit
 		{
 		}
 
+		public NSWindowController (NSCoder coder) : base (coder)
+		{
+		}
+
 		public string WindowNibName { get; }
 
 		public NSDocument Document { get; set; }
 
-		// No nib exists here: a controller without a window gets a plain one, as if loaded.
+		// No nib file exists here: a controller without a window gets one as if its nib were loaded,
+		// of the class its Window property declares, with its owner's outlets filled.
 		public virtual NSWindow Window {
 			get {
 				if (window == null && !loaded) {
 					loaded = true;
 					WindowWillLoad ();
-					Window = new NSWindow ();
+					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
+					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
+					if (fromNib)
+						Nib.Load (Owner ?? this, window.ContentView);
 					WindowDidLoad ();
 				}
 				return window;
@@ -385,7 +423,10 @@ namespace AppKit
 
 		public NSViewController (string nibNameOrNull, NSBundle nibBundleOrNull)
 		{
+			NibName = nibNameOrNull;
 		}
+
+		public string NibName { get; }
 
 		protected NSViewController (NSObjectFlag t) : base (t)
 		{
@@ -394,6 +435,12 @@ namespace AppKit
 		protected internal NSViewController (NativeHandle handle) : base (handle)
 		{
 		}
+
+		public NSViewController (NSCoder coder) : base (coder)
+		{
+		}
+
+		public virtual CGSize PreferredContentSize { get; set; }
 
 		public virtual NSView View {
 			get {
@@ -410,7 +457,16 @@ namespace AppKit
 
 		public virtual string Title { get; set; }
 
-		public virtual void LoadView () => view ??= new NSView ();
+		// No nib file exists here: a view from a nib is of the class the View property declares, with the outlets filled.
+		public virtual void LoadView ()
+		{
+			if (view != null)
+				return;
+			var fromNib = NibName != null || Nib.Outlets (GetType ()).Any ();
+			view = fromNib ? (NSView) Nib.Make (Nib.Declared (this, nameof (View), typeof (NSView))) ?? new NSView () : new NSView ();
+			if (fromNib)
+				Nib.Load (this, view);
+		}
 
 		public virtual void ViewDidLoad ()
 		{
