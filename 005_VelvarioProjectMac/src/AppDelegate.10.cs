@@ -39,7 +39,7 @@ namespace Velvario.ProjectMac
 			{
 			get;
 			set;
-			} = ValdeTra.Mpp.MPPFile.AgileMethodologies.Standard;
+			} = ValdeTra.Mpp.MPPFile.AgileMethodologies.None;
 
 		/// <summary>
 		/// Private mode flag, false by default and reachable only through members of this class.

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using AppKit;
 using CoreFoundation;
 using Foundation;
@@ -203,7 +204,7 @@ namespace Velvario.ProjectMac
             if (LicenseSettings.InstallDate() == DateTime.MinValue)
             {
                 double val = (DateTime.Now - DateTime.MinValue).TotalSeconds;
-                NSUserDefaults.StandardUserDefaults.SetString(this.Encrypt(val.ToString()), "InstallDateEnc");
+                NSUserDefaults.StandardUserDefaults.SetString(Encrypt(val.ToString()), "InstallDateEnc");
             }
 
 			// Now validate license

@@ -20,6 +20,7 @@ using ValdeTra.Mpp;
 using Velvario.ProjectMac.VelvarioTracking;
 using SystemConfiguration;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using System.Collections.Generic;
 using System.IO.Compression;
 using ValdeTra.src.support.Tracking;

@@ -573,19 +573,19 @@ namespace Velvario.ProjectMac
                 ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Scrum);
                 // Methodology has to be set before OpenNewMpp, since the new project is created
                 // from it.
-                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Scrum;
+                Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Scrum;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             newFromKanbanMenuItem.Activated += (sender, e) =>
             {
                 ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Kanban);
-                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Kanban;
+                Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Kanban;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             newFromWaterfallMenuItem.Activated += (sender, e) =>
             {
                 ValdeTra.src.support.Tracking.Tracking.Track_ClickFromBackstage(ValdeTra.src.support.Tracking.Tracking.BackstageButtons.New_Waterfall);
-                this.Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.Waterfall;
+                Methodology = ValdeTra.Mpp.MPPFile.AgileMethodologies.None;
                 ((AppDelegate)NSApplication.SharedApplication.Delegate).OpenNewMpp();
             };
             // Titles are localized before the application name is replaced, so any translated
