@@ -12,8 +12,8 @@ using SolroTro.Funks;
 using Velvario.ProjectMac.VelvarioTracking;
 using Microsoft.AppCenter.Analytics;
 using SolroTro;
-using SolroTro.Util.CustomProtocol;
-using SolroTro.src.Models.CustomProtocol;
+using SolroTro.Util;
+using SolroTro.src.Models.Share;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -457,31 +457,31 @@ namespace Velvario.ProjectMac {
 
 			overviewMenuItem.Activated += (object sender, EventArgs e) => {
 				if (CurrentDocument != null) {
-					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.Summary, false).showDialog();
+					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgOverview, false).showDialog();
 				}
 			};
 
 			currentActivitiesMenuItem.Activated += (object sender, EventArgs e) => {
 				if (CurrentDocument != null) {
-					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.CurrentActivities, false).showDialog();
+					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgCurrentActivities, false).showDialog();
 				}
 			};
 
 			costsReportMenuItem.Activated += (object sender, EventArgs e) => {
 				if (CurrentDocument != null) {
-					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.Costs, false).showDialog();
+					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgCosts, false).showDialog();
 				}
 			};
 
 			assignmentsReportMenuItem.Activated += (object sender, EventArgs e) => {
 				if (CurrentDocument != null) {
-					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.Assignments, false).showDialog();
+					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgAssignments, false).showDialog();
 				}
 			};
 
 			workloadReportMenuItem.Activated += (object sender, EventArgs e) => {
 				if (CurrentDocument != null) {
-					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.Projections, false).showDialog();
+					new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgWorkload, false).showDialog();
 				}
 			};
 
@@ -511,7 +511,7 @@ namespace Velvario.ProjectMac {
 						
 						VisualReportsDialog.Show((MyDocument)CurrentDocument);
 					} else {
-						new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.VisualReports, false).showDialog();
+						new ReportsWindow((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgVisualReports, false).showDialog();
 					}
 				}
 			};
@@ -770,7 +770,7 @@ namespace Velvario.ProjectMac {
 				});
 				vRNE.showDialog ();
 			}else
-				new ReportsWindow ((MyDocument)CurrentDocument, CylaNex.rpGroups.Risk, false).showDialog ();
+				new ReportsWindow ((MyDocument)CurrentDocument, CylaNex.rpGroups.rpgRisk, false).showDialog ();
 		}
 		#endregion
 
