@@ -743,7 +743,7 @@ namespace CylaNex.ReportDesigner
         {
             // The preset is copied without its Guids, so building several reports from one preset
             // never shares element identities with the preset or with each other.
-            ReportDefinition reportDefinitionCopy = new ReportDefinition(presetReportDefinition, copyGuids: false);
+            ReportDefinition reportDefinitionCopy = new ReportDefinition(presetReportDefinition, copyGuid: false);
 
             if (reportName != null)
             {
@@ -776,7 +776,7 @@ namespace CylaNex.ReportDesigner
             // The undo action is registered before AddReport so that undo can remove the report
             // just created. With no project file, nothing is recorded and the report exists only
             // in this controller.
-            projectFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.VisualReportCreate);
+            projectFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Reports_Report_Insert);
 
             projectFile.VisualReports.AddReport(report.Definition);
         }
@@ -1194,7 +1194,7 @@ namespace CylaNex.ReportDesigner
 
             switch (definition.Type)
             {
-                case ReportVisualElementTypes.TextBox:
+                case ReportVisualElementTypes.Textbox:
                     UpdateTextBoxVisualElement(definition as TextBoxVisualElement);
                     break;
 

@@ -62,7 +62,7 @@ namespace CylaNex.Core.Data
             // failures are not reported to the caller.
             try
             {
-                if (chartDef.Fields.Category == FieldCategory.Timescale)
+                if (chartDef.Fields.Category == FieldCategory.Time)
                 {
                     return ExtractTaskTimeChartData(projectFile, chartDef);
                 }
@@ -292,9 +292,9 @@ namespace CylaNex.Core.Data
             }
 
             switch (chartDef.Fields.Category) {
-                case FieldCategory.ID: return "" + task.ID;
-                case FieldCategory.UniqueID: return "" + task.UniqueID;
-                case FieldCategory.ResourceInitials: return task.ResourceNames.ToString();
+                case FieldCategory.Id: return "" + task.ID;
+                case FieldCategory.UniqueId: return "" + task.UniqueID;
+                case FieldCategory.ResourceNames: return task.ResourceNames.ToString();
                 case FieldCategory.Name:
                 default:
                    return task.Name;
@@ -409,7 +409,7 @@ namespace CylaNex.Core.Data
                 throw new ArgumentNullException("Timescale");
             }
             var timescale = chartDef.Timescale;
-            var units = timescale.Units;
+            var units = (UnitsTypes)timescale.Units;
             var weekStartDay = projectFile.ProjectHeader.WeekStartDay;
             var projectStart = timescale.Start ?? projectFile.ProjectHeader.StartDate;
             var projectFinish = timescale.Finish ?? projectFile.ProjectHeader.FinishDate;
@@ -431,7 +431,7 @@ namespace CylaNex.Core.Data
             DateTime[] timePoints, Task[] filteredTasks)
         {
             var outlineLevel = chartDef.OutlineLevel == -1 ? int.MaxValue : chartDef.OutlineLevel;
-            var units = chartDef.Timescale.Units;
+            var units = (UnitsTypes)chartDef.Timescale.Units;
 
             var dataSets = new List<ChartDataSet>();
             // Builds one data set per field and task pair. Example: 2 fields and 3 tasks give 6
@@ -589,7 +589,7 @@ namespace CylaNex.Core.Data
                 case 1119:
                     return ChartDataSet.ChartDataTypes.Percent;
                 default:
-                    return ChartDataSet.ChartDataTypes.Default;
+                    return ChartDataSet.ChartDataTypes.NotSet;
             }
         }
 
@@ -664,7 +664,7 @@ namespace CylaNex.Core.Data
                 case 77:
                     return ChartDataSet.ChartDataTypes.Number;
                 default:
-                    return ChartDataSet.ChartDataTypes.Default;
+                    return ChartDataSet.ChartDataTypes.NotSet;
             }
         }
         
@@ -677,7 +677,7 @@ namespace CylaNex.Core.Data
             var result = new List<DateTime>();
 
             var timescale = chartDef.Timescale;
-            var units = timescale.Units;
+            var units = (UnitsTypes)timescale.Units;
             var weekStartDay = projectFile.ProjectHeader.WeekStartDay;
             var projectStart = timescale.Start ?? projectFile.ProjectHeader.StartDate;
             var projectFinish = timescale.Finish ?? projectFile.ProjectHeader.FinishDate;
@@ -714,9 +714,9 @@ namespace CylaNex.Core.Data
             var labels = resources.Select(resource => {
                                               switch (chartDef.Fields.Category)
                                               {
-                                                  case FieldCategory.ID: return "" + resource.ID;
-                                                  case FieldCategory.UniqueID: return "" + resource.UniqueID;
-                                                  case FieldCategory.Email: return "" + resource.EmailAddress;
+                                                  case FieldCategory.Id: return "" + resource.ID;
+                                                  case FieldCategory.UniqueId: return "" + resource.UniqueID;
+                                                  case FieldCategory.EmailAddress: return "" + resource.EmailAddress;
                                                   case FieldCategory.Initials: return "" + resource.Initials;
                                                   case FieldCategory.Name:
                                                   default:
@@ -894,7 +894,7 @@ namespace CylaNex.Core.Data
                 case 263:
                     return ChartDataSet.ChartDataTypes.Cost;
                 default:
-                    return ChartDataSet.ChartDataTypes.Default;
+                    return ChartDataSet.ChartDataTypes.NotSet;
             }
         }
 
@@ -914,7 +914,7 @@ namespace CylaNex.Core.Data
             chartData.DataSets = new ChartDataSet[] { 
                 new ChartDataSet {
                     Label = "Status",
-                    DataType = ChartDataSet.ChartDataTypes.Default,
+                    DataType = ChartDataSet.ChartDataTypes.NotSet,
                     Data = new float[] {
                         goals.Count(g => g.Status),
                         goals.Count(g => !g.Status)
@@ -1063,7 +1063,7 @@ namespace CylaNex.Core.Data
                 case TimeUnitsEnum.Elapsed_Months:
                     return duration.MppValue / mo;
                 default:
-                    return duration.Duration;
+                    return (double)duration.Duration;
             }
         }
 
@@ -1103,7 +1103,7 @@ namespace CylaNex.Core.Data
                 case TimeUnitsEnum.Elapsed_Months:
                     return work.MppValueRaw / daysInMonth;
                 default:
-                    return work.Work;
+                    return (double)work.Work;
             }
         }
 
@@ -1127,7 +1127,7 @@ namespace CylaNex.Core.Data
             }
             if (fieldType == typeof(MPPCost))
             {
-                return ((MPPCost)GetPropertyValue(field, item)).Cost;
+                return (double)((MPPCost)GetPropertyValue(field, item)).Cost;
             }
             if (fieldType == typeof(MPPWork))
             {
@@ -1136,11 +1136,11 @@ namespace CylaNex.Core.Data
             }
             if (fieldType == typeof(MPPNumber))
             {
-                return ((MPPNumber)GetPropertyValue(field, item)).Number;
+                return (double)((MPPNumber)GetPropertyValue(field, item)).Number;
             }
             if (fieldType == typeof(MPPPercent))
             {
-                return ((MPPPercent)GetPropertyValue(field, item)).Percent;
+                return (double)((MPPPercent)GetPropertyValue(field, item)).Percent;
             }
             if (fieldType == typeof(int))
             {

@@ -6,6 +6,7 @@ using ValdeTra.Support.Collections;
 using ValdeTra.src.support.ProjectGoals;
 using CylaNex.SharedModels.Models.ReportData;
 using CylaNex.SharedModels.Models.ReportDefinition;
+using Fields = CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using CylaNex.SharedModels.src.Models.ReportData;

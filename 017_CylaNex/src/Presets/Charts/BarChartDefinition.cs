@@ -22,7 +22,7 @@ namespace CylaNex.Presets.Charts
                 Top = 0,
                 Width = 480,
                 Height = 288,
-                ChartType = ChartTypes.BarChart,
+                ChartType = ChartTypes.Bar,
                 Fields = new FieldsList
                 {
                     Category = FieldCategory.Custom,

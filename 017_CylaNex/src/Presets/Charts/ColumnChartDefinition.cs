@@ -21,7 +21,7 @@ namespace CylaNex.Presets.Charts
                 Top = 0,
                 Width = 480,
                 Height = 288,
-                ChartType = ChartTypes.ColumnChart,
+                ChartType = ChartTypes.Column,
                 Fields = new FieldsList
                 {
                     Category = FieldCategory.Custom,

@@ -21,7 +21,7 @@ namespace CylaNex.Presets.Charts
                 Top = 0,
                 Width = 480,
                 Height = 288,
-                ChartType = ChartTypes.LineChart,
+                ChartType = ChartTypes.Line,
                 Fields = new FieldsList
                 {
                     Category = FieldCategory.Work,

@@ -21,7 +21,7 @@ namespace CylaNex.Presets.Charts
                 Top = 0,
                 Width = 192,
                 Height = 192,
-                ChartType = ChartTypes.PieChart,
+                ChartType = ChartTypes.Pie,
                 Fields = new FieldsList
                 {
                     Category = FieldCategory.Custom,

@@ -3,6 +3,7 @@ using ValdeTra.Mpp;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using CylaNex.Presets.Charts;
@@ -105,10 +106,10 @@ namespace CylaNex.Presets.Reports
       // default when no file is given.
       report.Insert(new ChartVisualElement {
         Left = 23, Top = 216, Width = 762, Height = 265,
-        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Flat, BorderColor = "#D3D3D3",
+        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "#D3D3D3",
 
         ChartType = ChartTypes.Line,
-        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Timescaled, Fields = new int[] { 80, 79, 83 } },
+        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Time, Fields = new int[] { 80, 79, 83 } },
         Filter = projectFile?.Lang.ValueForKey("kFilter_Active_Tasks") ?? "Active Tasks",
         FilterValues = new FilterValue[] { },
         GroupBy = null,
@@ -130,10 +131,10 @@ namespace CylaNex.Presets.Reports
       // compared.
       report.Insert(new ChartVisualElement {
         Left = 23, Top = 595, Width = 762, Height = 265,
-        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Flat, BorderColor = "#D3D3D3",
+        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "#D3D3D3",
 
         ChartType = ChartTypes.Line,
-        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Timescaled, Fields = new int[] { 94, 81, 82 } },
+        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Time, Fields = new int[] { 94, 81, 82 } },
         Filter = projectFile?.Lang.ValueForKey("kFilter_Active_Tasks") ?? "Active Tasks",
         FilterValues = new FilterValue[] { },
         GroupBy = null,

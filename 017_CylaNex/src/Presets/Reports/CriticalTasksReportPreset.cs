@@ -3,6 +3,7 @@ using ValdeTra.Mpp;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 
@@ -90,7 +91,7 @@ namespace CylaNex.Presets.Reports
         },
 
         Left = 210, Top = 99, Width = 1155, Height = 695,
-        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Flat, BorderColor = "#D3D3D3"
+        BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "#D3D3D3"
       });
 
       return report;

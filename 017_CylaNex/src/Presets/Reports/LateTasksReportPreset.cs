@@ -4,6 +4,7 @@ using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 
 namespace CylaNex.Presets.Reports
@@ -117,7 +118,7 @@ namespace CylaNex.Presets.Reports
                 {
                     ItemType = FieldTypes.Task,
                     Category = FieldCategory.Data,
-                    Fields = new int[] {(int) TaskField.RowUniqueID, (int) TaskField.Name, (int) TaskField.Start, (int) TaskField.CalendarBaselineStart, (int) TaskField.PercentComplete, (int) TaskField.Notes}
+                    Fields = new int[] {(int) TaskFieldIDs.UniqueID, (int) TaskFieldIDs.Name, (int) TaskFieldIDs.Start, (int) TaskFieldIDs.BaselineStart, (int) TaskFieldIDs.PercentComplete, (int) TaskFieldIDs.Notes}
                 },
                 BorderThickness = 1,
                 BorderStyle = ReportVisualElementBorderTypes.Dashed,

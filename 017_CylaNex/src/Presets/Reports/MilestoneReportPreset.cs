@@ -4,6 +4,7 @@ using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 
 namespace CylaNex.Presets.Reports
@@ -63,7 +64,7 @@ namespace CylaNex.Presets.Reports
             // gives a value for the key, otherwise it is "Active Tasks".
             ChartVisualElement chart1 = new ChartVisualElement()
             {
-                ChartType = ChartTypes.StackedColumn,
+                ChartType = ChartTypes.Column,
                 Fields = new FieldsList()
                 {
                     ItemType = FieldTypes.Task,
@@ -87,7 +88,7 @@ namespace CylaNex.Presets.Reports
                 },
                 Timescale = new ChartTimescale()
                 {
-                    Units = ChartTimescaleUnits.Month,
+                    Units = ChartTimescaleUnits.Months,
                     DateFormat = 26,
                     Count = 1,
                     Finish = null,
@@ -111,7 +112,7 @@ namespace CylaNex.Presets.Reports
                 {
                     ItemType = FieldTypes.Task,
                     Category = FieldCategory.Data,
-                    Fields = new int[] {(int) TaskField.RowUniqueID, (int) TaskField.Name, (int) TaskField.CalendarBaselineStart, 543}
+                    Fields = new int[] {(int) TaskFieldIDs.UniqueID, (int) TaskFieldIDs.Name, (int) TaskFieldIDs.BaselineStart, 543}
                 },
                 BorderThickness = 1,
                 BorderStyle = ReportVisualElementBorderTypes.Dashed,

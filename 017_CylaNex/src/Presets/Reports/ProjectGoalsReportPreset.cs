@@ -135,7 +135,7 @@ namespace CylaNex.Presets.Reports
                         FontSize = "10pt",
                         TextColor = "",
                         BackgroundColor = "rgb(255, 255, 255)",
-                        TextAlignment = CylaNex.SharedModels.Models.ReportDefinition.VisualElements.Alignment.LeftAlignWithoutPrefix
+                        TextAlignment = CylaNex.SharedModels.Models.ReportDefinition.VisualElements.Alignment.Left
                     },
                     new TableVisualElementCellFormat
                     {
@@ -161,7 +161,7 @@ namespace CylaNex.Presets.Reports
                         FontSize = "12pt",
                         TextColor = "rgb(127, 127, 127)",
                         BackgroundColor = "",
-                        TextAlignment = CylaNex.SharedModels.Models.ReportDefinition.VisualElements.Alignment.LeftAlignWithoutPrefix
+                        TextAlignment = CylaNex.SharedModels.Models.ReportDefinition.VisualElements.Alignment.Left
                     }
                 },
                 Left = 20,
@@ -260,7 +260,7 @@ namespace CylaNex.Presets.Reports
             {
                 Fields = new FieldsList
                 {
-                    ItemType = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldTypes.Custom,
+                    ItemType = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldTypes.Goal,
                     Category = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldCategory.Instructural,
                     Fields = new int[] {
                         1,
@@ -312,7 +312,7 @@ namespace CylaNex.Presets.Reports
                 Width = 471,
                 Height = 300,
                 BorderThickness = 1,
-                BorderStyle = ReportVisualElementBorderTypes.OutlineHeaderColumn,
+                BorderStyle = ReportVisualElementBorderTypes.Solid,
                 BorderColor =  "#D3D3D3"
             };
             report.Insert(vGoals);
@@ -325,10 +325,10 @@ namespace CylaNex.Presets.Reports
             // and its right edge, 491 + 300 = 791, lines up with the title and finish-date box.
             var vInfographics = new ChartVisualElement()
             {
-                ChartType = ChartTypes.ThreeStateIndicator,
+                ChartType = ChartTypes.Pie,
                 Fields = new FieldsList
                 {
-                    ItemType = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldTypes.Custom,
+                    ItemType = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldTypes.Goal,
                     Category = CylaNex.SharedModels.Models.ReportDefinition.Fields.FieldCategory.Instructural,
                     Fields = new int[] {
                         6

@@ -60,7 +60,7 @@ namespace CylaNex.Presets.Reports
                     Width = 773,
                     Height = 75,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3"
                 });
 
@@ -74,7 +74,7 @@ namespace CylaNex.Presets.Reports
                     Width = 771,
                     Height = 32,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -87,11 +87,11 @@ namespace CylaNex.Presets.Reports
                     Width = 1191,
                     Height = 309,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {
-                        ItemType = FieldTypes.General,
+                        ItemType = FieldTypes.Goal,
                         Category = FieldCategory.Data,
                         Fields = new int[]
                         {
@@ -171,7 +171,7 @@ namespace CylaNex.Presets.Reports
                     Width = 773,
                     Height = 28,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -184,7 +184,7 @@ namespace CylaNex.Presets.Reports
                     Width = 1191,
                     Height = 56,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {
@@ -294,7 +294,7 @@ namespace CylaNex.Presets.Reports
                     Width = 773,
                     Height = 28,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -307,7 +307,7 @@ namespace CylaNex.Presets.Reports
                     Width = 1191,
                     Height = 54,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {
@@ -409,7 +409,7 @@ namespace CylaNex.Presets.Reports
                     Width = 771,
                     Height = 30,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -422,7 +422,7 @@ namespace CylaNex.Presets.Reports
                     Width = 1191,
                     Height = 54,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {
@@ -494,7 +494,7 @@ namespace CylaNex.Presets.Reports
                     Width = 773,
                     Height = 32,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -507,7 +507,7 @@ namespace CylaNex.Presets.Reports
                     Width = 1191,
                     Height = 54,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {
@@ -577,7 +577,7 @@ namespace CylaNex.Presets.Reports
                     Width = 773,
                     Height = 32,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.All,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "rgb(211,211,211)"
                 });
 
@@ -590,7 +590,7 @@ namespace CylaNex.Presets.Reports
                     Width = 1193,
                     Height = 54,
                     BorderThickness = 1,
-                    BorderStyle = ReportVisualElementBorderTypes.Outer,
+                    BorderStyle = ReportVisualElementBorderTypes.Solid,
                     BorderColor = "#D3D3D3",
                     Fields = new FieldsList()
                     {

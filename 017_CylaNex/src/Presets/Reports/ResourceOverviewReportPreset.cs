@@ -5,6 +5,7 @@ using ValdeTra.Mpp;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 
@@ -76,7 +77,7 @@ namespace CylaNex.Presets.Reports
 				ChartType = ChartTypes.Bar,
 				Fields = new FieldsList()
 				{
-					ItemType = FieldTypes.CustomerField,
+					ItemType = FieldTypes.Resource,
 					Category = FieldCategory.ResourceFields,
 					Fields = new int[] { 14, 22, 15 },
 				},
@@ -92,7 +93,7 @@ namespace CylaNex.Presets.Reports
 				Width = 480,
 				Height = 288,
 				BorderThickness = 1,
-				BorderStyle = ReportVisualElementBorderTypes.Default,
+				BorderStyle = ReportVisualElementBorderTypes.Solid,
 				BorderColor = "#D3D3D3",
 			};
 			report.Insert(statsBarChart);
@@ -118,7 +119,7 @@ namespace CylaNex.Presets.Reports
 				ChartType = ChartTypes.Bar,
 				Fields = new FieldsList()
 				{
-					ItemType = FieldTypes.CustomerField,
+					ItemType = FieldTypes.Resource,
 					Category = FieldCategory.ResourceFields,
 					Fields = new int[] { 29 },
 				},
@@ -134,7 +135,7 @@ namespace CylaNex.Presets.Reports
 				Width = 480,
 				Height = 288,
 				BorderThickness = 1,
-				BorderStyle = ReportVisualElementBorderTypes.Default,
+				BorderStyle = ReportVisualElementBorderTypes.Solid,
 				BorderColor = "#D3D3D3",
 			};
 			report.Insert(workChart);
@@ -162,7 +163,7 @@ namespace CylaNex.Presets.Reports
 			{
 				Fields = new FieldsList()
 				{
-					ItemType = FieldTypes.CustomerField,
+					ItemType = FieldTypes.Resource,
 					Category = FieldCategory.ResourceFields,
 					Fields = new int[] { 0, 1, 265, 262, 22 },
 				},
@@ -201,7 +202,7 @@ namespace CylaNex.Presets.Reports
 				Width = 847,
 				Height = 825,
 				BorderThickness = 1,
-				BorderStyle = ReportVisualElementBorderTypes.Default,
+				BorderStyle = ReportVisualElementBorderTypes.Solid,
 				BorderColor = "#D3D3D3",
 			};
 			report.Insert(statusTable);

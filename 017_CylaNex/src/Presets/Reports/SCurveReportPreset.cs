@@ -4,6 +4,8 @@ using ValdeTra.Mpp;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
+using Filter = CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using Sort = CylaNex.SharedModels.Models.ReportDefinition.Sort;
 
 namespace CylaNex.Presets.Reports
 {
@@ -165,7 +167,7 @@ namespace CylaNex.Presets.Reports
                 Fields = new FieldsList
                 {
                     ItemType = FieldTypes.Task,
-                    Category = FieldCategory.Earned_Value_Graphs,
+                    Category = FieldCategory.Time,
                     Fields = new[] { (int) FieldConstants.PV, (int) FieldConstants.EV, (int) FieldConstants.AC },
                 },
                 Filter = projectFile?.Lang.ValueForKey("kFilter_Active_Tasks") ?? "Active Tasks",
@@ -215,7 +217,7 @@ namespace CylaNex.Presets.Reports
                 Fields = new FieldsList
                 {
                     ItemType = FieldTypes.Task,
-                    Category = FieldCategory.Earned_Value_Graphs,
+                    Category = FieldCategory.Time,
                     Fields = new[] { (int) FieldConstants.SCI, (int) FieldConstants.CCI },
                 },
                 Filter = projectFile?.Lang.ValueForKey("kFilter_Active_Tasks") ?? "Active Tasks",
@@ -267,7 +269,7 @@ namespace CylaNex.Presets.Reports
                 Fields = new FieldsList
                 {
                     ItemType = FieldTypes.Task,
-                    Category = FieldCategory.Earned_Value_Graphs,
+                    Category = FieldCategory.Time,
                     Fields = new[] { (int) FieldConstants.CPI, (int) FieldConstants.SPI },
                 },
                 Filter = null,

@@ -5,6 +5,7 @@ using CylaNex.SharedModels.Models.ReportDefinition;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using CylaNex.SharedModels.Models.ReportDefinition.Filter;
+using FilterValue = CylaNex.SharedModels.Models.ReportDefinition.Filter.FilterValue;
 using CylaNex.SharedModels.Models.ReportDefinition.Sort;
 
 namespace CylaNex.Presets.Reports
@@ -57,7 +58,7 @@ namespace CylaNex.Presets.Reports
             // 428.
             var chartLeft = new ChartVisualElement
             {
-                ChartType = ChartTypes.Gantt,
+                ChartType = ChartTypes.Bar,
                 Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.SummaryTasks, Fields = new int[] { 7, 10, 6 } },
                 Filter = projectFile?.Lang.ValueForKey("kFilter_Active_Tasks") ?? "Active Tasks",
                 FilterValues = new FilterValue[] {},
@@ -66,7 +67,7 @@ namespace CylaNex.Presets.Reports
                 ShowHierarchy = false,
                 SortBy = new SortCriterion[] { },
                 Timescale = null,
-                Left = 16, Top = 116, Width = 480, Height = 288, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Rounded, BorderColor = "#D3D3D3"
+                Left = 16, Top = 116, Width = 480, Height = 288, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "#D3D3D3"
             };
 
             report.Insert(chartLeft);
@@ -81,7 +82,7 @@ namespace CylaNex.Presets.Reports
 
             var chartRight = new ChartVisualElement
             {
-                ChartType = ChartTypes.Histogram,
+                ChartType = ChartTypes.Column,
                 Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.SummaryTasks, Fields = new int[] { 5 } },
                 Filter = null,
                 FilterValues = new FilterValue[] { },
@@ -90,7 +91,7 @@ namespace CylaNex.Presets.Reports
                 ShowHierarchy = false,
                 SortBy = new SortCriterion[] { },
                 Timescale = null,
-                Left = 525, Top = 116, Width = 478, Height = 288, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Rounded, BorderColor = "rgb(211,211,211)"
+                Left = 525, Top = 116, Width = 478, Height = 288, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "rgb(211,211,211)"
             };
 
             report.Insert(chartRight);
@@ -131,7 +132,7 @@ namespace CylaNex.Presets.Reports
                     new TableVisualElementCellFormat() { Column = 6, Row = 0, IsBold = true, IsItalic = false, IsUnderline = false, FontName = "Verdana", FontSize = "10pt", TextColor = "", BackgroundColor = "rgb(255, 255, 255)", TextAlignment = Alignment.Center },
                 },
 
-                Left = 16, Top = 488, Width = 778, Height = 75, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Rounded, BorderColor = "#D3D3D3"
+                Left = 16, Top = 488, Width = 778, Height = 75, BorderThickness = 1, BorderStyle = ReportVisualElementBorderTypes.Solid, BorderColor = "#D3D3D3"
             };
 
             report.Insert(table);

@@ -165,7 +165,7 @@ namespace CylaNex.Presets.Reports
                 Width = 300,
                 Height = 78,
                 BorderColor = "rgb(237,125,49)",
-                BorderStyle = ReportVisualElementBorderTypes.BoxBorder,
+                BorderStyle = ReportVisualElementBorderTypes.Solid,
                 BorderThickness = 1
             };
             rd.Insert(summaryLabel);
@@ -188,7 +188,7 @@ namespace CylaNex.Presets.Reports
             //column chart
             ChartVisualElement chart = new ChartVisualElement
             {
-                ChartType = ChartTypes.ColumnChart,
+                ChartType = ChartTypes.Column,
                 Fields = new FieldsList
                 {
                     ItemType = FieldTypes.Task,
@@ -208,7 +208,7 @@ namespace CylaNex.Presets.Reports
                 Height = 288,
                 BorderColor = "#D3D3D3",
                 BorderThickness = 1,
-                BorderStyle = ReportVisualElementBorderTypes.BoxBorder
+                BorderStyle = ReportVisualElementBorderTypes.Solid
             };
             // The filter name is looked up through the file's language table, so it matches the
             // filter name in a localized project; without a file the English name is used.
@@ -262,7 +262,7 @@ namespace CylaNex.Presets.Reports
                 Height = 186,
                 BorderThickness = 1,
                 BorderColor = "#D3D3D3",
-                BorderStyle = ReportVisualElementBorderTypes.BoxBorder
+                BorderStyle = ReportVisualElementBorderTypes.Solid
             };
             // Column widths total 880 inside a 894-wide element; ColumnWidths holds one entry per
             // field, in the same order as Fields.

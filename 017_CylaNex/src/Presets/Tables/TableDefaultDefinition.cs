@@ -22,8 +22,8 @@ namespace CylaNex.Presets.Tables
             FieldsList fieldsList = new FieldsList
             {
                 Category = FieldCategory.Task,
-                ItemType = FieldTypes.Text,
-                Fields = new int[] { (int)TaskFields.Name, (int)TaskFields.Start, (int)TaskFields.Finish, (int)TaskFields.Duration },
+                ItemType = FieldTypes.Task,
+                Fields = new int[] { (int)TaskFieldIDs.Name, (int)TaskFieldIDs.Start, (int)TaskFieldIDs.Finish, (int)TaskFieldIDs.Duration },
             };
 
             tableVisualElement.Fields = fieldsList;

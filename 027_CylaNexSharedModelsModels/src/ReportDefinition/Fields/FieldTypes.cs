@@ -22,6 +22,16 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.Fields
 		ResourceNames,
 		UniqueId,
 		UserLogonAccount,
+		Custom,
+		Work,
+		Data,
+		Miscellaneous,
+		Instructural,
+		Settings,
+		SummaryTasks,
+		ResourceFields,
+		Earned_Value_Tables,
+		Task,
 		/// <summary>
 		/// NotSet is -1, keeping zero as Time, a real category.
 		/// </summary>
