@@ -66,7 +66,7 @@ namespace AlveTra
                     HasViewCalendar = true;
                     this.PrintLegend = ValdeTra.Mpp.LegendType.LayoutOnly;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.ganttChart:
+                case ValdeTra.Mpp.ScreenTypes.GANTT_CHART:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = true;
@@ -82,7 +82,7 @@ namespace AlveTra
                     PrintColumnsCount = 3;
                     TRName = "Tasks";
                     break;
-                case ValdeTra.Mpp.ScreenTypes.networkDiagram:
+                case ValdeTra.Mpp.ScreenTypes.NETWORK_DIAGRAM:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -105,7 +105,7 @@ namespace AlveTra
                     HasColumns = false;
                     HasAllColumns = false;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.taskUsage:
+                case ValdeTra.Mpp.ScreenTypes.TASK_USAGE:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -133,7 +133,7 @@ namespace AlveTra
                     PrintLegend = ValdeTra.Mpp.LegendType.LayoutOnly;
                     PrintColumnsCount = 3;
                     break;
-                case ValdeTra.Mpp.ScreenTypes.resourceUsage:
+                case ValdeTra.Mpp.ScreenTypes.RESOURCE_USAGE:
                     HasScaling = true;
                     HasPageNumber = true;
                     HasTimescale = false;
@@ -200,7 +200,7 @@ namespace AlveTra
             this.AdjustTo = ViewData.AdjustTo;
             Scaling = ViewData.IsScaledToAdjust ? ScalingType.Adjust : ScalingType.Fit;
             FitTo = new Size(ViewData.FitToXPagesWide, ViewData.FitByYTall);
-            Borders = ViewData.BordersAroundEveryPage ? BordersType.EveryPage : BordersType.FirstAndLastPages;
+            Borders = ViewData.BordersAroundEveryPage ? BordersType.EveryPage : BordersType.None;
 
             // These values from the view replace the column count and blank-page choice set by the
             // switch above.
@@ -605,7 +605,7 @@ namespace AlveTra
                         case "File":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetName(mFile.mFileName));
                             }
                             catch
                             {
@@ -615,7 +615,7 @@ namespace AlveTra
                         case "File Name and Path":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetFullName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetFullName(mFile.mFileName));
                             }
                             catch
                             {
@@ -625,7 +625,7 @@ namespace AlveTra
                         case "Saved Date":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, ValdeTra.Global.GetLastSavedDate(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetLastSavedDate(mFile.mFileName));
                             }
                             catch
                             {
@@ -888,7 +888,7 @@ namespace AlveTra
             // height, the legend is forced to 7 rows by 3 columns inside 100 pixels. Cell height
             // is 100 / 7 + 2 = 16, bar height 16 / 3 = 5 and bar width one 25th of the page width,
             // with a 1 inch text area.
-            if (screen == ValdeTra.Mpp.ScreenTypes.ganttChart && boundsHeight > 0 && PrintLegendTextHeight > boundsHeight - recalcInPrevForTheSake)
+            if (screen == ValdeTra.Mpp.ScreenTypes.GANTT_CHART && boundsHeight > 0 && PrintLegendTextHeight > boundsHeight - recalcInPrevForTheSake)
             {
                 this.RowsCount = 7;
                 this.ColumnsCount = 3;
