@@ -17,7 +17,9 @@ namespace ValdeTra.Mpp
 
         internal DocumentSummaryInformation(Stream mInputStream)
         {
-            m_properties = new NPOI.HPSF.DocumentSummaryInformation(new PropertySet(mInputStream));
+            MemoryStream data = new MemoryStream();
+            mInputStream.CopyTo(data);
+            m_properties = new NPOI.HPSF.DocumentSummaryInformation(new PropertySet(data.ToArray()));
         }
 
         internal string Manager
