@@ -157,11 +157,11 @@ namespace ValdeTra.Mpp
 
         public Timescale Timescale;
 
-        public GanttLayout GLayout = null;
+        public GanttLayout GLayout = new GanttLayout();
 
-        public TPLayout TPLayout;
+        public TPLayout TPLayout = new TPLayout();
 
-        public Gridlines GGridlines = null;
+        public Gridlines GGridlines = new Gridlines();
 
         public bool InCollaboration = false;
 
