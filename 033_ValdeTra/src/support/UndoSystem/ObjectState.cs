@@ -32,7 +32,7 @@ namespace ValdeTra.src.support.UndoSystem
                 object value = fields[i].GetValue(target);
                 m_values[i] = value;
                 if (value is IDictionary dictionary)
-                    m_contents[i] = dictionary.Cast<DictionaryEntry>().ToArray();
+                    m_contents[i] = dictionary.Keys.Cast<object>().Select(key => new DictionaryEntry(key, dictionary[key])).ToArray();
                 else if (value is IList list && !(value is Array))
                     m_contents[i] = list.Cast<object>().ToArray();
                 else if (nested && (value is MPPField || value is MPPRelationList || value is MPPRelation))
