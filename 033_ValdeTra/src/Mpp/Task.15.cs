@@ -433,6 +433,8 @@ namespace ValdeTra.Mpp
         public ResourceAssignment addResourceAssignment(Resource resource)
         {
             ResourceAssignment ra = new ResourceAssignment(ParentFile, this, resource);
+            ra.ResourceUniqueID = resource != null ? resource.UniqueID : -1;
+            ra.TPDList = new AssignmentTPDCollection(ra);
             m_assignments.Add(ra);
             ParentFile.AllResourceAssignments.Add(ra);
             InvalidateCachedTaskCalendar();
