@@ -546,7 +546,7 @@ namespace ValdeTra.Mpp
             MPXCalendar calendar = addDefaultResourceCalendar(baseCalendar != null ? baseCalendar.UniqueID : -1);
             calendar.UniqueID = CalendarUniqueID;
             calendar.ResourceID = resource.UniqueID;
-            calendar.Name = resource.Name;
+            calendar.Name = resource.Name ?? string.Empty;
             m_calendars.Add(calendar);
             return calendar;
         }
