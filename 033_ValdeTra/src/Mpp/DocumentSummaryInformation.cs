@@ -50,9 +50,8 @@ namespace ValdeTra.Mpp
         private string GetCustomString(string name)
         {
             CustomProperties custom = m_properties.CustomProperties;
-            if (custom == null || !custom.ContainsKey(name))
-                return null;
-            object value = custom[name];
+            // NPOI's ContainsKey fails on a custom section without entries; a missing name reads null.
+            object value = custom?[name];
             // The link base is stored as a blob holding a null-terminated UTF-16 string.
             if (value is byte[])
                 return Encoding.Unicode.GetString((byte[])value).TrimEnd('\0');
