@@ -83,7 +83,7 @@ namespace ValdeTra.Mpp
             // Store the duration. It is a 32-bit integer in the first four bytes
             // of the data.
             // Store the type. It is a 16-bit integer in bytes 5 and 6 of the data.
-            Init(_file, MPPUtility.getInt2(_data, 0), _data == null ? 0 : MPPUtility.getShort(_data, 4), false);
+            Init(_file, MPPUtility.getInt2(_data, 0), _data == null || _data.Length < 6 ? 0 : MPPUtility.getShort(_data, 4), false);
         }
 
         /// <summary>
