@@ -36,7 +36,9 @@ namespace ValdeTra.src.support.CalendarView
                 view = (ViewData)calendar.Clone();
             }
 
-            view.ID = file.Views.Count == 0 ? 1 : file.Views.Values.Max(v => v.ID) + 1;
+            // Not a view of the file: the readers add it before they read the file's views, whose
+            // IDs start at 1, so it takes no ID of theirs (-1, as the global template's views).
+            view.ID = -1;
             view.EnglishName = EnhancedCalendarEnglishName;
             view.Name = file.Lang.ValueForKey("kView_EnhancedCalendar");
             view.ShowInMenu = true;
