@@ -24,9 +24,10 @@ namespace ValdeTra.Mpp
         /// </summary>
         public bool SetField(int field, string value, bool validate = true, bool canCalculateProject = true, Guid? bulkOperationGuid = null, bool incrementID = true, bool forceReadOnly = false, bool forceSet = false)
         {
-            if (m_isnull && field != Column.TASK_NAME)
+            // A blank row becomes a task when a field is entered in it.
+            if (m_isnull)
             {
-                return false;
+                SetNull(false);
             }
             if (value == null)
             {
