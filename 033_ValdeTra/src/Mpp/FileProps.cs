@@ -48,7 +48,8 @@ namespace ValdeTra.Mpp
             Path = props.getUnicodeString(Props.GENERAL_PATH);
             BuildCreated = props.getUnicodeString(Props.BUILD_CREATED);
             BuildModified = props.getUnicodeString(Props.BUILD_MODIFIED);
-            PasswordFlag = props.getInt(Props.GENERAL_PASSWORD_FLAG);
+            // Microsoft Project stores the flag as a single byte.
+            PasswordFlag = props.m_map[Props.GENERAL_PASSWORD_FLAG] is byte[] flag ? MPPUtility.getByte(flag) : 0;
             PassProtectedData = (byte[])props.m_map[Props.GENERAL_PASS_PROTECTED_DATA];
             WriteReservationData = (byte[])props.m_map[Props.GENERAL_WRITE_RESERVATION_DATA];
         }
