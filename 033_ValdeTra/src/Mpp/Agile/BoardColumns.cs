@@ -109,13 +109,17 @@ namespace ValdeTra.src.mpp.Agile
         }
 
         /// <summary>
-        /// Uid 0 means the column at index 0, and this throws if there is none. An unknown uid
-        /// returns null.
+        /// Uid 0 means the column at index 0; a file without columns (older formats) gets the
+        /// default ones first. An unknown uid returns null.
         /// </summary>
         public BoardColumn GetByUniqueId(int columnUid)
         {
             if (columnUid == 0)
+            {
+                if (boardColumns.Count == 0)
+                    Reset(ParentFile.Lang);
                 return boardColumns[0];
+            }
 
             foreach (var column in boardColumns.Values)
                 if (column.UniqueId == columnUid)
