@@ -63,7 +63,7 @@ namespace CylaNex
 
             ProcessFile();
         }
-        public CashFlowReport(MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, ClassType _ClassType)
+        public CashFlowReport(MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, ClassType _ClassType = ClassType.Task)
             : base(_file)
         {
             mReportFile = _file;
@@ -82,7 +82,7 @@ namespace CylaNex
             mViewData.Footer_RTF_Left = "";
             mViewData.Footer_RTF_Center = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang1033{\\fonttbl{\\f0\\fswiss\\fprq2\\fcharset0 Arial;}}{\\*\\generator Riched20 5.50.30.2002;}\\viewkind4\\uc1\\pard\\qc\\f0\\fs16 Page &[Page] \\par}";
             mViewData.Footer_RTF_Right = "";
-            PageSettings = new AdvancedPrintSettings(SettingType.LoadAndSave, ScreenTypes.All, mViewData);
+            PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.All, mViewData);
             // Properties of the page. Obviously, performed by each class. No need to change...
             PageSettings.ReportName = Name;
             PageSettings.ViewName = Name;
@@ -92,11 +92,11 @@ namespace CylaNex
             PageSettings.HasPrintPreviewButton = true;
             PageSettings.HasScaling = true;
             PageSettings.HasScalingFitInto = false;
-            PageSettings.Borders = BordersType.ViewAndTable;
+            PageSettings.Borders = BordersType.EveryPage;
             String tstring = Global.lang.HPVDictionary["kReports_AsOf"].ToString();
             mViewData.AdvancedPrintSettings = PageSettings;
 
-            if (AlveTra.Global.Platform == AlveTra.Platform.PlatformAndroid || AlveTra.Global.Platform == AlveTra.Platform.PlatformNativeAndroid)
+            if (AlveTra.Global.Platform == AlveTra.Platform.Android || AlveTra.Global.Platform == AlveTra.Platform.Android)
                 fReportFont = new Font("Arial", 7f);
             else
                 fReportFont = new Font("Arial", 8f);
@@ -122,11 +122,11 @@ namespace CylaNex
                 if (ra != null && ra.Task == task && ra.Resource != null)
                 {
                     MPXDuration dur = ra.TPDList.GetDurationForInterval(start, next, false);
-                    dur.Duration = dur.Duration * ra.AssignmentPeakUnits;
+                    dur.Duration = dur.Duration * (double)ra.AssignmentPeakUnits;
 
                     cost += (decimal)dur.Duration * ra.Resource.StandardRate.Cost;
 
-                    if ((ra.Resource.Type.ResourceType == ResourceTypeEnum.rtWork) && (task.Duration.Duration > 0))
+                    if ((ra.Resource.Type.ResourceType == MPPResourceTypeEnum.WORK) && (task.Duration.Duration > 0))
                     {
                         double lTmin = 0;
                         for (DateTime t = start; t < next; t = t.AddDays(1))
@@ -145,7 +145,7 @@ namespace CylaNex
                     if (firstUse)
                     {
                         cost += ra.CostPerUseCalculated;
-                        if ((ra.Resource.Type.ResourceType == ResourceTypeEnum.rtWork) && (task.Duration.Duration == 0))
+                        if ((ra.Resource.Type.ResourceType == MPPResourceTypeEnum.WORK) && (task.Duration.Duration == 0))
                         {
                             cost += ra.Cost.Cost; //sum all work resource assignment costs
                         }
@@ -381,7 +381,7 @@ namespace CylaNex
                 if (_computations == null)
                 {
                     Point scalingFactor = new Point(100, 100);
-                    if (PageSettings.Scaling == ScalingType.UserSpecified)
+                    if (PageSettings.Scaling == ScalingType.Adjust)
                         scalingFactor = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
 
                     _computations = new CashFlowReportPrintComputations(this, scalingFactor, PageSettings, AvailablePageSize);
@@ -490,7 +490,7 @@ namespace CylaNex
 
         HDraw.PageSettings IPrintable.PageSettings
         {
-            get { return (Computations.m_AdvancedPrintSettings as IAdvancedPrintSettings).GetPrinterSettings().DefaultPageSettings; }
+            get { return (Computations.m_AdvancedPrintSettings).GetPrinterSettings().DefaultPageSettings; }
         }
 
 

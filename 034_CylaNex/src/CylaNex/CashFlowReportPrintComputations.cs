@@ -30,7 +30,7 @@ namespace CylaNex
             SReport = _Report;
             Zoom = _Zoom;
             m_AdvancedPrintSettings = _AdvancedPrintSettings;
-            if (Global.Platform == Platform.WindowsPhone81 || Global.Platform == Platform.Windows81)
+            if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
                 m_DateColumnWidth = 55;
         }
 
@@ -87,7 +87,7 @@ namespace CylaNex
                 // How many rows fit on one page. One row per page is kept back, since every page
                 // holds RowCount - 1 items.
                 int RowCount = (int)((PageSize.Height * Zoom.Y) / (m_ItemHeight * 100));
-                if (Global.Platform == Platform.WindowsPhone81 && (PageSize.Width * Zoom.X / 100f - m_TasksWidth) < m_DateColumnWidth * Zoom.X / 100)
+                if (AlveTra.Global.Platform == Platform.Windows && (PageSize.Width * Zoom.X / 100f - m_TasksWidth) < m_DateColumnWidth * Zoom.X / 100)
                     m_TasksWidth -= m_DateColumnWidth * Zoom.X / 100;
                 // Number of date columns per page. A zero here, or a RowCount of 1, causes
                 // division by zero below.

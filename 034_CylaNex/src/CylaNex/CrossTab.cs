@@ -27,7 +27,7 @@ namespace CylaNex
         public struct rpDefinition
         {
             private string mReportName;
-            private ReportBase.rpDurationEnum mReportDuration;
+            private rpDurationEnum mReportDuration;
             private int mCount;
             private string mRowTable;
             private string mReportFilter;
@@ -37,7 +37,7 @@ namespace CylaNex
             private bool mAndTaskAssignment;
 
             public string sReportName { get { return this.mReportName; } set { this.mReportName = value; } }
-            public ReportBase.rpDurationEnum eReportDuration { get { return this.mReportDuration; } set { this.mReportDuration = value; } }
+            public rpDurationEnum eReportDuration { get { return this.mReportDuration; } set { this.mReportDuration = value; } }
             /// <summary>
             /// Nothing here limits the range, so zero or negative counts are stored as given.
             /// </summary>

@@ -4,7 +4,6 @@ using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Interfaces;
 using OxyPlot;
 
 namespace CylaNex

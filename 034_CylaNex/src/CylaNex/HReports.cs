@@ -70,7 +70,7 @@ namespace CylaNex
 			m_ReportsPrintSettings = _APS;
 			// Forces basic borders on the shared settings object passed in, and the caller's
 			// instance is changed too, because it is stored, not copied.
-			m_ReportsPrintSettings.Borders = BordersType.Basic;
+			m_ReportsPrintSettings.Borders = BordersType.EveryPage;
 			m_ReportsList = new List<ReportBase>();
 			ReportsNames = new Hashtable();
 			ReportsKeys = new Hashtable();
@@ -436,8 +436,8 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.piechart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.table,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Pie,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Name,
 						Field = 0
 					}
 				}
@@ -450,8 +450,8 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.linechart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.timephased,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Line,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
 						Field = 80
 					}
 				}
@@ -493,8 +493,8 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.piechart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.table,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Pie,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Name,
 						Field = 29
 					}
 				}
@@ -508,8 +508,8 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.piechart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.table,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Pie,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Name,
 						Field = 0
 					}
 				}
@@ -551,8 +551,8 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.piechart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.table,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Pie,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Name,
 						Field = 0
 					}
 				}
@@ -629,14 +629,14 @@ namespace CylaNex
 				{
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.barchart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.timephased,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Bar,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
 						Field = 81
 					},
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
-						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.barchart,
-						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.timephased,
+						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Bar,
+						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
 						Field = 82
 					}
 				}

@@ -185,7 +185,7 @@ namespace CylaNex
         /// <param name="_APS">The _APS.</param>
         /// <param name="_Definition">The _Definition.</param>
         /// <param name="_ClassType">Type of the _ class.</param>
-        public ProjectStatusReport(ValdeTra.Mpp.MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, ValdeTra.Mpp.ClassType _ClassType) : base(_file)
+        public ProjectStatusReport(ValdeTra.Mpp.MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, ValdeTra.Mpp.ClassType _ClassType = ClassType.Task) : base(_file)
         {
             mReportFile = _file;
             // The first task in AllTasks supplies the project totals; this throws if the file has
@@ -198,13 +198,13 @@ namespace CylaNex
             this.ReportDest		= ReportDestinationEnum.rdWin;
             this.ReportImg		= ReportImageEnum.riProjectStatus; 
             this.Name			= _Definition.Name;							
-            iosPlatform = AlveTra.Global.Platform == AlveTra.Platform.ios;
+            iosPlatform = AlveTra.Global.Platform == AlveTra.Platform.IOS;
 
             // initialize the basic print view data
             this.ParentFile = _file;
             ValdeTra.Mpp.ViewData	        vData = new ValdeTra.Mpp.ViewData();
             vData.mFile                             = _APS.mFile;
-            PageSettings = new AdvancedPrintSettings(SettingType.ReportDefault, ValdeTra.Mpp.ScreenTypes.Views, vData);
+            PageSettings = new AdvancedPrintSettings(SettingType.Report, ValdeTra.Mpp.ScreenTypes.Reports, vData);
             PageSettings.ReportName                 = this.Name;
             PageSettings.ViewName                   = this.Name;
             PageSettings.HasBorder                  = true;
@@ -213,7 +213,7 @@ namespace CylaNex
             PageSettings.HasPrintPreviewButton      = true;
             PageSettings.HasScaling                 = true;
             PageSettings.HasScalingFitInto          = false; //Removed the "Fit To" + " Pages Wide X ? Pages High"
-            PageSettings.Borders                    = BordersType.Regular;
+            PageSettings.Borders                    = BordersType.EveryPage;
             // Landscape is set on the printer's default page before the print area is measured, so
             // the measured size reflects landscape.
             if (PageSettings.GetPrinterSettings() != null) PageSettings.GetPrinterSettings().DefaultPageSettings.Landscape = true;
@@ -486,7 +486,7 @@ namespace CylaNex
                 if (_computations == null)
                 {
                     Point ptAdjustTo=new Point(100,100);
-                    if (PageSettings.Scaling == ScalingType.AdjustTo) ptAdjustTo = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
+                    if (PageSettings.Scaling == ScalingType.Adjust) ptAdjustTo = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
                     if (PageSettings.GetPrinterSettings() != null)
                         AvailablePageSize = PrintEngine.GetUsefulAreaOfThePage(PageSettings.GetPrinterSettings().DefaultPageSettings).Size;
                     // PrintStart may change AvailablePageSize, which the computations then use.
@@ -1227,7 +1227,7 @@ namespace CylaNex
                 var lateTasks = new List<ValdeTra.Mpp.Task>();
                 foreach (ValdeTra.Mpp.Task task in mReportFile.AllTasks)
                 {
-                    if (task.Status.StatusType == MPPStatusTypeEnum.Late)
+                    if (task.Status.StatusType == MPPStatusTypeEnum.LATE)
                     {
                         lateTasks.Add(task);
                     }
@@ -1249,7 +1249,7 @@ namespace CylaNex
                 var overbudgetTasks = new List<ValdeTra.Mpp.Task>();
                 foreach (ValdeTra.Mpp.Task task in mReportFile.AllTasks)
                 {
-                    if (task.Status.BudgetStatusType == MPPBudgetStatusTypeEnum.OverBudget)
+                    if (task.Status.BudgetStatusType == MPPBudgetStatusTypeEnum.OVER_BUDGET)
                     {
                         overbudgetTasks.Add(task);
                     }

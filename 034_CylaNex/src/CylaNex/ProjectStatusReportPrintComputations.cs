@@ -53,7 +53,7 @@ namespace CylaNex
         /// <summary>
         /// Captured once per instance; iOS rows get 5 units of padding instead of 8.
         /// </summary>
-        private bool iosPlatform = Global.Platform == Platform.iOS;
+        private bool iosPlatform = AlveTra.Global.Platform == Platform.IOS;
 
         /// <summary>
         /// Создание элемента класса

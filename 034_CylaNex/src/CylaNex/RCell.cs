@@ -2,13 +2,11 @@ namespace CylaNex
 {
     using ValdeTra.Mpp;
     using ValdeTra.Support.Collections;
-    using Velvario.Print;
     using AlveTra;
     using AlveTra.Common;
     using AlveTra.PseudoDrawing;
     using PrileFen.Reports.NewVisualReports.VisualElements;
     using System;
-    using System.Collections;
     using System.Linq;
 
     /// <summary>
@@ -229,15 +227,15 @@ namespace CylaNex
                             {
                                 switch (task.ConstraintType.Type)
                                 {
-                                    case ConstraintTypeEnum.Must_Start_On:
-                                    case ConstraintTypeEnum.Must_Finish_On:
-                                    case ConstraintTypeEnum.Start_No_Later_Than:
-                                    case ConstraintTypeEnum.Finish_No_Later_Than:
+                                    case ConstraintTypeEnum.MUST_START_ON:
+                                    case ConstraintTypeEnum.MUST_FINISH_ON:
+                                    case ConstraintTypeEnum.START_NO_LATER_THAN:
+                                    case ConstraintTypeEnum.FINISH_NO_LATER_THAN:
                                         images.Add(RIndicators.constraint.Images[1]);
                                         break;
 
-                                    case ConstraintTypeEnum.Start_No_Earlier_Than:
-                                    case ConstraintTypeEnum.Finish_No_Earlier_Than:
+                                    case ConstraintTypeEnum.START_NO_EARLIER_THAN:
+                                    case ConstraintTypeEnum.FINISH_NO_EARLIER_THAN:
                                         images.Add(RIndicators.constraint.Images[0]);
                                         break;
                                 }

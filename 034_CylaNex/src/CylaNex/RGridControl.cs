@@ -12,7 +12,6 @@ using ValdeTra.Support;
 using System.Collections.Generic;
 using System.Linq;
 using Color = AlveTra.PseudoDrawing.Color;
-using AppContext = AlveTra.AppContext;
 using Font = AlveTra.PseudoDrawing.Font;
 
 namespace CylaNex
@@ -51,7 +50,7 @@ namespace CylaNex
                 // whatever the table set.
                 foreach (Column col in mTable.Columns)
                 {
-                    if ((!mTable.ResourceFlag && col.FieldType == (int)Column.ColumnsEnum.ID) || (mTable.ResourceFlag && col.FieldType == (int)Resource.ColumnsEnum.TaskId))
+                    if ((!mTable.ResourceFlag && col.FieldType == Column.TASK_ID) || (mTable.ResourceFlag && col.FieldType == Column.RESOURCE_ID))
                     {
                         col.Title = "ID";
                     }

@@ -3,7 +3,6 @@ using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
 using ValdeTra.Support;
 using ValdeTra.Support.Collections;
-using ValdeTra.Support.Interfaces;
 namespace CylaNex
 {
     /// <summary>

@@ -10,7 +10,7 @@ namespace CylaNex
     /// </summary>
     public class SCurveTopSection : TopSection
     {
-        private readonly Font FONT_TITLE = new Font("Arial", 10, FontStyle.Normal);
+        private readonly Font FONT_TITLE = new Font("Arial", 10, FontStyle.Regular);
         private readonly Font FONT_VALUE = new Font("Arial", 17, FontStyle.Bold);
 
         public SCurveTopSection(MPPFile file, float height) : base(file, height)
@@ -38,7 +38,7 @@ namespace CylaNex
             g.DrawString(m_File.Lang.ValueForKey("TASK_EAC"), FONT_TITLE, Brushes.Black, cell1, leftAlignedFormat);
             // On these platforms the value is drawn in a rectangle moved down by half the cell
             // height, so it sits below the title instead of being centred over the whole cell.
-            if (Global.Platform == Platform.WindowsPhone81 || Global.Platform == Platform.Windows81)
+            if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
             {
                 // Its height is not reduced, so this rectangle runs below the cell by half its
                 // height.
@@ -54,7 +54,7 @@ namespace CylaNex
 
             var cell2 = new RectangleF(cellWidth, 0, cellWidth, Height);
             g.DrawString(m_File.Lang.ValueForKey("TASK_ACWP"), FONT_TITLE, Brushes.Black, cell2, leftAlignedFormat);
-            if (Global.Platform == Platform.WindowsPhone81 || Global.Platform == Platform.Windows81)
+            if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
             {
                 var position = new Rectangle(cell2.X, cell2.Y + cell2.Height / 2, cell2.Width, cell2.Height);                
                 g.DrawString(m_File.ProjectTask.ACWP.ToStringNegative(), FONT_VALUE,
@@ -68,7 +68,7 @@ namespace CylaNex
 
             var cell3 = new RectangleF(cellWidth * 2, 0, cellWidth, Height);
             g.DrawString(m_File.Lang.ValueForKey("TASK_BCWP"), FONT_TITLE, Brushes.Black, cell3, leftAlignedFormat);
-            if (Global.Platform == Platform.WindowsPhone81 || Global.Platform == Platform.Windows81)
+            if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
             {
                 var position = new Rectangle(cell3.X, cell3.Y + cell3.Height / 2, cell3.Width, cell3.Height);                
                 g.DrawString(m_File.ProjectTask.BCWP.ToStringNegative(), FONT_VALUE,

@@ -3,7 +3,6 @@ using System.Text;
 using ValdeTra.Mpp;
 using AlveTra;
 using System.IO;
-using RColor = ValdeTra.Mpp.RColor;
 using AlveTra.PseudoDrawing;
 using PseudoDrawing = AlveTra.PseudoDrawing;
 
@@ -72,7 +71,7 @@ namespace CylaNex
         public rpDetails Details;
         private SimpleReportPrintComputations _computations;
 
-        public SimpleReport(MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, rpDetails _Details, Sort _Sort, ClassType _ClassType) : base(_file)
+        public SimpleReport(MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition, rpDetails _Details, Sort _Sort, ClassType _ClassType = ClassType.Task) : base(_file)
         {
 	        ReportType = ReportTypesEnum.rtSimple;
 	        ReportDest = ReportDestinationEnum.rdWeb;
@@ -91,7 +90,7 @@ namespace CylaNex
 	        viewData.Footer_RTF_Center = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang1033{\\fonttbl{\\f0\\fswiss\\fprq2\\fcharset0 Arial;}}{\\*\\generator Riched20 5.50.30.2002;}\\viewkind4\\uc1\\pard\\qc\\f0\\fs16 Page &[Page] \\par}";
 	        viewData.Footer_RTF_Right = "";
 	
-	        PageSettings = new AdvancedPrintSettings(SettingType.stReport, ScreenTypes.Calendar, viewData);
+	        PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.Calendar, viewData);
 	        PageSettings.ReportName = Name;
 	        PageSettings.ViewName = Name;
 
@@ -101,7 +100,7 @@ namespace CylaNex
 	        PageSettings.HasPrintPreviewButton = true;
 	        PageSettings.HasScaling = true;
 	        PageSettings.HasScalingFitInto = false;
-	        PageSettings.Borders = BordersType.btPearlBlue;
+	        PageSettings.Borders = BordersType.EveryPage;
 	
 	
 	        // Landscape is set only when printer settings are available; without them
@@ -163,7 +162,7 @@ namespace CylaNex
 					        // replaces it, with AdjustTo used for both X and Y, e.g. AdjustTo 75
 					        // gives (75, 75).
 					        Point Zoom = new Point(100, 100);
-					        if (PageSettings.Scaling == ScalingType.stScreen)
+					        if (PageSettings.Scaling == ScalingType.Adjust)
 						        Zoom = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
 
 					        // PrintStart may change AvailablePageSize through the ref argument, so

@@ -104,7 +104,7 @@ namespace CylaNex
         #endregion
 
         #region Constructors
-        public SummaryReport(MPPFile _file, AdvancedPrintSettings _APS, SummaryReport.rpDefinition _Definition, ClassType _ClassType) : base(_file)
+        public SummaryReport(MPPFile _file, AdvancedPrintSettings _APS, SummaryReport.rpDefinition _Definition, ClassType _ClassType = ClassType.Task) : base(_file)
         {
             this.mReportFile = _file;
             // The first entry of AllTasks is the project-level task; every date, duration, work
@@ -127,7 +127,7 @@ namespace CylaNex
             o.Footer_RTF_Center = @"{\rtf1\ansi\ansicpg1252\deff0\deflang1033{\fonttbl{\f0\fswiss\fprq2\fcharset0 Arial;}}{\*\generator Riched20 5.50.30.2002;}\viewkind4\uc1\pard\qc\f0\fs16 Page &[Page] \par}";
             o.Footer_RTF_Right = "";
 
-            this.PageSettings = new AdvancedPrintSettings(SettingType.stReport, ScreenTypes.GanttChart, o);
+            this.PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.GanttChart, o);
 
             this.PageSettings.ReportName = this.Name;
             this.PageSettings.ViewName = this.Name;
@@ -137,7 +137,7 @@ namespace CylaNex
             this.PageSettings.HasPrintPreviewButton = true;
             this.PageSettings.HasScaling = true;
             this.PageSettings.HasScalingFitInto = false;
-            this.PageSettings.Borders = BordersType.AllPagesNoRepeat;
+            this.PageSettings.Borders = BordersType.EveryPage;
 
             // Initialize Font sizes for this report
             string AsOfString = Global.lang.HPVDictionary["kReports_AsOf"].ToString();
@@ -283,7 +283,7 @@ namespace CylaNex
                 // A null placeholder task counts as 0 % and so as not started. Only exactly 0 and
                 // exactly 100 are treated as the end states; every other value counts as in
                 // progress.
-                TaskPercentage = _cT.IsNull == false ? _cT.PercentComplete.Percent : 0;
+                TaskPercentage = _cT.IsNull == false ? (double)_cT.PercentComplete.Percent : 0;
 
                 if (TaskPercentage == 0)
                     this.mTask_NotStarted++;

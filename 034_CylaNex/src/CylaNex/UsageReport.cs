@@ -76,7 +76,7 @@ namespace CylaNex
 		public UsageReport(MPPFile _file,
 			AdvancedPrintSettings _APS,
 			rpDefinition _Definition,
-			ClassType _ClassType)
+			ClassType _ClassType = ClassType.Task)
 			: base(_file)
 		{
 			mReportFile = _file;
@@ -100,7 +100,7 @@ namespace CylaNex
 				Footer_RTF_Right = ""
 			};
 
-			PageSettings = new AdvancedPrintSettings(SettingType.TOTAL, ScreenTypes.Undefined, viewData);
+			PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.Undefined, viewData);
 			PageSettings.ReportName = Name;
 			PageSettings.ViewName = Name;
 			PageSettings.HasBorder = true;
@@ -109,12 +109,12 @@ namespace CylaNex
 			PageSettings.HasPrintPreviewButton = true;
 			PageSettings.HasScaling = true;
 			PageSettings.HasScalingFitInto = false;
-			PageSettings.Borders = BordersType.Rectangles;
+			PageSettings.Borders = BordersType.EveryPage;
 			viewData.AdvancedPrintSettings = PageSettings;
 
 
 			// A smaller font is used on iOS and Android.
-			if (Global.Platform == Platform.iOS || Global.Platform == Platform.Android)
+			if (AlveTra.Global.Platform == Platform.IOS || AlveTra.Global.Platform == Platform.Android)
 			{
 				fReportFont = new Font("Arial", 7, FontStyle.Regular);
 			}
@@ -481,7 +481,7 @@ namespace CylaNex
 				{
 					Point scaling = new Point(100, 100);
 
-					if (PageSettings.Scaling == ScalingType.StretchToNPages)
+					if (PageSettings.Scaling == ScalingType.Adjust)
 					{
 						scaling = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
 					}

@@ -32,12 +32,12 @@ namespace CylaNex
 			
 			m_AdvancedPrintSettings = _AdvancedPrintSettings;
 			
-			if (AlveTra.Global.Platform == AlveTra.Platform.WPF)
+			if (AlveTra.Global.Platform == AlveTra.Platform.Windows)
             		{
 				// Date columns are narrower on WPF and Windows Forms than the default 75.
 				m_DateColumnWidth = 55;
             		}
-            		else if (AlveTra.Global.Platform == AlveTra.Platform.WindowsForms)
+            		else if (AlveTra.Global.Platform == AlveTra.Platform.Windows)
             		{
             		    m_DateColumnWidth = 50;
             		}

@@ -37,7 +37,7 @@ namespace CylaNex
             mView.Footer_RTF_Left = "";
             mView.Footer_RTF_Center = "{\\rtf1\\ansi\\ansicpg1252\\deff0\\deflang1033{\\fonttbl{\\f0\\fswiss\\fprq2\\fcharset0 Arial;}}{\\*\\generator Riched20 5.50.30.2002;}\\viewkind4\\uc1\\pard\\qc\\f0\\fs16 Page &[Page] \\par}";
             mView.Footer_RTF_Right = "";
-            PageSettings = new AdvancedPrintSettings(SettingType.StReport, ScreenTypes.DEFAULT, mView);
+            PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.DEFAULT, mView);
             PageSettings.ReportName = Name;
             PageSettings.ViewName = Name;
             PageSettings.HasBorder = true;
@@ -46,7 +46,7 @@ namespace CylaNex
             PageSettings.HasPrintPreviewButton = true;
             PageSettings.HasScaling = true;
             PageSettings.HasScalingFitInto = false;
-            PageSettings.Borders = BordersType.Normal;
+            PageSettings.Borders = BordersType.EveryPage;
             // Test first if we're before the Print
             if (PageSettings.GetPrinterSettings() != null)
                 PageSettings.GetPrinterSettings().DefaultPageSettings.Landscape = true;
@@ -87,7 +87,7 @@ namespace CylaNex
                 {
                     string label = ParentFile.OptionsViewDate.GetShortDate(d);
                     var chartLabel = new ChartLabel(
-                        xCoordinate: ToUnixTimeStamp(d),
+                        orderId: ToUnixTimeStamp(d),
                         text: label
                         );
                     chartLabels.Add(chartLabel);
@@ -221,7 +221,7 @@ namespace CylaNex
             {
                 var chart = m_Charts[i];
                 chart.Width = AvailablePageSize.Width;
-                if (Global.Platform == Platform.Windows || Global.Platform == Platform.Wpf)
+                if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
                 {
                     // A height of 0 would always pass the fit check, so a default of 300 is given
                     // first.
@@ -236,7 +236,7 @@ namespace CylaNex
                     m_Pages.Add(pageLayout);
                     yOffset = 10;
                 }
-                if (Global.Platform == Platform.Windows || Global.Platform == Platform.Wpf)
+                if (AlveTra.Global.Platform == Platform.Windows || AlveTra.Global.Platform == Platform.Windows)
                 {
                     // On Windows and WPF each chart is stretched to fill the rest of the page,
                     // less 100 units. This means any later chart will always break to a new page

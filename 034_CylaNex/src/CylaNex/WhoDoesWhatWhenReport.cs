@@ -67,7 +67,7 @@ namespace CylaNex
 				Footer_RTF_Right          = ""
 			}; 
 
-			PageSettings                  = new AdvancedPrintSettings( SettingType.stReport, ScreenTypes.All, defaultViewData );
+			PageSettings                  = new AdvancedPrintSettings( SettingType.Report, ScreenTypes.All, defaultViewData );
 			PageSettings.ReportName       = Name;
 			PageSettings.ViewName         = Name;
 
@@ -77,7 +77,7 @@ namespace CylaNex
 			PageSettings.HasPrintPreviewButton = true;
 			PageSettings.HasScaling         = true;
 			PageSettings.HasScalingFitInto  = false;
-			PageSettings.Borders            = BordersType.btAllBorders;
+			PageSettings.Borders            = BordersType.EveryPage;
 
 			// Translate Lang
 			Global.lang.HPVDictionary["kReports_AsOf"].ToString();

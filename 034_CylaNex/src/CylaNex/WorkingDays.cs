@@ -50,7 +50,7 @@ namespace CylaNex
         /// calendar so the report holds data right after construction.
         /// </summary>
         public WorkingDays(MPPFile _file, AdvancedPrintSettings _APS, rpDefinition _Definition,
-            ClassType _ClassType)
+            ClassType _ClassType = ClassType.Task)
             : base(_file)
         {
             mFile = _file;
@@ -79,7 +79,7 @@ namespace CylaNex
             vd.Footer_RTF_Right = "";
 
             // The screen type is cast from -1 rather than taken from a named value.
-            PageSettings = new AdvancedPrintSettings(SettingType.stPortrait, (ScreenTypes) (-1), vd);
+            PageSettings = new AdvancedPrintSettings(SettingType.Report, (ScreenTypes) (-1), vd);
 
 
             PageSettings.ReportName = Name;
@@ -89,7 +89,7 @@ namespace CylaNex
             PageSettings.HasPrintPreviewButton = true;
             PageSettings.HasScaling = true;
             PageSettings.HasScalingFitInto = false;
-            PageSettings.Borders = BordersType.btBox;
+            PageSettings.Borders = BordersType.EveryPage;
             string asOfString = Global.lang.HPVDictionary["kReports_AsOf"].ToString();
             vd.AdvancedPrintSettings = PageSettings;
             fTitleFont = new Font("Arial", 8f, FontStyle.Regular);
@@ -294,7 +294,7 @@ namespace CylaNex
                 if (_computations == null)
                 {
                     Point zoom = new Point(100, 100);
-                    if (PageSettings.Scaling == ScalingType.stAdjustTo)
+                    if (PageSettings.Scaling == ScalingType.Adjust)
                     {
                         zoom = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
                     }

@@ -22,13 +22,13 @@ namespace PrileFen.Reports.NewVisualReports {
     };
 
     private static readonly IReadOnlyDictionary<DataSeries.Categories, string> ChartTaskFieldCategories = new Dictionary<DataSeries.Categories, string>() {
-      { DataSeries.Categories.MppName, "kFRM_ChartDefinition_TaskName"},
-      { DataSeries.Categories.Time, "kFRM_ChartDefinition_TaskTime"},
-      { DataSeries.Categories.ResourceNames, "kFRM_ChartDefinition_TaskResourceNames"}
+      { DataSeries.Categories.Task_Name, "kFRM_ChartDefinition_TaskName"},
+      { DataSeries.Categories.Task_Time, "kFRM_ChartDefinition_TaskTime"},
+      { DataSeries.Categories.Task_Resource_Names, "kFRM_ChartDefinition_TaskResourceNames"}
     };
 
     private static readonly IReadOnlyDictionary<DataSeries.Categories, string> ChartResourceFieldCategories = new Dictionary<DataSeries.Categories, string>() {
-      { DataSeries.Categories.ResourceName, "kFRM_ChartDefinition_ResourceName"}
+      { DataSeries.Categories.Resource_Name, "kFRM_ChartDefinition_ResourceName"}
     };
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace PrileFen.Reports.NewVisualReports {
           return cat.Key;
       }
 
-      return resource ? DataSeries.Categories.ResourceName : DataSeries.Categories.MppName;
+      return resource ? DataSeries.Categories.Resource_Name : DataSeries.Categories.Task_Name;
     }
 
     /// <summary>

@@ -113,7 +113,7 @@ namespace PrileFen.Reports.NewVisualReports
 
           // On iOS the chart is moved below the title height. This reads Report.m_Title without a
           // null check.
-          if (AlveTra.Global.Platform == AlveTra.Platform.iOS)
+          if (AlveTra.Global.Platform == AlveTra.Platform.IOS)
           {
             ((ChartElement)tVisualElementInfo.VisualElement).Rectangle = new AlveTra.Rectangle(0F, Report.m_Title.Rectangle.Height + 10, chart.Width, chart.Height);
             tVisualElementInfo.DrawOffset = new AlveTra.PseudoDrawing.PointF(0F, Report.m_Title.Rectangle.Height + 10);

@@ -97,7 +97,7 @@ namespace PrileFen.Reports.NewVisualReports
             _tmpViewData.Footer_RTF_Right = "";
             // Page settings are built from the temporary view data and then linked back to it, so
             // both refer to one another.
-            this.PageSettings = new AdvancedPrintSettings(SettingType.spsTable, ScreenTypes.stNone, _tmpViewData);
+            this.PageSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.stNone, _tmpViewData);
             this.PageSettings.ReportName = this.Name;
             this.PageSettings.ViewName = this.Name;
             this.PageSettings.HasBorder = true;
@@ -106,7 +106,7 @@ namespace PrileFen.Reports.NewVisualReports
             this.PageSettings.HasPrintPreviewButton = true;
             this.PageSettings.HasScaling = true;
             this.PageSettings.HasScalingFitInto = false;
-            this.PageSettings.Borders = BordersType.btAll;
+            this.PageSettings.Borders = BordersType.EveryPage;
             _tmpViewData.AdvancedPrintSettings = this.PageSettings;
 
             Definition = _Definition;
@@ -364,7 +364,7 @@ namespace PrileFen.Reports.NewVisualReports
                     // 100 by 100 is the default scale. With the adjust-to setting both axes take
                     // the same AdjustTo value, so a setting of 75 gives (75, 75).
                     var reportScale = new Point(100, 100);
-                    if (PageSettings.Scaling == ScalingType.stAdjustTo)
+                    if (PageSettings.Scaling == ScalingType.Adjust)
                     {
                         reportScale = new Point(PageSettings.AdjustTo, PageSettings.AdjustTo);
                     }

@@ -5,7 +5,6 @@ using AlveTra;
 using OxyPlot;
 using OxyPlot.Axes;
 using OxyPlot.Series;
-using OxyPlot.WindowsForms;
 using AlveTra.PseudoDrawing;
 using ValdeTra.Mpp;
 using static ValdeTra.src.mpp.Report;
@@ -43,10 +42,9 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				Title = chartDef.Title,
 				PlotType = PlotType.XY,
 				TitleFontSize = 13,
-				LegendSymbolLength = 8,
-				LegendTitleFontSize = 11,
+				Legends = { new OxyPlot.Legends.Legend { LegendSymbolLength = 8, LegendTitleFontSize = 11 } },
 			};
-			if (Global.Platform == Platform.Android || Global.Platform == Platform.iOS)
+			if (Global.Platform == Platform.Android || Global.Platform == Platform.IOS)
 			{
 				this.m_PlotModel.TitleFontSize = 11;
 				this.Width = 350;
@@ -55,7 +53,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				this.Rectangle.Height = this.Height;
 				this.m_PlotModel.Title += " ";//Dont know why but just concatenating string makes title view not clipped
 			}
-			else if (Global.Platform == Platform.WindowsPhoneOld)
+			else if (Global.Platform == Platform.Windows)
 			{
 				this.m_PlotModel.TitleFontSize = 13;
 				this.Width = 410;
@@ -76,19 +74,19 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			foreach (ChartDefinition.DataSeries series in chartDef.Series)
 			{
 				Series ser = null;
-				if (series.FieldCategory == ChartDefinition.DataSeries.Categories.TaskName)
+				if (series.FieldCategory == ChartDefinition.DataSeries.Categories.Task_Name)
 				{
 					ser = this.GetSeries_TaskName(chartDef, series);
 				}
-				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.Task_Res)
+				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.Task_Resource_Names)
 				{
 					ser = this.GetSeries_TaskName(chartDef, series, true);
 				}
-				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.TaskTime)
+				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.Task_Time)
 				{
 					ser = this.GetSeries_TaskTime(chartDef, series);
 				}
-				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.ResourceName)
+				else if (series.FieldCategory == ChartDefinition.DataSeries.Categories.Resource_Name)
 				{
 					ser = this.GetSeries_ResourceName(chartDef, series);
 				}
@@ -121,7 +119,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			IPlotModel plotModel = this.m_PlotModel;
 			// Passing true re-reads all series data before each render.
 			plotModel.Update(true);
-			plotModel.Render(this.m_GraphicsRenderContext, this.Width, this.Height);
+			plotModel.Render(this.m_GraphicsRenderContext, new OxyRect(0, 0, this.Width, this.Height));
 			g.Restore();
 		}
 		private Series CreateSeries(ChartDefinition chartDef, ChartDefinition.DataSeries seriesDef, List<Item> items, bool isGroup, Dictionary<string, double> groups, Dictionary<int, string> groupIdLabelMap, bool isResourceNames)
@@ -129,7 +127,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			Series ser = null;
 			switch (seriesDef.Type)
 			{
-				case ChartDefinition.DataSeries.Types.LineChart:
+				case ChartDefinition.DataSeries.Types.Line:
 					LineSeries lineSeries = new LineSeries();
 					foreach (Item item in items)
 					{
@@ -159,7 +157,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					// nothing.
 					if (isGroup) ((Axis)m_XAxis).MinorTickSize = 0;
 					break;
-				case ChartDefinition.DataSeries.Types.BarChart:
+				case ChartDefinition.DataSeries.Types.Bar:
 					BarSeries barSeries = new BarSeries();
 					barSeries.StrokeThickness = 0;
 					barSeries.Items.AddRange(items.Select(item => new BarItem(item.Value, -1)));
@@ -196,9 +194,9 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					m_YAxis = catAxis;
 					m_XAxis = linearAxis;
 					break;
-				case ChartDefinition.DataSeries.Types.ColumnChart:
-					ColumnSeries columnSeries = new ColumnSeries();
-					columnSeries.Items.AddRange(items.Select(item => new ColumnItem(item.Value, -1)));
+				case ChartDefinition.DataSeries.Types.Column:
+					BarSeries columnSeries = new BarSeries();
+					columnSeries.Items.AddRange(items.Select(item => new BarItem(item.Value, -1)));
 					ser = columnSeries;
 					CategoryAxis catAxis2 = new CategoryAxis
 					{
@@ -221,7 +219,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					m_YAxis = axis2;
 					m_XAxis = catAxis2;
 					break;
-				case ChartDefinition.DataSeries.Types.PieChart:
+				case ChartDefinition.DataSeries.Types.Pie:
 					PieSeries pieSeries = new PieSeries();
 					// Only positive values become slices. Zero and negative values cannot be drawn
 					// as pie slices, so those items are dropped.
@@ -455,7 +453,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			Series ser = null;
 			switch (seriesDef.Type)
 			{
-				case ChartDefinition.DataSeries.Types.BarChart:
+				case ChartDefinition.DataSeries.Types.Bar:
 					CategoryAxis catAxis = new CategoryAxis
 					{
 						Position = OxyPlot.Axes.AxisPosition.Left,
@@ -498,17 +496,17 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					}
 					ser = barSeries;
 					break;
-				case ChartDefinition.DataSeries.Types.ColumnChart:
+				case ChartDefinition.DataSeries.Types.Column:
 					CategoryAxis catAxis2 = new CategoryAxis
 					{
 						Position = OxyPlot.Axes.AxisPosition.Bottom,
 						Angle = -45
 					};
-					ColumnSeries columnSeries = new ColumnSeries();
+					BarSeries columnSeries = new BarSeries();
 					DateTime startDate2 = this.m_ProjectFile.ProjectHeader.StartDate;
 					for (DateTime dt = this.m_ProjectFile.ProjectHeader.StartDate.Date; dt < this.m_ProjectFile.ProjectHeader.FinishDate.Date; dt = dt.AddDays(1))
 					{
-						columnSeries.Items.Add(new ColumnItem(
+						columnSeries.Items.Add(new BarItem(
 							this.m_ProjectFile.ProjectTask.GetTimephasedFloatValue((TaskTimephasedFields)seriesDef.Field, startDate2, dt)
 							, -1));
 						catAxis2.Labels.Add(new MPPDate(this.m_ProjectFile, dt).ToShortDate());
@@ -529,7 +527,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					m_YAxis = axis2;
 					m_XAxis = catAxis2;
 					break;
-				case ChartDefinition.DataSeries.Types.LineChart:
+				case ChartDefinition.DataSeries.Types.Line:
 					LineSeries lineSeries = new LineSeries();
 					DateTime startDate3 = this.m_ProjectFile.ProjectHeader.StartDate;
 					for (DateTime dt = this.m_ProjectFile.ProjectHeader.StartDate.Date; dt < this.m_ProjectFile.ProjectHeader.FinishDate.Date; dt = dt.AddDays(1))
@@ -574,7 +572,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 						}
 					};
 					break;
-				case ChartDefinition.DataSeries.Types.PieChart:
+				case ChartDefinition.DataSeries.Types.Pie:
 					PieSeries pieSeries = new PieSeries();
 					DateTime startDate4 = this.m_ProjectFile.ProjectHeader.StartDate;
 					for (DateTime dt = this.m_ProjectFile.ProjectHeader.StartDate.Date; dt < this.m_ProjectFile.ProjectHeader.FinishDate.Date; dt = dt.AddDays(1))
@@ -667,7 +665,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 		{
 			// Label formatting follows only the first series' field, so every series in one chart
 			// is labelled with that field's units.
-			if (chartDef.Series[0].FieldCategory == ChartDefinition.DataSeries.Categories.TaskTime)
+			if (chartDef.Series[0].FieldCategory == ChartDefinition.DataSeries.Categories.Task_Time)
 			{
 				var f = (TaskTimephasedFields)chartDef.Series[0].Field;
 				switch (f)
