@@ -79,8 +79,13 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
                 return;
             Font font = CreateFont(fontFamily, fontSize, fontWeight);
             SizeF size = g.MeasureString(text, font);
-            float width = maxSize.HasValue ? Math.Min(size.Width, (float)maxSize.Value.Width) : size.Width;
-            float height = maxSize.HasValue ? Math.Min(size.Height, (float)maxSize.Value.Height) : size.Height;
+            float width = (float)Math.Ceiling(size.Width);
+            float height = (float)Math.Ceiling(size.Height);
+            if (maxSize.HasValue)
+            {
+                width = Math.Min(width, (float)maxSize.Value.Width);
+                height = Math.Min(height, (float)maxSize.Value.Height);
+            }
 
             float dx = halign == HorizontalAlignment.Center ? -width / 2 : halign == HorizontalAlignment.Right ? -width : 0;
             float dy = valign == VerticalAlignment.Middle ? -height / 2 : valign == VerticalAlignment.Bottom ? -height : 0;
