@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using AlveTra.GridControl;
-using MH = ValdeTra.GlobalMethod;
 using VelvarioMPP = ValdeTra.Mpp;
 using ValdeTra.Mpp;
 
@@ -63,7 +62,7 @@ namespace AlveTra.GridControl {
                 {
                     foreach (Column column in _Table.Columns)
                     {
-                        ColumnAutoFilter mfil = new ColumnAutoFilter(grid.mFile, AutoFilterListItemGenericTag.GenericInformationTypes.fieldInformation, column.FieldType, grid.mView.ItemsType, grid.mView.ScreenType);
+                        ColumnAutoFilter mfil = new ColumnAutoFilter(grid.mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All, column.FieldType, grid.mView.ItemsType, grid.mView.ScreenType);
                         Global.app.upperView.View.AutoFilter.AddColumn(column.FieldType, mfil);
                     }
                 }
@@ -667,7 +666,7 @@ namespace AlveTra.GridControl {
             }
             // Fallback style, used when there is no view, the view has no styles, the screen type
             // has no case above, or no rule chose a style.
-            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(7.9), 0, 16, 1);
+            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(7.9), 0, 16, 1, false, false, false);
             return mStyle;
         }
 
@@ -782,7 +781,7 @@ namespace AlveTra.GridControl {
                 }
             }
             // Fallback header style, used when no tier style was found.
-            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(8), 0, 16, 1);
+            if (mStyle == null) mStyle = new TextStyle("Arial", (float)(8), 0, 16, 1, false, false, false);
             return mStyle;
         }
     }

@@ -1102,7 +1102,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
 
             double x1 = 0.0;
             double x2 = 0.0;
-            ((Task)AllTasks[0]).SetDrawStartFinish(ref x1, ref x2, startDate, finishDate, step, View);
+            ((Task)AllTasks[0]).SetDrawStartFinish(out x1, out x2, startDate, finishDate, step, View);
 
             return (int)(x2 - x1);
         }
@@ -1845,7 +1845,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
             {
                 if (_TimelinePrintComputations == null)
                 {
-                    SizeF UsefulAreaOfThePage=PrintEngine.GetUsefulAreaOfThePage(AlveTra.PageSettings.GetPrinterSettings().DefaultPageSettings).Size;
+                    SizeF UsefulAreaOfThePage=PrintEngine.GetUsefulAreaOfThePage(base.PageSettings.GetPrinterSettings().DefaultPageSettings).Size;
                     PrintStart(this, ref UsefulAreaOfThePage);
                     DateTime entireProjStartDate = (mFile.PageSetupTimescaleType == PageSetupTimescaleType.EntireProject) ?
                         mFile.EarliestStart : mFile.PageSetupTimescaleDateRangeStart;
@@ -1937,7 +1937,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
         /// <summary>
         /// Get the printer settings associated with this object
         /// </summary>
-        PageSettings IPrintable.PageSettings { get { return AlveTra.PageSettings.GetPrinterSettings().DefaultPageSettings; } }
+        PageSettings IPrintable.PageSettings { get { return base.PageSettings.GetPrinterSettings().DefaultPageSettings; } }
        
 
         public int NumberOfPages { get { return TimelinePrintComputations.NumberOfPages; } }
