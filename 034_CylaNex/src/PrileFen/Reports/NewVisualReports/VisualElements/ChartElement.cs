@@ -195,11 +195,12 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					m_XAxis = linearAxis;
 					break;
 				case ChartDefinition.DataSeries.Types.Column:
-					BarSeries columnSeries = new BarSeries();
+					BarSeries columnSeries = new BarSeries { XAxisKey = "x", YAxisKey = "y" };
 					columnSeries.Items.AddRange(items.Select(item => new BarItem(item.Value, -1)));
 					ser = columnSeries;
 					CategoryAxis catAxis2 = new CategoryAxis
 					{
+						Key = "y",
 						Position = OxyPlot.Axes.AxisPosition.Bottom,
 						Angle = -45
 					};
@@ -207,6 +208,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					if (!isGroup) catAxis2.MajorStep = 5;
 					LinearAxis axis2 = new LinearAxis()
 					{
+						Key = "x",
 						Position = OxyPlot.Axes.AxisPosition.Left,
 						MinorTickSize = 0,
 						IntervalLength = 23,
@@ -499,10 +501,11 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				case ChartDefinition.DataSeries.Types.Column:
 					CategoryAxis catAxis2 = new CategoryAxis
 					{
+						Key = "y",
 						Position = OxyPlot.Axes.AxisPosition.Bottom,
 						Angle = -45
 					};
-					BarSeries columnSeries = new BarSeries();
+					BarSeries columnSeries = new BarSeries { XAxisKey = "x", YAxisKey = "y" };
 					DateTime startDate2 = this.m_ProjectFile.ProjectHeader.StartDate;
 					for (DateTime dt = this.m_ProjectFile.ProjectHeader.StartDate.Date; dt < this.m_ProjectFile.ProjectHeader.FinishDate.Date; dt = dt.AddDays(1))
 					{
@@ -515,6 +518,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 					catAxis2.MajorStep = 20;
 					LinearAxis axis2 = new LinearAxis()
 					{
+						Key = "x",
 						Position = OxyPlot.Axes.AxisPosition.Left,
 						MinorTickSize = 0,
 						IntervalLength = 23,
