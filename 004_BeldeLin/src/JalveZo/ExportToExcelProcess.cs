@@ -593,7 +593,7 @@ namespace JalveZo
                 {
                     viewData.FilterAllTasks();
                 }
-                _filteredTasksList = (ArrayList)viewData.AllFiltredTasks.Clone();
+                _filteredTasksList = (ArrayList)(viewData.Filter != null ? viewData.AllFiltredTasks : viewData.AllTasks).Clone();
             }
             // Tasks with UniqueID 0 are dropped whichever branch ran.
             _filteredTasksList.RemoveAll((task) => ((Task)task).UniqueID == 0);
@@ -625,7 +625,7 @@ namespace JalveZo
                 {
                     viewData.FilterAllResources(_file.AllResources);
                 }
-                _filteredResourcesList = (ArrayList)viewData.AllFiltredResource.Clone();
+                _filteredResourcesList = (ArrayList)(viewData.Filter != null ? viewData.AllFiltredResource : viewData.AllResources).Clone();
             }
         }
         #endregion
