@@ -1,0 +1,46 @@
+using System;
+using GarnoRen.src;
+using Newtonsoft.Json.Linq;
+using ValdeTra.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.ErixLocalBridge011
+{
+    [Collection("Engine")]
+    public class ErixLocalBridgeTests
+    {
+        sealed class LocalApp : ILocalApp
+        {
+            public LocalApp(MPPFile file) { CurrentMppFile = file; }
+            public bool IsSignedIn => true;
+            public string UpsEmail => "pm@example.com";
+            public MPPFile CurrentMppFile { get; }
+        }
+
+        [Fact]
+        public void LateTasksQuestionIsAnsweredWithTheProjectsLateTasksOnly()
+        {
+            var project = new EngineProject();
+            project.File.SetStartDate(new DateTime(2025, 3, 3));
+            var design = project.AddTask("Design", "3d");
+            var build = project.AddTask("Build", "2d");
+            build.SetField(Column.TASK_PREDECESSORS, design.VisibleID.ToString());
+            project.AddTask("Kickoff", "1d").SetField(Column.TASK_PERCENT_COMPLETE, "100");
+            project.File.ProjectHeader.StatusDate = new DateTime(2025, 3, 4);
+            project.File.CalculateProject();
+
+            ErixLocalBridge.Setup(new LocalApp(project.File));
+            var message = new JObject { ["Name"] = "GetAnswer", ["Id"] = "q1", ["Answer"] = "<p>Late:</p>###LATE_TASKS_LIST###" };
+            var result = ErixLocalBridge.HandleMessageFromErix(
+                "https://erix.example/chat" + ErixLocalBridge.LocalBridgeUrlPrefix + Uri.EscapeDataString(message.ToString()));
+
+            var reply = JObject.Parse(result.ToJson());
+            var answer = Uri.UnescapeDataString((string)reply["Answer"]);
+            Assert.Equal("q1", (string)reply["Id"]);
+            Assert.StartsWith("<p>Late:</p><ul id=", answer);
+            Assert.Contains("<li>Design</li>", answer);
+            Assert.DoesNotContain("Build", answer);
+            Assert.DoesNotContain("Kickoff", answer);
+        }
+    }
+}
