@@ -93,8 +93,7 @@ namespace VelvaRa
 
         public void GetDataSetFromCsvFile()
         {
-            // The file path always reads as ASCII here, whatever CsvCurrentEncoding holds.
-            var reader = new StreamReader(_fileName, System.Text.Encoding.ASCII);
+            var reader = new StreamReader(_fileName, CsvCurrentEncoding);
             GetDataSetFromCsvFile(reader);
             reader.Dispose();
         }
@@ -103,7 +102,7 @@ namespace VelvaRa
         {
             _csvFileStream.Seek(0, SeekOrigin.Begin);
             // This reader is not disposed, so _csvFileStream stays open for later rereads.
-            var reader = new StreamReader(_csvFileStream);
+            var reader = new StreamReader(_csvFileStream, CsvCurrentEncoding);
             GetDataSetFromCsvFile(reader);
         }
 
