@@ -808,6 +808,8 @@ namespace ValdeTra.Mpp
                     // With summary tasks hidden the row below decides the place; the project
                     // summary task as the next row means the task goes directly under it.
                     Task below_task = vd.BelowTask(this);
+                    while (below_task != null && below_task.IsNull)
+                        below_task = vd.BelowTask(below_task);
                     if (below_task != null)
                     {
                         if (below_task.UniqueID == 0)
