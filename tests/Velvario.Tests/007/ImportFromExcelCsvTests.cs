@@ -1,0 +1,96 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using ClosedXML.Excel;
+using ExcelDataReader.Exceptions;
+using ValdeTra.Mpp;
+using VelvaRa;
+using Xunit;
+
+namespace Velvario.Tests.ImportFromExcelCsv007
+{
+    [Collection("Engine")]
+    public class ImportFromExcelCsvTests
+    {
+        static ImportFromExcelCsvTests()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
+        /// <summary>
+        /// What the mapping page and the Finish button do: map the sheet's header names to fields, then import.
+        /// </summary>
+        static void MapAndImport(ImportFromExcelCsv importer, EngineProject project)
+        {
+            var headers = importer.GetHeaderColumnNames(0);
+            importer.Model.TaskTable.Header.FieldTypes.AddRange(
+                importer.GetMappedColumnIds(headers, ImportFromExcelCsvProcess.GetAllowedTaskColumnsIdAndNames(project.File)));
+            importer.ImportFromExcel(project.File);
+        }
+
+        /// <summary>
+        /// The project's own title of a task column, as a workbook exported from it heads that column.
+        /// </summary>
+        static string Title(EngineProject project, int column) => project.File.ColumnsTask[column].Name;
+
+        static string[] TaskNames(MPPFile file) =>
+            file.AllTasks.Cast<ValdeTra.Mpp.Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name).ToArray();
+
+        [Fact]
+        public void CsvWithChosenDelimiterAndEncodingLandsInTheProject()
+        {
+            var project = new EngineProject();
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            var header = string.Join(";", Title(project, Column.TASK_NAME), Title(project, Column.TASK_DURATION), Title(project, Column.TASK_PREDECESSORS));
+            File.WriteAllBytes(path, Encoding.Unicode.GetBytes(header + "\r\nCafé design;3d;\r\nBuild;2d;1\r\n"));
+            try
+            {
+                var importer = new ImportFromExcelCsv(path);
+                importer.CsvDelimiterRepresentation = CsvDelimiter.SemiColon.InternalRepresentation;
+                importer.CsvCurrentEncoding = CsvEncoding.Unicode.Encoding;
+                importer.GetDataSetFromCsvFile();
+
+                MapAndImport(importer, project);
+
+                Assert.Equal(new[] { "Café design", "Build" }, TaskNames(project.File));
+                var design = (ValdeTra.Mpp.Task)project.File.AllTasks[1];
+                var build = (ValdeTra.Mpp.Task)project.File.AllTasks[2];
+                Assert.Equal("3 days", design.GetTaskFieldText(Column.TASK_DURATION, 0, project.Lang));
+                Assert.Equal(design.VisibleID.ToString(), build.GetTaskFieldText(Column.TASK_PREDECESSORS, 0, project.Lang));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
+        {
+            var project = new EngineProject();
+            var workbookStream = new MemoryStream();
+            using (var workbook = new XLWorkbook())
+            {
+                var sheet = workbook.Worksheets.Add("Tasks");
+                sheet.Cell(1, 1).Value = Title(project, Column.TASK_NAME);
+                sheet.Cell(1, 2).Value = Title(project, Column.TASK_DURATION);
+                sheet.Cell(2, 1).Value = "Plan";
+                sheet.Cell(2, 2).Value = "4d";
+                sheet.Cell(3, 1).Value = "Ship";
+                sheet.Cell(3, 2).Value = "1d";
+                workbook.SaveAs(workbookStream);
+            }
+
+            var importer = new ImportFromExcelCsv(workbookStream, "plan.xlsx", true);
+            Assert.Equal(new[] { "Tasks" }, importer.GetSheetNames());
+            MapAndImport(importer, project);
+
+            Assert.Equal(new[] { "Plan", "Ship" }, TaskNames(project.File));
+            Assert.Equal("4 days", ((ValdeTra.Mpp.Task)project.File.AllTasks[1]).GetTaskFieldText(Column.TASK_DURATION, 0, project.Lang));
+
+            var notAWorkbook = new MemoryStream(Encoding.ASCII.GetBytes("Name,Duration\nPlan,4d\n"));
+            Assert.Throws<HeaderException>(() => new ImportFromExcelCsv(notAWorkbook, "broken.xlsx", true));
+        }
+    }
+}
