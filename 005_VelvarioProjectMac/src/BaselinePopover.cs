@@ -5,7 +5,6 @@ using ObjCRuntime;
 using AlveTra;
 using Velvario.ProjectMac.Dialogs;
 using System.Collections.Generic;
-using MppPlusUtils = ValdeTra.src.util.MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {

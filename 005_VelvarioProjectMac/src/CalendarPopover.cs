@@ -6,7 +6,6 @@ using ObjCRuntime;
 using AlveTra;
 using System.Collections.Generic;
 using ValdeTra.src.support.Tracking;
-using MppPlusUtils = ValdeTra.src.util.MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {
@@ -87,7 +86,7 @@ namespace Velvario.ProjectMac
         {
             // The lock shows only when there is no valid subscription and the feature isn't
             // switched on. A valid subscription always hides it.
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[this._buttonsToFuncs[button]] != MppPlusUtils.ToggleableFunctionalitiesState.on)
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[this._buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
             }

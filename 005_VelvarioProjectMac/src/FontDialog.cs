@@ -4,7 +4,7 @@ using Foundation;
 using ObjCRuntime;
 using Velvario.GlobalTemplate.Standard;
 using ValdeTra.Mpp;
-using static ValdeTra.Mpp.MppPlusUtils;
+using static MppPlusUtils;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
 

@@ -7,7 +7,7 @@ using ObjCRuntime;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.support.Tracking;
-using MppPlusUtils;
+using static MppPlusUtils;
 using SolroTro.Funks;
 using AlveTra;
 using AlveTra.Collaborative_Gantt_Chart;

@@ -204,7 +204,7 @@ namespace Velvario.ProjectMac
 				button.Image.Size = new CGSize(50, 50);
 			// Locked when there is no valid subscription and the button's functionality is flagged
 			// as needing one.
-			if(!isMppPlus && MppPlusUtils.mppPlusFunctionalities[buttonsToFuncs[button]] != ContainingFlagNames.NONE) {
+			if(!isMppPlus && MppPlusUtils.mppPlusFunctionalities[buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer) {
 				(button as LockableButton).ShowLock = true;
 			}
 			else {

@@ -23,7 +23,7 @@ using Velvario.UI.ContextMenu;
 using CylaNex.SharedModels;
 using GarnoRen;
 using Microsoft.AppCenter.Analytics;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {

@@ -35,7 +35,7 @@ using Velvario.ProjectMac.Dialogs.TGF;
 using Velvario.Views.Timeline;
 using Velvario.Views.Timeline.SharedModels;
 using SolroTro;
-using ToggleableFunctionalities = Velvario.ProjectMac.ViewModels.MppPlusUtils.ToggleableFunctionalities;
+using ToggleableFunctionalities = MppPlusUtils.ToggleableFunctionalities;
 using System.Runtime.CompilerServices;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;

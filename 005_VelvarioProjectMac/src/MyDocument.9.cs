@@ -12,7 +12,7 @@ using Velvario.KeyValueStore;
 using Velvario.ProjectSummaries;
 using CylaNex;
 using Velvario.Views;
-using MppPlusUtils;
+using static MppPlusUtils;
 using Nevron.Nov.Dom;
 using Nevron.Nov.Graphics;
 using Nevron.Nov.Presentation;

@@ -3,7 +3,7 @@ using Foundation;
 using AppKit;
 using System.Collections.Generic;
 using Velvario.HPV_Solo.Screens.Calendar;
-using MppPlusUtils;
+using static MppPlusUtils;
 using CoreGraphics;
 using ObjCRuntime;
 using AlveTra;

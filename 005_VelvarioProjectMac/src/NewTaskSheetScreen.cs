@@ -8,7 +8,7 @@ using Velvario.HPV_Solo.Screens.Task_Sheet;
 using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 
-using MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {

@@ -95,8 +95,8 @@ namespace Velvario.ProjectMac
 		void RefreshButtonState(LockableButton button, bool isMppPlus)
 		{
 			// The lock is shown only when there is no subscription and the feature state is
-			// anything other than enabled.
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.FunctionalityState.enabled) {
+			// anything other than OnStandardViewer.
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer) {
 				button.ShowLock = true;
 			} else
 				button.ShowLock = false;

@@ -9,7 +9,7 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
 using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.AdvancedProperties;
-using MppPlusUtils;
+using static MppPlusUtils;
 using SolroTro.Funks;
 using System.Threading.Tasks;
 using Newtonsoft.Json;

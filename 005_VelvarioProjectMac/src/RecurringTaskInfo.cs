@@ -11,7 +11,7 @@ using ValdeTra.Support.Collections;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Validators;
 using AlveTra.Screens;
-using MppPlusUtils;
+using static MppPlusUtils;
 using SolroTro.Funks;
 
 using Velvario.ProjectMac;

@@ -5,7 +5,6 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using ValdeTra.src.support.Tracking;
-using MppPlusUtils = ValdeTra.src.support.MppPlusUtils;
 using Tracking=ValdeTra.src.support.Tracking.Tracking;
 
 namespace Velvario.ProjectMac

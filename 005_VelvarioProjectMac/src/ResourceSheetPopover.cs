@@ -92,7 +92,7 @@ namespace Velvario.ProjectMac
 			// A lock shows only when the subscription is invalid and the feature is not marked
 			// free for regular users.
 			if (isMppPlus == false && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] !=
-				MppPlusUtils.MppPlusSettings.freeForMppUsers) {
+				MppPlusUtils.FunctionalityStatus.OnStandardViewer) {
 				button.ShowLock = true;
 			} else {
 				button.ShowLock = false;

@@ -115,7 +115,7 @@ namespace Velvario.ProjectMac
 		/// </summary>
 		private void RefreshButtonState (LockableButton button, bool isMppPlus)
 		{
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.ToggleableFunctionalities.on) {
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer) {
 				button.ShowLock = true;
 			} else {
 				button.ShowLock = false;

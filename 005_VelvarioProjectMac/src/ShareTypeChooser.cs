@@ -3,7 +3,7 @@ using CoreGraphics;
 using Foundation;
 using ValdeTra.src.support.Tracking;
 using System.Net.Http;
-using static ValdeTra.MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {

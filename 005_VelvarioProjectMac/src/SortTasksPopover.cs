@@ -191,7 +191,7 @@ namespace Velvario.ProjectMac
 
 			// The cast assumes every button in the mapping is a LockableButton; a plain NSButton
 			// would give null here and throw.
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [buttonsToFuncs [button]] != MppPlusUtils.ToggleableFunctionalities.on)
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [buttonsToFuncs [button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
 				(button as LockableButton).ShowLock = true;
 			else
 				(button as LockableButton).ShowLock = false;

@@ -97,9 +97,9 @@ namespace Velvario.ProjectMac
         private void RefreshButtonState(LockableButton button, bool isMppPlus)
         {
             // Locks only when there is no valid subscription and the feature's required level is
-            // anything other than kProfessional; with a valid subscription every button is
+            // anything other than OnStandardViewer; with a valid subscription every button is
             // unlocked.
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.MppPlusLevel.kProfessional)
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
             }

@@ -218,7 +218,7 @@ namespace Velvario.ProjectMac
         {
             if (!(NSApplication.SharedApplication.Delegate as AppDelegate).MppPlusSubscriptionValid(false))
             {
-                if (MppPlusUtils.mppPlusFunctionalities[MppPlusUtils.ToggleableFunctionalities.timescale] != default(MppPlusUtils.FunctionalityAvailability))
+                if (MppPlusUtils.mppPlusFunctionalities[MppPlusUtils.ToggleableFunctionalities.timescale] != default(MppPlusUtils.FunctionalityStatus))
                 {
                     button.ShowLock = true;
                 }

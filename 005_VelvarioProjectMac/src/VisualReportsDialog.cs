@@ -9,7 +9,6 @@ using ValdeTra.src.support.Tracking;
 using CylaNex.Presets.Reports;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using Velvario.ProjectMac.VelvarioTracking;
-using MppPlusUtils = ValdeTra.src.support.MppPlusUtils;
 using Tracking = ValdeTra.src.support.Tracking.Tracking;
 using SolroTro.Funks;
 

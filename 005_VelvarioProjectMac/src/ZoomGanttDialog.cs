@@ -10,7 +10,7 @@ using SolroTro.Funks;
 using ValdeTra.src.support.Tracking;
 using AlveTra;
 using AlveTra.Gantt_Chart;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac
 {

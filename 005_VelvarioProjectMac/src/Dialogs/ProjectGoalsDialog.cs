@@ -11,7 +11,7 @@ using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.ProjectGoals;
 using ValdeTra.src.support.Tracking;
-using MppPlusUtils;
+using static MppPlusUtils;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac.Dialogs

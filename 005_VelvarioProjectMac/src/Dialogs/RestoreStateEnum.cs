@@ -1,5 +1,5 @@
 using Foundation;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac.Dialogs
 {

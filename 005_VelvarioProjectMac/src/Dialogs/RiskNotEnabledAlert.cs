@@ -85,7 +85,7 @@ namespace Velvario.ProjectMac.Dialogs {
 		public void showDialog () {
 			// Without rights for the risk view screen the dialog is never shown and the callback
 			// never runs.
-			if (!this._document.CheckRightsForFunc (ValdeTra.src.support.MppPlusUtils.ToggleableFunctionalities.riskViewScreen))
+			if (!this._document.CheckRightsForFunc (MppPlusUtils.ToggleableFunctionalities.riskViewScreen))
 				return;
 
 			NSApplication.SharedApplication.RunModalForWindow (Window);

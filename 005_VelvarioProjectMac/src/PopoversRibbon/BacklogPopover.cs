@@ -104,8 +104,8 @@ namespace Velvario.ProjectMac.PopoversRibbon
 		private void RefreshButtonState(LockableButton button, bool isMppPlus)
 		{
 			// A lock is shown only without the plus features and only for functionalities not
-			// marked notAvailable.
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalitiesState.notAvailable)
+			// marked OnStandardViewer.
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
 				button.ShowLock = true;
 			else
 				button.ShowLock = false;

@@ -82,8 +82,8 @@ namespace Velvario.ProjectMac.PopoversRibbon
 			fillDownButton.Enabled = MPPFile.IsScreenEditable(document.mppFile.ActiveViewData.ScreenType, false);
 			bool mppPlus = AppDelegate.Instance.MppPlusSubscriptionValid(false);
 			// Both locks follow the fill down button's functionality, since both buttons share it;
-			// when it is notAvailable the locks keep their previous value.
-			if (MppPlusUtils.mppPlusFunctionalities[fillDownButton.ToggleableFunc] != MppPlusUtils.FunctionalitiesState.notAvailable)
+			// when it is OnStandardViewer the locks keep their previous value.
+			if (MppPlusUtils.mppPlusFunctionalities[fillDownButton.ToggleableFunc] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
 			{
 				fillDownButton.ShowLock = !mppPlus;
 				fillUpButton.ShowLock = !mppPlus;

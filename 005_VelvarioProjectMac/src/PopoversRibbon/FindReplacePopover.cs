@@ -5,7 +5,7 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
 
 using static ValdeTra.Mpp.MPPFile;
-using static ValdeTra.src.util.MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac.PopoversRibbon
 {
@@ -76,9 +76,9 @@ namespace Velvario.ProjectMac.PopoversRibbon
         {
             replaceButton.Enabled = IsScreenEditable(document.mppFile.ActiveViewData.ScreenType);
 			bool subscValid = AppDelegate.Instance.MppPlusSubscriptionValid(false);
-			// The lock only applies to non-basic functionalities, so a basic one keeps whatever
+			// The lock only applies to functionalities not OnStandardViewer, so such a one keeps whatever
 			// lock state it already had.
-			if (mppPlusFunctionalities[replaceButton.ToggleableFunc] != ToggleableFunctionalitiesType.basic)
+			if (mppPlusFunctionalities[replaceButton.ToggleableFunc] != FunctionalityStatus.OnStandardViewer)
 				replaceButton.ShowLock = !subscValid;
 		}
 

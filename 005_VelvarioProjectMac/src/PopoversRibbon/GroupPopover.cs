@@ -7,7 +7,7 @@ using CoreGraphics;
 
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Mpp;
-using static ValdeTra.src.util.MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac.PopoversRibbon
 {
@@ -212,9 +212,9 @@ namespace Velvario.ProjectMac.PopoversRibbon
 			if (document.mppFile.ActiveViewData.Group == button.Group)
 				button.Cell.BackgroundColor = AppDelegate.themeColorLight;
 
-			// Without a valid subscription, non-basic functionalities show a lock; the click still
+			// Without a valid subscription, functionalities not OnStandardViewer show a lock; the click still
 			// reaches CheckRightsForFunc.
-			if (!isMppPlus && mppPlusFunctionalities[buttonsToFuncs[button]] != ToggleableFunctionalitiesType.basic)
+			if (!isMppPlus && mppPlusFunctionalities[buttonsToFuncs[button]] != FunctionalityStatus.OnStandardViewer)
 			{
 				button.ShowLock = true;
 				return;

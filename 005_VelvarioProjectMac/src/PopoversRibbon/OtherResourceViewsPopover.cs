@@ -79,8 +79,8 @@ namespace Velvario.ProjectMac.PopoversRibbon
         void RefreshButtonState(LockableButton button, bool isMppPlus)
         {
             // Locked only when there is no subscription and the feature is marked as anything
-            // other than NOT_PLUS; features marked NOT_PLUS are never locked.
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.PlusFunctionalityStates.NOT_PLUS)
+            // other than OnStandardViewer; features marked OnStandardViewer are never locked.
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
                 return;

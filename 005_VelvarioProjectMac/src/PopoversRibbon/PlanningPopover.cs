@@ -87,8 +87,8 @@ namespace Velvario.ProjectMac.PopoversRibbon
         void RefreshButtonState(LockableButton button, bool isMppPlus)
         {
             // Both buttons share this rule: lock only without a subscription and when the feature
-            // is not NOT_PLUS.
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.PlusFunctionalityStates.NOT_PLUS)
+            // is not OnStandardViewer.
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
                 return;

@@ -90,7 +90,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
         { 
             // The button must be in _buttonsToFuncs; a missing entry throws instead of showing a
             // default state.
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.PlusFunctionalityStates.NOT_PLUS)
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
                 return;

@@ -82,7 +82,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 
         void RefreshButtonState(LockableButton button, bool isMppPlus)
         {
-            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.PlusFunctionalityStates.NOT_PLUS)
+            if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities[_buttonsToFuncs[button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
             {
                 button.ShowLock = true;
                 return;

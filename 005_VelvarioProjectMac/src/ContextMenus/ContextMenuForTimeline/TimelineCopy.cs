@@ -1,6 +1,6 @@
 using AppKit;
 using CoreGraphics;
-using MppPlusUtils;
+using static MppPlusUtils;
 namespace Velvario.ProjectMac.ContextMenus.ContextMenuForTimeline
 {
 /// <summary>

@@ -6,7 +6,7 @@ using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.support.Fill;
 using ValdeTra.Utility.DBBackup;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 namespace Velvario.ProjectMac.ContextMenus.ContextMenusForGridCell
 {

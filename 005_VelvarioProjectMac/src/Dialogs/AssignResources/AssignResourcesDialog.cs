@@ -9,7 +9,7 @@ using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Validators;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 using AppKit;
 using static TextFieldWithStepper;

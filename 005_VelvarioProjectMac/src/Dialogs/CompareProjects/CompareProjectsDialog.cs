@@ -168,7 +168,7 @@ namespace Velvario.ProjectMac.Dialogs.CompareProjects
 
             // Returns without showing anything when the user lacks the reports right; DialogResult
             // stays at its default.
-            if (!_document.CheckRightsForFunc(ToggleableFunctionalities.reports))
+            if (!_document.CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.reports))
             {
                 return;
             }
