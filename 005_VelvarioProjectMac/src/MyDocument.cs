@@ -44,12 +44,6 @@ namespace Velvario.ProjectMac
         public bool AppHeaderDoubleClick;
         public bool SwitchSubproject;
 
-        public class LeftViewItem
-        {
-            public Action<NSMenu, WBSView.CellViewType, Task> handler;
-            public string text;
-        }
-
         private LeftViewDelegate leftViewDelegate;
         private List<LeftViewItem> leftViewItems = new List<LeftViewItem>();
         private nint LeftViewSelectedIndex = -1;
