@@ -231,7 +231,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
                         // A first incorrect-password result with no password supplied prompts the
                         // user and retries. A wrong password that was supplied ends the session,
                         // so the prompt does not loop.
-                        if (joinMppResult.ErrorCode == JoinMppResult.ErrorCodes.IncorrectPassword)
+                        if (joinMppResult.ErrorCode == JoinMppResult.ErrorCodes.MppPasswordRequired)
                         {
                             HubConnectionOnClosed(false);
                             if (string.IsNullOrEmpty(mppPassword)) ConnectWithPassword(name, drive365FileId, reconnect);
@@ -598,7 +598,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
                 {
                     return new Tuple<ConnectResult, JoinMppResult>(ConnectResult.MaxUsersExceeded, null);
                 }
-                if (joinMpp.Result.ErrorCode == JoinMppResult.ErrorCodes.IncorrectPassword)
+                if (joinMpp.Result.ErrorCode == JoinMppResult.ErrorCodes.MppPasswordRequired)
                 {
                     return new Tuple<ConnectResult, JoinMppResult>(ConnectResult.FileOpenError, joinMpp.Result);
                 }

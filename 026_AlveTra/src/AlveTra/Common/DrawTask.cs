@@ -171,6 +171,204 @@ namespace AlveTra.Common
 			DrawBar(task, g, mFile, isPrinting, mView, mSize, mOffset, mDatePattern, mRow, mShowDeadline, mUnitSize, mDrawText, _3DEffect: true, zoom);
 		}
 
+		/// <summary>
+		/// Draws the bars of one bar row of a task. In a Gantt chart every bar style of the row
+		/// that applies to the task is drawn from its from and to fields, with the task's own bar
+		/// format taking the place of the style's shapes, colours and texts, and the texts around
+		/// it when mDrawText is set. The team planner draws the task's planner bar, and the
+		/// timeline one timeline bar in the task's text style. The drawn span is kept on the task
+		/// for hit tests.
+		/// </summary>
+		public static void DrawBar(ValdeTra.Mpp.Task task, Graphics g, ValdeTra.Mpp.MPPFile mFile, bool isPrinting, ViewData mView, SizeF mSize, PointF mOffset, int mDatePattern, int mRow, bool mShowDeadline, float mUnitSize, bool mDrawText, bool _3DEffect, Point zoom)
+		{
+			if (task.IsNull || mView == null || mView.BarStyles == null && mView.ScreenType != ScreenTypes.TIMELINE)
+			{
+				return;
+			}
+			double x, y;
+			MPPPoint drawOffset = ConvertMPP.MPPPoint(new Point((int)mOffset.X, (int)mOffset.Y));
+			switch (mView.ScreenType)
+			{
+			case ScreenTypes.TIMELINE:
+			{
+				if (!task.SetDrawStartFinish(out x, out y, task.Start.Date, task.Finish.Date, mSize.Width, mView))
+				{
+					return;
+				}
+				TextStyleEx textStyle = task.GetTextStyle(mView, 65535);
+				BarStyleTimeline style = new BarStyleTimeline
+				{
+					Fill_Color = textStyle.backColor,
+					Text_Color = textStyle.color,
+					Percent_Fill_Color = textStyle.darkBackColor,
+					FontName = textStyle.FontName,
+					FontSize = textStyle.FontSize,
+					IsBold = textStyle.Bold,
+					IsItalic = textStyle.Italic,
+					IsUnderline = textStyle.Underline,
+					IsStrikeout = textStyle.Strike
+				};
+				bool milestone = task.Milestone.Bool;
+				task.DrawStart = (int)x;
+				task.DrawFinish = (int)y;
+				task.DrawOffset = drawOffset;
+				task.DrawHeight = (int)mSize.Height;
+				string dates = milestone ? task.Start.ToShortDateString() : task.Start.ToShortDateString() + " - " + task.Finish.ToShortDateString();
+				DrawShape.ScreenTimeline.Bar(g, style, task.TimelineOffset, (int)x, (int)y, mOffset, (int)mSize.Height, mSize.Width, task.Name, dates,
+					true, true, task.DrawBorders, mDrawText, milestone, task.PercentComplete.Percent, isPrinting);
+				break;
+			}
+			case ScreenTypes.TEAM_PLANNER:
+			{
+				BarStyleTeamPlanner bar = null;
+				BarStyleTeamPlanner barTwo = null;
+				foreach (object item in mView.BarStyles)
+				{
+					BarStyleTeamPlanner b = item as BarStyleTeamPlanner;
+					if (b == null || !CheckStyleTeamPlanner(task, b.Bar_Type))
+					{
+						continue;
+					}
+					if (b.Bar_Type != 2)
+						bar = b;
+					else
+						barTwo = b;
+				}
+				if (bar == null || !task.SetDrawStartFinish(out x, out y, task.Start.Date, task.Finish.Date, mSize.Width, mView))
+				{
+					return;
+				}
+				task.SetDrawProps((int)x, (int)y, drawOffset, (int)mSize.Height, false);
+				DrawShape.ScreenTeamPlanner.Bar(g, bar.Fill_Color, bar.Border_Color, (float)x, (float)y, mOffset, mSize.Height, mSize.Width, task.Name, true, true, true, false, zoom);
+				double x2, y2;
+				// The completed part runs from the start to the date the work stopped at.
+				if (barTwo != null && task.SetDrawStartFinish(out x2, out y2, task.Start.Date, task.Stop.Date, mSize.Width, mView) && y2 > 0)
+				{
+					DrawShape.ScreenTeamPlanner.Bar(g, barTwo.Fill_Color, barTwo.Border_Color, (float)x2, (float)y2, mOffset, mSize.Height, mSize.Width, task.Name, true, true, true, false, zoom);
+				}
+				DrawShape.ScreenTeamPlanner.Bar(g, bar.Fill_Color, bar.Border_Color, (float)x, (float)y, mOffset, mSize.Height, mSize.Width, task.Name, true, true, false, mDrawText, zoom);
+				break;
+			}
+			default:
+			{
+				TextStyle[] textStyles = mView.TextStyles;
+				Format format = (Format)task.Styles[mView.Name];
+				Lang lang = mFile.Lang;
+				foreach (object item in mView.BarStyles)
+				{
+					BarStyleGanttChart style = item as BarStyleGanttChart;
+					if (style == null || style.Style_Row != mRow)
+					{
+						continue;
+					}
+					if (!ValdeTra.Mpp.Task.CheckStyleGantt(task, style.Style_ShowForTasks, style.Style_HideForTasks))
+					{
+						continue;
+					}
+					if (mView.GLayout.AlwaysRollup && mView.GLayout.HideRollup && task.Summary.Bool && task.Collapsed)
+					{
+						continue;
+					}
+					// Bar type 2 is the dotted gap of a split task.
+					if (style.Bar_Type == 2 && !mView.GLayout.ShowSplit)
+					{
+						continue;
+					}
+					if (!ValdeTra.Mpp.Task.SetDrawStartFinish(task, out x, out y, style.Style_From, style.Style_To, mSize.Width, mShowDeadline))
+					{
+						continue;
+					}
+					BarStyleGanttChartEx custom = null;
+					if (format != null && format.HasBarStyles)
+					{
+						foreach (BarStyleGanttChartEx barStyle in format.BarStyles)
+						{
+							if (barStyle != null && barStyle.Bar_Type == style.Bar_Type)
+							{
+								custom = barStyle;
+								break;
+							}
+						}
+					}
+					int startShape = custom != null ? custom.Start_Shape : style.Start_Shape;
+					int startType = custom != null ? custom.Start_Type : style.Start_Type;
+					int startColor = custom != null ? custom.Start_Color : style.Start_Color;
+					int middleShape = custom != null ? custom.Middle_Shape : style.Middle_Shape;
+					int middlePattern = custom != null ? custom.Middle_Pattern : style.Middle_Pattern;
+					int middleColor = custom != null ? custom.Middle_Color : style.Middle_Color;
+					int endShape = custom != null ? custom.End_Shape : style.End_Shape;
+					int endType = custom != null ? custom.End_Type : style.End_Type;
+					int endColor = custom != null ? custom.End_Color : style.End_Color;
+					bool isRGB = custom != null ? custom.Color_RGB : style.Color_RGB;
+					// Bars drawn from the task start break at the task's splits, those from the
+					// baseline start at the baseline's.
+					double[] splits = null;
+					if (style.Style_From == 35)
+						splits = task.Metrics.Splits;
+					else if (style.Style_From == 43 || style.Style_From == 1299)
+						splits = task.Metrics.BaselineSplits;
+					if (_3DEffect)
+					{
+						DrawShape.ScreenGantt.BarS3D(g, startShape, startType, startColor, middleShape, middlePattern, middleColor, endShape, endType, endColor,
+							(float)x, (float)y, mOffset, mSize.Height, splits, false, mSize.Width, mView.GLayout.ShowSplit, isRGB, zoom);
+					}
+					else
+					{
+						DrawShape.ScreenGantt.BarS(g, startShape, startType, startColor, middleShape, middlePattern, middleColor, endShape, endType, endColor,
+							(float)x, (float)y, mOffset, mSize.Height, splits, false, mSize.Width, mView.GLayout.ShowSplit, isRGB, zoom);
+					}
+					task.SetDrawProps((int)x, (int)y, drawOffset, (int)mSize.Height, x == y && (startShape != 0 || endShape != 0));
+					if (!mDrawText)
+					{
+						continue;
+					}
+					// Text styles 8 to 12 are the bar texts: left, right, top, bottom and inside.
+					string left = task.GetTaskFieldText(custom != null ? custom.Bar_Left : style.Bar_Left, mDatePattern, lang);
+					string right = task.GetTaskFieldText(custom != null ? custom.Bar_Right : style.Bar_Right, mDatePattern, lang);
+					string top = task.GetTaskFieldText(custom != null ? custom.Bar_Top : style.Bar_Top, mDatePattern, lang);
+					string bottom = task.GetTaskFieldText(custom != null ? custom.Bar_Bottom : style.Bar_Bottom, mDatePattern, lang);
+					string inside = task.GetTaskFieldText(custom != null ? custom.Bar_Inside : style.Bar_Inside, mDatePattern, lang);
+					DrawShape.ScreenGantt.Text(mView, g,
+						left, ConvertMPP.Font(textStyles[8].CellFont), ConvertMPP.Color(textStyles[8].CellColor),
+						inside, ConvertMPP.Font(textStyles[12].CellFont), ConvertMPP.Color(textStyles[12].CellColor),
+						right, ConvertMPP.Font(textStyles[9].CellFont), ConvertMPP.Color(textStyles[9].CellColor),
+						top, ConvertMPP.Font(textStyles[10].CellFont), ConvertMPP.Color(textStyles[10].CellColor),
+						bottom, ConvertMPP.Font(textStyles[11].CellFont), ConvertMPP.Color(textStyles[11].CellColor),
+						(int)x, (int)y, mOffset, (int)mSize.Height, out float leftWidth, out float rightWidth, isPrinting, zoom);
+					task.LeftBarTextLength = Math.Max(task.LeftBarTextLength, (int)leftWidth);
+					task.RightBarTextLength = Math.Max(task.RightBarTextLength, (int)rightWidth);
+				}
+				break;
+			}
+			}
+		}
+
+		/// <summary>
+		/// Whether team planner bar type mType applies to the task: type 2 is the worked part,
+		/// 3 the overallocation (never a task bar), 4 external tasks, 5 tasks in the past of the
+		/// status date, 6 manually and 7 automatically scheduled tasks; other types always apply.
+		/// </summary>
+		private static bool CheckStyleTeamPlanner(ValdeTra.Mpp.Task task, long mType)
+		{
+			DateTime statusDate = task.ParentFile.ProjectHeader.StatusDate != DateTime.MinValue ? task.ParentFile.ProjectHeader.StatusDate : DateTime.Today;
+			switch (mType)
+			{
+			case 2:
+				return task.ActualWork != null && task.ActualWork.Work != 0;
+			case 3:
+				return false;
+			case 4:
+				return task.ExternalTask == null || task.ExternalTask.Bool;
+			case 5:
+				return task.Start.Date < statusDate && (task.Stop.Date == DateTime.MinValue || task.Stop.Date < statusDate);
+			case 6:
+				return task.TaskMode != null && task.TaskMode.TaskMode != MPPTaskModeEnum.AUTO_SCHEDULED;
+			case 7:
+				return task.TaskMode == null || task.TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED;
+			}
+			return true;
+		}
+
 		public static void ComputeBarTextLengthND(ValdeTra.Mpp.Task task, ValdeTra.Mpp.MPPFile mFile, Graphics g, SizeF mSize, int mDatePattern, string mView, Lang mLang, Point Zoom)
 		{
 			ComputeBarTextLength(task, mFile, g, mSize, mDatePattern, mView, mShowDeadline: false, mLang, Zoom, null);

@@ -469,7 +469,7 @@ namespace AlveTra.GridControl
 
                             if (colIndex2 >= 0 && rowIndex2 >= 0)
                             {
-                                if (TColumns[colIndex2].FieldType == (int)TCell.FType.Outline)
+                                if (TColumns[colIndex2].FieldType == MPP.Column.TASK_NAME)
                                 {
                                     TCell cell = TRows[rowIndex2].Cells[colIndex2];
 
@@ -874,7 +874,7 @@ namespace AlveTra.GridControl
             #region Wrap
             // The outline column's width changes how rows wrap, so wrapped row counts are
             // recalculated.
-            if (column.FieldType == (int)TCell.FType.Outline)
+            if (column.FieldType == MPP.Column.TASK_NAME)
             {
                 ResetNumberOfRowsForWrappedRows();
             }

@@ -188,7 +188,7 @@ namespace AlveTra.GridControl
             saved_SelectedGroups.Clear();
             saved_SelectedGroupsCellsDict.Clear();
 
-            foreach (var R in this.SelectedRows)
+            foreach (TRow R in this.SelectedRows)
             {
                 saved_SelectedRows.Add(R.RowIndex);
             }

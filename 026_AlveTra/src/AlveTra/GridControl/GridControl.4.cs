@@ -408,7 +408,7 @@ namespace AlveTra.GridControl
                 {
                     // The Tasks column is skipped, so each row's text starts at the next used
                     // column.
-                    if (j == (int)Columns.Tasks)
+                    if (j == 0)
                         continue;
                     TCell cell = row.Cells[j];
                     if (!first)

@@ -15,8 +15,6 @@ namespace AlveTra.GridControl {
             Out
         }
 
-        public delegate void DelegateNumberOfRowsForRowChanged(int RowRealIndex, int NewNumberOfRows);
-
         public delegate void HideColumnTooltipForColumnIfNeededDelegate();
 
         public delegate void HideColumnTooltipForColumnNowDelegate();

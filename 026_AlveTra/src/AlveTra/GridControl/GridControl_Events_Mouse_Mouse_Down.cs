@@ -685,7 +685,7 @@ namespace AlveTra.GridControl
             // The fill runs on release whatever button was used, and the flag is always cleared
             // afterwards.
             if (_inFillAction)
-                FillInGrid(Fill.FillType.Series);
+                FillInGrid(ValdeTra.support.Fill.FillType.Series);
 
             _inFillAction = false;
         }

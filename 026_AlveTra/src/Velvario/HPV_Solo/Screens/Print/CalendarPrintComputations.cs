@@ -60,7 +60,7 @@ namespace Velvario.HPV_Solo.Screens.Print
                         pin.PrintDate = Calendar.PrintDate;
                         // Cloned because Print changes the calendar's own overflows; without the
                         // copy every page would share the final state.
-                        pin.overflows = Calendar.overflows.Clone();
+                        pin.overflows = (SortedList)Calendar.overflows.Clone();
                         pin.PageIndex = PagesInfo.Count;
 
                         keepGoing = Calendar.Print(g, Start, Finish, locO, PageSize.Width, PageSize.Height, 100, Calendar.PageSettings.ShowAdditional, Calendar.PageSettings.ShowAdditionalType, Calendar.PageSettings.PrintTitle, Calendar.PageSettings.PrintMonthsPerPage);
@@ -83,7 +83,7 @@ namespace Velvario.HPV_Solo.Screens.Print
             Calendar.PrintDate = pin.PrintDate;
             // Cloned again so that printing the page never alters the snapshot, and the page can
             // be reprinted.
-            Calendar.overflows = pin.overflows.Clone();
+            Calendar.overflows = (SortedList)pin.overflows.Clone();
             Calendar.Print(e.Graphics, Start, Finish, e.MarginBounds.Location, e.MarginBounds.Width, e.MarginBounds.Height, 100, Calendar.PageSettings.ShowAdditional, Calendar.PageSettings.ShowAdditionalType, Calendar.PageSettings.PrintTitle, Calendar.PageSettings.PrintMonthsPerPage);
         }
 

@@ -4,7 +4,7 @@ using AlveTra.PseudoDrawing;
 using AlveTra.ResourceGraph;
 using ValdeTra.Support.Collections;
 using AlveTra;
-using ValdeTra.SupportClasses;
+using ResourceGraphControl = AlveTra.ResourceGraph.ResourceGraphControl;
 using AlveTra.Screens;
 
 namespace Velvario.HPV_Solo.Screens.Resource_Graph
@@ -439,7 +439,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 			{
 				double thisMax = 100;
 				if (res != null)
-					thisMax = res.MaxUnits.Percent;
+					thisMax = (double)res.MaxUnits.Percent;
 
 				unit.DrawWhiteBackground(g);
 				unit.DrawHeader(g, hDate, hPoint, hWidth, hHeight, IsPrinting, peakUnits);

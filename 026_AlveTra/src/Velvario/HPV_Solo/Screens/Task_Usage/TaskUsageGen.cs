@@ -923,13 +923,13 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
 						if ( prev >= 0 && prev < TUInfoCol.Count )
 						{
 							TaskUsageInfo taskUsageInfoRow = TUInfoCol[prev];
-							panelUsage.Invalidate( new AlveTra.Rectangle( 0, taskUsageInfoRow.YCoordinateLastTimeDrawing, panelUsage.Width, this.mView.MinRowHeight ) );
+							panelUsage.Invalidate( new AlveTra.Rectangle( 0, (int)taskUsageInfoRow.YCoordinateLastTimeDrawing, panelUsage.Width, this.mView.MinRowHeight ) );
 						}
 
 						if ( _Highlight >= 0 && _Highlight < TUInfoCol.Count )
 						{
 							TaskUsageInfo taskUsageInfoRow = TUInfoCol[_Highlight];
-							panelUsage.Invalidate( new AlveTra.Rectangle( 0, taskUsageInfoRow.YCoordinateLastTimeDrawing, panelUsage.Width, this.mView.MinRowHeight ) );
+							panelUsage.Invalidate( new AlveTra.Rectangle( 0, (int)taskUsageInfoRow.YCoordinateLastTimeDrawing, panelUsage.Width, this.mView.MinRowHeight ) );
 						}
 					}//End Show Highlight If
 				}//End if Changed

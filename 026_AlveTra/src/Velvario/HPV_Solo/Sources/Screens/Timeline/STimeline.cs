@@ -1256,6 +1256,24 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
 
 
 
+        /// <summary>
+        /// Binds the screen to the application's open file and to its view before a fill: the
+        /// view's timescale, the file's default date format, and a Gantt for the task bars and one
+        /// for the milestones, over the screen's tasks. The rows are laid out again at the next
+        /// paint.
+        /// </summary>
+        void Init()
+        {
+            mFile = AlveTra.Global.app.mFile;
+            if (mFile == null || View == null)
+                return;
+            mTimescale = View.Timescale;
+            dateFormat = ((DateFormat)mFile.OptionsViewDate.Patterns[mFile.OptionsViewDate.Default]).ToString();
+            mainPanel.mGantt = new Gantt(mFile, View, mainPanel, AllTasks, this);
+            milestonesPanel.mGantt = new Gantt(mFile, View, milestonesPanel, AllTasks, this);
+            shouldRecalcultateRows = true;
+        }
+
         public override void Fill(MPPFile mFile, string ViewName)
         {
             Init();
