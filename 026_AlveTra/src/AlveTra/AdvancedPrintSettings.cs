@@ -605,7 +605,7 @@ namespace AlveTra
                         case "File":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetName(mFile.FileName));
                             }
                             catch
                             {
@@ -615,7 +615,7 @@ namespace AlveTra
                         case "File Name and Path":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetFullName(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetFullName(mFile.FileName));
                             }
                             catch
                             {
@@ -625,7 +625,7 @@ namespace AlveTra
                         case "Saved Date":
                             try
                             {
-                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetLastSavedDate(mFile.mFileName));
+                                _txt.Rtf = _txt.Rtf.Replace(ifld, Global.GetLastSavedDate(mFile.FileName));
                             }
                             catch
                             {
@@ -707,7 +707,7 @@ namespace AlveTra
                             {
                                 // This plain-text form puts the stored file name as it is into
                                 // both the file and path tokens.
-                                _txt = _txt.Replace(ifld, mFile.mFileName);
+                                _txt = _txt.Replace(ifld, mFile.FileName);
                             }
                             catch
                             {
@@ -717,7 +717,7 @@ namespace AlveTra
                         case "File Name and Path":
                             try
                             {
-                                _txt = _txt.Replace(ifld, mFile.mFileName);
+                                _txt = _txt.Replace(ifld, mFile.FileName);
                             }
                             catch
                             {

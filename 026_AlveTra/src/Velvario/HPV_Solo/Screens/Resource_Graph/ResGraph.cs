@@ -646,7 +646,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 		private void PDrawName(Graphics g, Point startPoint, int width)
 		{
 			string projectTab = string.Copy(mFile.ProjectHeader.ProjectTab);
-			string fileName = string.Copy(mFile.mFileName);
+			string fileName = string.Copy(mFile.FileName);
 			int index = fileName.LastIndexOf('\\');
 			if (index >= 0)
 				fileName = fileName.Remove(0, index + 1);
