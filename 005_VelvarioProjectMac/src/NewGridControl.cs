@@ -4,6 +4,7 @@ using CoreGraphics;
 using Foundation;
 using AlveTra;
 using AlveTra.PseudoDrawing;
+using PseudoInteractions = AlveTra.PseudoInteractions;
 using AlveTra.Screens.Task_Sheet;
 using ValdeTra.Mpp;
 using System.Linq;

@@ -26,6 +26,17 @@ namespace Velvario.ProjectMac.Dialogs
             Cancel
         }
 
+        enum Columns
+        {
+            FIELD_NAME,
+            ALIGN_DATA,
+            SIZE,
+            TITLE,
+            ALIGN_TITLE,
+            HEADER_WRAPPING,
+            TEXT_WRAPPING
+        }
+
         private readonly MyDocument document;
         private Table mTable;
         private ArrayList mTables;
