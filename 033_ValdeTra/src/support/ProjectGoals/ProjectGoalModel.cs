@@ -26,5 +26,26 @@ namespace ValdeTra.src.support.ProjectGoals
         {
             return lang.ValueForKey(Criteria == ProjectGoalCriteriaType.Cost ? "kCosts_Less_Than" : "kEnds_Before");
         }
+
+        public string GetFieldAsString(MPPFile file, int field)
+        {
+            switch (field)
+            {
+                case ProjectGoalFields.Name:
+                    return GoalName;
+                case ProjectGoalFields.Task:
+                    Task task = GetTask(file);
+                    return task != null ? task.Name : TaskName;
+                case ProjectGoalFields.Criteria:
+                    return CriteriaAsString(file.Lang);
+                case ProjectGoalFields.Deadline:
+                    return DeadlineCriteriaValue != DateTime.MinValue ? new MPPDate(file, DeadlineCriteriaValue).ToString() : "";
+                case ProjectGoalFields.Cost:
+                    return CostCriteriaValue > -1 ? new MPPCost(file, CostCriteriaValue).ToString() : "";
+                case ProjectGoalFields.Status:
+                    return Status.ToString();
+            }
+            return "";
+        }
     }
 }
