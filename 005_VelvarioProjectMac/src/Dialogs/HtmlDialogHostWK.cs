@@ -14,7 +14,7 @@ using Tracking = ValdeTra.src.support.Tracking.Tracking;
 namespace Velvario.ProjectMac.Dialogs
 {
     [Register("HtmlDialogHostWK")]
-    public class HtmlDialogHostWK : NSWindowController
+    public partial class HtmlDialogHostWK : NSWindowController
     {
         private const string NoHeaderFooterCookie = "noHeaderFooter";
 
@@ -150,6 +150,11 @@ namespace Velvario.ProjectMac.Dialogs
             {
                 NavigateToUrl();
             }
+            else if (!String.IsNullOrEmpty(Html))
+            {
+                LoadHtml();
+            }
+            ApplyHideHeader();
         }
 
         // hide close button
@@ -461,6 +466,7 @@ namespace Velvario.ProjectMac.Dialogs
 
             string url = webView.Url?.AbsoluteString;
             _dialog.OnFinishedLoad(url);
+            _dialog.RegisterClickHandlers();
             _dialog.RefreshCanGoBack();
             _dialog.RegisterElementsToFitFontSize();
             _dialog.FitFontSizes();
@@ -583,6 +589,10 @@ namespace Velvario.ProjectMac.Dialogs
                 else if (msgType == "confirmCancel")
                 {
                     _parent.SubscriptionWasCanceled = true;
+                }
+                else if (msgType == "click")
+                {
+                    _parent.OnElementClicked(msgExtra);
                 }
             }
             catch (Exception e)
