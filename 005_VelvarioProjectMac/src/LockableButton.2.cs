@@ -1,7 +1,7 @@
 using System;
 using CoreGraphics;
 using AppKit;
-using static Velvario.ProjectMac.MppPlusUtils;
+using static MppPlusUtils;
 using Foundation;
 using ObjCRuntime;
 namespace Velvario.ProjectMac

@@ -5,7 +5,6 @@ using static ValdeTra.src.util.RibbonButtonItemsManager;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.objects.custom_fields;
 using AlveTra;
 using ValdeTra.src.objects.project.enums;
 using ValdeTra.src.support.Tracking;

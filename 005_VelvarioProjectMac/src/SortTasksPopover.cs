@@ -4,7 +4,6 @@ using AppKit;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.objects.custom_fields;
 using ValdeTra.src.objects.project.enums;
 using ValdeTra.src.support.Tracking;
 

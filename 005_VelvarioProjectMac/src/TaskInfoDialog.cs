@@ -14,7 +14,7 @@ using Velvario.Views.Timeline.TimelineView;
 using SolroTro;
 using SolroTro.Funks;
 using AppKit;
-using static TextFieldWithStepper;
+using static Velvario.ProjectMac.TextFieldWithStepper;
 using GridViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage;
 using ConstraintTypeEnum = ValdeTra.Mpp.ConstraintTypeEnum;
 using MPPFile = ValdeTra.Mpp.MPPFile;

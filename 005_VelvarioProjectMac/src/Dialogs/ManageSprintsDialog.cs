@@ -6,7 +6,7 @@ using ValdeTra.Mpp;
 using ValdeTra.Support.Collections;
 using ValdeTra.src.mpp.Agile;
 using ValdeTra.support.Validators;
-using static TextFieldWithStepper;
+using static Velvario.ProjectMac.TextFieldWithStepper;
 using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Linq;
 using ValdeTra.src.support.Tracking;

@@ -21,6 +21,7 @@ using AlveTra.PseudoDrawing;
 using AlveTra.PseudoInteractions;
 using AlveTra.Screens;
 using System.Threading.Tasks;
+using System.Runtime.InteropServices;
 using Exceptionless;
 using static AlveTra.Team_Planner.ConstantsClass;
 using static AlveTra.Utility;

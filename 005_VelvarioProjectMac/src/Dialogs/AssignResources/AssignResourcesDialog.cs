@@ -12,7 +12,7 @@ using ValdeTra.support.Validators;
 using static MppPlusUtils;
 
 using AppKit;
-using static TextFieldWithStepper;
+using static Velvario.ProjectMac.TextFieldWithStepper;
 using GridCellViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage;
 #pragma warning disable CS0168
 
