@@ -85,6 +85,7 @@ namespace ValdeTra.Mpp
             this.ProjectGoalsList = new ProjectGoals(this);
             this.RestrictionManager = new ProjectRestrictionManager(this);
             this.InitializeCustomGanttPlaceholders();
+            this._MergeResources = MasterMergeResources;
         }
 
         public Lang Lang

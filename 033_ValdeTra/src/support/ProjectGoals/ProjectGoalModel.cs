@@ -26,5 +26,32 @@ namespace ValdeTra.src.support.ProjectGoals
         {
             return lang.ValueForKey(Criteria == ProjectGoalCriteriaType.Cost ? "kCosts_Less_Than" : "kEnds_Before");
         }
+
+        /// <summary>
+        /// The text of one of the ProjectGoalFields; a value the criteria does not use is empty,
+        /// and Status reads "True" or "False".
+        /// </summary>
+        public string GetFieldAsString(MPPFile file, int field)
+        {
+            switch (field)
+            {
+                case ProjectGoalFields.Name:
+                    return GoalName;
+                case ProjectGoalFields.Task:
+                    Task task = GetTask(file);
+                    return task != null ? task.Name : TaskName;
+                case ProjectGoalFields.Criteria:
+                    return CriteriaAsString(file.Lang);
+                case ProjectGoalFields.DeadlineValue:
+                    if (Criteria != ProjectGoalCriteriaType.Deadline || DeadlineCriteriaValue == DateTime.MinValue) return "";
+                    return new MPPDate(file, DeadlineCriteriaValue).ToString(file.OptionsViewDate.Default);
+                case ProjectGoalFields.CostValue:
+                    if (Criteria != ProjectGoalCriteriaType.Cost || CostCriteriaValue < 0) return "";
+                    return new MPPCost(file, CostCriteriaValue).ToString();
+                case ProjectGoalFields.Status:
+                    return Status.ToString();
+            }
+            return "";
+        }
     }
 }
