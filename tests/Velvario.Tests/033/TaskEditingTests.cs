@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ValdeTra.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.Engine033
+{
+    public class TaskEditingTests
+    {
+        static readonly DateTime Monday = new DateTime(2024, 3, 4, 8, 0, 0);
+
+        [Fact]
+        public void InsertIndentLinkOutdentUnlink()
+        {
+            var f = EngineProject.Create(Monday);
+            var view = f.ActiveViewData;
+            var a = EngineProject.Add(f, "A", "3d");
+            var b = EngineProject.Add(f, "B", "2d");
+            var c = EngineProject.Add(f, "C", "1d");
+            var x = view.InsertTask(1, (Guid?)null);
+            x.SetField(Column.TASK_NAME, "X");
+            Assert.Equal(new[] { "A", "X", "B", "C" }, view.GetVisibleTasks().Select(t => t.Name));
+            Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { a, x, b, c }.Select(t => t.ID));
+
+            // Indent B and C under X, as the ribbon's Indent does with the selected rows.
+            x.SetField(Column.TASK_DURATION, "5d");
+            Assert.True(view.IndentTasks(new List<Task> { b, c }));
+            Assert.True(x.Summary.Bool);
+            Assert.Equal(new[] { 2, 2 }, new[] { b.OutlineLevel, c.OutlineLevel });
+            Assert.Same(x, b.ParentTask);
+            Assert.Equal(Monday.AddDays(1).AddHours(9), x.Finish.Date);
+
+            // Link B -> C, as GridControl.LinkTasks chains the selection; the summary follows.
+            c.SetField(Column.TASK_PREDECESSORS, b.VisibleID.ToString(), true);
+            Assert.Equal(b.VisibleID.ToString(), c.Predecessors.ToString());
+            Assert.Equal(new DateTime(2024, 3, 6, 8, 0, 0), c.Start.Date);
+            Assert.Equal(new DateTime(2024, 3, 6, 17, 0, 0), x.Finish.Date);
+
+            // Outdent C: it leaves X, which now ends with B; the link stays.
+            Assert.True(view.OutdentTasks(new List<Task> { c }));
+            Assert.Equal(1, c.OutlineLevel);
+            Assert.NotSame(x, c.ParentTask);
+            Assert.Equal(new DateTime(2024, 3, 5, 17, 0, 0), x.Finish.Date);
+            Assert.Equal(new DateTime(2024, 3, 6, 8, 0, 0), c.Start.Date);
+
+            // Unlink B and C, as GridControl.UnlinkTasks removes the links among the selection.
+            var preds = new MPPRelationList(f, c.Predecessors.ToString());
+            Assert.Equal(1, preds.RemoveIf(rel => rel.RelTask == b));
+            c.SetField(Column.TASK_PREDECESSORS, preds.ToString(), true);
+            Assert.Equal("", c.Predecessors.ToString());
+            Assert.Equal(0, b.Successors.Count);
+            Assert.Equal(Monday, c.Start.Date);
+        }
+    }
+}
