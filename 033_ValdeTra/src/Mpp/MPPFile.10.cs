@@ -579,24 +579,24 @@ namespace ValdeTra.Mpp
 
         /// <summary>
         /// True when linking predecessor before successor closes a cycle: the predecessor is the
-        /// successor itself, one of its summaries, or follows it through the links.
+        /// successor itself, one of its summaries or subtasks, or follows it through the links. A
+        /// task drives its successors and its subtasks, and through its summaries' finish their
+        /// successors, not their other subtasks.
         /// </summary>
         public bool CheckForCicles(Task predecessor, Task successor)
         {
             HashSet<Task> visited = new HashSet<Task>();
             Stack<Task> stack = new Stack<Task>();
-            for (Task t = successor; t != null; t = t.ParentTask)
-            {
-                stack.Push(t);
-            }
+            stack.Push(successor);
             while (stack.Count > 0)
             {
                 Task current = stack.Pop();
-                if (current == predecessor) return true;
+                if (current == predecessor || current.IsSubtaskOf(predecessor)) return true;
                 if (!visited.Add(current)) continue;
-                if (current.Successors != null)
+                for (Task t = current; t != null; t = t.ParentTask)
                 {
-                    foreach (MPPRelation relation in current.Successors)
+                    if (t.Successors == null) continue;
+                    foreach (MPPRelation relation in t.Successors)
                     {
                         if (relation.RelTask != null) stack.Push(relation.RelTask);
                     }

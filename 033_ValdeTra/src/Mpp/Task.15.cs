@@ -241,7 +241,7 @@ namespace ValdeTra.Mpp
             foreach (MPPRelation rel in list)
             {
                 if (rel.RelTask == null || rel.RelTask == this) return false;
-                if (predecessors ? !CanBePredecessorOf(rel.RelTask) && !IsPredecessorOf(rel.RelTask) && rel.RelTask.IsSubtaskOf(this) : rel.RelTask.IsSubtaskOf(this))
+                if (predecessors ? ParentFile.CheckForCicles(rel.RelTask, this) : ParentFile.CheckForCicles(this, rel.RelTask))
                     return false;
             }
             MPPRelationList own = predecessors ? m_Predecessors : m_Successors;
