@@ -1,0 +1,57 @@
+using System;
+using ValdeTra.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.Engine033
+{
+    public class CalendarArithmeticTests
+    {
+        static DateTime D(int day, int hour) => new DateTime(2024, 3, day, hour, 0, 0);
+        static readonly TimeSpan Day = TimeSpan.FromHours(8);
+
+        [Fact]
+        public void WorkingTimeSkipsNightsLunchAndWeekends()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var cal = f.GetProjectCalendar();
+
+            // Standard calendar: Monday to Friday, 8:00-12:00 and 13:00-17:00.
+            Assert.Equal(D(6, 17), cal.getDate(D(4, 8), 3 * Day));
+            Assert.Equal(D(4, 14), cal.getDate(D(4, 8), TimeSpan.FromHours(5)));
+            Assert.Equal(D(11, 12), cal.getDate(D(8, 13), Day));
+            Assert.Equal(D(12, 12), cal.getDate(D(8, 13), 2 * Day));
+            Assert.Equal(D(11, 9), cal.getDate(D(8, 17), TimeSpan.FromHours(1)));
+            Assert.Equal(D(8, 13), cal.getDate(D(11, 12), -Day));
+            Assert.Equal(TimeSpan.FromHours(16), cal.getTimeSpan(D(8, 13), D(12, 12)));
+            Assert.False(cal.isWorkingDate(new DateTime(2024, 3, 9)));
+            Assert.Equal(D(11, 8), cal.getNextWorkingDate(D(8, 17)));
+
+            // A task given a Friday-afternoon start (typing the Start cell pins it there).
+            var t = EngineProject.Add(f, "T", "1d");
+            t.SetField(Column.TASK_START, D(8, 13).ToString());
+            f.CalculateProject();
+            Assert.Equal((D(8, 13), D(11, 12)), (t.Start.Date, t.Finish.Date));
+            Assert.Equal(ConstraintTypeEnum.START_NO_EARLIER_THAN, t.ConstraintType.Type);
+        }
+
+        [Fact]
+        public void ExceptionDayIsSkipped()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var t = EngineProject.Add(f, "T", "3d");
+            var cal = f.GetProjectCalendar();
+
+            // As the Change Working Time dialog adds a one-day exception (non-working by default).
+            var holiday = cal.addCalendarException(-1);
+            holiday.Name = "Holiday";
+            holiday.FromDate = holiday.ToDate = new DateTime(2024, 3, 5);
+            f.CalculateProject();
+
+            Assert.False(cal.isWorkingDate(new DateTime(2024, 3, 5)));
+            Assert.Equal(D(7, 17), cal.getDate(D(4, 8), 3 * Day));
+            Assert.Equal(D(6, 8), cal.getNextWorkingDate(D(4, 17)));
+            Assert.Equal(3 * Day, cal.getTimeSpan(D(4, 8), D(7, 17)));
+            Assert.Equal((D(4, 8), D(7, 17)), (t.Start.Date, t.Finish.Date));
+        }
+    }
+}
