@@ -365,13 +365,14 @@ namespace ValdeTra.Mpp
                 return;
             }
 
-            if (newStart == DateTime.MinValue)
+            if (newStart == DateTime.MinValue || (start == DateTime.MinValue && newStart < firstDate))
             {
                 newStart = start != DateTime.MinValue ? start : firstDate;
             }
-            // A task under a manual summary can not start before it.
+            // A task under a manual summary can not start before it; the project summary task,
+            // rolled up from the tasks, holds none.
             Task manualParent = GetManualParent();
-            if (manualParent != null && manualParent.Start.Date != DateTime.MinValue && newStart < manualParent.Start.Date)
+            if (manualParent != null && manualParent.ID != 0 && manualParent.Start.Date != DateTime.MinValue && newStart < manualParent.Start.Date)
             {
                 newStart = cal.getNextWorkingDay(manualParent.Start.Date);
             }
