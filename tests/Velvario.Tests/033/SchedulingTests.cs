@@ -30,6 +30,18 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void TasksStartOnTheProjectStartWhateverTheOthersDo()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var a = EngineProject.Add(f, "A", "3d");
+            a.SetField(Column.TASK_START, D(8, 8).ToString());
+            var b = EngineProject.Add(f, "B", "2d");
+            Assert.Equal((D(8, 8), D(12, 17)), (a.Start.Date, a.Finish.Date));
+            Assert.Equal((D(4, 8), D(5, 17)), (b.Start.Date, b.Finish.Date));
+            Assert.Equal(D(4, 8), f.ProjectTask.Start.Date);
+        }
+
+        [Fact]
         public void CriticalPathAndTotalSlack()
         {
             var f = EngineProject.Create(D(4, 8));
