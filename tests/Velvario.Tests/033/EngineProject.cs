@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using ValdeTra.Mpp;
+
+namespace Velvario.Tests.Engine033
+{
+    /// <summary>A new project built through the engine's calls, as the application makes them.</summary>
+    static class EngineProject
+    {
+        static Lang lang;
+
+        public static Lang Lang
+        {
+            get
+            {
+                if (lang != null) return lang;
+                string dir = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Velvario.sln"))) dir = Path.GetDirectoryName(dir);
+                var l = new Lang();
+                l.LoadLangFile(File.OpenRead(Path.Combine(dir, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")));
+                return lang = l;
+            }
+        }
+
+        /// <summary>A blank project starting at start, its Gantt Chart active.</summary>
+        public static MPPFile Create(DateTime start)
+        {
+            var f = new MPPFile(Lang, true, null, false, false);
+            f.ActiveViewData = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
+            f.SetStartDate(start);
+            return f;
+        }
+
+        /// <summary>Types name and duration into the first empty row of the active view.</summary>
+        public static Task Add(MPPFile f, string name, string duration)
+        {
+            var view = f.ActiveViewData;
+            var t = view.InsertTask(view.GetVisibleTasks().Count, (Guid?)null);
+            t.SetField(Column.TASK_NAME, name);
+            if (duration != null) t.SetField(Column.TASK_DURATION, duration);
+            return t;
+        }
+
+        /// <summary>Enters the predecessors cell as text, e.g. "1FS+2d,3SS".</summary>
+        public static void Link(Task t, string predecessors) => t.SetField(Column.TASK_PREDECESSORS, predecessors);
+    }
+}
