@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using ValdeTra.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.Engine033
+{
+    public class ProjectJobTests
+    {
+        static readonly DateTime Monday = new DateTime(2024, 3, 4, 8, 0, 0);
+
+        static MPPFile Reopen(MemoryStream saved, string name)
+        {
+            var f = new MPPFile(new MemoryStream(saved.ToArray()), name, EngineProject.Lang, false, null);
+            f.ActiveViewData = f.Views[f.Lang.ValueForKey("kView_Gantt_Chart")];
+            return f;
+        }
+
+        [Fact]
+        public void CompareTwoProjects()
+        {
+            var f = EngineProject.Create(Monday);
+            EngineProject.Add(f, "A", "3d");
+            EngineProject.Add(f, "B", "2d");
+            var saved = new MemoryStream();
+            f.Save(saved, "MPP");
+            var current = Reopen(saved, "current.mpp");
+            var previous = Reopen(saved, "previous.mpp");
+            var lang = current.Lang;
+            // the Task Sheet view the merged list is shown in, copied from the Gantt Chart as a view copy is made
+            var sheet = (ViewData)current.ActiveViewData.Clone();
+            sheet.Name = lang.ValueForKey("kView_Task_Sheet");
+            current.Views.Add(sheet.Name, sheet);
+            sheet.SetRel(current);
+
+            Task Named(string name) => current.AllTasks.Cast<Task>().Single(t => t.Name == name);
+            Named("B").SetField(Column.TASK_NAME, "B2");
+            EngineProject.Link(Named("B2"), Named("A").ID.ToString());
+            EngineProject.Add(current, "C", "1d");
+
+            current.Compare(previous, lang.ValueForKey("kTable_Entry"));
+
+            var rows = sheet.AllTasks.Cast<Task>().ToList();
+            Assert.Equal(new[] { "A", "B2", "C" }, rows.Select(t => t.Name));
+            Assert.Equal(new[] { 1, 2, 3 }, rows.Select(t => t.VisibleID));
+            Assert.Equal("", rows[0].Text30);
+            Assert.Equal(lang.ValueForKey("kCompare_Project_Diff") + "B", rows[1].Text30);
+            Assert.Equal(lang.ValueForKey("kCompare_Project_Current").Replace("%1", current.Project), rows[2].Text30);
+            // the Entry table's predecessors: this project's, the other's, and whether they differ
+            Assert.Equal(new[] { "", "1", "" }, rows.Select(t => t.Text13));
+            Assert.Equal(new[] { "", "", "" }, rows.Select(t => t.Text14));
+            Assert.Equal(new[] { lang.ValueForKey("kCompare_Value_Equal"), lang.ValueForKey("kCompare_Value_Diff"), "" }, rows.Select(t => t.Text15));
+        }
+    }
+}
