@@ -275,6 +275,10 @@ namespace ValdeTra.Mpp
                 newStart = LateStart.Date;
                 newFinish = LateFinish.Date;
             }
+            if (hasLevelingDelay)
+            {
+                newFinish = getDate(GetCalendar(), ComputeDelayedStartPDM(newStart, DateTime.MaxValue), m_Duration.Span(), false, true);
+            }
             EarlyStart.Date = newStart;
             EarlyFinish.Date = newFinish;
         }
