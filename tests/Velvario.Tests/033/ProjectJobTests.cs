@@ -18,6 +18,35 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void LevelAnOverallocatedResourceAndClearTheLeveling()
+        {
+            var f = EngineProject.Create(Monday);
+            var a = EngineProject.Add(f, "A", "3d");
+            var b = EngineProject.Add(f, "B", "2d");
+            // leveling works on the merged (public) resources, as the application's files keep them
+            f.MergeResources = true;
+            f.AllResourcesMerged = new System.Collections.Generic.Dictionary<string, Resource>();
+            var bob = f.ActiveViewData.InsertResources(0, 1)[0];
+            bob.SetField(Column.RESOURCE_NAME, "Bob");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            b.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            Assert.Equal("Bob", ((ResourceAssignment)b.ResourceAssignments[0]).Resource.Name);
+            f.CalculateProject();
+            Assert.Equal(Monday, b.Start);
+
+            var result = f.LevelProject(new LevelingOptions(f));
+            Assert.True(result.Success);
+            Assert.False(result.Empty);
+            Assert.Equal(Monday, a.Start);
+            Assert.Equal(new DateTime(2024, 3, 7, 8, 0, 0), b.Start);
+            Assert.Equal(new DateTime(2024, 3, 8, 17, 0, 0), b.Finish);
+
+            f.LevelClear(new LevelingOptions(f));
+            Assert.Equal(Monday, b.Start);
+            Assert.Equal(new DateTime(2024, 3, 5, 17, 0, 0), b.Finish);
+        }
+
+        [Fact]
         public void CompareTwoProjects()
         {
             var f = EngineProject.Create(Monday);
