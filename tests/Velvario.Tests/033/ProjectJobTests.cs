@@ -47,6 +47,36 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void FilterSortAndGroupAView()
+        {
+            var f = EngineProject.Create(Monday);
+            var v = f.ActiveViewData;
+            foreach (var (name, text1) in new[] { ("Alpha", "x"), ("Beta", "y"), ("Bravo", "x"), ("Bison", "y") })
+                EngineProject.Add(f, name, "1d").SetField(Column.TASK_TEXT1, text1);
+            // a filter, a group and a sort as the Filter, Group and Sort dialogs define them
+            var filter = new Filter { Name = "B tasks", Type = ClassType.TASK, Rows = new ValdeTra.Support.Collections.ArrayList() };
+            var row = new Filter.Row { FieldID = Column.TASK_NAME, Test = Filter.TestTypes.EQUALS };
+            row.Values.Add(new FilterValue { ValueType = FilterValue.ValueTypes.VALUE, DataType = FilterValue.DataTypes.STRING, Value = "B*" });
+            filter.Rows.Add(row);
+            var group = new Group { Name = "By Text1", Type = ClassType.TASK, ShowSummaryTasks = true, Rows = new ValdeTra.Support.Collections.ArrayList() };
+            group.Rows.Add(new Group.GroupBy { FieldName = Column.TASK_TEXT1, Order = true, Interval = new Group.GroupInterval { GroupOn = Group.GroupOn.GroupOnEachValue, Interval = 0, StartAt = 0 } });
+            v.FilterName = filter.Name;
+            v.Filter = filter;
+            v.Group = group;
+            v.Sort_Criteria_1 = Column.TASK_NAME;
+            v.Sort_Criteria_1_Ascending = false;
+
+            // as the view engine fills a task view: filter, sort, group
+            v.AllTasks = new ValdeTra.Support.Collections.ArrayList(f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0).ToList());
+            v.m_allTasksViewsSortFilter = (ValdeTra.Support.Collections.ArrayList)v.AllTasks.Clone();
+            v.FilterAllTasks();
+            v.SortAllTasks();
+            Assert.Equal(new[] { "Bravo", "Bison", "Beta" }, v.m_allTasksViewsSortFilter.Cast<Task>().Select(t => t.Name));
+            var grouped = v.Group.GroupList(v.m_allTasksViewsSortFilter, f, v.Name);
+            Assert.Equal(new[] { "Text1: x", "Bravo", "Text1: y", "Bison", "Beta" }, grouped.Cast<Task>().Select(t => t.Name));
+        }
+
+        [Fact]
         public void CompareTwoProjects()
         {
             var f = EngineProject.Create(Monday);
