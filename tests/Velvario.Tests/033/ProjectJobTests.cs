@@ -74,6 +74,11 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(new[] { "Bravo", "Bison", "Beta" }, v.m_allTasksViewsSortFilter.Cast<Task>().Select(t => t.Name));
             var grouped = v.Group.GroupList(v.m_allTasksViewsSortFilter, f, v.Name);
             Assert.Equal(new[] { "Text1: x", "Bravo", "Text1: y", "Bison", "Beta" }, grouped.Cast<Task>().Select(t => t.Name));
+
+            // the Text1 column's AutoFilter set to "y"
+            var y = new AutoFilterListItemValueTag(Column.TASK_TEXT1, ClassType.TASK, null, AutoFilter.FilterType.FilterTypesEnum.EQUALS, "y", AutoFilter.AndOrEnum.DEFAULT, AutoFilter.FilterType.FilterTypesEnum.NONE, null);
+            v.AutoFilter.AddColumn(Column.TASK_TEXT1, new ColumnAutoFilter(f, y, Column.TASK_TEXT1, ClassType.TASK, v.ScreenType));
+            Assert.Equal(new[] { "Bison", "Beta" }, v.AutoFilter.AutoFilterList(v.m_allTasksViewsSortFilter, v.Name).Cast<Task>().Select(t => t.Name));
         }
 
         [Fact]
