@@ -43,7 +43,7 @@ namespace ValdeTra.Mpp
 
         internal ArrayList m_allTasks = new ArrayList();
         internal ArrayList m_childTasks = new ArrayList();
-        internal SortedList allTasks = new SortedList();
+        public SortedList allTasks = new SortedList();
         private ArrayList m_allResources = new ArrayList();
         private ArrayList m_allResourceAssignments = new ArrayList();
         private ArrayList m_calendars = new ArrayList();

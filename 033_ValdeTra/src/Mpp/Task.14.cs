@@ -366,7 +366,7 @@ namespace ValdeTra.Mpp
         /// Drawing metrics and earned value of the task (of every task with allTasks); progress
         /// also works out actual and remaining durations and stop and resume dates again.
         /// </summary>
-        internal void SetMetrics(bool allTasks = false, bool progress = false)
+        public void SetMetrics(bool allTasks = false, bool progress = false)
         {
             if (progress)
             {

@@ -412,7 +412,7 @@ namespace ValdeTra.Mpp
             return rel;
         }
 
-        internal void addChildTask(Task child)
+        public void addChildTask(Task child)
         {
             if (!m_children.Contains(child))
             {
@@ -445,7 +445,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// The splits as working-time offsets from the start, start and end of each in turn.
         /// </summary>
-        internal List<TimeSpan> GetSplitsArray()
+        public List<TimeSpan> GetSplitsArray()
         {
             List<TimeSpan> list = new List<TimeSpan>();
             foreach (Split s in m_splits)
@@ -456,7 +456,7 @@ namespace ValdeTra.Mpp
             return list;
         }
 
-        internal void SetSplitsArray(List<TimeSpan> splits)
+        public void SetSplitsArray(List<TimeSpan> splits)
         {
             m_splits.Clear();
             if (splits == null) return;

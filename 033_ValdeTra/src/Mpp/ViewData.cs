@@ -169,7 +169,7 @@ namespace ValdeTra.Mpp
         internal const int DATA_VIEW = 6;
         internal const int DATA_RTF = 20;
         internal const int DATA_XML = 47;
-        internal const int DATA_DRAWING = 65535;
+        public const int DATA_DRAWING = 65535;
         private const int SPLIT_AND_SORT = 574619655;
         private const int FORMAT_STYLES_AND_LAYOUT = 574619656;
         private const int PRINT_SETTINGS = 574619657;
