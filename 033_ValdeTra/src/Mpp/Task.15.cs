@@ -297,6 +297,7 @@ namespace ValdeTra.Mpp
             if (wanted.Count == 0)
             {
                 if (!m_assignments.Cast<ResourceAssignment>().Any()) CreateAssignment(null);
+                m_ResourceNames = new MPPTextList(ParentFile, m_assignments);
                 return true;
             }
             foreach (ResourceAssignment ra in m_assignments.Cast<ResourceAssignment>().Where(a => a.Resource == null).ToList())
@@ -318,6 +319,7 @@ namespace ValdeTra.Mpp
                     existing.SetCost();
                 }
             }
+            m_ResourceNames = new MPPTextList(ParentFile, m_assignments);
             InvalidateCachedTaskCalendar();
             SetWorkCost();
             return true;
