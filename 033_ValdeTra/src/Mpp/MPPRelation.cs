@@ -579,15 +579,15 @@ namespace ValdeTra.Mpp
 
             var record = ParentFile.GetDocumentEntry(1, sPath, sEntry);
             // The 20 bytes are laid out as: 0 id (UniqueID + 1), 4 related task, 8 owning task, 12
-            // type (2 bytes), 14 lag value, 18 lag unit (2 bytes). With UniqueID 0 the stored id
+            // type (2 bytes), 14 lag unit (2 bytes), 16 lag value. With UniqueID 0 the stored id
             // is 1.
             var newRecorde = new byte[20]; // new record (=new depenedency)
             MPPUtility.setInt(newRecorde, 0, UId + 1); // UID
             MPPUtility.setInt(newRecorde, 8, ParentTask.UniqueID); // UId of Parent Task
             MPPUtility.setInt(newRecorde, 4, RelTask.UniqueID); // UId of Rel Task
             MPPUtility.setShort(newRecorde, 12, (short)Type); // Type
-            MPPUtility.setInt(newRecorde, 14, (int)Duration.MppValue); // Value of duration
-            MPPUtility.setShort(newRecorde, 18, (short)Duration.TypeAsInt); // Uni of duration
+            MPPUtility.setShort(newRecorde, 14, (short)Duration.TypeAsInt); // Uni of duration
+            MPPUtility.setInt(newRecorde, 16, (int)Duration.MppValue); // Value of duration
 
             ParentFile.SetDocumentEntry(1, sPath, sEntry, record, newRecorde); // append the new record at the end of the Fixed data stream	
         }

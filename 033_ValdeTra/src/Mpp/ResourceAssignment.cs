@@ -1522,17 +1522,15 @@ namespace ValdeTra.Mpp
             SetFixedField(0, FixedData);
             SetFixedField(4, FixedData);
             SetFixedField(8, FixedData);
-            SetFixedField(52, FixedData);
-            SetFixedField(56, FixedData);
-            SetFixedField(60, FixedData);
-            SetFixedField(104, FixedData);
+            SetFixedField(12, FixedData);
+            SetFixedField(16, FixedData);
             SetFixedField(20, FixedData);
             SetFixedField(36, FixedData);
-            SetFixedField(28, FixedData);
-            SetFixedField(44, FixedData);
-            SetFixedField(12, FixedData);
-            SetFixedField(68, FixedData);
-            SetFixedField(76, FixedData);
+            SetFixedField(54, FixedData);
+            SetFixedField(62, FixedData);
+            SetFixedField(46, FixedData);
+            SetFixedField(86, FixedData);
+            SetFixedField(94, FixedData);
             m_file.SetDocumentEntry(1, dir, file, Meta, FixedData);
         }
 
@@ -1632,38 +1630,32 @@ namespace ValdeTra.Mpp
                     int ruid = (this.Resource != null ? this.Resource.UniqueID : -65535);
                     MPPUtility.setInt(data, 8, ruid);
                     break;
-                case 52:
-                    MPPUtility.setDate(data, 52, m_Start.Date);
+                case 12:
+                    MPPUtility.setDate(data, 12, m_Start.Date);
                     break;
-                case 56:
-                    MPPUtility.setDate(data, 56, m_Finish.Date);
-                    break;
-                case 104:
-                    MPPUtility.setDate(data, 104, resumeDate);
-                    break;
-                case 60:
-                    MPPUtility.setDate(data, 60, resumeDate);
+                case 16:
+                    MPPUtility.setDate(data, 16, m_Finish.Date);
                     break;
                 case 20:
-                    MPPUtility.setWork(data, 20, m_Work);
+                    MPPUtility.setDate(data, 20, resumeDate);
                     break;
                 case 36:
-                    MPPUtility.setWork(data, 36, m_Work);
+                    MPPUtility.setDate(data, 36, resumeDate);
                     break;
-                case 28:
-                    MPPUtility.setWork(data, 28, m_ActualWork);
+                case 54:
+                    MPPUtility.setWork(data, 54, m_Work);
                     break;
-                case 44:
-                    MPPUtility.setWork(data, 44, m_RemainingWork);
+                case 62:
+                    MPPUtility.setWork(data, 62, m_ActualWork);
                     break;
-                case 12:
-                    MPPUtility.setUnits(data, 12, m_Units);
+                case 46:
+                    MPPUtility.setUnits(data, 46, m_Units);
                     break;
-                case 68:
-                    MPPUtility.setCost(data, 68, m_Cost);
+                case 86:
+                    MPPUtility.setCost(data, 86, m_Cost);
                     break;
-                case 76:
-                    MPPUtility.setCost(data, 76, m_ActualCost);
+                case 94:
+                    MPPUtility.setCost(data, 94, m_ActualCost);
                     break;
             }
         }

@@ -594,7 +594,10 @@ namespace ValdeTra.Mpp
             }
             else
             {
-                int units = Duration != null ? Duration.TypeAsInt : 7;
+                // The units carry the estimated flag the reader takes from them. Start, finish and
+                // duration of an auto-scheduled task are its scheduled ones; a manual task keeps those apart.
+                int units = (Duration != null ? Duration.TypeAsInt : 7) | (Estimated != null && Estimated.Bool ? 0x20 : 0);
+                MPPDuration scheduled = IsManual && ScheduledDuration != null ? ScheduledDuration : Duration;
                 int actual = ActualDuration != null ? (int)ActualDuration.MppValue : 0;
                 MPPUtility.setTimestamp(data, 8, (EarlyFinish ?? Finish).Date);
                 MPPUtility.setTimestamp(data, 12, (LateStart ?? Start).Date);
@@ -602,13 +605,13 @@ namespace ValdeTra.Mpp
                 MPPUtility.setTimestamp(data, 20, Resume != null ? Resume.Date : DateTime.MinValue);
                 MPPUtility.setInt(data, 24, FreeSlack != null ? (int)FreeSlack.MppValue : 0);
                 MPPUtility.setShort(data, 40, OutlineLevel);
-                MPPUtility.setInt(data, 42, ScheduledDuration != null ? (int)ScheduledDuration.MppValue : Duration != null ? (int)Duration.MppValue : 0);
+                MPPUtility.setInt(data, 42, scheduled != null ? (int)scheduled.MppValue : 0);
                 MPPUtility.setShort(data, 46, units);
                 MPPUtility.setInt(data, 48, actual);
                 MPPUtility.setInt(data, 52, (Duration != null ? (int)Duration.MppValue : 0) - actual);
                 MPPUtility.setShort(data, 56, ConstraintType != null ? (int)ConstraintType.Type : 0);
-                MPPUtility.setTimestamp(data, 64, (ScheduledStart ?? Start).Date);
-                MPPUtility.setTimestamp(data, 68, (ScheduledFinish ?? Finish).Date);
+                MPPUtility.setTimestamp(data, 64, (IsManual && ScheduledStart != null ? ScheduledStart : Start).Date);
+                MPPUtility.setTimestamp(data, 68, (IsManual && ScheduledFinish != null ? ScheduledFinish : Finish).Date);
                 MPPUtility.setTimestamp(data, 72, ActualStart != null ? ActualStart.Date : DateTime.MinValue);
                 MPPUtility.setTimestamp(data, 76, ActualFinish != null ? ActualFinish.Date : DateTime.MinValue);
                 MPPUtility.setTimestamp(data, 80, ConstraintDate != null ? ConstraintDate.Date : DateTime.MinValue);
