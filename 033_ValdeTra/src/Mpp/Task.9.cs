@@ -405,6 +405,7 @@ namespace ValdeTra.Mpp
             m_Cost = new MPPCost(m_parentfile, 0);
             m_ActualCost = new MPPCost(m_parentfile, 0);
             m_RemainingCost = new MPPCost(m_parentfile, 0);
+            m_OvertimeCost = new MPPCost(m_parentfile, 0);
 
             m_ActualDuration = new MPPDuration(m_parentfile, 0m, m_parentfile.Options.Schedule.DurationTypeUnits);
             // Remaining duration starts as a copy of m_Duration as it is at this point; when
