@@ -104,7 +104,7 @@ namespace ValdeTra.Mpp
             }
             get
             {
-                return this.m_ResourceID;
+                return this.Resource != null ? this.Resource.ID : this.m_ResourceID;
             }
         }
 
