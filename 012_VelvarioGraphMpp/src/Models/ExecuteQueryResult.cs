@@ -79,7 +79,6 @@ public class ExecuteQueryResult
         {
             foreach (var item in queryResult.Data)
             {
-                // Top-level values that are neither a map nor a list are not copied into Data.
                 if (item.Value is ObjectResult)
                 {
                     var resultMap = item.Value as ObjectResult;
@@ -90,6 +89,8 @@ public class ExecuteQueryResult
                     var resultMapList = item.Value as ListResult;
                     _data[item.Key] = ConvertResultMapList(resultMapList);
                 }
+                else
+                    _data[item.Key] = item.Value;
             }
         }
 
