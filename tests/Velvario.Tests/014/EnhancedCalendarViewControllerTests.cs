@@ -90,13 +90,11 @@ namespace Velvario.Tests.EnhancedCalendar014
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheProjectAndAResourceClickFiltersItsTasks()
         {
-            var file = new MPPFile(new Lang(), setOptions: true);
-            var design = file.ActiveViewData.InsertTask(0);
-            design.SetField(Column.TASK_NAME, "Design");
-            var launch = file.ActiveViewData.InsertTask(1);
-            launch.SetField(Column.TASK_NAME, "Launch");
-            launch.SetField(Column.TASK_DURATION, "0d");
-            var ann = file.AddResource("ann@example.com", "Ann");
+            var project = new EngineProject();
+            var file = project.File;
+            var design = project.AddTask("Design", "1d");
+            var launch = project.AddTask("Launch", "0d");
+            var ann = project.AddResource("Ann");
             design.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
 
             var webView = new PageWebView();

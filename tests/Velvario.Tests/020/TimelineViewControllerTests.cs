@@ -100,12 +100,10 @@ namespace Velvario.Tests.Timeline020
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheTimelineTasksAndACalloutCommandReachesIt()
         {
-            var file = new MPPFile(new Lang(), setOptions: true);
-            var design = file.ActiveViewData.InsertTask(0);
-            design.SetField(Column.TASK_NAME, "Design");
-            var launch = file.ActiveViewData.InsertTask(1);
-            launch.SetField(Column.TASK_NAME, "Launch");
-            launch.SetField(Column.TASK_DURATION, "0d");
+            var project = new EngineProject();
+            var file = project.File;
+            var design = project.AddTask("Design", "1d");
+            var launch = project.AddTask("Launch", "0d");
             var definition = new TimelineDefinition
             {
                 Options = new Velvario.Views.Timeline.SharedModels.Models.Options { Formats = new List<FormatDefinition>(), TextStyles = new List<TextStyleDefinition>() },

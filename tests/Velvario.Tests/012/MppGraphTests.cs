@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using System.Linq;
+using ValdeTra.Mpp;
+using Velvario.Graph.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.Graph012
+{
+    public class MppGraphTests
+    {
+        sealed class FileProvider : IGraphMppFileProvider
+        {
+            readonly MPPFile _file;
+            public FileProvider(MPPFile file) { _file = file; }
+            public MPPFile GetMppFile() => _file;
+        }
+
+        [Fact]
+        public void QueryAnswersTasksACountAndAFilter()
+        {
+            var project = new EngineProject();
+            project.AddTask("Design", "3d");
+            project.AddTask("Build", "5d");
+            project.AddTask("Launch", "0d");
+
+            var result = new MppGraph(new FileProvider(project.File)).ExecuteQuery(
+                "{ tasksCount all: tasks { totalCount items { name } } " +
+                "found: tasks(where: { name: { contains: \"UIL\" } }) { items { name } } }");
+
+            Assert.False(result.HasErrors, string.Join("; ", result.Errors ?? new List<string>()));
+            Assert.Equal(3, result.Data["tasksCount"]);
+            var all = (Dictionary<string, object>)result.Data["all"];
+            Assert.Equal(3, all["totalCount"]);
+            Assert.Equal(new[] { "Design", "Build", "Launch" },
+                ((List<object>)all["items"]).Cast<Dictionary<string, object>>().Select(t => (string)t["name"]));
+            var found = ((List<object>)((Dictionary<string, object>)result.Data["found"])["items"]).Cast<Dictionary<string, object>>().Single();
+            Assert.Equal("Build", found["name"]);
+        }
+    }
+}
