@@ -162,7 +162,7 @@ namespace Velvario.CommonAppLogic
                                     first = package.bars[barMap[task]],
                                     last = package.bars[barMap[relation.RelTask]],
                                     linkType = relation.Type,
-                                    color = task.LinkColor[mppFile.ActiveViewData.Name]
+                                    color = task.LinkColor.GetValueOrDefault(mppFile.ActiveViewData.Name, MPPColor.Black)
                                 });
                             }
                             if (package.allBars.Count > 0 && package.allBars[barMap[task]].Bars.Count > 0 && package.allBars[barMap[relation.RelTask]].Bars.Count > 0)
@@ -172,7 +172,7 @@ namespace Velvario.CommonAppLogic
                                     first = package.allBars[barMap[task]].Bars[0],
                                     last = package.allBars[barMap[relation.RelTask]].Bars[0],
                                     linkType = relation.Type,
-                                    color = task.LinkColor[mppFile.ActiveViewData.Name]
+                                    color = task.LinkColor.GetValueOrDefault(mppFile.ActiveViewData.Name, MPPColor.Black)
                                 });
                             }
                         }
