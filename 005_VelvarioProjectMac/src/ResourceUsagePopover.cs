@@ -5,7 +5,6 @@ using static ValdeTra.src.util.RibbonButtonItemsManager;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.objects.custom_fields;
 using AlveTra;
 using ValdeTra.src.objects.project.enums;
 using ValdeTra.src.support.Tracking;
@@ -115,7 +114,7 @@ namespace Velvario.ProjectMac
 		/// </summary>
 		private void RefreshButtonState (LockableButton button, bool isMppPlus)
 		{
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.ToggleableFunctionalities.on) {
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [_buttonsToFuncs [button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer) {
 				button.ShowLock = true;
 			} else {
 				button.ShowLock = false;

@@ -4,7 +4,6 @@ using AppKit;
 using Foundation;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.objects.custom_fields;
 using ValdeTra.src.objects.project.enums;
 using ValdeTra.src.support.Tracking;
 
@@ -191,7 +190,7 @@ namespace Velvario.ProjectMac
 
 			// The cast assumes every button in the mapping is a LockableButton; a plain NSButton
 			// would give null here and throw.
-			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [buttonsToFuncs [button]] != MppPlusUtils.ToggleableFunctionalities.on)
+			if (!isMppPlus && MppPlusUtils.mppPlusFunctionalities [buttonsToFuncs [button]] != MppPlusUtils.FunctionalityStatus.OnStandardViewer)
 				(button as LockableButton).ShowLock = true;
 			else
 				(button as LockableButton).ShowLock = false;

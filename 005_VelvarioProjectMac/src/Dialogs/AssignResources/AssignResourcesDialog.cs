@@ -9,10 +9,10 @@ using static ValdeTra.BitMatrix;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.Validators;
-using MppPlusUtils;
+using static MppPlusUtils;
 
 using AppKit;
-using static TextFieldWithStepper;
+using static Velvario.ProjectMac.TextFieldWithStepper;
 using GridCellViewModelPackage = Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage;
 #pragma warning disable CS0168
 
