@@ -9,7 +9,6 @@ using ValdeTra;
 using Nevron.Nov;
 using Nevron.Nov.Host.Mac;
 using Nevron.Nov.IO;
-using Nevron.Nov.Shared;
 using Nevron.Nov.UI;
 using ErrorHandler = Velvario.ProjectMac.ErrorHandler;
 

@@ -13,7 +13,6 @@ using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Appirater;
 using Exceptionless;
-using Exceptionless.Plugins.Configuration;
 
 using ValdeTra.src.support;
 using ValdeTra.Mpp;
@@ -339,7 +338,7 @@ namespace Velvario.ProjectMac
                     });
                 reachability.Schedule();
             }
-            AppDelegate.appirater = new Appirater(new AppiraterSettings(AppleId, ApplicationName, true) { DaysUntilPrompt = 30, UsesUntilPrompt = 0 });
+            AppDelegate.appirater = new Appirater.Appirater(new AppiraterSettings(AppleId, ApplicationName, true) { DaysUntilPrompt = 30, UsesUntilPrompt = 0 });
             AppDelegate.appirater.AppLaunched();
 
             RefreshRecentsMenu();

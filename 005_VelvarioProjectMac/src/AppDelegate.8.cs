@@ -5,8 +5,6 @@ using System.IO;
 using ValdeTra;
 using Nevron.Nov;
 using Nevron.Nov.Text;
-using Nevron.Nov.Uls;
-using Nevron.Nov.Drawing;
 using Nevron.Nov.Host;
 using VelvarioMpp = ValdeTra.Mpp;
 using System.Security.Cryptography;

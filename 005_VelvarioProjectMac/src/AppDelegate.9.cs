@@ -11,14 +11,11 @@ using CylaNex.SharedModels;
 using Velvario.EnhancedCalendar.SharedModels;
 using Velvario.ProjectMac.VelvarioTracking;
 using Velvario.ProjectMac.Dialogs.TGF;
-using Nevron.Nov.Diagnostics;
 using SolroTro.Models;
 using SolroTro.Util;
-using Nevron.Nov.Net.Http;
 using Velvario.ProjectMac.Dialogs.UpgradeToBusinessTrial;
 using Velvario.ProjectMac.Settings;
 using Exceptionless;
-using Exceptionless.Configuration;
 
 namespace Velvario.ProjectMac {
   using System.Linq;

@@ -151,7 +151,7 @@ namespace Velvario.ProjectMac
 
 		NetworkReachability reachability;
 
-		public static Appirater appirater;
+		public static Appirater.Appirater appirater;
 		public static HTrack.Events PrintEventType;
 
 		bool _shouldResetSubscriptionResponse = false;

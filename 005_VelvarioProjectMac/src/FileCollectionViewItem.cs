@@ -4,11 +4,8 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using ObjCRuntime;
-using Nevron.Nov.Zip;
 using ValdeTra.Support;
 using Exceptionless;
-using Exceptionless.Services;
-using Exceptionless.Logging;
 using System.Security.Cryptography;
 
 using Microsoft.AppCenter.Analytics;

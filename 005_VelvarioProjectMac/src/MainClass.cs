@@ -3,7 +3,6 @@ using AppKit;
 using Nevron.Nov.UI;
 using Nevron.Nov;
 using Nevron.Nov.Text;
-using Nevron.Nov.Drawing;
 using Nevron.Nov.Layout;
 using Nevron.Nov.Dom;
 using Nevron.Nov.Mac;

@@ -6,7 +6,6 @@ using System.Timers;
 using System.Linq;
 using System.Collections.Concurrent;
 using Exceptionless;
-using Exceptionless.Dependency;
 using System.Text.RegularExpressions;
 using ValdeTra;
 using ValdeTra.Mpp;

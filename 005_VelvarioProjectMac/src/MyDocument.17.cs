@@ -14,7 +14,6 @@ using ValdeTra.src.util;
 using AlveTra;
 using ValdeTra.src.support.Logging;
 
-using Nevron.Nov.DataFormats;
 
 
 using CylaNex;
@@ -41,7 +40,6 @@ using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using Nevron.Nov.UI;
 using ValdeTra;
-using Nevron.Nov.Diagnostics;
 using Nevron.Nov.IO;
 using Nevron.Nov.Presentation;
 using System.Timers;

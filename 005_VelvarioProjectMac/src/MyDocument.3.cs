@@ -26,7 +26,6 @@ using Nevron.Nov.Layout;
 using Nevron.Nov.Presentation;
 using Nevron.Nov.Text;
 using SolroTro;
-using Nevron.Nov.Editors;
 using Velvario.Views.Timeline.src;
 using ValdeTra;
 using Velvario.ProjectMac.CustomViews;

@@ -31,8 +31,6 @@ using System.Drawing;
 using Velvario.CommonAppLogic.Useful;
 
 using Nevron.Nov;
-using Nevron.Nov.DataFormats;
-using Nevron.Nov.Diagram;
 using Nevron.Nov.IO;
 using Velvario.ProjectSummaries;
 using System.Drawing;

@@ -30,7 +30,6 @@ using CylaNex;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json.Linq;
-using Nevron.Nov.Diagram;
 using Nevron.Nov.Graphics;
 using ObjCRuntime;
 using SolroTro;

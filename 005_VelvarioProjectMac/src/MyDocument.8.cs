@@ -30,7 +30,6 @@ using static Velvario.Views.Timeline.ExportToExcelDialog.Controller.TimelineExpo
 
 using Microsoft.AppCenter.Crashes;
 using Velvario.KeyValueStore;
-using Nevron.Nov.Host.Desktop;
 
 
 namespace Velvario.ProjectMac

@@ -4,7 +4,6 @@ using CoreGraphics;
 using Foundation;
 using Velvario.CommonAppLogic;
 using ValdeTra.Mpp;
-using Nevron.GraphicsKit;
 using ObjCRuntime;
 using AppKit;
 

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Microsoft.AppCenter.Analytics;
-using static Nevron.Collections.NUndoRedoManager;
-using Nevron.Collections;
 
 namespace Velvario.ProjectMac
 {

@@ -3,7 +3,6 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using Newtonsoft.Json;
-using Nevron.Nov.Editing.Operations;
 
 namespace Velvario.ProjectMac
 {

@@ -8,7 +8,6 @@ using Velvario.HPV_Solo.Screens;
 using Velvario.HPV_Solo.Screens.Resource_Graph;
 using Nevron.Nov.Dom;
 using System.Runtime;
-using Nevron.J2N.Text;
 using SolroTro.Funks;
 
 namespace Velvario.ProjectMac.Dialogs

@@ -84,17 +84,42 @@ namespace AppKit
 		public virtual NSObject MakeUntitledDocument (string typeName, out NSError error)
 		{
 			error = null;
-			return Activator.CreateInstance (DocumentClassForType (typeName ?? DefaultType)) as NSDocument;
+			var document = Activator.CreateInstance (DocumentClassForType (typeName ?? DefaultType)) as NSDocument;
+			if (document != null)
+				document.FileType = typeName ?? DefaultType;
+			return document;
 		}
 
+		// A document opened from a file is made by its class's plain constructor and then reads the file, as
+		// initWithContentsOfURL:ofType:error: does; it is no untitled document first.
 		public virtual NSObject MakeDocument (NSUrl url, string typeName, out NSError outError)
 		{
-			var document = (NSDocument) MakeUntitledDocument (typeName, out outError);
-			if (document == null)
+			outError = null;
+			var type = DocumentClassForType (typeName);
+			if (type == null)
+				return null;
+			var document = (NSDocument) Activator.CreateInstance (type);
+			if (!document.ReadFromUrl (url, typeName, out outError))
 				return null;
 			document.FileUrl = url;
 			document.FileType = typeName;
-			return document.ReadFromUrl (url, typeName, out outError) ? document : null;
+			return document;
+		}
+
+		// The document types the application's Info.plist declares, by file extension.
+		static readonly Dictionary<string, string> documentTypes = new Dictionary<string, string> {
+			{ "mpp", "mpp" },
+			{ "xml", "public.xml" },
+			{ "xlsx", "cloud.excel" },
+			{ "xls", "cloud.excel" },
+			{ "csv", "cloud.excel" },
+		};
+
+		public virtual string TypeForUrl (NSUrl url, out NSError outError)
+		{
+			outError = null;
+			var extension = Path.GetExtension (url.Path).TrimStart ('.').ToLowerInvariant ();
+			return documentTypes.TryGetValue (extension, out var typeName) ? typeName : extension;
 		}
 
 		public NSObject OpenUntitledDocument (bool displayDocument, out NSError outError)
@@ -116,7 +141,7 @@ namespace AppKit
 			var open = DocumentForUrl (url);
 			if (open != null)
 				return open;
-			var typeName = Path.GetExtension (url.Path).TrimStart ('.').ToLowerInvariant ();
+			var typeName = TypeForUrl (url, out outError);
 			var document = MakeDocument (url, typeName, out outError) as NSDocument;
 			if (document == null)
 				return null;
@@ -213,19 +238,50 @@ namespace AppKit
 			return false;
 		}
 
-		public virtual bool WriteToUrl (NSUrl url, string typeName, out NSError outError)
+		public virtual NSData GetAsData (string typeName, out NSError outError)
 		{
 			outError = null;
-			return false;
+			return null;
 		}
 
+		// Writes the bytes GetAsData gives for the type to the file.
+		public virtual bool WriteToUrl (NSUrl url, string typeName, out NSError outError)
+		{
+			var data = GetAsData (typeName, out outError);
+			if (data == null)
+				return false;
+			try {
+				File.WriteAllBytes (url.Path, data.ToArray ());
+				return true;
+			} catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) {
+				outError = new NSError (new NSString ("NSCocoaErrorDomain"), 512, NSDictionary.FromObjectsAndKeys (
+					new NSObject [] { new NSString (e.Message) }, new NSObject [] { new NSString ("NSLocalizedDescription") }));
+				return false;
+			}
+		}
+
+		// A document that has no file yet asks for one with the save panel first.
 		public virtual void SaveDocument (NSObject sender)
 		{
-			if (FileUrl != null && WriteToUrl (FileUrl, FileType, out _))
+			if (FileUrl == null) {
+				SaveDocumentAs (sender);
+				return;
+			}
+			if (WriteToUrl (FileUrl, FileType, out _))
 				UpdateChangeCount (NSDocumentChangeType.Cleared);
 		}
 
-		public virtual void SaveDocumentAs (NSObject sender) => SaveDocument (sender);
+		public virtual void SaveDocumentAs (NSObject sender)
+		{
+			var panel = NSSavePanel.SavePanel;
+			panel.NameFieldStringValue = DisplayName;
+			if (panel.RunModal () != 1 || panel.Url == null)
+				return;
+			if (WriteToUrl (panel.Url, FileType, out _)) {
+				FileUrl = panel.Url;
+				UpdateChangeCount (NSDocumentChangeType.Cleared);
+			}
+		}
 
 		// No printer is attached on this host: printing the document prints nothing.
 		public virtual void PrintDocument (NSObject sender)

@@ -51,6 +51,30 @@ namespace Foundation
 			}
 		}
 
+		// Decodes each %XX escape as UTF-8; a stray '%' or bytes that are no UTF-8 give null, as Foundation answers.
+		public NSString CreateStringByRemovingPercentEncoding ()
+		{
+			var bytes = new List<byte> ();
+			int start = 0;
+			for (int i = 0; i <= value.Length; i++) {
+				if (i < value.Length && value [i] != '%')
+					continue;
+				bytes.AddRange (System.Text.Encoding.UTF8.GetBytes (value.Substring (start, i - start)));
+				if (i == value.Length)
+					break;
+				if (i + 2 >= value.Length || !byte.TryParse (value.AsSpan (i + 1, 2), System.Globalization.NumberStyles.AllowHexSpecifier, null, out byte b))
+					return null;
+				bytes.Add (b);
+				i += 2;
+				start = i + 1;
+			}
+			try {
+				return new NSString (new System.Text.UTF8Encoding (false, true).GetString (bytes.ToArray ()));
+			} catch (System.Text.DecoderFallbackException) {
+				return null;
+			}
+		}
+
 		static readonly List<NSString> natives = new List<NSString> ();
 
 		public override string Description => value;

@@ -6,8 +6,6 @@ using Foundation;
 using Velvario.ProjectMac.ContextMenus.ContextMenusForProjectsExplorer;
 using PrinoZa;
 using AlveTra;
-using Nevron.Nov.Drawing;
-using static Nevron.Nov.Drawing.NPath;
 
 namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer
 {
