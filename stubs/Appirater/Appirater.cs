@@ -4,14 +4,14 @@ namespace Appirater
 {
 	public class AppiraterSettings
 	{
-		public AppiraterSettings (string appId, string appName, bool debug)
+		public AppiraterSettings (int appId, string appName, bool debug)
 		{
 			AppId = appId;
 			AppName = appName;
 			Debug = debug;
 		}
 
-		public string AppId { get; }
+		public int AppId { get; }
 		public string AppName { get; }
 		public bool Debug { get; }
 		public int DaysUntilPrompt { get; set; }
