@@ -7,46 +7,61 @@ namespace Velvario.Tests
     /// <summary>
     /// A project built through the engine's own calls, as the application's grid and dialogs make them.
     /// </summary>
-    sealed class EngineProject
+    static class EngineProject
     {
-        public readonly Lang Lang;
-        public readonly MPPFile File;
-        public readonly ViewData View;
-        int _rows;
+        static Lang lang;
 
-        public EngineProject()
+        /// <summary>The application's English language file, loaded once.</summary>
+        public static Lang Lang
         {
-            Lang = LoadEnglish();
-            File = new MPPFile(Lang, true, null, false, false);
-            View = File.Views[Lang.ValueForKey("kView_Gantt_Chart")];
-            File.ActiveViewData = View;
-            _rows = File.ProjectHeader.ShowProjectSummaryTask ? 1 : 0;
+            get
+            {
+                if (lang != null) return lang;
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "Velvario.sln")))
+                    dir = dir.Parent;
+                var l = new Lang();
+                using (var stream = File.OpenRead(Path.Combine(dir.FullName, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")))
+                    l.LoadLangFile(stream);
+                return lang = l;
+            }
         }
 
-        static Lang LoadEnglish()
+        /// <summary>A blank project, its Gantt Chart active.</summary>
+        public static MPPFile Create()
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!System.IO.File.Exists(Path.Combine(dir.FullName, "Velvario.sln")))
-                dir = dir.Parent;
-            var lang = new Lang();
-            using (var stream = System.IO.File.OpenRead(Path.Combine(dir.FullName, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")))
-                lang.LoadLangFile(stream);
-            return lang;
+            var f = new MPPFile(Lang, true, null, false, false);
+            f.ActiveViewData = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
+            return f;
         }
 
-        public Task AddTask(string name, string duration)
+        /// <summary>A blank project starting at start, its Gantt Chart active.</summary>
+        public static MPPFile Create(DateTime start)
         {
-            var task = View.InsertTask(_rows++, (Guid?)null);
-            task.SetField(Column.TASK_NAME, name);
-            task.SetField(Column.TASK_DURATION, duration);
-            return task;
+            var f = Create();
+            f.SetStartDate(start);
+            return f;
         }
 
-        public Resource AddResource(string name)
+        /// <summary>Types name and duration into the first empty row of the active view.</summary>
+        public static Task Add(MPPFile f, string name, string duration)
         {
-            var resource = View.InsertResources(File.AllResources.Count, 1)[0];
+            var view = f.ActiveViewData;
+            var t = view.InsertTask(view.GetVisibleTasks().Count, (Guid?)null);
+            t.SetField(Column.TASK_NAME, name);
+            if (duration != null) t.SetField(Column.TASK_DURATION, duration);
+            return t;
+        }
+
+        /// <summary>Types name into the first empty row of the resource sheet.</summary>
+        public static Resource AddResource(MPPFile f, string name)
+        {
+            var resource = f.ActiveViewData.InsertResources(f.AllResources.Count, 1)[0];
             resource.SetField(Column.RESOURCE_NAME, name);
             return resource;
         }
+
+        /// <summary>Enters the predecessors cell as text, e.g. "1FS+2d,3SS".</summary>
+        public static void Link(Task t, string predecessors) => t.SetField(Column.TASK_PREDECESSORS, predecessors);
     }
 }

@@ -13,10 +13,10 @@ namespace Velvario.Tests.ExportToExcel004
         [Fact]
         public void WorkbookHoldsTheProjectRowsUnderTheMappedColumns()
         {
-            var project = new EngineProject();
-            var design = project.AddTask("Design", "3d");
-            project.AddTask("Build", "2d");
-            project.AddResource("Bob");
+            var project = EngineProject.Create();
+            var design = EngineProject.Add(project, "Design", "3d");
+            EngineProject.Add(project, "Build", "2d");
+            EngineProject.AddResource(project, "Bob");
             design.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
 
             var model = new ExportToExcelModel
@@ -45,7 +45,7 @@ namespace Velvario.Tests.ExportToExcel004
                 Platform = Platform.Mac,
             };
 
-            using var stream = new ExportToExcelProcess().CreateExcel(project.File, model);
+            using var stream = new ExportToExcelProcess().CreateExcel(project, model);
             stream.Position = 0;
             using var workbook = new XLWorkbook(stream);
 

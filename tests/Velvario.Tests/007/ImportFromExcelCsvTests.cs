@@ -21,18 +21,18 @@ namespace Velvario.Tests.ImportFromExcelCsv007
         /// <summary>
         /// What the mapping page and the Finish button do: map the sheet's header names to fields, then import.
         /// </summary>
-        static void MapAndImport(ImportFromExcelCsv importer, EngineProject project)
+        static void MapAndImport(ImportFromExcelCsv importer, MPPFile project)
         {
             var headers = importer.GetHeaderColumnNames(0);
             importer.Model.TaskTable.Header.FieldTypes.AddRange(
-                importer.GetMappedColumnIds(headers, ImportFromExcelCsvProcess.GetAllowedTaskColumnsIdAndNames(project.File)));
-            importer.ImportFromExcel(project.File);
+                importer.GetMappedColumnIds(headers, ImportFromExcelCsvProcess.GetAllowedTaskColumnsIdAndNames(project)));
+            importer.ImportFromExcel(project);
         }
 
         /// <summary>
         /// The project's own title of a task column, as a workbook exported from it heads that column.
         /// </summary>
-        static string Title(EngineProject project, int column) => project.File.ColumnsTask[column].Name;
+        static string Title(MPPFile project, int column) => project.ColumnsTask[column].Name;
 
         static string[] TaskNames(MPPFile file) =>
             file.AllTasks.Cast<ValdeTra.Mpp.Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name).ToArray();
@@ -40,7 +40,7 @@ namespace Velvario.Tests.ImportFromExcelCsv007
         [Fact]
         public void CsvWithChosenDelimiterAndEncodingLandsInTheProject()
         {
-            var project = new EngineProject();
+            var project = EngineProject.Create();
             var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
             var header = string.Join(";", Title(project, Column.TASK_NAME), Title(project, Column.TASK_DURATION), Title(project, Column.TASK_PREDECESSORS));
             File.WriteAllBytes(path, Encoding.Unicode.GetBytes(header + "\r\nCafé design;3d;\r\nBuild;2d;1\r\n"));
@@ -53,11 +53,11 @@ namespace Velvario.Tests.ImportFromExcelCsv007
 
                 MapAndImport(importer, project);
 
-                Assert.Equal(new[] { "Café design", "Build" }, TaskNames(project.File));
-                var design = (ValdeTra.Mpp.Task)project.File.AllTasks[1];
-                var build = (ValdeTra.Mpp.Task)project.File.AllTasks[2];
-                Assert.Equal("3 days", design.GetTaskFieldText(Column.TASK_DURATION, 0, project.Lang));
-                Assert.Equal(design.VisibleID.ToString(), build.GetTaskFieldText(Column.TASK_PREDECESSORS, 0, project.Lang));
+                Assert.Equal(new[] { "Café design", "Build" }, TaskNames(project));
+                var design = (ValdeTra.Mpp.Task)project.AllTasks[1];
+                var build = (ValdeTra.Mpp.Task)project.AllTasks[2];
+                Assert.Equal("3 days", design.GetTaskFieldText(Column.TASK_DURATION, 0, EngineProject.Lang));
+                Assert.Equal(design.VisibleID.ToString(), build.GetTaskFieldText(Column.TASK_PREDECESSORS, 0, EngineProject.Lang));
             }
             finally
             {
@@ -68,7 +68,7 @@ namespace Velvario.Tests.ImportFromExcelCsv007
         [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
-            var project = new EngineProject();
+            var project = EngineProject.Create();
             var workbookStream = new MemoryStream();
             using (var workbook = new XLWorkbook())
             {
@@ -86,8 +86,8 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             Assert.Equal(new[] { "Tasks" }, importer.GetSheetNames());
             MapAndImport(importer, project);
 
-            Assert.Equal(new[] { "Plan", "Ship" }, TaskNames(project.File));
-            Assert.Equal("4 days", ((ValdeTra.Mpp.Task)project.File.AllTasks[1]).GetTaskFieldText(Column.TASK_DURATION, 0, project.Lang));
+            Assert.Equal(new[] { "Plan", "Ship" }, TaskNames(project));
+            Assert.Equal("4 days", ((ValdeTra.Mpp.Task)project.AllTasks[1]).GetTaskFieldText(Column.TASK_DURATION, 0, EngineProject.Lang));
 
             var notAWorkbook = new MemoryStream(Encoding.ASCII.GetBytes("Name,Duration\nPlan,4d\n"));
             Assert.Throws<HeaderException>(() => new ImportFromExcelCsv(notAWorkbook, "broken.xlsx", true));

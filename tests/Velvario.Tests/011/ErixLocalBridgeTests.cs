@@ -20,16 +20,15 @@ namespace Velvario.Tests.ErixLocalBridge011
         [Fact]
         public void LateTasksQuestionIsAnsweredWithTheProjectsLateTasksOnly()
         {
-            var project = new EngineProject();
-            project.File.SetStartDate(new DateTime(2025, 3, 3));
-            var design = project.AddTask("Design", "3d");
-            var build = project.AddTask("Build", "2d");
+            var project = EngineProject.Create(new DateTime(2025, 3, 3));
+            var design = EngineProject.Add(project, "Design", "3d");
+            var build = EngineProject.Add(project, "Build", "2d");
             build.SetField(Column.TASK_PREDECESSORS, design.VisibleID.ToString());
-            project.AddTask("Kickoff", "1d").SetField(Column.TASK_PERCENT_COMPLETE, "100");
-            project.File.ProjectHeader.StatusDate = new DateTime(2025, 3, 4);
-            project.File.CalculateProject();
+            EngineProject.Add(project, "Kickoff", "1d").SetField(Column.TASK_PERCENT_COMPLETE, "100");
+            project.ProjectHeader.StatusDate = new DateTime(2025, 3, 4);
+            project.CalculateProject();
 
-            ErixLocalBridge.Setup(new LocalApp(project.File));
+            ErixLocalBridge.Setup(new LocalApp(project));
             var message = new JObject { ["Name"] = "GetAnswer", ["Id"] = "q1", ["Answer"] = "<p>Late:</p>###LATE_TASKS_LIST###" };
             var result = ErixLocalBridge.HandleMessageFromErix(
                 "https://erix.example/chat" + ErixLocalBridge.LocalBridgeUrlPrefix + Uri.EscapeDataString(message.ToString()));

@@ -18,12 +18,12 @@ namespace Velvario.Tests.Graph012
         [Fact]
         public void QueryAnswersTasksACountAndAFilter()
         {
-            var project = new EngineProject();
-            project.AddTask("Design", "3d");
-            project.AddTask("Build", "5d");
-            project.AddTask("Launch", "0d");
+            var project = EngineProject.Create();
+            EngineProject.Add(project, "Design", "3d");
+            EngineProject.Add(project, "Build", "5d");
+            EngineProject.Add(project, "Launch", "0d");
 
-            var result = new MppGraph(new FileProvider(project.File)).ExecuteQuery(
+            var result = new MppGraph(new FileProvider(project)).ExecuteQuery(
                 "{ tasksCount all: tasks { totalCount items { name } } " +
                 "found: tasks(where: { name: { contains: \"UIL\" } }) { items { name } } }");
 

@@ -90,11 +90,10 @@ namespace Velvario.Tests.EnhancedCalendar014
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheProjectAndAResourceClickFiltersItsTasks()
         {
-            var project = new EngineProject();
-            var file = project.File;
-            var design = project.AddTask("Design", "1d");
-            var launch = project.AddTask("Launch", "0d");
-            var ann = project.AddResource("Ann");
+            var file = EngineProject.Create();
+            var design = EngineProject.Add(file, "Design", "1d");
+            var launch = EngineProject.Add(file, "Launch", "0d");
+            var ann = EngineProject.AddResource(file, "Ann");
             design.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
 
             var webView = new PageWebView();

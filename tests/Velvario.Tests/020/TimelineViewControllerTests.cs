@@ -100,10 +100,9 @@ namespace Velvario.Tests.Timeline020
         [Fact]
         public async System.Threading.Tasks.Task LoadedPageGetsTheTimelineTasksAndACalloutCommandReachesIt()
         {
-            var project = new EngineProject();
-            var file = project.File;
-            var design = project.AddTask("Design", "1d");
-            var launch = project.AddTask("Launch", "0d");
+            var file = EngineProject.Create();
+            var design = EngineProject.Add(file, "Design", "1d");
+            var launch = EngineProject.Add(file, "Launch", "0d");
             var definition = new TimelineDefinition
             {
                 Options = new Velvario.Views.Timeline.SharedModels.Models.Options { Formats = new List<FormatDefinition>(), TextStyles = new List<TextStyleDefinition>() },

@@ -16,22 +16,22 @@ namespace Velvario.Tests.CommonAppLogic023
         [Fact]
         public void GanttScreenPackageHoldsTheProjectRowsAndBars()
         {
-            var project = new EngineProject();
-            var design = project.AddTask("Design", "3d");
-            var build = project.AddTask("Build", "2d");
+            var project = EngineProject.Create();
+            var design = EngineProject.Add(project, "Design", "3d");
+            var build = EngineProject.Add(project, "Build", "2d");
             build.SetField(Column.TASK_PREDECESSORS, design.VisibleID.ToString());
-            project.View.AllItems = project.View.AllTasks; // as the grid does after inserting a task
+            project.ActiveViewData.AllItems = project.ActiveViewData.AllTasks; // as the grid does after inserting a task
 
             // The blank project holds no tables or bar styles (the application's come from its start
             // file): the grid shows the engine's built-in Entry table, as the reports do, and each
             // task gets its one bar from start to finish.
             var screen = new GanttChartScreenViewModel
             {
-                gridViewModel = new GridViewModel { customTable = new Table("Entry", false, project.Lang) },
+                gridViewModel = new GridViewModel { customTable = new Table("Entry", false, EngineProject.Lang) },
                 ganttViewModel = new GanttChartViewModel { textMeasureProvider = new MeasureProvider(), timescaleViewModel = new TimescaleViewModel() },
                 OnlyOneBar = true
             };
-            var package = (GanttChartScreenViewModelPackage)screen.GenerateViewModelPackage(project.File);
+            var package = (GanttChartScreenViewModelPackage)screen.GenerateViewModelPackage(project);
 
             var rows = package.gridViewPackage.grid;
             Assert.Equal(new object[] { design, build }, package.gridViewPackage.visibleItems);

@@ -12,21 +12,20 @@ namespace Velvario.Tests.AIStatusReport029
         [Fact]
         public void BuildGivesTheProjectsTasksMilestonesAssignmentsAndResourceOverview()
         {
-            var project = new EngineProject();
-            project.File.SetStartDate(new DateTime(2025, 3, 3));
-            var design = project.AddTask("Design", "3d");
-            var build = project.AddTask("Build", "2d");
-            var launch = project.AddTask("Launch", "0d");
+            var project = EngineProject.Create(new DateTime(2025, 3, 3));
+            var design = EngineProject.Add(project, "Design", "3d");
+            var build = EngineProject.Add(project, "Build", "2d");
+            var launch = EngineProject.Add(project, "Launch", "0d");
             build.SetField(Column.TASK_PREDECESSORS, design.VisibleID.ToString());
             launch.SetField(Column.TASK_PREDECESSORS, build.VisibleID.ToString());
-            project.AddResource("Bob");
-            project.AddResource("Ann");
+            EngineProject.AddResource(project, "Bob");
+            EngineProject.AddResource(project, "Ann");
             design.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
             build.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
-            project.File.ProjectHeader.StatusDate = new DateTime(2025, 3, 10);
-            project.File.CalculateProject();
+            project.ProjectHeader.StatusDate = new DateTime(2025, 3, 10);
+            project.CalculateProject();
 
-            var data = AIStatusReportDataBuilder.Build(project.File);
+            var data = AIStatusReportDataBuilder.Build(project);
 
             Assert.Equal(new[] { "Design", "Build", "Launch" }, data.Tasks);
             Assert.Equal(new DateTime(2025, 3, 3), data.ProjectStartDate?.Date);

@@ -12,20 +12,19 @@ namespace Velvario.Tests.ProjectSummaries031
         [Fact]
         public void TaskModelJsonHoldsTheProjectSummaryData()
         {
-            var project = new EngineProject();
-            project.File.SetStartDate(new DateTime(2025, 3, 3));
-            var design = project.AddTask("Design", "3d");
-            var build = project.AddTask("Build", "2d");
+            var project = EngineProject.Create(new DateTime(2025, 3, 3));
+            var design = EngineProject.Add(project, "Design", "3d");
+            var build = EngineProject.Add(project, "Build", "2d");
             build.SetField(Column.TASK_PREDECESSORS, design.VisibleID.ToString());
-            project.AddResource("Bob");
+            EngineProject.AddResource(project, "Bob");
             design.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
-            project.File.CalculateProject();
-            project.File.ProjectTask.SetField(Column.TASK_TEXT1, "Phase A");
+            project.CalculateProject();
+            project.ProjectTask.SetField(Column.TASK_TEXT1, "Phase A");
 
-            var json = JObject.Parse(new ProjectInfoExtractor(project.File).GetTaskModelJson());
+            var json = JObject.Parse(new ProjectInfoExtractor(project).GetTaskModelJson());
 
             Assert.Equal(0, (int)json["ID"]);
-            Assert.Equal(project.File.ProjectTask.Name, (string)json["Name"]);
+            Assert.Equal(project.ProjectTask.Name, (string)json["Name"]);
             Assert.Equal(new DateTime(2025, 3, 3, 8, 0, 0), (DateTime)json["Start"]);
             Assert.Equal(new DateTime(2025, 3, 7, 17, 0, 0), (DateTime)json["Finish"]);
             Assert.Equal(5m, (decimal)json["Duration"]["Duration"]);
