@@ -131,6 +131,10 @@ namespace ValdeTra.Mpp
             m_mppvalue = (double)SetDuration(m_duration);
         }
 
+        public MPPDuration(MPPFile _file, DateTime _date1, DateTime _date2, MPXCalendar _cal) : this(_file, _date1, _date2, _cal, TimeUnitsEnum.DAYS)
+        {
+        }
+
         public MPPDuration(MPPFile _file, DateTime _date1, DateTime _date2, MPXCalendar _cal, TimeUnitsEnum _type)
         {
             m_file = _file;

@@ -270,5 +270,13 @@ namespace ValdeTra.Mpp
             return fields != null && fields.TryGetValue(fieldId, out object field)
                 && field is CustomField customField && customField.CustomAttribute == CustomField.CustomAttributes.Formula;
         }
+
+        /// <summary>
+        /// Whether the text is a valid value for the field, as a replace would write it.
+        /// </summary>
+        public bool IsFieldCorrect(ClassType classType, int fieldType, string value)
+        {
+            return MPPField.CheckValue(this, classType, fieldType, value);
+        }
     }
 }

@@ -56,6 +56,7 @@ namespace ValdeTra.Mpp
         public string FileName
         {
             get { return mFileName; }
+            set { mFileName = value; }
         }
 
         public MPPFile Global { get; set; }

@@ -223,6 +223,11 @@ namespace ValdeTra.Mpp
             return ToString().GetHashCode();
         }
 
+        public static explicit operator string(MPPTextList _list)
+        {
+            return _list?.ToString();
+        }
+
         public override string ToString()
         {
             return String.Join(Separator.ToString(), m_items.Select(i => i.ToString()));

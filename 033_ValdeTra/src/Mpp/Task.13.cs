@@ -56,7 +56,7 @@ namespace ValdeTra.Mpp
         /// resources' common working time is used, unless forDuration asks for the calendar the
         /// duration is measured on. The result is kept until InvalidateCachedTaskCalendar.
         /// </summary>
-        internal MPXCalendar GetCalendar(bool forDuration = false, bool refresh = false)
+        public MPXCalendar GetCalendar(bool forDuration = false, bool refresh = false)
         {
             if (refresh)
             {
