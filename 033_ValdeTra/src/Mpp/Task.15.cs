@@ -468,6 +468,50 @@ namespace ValdeTra.Mpp
             SetFinish(false);
         }
 
+        /// <summary>
+        /// Splits the task at the date: the work stops there for the span and goes on after it,
+        /// so the rest of the task, its later splits included, moves out by the span. A task that
+        /// can't be split, a date outside its bar or inside a split changes nothing. Returns true
+        /// when the task was split.
+        /// </summary>
+        public bool SplitAt(DateTime date, TimeSpan span)
+        {
+            if (!canSplit || span <= TimeSpan.Zero || date <= m_Start.Date || date >= m_Finish.Date)
+            {
+                return false;
+            }
+            MPXCalendar cal = GetCalendar();
+            // Offsets count the working time from the start with the earlier splits included.
+            TimeSpan from = cal.getTimeSpan(m_Start.Date, date);
+            if (from <= TimeSpan.Zero || m_splits.Any(s => s.fromStart <= from && from <= s.toFinish))
+            {
+                return false;
+            }
+            ParentFile.undoManager.RegisterAction(UndoRedo.ActionType.TaskSplit, this, ClassType.TASK);
+            for (int i = 0; i < m_splits.Count; i++)
+            {
+                if (m_splits[i].fromStart > from)
+                {
+                    m_splits[i] = new Split(m_splits[i].fromStart + span, m_splits[i].toFinish + span);
+                }
+            }
+            m_splits.Add(new Split(from, from + span));
+            m_splits.Sort();
+            SetFinish(false);
+            ParentFile.CalculateProject();
+
+            // The bars are drawn from the pauses as dates.
+            cal = GetCalendar();
+            m_Splits.Clear();
+            foreach (Split split in m_splits)
+            {
+                m_Splits.Add(cal.getDate(m_Start.Date, split.fromStart));
+                m_Splits.Add(cal.getDate(m_Start.Date, split.toFinish));
+            }
+            ParentFile.SetMetricsForTask(this);
+            return true;
+        }
+
         #endregion
 
         #region Styles

@@ -522,8 +522,9 @@ namespace AlveTra.Gantt_Chart
         }
 
         /// <summary>
-        /// A right click raises the context menu. A left click in split mode ends that mode; any
-        /// other left press on an editable bar starts the gesture its place calls for.
+        /// A right click raises the context menu. A left click in split mode splits the task under
+        /// the mouse there and ends that mode; any other left press on an editable bar starts the
+        /// gesture its place calls for.
         /// </summary>
         public void panelTasks_MouseDown(object sender, MouseEventArgs e)
         {
@@ -541,6 +542,16 @@ namespace AlveTra.Gantt_Chart
                 gantt.isSplitting = false;
                 gantt.Action = Gantt.BarAction.DEFAULT;
                 Cursor = ActionCursors[gantt.Action];
+                // The task under the mouse pauses there for one working day.
+                Task split = GetTask(e.Location);
+                if (CanEdit && split != null && gantt.Step > 0)
+                {
+                    DateTime date = split.Start.Date.AddDays((e.X - split.DrawOffset.X - split.DrawStart) / gantt.Step);
+                    if (mTimescale.BottomTier.Units >= UnitsTypes.Days)
+                        date = date.Date;
+                    if (split.SplitAt(date, TimeSpan.FromHours(mFile.DefaultSettings.DefaultHoursInDay)))
+                        Screen.RefreshScreen(false);
+                }
                 return;
             }
             if (!CanEdit)
