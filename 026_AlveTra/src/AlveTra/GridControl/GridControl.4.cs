@@ -863,7 +863,7 @@ namespace AlveTra.GridControl
                         }
                     }
                     if (newTask == null)
-                        newTask = mView.InsertTask(currentIndex, null);
+                        newTask = mView.InsertTask(currentIndex, (Guid?)null);
                     if (newTask == null)
                         return;
                     SetAllItems();
@@ -1069,7 +1069,7 @@ namespace AlveTra.GridControl
             if (currentIndex == 0 && mFile.ProjectHeader.ShowProjectSummaryTask && FocusedCell.PRow.Tag != null && (FocusedCell.PRow.Tag == mFile.ProjectTask || mFile.ProjectTask == null))
                 return newTask;
 
-            newTask = mView.InsertTask(currentIndex, null);
+            newTask = mView.InsertTask(currentIndex, (Guid?)null);
             if (newTask == null)
                 return newTask;
             newTask.SetField(Column.TASK_NAME, "<New Task>");

@@ -209,7 +209,7 @@ namespace AlveTra.GridControl
                             }
 
                             var fieldType = ((Column)columns[firstCol + j]).FieldType;
-                            var mppField = MPPField.CreateField(mFile, ClassType.TASK, fieldType, newVal, createdForCollaboration: true);
+                            var mppField = MPPField.CreateField(mFile, ClassType.TASK, fieldType, newVal, true);
                             object obj = SharedMPPFieldUtils.GetSharedObject(mppField);
                             // Identical text is stored once per field type, so a repeated value in
                             // the same column type keeps its first shared object.

@@ -699,7 +699,7 @@ namespace AlveTra.GridControl
                 }
                 // Name-type fields other than the main name are underlined as links when they
                 // contain a URL.
-                if (GetFieldType.GetType(PColumn.FieldType, PColumn.ColumnType, null) == MPPFieldType.Name)
+                if (GetFieldType.GetType(PColumn.FieldType, PColumn.ColumnType, null) == MPPFieldType.STRING)
                 {
                     switch (PColumn.ColumnType)
                     {
@@ -2671,7 +2671,7 @@ namespace AlveTra.GridControl
                             // Editing an empty row first inserts a task at that row index and
                             // rebuilds the grid items, then sets the field on the new task.
                             ValdeTra.Mpp.Task t = null;
-                            t = PRow.ParentGrid.mView.InsertTask(rowIndex, null);
+                            t = PRow.ParentGrid.mView.InsertTask(rowIndex, (Guid?)null);
                             PRow.ParentGrid.SetAllItems();
 
                             // The resource list is copied before the edit, so resources created by

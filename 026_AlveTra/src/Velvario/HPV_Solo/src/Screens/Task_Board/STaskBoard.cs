@@ -477,7 +477,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
 
             List<Task> allViewTasks = View.GetVisibleTasks();
 
-            Task task = View.InsertTask(allViewTasks.Count, null);
+            Task task = View.InsertTask(allViewTasks.Count, (Guid?)null);
             task.SetField(14, taskName);
 
             // New tasks go into the board column and sprint with UniqueID 0, with ordering ids
