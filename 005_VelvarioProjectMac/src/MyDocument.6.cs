@@ -434,7 +434,7 @@ namespace Velvario.ProjectMac
 
                 if (mppFile.HasSubsprojects())
                 {
-                    this.mppFile.Project = this.GetProjectFromPath(mppFile.mFileName);
+                    this.mppFile.Project = this.GetProjectFromPath(mppFile.FileName);
                     string messageText = AppDelegate.lang.ValueForKey("kConfirmation").Replace("%PROJECTNAME%", mppFile.Project);
                     NSAlert messageDialog = new NSAlert()
                     {

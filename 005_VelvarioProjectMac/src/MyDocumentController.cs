@@ -862,7 +862,7 @@ namespace Velvario.ProjectMac {
 			if (!AppDelegate.CheckIfShowEnforcementDialog ()) {
 				foreach (MyDocument doc in Documents) {
 					if (doc.mppFile != null &&
-						doc.mppFile.mFileName == "Project1" &&
+						doc.mppFile.FileName == "Project1" &&
 						!doc.IsDocumentEdited) {
 						doc.Close ();
 					}

@@ -179,8 +179,8 @@ namespace Velvario.ProjectMac
                 // Keeps the text after the last slash, then decodes percent escapes; for
                 // "/a/My%20Plan.mpp" the name is "My Plan.mpp". With no slash the whole path is
                 // used.
-                int index = MppFile.mFileName.LastIndexOf("/");
-                string name = MppFile.mFileName.Substring(index < 0 ? 0 : index + 1);
+                int index = MppFile.FileName.LastIndexOf("/");
+                string name = MppFile.FileName.Substring(index < 0 ? 0 : index + 1);
                 Name = Uri.UnescapeDataString(name);
             }
         }

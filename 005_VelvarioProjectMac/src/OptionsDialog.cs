@@ -2115,7 +2115,7 @@ namespace Velvario.ProjectMac
 
         string GetProjectNameValue()
         {
-            string resultInit = _mppFile != null ? _mppFile.mFileName : "";
+            string resultInit = _mppFile != null ? _mppFile.FileName : "";
             // Cuts the path at the last backslash and drops a ".mpp" ending. Example:
             // "C:\Plans\Site.mpp" gives "Site". Forward slashes are not treated as separators.
             int finalPos = resultInit.LastIndexOf("\\");

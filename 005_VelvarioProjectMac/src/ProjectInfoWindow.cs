@@ -345,7 +345,7 @@ namespace Velvario.ProjectMac
                 // For a file with subprojects and a parent task, the file name is switched to the
                 // subproject file before its properties are shown.
                 if (_mppFile.HasSubsprojects() && _mppFile.ParentTask != null)
-                    _mppFile.mFileName = _mppFile.ParentTask.SubprojectFile;
+                    _mppFile.FileName = _mppFile.ParentTask.SubprojectFile;
                 AdvancedPropertiesDialog dialog = new AdvancedPropertiesDialog(this._mppFile);
                 dialog.showDialog();
             };

@@ -76,7 +76,7 @@ namespace Velvario.ProjectMac.Dialogs.AdvancedProperties
             // filled.
             SetLanguage();
             SetProjectInfoFields();
-            SetFileInformationFields(_file.mFileName);
+            SetFileInformationFields(_file.FileName);
             SetMode();
 
             // Values are written back only in HPPMode; otherwise OK just closes. The save does not
