@@ -294,9 +294,9 @@ namespace ValdeTra.Mpp
 						mpxjTask.Date8 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 272, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Date9 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 273, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Date10 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 274, mFile.Outline_Code.LookupTableValues)));
-						// The deadline is read only when bit 4 of metaData[147] is set; otherwise
+						// The deadline is read unless bit 4 of metaData[147] (a meta record that long) is clear; otherwise
 						// it is MinValue, meaning none.
-						if ((metaData[147] & 4) != 0) mpxjTask.Deadline = new MPPDate(mFile, MPPUtility.getTimestamp(data, 164));
+						if (metaData.Length <= 147 || (metaData[147] & 4) != 0) mpxjTask.Deadline = new MPPDate(mFile, MPPUtility.getTimestamp(data, 164));
 						else mpxjTask.Deadline = new MPPDate(mFile, DateTime.MinValue);
 						mpxjTask.Estimated = new MPPBool(mFile, getDurationEstimated(MPPUtility.getShort(data, 64)));
 						mpxjTask.Duration = new MPPDuration(mFile, MPPUtility.getInt(data, 60), MPPUtility.getShort(data, 64), mpxjTask.Estimated.Bool);

@@ -269,7 +269,7 @@ namespace ValdeTra.Mpp
 
                         viewTableData.IsLandscape = ((MPPUtility.getByte(memData, 26) & 1) == 0);
 
-                        viewTableData.PaperSizeRawKind = MPPUtility.getShort(memData, 964);
+                        if (memData.Length >= 966) viewTableData.PaperSizeRawKind = MPPUtility.getShort(memData, 964);
 
                         viewTableData.AdjustTo = MPPUtility.getInt(memData, 38);
                         viewTableData.IsScaledToAdjust = ((MPPUtility.getByte(memData, 27) & 1) == 0);

@@ -183,7 +183,7 @@ namespace ValdeTra.Mpp
 						v.LegendBarLabelsFont = MPPFont.Get(lFontName, lFontSize, style);
 
 						v.IsLandscape = (MPPUtility.getByte(meta,26)&0x1) == 0;
-						v.PaperSizeRawKind = MPPUtility.getShort(meta,982-18);
+						if (meta.Length >= 982-16) v.PaperSizeRawKind = MPPUtility.getShort(meta,982-18);
 						v.AdjustTo = MPPUtility.getInt(meta,38);
 						v.IsScaledToAdjust = (MPPUtility.getByte(meta, 27) & 0x1) == 0;
 						v.FitToXPagesWide = MPPUtility.getShort(meta,34);
