@@ -1,0 +1,72 @@
+using System;
+using System.IO;
+using System.Linq;
+using ValdeTra.Mpp;
+using Xunit;
+
+namespace Velvario.Tests.Engine033
+{
+    public class FileRoundTripTests
+    {
+        private static void AssertSameProject(MPPFile f)
+        {
+            Task a = EngineProject.Task(f, "A"), b = EngineProject.Task(f, "B");
+            Assert.NotNull(a);
+            Assert.NotNull(b);
+            Assert.Equal("3 days", a.Duration.ToString());
+            Assert.Equal("2 days", b.Duration.ToString());
+            Assert.Equal(a.Finish.Date.Date.AddDays(a.Finish.Date.DayOfWeek == DayOfWeek.Friday ? 3 : 1), b.Start.Date.Date);
+            Assert.Equal(a.VisibleID.ToString(), b.Predecessors.ToString());
+            Assert.Equal(new[] { "Bob" }, f.AllResources.Cast<Resource>().Select(r => r.Name).ToArray());
+            var asg = a.ResourceAssignments.Cast<ResourceAssignment>().Single(r => r.Resource != null);
+            Assert.Equal("Bob", asg.Resource.Name);
+            Assert.Equal(24.0, asg.Work.Span().TotalHours);
+            Assert.Equal(f.GetProjectCalendar().Name, f.BaseCalendars.Cast<MPXCalendar>().First().Name);
+        }
+
+        [Fact]
+        public void ProjectSavedAsMppOpensAgainWithItsTasksLinksResourcesAndAssignments()
+        {
+            var f = EngineProject.Build();
+            Assert.Equal("Bob", EngineProject.Task(f, "A").ResourceNames.ToString());
+            AssertSameProject(f);
+
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+            var g = EngineProject.Reopen(ms.ToArray(), "out.mpp");
+
+            AssertSameProject(g);
+            Assert.Equal(EngineProject.Task(f, "A").Start.Date, EngineProject.Task(g, "A").Start.Date);
+            Assert.Equal(EngineProject.Task(f, "B").Finish.Date, EngineProject.Task(g, "B").Finish.Date);
+        }
+
+        [Fact]
+        public void LinkLagAndTypeSurviveSaveAndReopen()
+        {
+            var f = EngineProject.Build();
+            Task a = EngineProject.Task(f, "A"), b = EngineProject.Task(f, "B");
+            b.SetField(Column.TASK_PREDECESSORS, a.VisibleID + "SS+1d");
+            Assert.Equal(a.Start.Date.Date.AddDays(1), b.Start.Date.Date);
+
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+            var g = EngineProject.Reopen(ms.ToArray(), "lag.mpp");
+            Assert.Equal(a.VisibleID + "SS+1 day", EngineProject.Task(g, "B").Predecessors.ToString());
+        }
+
+        [Fact]
+        public void FilesThatAreNotProjectsEndInTheErrorTheReaderRaises()
+        {
+            var notCompound = Assert.Throws<MPXException>(() => EngineProject.Reopen(new byte[4096], "zeros.mpp"));
+            Assert.Equal("Invalid file.", notCompound.Message);
+
+            var ms = new MemoryStream();
+            EngineProject.Build().Save(ms, "MPP");
+            var truncated = Assert.Throws<Exception>(() => EngineProject.Reopen(ms.ToArray().Take((int)ms.Length / 2).ToArray(), "half.mpp"));
+            Assert.StartsWith("MPPFile.process", truncated.Message);
+
+            var unknown = Assert.Throws<Exception>(() => EngineProject.Build().Save(new MemoryStream(), "DOC"));
+            Assert.Equal("The generated file is empty.", unknown.Message);
+        }
+    }
+}
