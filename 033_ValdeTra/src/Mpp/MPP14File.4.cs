@@ -49,8 +49,10 @@ namespace ValdeTra.Mpp
             // Every fixed-data offset in this method depends on the format: the later layout is
             // used only when the file is from 2013 and the caller has not passed allow2013 as
             // false, so a caller can force the older layout on a 2013 file.
+            // The short is the standard rate's time unit; 8 (no time unit) marks a resource that
+            // is not a work resource.
             resource.Type = new MPPResourceType(file,
-                MPPUtility.getShort(data, file.IsFrom2013 && allow2013 ? 166 : 8)
+                MPPUtility.getShort(data, file.IsFrom2013 && allow2013 ? 166 : 8) == 8 ? MPPResourceTypeEnum.MATERIAL : MPPResourceTypeEnum.WORK
             );
             // The material checks run after the type code has been read, so they override it; the
             // byte at 170 is read in both cases but tested against different values for the two

@@ -332,17 +332,17 @@ public partial class Resource : ValdeTra.Support.Collections.ICloneable, IDispos
 
             SetFixedField(27, oldData); // unique ID, offset 4
             SetFixedField(0, oldData); // ID, offset 0
-            SetFixedField(300, oldData); // resource type, offset 170
-            SetFixedField(13, oldData); // work, offset 48
-            SetFixedField(14, oldData); // actual work, offset 56
-            SetFixedField(22, oldData); // remaining work, offset 90
-            SetFixedField(26, oldData); // peak, offset 98
-            SetFixedField(6, oldData); // standard rate, offset 16
-            SetFixedField(18, oldData); // cost per use, offset 72
-            SetFixedField(12, oldData); // cost, offset 40
-            SetFixedField(11, oldData); // actual cost, offset 32
-            SetFixedField(21, oldData); // remaining cost, offset 82
-            SetFixedField(4, oldData); // max units, offset 8
+            SetFixedField(300, oldData); // resource type, offset 8
+            SetFixedField(13, oldData); // work, offset 52
+            SetFixedField(14, oldData); // actual work, offset 60
+            SetFixedField(22, oldData); // remaining work, offset 92
+            SetFixedField(26, oldData); // peak, offset 124
+            SetFixedField(6, oldData); // standard rate, offset 28
+            SetFixedField(18, oldData); // cost per use, offset 84
+            SetFixedField(12, oldData); // cost, offset 140
+            SetFixedField(11, oldData); // actual cost, offset 132
+            SetFixedField(21, oldData); // remaining cost, offset 156
+            SetFixedField(4, oldData); // max units, offset 44
                                                               // Set the whole value
             ParentFile.SetDocumentEntry(1, parent, name, oldMeta, oldData);
         }
@@ -1051,11 +1051,13 @@ public partial class Resource : ValdeTra.Support.Collections.ICloneable, IDispos
                     MPPUtility.setInt(data, 0, m_ID);
                     break;
                 case 300: // resource type
-                    // Work resources are written as 2 and all other types as 1.
-                    MPPUtility.setShort(data, 170, (short)(IsWork() ? 2 : 1));
+                    // The standard rate's time unit (hours for a work resource until the rate
+                    // gives its own) or 8, no time unit, for the other types; a cost resource is told
+                    // apart by its Fixed2Meta flag.
+                    MPPUtility.setShort(data, 8, (short)(IsWork() ? 2 : 8));
                     break;
                 case 13: // work
-                    MPPUtility.setWork(data, 48, m_Work);
+                    MPPUtility.setWork(data, 52, m_Work);
                     break;
                 case 14: // actual work
                     // Cost resources leave actual work and cost at the template values.
@@ -1063,37 +1065,37 @@ public partial class Resource : ValdeTra.Support.Collections.ICloneable, IDispos
                     {
                         return;
                     }
-                    MPPUtility.setWork(data, 56, m_ActualWork);
+                    MPPUtility.setWork(data, 60, m_ActualWork);
                     break;
                 case 22: // remaining work
-                    MPPUtility.setWork(data, 90, m_RemainingWork);
+                    MPPUtility.setWork(data, 92, m_RemainingWork);
                     break;
                 case 26: // peak
-                    MPPUtility.setUnits(data, 98, Peak);
+                    MPPUtility.setUnits(data, 124, Peak);
                     break;
                 case 6: // standard rate
-                    MPPUtility.setRate(data, 16, m_StandardRate);
-                    // The rate's units are written at 166 next to the rate value at 16.
-                    MPPUtility.setShort(data, 166, m_StandardRate.GetUnits());
+                    MPPUtility.setRate(data, 28, m_StandardRate);
+                    if (IsWork() && m_StandardRate.GetUnits() != 8)
+                        MPPUtility.setShort(data, 8, m_StandardRate.GetUnits());
                     break;
                 case 18: // cost per use
-                    MPPUtility.setCost(data, 72, m_CostPerUse);
+                    MPPUtility.setCost(data, 84, m_CostPerUse);
                     break;
                 case 12: // cost
                     if (IsCost())
                     {
                         return;
                     }
-                    MPPUtility.setCost(data, 40, m_Cost);
+                    MPPUtility.setCost(data, 140, m_Cost);
                     break;
                 case 11: // actual cost
-                    MPPUtility.setCost(data, 32, m_ActualCost);
+                    MPPUtility.setCost(data, 132, m_ActualCost);
                     break;
                 case 21: // remaining cost
-                    MPPUtility.setCost(data, 82, m_RemainingCost);
+                    MPPUtility.setCost(data, 156, m_RemainingCost);
                     break;
                 case 4: // max units
-                    MPPUtility.setUnits(data, 8, m_MaxUnits);
+                    MPPUtility.setUnits(data, 44, m_MaxUnits);
                     break;
             }
         }
