@@ -20,6 +20,8 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(new[] { "Bob" }, f.AllResources.Cast<Resource>().Select(r => r.Name).ToArray());
             var asg = a.ResourceAssignments.Cast<ResourceAssignment>().Single(r => r.Resource != null);
             Assert.Equal("Bob", asg.Resource.Name);
+            Assert.Equal(MPPResourceTypeEnum.WORK, asg.Resource.Type.ResourceType);
+            Assert.Equal("Bob", a.ResourceNames.ToString());
             Assert.Equal(24.0, asg.Work.Span().TotalHours);
             Assert.Equal(f.GetProjectCalendar().Name, f.BaseCalendars.Cast<MPXCalendar>().First().Name);
         }
@@ -28,7 +30,6 @@ namespace Velvario.Tests.Engine033
         public void ProjectSavedAsMppOpensAgainWithItsTasksLinksResourcesAndAssignments()
         {
             var f = EngineProject.Build();
-            Assert.Equal("Bob", EngineProject.Task(f, "A").ResourceNames.ToString());
             AssertSameProject(f);
 
             var ms = new MemoryStream();
