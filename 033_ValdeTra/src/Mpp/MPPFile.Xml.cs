@@ -788,6 +788,7 @@ namespace ValdeTra.Mpp
                 ra.stopDate = XmlDate(node, "Stop") ?? ra.resumeDate;
                 ra.SetCalendar();
                 BaselinesFromXml(node, ra);
+                task.ResourceNames = new MPPTextList(this, task.ResourceAssignments);
             }
         }
 
