@@ -42,6 +42,21 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void ProjectSavedAsMsProjectXmlImportsAgainWithItsTasksLinksResourcesAndAssignments()
+        {
+            var f = EngineProject.Build();
+            var ms = new MemoryStream();
+            f.Save(ms, "XML");
+            Assert.Contains("http://schemas.microsoft.com/project", System.Text.Encoding.UTF8.GetString(ms.ToArray()));
+
+            var g = new MPPFile(EngineProject.Lang);
+            g.ImportFromXML(new MemoryStream(ms.ToArray()));
+
+            AssertSameProject(g);
+            Assert.Equal(EngineProject.Task(f, "B").Finish.Date, EngineProject.Task(g, "B").Finish.Date);
+        }
+
+        [Fact]
         public void LinkLagAndTypeSurviveSaveAndReopen()
         {
             var f = EngineProject.Build();
