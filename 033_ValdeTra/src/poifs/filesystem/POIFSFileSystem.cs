@@ -42,7 +42,7 @@ namespace ValdeTra.poifs.filesystem
 
         public void remove(EntryNode entry)
         {
-            filesystem.Remove((NPOI.POIFS.FileSystem.EntryNode)entry.entry);
+            entry.entry.Delete();
         }
 
         /// <summary>
