@@ -53,7 +53,8 @@ namespace Velvario.Crypto
             FileProps fileProps = new FileProps(fs.Root, compObj.FileFormat);
             bool isMPP14 = FileProps.GetVersion(compObj.FileFormat) >= 14;
             MPPPassProtection protection = new MPPPassProtection(fileProps.PasswordFlag, fileProps.PassProtectedData, fileProps.WriteReservationData, password, fs.Root, isMPP14);
-            return protection.IsPasswordProtected && protection.PassProtected != password;
+            // A 2010+ file checks no empty password: its key needs one.
+            return protection.IsPasswordProtected && (protection.PassProtected != password || isMPP14 && password.Length == 0);
         }
     }
 }
