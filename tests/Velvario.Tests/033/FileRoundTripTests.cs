@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using ValdeTra.Mpp;
+using Velvario.Crypto;
 using Xunit;
 
 namespace Velvario.Tests.Engine033
@@ -54,6 +55,24 @@ namespace Velvario.Tests.Engine033
 
             AssertSameProject(g);
             Assert.Equal(EngineProject.Task(f, "B").Finish.Date, EngineProject.Task(g, "B").Finish.Date);
+        }
+
+        [Fact]
+        public void ProjectSavedWithAPasswordOpensWithItAndRefusesAWrongOne()
+        {
+            MPPFile.MppEncryption = new MppEncryption();
+            var f = EngineProject.Build();
+            f.PasswordProtection = "s3cret";
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+
+            Assert.Throws<MPPPasswordException>(() => EngineProject.Reopen(ms.ToArray(), "locked.mpp"));
+            var pass = new MPPPassword(new MemoryStream(ms.ToArray()));
+            Assert.True(pass.IsProtected());
+            Assert.False(pass.IsCorrect("wrong"));
+            Assert.True(pass.IsCorrect("s3cret"));
+            var g = new MPPFile(pass.Decrypt(), "locked.mpp", EngineProject.Lang, false, null);
+            AssertSameProject(g);
         }
 
         [Fact]
