@@ -2759,7 +2759,7 @@ namespace ValdeTra.Mpp {
             int size = 3 * 4;
             fdata = ParentFile.GetDocumentEntry(1, entryPath, entryName);
             fdmeta = new byte[size];
-            // The 12-byte row is uid at 8, base uid at 0 and resource ID at 4, matching
+            // The 12-byte row is uid at 0, base uid at 4 and resource ID at 8, matching
             // SetFixedField.
             MPPUtility.setInt(fdata, 0x40, -1);
             MPPUtility.setInt(fdata, 0x44, -1);
@@ -2903,13 +2903,13 @@ namespace ValdeTra.Mpp {
                 case 0:
                     // A non-positive base unique ID is written as 0.
                     int inx = (m_BaseCalendarUniqueID > 0 ? m_BaseCalendarUniqueID : 0);
-                    MPPUtility.setInt(data, 0, inx);
+                    MPPUtility.setInt(data, 0x4, inx);
                     break;
                 case 4:
-                    MPPUtility.setInt(data, 0x4, m_ResourceID);
+                    MPPUtility.setInt(data, 0x8, m_ResourceID);
                     break;
                 case 8:
-                    MPPUtility.setInt(data, 0x8, m_UniqueID);
+                    MPPUtility.setInt(data, 0, m_UniqueID);
                     break;
             }
         }
