@@ -3,12 +3,14 @@ namespace ValdeTra.Mpp
     public partial class MPPFile
     {
         /// <summary>
-        /// A new base calendar under the name: Monday to Friday with the default hours.
+        /// A new base calendar under the name: Monday to Friday with the default hours. Like the
+        /// calendars a file holds, it is among the file's calendars as well as its base calendars.
         /// </summary>
         public MPXCalendar AddBaseCalendar(string name)
         {
             MPXCalendar calendar = addDefaultBaseCalendar();
             calendar.Name = name;
+            Calendars.Add(calendar);
             return calendar;
         }
 
@@ -27,6 +29,7 @@ namespace ValdeTra.Mpp
             calendar.UniqueID = uniqueID;
             calendar.ID = id;
             calendar.Name = name;
+            Calendars.Add(calendar);
             return calendar;
         }
     }
