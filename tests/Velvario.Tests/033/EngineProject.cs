@@ -6,7 +6,8 @@ namespace Velvario.Tests.Engine033
 {
     /// <summary>
     /// A project built through the engine's own calls, as the Gantt grid and the dialogs make
-    /// them: task A (3 days, Bob) followed by task B (2 days, linked finish-to-start).
+    /// them: task A (3 days, Bob) followed by task B (2 days, linked finish-to-start), and a base
+    /// calendar "Night shift" that also works on Saturdays.
     /// </summary>
     internal static class EngineProject
     {
@@ -44,6 +45,7 @@ namespace Velvario.Tests.Engine033
             view.InsertResources(0, 1)[0].SetField(Column.RESOURCE_NAME, "Bob");
             b.SetField(Column.TASK_PREDECESSORS, a.VisibleID.ToString());
             a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            f.AddBaseCalendar("Night shift").SetWorkingDay(7, true, true);
             return f;
         }
 

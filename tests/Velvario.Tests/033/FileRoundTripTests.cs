@@ -24,7 +24,12 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(MPPResourceTypeEnum.WORK, asg.Resource.Type.ResourceType);
             Assert.Equal("Bob", a.ResourceNames.ToString());
             Assert.Equal(24.0, asg.Work.Span().TotalHours);
-            Assert.Equal(f.GetProjectCalendar().Name, f.BaseCalendars.Cast<MPXCalendar>().First().Name);
+            var calendars = f.BaseCalendars.Cast<MPXCalendar>().ToDictionary(c => c.Name);
+            Assert.Equal(new[] { "Night shift", "Standard" }, calendars.Keys.OrderBy(n => n).ToArray());
+            var saturday = new DateTime(2026, 12, 19);
+            Assert.False(calendars["Standard"].isWorkingDate(saturday));
+            Assert.True(calendars["Night shift"].isWorkingDate(saturday));
+            Assert.Equal("Standard", asg.Resource.ResourceCalendar.BaseCalendar.Name);
         }
 
         [Fact]
