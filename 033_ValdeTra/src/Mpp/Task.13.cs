@@ -56,7 +56,7 @@ namespace ValdeTra.Mpp
         /// resources' common working time is used, unless forDuration asks for the calendar the
         /// duration is measured on. The result is kept until InvalidateCachedTaskCalendar.
         /// </summary>
-        internal MPXCalendar GetCalendar(bool forDuration = false, bool refresh = false)
+        public MPXCalendar GetCalendar(bool forDuration = false, bool refresh = false)
         {
             if (refresh)
             {
@@ -275,6 +275,10 @@ namespace ValdeTra.Mpp
                 newStart = LateStart.Date;
                 newFinish = LateFinish.Date;
             }
+            if (hasLevelingDelay)
+            {
+                newFinish = getDate(GetCalendar(), ComputeDelayedStartPDM(newStart, DateTime.MaxValue), m_Duration.Span(), false, true);
+            }
             EarlyStart.Date = newStart;
             EarlyFinish.Date = newFinish;
         }
@@ -365,13 +369,14 @@ namespace ValdeTra.Mpp
                 return;
             }
 
-            if (newStart == DateTime.MinValue)
+            if (newStart == DateTime.MinValue || (start == DateTime.MinValue && newStart < firstDate))
             {
                 newStart = start != DateTime.MinValue ? start : firstDate;
             }
-            // A task under a manual summary can not start before it.
+            // A task under a manual summary can not start before it; the project summary task,
+            // rolled up from the tasks, holds none.
             Task manualParent = GetManualParent();
-            if (manualParent != null && manualParent.Start.Date != DateTime.MinValue && newStart < manualParent.Start.Date)
+            if (manualParent != null && manualParent.ID != 0 && manualParent.Start.Date != DateTime.MinValue && newStart < manualParent.Start.Date)
             {
                 newStart = cal.getNextWorkingDay(manualParent.Start.Date);
             }

@@ -241,7 +241,7 @@ namespace ValdeTra.Mpp
             foreach (MPPRelation rel in list)
             {
                 if (rel.RelTask == null || rel.RelTask == this) return false;
-                if (predecessors ? !CanBePredecessorOf(rel.RelTask) && !IsPredecessorOf(rel.RelTask) && rel.RelTask.IsSubtaskOf(this) : rel.RelTask.IsSubtaskOf(this))
+                if (predecessors ? ParentFile.CheckForCicles(rel.RelTask, this) : ParentFile.CheckForCicles(this, rel.RelTask))
                     return false;
             }
             MPPRelationList own = predecessors ? m_Predecessors : m_Successors;
@@ -414,7 +414,7 @@ namespace ValdeTra.Mpp
             return rel;
         }
 
-        internal void addChildTask(Task child)
+        public void addChildTask(Task child)
         {
             if (!m_children.Contains(child))
             {
@@ -447,7 +447,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// The splits as working-time offsets from the start, start and end of each in turn.
         /// </summary>
-        internal List<TimeSpan> GetSplitsArray()
+        public List<TimeSpan> GetSplitsArray()
         {
             List<TimeSpan> list = new List<TimeSpan>();
             foreach (Split s in m_splits)
@@ -458,7 +458,7 @@ namespace ValdeTra.Mpp
             return list;
         }
 
-        internal void SetSplitsArray(List<TimeSpan> splits)
+        public void SetSplitsArray(List<TimeSpan> splits)
         {
             m_splits.Clear();
             if (splits == null) return;

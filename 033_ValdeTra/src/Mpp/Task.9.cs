@@ -405,6 +405,7 @@ namespace ValdeTra.Mpp
             m_Cost = new MPPCost(m_parentfile, 0);
             m_ActualCost = new MPPCost(m_parentfile, 0);
             m_RemainingCost = new MPPCost(m_parentfile, 0);
+            m_OvertimeCost = new MPPCost(m_parentfile, 0);
 
             m_ActualDuration = new MPPDuration(m_parentfile, 0m, m_parentfile.Options.Schedule.DurationTypeUnits);
             // Remaining duration starts as a copy of m_Duration as it is at this point; when
@@ -808,6 +809,8 @@ namespace ValdeTra.Mpp
                     // With summary tasks hidden the row below decides the place; the project
                     // summary task as the next row means the task goes directly under it.
                     Task below_task = vd.BelowTask(this);
+                    while (below_task != null && below_task.IsNull)
+                        below_task = vd.BelowTask(below_task);
                     if (below_task != null)
                     {
                         if (below_task.UniqueID == 0)

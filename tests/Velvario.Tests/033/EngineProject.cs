@@ -4,46 +4,58 @@ using ValdeTra.Mpp;
 
 namespace Velvario.Tests.Engine033
 {
-    /// <summary>
-    /// A project built through the engine's own calls, as the Gantt grid and the dialogs make
-    /// them: task A (3 days, Bob) followed by task B (2 days, linked finish-to-start), and a base
-    /// calendar "Night shift" that also works on Saturdays.
-    /// </summary>
-    internal static class EngineProject
+    /// <summary>A new project built through the engine's calls, as the application makes them.</summary>
+    static class EngineProject
     {
-        private static Lang s_lang;
+        static Lang lang;
 
         public static Lang Lang
         {
             get
             {
-                if (s_lang == null)
-                {
-                    string dir = AppContext.BaseDirectory;
-                    while (!File.Exists(Path.Combine(dir, "Velvario.sln"))) dir = Path.GetDirectoryName(dir);
-                    var lang = new Lang();
-                    using (var stream = File.OpenRead(Path.Combine(dir, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")))
-                        lang.LoadLangFile(stream);
-                    s_lang = lang;
-                }
-                return s_lang;
+                if (lang != null) return lang;
+                string dir = AppContext.BaseDirectory;
+                while (!File.Exists(Path.Combine(dir, "Velvario.sln"))) dir = Path.GetDirectoryName(dir);
+                var l = new Lang();
+                l.LoadLangFile(File.OpenRead(Path.Combine(dir, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")));
+                return lang = l;
             }
         }
 
-        public static MPPFile Build()
+        /// <summary>A blank project starting at start, its Gantt Chart active.</summary>
+        public static MPPFile Create(DateTime start)
         {
             var f = new MPPFile(Lang, true, null, false, false);
-            var view = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
-            f.ActiveViewData = view;
-            int row = f.ProjectHeader.ShowProjectSummaryTask ? 1 : 0;
-            var a = view.InsertTask(row, (Guid?)null);
-            a.SetField(Column.TASK_NAME, "A");
-            a.SetField(Column.TASK_DURATION, "3d");
-            var b = view.InsertTask(row + 1, (Guid?)null);
-            b.SetField(Column.TASK_NAME, "B");
-            b.SetField(Column.TASK_DURATION, "2d");
-            view.InsertResources(0, 1)[0].SetField(Column.RESOURCE_NAME, "Bob");
-            b.SetField(Column.TASK_PREDECESSORS, a.VisibleID.ToString());
+            f.ActiveViewData = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
+            f.SetStartDate(start);
+            return f;
+        }
+
+        /// <summary>Types name and duration into the first empty row of the active view.</summary>
+        public static Task Add(MPPFile f, string name, string duration)
+        {
+            var view = f.ActiveViewData;
+            var t = view.InsertTask(view.GetVisibleTasks().Count, (Guid?)null);
+            t.SetField(Column.TASK_NAME, name);
+            if (duration != null) t.SetField(Column.TASK_DURATION, duration);
+            return t;
+        }
+
+        /// <summary>Enters the predecessors cell as text, e.g. "1FS+2d,3SS".</summary>
+        public static void Link(Task t, string predecessors) => t.SetField(Column.TASK_PREDECESSORS, predecessors);
+
+        /// <summary>
+        /// Task A (3 days, Bob assigned as the Assign Resources dialog does) followed by task B
+        /// (2 days, linked finish-to-start), and a base calendar "Night shift" that also works on
+        /// Saturdays.
+        /// </summary>
+        public static MPPFile Build()
+        {
+            var f = Create(new DateTime(2026, 12, 14));
+            var a = Add(f, "A", "3d");
+            var b = Add(f, "B", "2d");
+            f.ActiveViewData.InsertResources(0, 1)[0].SetField(Column.RESOURCE_NAME, "Bob");
+            Link(b, a.VisibleID.ToString());
             a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
             f.AddBaseCalendar("Night shift").SetWorkingDay(7, true, true);
             return f;
@@ -55,9 +67,7 @@ namespace Velvario.Tests.Engine033
             return null;
         }
 
-        public static MPPFile Reopen(byte[] bytes, string name)
-        {
-            return new MPPFile(new MemoryStream(bytes), name, Lang, false, null);
-        }
+        /// <summary>Opens saved bytes as the open path does.</summary>
+        public static MPPFile Reopen(byte[] bytes, string name) => new MPPFile(new MemoryStream(bytes), name, Lang, false, null);
     }
 }

@@ -4,7 +4,7 @@ using AlveTra.PseudoDrawing;
 using AlveTra.ResourceGraph;
 using ValdeTra.Support.Collections;
 using AlveTra;
-using ValdeTra.SupportClasses;
+using ResourceGraphControl = AlveTra.ResourceGraph.ResourceGraphControl;
 using AlveTra.Screens;
 
 namespace Velvario.HPV_Solo.Screens.Resource_Graph
@@ -439,7 +439,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 			{
 				double thisMax = 100;
 				if (res != null)
-					thisMax = res.MaxUnits.Percent;
+					thisMax = (double)res.MaxUnits.Percent;
 
 				unit.DrawWhiteBackground(g);
 				unit.DrawHeader(g, hDate, hPoint, hWidth, hHeight, IsPrinting, peakUnits);
@@ -646,7 +646,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 		private void PDrawName(Graphics g, Point startPoint, int width)
 		{
 			string projectTab = string.Copy(mFile.ProjectHeader.ProjectTab);
-			string fileName = string.Copy(mFile.mFileName);
+			string fileName = string.Copy(mFile.FileName);
 			int index = fileName.LastIndexOf('\\');
 			if (index >= 0)
 				fileName = fileName.Remove(0, index + 1);
