@@ -63,5 +63,31 @@ namespace Velvario.Tests
 
         /// <summary>Enters the predecessors cell as text, e.g. "1FS+2d,3SS".</summary>
         public static void Link(Task t, string predecessors) => t.SetField(Column.TASK_PREDECESSORS, predecessors);
+
+        /// <summary>
+        /// Task A (3 days, Bob assigned as the Assign Resources dialog does) followed by task B
+        /// (2 days, linked finish-to-start), and a base calendar "Night shift" that also works on
+        /// Saturdays.
+        /// </summary>
+        public static MPPFile Build()
+        {
+            var f = Create(new DateTime(2026, 12, 14));
+            var a = Add(f, "A", "3d");
+            var b = Add(f, "B", "2d");
+            f.ActiveViewData.InsertResources(0, 1)[0].SetField(Column.RESOURCE_NAME, "Bob");
+            Link(b, a.VisibleID.ToString());
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            f.AddBaseCalendar("Night shift").SetWorkingDay(7, true, true);
+            return f;
+        }
+
+        public static Task Task(MPPFile f, string name)
+        {
+            foreach (Task t in f.AllTasks) if (t.Name == name) return t;
+            return null;
+        }
+
+        /// <summary>Opens saved bytes as the open path does.</summary>
+        public static MPPFile Reopen(byte[] bytes, string name) => new MPPFile(new MemoryStream(bytes), name, Lang, false, null);
     }
 }
