@@ -48,15 +48,15 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
-        /// Turns palette colours into ARGB values, so the format reads the same in any file.
+        /// Turns palette colours into stored RGB values (red in the low byte), so the format reads the same in any file.
         /// </summary>
         public void UpdateColors()
         {
             if (Color_RGB)
                 return;
-            Start_Color = MPPColors.GetColor(Start_Color, false).ToArgb();
-            Middle_Color = MPPColors.GetColor(Middle_Color, false).ToArgb();
-            End_Color = MPPColors.GetColor(End_Color, false).ToArgb();
+            Start_Color = MPPColors.GetColor(Start_Color, false).MPPRGB();
+            Middle_Color = MPPColors.GetColor(Middle_Color, false).MPPRGB();
+            End_Color = MPPColors.GetColor(End_Color, false).MPPRGB();
             Color_RGB = true;
         }
     }

@@ -84,14 +84,14 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
-        /// Turns palette colours into ARGB values, so the style reads the same in any file.
+        /// Turns palette colours into stored RGB values (red in the low byte), so the style reads the same in any file.
         /// </summary>
         public void UpdateColors()
         {
             if (colorRGB)
                 return;
-            color = (color == AUTOMATIC_COLOR) ? MPPColor.Black.ToArgb() : MPPColors.GetColor(color, false).ToArgb();
-            backColor = (backColor == AUTOMATIC_COLOR) ? MPPColor.White.ToArgb() : MPPColors.GetColor(backColor, false).ToArgb();
+            color = (color == AUTOMATIC_COLOR) ? MPPColor.Black.ToArgb() : MPPColors.GetColor(color, false).MPPRGB();
+            backColor = (backColor == AUTOMATIC_COLOR) ? MPPColor.White.ToArgb() : MPPColors.GetColor(backColor, false).MPPRGB();
             colorRGB = true;
         }
 
