@@ -3,12 +3,12 @@ using System;
 namespace ValdeTra.Mpp
 {
     /// <summary>
-    /// Base of the password checks: the password that opened the file, empty when none did.
+    /// Base of the password checks: the password that opened the file; null while none has.
     /// </summary>
     [Serializable]
     public abstract class MPPPasswordProtection
     {
-        protected string _PassProtected = "";
+        protected string _PassProtected;
 
         public string PassProtected
         {
