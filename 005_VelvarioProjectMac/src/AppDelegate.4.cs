@@ -391,7 +391,7 @@ namespace Velvario.ProjectMac
             OpenFromSampleFlag = false;
             newDoc.mppFile.MoveProject(DateTime.Now.Date, true);
             newDoc.mppFile.ProjectHeader.DateStatus = newDoc.mppFile.ProjectHeader.StartDate;
-            BaselineHandler.SetParentProjectBaselineBasedOnModel(new SetBaselineModel() { SetBaseline = true, BaselineFieldCategory = BaselineFieldsCategory.DefaultBaselineFields, ForEntireProject = true }, newDoc.mppFile);
+            BaselineHandler.SetParentProjectBaselineBasedOnModel(new SetBaselineModel() { SetBaseline = true, BaselineFieldCategory = BaselineFieldsCategory.Baseline, ForEntireProject = true }, newDoc.mppFile);
             newDoc.WindowControllers[0].ShowWindow(this);
         }
 
