@@ -34,37 +34,37 @@ namespace Velvario.ProjectMac
 			if (setBaselineModel.SetBaseline)
 				switch (setBaselineModel.BaselineFieldCategory)
 				{
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline:
+					case BaselineFieldsCategory.Baseline:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline1:
+					case BaselineFieldsCategory.Baseline1:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline1);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline2:
+					case BaselineFieldsCategory.Baseline2:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline2);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline3:
+					case BaselineFieldsCategory.Baseline3:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline3);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline4:
+					case BaselineFieldsCategory.Baseline4:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline4);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline5:
+					case BaselineFieldsCategory.Baseline5:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline5);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline6:
+					case BaselineFieldsCategory.Baseline6:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline6);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline7:
+					case BaselineFieldsCategory.Baseline7:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline7);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline8:
+					case BaselineFieldsCategory.Baseline8:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline8);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline9:
+					case BaselineFieldsCategory.Baseline9:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline9);
 						break;
-					case BaselineFieldsCategory.BaselineFieldsCategory_Baseline10:
+					case BaselineFieldsCategory.Baseline10:
 						HTrack.TrackEvent(HTrack.Events.HPM_SetBaseline10);
 						break;
 				}
