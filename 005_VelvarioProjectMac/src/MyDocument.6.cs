@@ -30,7 +30,6 @@ using CylaNex;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json.Linq;
-using Nevron.Nov.Diagram;
 using Nevron.Nov.Graphics;
 using ObjCRuntime;
 using SolroTro;
@@ -434,7 +433,7 @@ namespace Velvario.ProjectMac
 
                 if (mppFile.HasSubsprojects())
                 {
-                    this.mppFile.Project = this.GetProjectFromPath(mppFile.mFileName);
+                    this.mppFile.Project = this.GetProjectFromPath(mppFile.FileName);
                     string messageText = AppDelegate.lang.ValueForKey("kConfirmation").Replace("%PROJECTNAME%", mppFile.Project);
                     NSAlert messageDialog = new NSAlert()
                     {
