@@ -110,7 +110,7 @@ namespace ValdeTra.Mpp
         ImportExport = 121,
         GroupBy = 122,
         CONSTRAINT_REPORT = 123,
-        BarChart = 124,
+        BarChart = GANTT_CHART,
         TeamStatus = 125,
         TaskStatus = 126,
         Status = 127,
