@@ -122,7 +122,7 @@ namespace Velvario.ProjectMac
 				// Track
 				Tracking.Track_ClickFromBackstage(Tracking.BackstageButtons.backstage_account_restoresubscription);
 
-				RestoreSubscription();
+				RefreshSubscription();
 			};
 
 			accountInfoChangeImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/passwordIcon.png");
@@ -157,7 +157,7 @@ namespace Velvario.ProjectMac
 					// Subscription data is reloaded only when the dialog reports an actual
 					// cancellation.
 					if (stopAutoRenewDialog.SubscriptionWasCanceled) {
-    					RestoreSubscription();
+    					RefreshSubscription();
 					}
 				}
 			};
@@ -173,7 +173,7 @@ namespace Velvario.ProjectMac
 
 				UPSHelper.Instance.CancelBusinessTrial();
 
-				RestoreSubscription();
+				RefreshSubscription();
 			};
 
 			NSMutableAttributedString attrDeleteAccount = new NSMutableAttributedString (GetText("kDeleteAccount"));
@@ -308,7 +308,7 @@ namespace Velvario.ProjectMac
 				// appear.
 				if (controller.HasUpgraded)
 				{
-					RestoreSubscription();
+					RefreshSubscription();
 				}
 			};
 
@@ -356,7 +356,7 @@ namespace Velvario.ProjectMac
 				buyMoreSubscriptionsDialog.showDialog();
 				// The subscription is reloaded after the dialog whether or not anything was
 				// bought.
-				RestoreSubscription();
+				RefreshSubscription();
 			};
 
 			subInfoRenewImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/renewSubscriptionIcon.png");
@@ -369,7 +369,7 @@ namespace Velvario.ProjectMac
 				Tracking.Track_ClickFromBackstage(Tracking.BackstageButtons.backstage_account_renewsubscription);
 
 				MacUtils.OpenBuy();
-				RestoreSubscription();
+				RefreshSubscription();
 			};
 
 			subInfoUpgrImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/upgradeIcon.png");
@@ -387,7 +387,7 @@ namespace Velvario.ProjectMac
 				{
 					var dialog = new PurchaseUpgradeToBusinessDialog ();
 					dialog.showDialog();
-					RestoreSubscription();
+					RefreshSubscription();
 				} else {
 					StoreSubscribeProjectPlanDialog.Instance.UpdatePlansInfo ();
 					StoreSubscribeProjectPlanDialog.Instance.showDialog ();

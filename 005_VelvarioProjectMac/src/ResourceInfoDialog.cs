@@ -272,15 +272,15 @@ namespace Velvario.ProjectMac
 
             //General
             generalResourceNameTextField.StringValue = new NSString(resource.Name ?? "");
-            emailTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.EmailAddress, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            windowsAccountLabel.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.WindowsAccount, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            bookingTypeLabel.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.BookingType, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            defaultAssignmentOwnerLabel.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.DefaultAssignmentOwner, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            initialsTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.Initials, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            groupTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.Group, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            codeTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.Text1, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            typeComboBox.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.Type, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
-            materialLabelTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.MaterialLabel, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            emailTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.EmailAddress, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            windowsAccountLabel.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.WindowsAccount, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            bookingTypeLabel.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.BookingType, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            defaultAssignmentOwnerLabel.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.DefaultAssignmentOwner, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            initialsTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.Initials, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            groupTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.Group, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            codeTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.Text1, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            typeComboBox.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.Type, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            materialLabelTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.MaterialLabel, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
             availabilityTable.DataSource = new AvailabilityDataSource(resource);
 
             // Combo index 1 is Material (see the items list below). Only Material keeps an
@@ -291,7 +291,7 @@ namespace Velvario.ProjectMac
                 if (typeComboBox.SelectedIndex == 1)
                 {
                     materialLabelTextField.Enabled = true;
-                    materialLabelTextField.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.MaterialLabel, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+                    materialLabelTextField.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.MaterialLabel, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
                 }
                 if (typeComboBox.SelectedIndex == 0)
                 {
@@ -339,7 +339,7 @@ namespace Velvario.ProjectMac
             #region Cost
             SetCostGrid();
             costResourceNameTextField.StringValue = new NSString(resource.Name ?? "");
-            accrualLabel.StringValue = new NSString(resource.GetResourceFieldText((int)MPPResourceField.Accrual, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+            accrualLabel.StringValue = new NSString(resource.GetResourceFieldText((int)ResourceField.Accrual, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
             #endregion
 
             //Notes
@@ -632,7 +632,7 @@ namespace Velvario.ProjectMac
         {
             try
             {
-                return MPPField.CheckValue(resource.ParentFile, ClassType.Resource, (int)MPPResourceField.StandardRate, value);
+                return MPPField.CheckValue(resource.ParentFile, ClassType.Resource, (int)ResourceField.StandardRate, value);
             }
             catch
             {
@@ -644,7 +644,7 @@ namespace Velvario.ProjectMac
         {
             try
             {
-                return MPPField.CheckValue(resource.ParentFile, ClassType.Resource, (int)MPPResourceField.CostPerUse, value);
+                return MPPField.CheckValue(resource.ParentFile, ClassType.Resource, (int)ResourceField.CostPerUse, value);
             }
             catch
             {
@@ -695,7 +695,7 @@ namespace Velvario.ProjectMac
                         }
                         if (resource.AvailableFrom.Date == DateTime.MinValue)
                             return new NSString("NA");
-                        return new NSString(resource.GetResourceFieldText((int)MPPResourceField.AvailableFrom, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+                        return new NSString(resource.GetResourceFieldText((int)ResourceField.AvailableFrom, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
                     case 1:
                         if (resource.AvailableTo == null)
                         {
@@ -703,7 +703,7 @@ namespace Velvario.ProjectMac
                         }
                         if (resource.AvailableTo.Date == DateTime.MinValue)
                             return new NSString("NA");
-                        return new NSString(resource.GetResourceFieldText((int)MPPResourceField.AvailableTo, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
+                        return new NSString(resource.GetResourceFieldText((int)ResourceField.AvailableTo, resource.ParentFile.OptionsViewDate.Default, AppDelegate.lang));
                     case 2:
                         return new NSString();
                     default:

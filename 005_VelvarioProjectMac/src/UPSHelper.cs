@@ -2275,7 +2275,7 @@ namespace Velvario.ProjectMac
                                 changedResourceInformation = true;
                             }
 
-                            mppResource.SetField(MPPResourceField.AssignedEmail, matchingMember.Email);
+                            mppResource.SetField(ResourceField.EmailAddress, matchingMember.Email);
                         }
                         else
                         {
@@ -2289,7 +2289,7 @@ namespace Velvario.ProjectMac
                                     changedResourceInformation = true;
                                 }
 
-                                mppResource.SetField(MPPResourceField.Name, matchingMember.Name);
+                                mppResource.SetField(ResourceField.Name, matchingMember.Name);
                             }
                         }
                     }
@@ -2331,7 +2331,7 @@ namespace Velvario.ProjectMac
                     // A member with no name gives the resource the member's email as its name.
                     string nameToSet = String.IsNullOrEmpty(teamMember.Name) ? teamMember.Email : teamMember.Name;
                     if (resource.Name != nameToSet)
-                        resource.SetField(MPPResourceField.Name, nameToSet);
+                        resource.SetField(ResourceField.Name, nameToSet);
                 }
             }
 

@@ -8,7 +8,7 @@ namespace Velvario.ProjectMac.NSUtils
         /// <summary>
         /// Shrinks a window's content to fit its screen's visible area and never enlarges it.
         /// </summary>
-        public static void AdjustSizeIfNecessary(NSWindow window, NSScrollView scrollView = null)
+        public static void AdjustSizeIfNecessary(this NSWindow window, NSScrollView scrollView = null)
         {
             var newWidth = (window.ContentView.Frame.Size.Width > window.Screen.VisibleFrame.Size.Width) ? window.Screen.VisibleFrame.Size.Width : window.ContentView.Frame.Size.Width;
             // Heights that overflow are capped 30 points below the visible height to leave room

@@ -135,7 +135,7 @@ namespace AppKit
 		public string Name { get; set; }
 		public CGSize Size { get; set; }
 		public bool Template { get; set; }
-		public CGImage CGImage { get; }
+		public CGImage CGImage { get; private set; }
 		public NSImageResizingMode ResizingMode { get; set; }
 
 		public CGImage AsCGImage (ref CGRect proposedDestRect, NSGraphicsContext referenceContext, NSDictionary hints) =>
@@ -143,6 +143,25 @@ namespace AppKit
 
 		public void Draw (CGRect rect)
 		{
+		}
+
+		public void Draw (CGPoint point, CGRect fromRect, NSCompositingOperation op, nfloat delta)
+		{
+		}
+
+		public void Draw (CGRect dstRect, CGRect srcRect, NSCompositingOperation operation, nfloat delta)
+		{
+		}
+
+		public void Draw (CGRect dstSpacePortionRect, CGRect srcSpacePortionRect, NSCompositingOperation op, nfloat requestedAlpha, bool respectContextIsFlipped, NSDictionary hints)
+		{
+		}
+
+		public NSObject Copy ()
+		{
+			var copy = new NSImage (Size) { Name = Name, Template = Template, ResizingMode = ResizingMode, CGImage = CGImage };
+			copy.representations.AddRange (representations);
+			return copy;
 		}
 
 		public void LockFocus ()
@@ -176,6 +195,7 @@ namespace AppKit
 		public string FontName { get; }
 		public string FamilyName => FontName;
 		public nfloat PointSize { get; }
+		public CGRect BoundingRectForFont => new CGRect (0, -PointSize * 0.2, PointSize, PointSize * 1.2);
 
 		public static NSFont FromFontName (string fontName, nfloat fontSize) => new NSFont (fontName, fontSize);
 		public static NSFont SystemFontOfSize (nfloat fontSize) => new NSFont (".AppleSystemUIFont", fontSize);

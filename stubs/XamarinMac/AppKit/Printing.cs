@@ -1,6 +1,9 @@
 // Stands in for Apple's AppKit framework (NSPrintOperation, NSPrintPanel, NSPrinter) on this host: no printer is attached, so a print panel is cancelled and an operation prints nothing.
 using System;
+using System.Linq;
+using System.Reflection;
 using Foundation;
+using ObjCRuntime;
 
 namespace AppKit
 {
@@ -68,5 +71,14 @@ namespace AppKit
 		public static NSPrintOperation FromView (NSView view, NSPrintInfo printInfo) => CurrentOperation = new NSPrintOperation (view) { PrintInfo = printInfo };
 
 		public bool RunOperation () => false;
+
+		// The sheet ends at once as RunOperation does, and the delegate's method exported under the selector hears how it ran.
+		public void RunOperationModal (NSWindow docWindow, NSObject del, Selector didRunSelector, IntPtr contextInfo)
+		{
+			var success = RunOperation ();
+			var method = del?.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault (m => m.GetCustomAttribute<ExportAttribute> ()?.Selector == didRunSelector?.Name);
+			method?.Invoke (del, new object [] { (nint) Handle, success, (nint) contextInfo });
+		}
 	}
 }

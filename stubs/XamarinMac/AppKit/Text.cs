@@ -38,6 +38,10 @@ namespace Foundation
 		{
 		}
 
+		public NSAttributedString (string str, CoreText.CTStringAttributes attributes) : this (str, attributes?.Dictionary)
+		{
+		}
+
 		public NSAttributedString (string str, NSFont font = null, NSColor foregroundColor = null, NSColor backgroundColor = null, NSColor strokeColor = null, NSColor underlineColor = null, NSColor strikethroughColor = null, NSUnderlineStyle underlineStyle = NSUnderlineStyle.None, NSUnderlineStyle strikethroughStyle = NSUnderlineStyle.None, NSParagraphStyle paragraphStyle = null, float strokeWidth = 0, NSShadow shadow = null, NSUrl link = null, bool superscript = false, NSTextAttachment attachment = null, NSLigatureType ligature = NSLigatureType.Default, float baselineOffset = 0, float kerningAdjustment = 0, float obliqueness = 0, float expansion = 0, NSCursor cursor = null, string toolTip = null, int characterShape = 0, NSGlyphInfo glyphInfo = null, NSArray writingDirection = null, bool markedClauseSegment = false, NSTextLayoutOrientation verticalGlyphForm = NSTextLayoutOrientation.Horizontal, NSTextAlternatives textAlternatives = null, NSSpellingState spellingState = NSSpellingState.None)
 			: this (str, new NSStringAttributes {
 				Font = font,
@@ -86,6 +90,12 @@ namespace Foundation
 		public NSMutableAttributedString (string str, NSStringAttributes attributes) : base (str, attributes)
 		{
 		}
+
+		public NSMutableAttributedString (string str, CoreText.CTStringAttributes attributes) : base (str, attributes)
+		{
+		}
+
+		public NSMutableString MutableString => new NSMutableString (Value);
 
 		public void Append (NSAttributedString attrString) => Value += attrString?.Value;
 
@@ -180,6 +190,7 @@ namespace AppKit
 		public string Prompt { get; set; }
 		public string Message { get; set; }
 		public string [] AllowedFileTypes { get; set; }
+		public UniformTypeIdentifiers.UTType [] AllowedContentTypes { get; set; }
 		public bool CanCreateDirectories { get; set; }
 		public bool AllowsOtherFileTypes { get; set; }
 

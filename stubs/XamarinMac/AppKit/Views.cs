@@ -533,6 +533,8 @@ namespace AppKit
 		public virtual bool UsesSingleLineMode { get; set; }
 		public virtual bool AllowsExpansionToolTips { get; set; }
 		public virtual NSControlSize ControlSize { get; set; }
+		public virtual bool Highlighted { get; set; }
+		public virtual NSFormatter Formatter { get; set; }
 
 		public override nint Tag { get; set; }
 

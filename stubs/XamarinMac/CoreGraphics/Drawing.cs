@@ -259,6 +259,10 @@ namespace CoreGraphics
 		{
 		}
 
+		public void AddRect (CGRect rect)
+		{
+		}
+
 		public void MoveTo (nfloat x, nfloat y)
 		{
 		}

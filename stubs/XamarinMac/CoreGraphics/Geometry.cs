@@ -22,6 +22,8 @@ namespace CoreGraphics
 
 		public bool IsEmpty => X == 0 && Y == 0;
 
+		public static implicit operator CGPoint (System.Drawing.PointF point) => new CGPoint (point.X, point.Y);
+
 		public static bool operator == (CGPoint l, CGPoint r) => l.X == r.X && l.Y == r.Y;
 		public static bool operator != (CGPoint l, CGPoint r) => !(l == r);
 		public bool Equals (CGPoint other) => this == other;

@@ -77,6 +77,8 @@ namespace Foundation
 
 		static readonly List<NSString> natives = new List<NSString> ();
 
+		public nint Length => value?.Length ?? 0;
+
 		public override string Description => value;
 
 		public override string ToString () => value;
@@ -88,6 +90,14 @@ namespace Foundation
 		public override bool Equals (object obj) => obj is NSString other ? other.value == value : false;
 
 		public override int GetHashCode () => value?.GetHashCode () ?? 0;
+	}
+
+	[Register ("NSMutableString", true)]
+	public class NSMutableString : NSString
+	{
+		public NSMutableString (string str) : base (str)
+		{
+		}
 	}
 
 	[Register ("NSValue", true)]

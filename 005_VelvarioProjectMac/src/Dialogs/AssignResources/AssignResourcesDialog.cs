@@ -658,7 +658,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     var res = (Resource)row[(int)GridColumns.ResourceName].mppItem;
                     if (res != null && res.Name != newResourceName)
                     {
-                        res.SetField(MPPResourceField.Name, newResourceName);
+                        res.SetField(ResourceField.Name, newResourceName);
                     }
 
                     // Only rows carrying the zero-width-space mark and a name go into the list.
@@ -683,7 +683,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     }
                 }
             }
-            mTask.SetField(MPPTaskField.ResourceNames, resources);
+            mTask.SetField(Column.TASK_RESOURCE_NAMES, resources);
             document.ChangesWereMade = true;
             document.RefreshScreen(false);
             Close();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AppKit;
 using Foundation;
+using ObjCRuntime;
 using ValdeTra.Mpp;
 
 namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
