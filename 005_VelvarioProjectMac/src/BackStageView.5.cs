@@ -122,7 +122,7 @@ namespace Velvario.ProjectMac
 				// Track
 				Tracking.Track_ClickFromBackstage(Tracking.BackstageButtons.backstage_account_restoresubscription);
 
-				RefreshSubscription();
+				RestoreSubscription();
 			};
 
 			accountInfoChangeImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/passwordIcon.png");
@@ -157,7 +157,7 @@ namespace Velvario.ProjectMac
 					// Subscription data is reloaded only when the dialog reports an actual
 					// cancellation.
 					if (stopAutoRenewDialog.SubscriptionWasCanceled) {
-    					RefreshSubscription();
+    					RestoreSubscription();
 					}
 				}
 			};
@@ -173,7 +173,7 @@ namespace Velvario.ProjectMac
 
 				UPSHelper.Instance.CancelBusinessTrial();
 
-				RefreshSubscription();
+				RestoreSubscription();
 			};
 
 			NSMutableAttributedString attrDeleteAccount = new NSMutableAttributedString (GetText("kDeleteAccount"));
@@ -308,7 +308,7 @@ namespace Velvario.ProjectMac
 				// appear.
 				if (controller.HasUpgraded)
 				{
-					RefreshSubscription();
+					RestoreSubscription();
 				}
 			};
 
@@ -356,7 +356,7 @@ namespace Velvario.ProjectMac
 				buyMoreSubscriptionsDialog.showDialog();
 				// The subscription is reloaded after the dialog whether or not anything was
 				// bought.
-				RefreshSubscription();
+				RestoreSubscription();
 			};
 
 			subInfoRenewImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/renewSubscriptionIcon.png");
@@ -369,7 +369,7 @@ namespace Velvario.ProjectMac
 				Tracking.Track_ClickFromBackstage(Tracking.BackstageButtons.backstage_account_renewsubscription);
 
 				MacUtils.OpenBuy();
-				RefreshSubscription();
+				RestoreSubscription();
 			};
 
 			subInfoUpgrImage.Image = MacUtils.loadImageFromBundle ("Images/Menus/Account/upgradeIcon.png");
@@ -387,7 +387,7 @@ namespace Velvario.ProjectMac
 				{
 					var dialog = new PurchaseUpgradeToBusinessDialog ();
 					dialog.showDialog();
-					RefreshSubscription();
+					RestoreSubscription();
 				} else {
 					StoreSubscribeProjectPlanDialog.Instance.UpdatePlansInfo ();
 					StoreSubscribeProjectPlanDialog.Instance.showDialog ();

@@ -28,7 +28,7 @@ namespace Velvario.ProjectMac
         /// <summary>
         /// Every method called from this function must be synchronous 
         /// </summary>
-        void RefreshSubscription()
+        void RestoreSubscription()
         {
             // This call blocks until the server answers, which is why everything this method calls
             // has to stay synchronous.
