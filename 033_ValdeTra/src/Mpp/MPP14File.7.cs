@@ -81,10 +81,8 @@ namespace ValdeTra.Mpp
 			// task-mode bit.
 			int OFFSET_140 = isFrom2013 ? 8 : 8;
 			// This is the single-bit mask for the task-mode test and also its divisor, so it must
-			// never be zero. Because it is one bit, (b & m) / m is always 0 or 1, and 1 minus that
-			// gives 1 when the bit is clear and 0 when it is set. Example: byte 0x88 with mask 128
-			// gives 128 / 128 = 1, so the mode value is 0. With mask 8 on byte 0x80 the result is
-			// 0, so the mode value is 1.
+			// never be zero. Because it is one bit, (b & m) / m is always 0 or 1: 1 (manually
+			// scheduled) when the bit is set and 0 (auto scheduled) when it is clear.
 			int OFFSET_128c = isFrom2013 ? 128 : 8;
 			int OFFSET_30b = isFrom2013 ? ASSIGNMENT_START : 10;
 			int OFFSET_48b = isFrom2013 ? 4 : 8;
@@ -123,7 +121,7 @@ namespace ValdeTra.Mpp
 				//-------------------------------------------------------------
 				// TaskMode - Meta2[OFFSET_140] & OFFSET_128c
 				//--- OK
-				task.TaskMode = new MPPTaskMode(mFile, 1 - (meta2Data[OFFSET_140] & OFFSET_128c) / OFFSET_128c);
+				task.TaskMode = new MPPTaskMode(mFile, (meta2Data[OFFSET_140] & OFFSET_128c) / OFFSET_128c);
 			}
 			else
 			{

@@ -642,7 +642,7 @@ namespace ValdeTra.Mpp
             if (!m_isnull)
             {
                 MPPUtility.setFlag(item, 8, 0x04, Active == null || Active.Bool);
-                MPPUtility.setFlag(item, 8, 0x08, TaskMode == null || TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED);
+                MPPUtility.setFlag(item, 8, 0x08, TaskMode != null && TaskMode.TaskMode == MPPTaskModeEnum.MANUALLY_SCHEDULED);
                 MPPUtility.setFlag(item, 9, 0x40, Agile != null && Agile.Bool);
             }
             AddMetaItem("Fixed2Meta", item, TASK_FIXED2_SIZE);
