@@ -239,8 +239,7 @@ namespace ValdeTra.Mpp {
             short workingFlag;
 
             // Only int.MinValue is treated as "unset". It becomes DEFAULT on a derived calendar
-            // and WORKING on a base calendar. Any other value, including WORKING, is stored as
-            // NON_WORKING.
+            // and WORKING on a base calendar. Any other value is stored as given.
             if (working == int.MinValue) {
                 if (m_IsBaseCalendar == false) {
                     workingFlag = DEFAULT;
@@ -248,7 +247,7 @@ namespace ValdeTra.Mpp {
                     workingFlag = WORKING;
                 }
             } else {
-                workingFlag = NON_WORKING;
+                workingFlag = (short)working;
             }
 
             // workingFlag is a short, so this goes to the short overload and does not recurse.

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ValdeTra.Mpp;
 using Xunit;
 
@@ -16,6 +17,7 @@ namespace Velvario.Tests.Engine033
             var cal = f.GetProjectCalendar();
 
             // Standard calendar: Monday to Friday, 8:00-12:00 and 13:00-17:00.
+            Assert.Equal(new[] { false, true, true, true, true, true, false }, Enumerable.Range(1, 7).Select(cal.isWorkingDay));
             Assert.Equal(D(6, 17), cal.getDate(D(4, 8), 3 * Day));
             Assert.Equal(D(4, 14), cal.getDate(D(4, 8), TimeSpan.FromHours(5)));
             Assert.Equal(D(11, 12), cal.getDate(D(8, 13), Day));
