@@ -202,7 +202,7 @@ namespace ValdeTra.Mpp
         /// Parses text such as "3 days?" in the file's language: a '?' marks it estimated, and
         /// correct and inrange record whether it parsed and whether the result stays under m_max.
         /// </summary>
-        public MPPDuration(MPPFile _file, string _duration, bool? _elapsed = null)
+        public MPPDuration(MPPFile _file, string _duration, bool? _elapsed = false)
         {
             correct = false;
             m_file = _file;
@@ -210,6 +210,20 @@ namespace ValdeTra.Mpp
             m_elapsed = _elapsed != null && _elapsed.Value;
             if (m_estimated)
                 _duration = _duration.Replace("?", "");
+            // With _elapsed null the text decides: an elapsed label ("ed", "ehrs" ...) at the end
+            // reads as its working label and marks the duration elapsed.
+            for (int i = 2; i >= 0 && _elapsed == null && !m_elapsed; i--)
+            {
+                foreach (string unit in new[] { "Mins", "Min", "Hrs", "Hr", "Wks", "Wk", "Mons", "Mon", "Yrs", "Yr", "Days", "Day" })
+                {
+                    string label = _file.Lang.ValueForKey("kDate_" + i + "_E" + unit);
+                    if (m_elapsed = _duration.TrimEnd().EndsWith(label))
+                    {
+                        _duration = _duration.TrimEnd().Remove(_duration.TrimEnd().Length - label.Length) + _file.Lang.ValueForKey("kDate_" + i + "_" + unit);
+                        break;
+                    }
+                }
+            }
             // A space followed by 'e' is dropped before parsing, so a unit label written with that
             // marker can still be matched and parsed.
             _duration = _duration.Replace(" e", " ");

@@ -515,7 +515,12 @@ namespace ValdeTra.Mpp
                     m_task.SetNull(false);  // in case task already exists
                 }
             }
-            if (aRelation.Length > 1)
+            if (aRelation.Length > 1 && aRelation[1].EndsWith("%") && decimal.TryParse(aRelation[1].TrimEnd('%'), out decimal percent))
+            {
+                // A lag such as "50%" is a share of the predecessor's duration (see ConvertPercent).
+                m_duration = new MPPDuration(m_file, percent, TimeUnitsEnum.PERCENT);
+            }
+            else if (aRelation.Length > 1)
             {
                 // MPPDuration parses the lag text. When there is no "+" piece, the lag is zero.
                 m_duration = new MPPDuration(m_file, aRelation[1], default(bool?));

@@ -255,6 +255,7 @@ namespace ValdeTra.Mpp
             }
             foreach (MPPRelation rel in list)
             {
+                rel.Duration.ConvertPercent((predecessors ? rel.RelTask : this).Duration);
                 MPPRelation added = predecessors ? addPredecessor(rel.RelTask, ParentFile) : addSuccessor(rel.RelTask, ParentFile);
                 added.Type = rel.Type;
                 added.Duration = rel.Duration;

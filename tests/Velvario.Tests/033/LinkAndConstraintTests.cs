@@ -24,6 +24,10 @@ namespace Velvario.Tests.Engine033
                 ("1FF-2d", "4h", D(4, 13), D(4, 17), "1FF-2 days"),
                 ("1SF+4d", "1d", D(7, 8), D(7, 17), "1SF+4 days"),
                 ("1SF", "1d", D(4, 8), D(4, 17), "1SF"),
+                // a percent lag is that share of the predecessor's duration; an elapsed lag counts calendar time
+                ("1SS+50%", "1d", D(5, 13), D(6, 12), "1SS+1.5 days"),
+                ("1SS+20eh", "1d", D(5, 8), D(5, 17), "1SS+20 ehrs"),
+                ("1FS+3ed", "1d", D(11, 8), D(11, 17), "1FS+3 edays"),
             };
             var tasks = new Task[cases.Length];
             for (int i = 0; i < cases.Length; i++)
