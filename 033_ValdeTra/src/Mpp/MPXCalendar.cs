@@ -694,7 +694,9 @@ namespace ValdeTra.Mpp {
             DateTime _tmp;
             int _difference, _interval;
             bool first = true;
-            if (this.Name == DEFAULT_BASE_CALENDAR_NAME) {
+            // The named calendars' plain weeks are worked out directly; exceptions and work weeks
+            // take the calendar walk below.
+            if (!HasExceptions() && !HasWorkWeeks() && this.Name == DEFAULT_BASE_CALENDAR_NAME) {
                 // 12:00 is lunch, so a start there is moved to 13:00.
                 if (_start.Hour == 12) _start = new DateTime(_start.Year, _start.Month, _start.Day, 13, 0, 0);
                 // cap is the minutes worked since 8:00 with the lunch hour removed. For example,
@@ -738,7 +740,7 @@ namespace ValdeTra.Mpp {
                     if (_result.DayOfWeek == DayOfWeek.Sunday) _result = _result.AddDays(-2);
                 }
                 return _result;
-            } else if (this.Name == "Work Saturdays") {
+            } else if (!HasExceptions() && !HasWorkWeeks() && this.Name == "Work Saturdays") {
                 if (_start.Hour == 12) _start = new DateTime(_start.Year, _start.Month, _start.Day, 13, 0, 0);
                 int cap = _start.Minute + ((_start.Hour - 8) * 60);
                 if (_start.Hour >= 13) cap -= 60;
@@ -768,7 +770,7 @@ namespace ValdeTra.Mpp {
                     if (_result.DayOfWeek == DayOfWeek.Sunday) _result = _result.AddDays(-1);
                 }
                 return _result;
-            } else if (this.Name == "Work Sat and Sundays") {
+            } else if (!HasExceptions() && !HasWorkWeeks() && this.Name == "Work Sat and Sundays") {
                 // This is the all-days variant: no weekend skipping, only the lunch and day-end
                 // adjustments.
                 if (_start.Hour == 12) _start = new DateTime(_start.Year, _start.Month, _start.Day, 13, 0, 0);

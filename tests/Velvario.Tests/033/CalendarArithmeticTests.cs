@@ -51,6 +51,7 @@ namespace Velvario.Tests.Engine033
 
             Assert.False(cal.isWorkingDate(new DateTime(2024, 3, 5)));
             Assert.Equal(D(7, 17), cal.getDate(D(4, 8), 3 * Day));
+            Assert.Equal(D(7, 17), cal.GetDate(D(4, 8), 3 * 480)); // in minutes, as compare and time-phased data count
             Assert.Equal(D(6, 8), cal.getNextWorkingDate(D(4, 17)));
             Assert.Equal(3 * Day, cal.getTimeSpan(D(4, 8), D(7, 17)));
             Assert.Equal((D(4, 8), D(7, 17)), (t.Start.Date, t.Finish.Date));
