@@ -255,6 +255,7 @@ namespace ValdeTra.Mpp
             }
             foreach (MPPRelation rel in list)
             {
+                rel.Duration.ConvertPercent((predecessors ? rel.RelTask : this).Duration);
                 MPPRelation added = predecessors ? addPredecessor(rel.RelTask, ParentFile) : addSuccessor(rel.RelTask, ParentFile);
                 added.Type = rel.Type;
                 added.Duration = rel.Duration;
@@ -686,7 +687,7 @@ namespace ValdeTra.Mpp
             if (!m_isnull)
             {
                 MPPUtility.setFlag(item, 8, 0x04, Active == null || Active.Bool);
-                MPPUtility.setFlag(item, 8, 0x08, TaskMode == null || TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED);
+                MPPUtility.setFlag(item, 8, 0x08, TaskMode != null && TaskMode.TaskMode == MPPTaskModeEnum.MANUALLY_SCHEDULED);
                 MPPUtility.setFlag(item, 9, 0x40, Agile != null && Agile.Bool);
             }
             AddMetaItem("Fixed2Meta", item, TASK_FIXED2_SIZE);

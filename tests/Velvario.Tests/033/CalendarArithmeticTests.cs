@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ValdeTra.Mpp;
 using Xunit;
 
@@ -16,6 +17,7 @@ namespace Velvario.Tests.Engine033
             var cal = f.GetProjectCalendar();
 
             // Standard calendar: Monday to Friday, 8:00-12:00 and 13:00-17:00.
+            Assert.Equal(new[] { false, true, true, true, true, true, false }, Enumerable.Range(1, 7).Select(cal.isWorkingDay));
             Assert.Equal(D(6, 17), cal.getDate(D(4, 8), 3 * Day));
             Assert.Equal(D(4, 14), cal.getDate(D(4, 8), TimeSpan.FromHours(5)));
             Assert.Equal(D(11, 12), cal.getDate(D(8, 13), Day));
@@ -49,6 +51,7 @@ namespace Velvario.Tests.Engine033
 
             Assert.False(cal.isWorkingDate(new DateTime(2024, 3, 5)));
             Assert.Equal(D(7, 17), cal.getDate(D(4, 8), 3 * Day));
+            Assert.Equal(D(7, 17), cal.GetDate(D(4, 8), 3 * 480)); // in minutes, as compare and time-phased data count
             Assert.Equal(D(6, 8), cal.getNextWorkingDate(D(4, 17)));
             Assert.Equal(3 * Day, cal.getTimeSpan(D(4, 8), D(7, 17)));
             Assert.Equal((D(4, 8), D(7, 17)), (t.Start.Date, t.Finish.Date));
