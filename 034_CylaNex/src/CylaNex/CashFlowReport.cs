@@ -124,7 +124,8 @@ namespace CylaNex
                     MPXDuration dur = ra.TPDList.GetDurationForInterval(start, next, false);
                     dur.Duration = dur.Duration * (double)ra.AssignmentPeakUnits;
 
-                    cost += (decimal)dur.Duration * ra.Resource.StandardRate.Cost;
+                    if (ra.Resource.Type.ResourceType != MPPResourceTypeEnum.WORK)
+                        cost += (decimal)dur.Duration * ra.Resource.StandardRate.Cost;
 
                     if ((ra.Resource.Type.ResourceType == MPPResourceTypeEnum.WORK) && (task.Duration.Duration > 0))
                     {
