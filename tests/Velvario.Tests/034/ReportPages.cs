@@ -35,8 +35,8 @@ namespace Velvario.Tests.Reports
         }
 
         /// <summary>
-        /// EngineProject.Build with Bob paid $10/h, and the Entry table and All Tasks filter a new
-        /// project takes from the global template.
+        /// EngineProject.Build with Bob paid $10/h, and the Entry table, All Tasks filter and No
+        /// Group group a new project takes from the global template.
         /// </summary>
         public static MPPFile Project()
         {
@@ -44,6 +44,7 @@ namespace Velvario.Tests.Reports
             ((Resource)f.AllResources[0]).SetField(Column.RESOURCE_STANDARD_RATE, "10");
             f.Tables.Add(new Table("Entry", false, EngineProject.Lang));
             f.Filters.Add(new Filter { Name = EngineProject.Lang.ValueForKey("kFRMFilter_Filters_AllTasks"), Type = ClassType.Task });
+            f.Groups.Add(new Group { Name = "No Group", Type = ClassType.Task });
             return f;
         }
 
