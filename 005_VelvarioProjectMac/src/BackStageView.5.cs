@@ -439,7 +439,7 @@ namespace Velvario.ProjectMac
 		/// Returns only whether the server round trip succeeded. Callers then reread state through
 		/// RefreshAccountInformation.
 		/// </summary>
-		public bool RefreshSubscription ()
+		public bool RefreshSubscriptionSilently ()
 		{
 			var result = UPSHelper.Instance.RefreshSubscriptionFromServer (false, false, true, true);
 			return result.RefreshWasSuccessful;
@@ -542,7 +542,7 @@ namespace Velvario.ProjectMac
 				// back. The task is discarded on purpose, and failures surface only as refresh ==
 				// false.
 				var _ = Task.Run (() => {
-					var refresh = RefreshSubscription ();
+					var refresh = RefreshSubscriptionSilently ();
 
 					// AppKit views may only be touched on the main thread, so the UI update is
 					// marshalled back here. The subpage is re-enabled even when the refresh
