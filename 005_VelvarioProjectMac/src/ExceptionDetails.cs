@@ -217,8 +217,8 @@ namespace Velvario.ProjectMac
 				if (!isInInitializationPhase)
 				{
 					_exception.Units = onYearlyRadioButton.State == NSCellStateValue.On ?
-									   MPXCalendarException.RecurrenceType.YEARLY :
-									   MPXCalendarException.RecurrenceType.YEARLYTHE;
+									   MPXCalendarException.RecurrenceType.Yearly :
+									   MPXCalendarException.RecurrenceType.YearlyAdv;
 				}
 			}
 			else if (monthlyRadioButton.State == NSCellStateValue.On)
@@ -230,8 +230,8 @@ namespace Velvario.ProjectMac
 				if (!isInInitializationPhase)
 				{
 					_exception.Units = dayMonthlyRadioButton.State == NSCellStateValue.On ?
-									   MPXCalendarException.RecurrenceType.MONTHLY :
-									   MPXCalendarException.RecurrenceType.MONTHLYTHE;
+									   MPXCalendarException.RecurrenceType.Monthly :
+									   MPXCalendarException.RecurrenceType.MonthlyAdv;
 				}
 			}
 			else if (weeklyRadioButton.State == NSCellStateValue.On)
@@ -243,7 +243,7 @@ namespace Velvario.ProjectMac
 				HideWeeklyControls(false);
 				if (!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.WEEKLY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Weekly;
 				}
 			}
 			else if (dailyRadioButton.State == NSCellStateValue.On)
@@ -255,7 +255,7 @@ namespace Velvario.ProjectMac
 				HideDailyControls(false);
 				if (!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.DAILY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Daily;
 				}
 			}
 
@@ -325,12 +325,12 @@ namespace Velvario.ProjectMac
 		/// </summary>
 		private void SetUpMonthlyControls()
 		{
-			if ((_exception.Units == MPXCalendarException.RecurrenceType.MONTHLY) ||
-					(_exception.Units == MPXCalendarException.RecurrenceType.MONTHLYTHE))
+			if ((_exception.Units == MPXCalendarException.RecurrenceType.Monthly) ||
+					(_exception.Units == MPXCalendarException.RecurrenceType.MonthlyAdv))
 			{
-				dayMonthlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.MONTHLY ?
+				dayMonthlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.Monthly ?
 															NSCellStateValue.On : NSCellStateValue.Off;
-				theMonthlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.MONTHLYTHE ?
+				theMonthlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.MonthlyAdv ?
 															NSCellStateValue.On : NSCellStateValue.Off;
 			}
 			else
@@ -416,12 +416,12 @@ namespace Velvario.ProjectMac
 			theYearlyThirdComboBox.items = yearMonthNo;
 			theYearlyThirdComboBox.SelectionChanged += (sender, e) => TheYearlyThirdComboBoxSelectedIndexChanged();	
 
-			if ((_exception.Units == MPXCalendarException.RecurrenceType.YEARLY) ||
-						(_exception.Units == MPXCalendarException.RecurrenceType.YEARLYTHE))
+			if ((_exception.Units == MPXCalendarException.RecurrenceType.Yearly) ||
+						(_exception.Units == MPXCalendarException.RecurrenceType.YearlyAdv))
 			{
-				onYearlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.YEARLY ?
+				onYearlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.Yearly ?
 													NSCellStateValue.On : NSCellStateValue.Off;
-				theYearlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.YEARLYTHE ?
+				theYearlyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.YearlyAdv ?
 													NSCellStateValue.On : NSCellStateValue.Off;
 			}
 			else
@@ -596,18 +596,18 @@ namespace Velvario.ProjectMac
 			
 				if (dailyRadioButton.State == NSCellStateValue.On)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.DAILY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Daily;
 				}
 				else if (weeklyRadioButton.State == NSCellStateValue.On)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.WEEKLY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Weekly;
 					SetExceptionWeekDaysFlags();
 				}
 				else if (monthlyRadioButton.State == NSCellStateValue.On)
 				{
 					if (dayMonthlyRadioButton.State == NSCellStateValue.On)
 					{
-						_exception.Units = MPXCalendarException.RecurrenceType.MONTHLY;
+						_exception.Units = MPXCalendarException.RecurrenceType.Monthly;
 						// Only the day part is kept; the stepper range 1–31 keeps this inside
 						// January of year 1, which has 31 days. The text goes through
 						// Convert.ToSingle first so a value such as "5.0" still yields 5.
@@ -615,7 +615,7 @@ namespace Velvario.ProjectMac
 					}
 					else
 					{
-						_exception.Units = MPXCalendarException.RecurrenceType.MONTHLYTHE;
+						_exception.Units = MPXCalendarException.RecurrenceType.MonthlyAdv;
 						_exception.MonthWeek = (MPXCalendarException.MonthWeekType)theMonthlyFirstComboBox.SelectedIndex;
 						// The combo lists Monday first, while DayOfWeek starts at Sunday = 0;
 						// adding one modulo seven maps index 6 (Sunday) to 0 and index 0 (Monday)
@@ -627,7 +627,7 @@ namespace Velvario.ProjectMac
 				{
 					if (onYearlyRadioButton.State == NSCellStateValue.On)
 					{
-						_exception.Units = MPXCalendarException.RecurrenceType.YEARLY;
+						_exception.Units = MPXCalendarException.RecurrenceType.Yearly;
 						DateTime yearDate = ValidateYearlyDate();
 						if (yearDate != DateTime.MinValue)
 						{
@@ -644,7 +644,7 @@ namespace Velvario.ProjectMac
 					}
 					else
 					{
-						_exception.Units = MPXCalendarException.RecurrenceType.YEARLYTHE;
+						_exception.Units = MPXCalendarException.RecurrenceType.YearlyAdv;
 						_exception.MonthWeek = (MPXCalendarException.MonthWeekType)(int)theYearlyFirstComboBox.SelectedIndex;
 						_exception.WeekDay = (DayOfWeek)(((int)theYearlySecondComboBox.SelectedIndex + 1) % 7);
 						_exception.YearMonth = (int)theYearlyThirdComboBox.SelectedIndex + 1;
@@ -700,7 +700,7 @@ namespace Velvario.ProjectMac
 			{
 				// Only a weekly exception gets its weekday flags rewritten; other units keep the
 				// stored value.
-				if (_exception.Units == MPXCalendarException.RecurrenceType.WEEKLY)
+				if (_exception.Units == MPXCalendarException.RecurrenceType.Weekly)
 				{
 					List<Tuple<NSButton,int>> recurDays = new List<Tuple<NSButton, int>>();
 					recurDays.Add(Tuple.Create(sundayCheck, 0));
@@ -858,15 +858,15 @@ namespace Velvario.ProjectMac
 				nonWorkingRadioButton.State = NSCellStateValue.On;
 			}
 				
-			dailyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.DAILY ?
+			dailyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.Daily ?
 																NSCellStateValue.On : NSCellStateValue.Off;
-			weeklyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.WEEKLY ?
+			weeklyRadioButton.State = _exception.Units == MPXCalendarException.RecurrenceType.Weekly ?
 																NSCellStateValue.On : NSCellStateValue.Off;
-			monthlyRadioButton.State = (_exception.Units == MPXCalendarException.RecurrenceType.MONTHLY) ||
-									  (_exception.Units == MPXCalendarException.RecurrenceType.MONTHLYTHE) ?
+			monthlyRadioButton.State = (_exception.Units == MPXCalendarException.RecurrenceType.Monthly) ||
+									  (_exception.Units == MPXCalendarException.RecurrenceType.MonthlyAdv) ?
 																	NSCellStateValue.On : NSCellStateValue.Off;
-			yearlyRadioButton.State = (_exception.Units == MPXCalendarException.RecurrenceType.YEARLY) ||
-										    (_exception.Units == MPXCalendarException.RecurrenceType.YEARLYTHE) ?
+			yearlyRadioButton.State = (_exception.Units == MPXCalendarException.RecurrenceType.Yearly) ||
+										    (_exception.Units == MPXCalendarException.RecurrenceType.YearlyAdv) ?
 																	NSCellStateValue.On : NSCellStateValue.Off;
 
 			SetupMppFields();
@@ -875,7 +875,7 @@ namespace Velvario.ProjectMac
 			SetupOccurrences();
 			SetUpMonthlyControls();
 			SetUpYearlyControls();
-			if (_exception.Units == MPXCalendarException.RecurrenceType.WEEKLY)
+			if (_exception.Units == MPXCalendarException.RecurrenceType.Weekly)
 			{
 				RefreshWeeklyChecks();
 			}
@@ -954,7 +954,7 @@ namespace Velvario.ProjectMac
 				EnableDayMonthlyControls(true);
 				if(!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.MONTHLY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Monthly;
 					_exception.MonthDay = new DateTime(1, 1, (int)(Convert.ToSingle(dayMonthlyStepper.StringValue)));
 					UpdateOccurrencesNumber();
 					return;
@@ -966,7 +966,7 @@ namespace Velvario.ProjectMac
 				EnableDayMonthlyControls(false);
 				if(!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.MONTHLYTHE;
+					_exception.Units = MPXCalendarException.RecurrenceType.MonthlyAdv;
 					_exception.MonthWeek = (MPXCalendarException.MonthWeekType)(int)theMonthlyFirstComboBox.SelectedIndex;
 					_exception.WeekDay = (DayOfWeek)(((int)theMonthlySecondComboBox.SelectedIndex + 1) % 7);
 					UpdateOccurrencesNumber();
@@ -1029,7 +1029,7 @@ namespace Velvario.ProjectMac
 				EnableTheYearlyControls(false);
 				if(!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.YEARLY;
+					_exception.Units = MPXCalendarException.RecurrenceType.Yearly;
 					ValidateAndSetYearlyDate();
 				}
 			}
@@ -1039,7 +1039,7 @@ namespace Velvario.ProjectMac
 				EnableTheYearlyControls(true);
 				if(!isInInitializationPhase)
 				{
-					_exception.Units = MPXCalendarException.RecurrenceType.YEARLYTHE;
+					_exception.Units = MPXCalendarException.RecurrenceType.YearlyAdv;
 					_exception.MonthWeek = (MPXCalendarException.MonthWeekType)(int)theYearlyFirstComboBox.SelectedIndex;
 					_exception.WeekDay = (DayOfWeek)(((int)theYearlySecondComboBox.SelectedIndex + 1) % 7);
 					_exception.YearMonth = (int)theYearlyThirdComboBox.SelectedIndex + 1;

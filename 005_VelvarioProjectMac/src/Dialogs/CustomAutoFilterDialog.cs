@@ -164,10 +164,10 @@ namespace Velvario.ProjectMac.Dialogs
             List<object> filterTypes1 = new List<object>();
             List<object> filterTypes2 = new List<object>();
 
-            // NULL_FILTER must stay the first entry in each list: OkButtonClick reads any index of
+            // NONE must stay the first entry in each list: OkButtonClick reads any index of
             // 0 or less as no comparison.
-            filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER));
-            filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER));
+            filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NONE));
+            filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NONE));
 
             // The column's data type decides which comparisons are offered. These numeric, date
             // and enumeration-like types get ordering, range and inclusion comparisons but no
@@ -186,57 +186,57 @@ namespace Velvario.ProjectMac.Dialogs
                 MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPWorkgroup) ||
                 MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(System.Int32))
             {
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHAN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHANOREQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHAN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHANOREQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.BETWEEN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTION));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN_OR_EQUAL_TO));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN_OR_EQUAL_TO));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_WITHIN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_NOT_WITHIN));
 
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHAN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHANOREQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHAN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHANOREQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.BETWEEN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTION));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN_OR_EQUAL_TO));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN_OR_EQUAL_TO));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_WITHIN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_NOT_WITHIN));
             }
             else if (MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPBool))
             {
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
 
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
             }
             else
             {
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHAN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHANOREQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHAN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHANOREQUAL));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.BETWEEN));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTION));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN_OR_EQUAL_TO));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN_OR_EQUAL_TO));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_WITHIN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_NOT_WITHIN));
                 filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.CONTAINS));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS));
-                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN));
+                filterTypes1.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY));
 
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTEQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHAN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.GREATERTHANOREQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHAN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.LESSTHANOREQUAL));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.BETWEEN));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTION));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.EQUALS));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_EQUAL));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN_OR_EQUAL_TO));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_LESS_THAN_OR_EQUAL_TO));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_WITHIN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.IS_NOT_WITHIN));
                 filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.CONTAINS));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS));
-                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN));
+                filterTypes2.Add(new AutoFilter.FilterType(file, AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY));
             }
 
 
@@ -461,14 +461,14 @@ namespace Velvario.ProjectMac.Dialogs
 
                 item.FilterName = (new AutoFilterListItemGenericTag(this.file, AutoFilterListItemGenericTag.GenericInformationTypes.EVERYTHING)).ToString();
                 object filter1 = null;
-                // Index 0 of both type lists is always the NULL_FILTER entry added first in
+                // Index 0 of both type lists is always the NONE entry added first in
                 // SetLanguage, so "> 0" treats both "nothing selected" (-1) and that first entry
-                // as no comparison; filter1 stays null and Value1 gets NULL_FILTER.
+                // as no comparison; filter1 stays null and Value1 gets NONE.
                 if (this.comboBoxFilterType1.SelectedIndex > 0)
                     filter1 = this.comboBoxFilterType1.ItemsObjects[(int)this.comboBoxFilterType1.SelectedIndex];
 
                 if (filter1 == null)
-                    item.Value1.FilterType = AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER;
+                    item.Value1.FilterType = AutoFilter.FilterType.FilterTypesEnum.NONE;
                 else
                     item.Value1.FilterType = (filter1 as AutoFilter.FilterType).GetType();
 
@@ -529,8 +529,8 @@ namespace Velvario.ProjectMac.Dialogs
                         // into a field value of the column's own type.
                         if (values.Count >= 1)
                             if ((int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS ||
-                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS ||
-                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE)
+                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN ||
+                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY)
                             {
                                 value1Obj = values[0];
                             }
@@ -548,8 +548,8 @@ namespace Velvario.ProjectMac.Dialogs
 
                         if (values.Count == 2)
                             if ((int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS ||
-                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS ||
-                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE)
+                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN ||
+                                (int)item.Value1.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY)
                             {
                                 value2Obj = values[1];
                             }
@@ -612,12 +612,12 @@ namespace Velvario.ProjectMac.Dialogs
 
                 object filter2 = null;
                 // The second condition is optional: with no comparison chosen it stays
-                // NULL_FILTER, and the checks further down that look at NULL_FILTER let an empty
+                // NONE, and the checks further down that look at NONE let an empty
                 // second row through.
                 if (this.comboBoxFilterType2.SelectedIndex > 0)
                     filter2 = this.comboBoxFilterType2.ItemsObjects[(int)this.comboBoxFilterType2.SelectedIndex];
                 if (filter2 == null)
-                    item.Value2.FilterType = AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER;
+                    item.Value2.FilterType = AutoFilter.FilterType.FilterTypesEnum.NONE;
                 else
                     item.Value2.FilterType = (filter2 as AutoFilter.FilterType).GetType();
 
@@ -661,8 +661,8 @@ namespace Velvario.ProjectMac.Dialogs
 
                         if (values.Count >= 1)
                             if ((int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS ||
-                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS ||
-                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE)
+                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN ||
+                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY)
                             {
                                 _value1Obj = values[0];
                             }
@@ -671,7 +671,7 @@ namespace Velvario.ProjectMac.Dialogs
                                 // Unlike the first row, a duration column is rejected here only
                                 // when a second comparison was actually chosen, so an unused
                                 // second row does not block OK.
-                                if (MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPDuration) && item.Value2.FilterType != AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER)
+                                if (MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPDuration) && item.Value2.FilterType != AutoFilter.FilterType.FilterTypesEnum.NONE)
                                 {
                                     throw new InvalidCustomAutoFilterTypeException();
                                 }
@@ -680,8 +680,8 @@ namespace Velvario.ProjectMac.Dialogs
 
                         if (values.Count == 2)
                             if ((int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS ||
-                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.NOTCONTAINS ||
-                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.INCLUTIONCASESENSITIVE)
+                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.DOES_NOT_CONTAIN ||
+                                (int)item.Value2.FilterType == (int)AutoFilter.FilterType.FilterTypesEnum.CONTAINS_EXACTLY)
                             {
                                 _value2Obj = values[1];
                             }
@@ -713,7 +713,7 @@ namespace Velvario.ProjectMac.Dialogs
 
                 // This check runs only when a second comparison was chosen, so an empty value box
                 // for an unused second row is accepted.
-                if (this.comboBoxFilterValue2.StringValue == "" && item.Value2.FilterType != AutoFilter.FilterType.FilterTypesEnum.NULL_FILTER)
+                if (this.comboBoxFilterValue2.StringValue == "" && item.Value2.FilterType != AutoFilter.FilterType.FilterTypesEnum.NONE)
                 {
                     if (MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPDate) ||
                     MPPFields.GetType(this.column.FieldType, this.column.ClassType) == typeof(MPPDuration) ||
