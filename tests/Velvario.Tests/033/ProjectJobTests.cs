@@ -92,11 +92,8 @@ namespace Velvario.Tests.Engine033
             var current = Reopen(saved, "current.mpp");
             var previous = Reopen(saved, "previous.mpp");
             var lang = current.Lang;
-            // the Task Sheet view the merged list is shown in, copied from the Gantt Chart as a view copy is made
-            var sheet = (ViewData)current.ActiveViewData.Clone();
-            sheet.Name = lang.ValueForKey("kView_Task_Sheet");
-            current.Views.Add(sheet.Name, sheet);
-            sheet.SetRel(current);
+            // the Task Sheet view the merged list is shown in
+            var sheet = current.Views[lang.ValueForKey("kView_Task_Sheet")];
 
             Task Named(string name) => current.AllTasks.Cast<Task>().Single(t => t.Name == name);
             Named("B").SetField(Column.TASK_NAME, "B2");
