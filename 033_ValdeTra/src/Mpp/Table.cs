@@ -1008,7 +1008,7 @@ namespace ValdeTra.Mpp
                      MPPUtility.setInt(data, 0, m_id);
                     break;
                 case TABLE_NAME:
-                    MPPUtility.setUnicode(data, 4, FullName);
+                    MPPUtility.setUnicode(data, 4, FullName ?? m_name);
                     break;
                 case TABLE_DESCRIPTOR:
                     if (!String.IsNullOrEmpty(EnglishName))
