@@ -11,26 +11,47 @@ namespace Velvario.Tests
     {
         static Lang lang;
 
+        /// <summary>The application's resources folder.</summary>
+        static string Resources
+        {
+            get
+            {
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (!File.Exists(Path.Combine(dir.FullName, "Velvario.sln")))
+                    dir = dir.Parent;
+                return Path.Combine(dir.FullName, "005_VelvarioProjectMac", "Resources");
+            }
+        }
+
         /// <summary>The application's English language file, loaded once.</summary>
         public static Lang Lang
         {
             get
             {
                 if (lang != null) return lang;
-                var dir = new DirectoryInfo(AppContext.BaseDirectory);
-                while (!File.Exists(Path.Combine(dir.FullName, "Velvario.sln")))
-                    dir = dir.Parent;
                 var l = new Lang();
-                using (var stream = File.OpenRead(Path.Combine(dir.FullName, "005_VelvarioProjectMac", "Resources", "Languages", "English.xml")))
+                using (var stream = File.OpenRead(Path.Combine(Resources, "Languages", "English.xml")))
                     l.LoadLangFile(stream);
                 return lang = l;
             }
         }
 
-        /// <summary>A blank project, its Gantt Chart active.</summary>
+        /// <summary>The language's start project, InitResources/start&lt;lang&gt;.dat.</summary>
+        static Stream StartFile() => File.OpenRead(Path.Combine(Resources, "InitResources", "start" + Lang.ShortLanguage.ToLowerInvariant() + ".dat"));
+
+        /// <summary>
+        /// A blank project, its Gantt Chart active: the start project opened with the start project
+        /// as its global template, as the application makes a new document.
+        /// </summary>
         public static MPPFile Create()
         {
-            var f = new MPPFile(Lang, true, null, false, false);
+            var global = new MPPFile("Global.xml", 0, Lang, null);
+            using (var stream = StartFile())
+                global.SetGlobal(stream, Lang, new OptionsViewDate(Lang));
+            MPPFile f;
+            using (var stream = StartFile())
+                f = new MPPFile(stream, "starten.dat", Lang, false, global);
+            f.Import(true);
             f.ActiveViewData = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
             return f;
         }
