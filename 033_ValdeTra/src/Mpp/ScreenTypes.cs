@@ -58,7 +58,7 @@ namespace ValdeTra.Mpp
         SResourceSheet = RESOURCE_SHEET,
         ScreenResourceSheet = RESOURCE_SHEET,
         RESSHEET = RESOURCE_SHEET,
-        ResourceSheetWork = 162,
+        ResourceSheetWork = TEAM_PLANNER,
         ResourceGraph = RESOURCE_GRAPH,
         RESOURCEGRAPH = RESOURCE_GRAPH,
         ResourceGraphScreen = RESOURCE_GRAPH,
