@@ -146,7 +146,7 @@ namespace AlveTra.GridControl
 				{
 					
 				}
-				else if (ScreenType != ScreenTypes.ResourceUsage || c is Task)
+				else if (ScreenType != ScreenTypes.TaskUsage || c is Task)
 				{
                     TRow nw;
                     if (c is ResourceAssignment)
@@ -183,7 +183,7 @@ namespace AlveTra.GridControl
                     if (!RowsHashtable.Contains(c)) RowsHashtable.Add(c, nw);
                     base.Add(nw);
 
-					if (ScreenType == ScreenTypes.ResourceUsage)
+					if (ScreenType == ScreenTypes.TaskUsage)
 					{
 						if (c is Task && !((Task)c).IsNull)
 						{
