@@ -26,7 +26,7 @@ namespace AlveTra.Common
             internal const int COLOR_SILVER = 15;
 
             public static bool is3D = false;
-            public static Func<AlveTra.PseudoDrawing.GraphicsPath> CreateGraphicsPath;
+            public static Func<AlveTra.PseudoDrawing.GraphicsPath> CreateGraphicsPath = () => new AlveTra.PseudoDrawing.GraphicsPath();
 
             internal static void Bar(PseudoDrawing.Graphics g, int mStartShape, int mStartType, int mStartColor, int mMiddleShape, int mMiddlePattern, int mMiddleColor, int mEndShape, int mEndType, int mEndColor, float mStart, float mFinish, PseudoDrawing.PointF mOffset, float mHeight, bool mIsRGB, PseudoDrawing.Point zoom)
             {
@@ -1149,9 +1149,7 @@ namespace AlveTra.Common
 
             private static PseudoDrawing.GraphicsPath GetRoundedRect(float x, float y, float width, float height, float radius)
             {
-                // The path comes from the CreateGraphicsPath factory, which must be set before any
-                // 3D bar is drawn. If it is unset, PP is null and the first AddLine or AddArc
-                // throws.
+                // The path comes from the CreateGraphicsPath factory, which a surface may replace.
                 PseudoDrawing.GraphicsPath PP = CreateGraphicsPath?.Invoke();
                 float w = System.Math.Abs(width);
                 float h = System.Math.Abs(height);
