@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
+using AlveTra;
 using AlveTra.GridControl;
 using AlveTra.PseudoDrawing;
 using AlveTra.Screens;
+using Velvario.HPV_Solo.Screens.Network_Diagram;
+using Velvario.HPV_Solo.Screens.Resource_Usage;
+using Velvario.HPV_Solo.Screens.Team_Planner;
 using ValdeTra.Mpp;
 using Xunit;
 
@@ -43,6 +47,64 @@ namespace Velvario.Tests
                 s.gridControl.TRows.Cast<TRow>().Select(r => r.Tag));
             Assert.Equal(new DateTime(2026, 12, 14), s.ganttControl.gantt.mDate);
             Assert.Contains(header.Strings, x => x.Text.Contains("14"));
+        }
+    
+        /// <summary>
+        /// Adds a view as the global template would hold it, with its item type and the
+        /// template's "all items" filter and "no group" (a new project has neither), then makes
+        /// it active.
+        /// </summary>
+        static ViewData View(MPPFile f, string key, ScreenTypes type, string table, bool resources)
+        {
+            var items = resources ? ClassType.RESOURCE : ClassType.TASK;
+            f.Filters.Add(new Filter { Name = "All", Type = items });
+            f.Groups.Add(new Group { Name = "No Group", Type = items });
+            string name = EngineProject.Lang.ValueForKey(key);
+            f.Views[name] = new ViewData { Name = name, ScreenType = type, mFile = f, ItemsType = items };
+            return RecordingGraphics.View(f, key, type, table, resources);
+        }
+
+        static string Name(object item) => (item as Task)?.Name ?? (item as Resource)?.Name ?? ((ResourceAssignment)item).Task.Name;
+
+        /// <summary>
+        /// Switching to the network diagram, resource usage and team planner (as the New*Screen
+        /// Fill methods do) fills each with the project's items: a box per task, the resources
+        /// with their assignments under them, and the team planner's work resources and
+        /// unassigned tasks.
+        /// </summary>
+        [Fact]
+        public void NetworkDiagramResourceUsageAndTeamPlannerFillWithTheProjectsItems()
+        {
+            var f = EngineProject.Build();
+            RecordingGraphics.SetUp();
+            Global.app.SwitchFill = true;
+            try
+            {
+                var nd = new SNetworkDiagram();
+                RecordingGraphics.Show(f, nd);
+                nd.View = View(f, "kView_Network_Diagram", ScreenTypes.NETWORK_DIAGRAM, "Entry", false);
+                nd.View.MinRowHeight = 22;
+                nd.Fill(f, EngineProject.Lang.ValueForKey("kView_Network_Diagram"));
+                Assert.Equal(new[] { "A", "B" }, nd.panelNetwork.networkDiagram.Tasks.Cast<NetworkDiagram.NetworkTask>().Select(t => t.MppTask.Name));
+
+                var ru = new SResourceUsage();
+                RecordingGraphics.Show(f, ru);
+                ru.mppTree.Size = ru.panelResUsage.Size = new Size(400, 300);
+                ru.View = View(f, "kView_Resource_Usage", ScreenTypes.RESOURCE_USAGE, "Usage", true);
+                ru.View.MinRowHeight = 22;
+                ru.Fill(f, EngineProject.Lang.ValueForKey("kView_Resource_Usage"));
+                Assert.Equal(new[] { Global.app.UnassignedRes.Name, "B", "Bob", "A" }, ru.mppTree.TRows.Cast<TRow>().Select(r => Name(r.Tag)));
+
+                var tp = new STeamPlanner();
+                RecordingGraphics.Show(f, tp);
+                tp.gridControl.Size = new Size(400, 300);
+                tp.View = View(f, "kView_Team_Planner", ScreenTypes.TEAM_PLANNER, "Entry", true);
+                tp.View.MinRowHeight = 22;
+                tp.Fill(f, EngineProject.Lang.ValueForKey("kView_Team_Planner"));
+                Assert.Equal(new[] { "Bob" }, tp.gridControl.TRows.Cast<TRow>().Select(r => Name(r.Tag)));
+                Assert.Equal(new[] { "B" }, tp.teamPlannerControlUnassigned.AllResources.Cast<object>().Select(Name));
+            }
+            finally { Global.app.SwitchFill = false; }
         }
     }
 }
