@@ -50,6 +50,32 @@ namespace Velvario.Tests
         }
     
         /// <summary>
+        /// Typing into the Duration cell of task A (as NewGridControl does: the key opens the
+        /// editor, Return commits through the grid) changes the task, and Undo (as
+        /// MyDocument.UndoActionImpl makes it) restores it.
+        /// </summary>
+        [Fact]
+        public void GridEditChangesTheTasksFieldAndUndoRestoresIt()
+        {
+            var f = EngineProject.Build();
+            var s = FillGantt(f);
+            var grid = s.gridControl;
+            var a = EngineProject.Task(f, "A");
+            var cell = grid.TRows.Cast<TRow>().Single(r => r.Tag == a).Cells.Single(c => c.PColumn?.FieldType == Column.TASK_DURATION);
+            string typed = "5d";
+            grid.ExistEditControl = () => true;
+            grid.GetTextEditControl = () => typed;
+
+            grid.SelectCell(cell);
+            grid.ShowEditControl(grid.FocusedCell, '5');
+            grid.EditControl_KeyDown(grid, new AlveTra.PseudoInteractions.KeyEventArgs { KeyData = AlveTra.PseudoInteractions.Keys.Return });
+            Assert.Equal("5 days", a.Duration.ToString());
+
+            f.undoManager.Undo();
+            Assert.Equal("3 days", a.Duration.ToString());
+        }
+
+        /// <summary>
         /// Adds a view as the global template would hold it, with its item type and the
         /// template's "all items" filter and "no group" (a new project has neither), then makes
         /// it active.
