@@ -25,8 +25,8 @@ namespace Velvario.Tests
         }
 
         /// <summary>
-        /// The start-up the application makes before its first screen: language, platform and the
-        /// surface that measures text.
+        /// The start-up the application makes before its first screen: language, platform, the
+        /// surface that measures text and the indicators column's heading image.
         /// </summary>
         public static void SetUp()
         {
@@ -35,6 +35,7 @@ namespace Velvario.Tests
             Global.app.Lang = EngineProject.Lang;
             Global.HPPMode = true;
             Measurement.Graphics = new RecordingGraphics(1, 1);
+            AlveTra.GridControl.TColumn.ColumnImages = new ImageList { Images = new Image[] { new Bitmap(16, 16) } };
         }
 
         /// <summary>As each New*Screen does before it fills its screen.</summary>

@@ -76,6 +76,38 @@ namespace Velvario.Tests
         }
 
         /// <summary>
+        /// Printing the Gantt chart of 40 one-day tasks on Letter paper (as the Page Setup dialog
+        /// gives the view its settings and the print view drives the screen as IPrintable) splits
+        /// the rows into bands of what fits under the page's header and footer, each page printing
+        /// its own rows.
+        /// </summary>
+        [Fact]
+        public void GanttPrintPaginatesTheRowsByThePageHeight()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            for (int i = 1; i <= 40; i++) EngineProject.Add(f, "T" + i, "1d");
+            var s = FillGantt(f);
+            s.PageSettings = new AdvancedPrintSettings(SettingType.View, s.View.ScreenType, s.View) { PrinterSettings = new PrinterSettings() };
+            IPrintable doc = s;
+            var area = PrintEngine.GetUsefulAreaOfThePage(doc.PageSettings);
+            doc.PrintStart(area);
+
+            // Letter at one-inch margins: 1100 - 2 * 96 high, less the 50 header and 50 footer and
+            // the column headings; then 22 a row.
+            int rowsPerPage = (1100 - 2 * 96 - 100 - s.gridControl.TColumns.Height) / 22;
+            Assert.Equal(35, rowsPerPage);
+            Assert.Equal(2, doc.NumberOfPages);
+            for (int page = 0; page < 2; page++)
+            {
+                var g = new RecordingGraphics(850, 1100);
+                doc.PrintPage(new PrintPageEventArgs(g, area, doc.PageSettings.Bounds, doc.PageSettings), page);
+                int first = page * rowsPerPage + 1, last = Math.Min(40, first + rowsPerPage - 1);
+                Assert.True(g.Drew("T" + first) && g.Drew("T" + last) && !g.Drew("T" + (last + 1)) && !g.Drew("T" + (first - 1)), "page " + page);
+            }
+            doc.PrintEnd();
+        }
+
+        /// <summary>
         /// Adds a view as the global template would hold it, with its item type and the
         /// template's "all items" filter and "no group" (a new project has neither), then makes
         /// it active.
