@@ -4303,6 +4303,8 @@ namespace ValdeTra.Mpp
 
         public const int TASK_BOARD_COLUMN_ID = 1421;
 
+        public const int TASK_STATUS_DATE = 1418;
+
         /// <summary>
         /// TASK_BOARD_COLUMN_UID (1412) lies between TASK_SPRINT_FINISH (1411) and TASK_SPRINT_UID
         /// (1413), so ids in this range interleave the sprint and board families.

@@ -15,7 +15,7 @@ namespace ValdeTra.Mpp
         private const int MAX_RESOURCE_COLUMNS_KEYS = 1000;
         /// <summary>
         /// Capacity of the task table. Every task field number written below must stay under 2000;
-        /// the highest written is 1411. Writing a number at or past the limit throws during static
+        /// the highest written is 1418. Writing a number at or past the limit throws during static
         /// construction, which makes the whole type unusable.
         /// </summary>
         private const int MAX_TASK_COLUMNS_KEYS = 2000;
@@ -909,13 +909,14 @@ namespace ValdeTra.Mpp
             // dictionary entry.
             TASK_COLUMNS_KEYS[1335] = "RESOURCE_PEAK";
 
-            // The highest task number in use, 1411, is well under the 2000 capacity.
+            // The highest task number in use, 1418, is well under the 2000 capacity.
             TASK_COLUMNS_KEYS[1408] = "TASK_AGILE";
             TASK_COLUMNS_KEYS[1407] = "TASK_BOARD_STATUS";
             TASK_COLUMNS_KEYS[1409] = "TASK_SPRINT";
             TASK_COLUMNS_KEYS[1410] = "TASK_SPRINT_START";
             TASK_COLUMNS_KEYS[1411] = "TASK_SPRINT_FINISH";
             TASK_COLUMNS_KEYS[1405] = "TASK_TASK_SUMMARY";
+            TASK_COLUMNS_KEYS[1418] = "TASK_STATUS_DATE";
             #endregion
 
             #region RESOURCE_KEYS

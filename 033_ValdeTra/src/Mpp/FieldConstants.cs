@@ -10,6 +10,7 @@ namespace ValdeTra.Mpp
         RES_NAME = Column.RESOURCE_NAME,
         RES_EMAIL = Column.RESOURCE_EMAIL_ADDRESS,
 
+        StatusDate = Column.TASK_STATUS_DATE,
         CV = Column.TASK_CV,
         SV = Column.TASK_SV,
 

@@ -883,6 +883,11 @@ namespace ValdeTra.Mpp
             set { m_Deadline = value; }
         }
 
+        public MPPDate StatusDate
+        {
+            get { return new MPPDate(m_parentfile, m_parentfile.ProjectHeader.StatusDate); }
+        }
+
         /// <summary>
         /// Changing Duration does not refresh cached earned-value figures; they keep their values
         /// until reset to null.
