@@ -444,31 +444,31 @@ namespace Velvario.ProjectMac
             grid.headerHeight = 22;
 
             headerColTitle.isEditable = true;
-            headerColTitle.dataType = MPPFieldType.Text;
+            headerColTitle.dataType = MPPFieldType.STRING;
 
-            headerColAppearance.dataType = MPPFieldType.Int;
+            headerColAppearance.dataType = MPPFieldType.INT;
             headerColAppearance.isEditable = false;
 
             headerColTaskAssociation.isEditable = true;
-            headerColTaskAssociation.dataType = MPPFieldType.Int;
+            headerColTaskAssociation.dataType = MPPFieldType.INT;
             headerColTaskAssociation.ItemList = m_TaskTypesSet.Values.ToList();
             headerColTaskAssociation.isListStrict = false;
             headerColTaskAssociation.AllowsCommaSeparatedItems = true;
 
             headerColRow.isEditable = true;
-            headerColRow.dataType = MPPFieldType.Int;
+            headerColRow.dataType = MPPFieldType.INT;
             // Only rows 1 to 4 can be chosen, and the list is strict, so no other value is
             // accepted.
             headerColRow.ItemList = new List<string> { "1", "2", "3", "4" };
             headerColRow.isListStrict = true;
 
             headerColFrom.isEditable = true;
-            headerColFrom.dataType = MPPFieldType.Int;
+            headerColFrom.dataType = MPPFieldType.INT;
             headerColFrom.ItemList = GlobalMac.TaskFields.Cast<string>().ToList();
             headerColFrom.isListStrict = true;
 
             headerColTo.isEditable = true;
-            headerColTo.dataType = MPPFieldType.Int;
+            headerColTo.dataType = MPPFieldType.INT;
             headerColTo.ItemList = GlobalMac.TaskFields.Cast<string>().ToList();
             headerColTo.isListStrict = true;
 
@@ -507,7 +507,7 @@ namespace Velvario.ProjectMac
                             break;
                         case 2:
                             contentCol.text = GetTaskTypesAsString(bar);
-                            contentCol.dataType = MPPFieldType.Int;
+                            contentCol.dataType = MPPFieldType.INT;
                             contentCol.ItemList = headerColTaskAssociation.ItemList;
                             contentCol.isListStrict = false;
                             break;
@@ -515,7 +515,7 @@ namespace Velvario.ProjectMac
                             // Converts the stored 0-based row to the 1-based value shown in the
                             // grid, the reverse of the parse in editingEnded.
                             contentCol.text = (bar.Style_Row + 1).ToString();
-                            contentCol.dataType = MPPFieldType.Int;
+                            contentCol.dataType = MPPFieldType.INT;
                             contentCol.ItemList = headerColRow.ItemList;
                             contentCol.isListStrict = true;
                             break;
@@ -523,7 +523,7 @@ namespace Velvario.ProjectMac
                             // NoFieldId means no field is set, so the default start column title
                             // is shown in its place.
                             contentCol.text = bar.Style_From == NoFieldId ? GlobalMac.Column_Titles.TASK_COLUMNS[DefaultFromColumn] : GlobalMac.Column_Titles.TASK_COLUMNS[bar.Style_From];
-                            contentCol.dataType = MPPFieldType.Int;
+                            contentCol.dataType = MPPFieldType.INT;
                             contentCol.ItemList = headerColFrom.ItemList;
                             contentCol.isListStrict = true;
                             break;
@@ -531,7 +531,7 @@ namespace Velvario.ProjectMac
                             // Same as the From column, with the default end column shown when no
                             // field is set.
                             contentCol.text = bar.Style_To == NoFieldId ? GlobalMac.Column_Titles.TASK_COLUMNS[DefaultToColumn] : GlobalMac.Column_Titles.TASK_COLUMNS[bar.Style_To];
-                            contentCol.dataType = MPPFieldType.Int;
+                            contentCol.dataType = MPPFieldType.INT;
                             contentCol.ItemList = headerColTo.ItemList;
                             contentCol.isListStrict = true;
                             break;

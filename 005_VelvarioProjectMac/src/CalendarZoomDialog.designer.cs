@@ -121,7 +121,7 @@ namespace Velvario.ProjectMac
         void SetValues()
         {
             dateTimePickerFrom.mppData = new MPPDate(_file, _startDate);
-            dateTimePickerFrom.mppDataType = MPPFieldType.Date;
+            dateTimePickerFrom.mppDataType = MPPFieldType.MPPDate;
             dateTimePickerFrom.parentFile = _file;
             dateTimePickerFrom.SetText(dateTimePickerFrom.mppData.ToString());
             dateTimePickerFrom.IsPlaceHolderShown = false;
@@ -129,14 +129,14 @@ namespace Velvario.ProjectMac
             var to = _startDate.AddDays((_weeks * 7) - 1);
 
             dateTimePickerTo.mppData = new MPPDate(_file, to);
-            dateTimePickerTo.mppDataType = MPPFieldType.Date;
+            dateTimePickerTo.mppDataType = MPPFieldType.MPPDate;
             dateTimePickerTo.parentFile = _file;
             dateTimePickerTo.SetText(dateTimePickerTo.mppData.ToString());
             dateTimePickerTo.IsPlaceHolderShown = false;
 
             numericUpAndDownCustom.mppData = new TextFieldWithStepper.StepperModel() { Min = 1, Max = 100, Increment = 1, Value = _weeks, SpaceBeforeSuffix = false };
 
-            numericUpAndDownCustom.mppDataType = MPPFieldType.Number;
+            numericUpAndDownCustom.mppDataType = MPPFieldType.MPPNumber;
             numericUpAndDownCustom.parentFile = _file;
             numericUpAndDownCustom.SetText(numericUpAndDownCustom.mppData.ToString());
             numericUpAndDownCustom.IsPlaceHolderShown = false;

@@ -802,10 +802,10 @@ namespace Velvario.ProjectMac
                 header.isEditable = true;
             });
 
-            headerNameCell.dataType = MPPFieldType.RESTYPE__STRING;
+            headerNameCell.dataType = MPPFieldType.STRING;
             headerNameCell.mppData = "[Unnamed]";
-            StartColumn.dataType = MPPFieldType.RESTYPE__DATE_TIME;
-            FinishColumn.dataType = MPPFieldType.RESTYPE__DATE_TIME;
+            StartColumn.dataType = MPPFieldType.MPPDate;
+            FinishColumn.dataType = MPPFieldType.MPPDate;
             workWeeksGrid.CanDelete = false;
             workWeeksGrid.selectionChanged = () =>
             {
@@ -961,10 +961,10 @@ namespace Velvario.ProjectMac
                 header.textAlignment = 1;
                 header.isEditable = true;
             });
-            headerNameCell.dataType = MPPFieldType.RESTYPE__STRING;
+            headerNameCell.dataType = MPPFieldType.STRING;
             headerNameCell.mppData = "[Unnamed]";
-            StartColumn.dataType = MPPFieldType.RESTYPE__DATE_TIME;
-            FinishColumn.dataType = MPPFieldType.RESTYPE__DATE_TIME;
+            StartColumn.dataType = MPPFieldType.MPPDate;
+            FinishColumn.dataType = MPPFieldType.MPPDate;
             exceptionsGrid.CanDelete = false;
             exceptionsGrid.selectionChanged = () =>
             {
@@ -1130,7 +1130,7 @@ namespace Velvario.ProjectMac
         {
             currentCell.mppData = new MPPDate(_mppFile, date);
             currentCell.text = (currentCell.mppData as MPPDate).ToString(_mppFile.OptionsViewDate.Default);
-            currentCell.dataType = MPPFieldType.RESTYPE__DATE_TIME;
+            currentCell.dataType = MPPFieldType.MPPDate;
             currentCell.dateFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
             currentCell.datePickerShowsClock = false;
         }
@@ -1143,8 +1143,8 @@ namespace Velvario.ProjectMac
             // Row 0 stands for the calendar's default work week. Its cells cannot be edited and
             // hold the calendar itself as mppItem, and it has no start or finish date.
             gridRows.Add(new GridCellViewModelPackage { isEditable = false, text = "[" + AppDelegate.lang.ValueForKey("kDefault") + "]", mppItem = CurrentCalendar });
-            gridRows.Add(new GridCellViewModelPackage { isEditable = false, dataType = MPPFieldType.RESTYPE__DATE_TIME, text = AppDelegate.lang.ValueForKey("kDate_NotAvailable"), mppItem = CurrentCalendar });
-            gridRows.Add(new GridCellViewModelPackage { isEditable = false, dataType = MPPFieldType.RESTYPE__DATE_TIME, text = AppDelegate.lang.ValueForKey("kDate_NotAvailable"), mppItem = CurrentCalendar });
+            gridRows.Add(new GridCellViewModelPackage { isEditable = false, dataType = MPPFieldType.MPPDate, text = AppDelegate.lang.ValueForKey("kDate_NotAvailable"), mppItem = CurrentCalendar });
+            gridRows.Add(new GridCellViewModelPackage { isEditable = false, dataType = MPPFieldType.MPPDate, text = AppDelegate.lang.ValueForKey("kDate_NotAvailable"), mppItem = CurrentCalendar });
             workWeeksGrid.gridContent.Add(gridRows);
 
             foreach (var workWeek in CurrentCalendar.WorkWeeks)

@@ -236,7 +236,7 @@ namespace Velvario.ProjectMac
         private void SetDateField(MPPFieldEditor field, bool finish)
         {
             field.parentFile = _mppFile;
-            field.mppDataType = MPPFieldType.DATE;
+            field.mppDataType = MPPFieldType.MPPDate;
             field.mppData = finish
                 ? new MPPDate(_mppFile, _mppFile.ProjectHeader.FinishDate)
                 : new MPPDate(_mppFile, _mppFile.ProjectHeader.StartDate);

@@ -206,7 +206,7 @@ namespace Velvario.ProjectMac
             // Width runs from 0 to 10000 in steps of 1. The initial value is 10 when inserting,
             // otherwise the current column width.
             widthStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 10000, Increment = 1, Value = width, SpaceBeforeSuffix = false };
-            widthStepper.mppDataType = MPPFieldType.Width;
+            widthStepper.mppDataType = MPPFieldType.INT;
             widthStepper.parentFile = document.mppFile;
             widthStepper.SetText(widthStepper.mppData.ToString());
             widthStepper.IsPlaceHolderShown = false;

@@ -120,7 +120,7 @@ namespace Velvario.ProjectMac
                 Value = 1,
                 SpaceBeforeSuffix = false
             };
-            borderWidthStepper.mppDataType = MPPFieldType.Int;
+            borderWidthStepper.mppDataType = MPPFieldType.INT;
             borderWidthStepper.parentFile = _document.mppFile;
             borderWidthStepper.IsPlaceHolderShown = false;
         }

@@ -1384,18 +1384,18 @@ namespace Velvario.ProjectMac
 					ret.fieldEditor.AllowsCommaSeparatedItems = cell.AllowsCommaSeparatedItems;
 					switch (ret.fieldEditor.mppDataType)
 					{
-						case MPPFieldType.Duration:
+						case MPPFieldType.MPPDuration:
 							// A new cell in an empty row starts from a typed default: 1 day for
 							// durations, today at the file's default start time for dates, and 0
 							// for percent.
 							ret.fieldEditor.mppData = new MPPDuration(ret.fieldEditor.parentFile, 1, TimeUnitsEnum.Day, true, false);
 							break;
-						case MPPFieldType.Date:
+						case MPPFieldType.MPPDate:
 							DateTime initDateTime = ret.fieldEditor.parentFile.DateTimeSettings.DefaultStartTimeAsDate;
 							DateTime now = new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, initDateTime.Hour, initDateTime.Minute, initDateTime.Second, initDateTime.Millisecond);
 							ret.fieldEditor.mppData = new MPPDate(ret.fieldEditor.parentFile, now);
 							break;
-						case MPPFieldType.PercentComplete:
+						case MPPFieldType.MPPPercent:
 							ret.fieldEditor.mppData = new MPPPercent(ret.fieldEditor.parentFile, 0);
 							break;
 						default:
@@ -1524,7 +1524,7 @@ namespace Velvario.ProjectMac
 						// A UniqueID cell whose text is a team member's name, or the name of such
 						// a resource, gets an icon. The label is shifted right to make room for
 						// it.
-						if (cellPackage.fieldType == (int)MPPFieldType.UniqueID) //the cell shows an icon indicator when it corresponds to a resource modeling a team member
+						if (cellPackage.fieldType == (int)Column.TASK_UNIQUE_ID) //the cell shows an icon indicator when it corresponds to a resource modeling a team member
 						{
 							//get the name...
 							string itemTitle = cellPackage.text ?? "";
@@ -1664,14 +1664,9 @@ namespace Velvario.ProjectMac
 					ret.backgroundColor = NSColor.White;
 				}
 
-				if (ret.fieldEditor.fieldType == (int)MPPFieldType.Hyperlink
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkAddress
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkSubAddress
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkScreenTip
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.SharePointURL 
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLAlias 
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLSubAddress 
-					|| ret.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLScreenTip)
+				if (ret.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK
+					|| ret.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK_ADDRESS
+					|| ret.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK_SUBADDRESS)
 				{
 					
 					ret.fieldEditor.placeHolderLabel.TextColor = NSColor.Blue;
@@ -1972,14 +1967,9 @@ namespace Velvario.ProjectMac
                     }
                 }
                 if (modifiers == NSEventModifierMask.CommandKeyMask) {
-                    if(this.fieldEditor.fieldType == (int)MPPFieldType.Hyperlink
-					|| this.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkAddress
-					|| this.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkSubAddress
-					|| this.fieldEditor.fieldType == (int)MPPFieldType.HyperlinkScreenTip
-					|| this.fieldEditor.fieldType == (int)MPPFieldType.SharePointURL 
-				    || this.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLAlias 
-				    || this.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLSubAddress 
-				    || this.fieldEditor.fieldType == (int)MPPFieldType.SharePointURLScreenTip) {
+                    if(this.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK
+					|| this.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK_ADDRESS
+					|| this.fieldEditor.fieldType == (int)Column.TASK_HYPERLINK_SUBADDRESS) {
 					    GridView.OpenHyperlink(cellPackage.mppItem);
 				    }
 				}

@@ -62,7 +62,7 @@ namespace Velvario.ProjectMac
 			{
 				MPPDate fromDate = new MPPDate(exception.ParentFile, exception.FromDate);
 				startField.mppData = fromDate;
-				startField.mppDataType = MPPFieldType.FIELD_TYPE_DATE;
+				startField.mppDataType = MPPFieldType.MPPDate;
 				startField.parentFile = exception.ParentFile;
 				startField.SetText(fromDate.ToString(exception.ParentFile.OptionsViewDate.Default));
 				startField.DateFormat = ((DateFormat)exception.ParentFile.OptionsViewDate.Patterns[exception.ParentFile.OptionsViewDate.Default]).Pattern;
@@ -75,7 +75,7 @@ namespace Velvario.ProjectMac
 			{
 				MPPDate toDate = new MPPDate(exception.ParentFile, exception.ToDate);
 				endField.mppData = toDate;
-				endField.mppDataType = MPPFieldType.FIELD_TYPE_DATE;
+				endField.mppDataType = MPPFieldType.MPPDate;
 				endField.parentFile = exception.ParentFile;
 				endField.SetText(toDate.ToString(exception.ParentFile.OptionsViewDate.Default));
 				endField.DateFormat = ((DateFormat)exception.ParentFile.OptionsViewDate.Patterns[exception.ParentFile.OptionsViewDate.Default]).Pattern;
@@ -125,7 +125,7 @@ namespace Velvario.ProjectMac
 				{
 					header.textAlignment = 1;
 					header.isEditable = true;
-					header.dataType = MPPFieldType.FIELD_TYPE_DURATION;
+					header.dataType = MPPFieldType.MPPDuration;
 				});
 				// now populate the grid values
 				InitializeCellValuesForWorkingTimesGrid();
@@ -306,7 +306,7 @@ namespace Velvario.ProjectMac
 		private void SetupRecurDays()
 		{
 			recurDays.SetText("1");
-			recurDays.mppDataType = MPPFieldType.FIELD_TYPE_DURATION;
+			recurDays.mppDataType = MPPFieldType.MPPDuration;
 			recurDays.IsPlaceHolderShown = false;
 			recurDays.Enabled = false;
 		}
@@ -314,7 +314,7 @@ namespace Velvario.ProjectMac
 		private void SetupOccurrences()
 		{
 			occurrences.SetText("1");
-			occurrences.mppDataType = MPPFieldType.FIELD_TYPE_DURATION;
+			occurrences.mppDataType = MPPFieldType.MPPDuration;
 			occurrences.IsPlaceHolderShown = false;
 			occurrences.Enabled = false;
 		}
@@ -359,7 +359,7 @@ namespace Velvario.ProjectMac
 				Value = dayOfMonth,
                 SpaceBeforeSuffix = false
 			};
-			dayMonthlyStepper.mppDataType = MPPFieldType.FIELD_TYPE_NUMBER;
+			dayMonthlyStepper.mppDataType = MPPFieldType.MPPNumber;
 			dayMonthlyStepper.parentFile = _exception.ParentFile;
 			dayMonthlyStepper.SetText(dayMonthlyStepper.mppData.ToString());
 			dayMonthlyStepper.IsPlaceHolderShown = false;
@@ -373,7 +373,7 @@ namespace Velvario.ProjectMac
 				Value = 1,
                 SpaceBeforeSuffix = false
 			};
-			dayMontlyMonthsStepper.mppDataType = MPPFieldType.FIELD_TYPE_NUMBER;
+			dayMontlyMonthsStepper.mppDataType = MPPFieldType.MPPNumber;
 			dayMontlyMonthsStepper.parentFile = _exception.ParentFile;
 			dayMontlyMonthsStepper.SetText(dayMontlyMonthsStepper.mppData.ToString());
 			dayMontlyMonthsStepper.IsPlaceHolderShown = false;
@@ -392,7 +392,7 @@ namespace Velvario.ProjectMac
 				Value = 1,
                 SpaceBeforeSuffix = false
 			};
-			theMonthlyStepper.mppDataType = MPPFieldType.FIELD_TYPE_NUMBER;
+			theMonthlyStepper.mppDataType = MPPFieldType.MPPNumber;
 			theMonthlyStepper.parentFile = _exception.ParentFile;
 			theMonthlyStepper.SetText(theMonthlyStepper.mppData.ToString());
 			theMonthlyStepper.IsPlaceHolderShown = false;

@@ -75,7 +75,7 @@ namespace Velvario.ProjectMac
 			base.AwakeFromNib ();
 			// The date editor starts at today's date, so an untouched field still holds a date and
 			// the date branch in GoTo can run without typing.
-			InitMppFieldEditor (dateFieldEditor, new MPPDate (_file, DateTime.Today), MPPFieldType.Date);
+			InitMppFieldEditor (dateFieldEditor, new MPPDate (_file, DateTime.Today), MPPFieldType.MPPDate);
 			SetLanguage();
 			// In these views a date jump does not apply, so the date input is disabled; GoTo also
 			// checks Editable before it warns about empty input or jumps by date.
@@ -369,7 +369,7 @@ namespace Velvario.ProjectMac
 			fieldEditor.mppDataType = type;
 			fieldEditor.DisplayNoneAsOption = displayNoneAsOption;
 			fieldEditor.parentFile = _file;
-			if(type == MPPFieldType.CalendarID )
+			if(type == MPPFieldType.MPXCalendar )
 			{
 				fieldEditor.SetText(AppDelegate.lang.ValueForKey("kcalendar_none"));
 			}

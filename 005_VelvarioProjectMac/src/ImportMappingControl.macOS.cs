@@ -272,10 +272,10 @@ namespace Velvario.ProjectMac
             mappingGrid.headerContent.Add(cell2);
 
             cell1.isEditable = false;
-            cell1.dataType = ValdeTra.Mpp.MPPFieldType.Text;
+            cell1.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 
             cell2.isEditable = true;
-            cell2.dataType = ValdeTra.Mpp.MPPFieldType.Error;
+            cell2.dataType = ValdeTra.Mpp.MPPFieldType.MPPTextList;
             cell2.ItemList = GetListOfAllowedColumnNames();
             cell2.isListStrict = false;
 
@@ -355,7 +355,7 @@ namespace Velvario.ProjectMac
                             cell.isEditable = false;
                             break;
                         case 1:
-                            cell.dataType = ValdeTra.Mpp.MPPFieldType.Error;
+                            cell.dataType = ValdeTra.Mpp.MPPFieldType.MPPTextList;
                             cell.ItemList = GetListOfAllowedColumnNames();
                             cell.isListStrict = false;
                             cell.text = columnName;

@@ -207,7 +207,7 @@ namespace Velvario.ProjectMac
         // should used in all places when stringValue is required(such as getting start/end date)
         public string GetRightStringValue()
         {
-            if (mppDataType == ValdeTra.Mpp.MPPFieldType.MPPDateType)
+            if (mppDataType == ValdeTra.Mpp.MPPFieldType.MPPDate)
             {
                 string dateFormat = ((ValdeTra.Mpp.DateFormat)this.parentFile.OptionsViewDate.Patterns[this.parentFile.OptionsViewDate.Default]).ToString();
                 DateTime date = GetDate();
@@ -1391,12 +1391,11 @@ namespace Velvario.ProjectMac
 
 			switch (mppDataType)
             {
-                case ValdeTra.Mpp.MPPFieldType.MPPDurationType:
-                case ValdeTra.Mpp.MPPFieldType.MPPMoneyType:
-                case ValdeTra.Mpp.MPPFieldType.MPPShortType:
-                case ValdeTra.Mpp.MPPFieldType.MPPDurationImproved:
-                case ValdeTra.Mpp.MPPFieldType.MPPRateType:
-                case ValdeTra.Mpp.MPPFieldType.MPPNumberType:
+                case ValdeTra.Mpp.MPPFieldType.MPPDuration:
+                case ValdeTra.Mpp.MPPFieldType.MPPCost:
+                case ValdeTra.Mpp.MPPFieldType.STRING:
+                case ValdeTra.Mpp.MPPFieldType.MPPRate:
+                case ValdeTra.Mpp.MPPFieldType.MPPNumber:
 
                     if (fieldType == 1)
                     {
@@ -1431,13 +1430,13 @@ namespace Velvario.ProjectMac
                     }
                     startStringEditor(fieldType == 47 || fieldType == 48);
                     break;
-                case ValdeTra.Mpp.MPPFieldType.MPPPercentType:
-                case ValdeTra.Mpp.MPPFieldType.MPPPercentFractionType:
-                case ValdeTra.Mpp.MPPFieldType.MPPIntegerType:
+                case ValdeTra.Mpp.MPPFieldType.MPPPercent:
+                case ValdeTra.Mpp.MPPFieldType.MPPUnits:
+                case ValdeTra.Mpp.MPPFieldType.INT:
                 case ValdeTra.Mpp.MPPFieldType.MPPBarCode:
                     startStepperEditor();
                     break;
-                case ValdeTra.Mpp.MPPFieldType.MPPDateType:
+                case ValdeTra.Mpp.MPPFieldType.MPPDate:
                     startDateEditor();
                     break;
                 case ValdeTra.Mpp.MPPFieldType.MPPRelationList:
@@ -1455,7 +1454,7 @@ namespace Velvario.ProjectMac
 
                 case ValdeTra.Mpp.MPPFieldType.MPPConstraintType:
                 case ValdeTra.Mpp.MPPFieldType.MPPTaskType:
-                case ValdeTra.Mpp.MPPFieldType.MPPBoolType:
+                case ValdeTra.Mpp.MPPFieldType.MPPBool:
                 case ValdeTra.Mpp.MPPFieldType.MPPStatus:
                 case ValdeTra.Mpp.MPPFieldType.MPPEarnedValueMethod:
                 case ValdeTra.Mpp.MPPFieldType.MPPResourceType:
@@ -1463,16 +1462,16 @@ namespace Velvario.ProjectMac
                 case ValdeTra.Mpp.MPPFieldType.MPPAccrueType:
                 case ValdeTra.Mpp.MPPFieldType.MPPBookingType:
                 case ValdeTra.Mpp.MPPFieldType.MPPAccrueAt:
-                case ValdeTra.Mpp.MPPFieldType.MPPCostRateTableType:
+                case ValdeTra.Mpp.MPPFieldType.MPPCostRateTable:
                 case ValdeTra.Mpp.MPPFieldType.MPPTaskMode:
                     startItemPickerEditor(this.parentFile, mppDataType, fieldType);
                     break;
-                case ValdeTra.Mpp.MPPFieldType.MPPCalendarType:
+                case ValdeTra.Mpp.MPPFieldType.MPXCalendar:
                     this.DisplayNoneAsOption = true;
                     startItemPickerEditor(this.parentFile, mppDataType, fieldType);
                     break;
-                case ValdeTra.Mpp.MPPFieldType.MPPAgileSprintType:
-                case ValdeTra.Mpp.MPPFieldType.MPPAgileStatusType:
+                case ValdeTra.Mpp.MPPFieldType.MPPSprint:
+                case ValdeTra.Mpp.MPPFieldType.MPPBoardColumn:
                 case ValdeTra.Mpp.MPPFieldType.MPPOutlineCodeListType:
                     startItemPickerEditor(this.parentFile, mppDataType, fieldType);
                     break;
@@ -1586,12 +1585,12 @@ namespace Velvario.ProjectMac
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPAccrueType, ValdeTra.Mpp.AccrueTypeEnum>(parentFile);
                 case ValdeTra.Mpp.MPPFieldType.MPPBookingType:
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPBookingType, ValdeTra.Mpp.MPPBookingTypeEnum>(parentFile);
-                case ValdeTra.Mpp.MPPFieldType.MPPBoolType:
+                case ValdeTra.Mpp.MPPFieldType.MPPBool:
                     var items = ValdeTra.Mpp.MPPBool.GetList(parentFile);
                     return new List<string> { items[0].ToString(), items[1].ToString() };
                 case ValdeTra.Mpp.MPPFieldType.MPPConstraintType:
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPConstraintType, ValdeTra.Mpp.ConstraintTypeEnum>(parentFile);
-                case ValdeTra.Mpp.MPPFieldType.MPPCostRateTableType:
+                case ValdeTra.Mpp.MPPFieldType.MPPCostRateTable:
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPCostRateTable, ValdeTra.Mpp.MPPCostRateTableEnum>(parentFile);
                 case ValdeTra.Mpp.MPPFieldType.MPPEarnedValueMethod:
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPEarnedValueMethod, ValdeTra.Mpp.MPPEarnedValueMethodEnum>(parentFile);
@@ -1607,14 +1606,14 @@ namespace Velvario.ProjectMac
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPWorkContour, ValdeTra.Mpp.MPPWorkContourEnum>(parentFile);
                 case ValdeTra.Mpp.MPPFieldType.MPPWorkgroup:
                     return getStringValuesForEnumerableMPPType<ValdeTra.Mpp.MPPWorkgroup, ValdeTra.Mpp.MPPWorkgroupEnum>(parentFile);
-                case ValdeTra.Mpp.MPPFieldType.MPPCalendarType:
+                case ValdeTra.Mpp.MPPFieldType.MPXCalendar:
                     List<string> baseCalendars = new List<string>();
                     foreach (ValdeTra.Mpp.MPXCalendar baseCalendar in parentFile.BaseCalendars)
                     {
                         baseCalendars.Add(baseCalendar.Name);
                     }
                     return baseCalendars;
-                case ValdeTra.Mpp.MPPFieldType.MPPAgileSprintType:
+                case ValdeTra.Mpp.MPPFieldType.MPPSprint:
                     int currentSprintIndex = -1;
                     if (parentFile.FocusedTask != null)
                     {
@@ -1633,7 +1632,7 @@ namespace Velvario.ProjectMac
                     }
                     string selectedTitle = availableSprint[currentSprintIndex];
                     return availableSprint;
-                case ValdeTra.Mpp.MPPFieldType.MPPAgileStatusType:
+                case ValdeTra.Mpp.MPPFieldType.MPPBoardColumn:
                     int currentColIndex = -1;
                     if (parentFile.FocusedTask != null)
                     {

@@ -84,25 +84,25 @@ namespace Velvario.ProjectMac
 			// Each stepper runs 0 to 5 display units in steps of 0.1; the same handler saves all
 			// four margins, whichever one changed.
 			topStepper.mppData = new TextFieldWithStepper.StepperModel () { Min = 0, Max = 5, Increment = 0.1, Value = (double)inchTop, SpaceBeforeSuffix = false };
-			topStepper.mppDataType = MPPFieldType.ScaleFactor;
+			topStepper.mppDataType = MPPFieldType.DECIMAL;
 			topStepper.SetText (inchTop.ToString ());
 			topStepper.IsPlaceHolderShown = false;
 			topStepper.StepperValueChanged += () => SetValueForMargins ();
 
 			rightStepper.mppData = new TextFieldWithStepper.StepperModel () { Min = 0, Max = 5, Increment = 0.1, Value = (double)inchRight, SpaceBeforeSuffix = false };
-			rightStepper.mppDataType = MPPFieldType.ScaleFactor;
+			rightStepper.mppDataType = MPPFieldType.DECIMAL;
 			rightStepper.SetText (inchRight.ToString ());
 			rightStepper.IsPlaceHolderShown = false;
 			rightStepper.StepperValueChanged += () => SetValueForMargins ();
 
 			bottomStepper.mppData = new TextFieldWithStepper.StepperModel () { Min = 0, Max = 5, Increment = 0.1, Value = (double)inchBottom, SpaceBeforeSuffix = false };
-			bottomStepper.mppDataType = MPPFieldType.ScaleFactor;
+			bottomStepper.mppDataType = MPPFieldType.DECIMAL;
 			bottomStepper.SetText (inchBottom.ToString ());
 			bottomStepper.IsPlaceHolderShown = false;
 			bottomStepper.StepperValueChanged += () => SetValueForMargins ();
 
 			leftStepper.mppData = new TextFieldWithStepper.StepperModel () { Min = 0, Max = 5, Increment = 0.1, Value = (double)inchLeft, SpaceBeforeSuffix = false };
-			leftStepper.mppDataType = MPPFieldType.ScaleFactor;
+			leftStepper.mppDataType = MPPFieldType.DECIMAL;
 			leftStepper.SetText (inchLeft.ToString ());
 			leftStepper.IsPlaceHolderShown = false;
 			leftStepper.StepperValueChanged += () => SetValueForMargins ();

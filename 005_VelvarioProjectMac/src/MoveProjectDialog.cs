@@ -85,7 +85,7 @@ namespace Velvario.ProjectMac {
 
             // The editor starts at the current project start so OK with no edit keeps the same
             // date.
-            InitMppFieldEditor (newStartDateFieldEditor, new MPPDate(_mFile, _mFile.ProjectHeader.StartDate), MPPFieldType.Start);
+            InitMppFieldEditor (newStartDateFieldEditor, new MPPDate(_mFile, _mFile.ProjectHeader.StartDate), MPPFieldType.MPPDate);
 
             okButton.Activated += (sender, e) => {
                 ButtonOKClick ();
@@ -113,7 +113,7 @@ namespace Velvario.ProjectMac {
             fieldEditor.parentFile = _mFile;
             if (mppData != null)
                 fieldEditor.SetText (mppData.ToString ());
-            else if (type == MPPFieldType.EditableList)
+            else if (type == MPPFieldType.MPPTextList)
                 fieldEditor.SetText (MyDocument.ValueForKeyWithoutAmp ("kcalendar_none"));
             fieldEditor.allowKeyboardForLists = true;
             fieldEditor.IsPlaceHolderShown = false;

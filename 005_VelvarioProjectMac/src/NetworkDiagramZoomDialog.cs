@@ -94,7 +94,7 @@ namespace Velvario.ProjectMac {
         void SetValues() {
             // The custom stepper is held to 25–400 percent in steps of 1.
             numericUpAndDownCustom.mppData = new TextFieldWithStepper.StepperModel () { Min = 25, Max = 400, Increment = 1, Value = this.Zoom, SpaceBeforeSuffix = false };
-            numericUpAndDownCustom.mppDataType = ValdeTra.Mpp.MPPFieldType.IntegerList;
+            numericUpAndDownCustom.mppDataType = ValdeTra.Mpp.MPPFieldType.INT;
             numericUpAndDownCustom.parentFile = this._file;
             numericUpAndDownCustom.SetText (numericUpAndDownCustom.mppData.ToString());
             numericUpAndDownCustom.IsPlaceHolderShown = false;

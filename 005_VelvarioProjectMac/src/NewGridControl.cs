@@ -851,7 +851,7 @@ namespace Velvario.ProjectMac
 		{
 			switch (cell.EditControlType) {
 			case GridControl.TCell.InputType.Duration:
-				EditControl.mppDataType = MPPFieldType.Duration;
+				EditControl.mppDataType = MPPFieldType.MPPDuration;
 				if (cell.PColumn.FieldType == 20) {
 					EditControl.mppData = new MPPDuration (Global.app.mFile, cell.Text, true);
 				} else {
@@ -859,11 +859,11 @@ namespace Velvario.ProjectMac
 				}
 				break;
 			case GridControl.TCell.InputType.Work:
-				EditControl.mppDataType = MPPFieldType.Work;
+				EditControl.mppDataType = MPPFieldType.MPPWork;
 				EditControl.mppData = new MPPWork (Global.app.mFile, cell.Text);
 				break;
 			case GridControl.TCell.InputType.Percent:
-				EditControl.mppDataType = MPPFieldType.Percentage;
+				EditControl.mppDataType = MPPFieldType.MPPPercent;
 				// An empty percent or units cell starts the editor at "0%" instead of parsing
 				// empty text.
 				if (string.IsNullOrWhiteSpace (cell.Text)) {
@@ -873,7 +873,7 @@ namespace Velvario.ProjectMac
 				}
 				break;
 			case GridControl.TCell.InputType.Units:
-				EditControl.mppDataType = MPPFieldType.Units;
+				EditControl.mppDataType = MPPFieldType.MPPUnits;
 				if (string.IsNullOrWhiteSpace (cell.Text)) {
 					EditControl.mppData = new MPPUnits (Global.app.mFile, "0%");
 				} else {
@@ -881,14 +881,14 @@ namespace Velvario.ProjectMac
 				}
 				break;
 			case GridControl.TCell.InputType.Date:
-				EditControl.mppDataType = MPPFieldType.Date;
+				EditControl.mppDataType = MPPFieldType.MPPDate;
 				// Assumes the cell's editor parameter holds a DateTime. Any other value throws an
 				// invalid-cast exception here.
 				EditControl.mppData = new MPPDate (Global.app.mFile, (DateTime)cell.parametersForEditor);
 				EditControl.IsForFinishDate = Column.IsTaskFinishDate (cell.PColumn.FieldType);
 				break;
 			case GridControl.TCell.InputType.List:
-				EditControl.mppDataType = MPPFieldType.TextList;
+				EditControl.mppDataType = MPPFieldType.MPPTextList;
 				if (cell.Tag is Task && cell.PColumn.FieldType == 49) {
 					EditControl.mppData = (cell.Tag as Task).ResourceNames;
 				} else {
@@ -902,7 +902,7 @@ namespace Velvario.ProjectMac
 				// Custom-format and risk fields use the attribute editor and skip loading a
 				// property value.
 				if (MPPFields.IsECF (cell.PColumn.FieldType) || cell.PColumn.FieldType == Global.app.mFile.RiskManagement.RiskFieldId) {
-					EditControl.mppDataType = MPPFieldType.Attr;
+					EditControl.mppDataType = MPPFieldType.MPPOutlineCodeListType;
 					break;
 				}
 				if (cell.Tag is Task) {
@@ -914,7 +914,7 @@ namespace Velvario.ProjectMac
 				}
 				break;
 			default:
-				EditControl.mppDataType = MPPFieldType.Text;
+				EditControl.mppDataType = MPPFieldType.STRING;
 				break;
 			}
 		}

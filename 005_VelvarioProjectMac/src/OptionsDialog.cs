@@ -659,7 +659,7 @@ namespace Velvario.ProjectMac
             addSpaceCheck.State = _mppFile.Options.Edit.TimeUnits_AddSpaceBeforeLabel ? NSCellStateValue.On : NSCellStateValue.Off;
 
             //Calendar tab;
-            projectCalendarComboBox.items = MPPFieldEditor.getStringValuesForEnumerableMPPType(_mppFile, Mpp.MPPFieldType.Calendar, 0);
+            projectCalendarComboBox.items = MPPFieldEditor.getStringValuesForEnumerableMPPType(_mppFile, Mpp.MPPFieldType.MPXCalendar, 0);
 
             try
             {
@@ -762,28 +762,28 @@ namespace Velvario.ProjectMac
             // hours per week and 20 days per month below.
             decimal hoursPerDayValue = (decimal)_mppFile.DefaultSettings.DefaultHoursInDay > 0 ? (decimal)_mppFile.DefaultSettings.DefaultHoursInDay : 8;
             hoursPerDayEditor.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = (double)hoursPerDayValue, SpaceBeforeSuffix = false };
-            hoursPerDayEditor.mppDataType = MPPFieldType.Number;
+            hoursPerDayEditor.mppDataType = MPPFieldType.MPPNumber;
             hoursPerDayEditor.parentFile = _mppFile;
             hoursPerDayEditor.SetText(hoursPerDayEditor.mppData.ToString());
             hoursPerDayEditor.IsPlaceHolderShown = false;
 
             decimal hourPerWeekValue = (decimal)_mppFile.DefaultSettings.DefaultHoursInWeek > 0 ? (decimal)_mppFile.DefaultSettings.DefaultHoursInWeek : 40;
             hoursPerWeekEditor.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 168, Increment = 1, Value = (double)hourPerWeekValue, SpaceBeforeSuffix = false };
-            hoursPerWeekEditor.mppDataType = MPPFieldType.Number;
+            hoursPerWeekEditor.mppDataType = MPPFieldType.MPPNumber;
             hoursPerWeekEditor.parentFile = _mppFile;
             hoursPerWeekEditor.SetText(hoursPerWeekEditor.mppData.ToString());
             hoursPerWeekEditor.IsPlaceHolderShown = false;
 
             int daysPerMonthValue = ((int)_mppFile.DefaultSettings.DefaultDaysPerMonth) > 0 ? (int)_mppFile.DefaultSettings.DefaultDaysPerMonth : 20;
             daysPerMonthEditor.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 100, Increment = 1, Value = daysPerMonthValue, SpaceBeforeSuffix = false };
-            daysPerMonthEditor.mppDataType = MPPFieldType.Number;
+            daysPerMonthEditor.mppDataType = MPPFieldType.MPPNumber;
             daysPerMonthEditor.parentFile = _mppFile;
             daysPerMonthEditor.SetText(daysPerMonthEditor.mppData.ToString());
             daysPerMonthEditor.IsPlaceHolderShown = false;
 
             //Schedule
             decimalDigitsEditor.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 2, Increment = 1, Value = _mppFile.CurrencySettings.CurrencyDigits, SpaceBeforeSuffix = false }; //Number
-            decimalDigitsEditor.mppDataType = MPPFieldType.Number;
+            decimalDigitsEditor.mppDataType = MPPFieldType.MPPNumber;
             decimalDigitsEditor.parentFile = _mppFile;
             decimalDigitsEditor.SetText(decimalDigitsEditor.mppData.ToString());
             decimalDigitsEditor.IsPlaceHolderShown = false;
@@ -825,7 +825,7 @@ namespace Velvario.ProjectMac
             // Zero minutes means unset. Autosave then shows 30 minutes.
             int autoSaveStepperValue = autoSaveMinutes == 0 ? 30 : autoSaveMinutes;
             autoSaveStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 5, Max = 99999, Increment = 5, Value = autoSaveStepperValue, SpaceBeforeSuffix = false };
-            autoSaveStepper.mppDataType = MPPFieldType.Number;
+            autoSaveStepper.mppDataType = MPPFieldType.MPPNumber;
             autoSaveStepper.parentFile = _mppFile;
             autoSaveStepper.SetText(autoSaveStepperValue.ToString());
             autoSaveStepper.IsPlaceHolderShown = false;
@@ -858,7 +858,7 @@ namespace Velvario.ProjectMac
             };
 
             autoSaveCloseStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 5, Max = 180, Increment = 5, Value = autoSaveCloseMinutes, SpaceBeforeSuffix = false };
-            autoSaveCloseStepper.mppDataType = MPPFieldType.Number;
+            autoSaveCloseStepper.mppDataType = MPPFieldType.MPPNumber;
             autoSaveCloseStepper.parentFile = _mppFile;
 
             // The stepper model keeps the raw stored minutes. Only the text falls back to 60
@@ -883,7 +883,7 @@ namespace Velvario.ProjectMac
             _initialShowMSCalendarValue = NSUserDefaults.StandardUserDefaults.BoolForKey("ShowMSCalendarEnabledByUser");
             showMSCalendarCheckbox.State = _initialShowMSCalendarValue ? NSCellStateValue.On : NSCellStateValue.Off;
             startDate.mppData = new MPPDate(_mppFile, _mppFile.ProjectHeader.StartDate);
-            startDate.mppDataType = MPPFieldType.Date;
+            startDate.mppDataType = MPPFieldType.MPPDate;
             startDate.parentFile = _mppFile;
             startDate.SetText(startDate.mppData.ToString());
             startDate.IsPlaceHolderShown = false;
@@ -1988,7 +1988,7 @@ namespace Velvario.ProjectMac
             {
                 text = MyDocument.ValueForKeyWithoutAmp("kRiskMngRiskLevel"),
                 width = (int)riskGrid.EnclosingScrollView.Frame.Width - 45,
-                dataType = Mpp.MPPFieldType.Text,
+                dataType = Mpp.MPPFieldType.STRING,
                 isEditable = true
             };
 
@@ -2102,7 +2102,7 @@ namespace Velvario.ProjectMac
                         currentPackage.width = _riskNumberColumn.width;
                         break;
                     case 1:
-                        currentPackage.dataType = Mpp.MPPFieldType.Text;
+                        currentPackage.dataType = Mpp.MPPFieldType.STRING;
                         currentPackage.text = riskLevelValue;
                         currentPackage.isEditable = true;
                         currentPackage.mppItem = outlineDefinition;

@@ -475,7 +475,7 @@ namespace Velvario.ProjectMac
 				Value = _advancedSettings.PrintColumnsCount,
 				SpaceBeforeSuffix = false
 			};
-			viewPrintFirstMppEditor.mppDataType = MPPFieldType.Integer;
+			viewPrintFirstMppEditor.mppDataType = MPPFieldType.INT;
 			viewPrintFirstMppEditor.SetText(_advancedSettings.PrintColumnsCount.ToString());
 			viewPrintFirstMppEditor.IsPlaceHolderShown = false;
 			viewPrintFirstMppEditor.Editable = _advancedSettings.HasColumns;
@@ -639,7 +639,7 @@ namespace Velvario.ProjectMac
 				Value = 100,
 				SpaceBeforeSuffix = false
 			};
-			scalingAdjustToMppEditor.mppDataType = MPPFieldType.Integer;
+			scalingAdjustToMppEditor.mppDataType = MPPFieldType.INT;
 			scalingAdjustToMppEditor.SetText(_advancedSettings.PrintColumnsCount.ToString());
 			scalingAdjustToMppEditor.IsPlaceHolderShown = false;
 
@@ -651,7 +651,7 @@ namespace Velvario.ProjectMac
 				Value = 1,
 				SpaceBeforeSuffix = false
 			};
-			scalingFitWideMppEditor.mppDataType = MPPFieldType.Integer;
+			scalingFitWideMppEditor.mppDataType = MPPFieldType.INT;
 			scalingFitWideMppEditor.SetText(_advancedSettings.PrintColumnsCount.ToString());
 			scalingFitWideMppEditor.IsPlaceHolderShown = false;
 
@@ -663,7 +663,7 @@ namespace Velvario.ProjectMac
 				Value = 1,
 				SpaceBeforeSuffix = false
 			};
-			scalingFitTallMppEditor.mppDataType = MPPFieldType.Integer;
+			scalingFitTallMppEditor.mppDataType = MPPFieldType.INT;
 			scalingFitTallMppEditor.SetText(_advancedSettings.PrintColumnsCount.ToString());
 			scalingFitTallMppEditor.IsPlaceHolderShown = false;
 
@@ -831,7 +831,7 @@ namespace Velvario.ProjectMac
 				Value = (double)top,
 				SpaceBeforeSuffix = false
 			};
-			marginsTopMppEditor.mppDataType = MPPFieldType.Integer;
+			marginsTopMppEditor.mppDataType = MPPFieldType.INT;
 			marginsTopMppEditor.SetText(top.ToString());
 			marginsTopMppEditor.IsPlaceHolderShown = false;
 
@@ -844,7 +844,7 @@ namespace Velvario.ProjectMac
 				Value = (double)right,
 				SpaceBeforeSuffix = false
 			};
-			marginsRightMppEditor.mppDataType = MPPFieldType.Integer;
+			marginsRightMppEditor.mppDataType = MPPFieldType.INT;
 			marginsRightMppEditor.SetText(right.ToString());
 			marginsRightMppEditor.IsPlaceHolderShown = false;
 
@@ -857,7 +857,7 @@ namespace Velvario.ProjectMac
 				Value = (double)bottom,
 				SpaceBeforeSuffix = false
 			};
-			marginsBottomMppEditor.mppDataType = MPPFieldType.Integer;
+			marginsBottomMppEditor.mppDataType = MPPFieldType.INT;
 			marginsBottomMppEditor.SetText(bottom.ToString());
 			marginsBottomMppEditor.IsPlaceHolderShown = false;
 
@@ -870,7 +870,7 @@ namespace Velvario.ProjectMac
 				Value = (double)left,
 				SpaceBeforeSuffix = false
 			};
-			marginsLeftMppEditor.mppDataType = MPPFieldType.Integer;
+			marginsLeftMppEditor.mppDataType = MPPFieldType.INT;
 			marginsLeftMppEditor.SetText(left.ToString());
 			marginsLeftMppEditor.IsPlaceHolderShown = false;
 		}
@@ -1095,7 +1095,7 @@ namespace Velvario.ProjectMac
 
 			var date = new MPPDate(_file, _timescaleDateFrom);
 			timescaleFromMppEditor.mppData = date;
-			timescaleFromMppEditor.mppDataType = MPPFieldType.Date;
+			timescaleFromMppEditor.mppDataType = MPPFieldType.MPPDate;
 			timescaleFromMppEditor.datePickerShowsClock = false;
 			timescaleFromMppEditor.DisplayNoneAsOption = false;
 			timescaleFromMppEditor.parentFile = _file;
@@ -1113,7 +1113,7 @@ namespace Velvario.ProjectMac
 
 			var date1 = new MPPDate(_file, _timescaleDateTo);
 			timescaleToMppEditor.mppData = date1;
-			timescaleToMppEditor.mppDataType = MPPFieldType.Date;
+			timescaleToMppEditor.mppDataType = MPPFieldType.MPPDate;
 			timescaleToMppEditor.datePickerShowsClock = false;
 			timescaleToMppEditor.DisplayNoneAsOption = false;
 			timescaleToMppEditor.parentFile = _file;

@@ -126,7 +126,7 @@ namespace Velvario.ProjectMac
             OptionsViewDate modDate = _mppFile.OptionsViewDate;
             field.parentFile = _mppFile;
 			
-            field.mppDataType = MPPFieldType._DATE_;
+            field.mppDataType = MPPFieldType.MPPDate;
             var startDate = new MPPDate (_mppFile, dateTime);
             field.SetText (modDate.GetDefaultDate(dateTime, _mppFile));
             field.mppData = startDate;
@@ -459,7 +459,7 @@ namespace Velvario.ProjectMac
             };
 
             ProjectHeader projectHeader = this._mppFile.ProjectHeader;
-            ((StrictComboBox)calendar).items = MPPFieldEditor.getStringValuesForEnumerableMPPType(_mppFile, MPPFieldType._CALENDAR_, 0);
+            ((StrictComboBox)calendar).items = MPPFieldEditor.getStringValuesForEnumerableMPPType(_mppFile, MPPFieldType.MPXCalendar, 0);
 			((StrictComboBox)calendar).StringValue = projectHeader.Calendar;
             calendar.BackgroundColor = NSColor.White;
 

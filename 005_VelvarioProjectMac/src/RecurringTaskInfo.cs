@@ -223,9 +223,9 @@ namespace Velvario.ProjectMac
 				// DurationType is stored as a numeric string and is parsed back to an int when the
 				// duration is rebuilt.
 				MPPDuration duration = new MPPDuration(_file, recurringInfo.Duration, int.Parse(recurringInfo.DurationType));
-				InitMppFieldEditor(durationEditor, duration, MPPFieldType.DURATION);
-				InitMppFieldEditor(startDateEditor, new MPPDate(_file, recurringInfo.StartDate), MPPFieldType.DATE);
-				InitMppFieldEditor(endByEditor, new MPPDate(_file, recurringInfo.FinishDate), MPPFieldType.DATE);
+				InitMppFieldEditor(durationEditor, duration, MPPFieldType.MPPDuration);
+				InitMppFieldEditor(startDateEditor, new MPPDate(_file, recurringInfo.StartDate), MPPFieldType.MPPDate);
+				InitMppFieldEditor(endByEditor, new MPPDate(_file, recurringInfo.FinishDate), MPPFieldType.MPPDate);
 				if (recurringInfo.LengthRadioIndex == 1)
 				{
 					CheckSingleRadio(endByRadio);
@@ -336,13 +336,13 @@ namespace Velvario.ProjectMac
 					CheckSingleRadio(theYearlyRadio);
 				}
 
-				InitMppFieldEditor(onEditor, new MPPDate(_file, recurringInfo.YearlyBoxDate), MPPFieldType.DATE);
+				InitMppFieldEditor(onEditor, new MPPDate(_file, recurringInfo.YearlyBoxDate), MPPFieldType.MPPDate);
 			}
 			else
 			{
-				InitMppFieldEditor(durationEditor, new MPPDuration(_file, "1", false), MPPFieldType.DURATION);
-				InitMppFieldEditor(startDateEditor, new MPPDate(_file, _file.ProjectHeader.StartDate), MPPFieldType.DATE);
-				InitMppFieldEditor(endByEditor, new MPPDate(_file, _file.ProjectHeader.FinishDate), MPPFieldType.DATE);
+				InitMppFieldEditor(durationEditor, new MPPDuration(_file, "1", false), MPPFieldType.MPPDuration);
+				InitMppFieldEditor(startDateEditor, new MPPDate(_file, _file.ProjectHeader.StartDate), MPPFieldType.MPPDate);
+				InitMppFieldEditor(endByEditor, new MPPDate(_file, _file.ProjectHeader.FinishDate), MPPFieldType.MPPDate);
 				InitializeEditor(1, endAfterEditor, 1, 200);
 				AddCalendars();
 				calendarComboBox.SelectItem(calendarComboBox.items.IndexOf("None"));
@@ -355,7 +355,7 @@ namespace Velvario.ProjectMac
 				InitializeEditor(1, dayMonthlyEditor2, 1, 12);
 				InitializeEditor(1, theMonthlyEditor, 1, 12);
 				CheckSingleRadio(dayMonthlyRadio);
-				InitMppFieldEditor(onEditor, new MPPDate(_file, startDateEditor.DateValue), MPPFieldType.DATE);
+				InitMppFieldEditor(onEditor, new MPPDate(_file, startDateEditor.DateValue), MPPFieldType.MPPDate);
 				CheckSingleRadio(onRadio);
 			}
 
@@ -1187,7 +1187,7 @@ namespace Velvario.ProjectMac
 				Value = value,
 				SpaceBeforeSuffix = false
 			};
-			editor.mppDataType = MPPFieldType.DURATION;
+			editor.mppDataType = MPPFieldType.MPPDuration;
 			editor.parentFile = _file;
 			editor.SetText(editor.mppData.ToString());
 			editor.IsPlaceHolderShown = false;

@@ -504,7 +504,7 @@ namespace Velvario.ProjectMac
             {
                 header.textAlignment = 1;
                 header.isEditable = false;
-                header.dataType = MPPFieldType.Units;
+                header.dataType = MPPFieldType.MPPUnits;
             });
 
             var row = new List<Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage>();

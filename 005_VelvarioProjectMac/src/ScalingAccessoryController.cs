@@ -58,19 +58,19 @@ namespace Velvario.ProjectMac
 			// Percentage runs 10 to 400. The text set here from the column count is replaced below
 			// only when the settings offer scaling.
 			adjustToStepper.mppData = new TextFieldWithStepper.StepperModel () { Min = 10, Max = 400, Increment = 1, Value = 100, SpaceBeforeSuffix = false };
-			adjustToStepper.mppDataType = MPPFieldType.ScaleFactor;
+			adjustToStepper.mppDataType = MPPFieldType.DECIMAL;
 			adjustToStepper.SetText (_advancedSettings.PrintColumnsCount.ToString ());
 			adjustToStepper.IsPlaceHolderShown = false;
 			adjustToStepper.StepperValueChanged += () => SetValueForAdjustTo ();
 
 			fitToStepper1.mppData = new TextFieldWithStepper.StepperModel () { Min = 1, Max = 100, Increment = 1, Value = 1, SpaceBeforeSuffix = false };
-			fitToStepper1.mppDataType = MPPFieldType.ScaleFactor;
+			fitToStepper1.mppDataType = MPPFieldType.DECIMAL;
 			fitToStepper1.SetText (_advancedSettings.PrintColumnsCount.ToString ());
 			fitToStepper1.IsPlaceHolderShown = false;
 			fitToStepper1.StepperValueChanged += () => SetValueForFitTo ();
 
 			fitToStepper2.mppData = new TextFieldWithStepper.StepperModel () { Min = 1, Max = 100, Increment = 1, Value = 1, SpaceBeforeSuffix = false };
-			fitToStepper2.mppDataType = MPPFieldType.ScaleFactor;
+			fitToStepper2.mppDataType = MPPFieldType.DECIMAL;
 			fitToStepper2.SetText (_advancedSettings.PrintColumnsCount.ToString ());
 			fitToStepper2.IsPlaceHolderShown = false;
 			fitToStepper2.StepperValueChanged += () => SetValueForFitTo ();

@@ -321,7 +321,7 @@ namespace Velvario.ProjectMac
             {
                 fieldEditor.SetText(mppData.ToString());
             }
-            else if (type == MPPFieldType.TaskCalendar)
+            else if (type == MPPFieldType.MPXCalendar)
             {
                 fieldEditor.SetText(noneTaskCalendar);
             }
@@ -354,30 +354,30 @@ namespace Velvario.ProjectMac
                 nameNotifications.OnKeyUp += key => SetSpellingMode();
             }
 
-            InitMppFieldEditor(nameGeneral, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationGeneral, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(nameGeneral, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationGeneral, task.Duration, MPPFieldType.MPPDuration, true);
 
-            InitMppFieldEditor(namePredecessors, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationPredecessors, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(namePredecessors, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationPredecessors, task.Duration, MPPFieldType.MPPDuration, true);
 
-            InitMppFieldEditor(nameResources, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationResources, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(nameResources, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationResources, task.Duration, MPPFieldType.MPPDuration, true);
 
-            InitMppFieldEditor(nameAdvanced, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationAdvanced, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(nameAdvanced, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationAdvanced, task.Duration, MPPFieldType.MPPDuration, true);
 
-            InitMppFieldEditor(nameNotes, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationNotes, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(nameNotes, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationNotes, task.Duration, MPPFieldType.MPPDuration, true);
 
-            InitMppFieldEditor(nameCustomFields, task.Name, MPPFieldType.Text);
-            InitMppFieldEditor(durationCustomFields, task.Duration, MPPFieldType.Duration, true);
+            InitMppFieldEditor(nameCustomFields, task.Name, MPPFieldType.STRING);
+            InitMppFieldEditor(durationCustomFields, task.Duration, MPPFieldType.MPPDuration, true);
             
-            InitMppFieldEditor(percentComplete, task.PercentComplete, MPPFieldType.Percentage);
-            InitMppFieldEditor(priority, task.Priority, MPPFieldType.Text);
-            InitMppFieldEditor(durationNotifications, task.Duration, MPPFieldType.Duration, true);
-            InitMppFieldEditor(nameNotifications, task.Name, MPPFieldType.Text);
+            InitMppFieldEditor(percentComplete, task.PercentComplete, MPPFieldType.MPPPercent);
+            InitMppFieldEditor(priority, task.Priority, MPPFieldType.STRING);
+            InitMppFieldEditor(durationNotifications, task.Duration, MPPFieldType.MPPDuration, true);
+            InitMppFieldEditor(nameNotifications, task.Name, MPPFieldType.STRING);
             
-            InitMppFieldEditor(startDate, new MPPDate(task.ParentFile, task.Start.Date), MPPFieldType.Date, false, true);
+            InitMppFieldEditor(startDate, new MPPDate(task.ParentFile, task.Start.Date), MPPFieldType.MPPDate, false, true);
             // Placeholder starts and finishes on manual tasks show their free text in place of the
             // formatted date.
             if (task.IsManual && task.PlaceholderStart)
@@ -385,7 +385,7 @@ namespace Velvario.ProjectMac
                 startDate.SetText(task.ManualStartText);
             }
 
-            InitMppFieldEditor(finishDate, new MPPDate(task.ParentFile, task.Finish.Date), MPPFieldType.Date, false, true);
+            InitMppFieldEditor(finishDate, new MPPDate(task.ParentFile, task.Finish.Date), MPPFieldType.MPPDate, false, true);
             // Marks the editor as a finish date. The deadline editor below is marked the same way.
             finishDate.IsForFinishDate = true;
             if (task.IsManual && task.PlaceholderFinish)
@@ -394,11 +394,11 @@ namespace Velvario.ProjectMac
             }
 
 
-            InitMppFieldEditor(constraintType, task.ConstraintType, MPPFieldType.ConstraintType);
-            InitMppFieldEditor(constraintDate, new MPPDate(task.ParentFile, task.ConstraintDate.Date), MPPFieldType.Date);
+            InitMppFieldEditor(constraintType, task.ConstraintType, MPPFieldType.MPPConstraintType);
+            InitMppFieldEditor(constraintDate, new MPPDate(task.ParentFile, task.ConstraintDate.Date), MPPFieldType.MPPDate);
 
-            InitMppFieldEditor(taskType, task.Type, MPPFieldType.TaskType);
-            InitMppFieldEditor(calendar, task.TaskCalendar, MPPFieldType.TaskCalendar, false, true);
+            InitMppFieldEditor(taskType, task.Type, MPPFieldType.MPPTaskType);
+            InitMppFieldEditor(calendar, task.TaskCalendar, MPPFieldType.MPXCalendar, false, true);
 
             // The calendar editor wraps a combo box. Choosing any entry past index 0, or text
             // other than the "none" caption, enables Ignore Resource Calendars. Otherwise that
@@ -419,10 +419,10 @@ namespace Velvario.ProjectMac
                 };
             }
 
-	        InitMppFieldEditor(deadline, new MPPDate(task.ParentFile, task.Deadline.Date), MPPFieldType.Date);
+	        InitMppFieldEditor(deadline, new MPPDate(task.ParentFile, task.Deadline.Date), MPPFieldType.MPPDate);
 	        deadline.IsForFinishDate = true;
 
-            InitMppFieldEditor(wbsFieldEditor, task.WBS, MPPFieldType.Text);
+            InitMppFieldEditor(wbsFieldEditor, task.WBS, MPPFieldType.STRING);
 		}
 
         /// <summary>
@@ -1187,7 +1187,7 @@ namespace Velvario.ProjectMac
             {
                 header.textAlignment = 1;
                 header.isEditable = IsEditable;
-                header.dataType = MPPFieldType.Text;
+                header.dataType = MPPFieldType.STRING;
             });
             
             List<string> typeList = new List<string>();
@@ -1230,7 +1230,7 @@ namespace Velvario.ProjectMac
             cellNameHeader.ItemList = taskList.Select(t => t.Name).ToList();
             cellNameHeader.isListStrict = false;
 
-            cellLagDurationHeader.dataType = MPPFieldType.Duration;
+            cellLagDurationHeader.dataType = MPPFieldType.MPPDuration;
             cellLagDurationHeader.negativeDuration = true;
             cellLagDurationHeader.mppData = new MPPDuration(task.ParentFile, 0);
 
@@ -1296,7 +1296,7 @@ namespace Velvario.ProjectMac
                             cell.negativeDuration = true;
                             cell.mppData = new MPPDuration(task.ParentFile, task.Predecessors[i].Duration);
 
-                            cell.dataType = MPPFieldType.Duration;
+                            cell.dataType = MPPFieldType.MPPDuration;
                             break;
                     }
                 }
@@ -1578,15 +1578,15 @@ namespace Velvario.ProjectMac
             cellResourceNameHeader.ItemList = _document.mppFile.AllResources.Cast<Resource>().Where(r => r.Name!=null&&r.Name!="").Select(r => r.Name).OrderBy(r=>r).ToList();
             cellResourceNameHeader.isListStrict = false;
 
-            cellUnitsHeader.dataType = MPPFieldType.Percentage;
+            cellUnitsHeader.dataType = MPPFieldType.MPPPercent;
             cellUnitsHeader.isEditable = false;
             // Work units step by 50% between 0 and 1000%, starting at 100%.
             cellUnitsHeader.mppData = new StepperModel {Min = 0, Increment = 50, Max = 1000, Value = 100, Suffix = "%", SpaceBeforeSuffix=false};
             
-            cellResourceTypeHeader.dataType = MPPFieldType.Text;
+            cellResourceTypeHeader.dataType = MPPFieldType.STRING;
             cellResourceTypeHeader.isEditable = false;
 
-            cellMaterialHeader.dataType = MPPFieldType.Text;
+            cellMaterialHeader.dataType = MPPFieldType.STRING;
             cellMaterialHeader.isEditable = false;
 
             resourcesGrid.headerContent.ForEach(header =>
@@ -1632,7 +1632,7 @@ namespace Velvario.ProjectMac
 
                                 if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.MaterialResource)
                                 {
-                                    tempCell.dataType = MPPFieldType.StepperValue;
+                                    tempCell.dataType = MPPFieldType.MPPUnits;
                                     // Units store a percent, so 200% shows as 2 units of the
                                     // material label, in steps of 0.5.
                                     tempCell.mppData = new StepperModel {Min = 0, Increment = 0.5, Value = (double)res.Units.Percent / 100, Suffix = res.Resource.MaterialLabel};
@@ -1642,7 +1642,7 @@ namespace Velvario.ProjectMac
                                 else if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.WorkResource)
                                 {
                                     tempCell.text = res.Units.ToString();
-                                    tempCell.dataType = MPPFieldType.Percentage;
+                                    tempCell.dataType = MPPFieldType.MPPPercent;
                                     tempCell.mppData = new StepperModel
                                     {
                                         Min = 0, Increment = 50, Max = 1000, Value = (double)res.Units.Percent, Suffix = "%", SpaceBeforeSuffix= false
@@ -1698,7 +1698,7 @@ namespace Velvario.ProjectMac
                             if (resource.Type.ResourceType == MPPResourceTypeEnum.MaterialResource)
                             {
                                 resourcesGrid.gridContent[row][2].mppData = new StepperModel { Min = 0, Increment = 0.5, Value = 1, Suffix = resource.MaterialLabel };
-                                resourcesGrid.gridContent[row][2].dataType = MPPFieldType.StepperValue;
+                                resourcesGrid.gridContent[row][2].dataType = MPPFieldType.MPPUnits;
                                 resourcesGrid.gridContent[row][2].text = resourcesGrid.gridContent[row][2].mppData.ToString();
                                 resourcesGrid.gridContent[row][2].isEditable = true;
                                 resourcesGrid.gridContent[row][3].isEditable = false;
@@ -1710,7 +1710,7 @@ namespace Velvario.ProjectMac
                                 // starts at 50%.
                                 int maxUnits = resource.IsWork() && resource.MaxUnits.Percent < 100 ? (int)resource.MaxUnits.Percent : 100;
                                 resourcesGrid.gridContent[row][2].mppData = new StepperModel { Min = 0, Increment = 50, Max = 1000, Value = maxUnits, Suffix = "%", SpaceBeforeSuffix = false };
-                                resourcesGrid.gridContent[row][2].dataType = MPPFieldType.StepperValue;
+                                resourcesGrid.gridContent[row][2].dataType = MPPFieldType.MPPUnits;
                                 resourcesGrid.gridContent[row][2].text = resourcesGrid.gridContent[row][2].mppData.ToString();
                                 resourcesGrid.gridContent[row][2].isEditable = true;
                                 resourcesGrid.gridContent[row][3].isEditable = false;

@@ -85,7 +85,7 @@ namespace Velvario.ProjectMac
 
       var fieldFrom = new ValdeTra.Mpp.MPPDate(_file, _dateFrom);
       fromDatePicker.mppData = fieldFrom;
-      fromDatePicker.mppDataType = ValdeTra.Mpp.MPPFieldType.Date;
+      fromDatePicker.mppDataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
       fromDatePicker.datePickerShowsClock = false;
       fromDatePicker.DisplayNoneAsOption = false;
 			fromDatePicker.parentFile = _file;
@@ -99,7 +99,7 @@ namespace Velvario.ProjectMac
 
       var toField = new ValdeTra.Mpp.MPPDate(_file, _dateTo);
       toDatePicker.mppData = toField;
-      toDatePicker.mppDataType = ValdeTra.Mpp.MPPFieldType.Date;
+      toDatePicker.mppDataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
       toDatePicker.datePickerShowsClock = false;
       toDatePicker.DisplayNoneAsOption = false;
 			toDatePicker.parentFile = _file;

@@ -778,7 +778,7 @@ namespace Velvario.ProjectMac
             FillTopLabelDropDown(_timescaleClone.TopTier.Units, _timescaleClone.TopTier.Label);
             topUnitsDropdown.SelectItem(8 - ((int)_timescaleClone.TopTier.Units));
             countTopStepper.mppData = new TextFieldWithStepper.StepperModel() { Min = 1, Max = 50, Increment = 1, Value = _timescaleClone.TopTier.Count, SpaceBeforeSuffix = false };
-            countTopStepper.mppDataType = MPPFieldType.K_INT;
+            countTopStepper.mppDataType = MPPFieldType.INT;
             countTopStepper.SetText(_timescaleClone.TopTier.Count.ToString());
             countTopStepper.IsPlaceHolderShown = false;
             tickLinesTopTierCheckBox.State = _timescaleClone.TopTier.TickLines ? NSCellStateValue.On : NSCellStateValue.Off;
@@ -787,7 +787,7 @@ namespace Velvario.ProjectMac
             FillMiddleLabelDropDown(_timescaleClone.MiddleTier.Units, _timescaleClone.MiddleTier.Label);
             middleUnitsDropdown.SelectItem(8 - ((int)_timescaleClone.MiddleTier.Units));
             countMiddleStepper.mppData = new TextFieldWithStepper.StepperModel() { Min = 1, Max = 50, Increment = 1, Value = _timescaleClone.MiddleTier.Count, SpaceBeforeSuffix = false };
-            countMiddleStepper.mppDataType = MPPFieldType.K_INT;
+            countMiddleStepper.mppDataType = MPPFieldType.INT;
             countMiddleStepper.SetText(_timescaleClone.MiddleTier.Count.ToString());
             countMiddleStepper.IsPlaceHolderShown = false;
             tickLinesMiddleTierCheckBox.State = _timescaleClone.MiddleTier.TickLines ? NSCellStateValue.On : NSCellStateValue.Off;
@@ -796,7 +796,7 @@ namespace Velvario.ProjectMac
             FillBottomLabelDropDown(_timescaleClone.BottomTier.Units, _timescaleClone.BottomTier.Label);
             bottomUnitsDropdown.SelectItem(8 - ((int)_timescaleClone.BottomTier.Units));
             countBottomStepper.mppData = new TextFieldWithStepper.StepperModel() { Min = 1, Max = 50, Increment = 1, Value = _timescaleClone.BottomTier.Count, SpaceBeforeSuffix = false };
-            countBottomStepper.mppDataType = MPPFieldType.K_INT;
+            countBottomStepper.mppDataType = MPPFieldType.INT;
             countBottomStepper.SetText(_timescaleClone.BottomTier.Count.ToString());
             countBottomStepper.IsPlaceHolderShown = false;
             tickLinesBottomTierCheckBox.State = _timescaleClone.BottomTier.TickLines ? NSCellStateValue.On : NSCellStateValue.Off;
@@ -822,7 +822,7 @@ namespace Velvario.ProjectMac
             scaleSeparatorCheckBox.State = (_timescaleClone.ScaleSeparator) ? NSCellStateValue.On : NSCellStateValue.Off;
 
             sizeStepper.mppData = new TextFieldWithStepper.StepperModel(){ Min = 25, Max = 1000, Increment = 5, Value = _timescaleClone.Size, SpaceBeforeSuffix = false };
-            sizeStepper.mppDataType = MPPFieldType.K_INT;
+            sizeStepper.mppDataType = MPPFieldType.INT;
             sizeStepper.SetText(_timescaleClone.Size.ToString());
             sizeStepper.IsPlaceHolderShown = false;
 

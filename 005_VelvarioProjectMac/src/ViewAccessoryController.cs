@@ -73,7 +73,7 @@ namespace Velvario.ProjectMac
 
       // Column count is limited to 1 to 255 in steps of 1.
       firstColumnsStepper.mppData = new TextFieldWithStepper.StepperModel() { Min = 1, Max = 255, Increment = 1, Value = _advancedSettings.PrintColumnsCount, SpaceBeforeSuffix = false };
-      firstColumnsStepper.mppDataType = ValdeTra.Mpp.MPPFieldType.Number;
+      firstColumnsStepper.mppDataType = ValdeTra.Mpp.MPPFieldType.MPPNumber;
       firstColumnsStepper.SetText(_advancedSettings.PrintColumnsCount.ToString());
       firstColumnsStepper.IsPlaceHolderShown = false;
 

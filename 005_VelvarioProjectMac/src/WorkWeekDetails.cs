@@ -528,7 +528,7 @@ namespace Velvario.ProjectMac
 			{
 				header.textAlignment = 1;
 				header.isEditable = true;
-				header.dataType = MPPFieldType.Date;
+				header.dataType = MPPFieldType.MPPDate;
 			});
 
 			// The edited value is stored and the grid redrawn before marking validation pending;

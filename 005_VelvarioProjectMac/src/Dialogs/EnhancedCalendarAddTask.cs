@@ -65,8 +65,8 @@ namespace Velvario.ProjectMac.Dialogs
             // With no start date given, both editors begin on today, so start and finish are the
             // same day.
             var dateTime = _start ?? DateTime.Today;
-            InitMppFieldEditor(startDateFieldEditor, new MPPDate(_file, dateTime), MPPFieldType.Date);
-            InitMppFieldEditor(finishDateFieldEditor, new MPPDate(_file, dateTime), MPPFieldType.Date);
+            InitMppFieldEditor(startDateFieldEditor, new MPPDate(_file, dateTime), MPPFieldType.MPPDate);
+            InitMppFieldEditor(finishDateFieldEditor, new MPPDate(_file, dateTime), MPPFieldType.MPPDate);
             SetLanguage();
             okButton.Activated += (sender, e) => OKButton_Click();
             cancelButton.Activated += (sender, e) => Close();

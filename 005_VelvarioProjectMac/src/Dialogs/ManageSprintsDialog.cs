@@ -331,23 +331,23 @@ namespace Velvario.ProjectMac.Dialogs
 				header.isEditable = true;
 			});
 
-			idHeader.dataType = MPPFieldType.Empty;
+			idHeader.dataType = MPPFieldType.NONE;
 			idHeader.isListStrict = true;
 			idHeader.isEditable = false;
 
-			nameHeader.dataType = MPPFieldType.Empty;
+			nameHeader.dataType = MPPFieldType.NONE;
 			nameHeader.isListStrict = true;
 			nameHeader.isEditable = true;
 
-			lengthHeader.dataType = MPPFieldType.Empty;
+			lengthHeader.dataType = MPPFieldType.NONE;
 			lengthHeader.isListStrict = true;
 			lengthHeader.isEditable = true;
 
-			startDateHeader.dataType = MPPFieldType.Empty;
+			startDateHeader.dataType = MPPFieldType.NONE;
 			startDateHeader.isListStrict = true;
 			startDateHeader.isEditable = true;
 
-			finishDateHeader.dataType = MPPFieldType.Empty;
+			finishDateHeader.dataType = MPPFieldType.NONE;
 			finishDateHeader.isListStrict = true;
 			finishDateHeader.isEditable = true;
 
@@ -631,16 +631,16 @@ namespace Velvario.ProjectMac.Dialogs
 				{
 					isEditable = true,
 					Selectable = true,
-					dataType = MPPFieldType.Empty
+					dataType = MPPFieldType.NONE
 				};
 				switch (i)
 				{
 					case 0:
-						currentCell.dataType = MPPFieldType.Formula;
+						currentCell.dataType = MPPFieldType.STRING;
 						currentCell.isEditable = false;
 						break;
 					case 1:
-						currentCell.dataType = MPPFieldType.Formula;
+						currentCell.dataType = MPPFieldType.STRING;
 						break;
 					case 2:
 						currentCell.mppData = new StepperModel()
@@ -652,7 +652,7 @@ namespace Velvario.ProjectMac.Dialogs
 							Suffix = stepperSuffix,
 							SpaceBeforeSuffix = true
 						};
-						currentCell.dataType = MPPFieldType.Duration;
+						currentCell.dataType = MPPFieldType.MPPDuration;
 						break;
 					case 3:
 						SetDateTimeCell(currentCell, startDate);
@@ -670,7 +670,7 @@ namespace Velvario.ProjectMac.Dialogs
 		{
 			currentCell.mppData = new MPPDate(mFile, date);
 			currentCell.text = (currentCell.mppData as MPPDate).ToString(mFile.OptionsViewDate.Default);
-			currentCell.dataType = MPPFieldType.DateTime;
+			currentCell.dataType = MPPFieldType.MPPDate;
 			currentCell.dateFormat = System.Globalization.CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
 			currentCell.datePickerShowsClock = false;
 		}

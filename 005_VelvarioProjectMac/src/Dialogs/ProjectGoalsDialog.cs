@@ -156,11 +156,11 @@ namespace Velvario.ProjectMac.Dialogs
 			grid.headerContent.Add (status);
 			grid.headerContent.ForEach(header => header.isEditable = NoRestriction);
 
-			goalName.dataType = MPPFieldType.String;
-			criteriaValue.dataType = MPPFieldType.String;
+			goalName.dataType = MPPFieldType.STRING;
+			criteriaValue.dataType = MPPFieldType.STRING;
 			status.dataType = default(MPPFieldType);
 			nameColumn.fieldType = 47; //(int)CustomFields.Hyperlink
-			nameColumn.dataType = MPPFieldType.String;
+			nameColumn.dataType = MPPFieldType.STRING;
 			nameColumn.ItemList = _mFile.AllTasks.Cast<Task>().Where(t => t.Name != null && t.Name != "").OrderBy(t => t.ID).Select(t => t.Name).ToList();
 			criteria.dataType = default(MPPFieldType);
 			criteria.ItemList = CriteriaList;
@@ -266,7 +266,7 @@ namespace Velvario.ProjectMac.Dialogs
 				{
 					cell.fieldEditor.NeverCloseEditor = true;
 					cell.fieldEditor.fieldType = 47;
-					cell.fieldEditor.mppDataType = MPPFieldType.String;
+					cell.fieldEditor.mppDataType = MPPFieldType.STRING;
 				}
 				else if (col == 2)
 				{
@@ -287,8 +287,8 @@ namespace Velvario.ProjectMac.Dialogs
 
 						if (grid.gridContent[row][col - 1].text.Equals(EndsBeforeString))
 						{
-							cell.fieldEditor.mppDataType = MPPFieldType.Date;
-							cell.fieldEditor.fieldType = (int)MPPFieldType.Date;
+							cell.fieldEditor.mppDataType = MPPFieldType.MPPDate;
+							cell.fieldEditor.fieldType = (int)MPPFieldType.MPPDate;
 							cell.fieldEditor.mppData = DefaultMppDate;
 							if (!string.IsNullOrEmpty(cell.fieldEditor.StringValue))
 							{
@@ -301,8 +301,8 @@ namespace Velvario.ProjectMac.Dialogs
 						}
 						else
 						{
-							cell.fieldEditor.mppDataType = MPPFieldType.Currency;
-							cell.fieldEditor.fieldType = (int)MPPFieldType.Currency;
+							cell.fieldEditor.mppDataType = MPPFieldType.MPPCost;
+							cell.fieldEditor.fieldType = (int)MPPFieldType.MPPCost;
 						}
 					}
 				}
@@ -460,7 +460,7 @@ namespace Velvario.ProjectMac.Dialogs
 					{
 						case 0:
 							cell.text = goal.GoalName;
-							cell.dataType = MPPFieldType.String;
+							cell.dataType = MPPFieldType.STRING;
 							break;
 						case 1:
 							var task = (Task)((List<object>)_mFile.AllTasks).Find(t => ((Task)t).UniqueID == goal.TaskUniqueId);
@@ -482,7 +482,7 @@ namespace Velvario.ProjectMac.Dialogs
 							cell.isEditable = true;
 							if (criteria.Equals(ProjectGoalCriteriaType.EndsBefore))
 							{
-								cell.dataType = MPPFieldType.Date;
+								cell.dataType = MPPFieldType.MPPDate;
 								cell.text = goal.DeadlineCriteriaValue != DateTime.MinValue ?
 									new MPPDate(_mFile, goal.DeadlineCriteriaValue.ToString(), false).ToString(_format)
 									: "";
@@ -492,8 +492,8 @@ namespace Velvario.ProjectMac.Dialogs
 							}
 							else if (criteria.Equals(ProjectGoalCriteriaType.CostsLessThan))
 							{
-								cell.dataType = MPPFieldType.Currency;
-								cell.fieldType = (int)MPPFieldType.Currency;
+								cell.dataType = MPPFieldType.MPPCost;
+								cell.fieldType = (int)MPPFieldType.MPPCost;
 								// A cost of -1 means no cost was set and is shown empty; a
 								// deadline of DateTime.MinValue plays the same role for dates.
 								cell.text = goal.CostCriteriaValue > -1 ? 
@@ -1031,7 +1031,7 @@ namespace Velvario.ProjectMac.Dialogs
 				{
 					case 0:
 					case 3:
-						cell.dataType = MPPFieldType.String;
+						cell.dataType = MPPFieldType.STRING;
 						break;
 					case 1:
 						cell.dataType = default(MPPFieldType);

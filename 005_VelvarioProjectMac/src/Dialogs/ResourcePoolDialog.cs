@@ -107,9 +107,9 @@ namespace Velvario.ProjectMac.Dialogs {
 			this.resourceGrid.headerContent = new List<GridCellViewModelPackage>();
 			// Names are editable only on import and emails only on export, so each mode lets the
 			// user change just the field it keys on.
-			var column1 = new GridCellViewModelPackage () { text = AppDelegate.lang.ValueForKey ("kResourceFieldColumn_ResourceName"), width = 220, dataType = MPPFieldType.Text, isEditable = !_export };
-			var column2 = new GridCellViewModelPackage () { text = AppDelegate.lang.ValueForKey ("kResourceInfo_Email"), width = 220, dataType = MPPFieldType.Text, isEditable = _export };
-			var column3 = new GridCellViewModelPackage () { text = "", dataType = MPPFieldType.Boolean, isEditable = true, wraps = true, textAlignment = 2, width = 50 };
+			var column1 = new GridCellViewModelPackage () { text = AppDelegate.lang.ValueForKey ("kResourceFieldColumn_ResourceName"), width = 220, dataType = MPPFieldType.STRING, isEditable = !_export };
+			var column2 = new GridCellViewModelPackage () { text = AppDelegate.lang.ValueForKey ("kResourceInfo_Email"), width = 220, dataType = MPPFieldType.STRING, isEditable = _export };
+			var column3 = new GridCellViewModelPackage () { text = "", dataType = MPPFieldType.MPPBool, isEditable = true, wraps = true, textAlignment = 2, width = 50 };
 			this.resourceGrid.RowHeight = 26;
 			this.resourceGrid.headerContent.Add (column1);
 			this.resourceGrid.headerContent.Add (column2);
@@ -141,7 +141,7 @@ namespace Velvario.ProjectMac.Dialogs {
 						case 2:
 							cell.textStyle = _textStyle;
 							cell.textAlignment = 2;
-							cell.dataType = MPPFieldType.Boolean;
+							cell.dataType = MPPFieldType.MPPBool;
 
 							// A check mark marks a selected row; an empty string means unselected,
 							// and GetGridData tests for exactly that.

@@ -637,7 +637,7 @@ namespace Velvario.ProjectMac.Dialogs
             for (var i = 0; i < (int) Columns.TEXT_WRAPPING + 1; i++)
             {
                 GridCellViewModelPackage cell = new GridCellViewModelPackage()
-                    {isEditable = true, Selectable = true, dataType = MPPFieldType.List};
+                    {isEditable = true, Selectable = true, dataType = MPPFieldType.MPPTextList};
 
                 switch (i)
                 {
@@ -664,13 +664,13 @@ namespace Velvario.ProjectMac.Dialogs
                             Increment = 1,
                             Value = 10
                         };
-                        cell.dataType = MPPFieldType.Number;
+                        cell.dataType = MPPFieldType.MPPNumber;
                         break;
                     }
 
                     case 3:
                     {
-                        cell.dataType = MPPFieldType.Text;
+                        cell.dataType = MPPFieldType.STRING;
                         break;
                     }
 
@@ -851,30 +851,30 @@ namespace Velvario.ProjectMac.Dialogs
             
                 // Header cells carry the item lists used for the list columns. The size column
                 // header is made non-editable.
-                col1.dataType = MPPFieldType.List;
+                col1.dataType = MPPFieldType.MPPTextList;
                 col1.ItemList = fields;
                 col1.isListStrict = true;
 
-                col2.dataType = MPPFieldType.List;
+                col2.dataType = MPPFieldType.MPPTextList;
                 col2.ItemList = alignModeList;
                 col2.isListStrict = true;
 
                
 
-                col5.dataType = MPPFieldType.List;
+                col5.dataType = MPPFieldType.MPPTextList;
                 col5.ItemList = alignModeList;
                 col2.isListStrict = true;
 
                
 
-                col6.dataType = MPPFieldType.List;
+                col6.dataType = MPPFieldType.MPPTextList;
                 col6.ItemList = boolList;
                 col2.isListStrict = true;
 
                 col3.isEditable = false;
                
 
-                col7.dataType = MPPFieldType.List;
+                col7.dataType = MPPFieldType.MPPTextList;
                 col7.ItemList = boolList;
            
 
@@ -946,7 +946,7 @@ namespace Velvario.ProjectMac.Dialogs
                                         Value = 10,
                                     };
                                     dvmitem.text = "10";
-                                    dvmitem.dataType = MPPFieldType.Number;
+                                    dvmitem.dataType = MPPFieldType.MPPNumber;
                                     dvmitem.isEditable = true;
                                     dvmitem.Selectable = true;
                                 }

@@ -39,6 +39,9 @@ namespace ValdeTra.Mpp
         MPXCalendar,
         MPPStatus,
         MPPSprint,
-        MPPBoardColumn
+        MPPBoardColumn,
+        MPPOutlineCodeListType,
+        MPPBarCode,
+        Icon
     }
 }

@@ -159,7 +159,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             {
                 text = AppDelegate.lang.ValueForKey("kResourceFieldColumn_ResourceName"),
                 width = 191,
-                dataType = MPPFieldType.Text,
+                dataType = MPPFieldType.STRING,
                 isEditable = true
             };
 
@@ -167,7 +167,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             {
                 text = AppDelegate.lang.ValueForKey("kReports_Simple_Units"),
                 width = 70,
-                dataType = MPPFieldType.ResourceUnitsEnum,
+                dataType = MPPFieldType.MPPUnits,
                 isEditable = false
             };
 
@@ -175,7 +175,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             {
                 text = AppDelegate.lang.ValueForKey("TASK_COST"),
                 width = 62,
-                dataType = MPPFieldType.Text,
+                dataType = MPPFieldType.STRING,
                 isEditable = true
             };
 
@@ -331,7 +331,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     Value =1,
                     Suffix = res.MaterialLabel,
                 };
-                unitsCell.dataType = MPPFieldType.Number;
+                unitsCell.dataType = MPPFieldType.MPPNumber;
                 unitsCell.isEditable = true;
             }
             else if (res.Type.ResourceType == MPPResourceTypeEnum.Cost_Center_Resource)
@@ -345,7 +345,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     Suffix = "%",
                     SpaceBeforeSuffix = false
                 };
-                unitsCell.dataType = MPPFieldType.Number;
+                unitsCell.dataType = MPPFieldType.MPPNumber;
                 unitsCell.isEditable = true;
             }
             else
@@ -582,7 +582,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     Suffix = "%",
                     SpaceBeforeSuffix = false
                 };
-                cell.dataType = MPPFieldType.Number;
+                cell.dataType = MPPFieldType.MPPNumber;
                 cell.isEditable = true;
             }
             else if (res.Type.ResourceType == MPPResourceTypeEnum.Material_Resource)
@@ -597,7 +597,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     Value = 1,
                     Suffix = res.MaterialLabel,
                 };
-                cell.dataType = MPPFieldType.Number;
+                cell.dataType = MPPFieldType.MPPNumber;
                 cell.isEditable = true;
             }
             else if (res.Type.ResourceType == MPPResourceTypeEnum.Undefined)

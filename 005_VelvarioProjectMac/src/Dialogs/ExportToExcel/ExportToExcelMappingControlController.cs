@@ -453,7 +453,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 			firstColumnHeader.isListStrict = true;
 
 			secondColumnHeader.isEditable = false;
-			secondColumnHeader.dataType = MPPFieldType.FILE_NAME;
+			secondColumnHeader.dataType = MPPFieldType.STRING;
 
 			mappingGrid.Populate ();
 
@@ -465,7 +465,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 					mappingGrid.SetValueForCell (row, column, newValue, _textStyle);
 					if (column == 0) {
 						mappingGrid.gridContent [row] [1].isEditable = true;
-						mappingGrid.gridContent [row] [1].dataType = MPPFieldType.FILE_NAME;
+						mappingGrid.gridContent [row] [1].dataType = MPPFieldType.STRING;
 						mappingGrid.gridContent [row] [1].text = Utils.GetColumnNameForExcel (newValue);
 					}
 					mappingGrid.ReloadData ();

@@ -212,7 +212,7 @@ namespace Velvario.ProjectMac.Dialogs.GridlinesDialog
 		void SetUpStepper ()
 		{
 			otherStepper.mppData = new TextFieldWithStepper.StepperModel{ Min = 0, Max = 100, Increment = 1, Value = 0, SpaceBeforeSuffix = false };
-			otherStepper.mppDataType = MPPFieldType.Other;
+			otherStepper.mppDataType = MPPFieldType.INT;
 			// The stepper takes the view's file as its parent file.
 			otherStepper.parentFile = _view.mFile;
 			otherStepper.SetText (otherStepper.mppData.ToString ());

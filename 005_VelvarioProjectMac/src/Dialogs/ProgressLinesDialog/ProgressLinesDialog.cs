@@ -398,7 +398,7 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
                 Value = dayStepperStringValue,
                 SpaceBeforeSuffix = false
             };
-            dayStepper.mppDataType = MPPFieldType.MPPNumeric;
+            dayStepper.mppDataType = MPPFieldType.MPPNumber;
             dayStepper.parentFile = _file;
             dayStepper.SetText(dayStepper.mppData.ToString());
             dayStepper.IsPlaceHolderShown = false;

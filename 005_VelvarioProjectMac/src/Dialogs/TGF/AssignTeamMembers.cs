@@ -71,7 +71,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			AlveTra.Global.app.mFile.MergePool(teamMembers, false);
 
 			var aminMemberString = GetFinalResourcesList(teamMembers);
-			_selectedTask.SetField((int)MPPFieldType.ResourceNames, aminMemberString, true, false, null, false, false);
+			_selectedTask.SetField((int)Column.TASK_RESOURCE_NAMES, aminMemberString, true, false, null, false, false);
 			Assigned = true;
 			Exit = true;
 

@@ -150,8 +150,8 @@ namespace Velvario.ProjectMac.Dialogs.TimelineDialogs
 				customCheckButton.State = NSCellStateValue.On;
 				projectStartCheckButton.State = NSCellStateValue.Off;
 
-				InitMppFieldEditor (startDatePicker, new MPPDate (AlveTra.Global.app.mFile, _startDate), MPPFieldType.Date, true);
-				InitMppFieldEditor (finishDatePicker, new MPPDate (AlveTra.Global.app.mFile, _finishDate), MPPFieldType.Date, true);
+				InitMppFieldEditor (startDatePicker, new MPPDate (AlveTra.Global.app.mFile, _startDate), MPPFieldType.MPPDate, true);
+				InitMppFieldEditor (finishDatePicker, new MPPDate (AlveTra.Global.app.mFile, _finishDate), MPPFieldType.MPPDate, true);
 
 				SetStateForDatePickers (true);
 			} else {
@@ -160,8 +160,8 @@ namespace Velvario.ProjectMac.Dialogs.TimelineDialogs
 
 				// Today's date is only there to give the editor a typed MPPDate. The visible text
 				// is cleared straight after, so the pickers show empty.
-				InitMppFieldEditor (startDatePicker, new MPPDate (AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.Date, true);
-				InitMppFieldEditor (finishDatePicker, new MPPDate (AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.Date, true);
+				InitMppFieldEditor (startDatePicker, new MPPDate (AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.MPPDate, true);
+				InitMppFieldEditor (finishDatePicker, new MPPDate (AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.MPPDate, true);
 
 				startDatePicker.SetText (string.Empty);
 				finishDatePicker.SetText (string.Empty);
@@ -194,14 +194,14 @@ namespace Velvario.ProjectMac.Dialogs.TimelineDialogs
 				customCheckButton.State = NSCellStateValue.On;
 				projectStartCheckButton.State = NSCellStateValue.Off;
 
-				InitMppFieldEditor(startDatePicker, new MPPDate(AlveTra.Global.app.mFile, _startDate), MPPFieldType.Date, true);
-				InitMppFieldEditor(finishDatePicker, new MPPDate(AlveTra.Global.app.mFile, _finishDate), MPPFieldType.Date, true);
+				InitMppFieldEditor(startDatePicker, new MPPDate(AlveTra.Global.app.mFile, _startDate), MPPFieldType.MPPDate, true);
+				InitMppFieldEditor(finishDatePicker, new MPPDate(AlveTra.Global.app.mFile, _finishDate), MPPFieldType.MPPDate, true);
 			} else {
 				customCheckButton.State = NSCellStateValue.Off;
 				projectStartCheckButton.State = NSCellStateValue.On;
 
-				InitMppFieldEditor(startDatePicker, new MPPDate(AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.Date, true);
-				InitMppFieldEditor(finishDatePicker, new MPPDate(AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.Date, true);
+				InitMppFieldEditor(startDatePicker, new MPPDate(AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.MPPDate, true);
+				InitMppFieldEditor(finishDatePicker, new MPPDate(AlveTra.Global.app.mFile, DateTime.Today), MPPFieldType.MPPDate, true);
 
 				startDatePicker.SetText(string.Empty);
 				finishDatePicker.SetText(string.Empty);
@@ -344,7 +344,7 @@ namespace Velvario.ProjectMac.Dialogs.TimelineDialogs
 
 			if (mppData != null) {
 				fieldEditor.SetText (mppData.ToString ());
-			} else if (type == MPPFieldType.Calendar){
+			} else if (type == MPPFieldType.MPXCalendar){
 				fieldEditor.SetText (AppDelegate.lang.ValueForKey("kcalendar_none"));
 			}
 

@@ -294,15 +294,15 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
             // current date plus the default start time of day.
             if (MppFile.ProjectHeader.StatusDate != DateTime.MinValue)
             {
-                InitMppFieldEditor(dpUpdateDate, new MPPDate(MppFile, MppFile.ProjectHeader.StatusDate), MPPFieldType.CompleteThrough);
-                InitMppFieldEditor(dpRescheduleDate, new MPPDate(MppFile, MppFile.ProjectHeader.StatusDate), MPPFieldType.CompleteThrough);
+                InitMppFieldEditor(dpUpdateDate, new MPPDate(MppFile, MppFile.ProjectHeader.StatusDate), MPPFieldType.MPPDate);
+                InitMppFieldEditor(dpRescheduleDate, new MPPDate(MppFile, MppFile.ProjectHeader.StatusDate), MPPFieldType.MPPDate);
             }
             else
             {
                 var today = MppFile.ProjectHeader.CurrentDate.Date;
                 today = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile: MppFile, date: today, isStartDate: true);
-                InitMppFieldEditor(dpUpdateDate, new MPPDate(MppFile, today), MPPFieldType.CompleteThrough);
-                InitMppFieldEditor(dpRescheduleDate, new MPPDate(MppFile, today), MPPFieldType.CompleteThrough);
+                InitMppFieldEditor(dpUpdateDate, new MPPDate(MppFile, today), MPPFieldType.MPPDate);
+                InitMppFieldEditor(dpRescheduleDate, new MPPDate(MppFile, today), MPPFieldType.MPPDate);
             }
 
             // Simulated clicks run the handlers above, so the initial enabled and disabled

@@ -237,9 +237,9 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
                 tbName.StringValue = task.Name;
                 tbDuration.StringValue = $"{task.Duration}";
 
-                InitMppFieldEditor(percentComplete, new MPPPercent(MppFile, (int)task.PercentComplete), MPPFieldType.Percentage);
-                InitMppFieldEditor(actualDuration, new MPPDuration(MppFile, task.ActualDuration), MPPFieldType.Durations, true);
-                InitMppFieldEditor(remainingDuration, new MPPDuration(MppFile, task.RemainingDuration), MPPFieldType.Durations, true);
+                InitMppFieldEditor(percentComplete, new MPPPercent(MppFile, (int)task.PercentComplete), MPPFieldType.MPPPercent);
+                InitMppFieldEditor(actualDuration, new MPPDuration(MppFile, task.ActualDuration), MPPFieldType.MPPDuration, true);
+                InitMppFieldEditor(remainingDuration, new MPPDuration(MppFile, task.RemainingDuration), MPPFieldType.MPPDuration, true);
 
                 var today = DateTime.Today.Date;
 
@@ -250,7 +250,7 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
                 var actualStartDate = actualStartScheduled
                                       ? task.ActualStart.Date
                                       : DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, today, false);
-                InitMppFieldEditor(actualStart, new MPPDate(MppFile, actualStartDate), MPPFieldType.Dates, displayNoneAsOption: true);
+                InitMppFieldEditor(actualStart, new MPPDate(MppFile, actualStartDate), MPPFieldType.MPPDate, displayNoneAsOption: true);
                 if (!actualStartScheduled)
                 {
                     // Blanking after InitMppFieldEditor matters, because that method writes the
@@ -262,7 +262,7 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
                 var actualFinishDate = actualFinishScheduled
                                         ? task.ActualFinish.Date
                                         : DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, today, true);
-                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, actualFinishDate), MPPFieldType.Dates, displayNoneAsOption: true, isForFinishDate: true);
+                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, actualFinishDate), MPPFieldType.MPPDate, displayNoneAsOption: true, isForFinishDate: true);
                 if (!actualFinishScheduled)
                 {
                     actualFinish.SetText(string.Empty);
@@ -291,13 +291,13 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
                 // With several or no tasks selected, each editor is given a typed zero or today's
                 // date so it knows its field type, then emptied so no single task's value is
                 // implied.
-                InitMppFieldEditor(percentComplete, new MPPPercent(MppFile, 0), MPPFieldType.Percentage);
+                InitMppFieldEditor(percentComplete, new MPPPercent(MppFile, 0), MPPFieldType.MPPPercent);
                 percentComplete.SetText(string.Empty);
 
-                InitMppFieldEditor(actualDuration, new MPPDuration(MppFile, TimeSpan.Zero), MPPFieldType.Durations, true);
+                InitMppFieldEditor(actualDuration, new MPPDuration(MppFile, TimeSpan.Zero), MPPFieldType.MPPDuration, true);
                 actualDuration.SetText(string.Empty);
 
-                InitMppFieldEditor(remainingDuration, new MPPDuration(MppFile, TimeSpan.Zero), MPPFieldType.Durations, true);
+                InitMppFieldEditor(remainingDuration, new MPPDuration(MppFile, TimeSpan.Zero), MPPFieldType.MPPDuration, true);
                 remainingDuration.SetText(string.Empty);
 
                 var today = DateTime.Today.Date;
@@ -306,10 +306,10 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
 
                 // Here the fourth argument binds to forDuration, not displayNoneAsOption, so these
                 // date editors get the default none option setting and no finish-date flag.
-                InitMppFieldEditor(actualStart, new MPPDate(MppFile, todayStartDate), MPPFieldType.Dates, false);
+                InitMppFieldEditor(actualStart, new MPPDate(MppFile, todayStartDate), MPPFieldType.MPPDate, false);
                 actualStart.SetText(string.Empty);
 
-                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, todayFinishDate), MPPFieldType.Dates, false);
+                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, todayFinishDate), MPPFieldType.MPPDate, false);
                 actualFinish.SetText(string.Empty);
 
                 tbCurrentStart.StringValue = string.Empty;

@@ -135,14 +135,14 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 			columnName.text = MyDocument.ValueForKeyWithoutAmp("kDivisionInfo_TeamMembersList_Name");
 			columnName.ItemList = _teamMembers.Select(tm => tm.Name).ToList();
 			columnName.isEditable = _isGridEditable;
-			columnName.dataType = ValdeTra.Mpp.MPPFieldType.Text;
+			columnName.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 			columnName.isListStrict = false;
 
 			var columnEmail = new GridCellViewModelPackage();
 			columnEmail.text = MyDocument.ValueForKeyWithoutAmp("kDivisionInfo_TeamMembersList_Email");
 			columnEmail.ItemList = _teamMembers.Select(tm => tm.Email).ToList();
 			columnEmail.isEditable = _isGridEditable;
-			columnEmail.dataType = ValdeTra.Mpp.MPPFieldType.Text;
+			columnEmail.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 			columnEmail.isListStrict = false;
 
 			// Columns split the scroll view width minus 20 as 40/60; with a 420-wide view, 400
@@ -278,7 +278,7 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 							case 0:
 							{
 								cell.text = member.Name;
-								cell.dataType = ValdeTra.Mpp.MPPFieldType.Text;
+								cell.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 								cell.ItemList = teamMembersGrid.headerContent[0].ItemList;
 								cell.isListStrict = false;
 								cell.isEditable = _isGridEditable;
@@ -289,7 +289,7 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 							case 1:
 							{
 								cell.text = member.Email;
-								cell.dataType = ValdeTra.Mpp.MPPFieldType.Text;
+								cell.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 								cell.ItemList = teamMembersGrid.headerContent[1].ItemList;
 								cell.isListStrict = false;
 								cell.isEditable = _isGridEditable;

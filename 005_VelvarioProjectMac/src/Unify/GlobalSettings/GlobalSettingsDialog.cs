@@ -719,12 +719,12 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
                 header.textAlignment = 1;
                 header.isEditable = isEditable;
             });
-            headerName.dataType = MPPFieldType.String;
+            headerName.dataType = MPPFieldType.STRING;
             // This is the default name for a row added through the grid, matching noName.
             headerName.mppData = "[Unnamed]";
-            headerStart.dataType = MPPFieldType.Date;
-            headerFinish.dataType = MPPFieldType.Date;
-            headerYearly.dataType = MPPFieldType.Bool;
+            headerStart.dataType = MPPFieldType.MPPDate;
+            headerFinish.dataType = MPPFieldType.MPPDate;
+            headerYearly.dataType = MPPFieldType.MPPBool;
             headerYearly.mppData = new MPPBool(file, false);
 
             holidaysTableView.CanDelete = false;
@@ -896,7 +896,7 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
                         case ColumnHoliday.Yearly:
                             var yearly = new MPPBool(file, holiday.GetYearly());
                             cell.text = yearly.ToString();
-                            cell.dataType = MPPFieldType.Bool;
+                            cell.dataType = MPPFieldType.MPPBool;
                             cell.mppData = yearly;
                             break;
                     }
@@ -911,7 +911,7 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
         {
             currentCell.mppData = new MPPDate(file, date);
             currentCell.text = (currentCell.mppData as MPPDate).ToString(file.OptionsViewDate.Default);
-            currentCell.dataType = MPPFieldType.Date;
+            currentCell.dataType = MPPFieldType.MPPDate;
             currentCell.dateFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
             currentCell.datePickerShowsClock = false;
         }

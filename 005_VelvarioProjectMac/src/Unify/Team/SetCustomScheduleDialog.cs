@@ -60,31 +60,31 @@ namespace Velvario.ProjectMac.Unify.Team
         {
             // Each day is limited to 0–24 hours in whole-hour steps.
             sundayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[0], SpaceBeforeSuffix = false };
-            sundayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            sundayStepper.mppDataType = MPPFieldType.INT;
             sundayStepper.SetText(_options.Hours[0].ToString());
             sundayStepper.IsPlaceHolderShown = false;
             mondayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[1], SpaceBeforeSuffix = false };
-            mondayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            mondayStepper.mppDataType = MPPFieldType.INT;
             mondayStepper.SetText(_options.Hours[1].ToString());
             mondayStepper.IsPlaceHolderShown = false;
             tuesdayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[2], SpaceBeforeSuffix = false };
-            tuesdayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            tuesdayStepper.mppDataType = MPPFieldType.INT;
             tuesdayStepper.SetText(_options.Hours[2].ToString());
             tuesdayStepper.IsPlaceHolderShown = false;
             wednesdayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[3], SpaceBeforeSuffix = false };
-            wednesdayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            wednesdayStepper.mppDataType = MPPFieldType.INT;
             wednesdayStepper.SetText(_options.Hours[3].ToString());
             wednesdayStepper.IsPlaceHolderShown = false;
             thursdayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[4], SpaceBeforeSuffix = false };
-            thursdayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            thursdayStepper.mppDataType = MPPFieldType.INT;
             thursdayStepper.SetText(_options.Hours[4].ToString());
             thursdayStepper.IsPlaceHolderShown = false;
             fridayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[5], SpaceBeforeSuffix = false };
-            fridayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            fridayStepper.mppDataType = MPPFieldType.INT;
             fridayStepper.SetText(_options.Hours[5].ToString());
             fridayStepper.IsPlaceHolderShown = false;
             saturdayStepper.mppData = new TextFieldWithStepper.StepperModel { Min = 0, Max = 24, Increment = 1, Value = _options.Hours[6], SpaceBeforeSuffix = false };
-            saturdayStepper.mppDataType = MPPFieldType.ProjNumericProjectFinishSlack;
+            saturdayStepper.mppDataType = MPPFieldType.INT;
             saturdayStepper.SetText(_options.Hours[6].ToString());
             saturdayStepper.IsPlaceHolderShown = false;
         }

@@ -386,11 +386,11 @@ namespace Velvario.ProjectMac.Unify.Team
 				header.textAlignment = 1;
 				header.isEditable = _isEditable;
 			});
-			nameHeader.dataType = ValdeTra.Mpp.MPPFieldType.Duration;
+			nameHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDuration;
 			nameHeader.mppData = "[Unnamed]";
-			startHeader.dataType = ValdeTra.Mpp.MPPFieldType.DateTime1;
-			finishHeader.dataType = ValdeTra.Mpp.MPPFieldType.DateTime1;
-			yearlyHeader.dataType = ValdeTra.Mpp.MPPFieldType.Boolean;
+			startHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
+			finishHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
+			yearlyHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPBool;
 			yearlyHeader.mppData = new ValdeTra.Mpp.MPPBool (_file, false);
 			timeOffgrid.CanDelete = false;
 			timeOffgrid.selectionChanged = TimeOffGridSelectionChanged;
@@ -590,7 +590,7 @@ namespace Velvario.ProjectMac.Unify.Team
 						case GlobalSettingsDialog.ColumnHoliday.Yearly:
 							var yearly = new ValdeTra.Mpp.MPPBool (_file, holiday.GetYearly());
 							cell.text = yearly.ToString ();
-							cell.dataType = ValdeTra.Mpp.MPPFieldType.Boolean;
+							cell.dataType = ValdeTra.Mpp.MPPFieldType.MPPBool;
 							cell.mppData = yearly;
 							break;
 					}
@@ -604,7 +604,7 @@ namespace Velvario.ProjectMac.Unify.Team
 		{
 			currentCell.mppData = new ValdeTra.Mpp.MPPDate (_file, date);
 			currentCell.text = (currentCell.mppData as ValdeTra.Mpp.MPPDate).ToString (_file.OptionsViewDate.Default);
-			currentCell.dataType = ValdeTra.Mpp.MPPFieldType.DateTime1;
+			currentCell.dataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
 			currentCell.dateFormat = CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern;
 			currentCell.datePickerShowsClock = false;
 		}

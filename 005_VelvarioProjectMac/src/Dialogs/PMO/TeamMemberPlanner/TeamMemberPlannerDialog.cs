@@ -234,10 +234,10 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			
 			// Registered before SetField so the undo action captures the value prior to the
 			// change.
-			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)MPPFieldType.Number10_TeamTasksDuration);
+			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)Column.TASK_NUMBER10);
 			
 			task.SetField(
-				(int)MPPFieldType.Number10_TeamTasksDuration,
+				(int)Column.TASK_NUMBER10,
 				assignmentDurationEditor.GetRightStringValue()
 			);
 			
@@ -261,10 +261,10 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			
 			nint i = cbAssignments.SelectedIndex;
 			
-			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)MPPFieldType.Date4_TeamTasksFinish);
+			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)Column.TASK_DATE4);
 			
 			task.SetField(
-				(int)MPPFieldType.Date4_TeamTasksFinish,
+				(int)Column.TASK_DATE4,
 				assignmentFinishEditor.GetRightStringValue()
 			);
 			
@@ -288,10 +288,10 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			
 			nint i = cbAssignments.SelectedIndex;
 			
-			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)MPPFieldType.Date3_TeamTasksStart);
+			m_UndoRedoEditAction.RegisterTaskEdit(task, (int)Column.TASK_DATE3);
 			
 			task.SetField(
-				(int)MPPFieldType.Date3_TeamTasksStart,
+				(int)Column.TASK_DATE3,
 				assignmentStartEditor.GetRightStringValue()
 			);
 			
@@ -639,7 +639,7 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			{
 				Task task = MppFile.getTaskByUniqueID(ti.TaskUniqueId);
 				
-				InitMppFieldEditor(assignmentDurationEditor, task.Duration, MPPFieldType.Duration8,
+				InitMppFieldEditor(assignmentDurationEditor, task.Duration, MPPFieldType.MPPDuration,
 					forDuration: true);
 			}
 			else
@@ -650,12 +650,12 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 				MPPDuration duration = new MPPDuration(MppFile, ai.StartDate, ai.FinishDate,
 					MppFile.GetProjectCalendar(), TimeUnitsEnum.Days);
 				
-				InitMppFieldEditor(assignmentDurationEditor, duration, MPPFieldType.Duration8,
+				InitMppFieldEditor(assignmentDurationEditor, duration, MPPFieldType.MPPDuration,
 					forDuration: true);
 			}
 			
-			InitMppFieldEditor(assignmentStartEditor, new MPPDate(MppFile, ai.StartDate), MPPFieldType.MppDate9, displayNoneAsOption: true);
-			InitMppFieldEditor(assignmentFinishEditor, new MPPDate(MppFile, ai.FinishDate), MPPFieldType.MppDate9, displayNoneAsOption: true);
+			InitMppFieldEditor(assignmentStartEditor, new MPPDate(MppFile, ai.StartDate), MPPFieldType.MPPDate, displayNoneAsOption: true);
+			InitMppFieldEditor(assignmentFinishEditor, new MPPDate(MppFile, ai.FinishDate), MPPFieldType.MPPDate, displayNoneAsOption: true);
 			
 			// For non editable, disable editable inputs
 			assignmentStartEditor.Enabled = isOwn && ti.PercentComplete == 0;
@@ -773,7 +773,7 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			
 			// A task added in the planner is assigned to the selected member by name.
 			e.NewTask.SetField(
-				(int)MPPFieldType.Text11_TeamTasksTeamMember,
+				(int)Column.TASK_TEXT11,
 				m_SelectedTeamMember.Name
 			);
 			
