@@ -300,10 +300,10 @@ namespace Velvario.ProjectMac
                        && exception.Units == exception2.Units)
                     {
                         // An overlap is rejected only for exceptions of the same Units whose Units
-                        // is SPECIFIC or NONrecurring_SPECIFIC. Overlapping exceptions of other
+                        // is Daily, the plain date range. Overlapping exceptions of other
                         // recurrence types pass.
-                        if (exception.Units == RecurrenceType.SPECIFIC ||
-                            exception.Units == RecurrenceType.NONrecurring_SPECIFIC)
+                        if (exception.Units == RecurrenceType.Daily ||
+                            exception.Units == RecurrenceType.Daily)
                             return false;
                     }
                 }

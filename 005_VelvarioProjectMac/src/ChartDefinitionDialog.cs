@@ -319,7 +319,7 @@ namespace Velvario.ProjectMac
 				foreach (ChartDefinition.DataSeries series in ChartDefinition.Series)
 				{
 					var index = -1;
-					if (seriesCategory == ChartDefinition.DataSeries.Categories.TaskField || seriesCategory == ChartDefinition.DataSeries.Categories.TaskResource)
+					if (seriesCategory == ChartDefinition.DataSeries.Categories.Task_Name || seriesCategory == ChartDefinition.DataSeries.Categories.Task_Resource_Names)
 					{
 						foreach (var entry in _fieldsList.Values)
 						{
@@ -330,13 +330,13 @@ namespace Velvario.ProjectMac
 							}
 						}
 					}
-					else if (seriesCategory == ChartDefinition.DataSeries.Categories.TaskTimephased)
+					else if (seriesCategory == ChartDefinition.DataSeries.Categories.Task_Time)
 					{
 						// Looks up the row position whose mapped field id equals the series field.
 						// This is the reverse of the mapping filled in InitFieldsList.
 						index = m_TaskTimeFieldsMapping.FirstOrDefault (x => x.Value == series.Field).Key;
 					}
-					else if (seriesCategory == ChartDefinition.DataSeries.Categories.ResourceField)
+					else if (seriesCategory == ChartDefinition.DataSeries.Categories.Resource_Name)
 					{
 						index = _fieldsList.Values.ToList().IndexOf (_fieldsList.Values.Cast<ColumnTitle>().First (c => c.ID == series.Field));
 					}
@@ -368,10 +368,10 @@ namespace Velvario.ProjectMac
                 {
                     switch (ChartDefinition.Series[0].FieldCategory)
                     {
-                        case ChartDefinition.DataSeries.Categories.TaskTimephased:
+                        case ChartDefinition.DataSeries.Categories.Task_Time:
                             selectedValue = m_ParentFile.Lang.ValueForKey("kFRM_ChartDefinition_TaskTime");
                             break;
-                        case ChartDefinition.DataSeries.Categories.TaskResource:
+                        case ChartDefinition.DataSeries.Categories.Task_Resource_Names:
                             selectedValue = m_ParentFile.Lang.ValueForKey("kFRM_ChartDefinition_TaskResourceNames");
                             break;
                         default:
@@ -406,7 +406,7 @@ namespace Velvario.ProjectMac
 				m_TaskTimeFieldsMapping.Clear ();
 				foreach (int field in fields)
 				{
-					if (category == ChartDefinition.DataSeries.Categories.ResourceField)
+					if (category == ChartDefinition.DataSeries.Categories.Resource_Name)
 					{
 						// Fields whose column lookup or insertion throws, such as a duplicate name
 						// key, are skipped silently.
@@ -425,7 +425,7 @@ namespace Velvario.ProjectMac
 				m_TaskTimeFieldsMapping.Clear ();
 				foreach (int field in fields)
 				{
-					if (category == ChartDefinition.DataSeries.Categories.TaskField)
+					if (category == ChartDefinition.DataSeries.Categories.Task_Name)
 					{
 						try
 						{
@@ -435,11 +435,11 @@ namespace Velvario.ProjectMac
 						{
 						}
 					}
-					else if (category == ChartDefinition.DataSeries.Categories.TaskResource)
+					else if (category == ChartDefinition.DataSeries.Categories.Task_Resource_Names)
 					{
 						_fieldsList.Add(m_ParentFile.ColumnsTask[field].Name, m_ParentFile.ColumnsTask[field]);
 					}
-					else if (category == ChartDefinition.DataSeries.Categories.TaskTimephased)
+					else if (category == ChartDefinition.DataSeries.Categories.Task_Time)
 					{
 						// The key is the row position the next entry will take, so a checked row's
 						// index maps back to its timephased field id. For example, the third
@@ -494,7 +494,7 @@ namespace Velvario.ProjectMac
 		{
 			ChartDefinition.DataSeries.Categories category = ChartUtils.GetFieldCategoryFromString(m_ParentFile.Lang, categoryComboBox.StringValue, ChartDefinition.IsResource);
 			int field = 0;
-			if (category == ChartDefinition.DataSeries.Categories.TaskTimephased)
+			if (category == ChartDefinition.DataSeries.Categories.Task_Time)
 			{
 				// A timephased row has a null Column, so its field id comes from the row-to-field
 				// mapping built in InitFieldsList.

@@ -170,7 +170,7 @@ namespace Velvario.ProjectMac
 			// category moves into or out of `Timephased`. That switch changes the field set the
 			// tree shows. In every other case the existing nodes are only re-checked against the
 			// new fields.
-			if (!_initialized || (_category == FieldCategory.Timephased || _fieldsPanelModel.Category == FieldCategory.Timephased) && _category != _fieldsPanelModel.Category)
+			if (!_initialized || (_category == FieldCategory.Time || _fieldsPanelModel.Category == FieldCategory.Time) && _category != _fieldsPanelModel.Category)
 			{
 				treeView.Delegate = new CustomFieldsTreeViewDelegate(treeView);
 				treeView.DataSource = new CustomFieldsTreeViewDataSource(this, _mfile);
@@ -210,7 +210,7 @@ namespace Velvario.ProjectMac
 			}
 			else
 			{
-				if (_fieldsPanelModel.Category == FieldCategory.Timephased)
+				if (_fieldsPanelModel.Category == FieldCategory.Time)
 				{
 					editButton.Hidden = false;
 					// The combo box is narrowed so it ends 3 points before the edit button.
@@ -381,7 +381,7 @@ namespace Velvario.ProjectMac
 					resultId = 2000 + _mfile.Column_Titles.GetFieldIDByTitle(MppClassType.Task, name);
 				}
 			}
-			else if (_classType == FieldTypes.Task && _category == FieldCategory.Timephased)
+			else if (_classType == FieldTypes.Task && _category == FieldCategory.Time)
 			{
 				// Timephased task fields have their own title table, so ordinary column titles do
 				// not resolve here.
@@ -698,7 +698,7 @@ namespace Velvario.ProjectMac
 			// rebuilt for the new category.
 			if (isDuringTaskClass && _visualElement is ChartVisualElement && newCategory != _fieldsPanelModel.Category)
 			{
-				if (newCategory == FieldCategory.Timephased || _fieldsPanelModel.Category == FieldCategory.Timephased)
+				if (newCategory == FieldCategory.Time || _fieldsPanelModel.Category == FieldCategory.Time)
 				{
 					_fieldsPanelModel.Fields = TaskChartElementFieldsLists.GetDefaultFieldsByCategory(newCategory);
 					_fieldsPanelModel.Timescale = new ChartTimescale();

@@ -328,7 +328,7 @@ namespace Velvario.ProjectMac
                     // A task chart in the Cost category shows time-phased fields. Their names and
                     // validity come from IsVaildTaskTimeField inside CreateParendNodeAndAddChilds,
                     // which depends on _category still being Cost at that point.
-                    if (_category == FieldCategory.Cost)
+                    if (_category == FieldCategory.Time)
                     {
                         var costFieldsNode = CreateParendNodeAndAddChilds(costFieldsKey, TaskChartElementFieldsLists.TASK_CHART_TIME_COST_FIELDS);
                         Nodes.Add(costFieldsNode);
@@ -465,7 +465,7 @@ namespace Velvario.ProjectMac
                         // The Cost check applies to task tables as well. Once the category is
                         // Cost, a task table would only keep time-phased fields and would drop all
                         // others.
-                        if (_category == FieldCategory.Cost)
+                        if (_category == FieldCategory.Time)
                         {
                             validField = TaskChartElementFieldsLists.IsVaildTaskTimeField(id);
                             if (validField)

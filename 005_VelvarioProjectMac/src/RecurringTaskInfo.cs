@@ -400,7 +400,7 @@ namespace Velvario.ProjectMac
 				MPPTaskModeEnum mode = _file.DefaultSettings.DefaultTaskMode;
 				// Strict duration validation only runs for auto-scheduled projects. An exception
 				// from validation or from parsing is shown to the user and cancels OK.
-				if (mode.Equals(MPPTaskModeEnum.autoscheduled))
+				if (mode.Equals(MPPTaskModeEnum.AUTO_SCHEDULED))
 				{
 					durationValidator.GetValidatedUserInput(durationEditor.StringValue);
 				}

@@ -46,7 +46,7 @@ namespace Velvario.ProjectMac
                 notesTextView.Editable = value;
                 // Material resources never get the working-time button enabled, even in editable
                 // mode.
-                changeWTimeButton.Enabled = value && resource.Type.ResourceType != MPPResourceTypeEnum.MaterialRes;
+                changeWTimeButton.Enabled = value && resource.Type.ResourceType != MPPResourceTypeEnum.MATERIAL;
                 if (!value)
                 {
                     // Cancel takes OK's frame so the only remaining button sits where the primary
@@ -260,7 +260,7 @@ namespace Velvario.ProjectMac
             var calendar = GetResourceCalendar();
             // The button is shown only in HPP mode, for non-material resources that have a
             // calendar. This is the reverse of the usual pattern where HPP mode hides controls.
-            changeWTimeButton.Hidden = !AppDelegate.HPPMode || resource.Type.ResourceType == MPPResourceTypeEnum.MaterialRes || calendar == null;
+            changeWTimeButton.Hidden = !AppDelegate.HPPMode || resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL || calendar == null;
 
             _currentName = resource.Name;
             //Tables cells title

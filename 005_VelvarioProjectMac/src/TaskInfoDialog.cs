@@ -679,7 +679,7 @@ namespace Velvario.ProjectMac
                     // Only work resources without an e-mail address are updated, so details that
                     // are already set are never overwritten.
                     if(newResource!= null 
-                       && newResource.Type.ResourceType == MPPResourceTypeEnum.WorkResource
+                       && newResource.Type.ResourceType == MPPResourceTypeEnum.WORK
                        && string.IsNullOrEmpty(newResource.EmailAddress))
                     {
                         var teamMember = teamMembers.FirstOrDefault(tm =>
@@ -733,20 +733,20 @@ namespace Velvario.ProjectMac
         /// </summary>
         void SetDuration(MPPDuration oldDuration)
         {
-            MPPTaskModeEnum mode = autoScheduledRadioButton.State == NSCellStateValue.On ? MPPTaskModeEnum.AutoScheduled : MPPTaskModeEnum.ManuallyScheduled;
+            MPPTaskModeEnum mode = autoScheduledRadioButton.State == NSCellStateValue.On ? MPPTaskModeEnum.AUTO_SCHEDULED : MPPTaskModeEnum.MANUALLY_SCHEDULED;
             MPPDuration newDuration = new MPPDuration(task.ParentFile, _currentDuration.StringValue);
 
             if (!task.Summary)
             {
                 if( newDuration.Duration != oldDuration.Duration || 
                     newDuration.TypeAsInt != oldDuration.TypeAsInt || 
-                    mode == MPPTaskModeEnum.ManuallyScheduled)
+                    mode == MPPTaskModeEnum.MANUALLY_SCHEDULED)
                 {
                     task.SetField((int)ColumnID.Duration, _currentDuration.StringValue, true, false, null);
                     refreshNeeded = true;
                 }
             }
-            else if (mode == MPPTaskModeEnum.ManuallyScheduled && newDuration.Duration != oldDuration.Duration)
+            else if (mode == MPPTaskModeEnum.MANUALLY_SCHEDULED && newDuration.Duration != oldDuration.Duration)
             {
                 task.SetField((int)ColumnID.Duration, _currentDuration.StringValue, true, false, null);
                 refreshNeeded = true;
@@ -899,7 +899,7 @@ namespace Velvario.ProjectMac
 
         void SetMode(MPPTaskModeEnum oldMode)
         {
-            MPPTaskModeEnum newMode = autoScheduledRadioButton.State == NSCellStateValue.On ? MPPTaskModeEnum.AutoScheduled : MPPTaskModeEnum.ManuallyScheduled;
+            MPPTaskModeEnum newMode = autoScheduledRadioButton.State == NSCellStateValue.On ? MPPTaskModeEnum.AUTO_SCHEDULED : MPPTaskModeEnum.MANUALLY_SCHEDULED;
             if (oldMode != newMode)
             {
                 MPPTaskMode newTaskMode = new MPPTaskMode(task.ParentFile, newMode);
@@ -1630,7 +1630,7 @@ namespace Velvario.ProjectMac
                                 break;
                             case 2:
 
-                                if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.MaterialResource)
+                                if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                                 {
                                     tempCell.dataType = MPPFieldType.MPPUnits;
                                     // Units store a percent, so 200% shows as 2 units of the
@@ -1639,7 +1639,7 @@ namespace Velvario.ProjectMac
                                     tempCell.text = tempCell.mppData.ToString();
                                     tempCell.isEditable = true;
                                 }
-                                else if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.WorkResource)
+                                else if (res.Resource.Type.ResourceType == MPPResourceTypeEnum.WORK)
                                 {
                                     tempCell.text = res.Units.ToString();
                                     tempCell.dataType = MPPFieldType.MPPPercent;
@@ -1660,7 +1660,7 @@ namespace Velvario.ProjectMac
                                 tempCell.text = res.Cost.ToString();
                                 // Cost can be edited only for cost resources. Work and material
                                 // costs come from their units.
-                                tempCell.isEditable = res.Resource.Type.ResourceType == MPPResourceTypeEnum.CostResource;
+                                tempCell.isEditable = res.Resource.Type.ResourceType == MPPResourceTypeEnum.COST;
                                 break;
                         }
 
@@ -1695,7 +1695,7 @@ namespace Velvario.ProjectMac
 
                         if (resource != null)
                         {
-                            if (resource.Type.ResourceType == MPPResourceTypeEnum.MaterialResource)
+                            if (resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                             {
                                 resourcesGrid.gridContent[row][2].mppData = new StepperModel { Min = 0, Increment = 0.5, Value = 1, Suffix = resource.MaterialLabel };
                                 resourcesGrid.gridContent[row][2].dataType = MPPFieldType.MPPUnits;
@@ -1703,7 +1703,7 @@ namespace Velvario.ProjectMac
                                 resourcesGrid.gridContent[row][2].isEditable = true;
                                 resourcesGrid.gridContent[row][3].isEditable = false;
                             }
-                            else if (resource.Type.ResourceType == MPPResourceTypeEnum.WorkResource)
+                            else if (resource.Type.ResourceType == MPPResourceTypeEnum.WORK)
                             {
                                 // A work resource starts at its max units when that is below 100%,
                                 // and at 100% otherwise. For example, a resource with 50% max
@@ -2124,8 +2124,8 @@ namespace Velvario.ProjectMac
 
             InitMppFields();
 
-            autoScheduledRadioButton.State = task.TaskMode.TaskMode == MPPTaskModeEnum.AutoScheduled ? NSCellStateValue.On : NSCellStateValue.Off;
-            manuallyScheduledRadioButton.State = task.TaskMode.TaskMode == MPPTaskModeEnum.ManuallyScheduled ? NSCellStateValue.On : NSCellStateValue.Off;
+            autoScheduledRadioButton.State = task.TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED ? NSCellStateValue.On : NSCellStateValue.Off;
+            manuallyScheduledRadioButton.State = task.TaskMode.TaskMode == MPPTaskModeEnum.MANUALLY_SCHEDULED ? NSCellStateValue.On : NSCellStateValue.Off;
             milestoneCheck.State = (bool)task.Milestone ? NSCellStateValue.On : NSCellStateValue.Off;
             hiddenCheck.State = (bool)task.HideBar ? NSCellStateValue.On : NSCellStateValue.Off;
             rolledCheck.State = (bool)task.Rollup ? NSCellStateValue.On : NSCellStateValue.Off;

@@ -238,7 +238,7 @@ namespace Velvario.ProjectMac
 					// accepted as is.
 					if (stringValue != String.Empty)
 					{
-						if (parentFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.Manual))
+						if (parentFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.MANUALLY_SCHEDULED))
 						{
 							(new DurationValidator(parentFile)).GetValidatedUserInput(stringValue);
 						}
@@ -490,7 +490,7 @@ namespace Velvario.ProjectMac
 				{
 					if (text != String.Empty)
 					{
-						if (parentFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.Manual))
+						if (parentFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.MANUALLY_SCHEDULED))
 						{
 							(new DurationValidator(parentFile)).GetValidatedUserInput(text);
 						}

@@ -2315,7 +2315,7 @@ namespace Velvario.ProjectMac
             Dictionary<string, Resource> ResourceWithEmail =
             Global.app.mFile.GetAllResources()
                         .Select(r => (Resource)r)
-                        .Where(res => res != null && res.Type.ResourceType == MPPResourceTypeEnum.Work && !string.IsNullOrEmpty(res.EmailAddress))
+                        .Where(res => res != null && res.Type.ResourceType == MPPResourceTypeEnum.WORK && !string.IsNullOrEmpty(res.EmailAddress))
                         .GroupBy(res => res.EmailAddress)  // Group by EmailAddress to avoid duplicates
                         .Select(g => g.First()) // for duplicates select the first occurrence
                         .ToDictionary(res => res.EmailAddress, res => res);

@@ -362,7 +362,7 @@ namespace Velvario.ProjectMac.Dialogs
 
             if (column.SelectedItem.Value1.First != null)
             {
-                if (column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.CALENDAR)
+                if (column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.FIELD)
                 {
                     if (this.column.ClassType == ClassType.Task)
                     {
@@ -376,7 +376,7 @@ namespace Velvario.ProjectMac.Dialogs
                         this.comboBoxFilterValue1.StringValue = "[" + this.file.Column_Titles.RESOURCE_COLUMNS[(int)column.SelectedItem.Value1.First] + "]";
                     }
                 }
-                else if (column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.NULL || column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.STRING)
+                else if (column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.READ || column.SelectedItem.Value1.ValueType == AutoFilterValue.ValueEnum.VALUE)
                 {
                     // A null Second means a single value. When that value holds a list, its items
                     // are joined with spaces; two values are shown joined by a comma, as "a,b",
@@ -423,7 +423,7 @@ namespace Velvario.ProjectMac.Dialogs
 
             if (column.SelectedItem.Value2.First != null)
             {
-                if (column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.CALENDAR)
+                if (column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.FIELD)
                 {
                     if (this.column.ClassType == ClassType.Task)
                     {
@@ -434,7 +434,7 @@ namespace Velvario.ProjectMac.Dialogs
                         this.comboBoxFilterValue2.StringValue = "[" + this.file.Column_Titles.RESOURCE_COLUMNS[(int)column.SelectedItem.Value2.First] + "]";
                     }
                 }
-                else if (column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.NULL || column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.STRING)
+                else if (column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.READ || column.SelectedItem.Value2.ValueType == AutoFilterValue.ValueEnum.VALUE)
                 {
                     // The second row joins a two-value pair the same way as the first row, but a
                     // list value is shown with its own ToString and its items are not joined.
@@ -493,7 +493,7 @@ namespace Velvario.ProjectMac.Dialogs
                         AutoFilterValue _value = new AutoFilterValue();
                         _value.FilterType = item.Value1.FilterType;
                         _value.Add(new AutoFilterItemValue(null, titles.GetFieldIDByTitle(this.column.ClassType, cs), this.column.FieldType, this.column.ClassType));
-                        _value.ValueType = AutoFilterValue.ValueEnum.CALENDAR;
+                        _value.ValueType = AutoFilterValue.ValueEnum.FIELD;
 
                         item.Add(_value);
                     }
@@ -503,7 +503,7 @@ namespace Velvario.ProjectMac.Dialogs
                         AutoFilterValue _value = new AutoFilterValue();
                         _value.FilterType = item.Value1.FilterType;
                         _value.Add(value1);
-                        _value.ValueType = AutoFilterValue.ValueEnum.STRING;
+                        _value.ValueType = AutoFilterValue.ValueEnum.VALUE;
 
                         item.Add(_value);
                     }
@@ -580,7 +580,7 @@ namespace Velvario.ProjectMac.Dialogs
 
                     // This sets the ValueType after item.Add, and it goes on item.Value1, not on
                     // the _value object built above.
-                    item.Value1.ValueType = AutoFilterValue.ValueEnum.NULL;
+                    item.Value1.ValueType = AutoFilterValue.ValueEnum.READ;
 
                 }
 
@@ -634,7 +634,7 @@ namespace Velvario.ProjectMac.Dialogs
                         AutoFilterValue _value = new AutoFilterValue();
                         _value.FilterType = item.Value2.FilterType;
                         _value.Add(new AutoFilterItemValue(null, titles.GetFieldIDByTitle(this.column.ClassType, cs), this.column.FieldType, this.column.ClassType));
-                        _value.ValueType = AutoFilterValue.ValueEnum.CALENDAR;
+                        _value.ValueType = AutoFilterValue.ValueEnum.FIELD;
 
                         item.Add(_value);
                     }
@@ -644,7 +644,7 @@ namespace Velvario.ProjectMac.Dialogs
                         AutoFilterValue _value = new AutoFilterValue();
                         _value.FilterType = item.Value2.FilterType;
                         _value.Add(value2);
-                        _value.ValueType = AutoFilterValue.ValueEnum.STRING;
+                        _value.ValueType = AutoFilterValue.ValueEnum.VALUE;
 
                         item.Add(_value);
                     }
@@ -707,7 +707,7 @@ namespace Velvario.ProjectMac.Dialogs
                         throw new InvalidCustomAutoFilterValueException();
                     }
 
-                    item.Value2.ValueType = AutoFilterValue.ValueEnum.NULL;
+                    item.Value2.ValueType = AutoFilterValue.ValueEnum.READ;
 
                 }
 

@@ -381,7 +381,7 @@ namespace Velvario.ProjectMac.Dialogs
 						int checkValue = 1;
 						// The validator is consulted only in manual task mode. In other modes
 						// checkValue stays 1 and the text goes straight to MPPDuration.
-						if (mFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.Manual))
+						if (mFile.DefaultSettings.DefaultTaskMode.Equals(MPPTaskModeEnum.MANUALLY_SCHEDULED))
 						{
 							checkValue = ParseDuration(newValue);
 						}

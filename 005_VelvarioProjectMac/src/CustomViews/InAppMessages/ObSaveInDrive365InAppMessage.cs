@@ -59,7 +59,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
             Close();
 
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB2_SaveYourProjectIAM, "ClickSaveNow", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMSaveYourProject, "ClickSaveNow", null);
             AppDelegate.Instance.SaveAsToCloud("drive365");
         }
 
@@ -69,7 +69,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
             IsPendingOrVisible = false;
 
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB2_SaveYourProjectIAM, "ClickLearnMore", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMSaveYourProject, "ClickLearnMore", null);
             MacUtils.OpenUrl("https://www.onboarding-help.example/save-your-first-project/");
         }
         
@@ -98,7 +98,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
             IsPendingOrVisible = false;
 
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB2_SaveYourProjectIAM, "DismissMessage", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMSaveYourProject, "DismissMessage", null);
 
             // The follow-up is consumed once: the flag is reset before rescheduling so that it is
             // scheduled a single time.

@@ -51,7 +51,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
             Close();
             
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB3_ShareYourProjectIAM, "ClickShareNow", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMShareYourProject, "ClickShareNow", null);
 
             // Uses the document that is current now, which may differ from the one this message
             // was attached to.
@@ -65,7 +65,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
         void OnLearnMoreClick()
         {
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB3_ShareYourProjectIAM, "ClickLearnMore", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMShareYourProject, "ClickLearnMore", null);
 
             MacUtils.OpenUrl("https://www.onboarding-help.example/share-your-first-project/");
         }
@@ -100,7 +100,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
         protected override void OnCloseClicked()
         {
             var analytics = UPSHelper.Instance.TrackingClient;
-            _ = analytics.TrackOnboardingEvent(OnboardingSteps.OB3_ShareYourProjectIAM, "DismissMessage", null);
+            _ = analytics.TrackOnboardingEvent(OnboardingSteps.IAMShareYourProject, "DismissMessage", null);
         }
 
         public static ObShareYourProjectInAppMessage ShowAfter(TimeSpan delay)

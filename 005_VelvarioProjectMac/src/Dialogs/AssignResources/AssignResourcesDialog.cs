@@ -252,11 +252,11 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     // through without checks.
                     try
                     {
-                        if (res.Type.ResourceType == MPPResourceTypeEnum.Cost_Center_Resource)
+                        if (res.Type.ResourceType == MPPResourceTypeEnum.WORK)
                         {
                             unitsValidator.GetValidatedUserInputForWork(newValue);
                         }
-                        else if (res.Type.ResourceType == MPPResourceTypeEnum.Material_Resource)
+                        else if (res.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                         {
                             unitsValidator.MaterialLabel = res.MaterialLabel;
                             unitsValidator.GetValidatedUserInputForMaterial(newValue);
@@ -322,7 +322,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
         /// </summary>
         void SetupUnitsCell(Resource res, GridCellViewModelPackage unitsCell)
         {
-            if (res.Type.ResourceType == MPPResourceTypeEnum.Material_Resource)
+            if (res.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
             {
                 unitsCell.mppData = new StepperModel
                 {
@@ -334,7 +334,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                 unitsCell.dataType = MPPFieldType.MPPNumber;
                 unitsCell.isEditable = true;
             }
-            else if (res.Type.ResourceType == MPPResourceTypeEnum.Cost_Center_Resource)
+            else if (res.Type.ResourceType == MPPResourceTypeEnum.WORK)
             {
                 unitsCell.mppData = new StepperModel
                 {
@@ -401,7 +401,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
 
                 costCell.text = assign.Cost.ToString();
 
-                costCell.isEditable = assign.Resource.Type.ResourceType == MPPResourceTypeEnum.Undefined;
+                costCell.isEditable = assign.Resource.Type.ResourceType == MPPResourceTypeEnum.COST;
 
                 // Fewer assignments than selected tasks means only some tasks use this resource.
                 // The mark then has no zero-width space, which keeps Assign enabled so the
@@ -424,7 +424,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     {
                         if (a != assign)
                         {
-                            if (unitsCell.text != (a.Resource.Type.ResourceType == MPPResourceTypeEnum.Material_Resource ? a.Units.Percent / 100 + " " + a.Resource.MaterialLabel : a.Units.ToString()))
+                            if (unitsCell.text != (a.Resource.Type.ResourceType == MPPResourceTypeEnum.MATERIAL ? a.Units.Percent / 100 + " " + a.Resource.MaterialLabel : a.Units.ToString()))
                             {
                                 unitsCell.text = nonEditableMarker;
                             }
@@ -523,14 +523,14 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             try
             {
 
-                if (res.Type.ResourceType == MPPResourceTypeEnum.Material_Resource)
+                if (res.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
                 {
                     // The material label is stripped before parsing. For example, CostPerUse 10,
                     // StandardRate 2 and "3 kg" give 10 + 2 × 3 = 16.
                     decimal quantity = decimal.Parse(res.MaterialLabel != string.Empty ? row[(int)GridColumns.Units].text.Replace(res.MaterialLabel, "") : row[(int)GridColumns.Units].text);
                     row[(int)GridColumns.Cost].text = new MPPCost(mFile, res.CostPerUse.Cost + res.StandardRate.Cost * quantity).ToString();
                 }
-                else if (res.Type.ResourceType == MPPResourceTypeEnum.Cost_Center_Resource)
+                else if (res.Type.ResourceType == MPPResourceTypeEnum.WORK)
                 {
                     var percent = new MPPPercent(mFile, row[(int)GridColumns.Units].text).Percent;
                     if (percent > 0)
@@ -545,7 +545,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                         row[(int)GridColumns.Cost].text = new MPPCost(mFile, 0).ToString();
                     }
                 }
-                else if (res.Type.ResourceType == MPPResourceTypeEnum.Undefined)
+                else if (res.Type.ResourceType == MPPResourceTypeEnum.COST)
                 {
                     row[(int)GridColumns.Cost].text = new MPPCost(mFile, 0).ToString();
                 }
@@ -568,7 +568,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             }
 
             GridCellViewModelPackage cell = row[(int)GridColumns.Units];
-            if (res.Type.ResourceType == MPPResourceTypeEnum.Cost_Center_Resource)
+            if (res.Type.ResourceType == MPPResourceTypeEnum.WORK)
             {
                 // Units are capped at 100%. MaxUnits of 50 gives "50%", and 150 gives "100%".
                 var maxUnits = (res.MaxUnits.Percent < 100) ? (int)res.MaxUnits.Percent : 100;
@@ -585,7 +585,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                 cell.dataType = MPPFieldType.MPPNumber;
                 cell.isEditable = true;
             }
-            else if (res.Type.ResourceType == MPPResourceTypeEnum.Material_Resource)
+            else if (res.Type.ResourceType == MPPResourceTypeEnum.MATERIAL)
             {
                 // The label and its space are added only when a label exists, so an empty label
                 // shows "1".
@@ -600,7 +600,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                 cell.dataType = MPPFieldType.MPPNumber;
                 cell.isEditable = true;
             }
-            else if (res.Type.ResourceType == MPPResourceTypeEnum.Undefined)
+            else if (res.Type.ResourceType == MPPResourceTypeEnum.COST)
             {
                 cell.text = "";
             }

@@ -115,7 +115,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
 
             if (_flowInitiator == ObCreateWithErixFlowInitiator.Onboarding)
             {
-                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.Erix, "OpenDialog");
+                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.CreateWithErix, "OpenDialog");
             }
 
             // Fire and forget: AwakeFromNib cannot await, and any failure is caught inside the
@@ -263,7 +263,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         {
             if (DialogAction == ObCreateWithErixDialogActions.NotSet && _flowInitiator == ObCreateWithErixFlowInitiator.Onboarding)
             {
-                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.Erix, "DismissDialog");
+                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.CreateWithErix, "DismissDialog");
             }
 
             StopLoadTimeout();
@@ -700,7 +700,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
 
             if (_flowInitiator == ObCreateWithErixFlowInitiator.Onboarding)
             {
-                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.Erix, "AcceptProjectFromErix");
+                UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.CreateWithErix, "AcceptProjectFromErix");
             }
 
             DialogAction = ObCreateWithErixDialogActions.AcceptProject;

@@ -101,7 +101,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         void OnClickOpenExistingProject()
         {
             UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(
-                OnboardingSteps.NewUserExperience,
+                OnboardingSteps.WelcomeToProjectPlan365,
                 onboardingSubSteps: "ClickOpenExistingProject");
             // Records the first action without awaiting it, so the dialog closes at once. Skip and
             // the close button both record "Close".
@@ -114,7 +114,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         void OnClickCreateNewProject()
         {
             UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(
-                OnboardingSteps.NewUserExperience,
+                OnboardingSteps.WelcomeToProjectPlan365,
                 onboardingSubSteps: "ClickCreateNewProject");
             UPSHelper.Instance.SaveFirstActionNoWait("New");
 
@@ -125,7 +125,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         void OnClickSkip()
         {
             UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(
-                OnboardingSteps.NewUserExperience,
+                OnboardingSteps.WelcomeToProjectPlan365,
                 onboardingSubSteps: "ClickSkip");
             UPSHelper.Instance.SaveFirstActionNoWait("Close");
 
@@ -142,7 +142,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
             base.OnClosePressed();
 
             UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(
-                OnboardingSteps.NewUserExperience,
+                OnboardingSteps.WelcomeToProjectPlan365,
                 onboardingSubSteps: "DismissDialog");
             UPSHelper.Instance.SaveFirstActionNoWait("Close");
         }
@@ -151,7 +151,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         {
             base.AwakeFromNib();
 
-            UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.NewUserExperience, onboardingSubSteps: "OpenDialog");
+            UPSHelper.Instance.TrackingClient.TrackOnboardingEvent(OnboardingSteps.WelcomeToProjectPlan365, onboardingSubSteps: "OpenDialog");
         }
 
         // -----------------------------------

@@ -150,17 +150,17 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
                 _model.RecurringIntervalStatus = displayProgressLinesCheckBox.State == NSCellStateValue.On;
                 if (dailyRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.DAILY;
+                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.Daily;
                 }
 
                 if (weeklyRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.WEEKLY;
+                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.Weekly;
                 }
 
                 if (monthlyRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.MONTHLY;
+                    _model.RecurringIntervalValue = ProgressLinesRecurringIntervals.RecurringValueEnum.Monthly;
                 }
 
                 // The every-combo index is zero-based, while the enum starts at 1. For example,
@@ -215,11 +215,11 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
 
                 if (projectStartRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RecurringIntervalBeginAtBegin = ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.BEGIN;
+                    _model.RecurringIntervalBeginAtBegin = ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE_PROJECT_START;
                 }
                 if (dateRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RecurringIntervalBeginAtBegin = ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE;
+                    _model.RecurringIntervalBeginAtBegin = ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE_CUSTOM;
                 }
                 
                 // The custom begin date is saved even when "project start" is selected, so it is
@@ -235,12 +235,12 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
                 
                 if (actualPlanRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RelationToValue = ProgressLinesRelationTo.ValueEnum.ACTUAL;
+                    _model.RelationToValue = ProgressLinesRelationTo.ValueEnum.ACTUAL_PLAN;
                 }
 
                 if (baselinePlanRadioButton.State == NSCellStateValue.On)
                 {
-                    _model.RelationToValue = ProgressLinesRelationTo.ValueEnum.BASELINE;
+                    _model.RelationToValue = ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN;
                 }
 
                 // Line-type menu items are built in index order 0..5, so the selected index is
@@ -353,11 +353,11 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
             //Display progress lines based on the recurring interval
             displayProgressLinesCheckBox.State = _model.RecurringIntervalStatus ? NSCellStateValue.On : NSCellStateValue.Off;
             displayProgressLinesCheckBox.Activated += (sender, e) => DisplayProgressLinesCheckBoxStateChanged();
-            dailyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.DAILY ? 
+            dailyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.Daily ? 
                                      NSCellStateValue.On : NSCellStateValue.Off;
-            weeklyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.WEEKLY ? 
+            weeklyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.Weekly ? 
                                      NSCellStateValue.On : NSCellStateValue.Off;
-            monthlyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.MONTHLY ? 
+            monthlyRadioButton.State = _model.RecurringIntervalValue == ProgressLinesRecurringIntervals.RecurringValueEnum.Monthly ? 
                                      NSCellStateValue.On : NSCellStateValue.Off;
             //Daily
             everyComboBox.items = _everyItems;
@@ -415,12 +415,12 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
             //Begin at
             projectStartRadioButton.State =
                 (_model.RecurringIntervalBeginAtBegin ==
-                 ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.BEGIN)
+                 ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE_PROJECT_START)
                     ? NSCellStateValue.On
                     : NSCellStateValue.Off;
             dateRadioButton.State =
                 (_model.RecurringIntervalBeginAtBegin ==
-                 ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE)
+                 ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum.DATE_CUSTOM)
                     ? NSCellStateValue.On
                     : NSCellStateValue.Off;
             var dateValue = _model.RecurringIntervalBeginAtDateCustom;
@@ -444,11 +444,11 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
 
             //Display Progress Lines Relation to
             actualPlanRadioButton.State =
-                _model.RelationToValue == ProgressLinesRelationTo.ValueEnum.ACTUAL
+                _model.RelationToValue == ProgressLinesRelationTo.ValueEnum.ACTUAL_PLAN
                     ? NSCellStateValue.On
                     : NSCellStateValue.Off;
             baselinePlanRadioButton.State =
-                _model.RelationToValue == ProgressLinesRelationTo.ValueEnum.BASELINE
+                _model.RelationToValue == ProgressLinesRelationTo.ValueEnum.BASELINE_PLAN
                     ? NSCellStateValue.On
                     : NSCellStateValue.Off;
 

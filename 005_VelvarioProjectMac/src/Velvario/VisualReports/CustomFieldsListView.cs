@@ -279,7 +279,7 @@ namespace Velvario.VisualReports
 					// than Fields.
 					try
 					{
-						if (_controller.FieldsPanelModel.Category == FieldCategory.Timephased)
+						if (_controller.FieldsPanelModel.Category == FieldCategory.Time)
 						{
 							if (TaskChartElementFieldsLists.IsVaildTaskTimeField(aField))
 							{

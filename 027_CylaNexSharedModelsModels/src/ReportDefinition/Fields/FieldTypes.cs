@@ -5,6 +5,7 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.Fields
         Task,
         Resource,
         Goal,
+        Date,
         /// <summary>
         /// None is -1 so it stays apart from the zero-based real kinds.
         /// </summary>
@@ -32,6 +33,7 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.Fields
 		ResourceFields,
 		Earned_Value_Tables,
 		Task,
+		Predefined,
 		/// <summary>
 		/// NotSet is -1, keeping zero as Time, a real category.
 		/// </summary>
