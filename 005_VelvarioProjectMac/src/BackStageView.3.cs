@@ -300,7 +300,7 @@ namespace Velvario.ProjectMac
             };
             waterfallProjectBox.Activated += delegate {
                 Tracking.Track_ClickFromBackstage(Tracking.BackstageButtons.Backstage_New_AgileWaterfall);
-                AgileProjectActivated(MPPFile.AgileMethodologies.Waterfall);
+                AgileProjectActivated(MPPFile.AgileMethodologies.None);
             };
 
             blankProjectBox.Title = GetText("kFile_New_Blank");
@@ -509,7 +509,7 @@ namespace Velvario.ProjectMac
         /// The methodology is stored on AppDelegate before OpenNewMpp, so creating the project can
         /// read it. It stays set after the call. Waterfall is the default.
         /// </summary>
-        private void AgileProjectActivated(MPPFile.AgileMethodologies agileMethodology = MPPFile.AgileMethodologies.Waterfall)
+        private void AgileProjectActivated(MPPFile.AgileMethodologies agileMethodology = MPPFile.AgileMethodologies.None)
         {
             AppDelegate.Methodology = agileMethodology;
             (NSApplication.SharedApplication.Delegate as AppDelegate).OpenNewMpp();

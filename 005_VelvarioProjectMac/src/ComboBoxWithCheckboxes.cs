@@ -520,13 +520,13 @@ namespace Velvario.ProjectMac
 				var mergePoolCheckResult = Global.app.mFile.MergePoolCheck(newTeamMemberResources);
 				switch(mergePoolCheckResult)
 				{
-					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.DUPLICATE:
+					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.Duplicate:
 						errorKey = "kResource_Import_CheckDuplicate";
 						break;
-					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.EMPTYLINE:
+					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.Empty:
 						errorKey = "kResource_Import_CheckEmpty";
 						break;
-					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.FORMATERROR:
+					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.Format:
 						errorKey = "kResource_Export_CheckFormat";
 						break;
 				}

@@ -450,19 +450,19 @@ namespace Velvario.ProjectMac
 		#region "Weekly" checkBoxes are checked as per MS Project Behavior and WeekDays values stored in the exception
 		private void RefreshWeeklyChecks()
 		{
-			sundayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.SUNDAY_FLAG) ?
+			sundayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Sunday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
-			mondayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.MONDAY_FLAG) ?
+			mondayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Monday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
-			tuesdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.TUESDAY_FLAG) ?
+			tuesdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Tuesday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
-			wednesdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.WEDNESDAY_FLAG) ?
+			wednesdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Wednesday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
-			thursdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.THURSDAY_FLAG) ?
+			thursdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Thursday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
-			fridayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.FRIDAY_FLAG) ?
+			fridayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Friday) ?
 													NSCellStateValue.On : NSCellStateValue.Off;
-			saturdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.SATURDAY_FLAG) ?
+			saturdayCheck.State = _exception.WeekDays.HasFlag(MPXCalendarException.RecurrenceDays.Saturday) ?
 														NSCellStateValue.On : NSCellStateValue.Off;
 		}
 

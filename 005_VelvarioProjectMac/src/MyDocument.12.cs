@@ -433,7 +433,7 @@ namespace Velvario.ProjectMac
             {
                 // The waterfall tab set falls through to the shared code at the end, which selects
                 // the Task tab at index 1.
-                if (mppFile.AgileMethodology == MPPFile.AgileMethodologies.Waterfall)
+                if (mppFile.AgileMethodology == MPPFile.AgileMethodologies.None)
                 {
                     ribbonBar.Init(
                         new List<TitleAndTabType>

@@ -80,9 +80,9 @@ namespace Velvario.ProjectMac
                 }
             };
                 
-            // The starting tab depends on the methodology: SCRUM opens on Task, SAFE opens on
+            // The starting tab depends on the methodology: Scrum opens on Task, SAFE opens on
             // Scrum, and every other value, including none, opens on Kanban.
-            if (Methodology == AgileMethodologies.SCRUM) {
+            if (Methodology == AgileMethodologies.Scrum) {
                 SelectedTabType = RibbonTabType.Task;
             } else if (Methodology == AgileMethodologies.SAFE) {
                 SelectedTabType = RibbonTabType.Scrum;

@@ -502,15 +502,15 @@ namespace Velvario.ProjectMac
 
             switch (summaryTask.Status.StatusType)
             {
-                case MPPStatusTypeEnum.OnSchedule:
+                case MPPStatusTypeEnum.ON_SCHEDULE:
                     stringOutputBuilder.Append("The project is on schedule. The percent complete is " + summaryTask.PercentComplete.ToString()
                                                + " and the finish date is " + summaryTask.Finish.Date.ToString(showStatusIntentModel.GetProjectDateFormat(summaryTask)) + ". ");
                     break;
-                case MPPStatusTypeEnum.Completed:
+                case MPPStatusTypeEnum.COMPLETE:
                     stringOutputBuilder.Append("The project is completed" + ". The finish date is " +
                                                summaryTask.Finish.Date.ToString(showStatusIntentModel.GetProjectDateFormat(summaryTask)) + ". ");
                     break;
-                case MPPStatusTypeEnum.Late:
+                case MPPStatusTypeEnum.LATE:
                     stringOutputBuilder.Append("The project is late. ");
                     var mainLateTasks = new List<Task>();
                     var lateTasks = new List<Task>(showStatusIntentModel.GetLateTasks(file));
@@ -546,7 +546,7 @@ namespace Velvario.ProjectMac
                         }
                     }
                     break;
-                case MPPStatusTypeEnum.RemainingProgress:
+                case MPPStatusTypeEnum.FUTURE_TASK:
                     stringOutputBuilder.Append("The project has not yet started. The start date is " + 
                                                summaryTask.Start.Date.ToString(showStatusIntentModel.GetProjectDateFormat(summaryTask)) + ". ");
                     break;

@@ -290,7 +290,7 @@ namespace Velvario.ProjectMac
 		public ValdeTra.Mpp.Task[] GetLateTasks(ValdeTra.Mpp.MPPFile mppFile)
 		{
 			var tasks = mppFile.GetAllTasks().Cast<ValdeTra.Mpp.Task>().Where(
-				(task) => task.UniqueID != 0 && !task.IsNull && task.Status.StatusType == MPPStatusTypeEnum.STS_LATE
+				(task) => task.UniqueID != 0 && !task.IsNull && task.Status.StatusType == MPPStatusTypeEnum.LATE
 			).ToArray();
 			return tasks;
 		}

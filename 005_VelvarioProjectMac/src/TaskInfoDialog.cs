@@ -916,7 +916,7 @@ namespace Velvario.ProjectMac
         void SetConstraints(ConstraintTypeEnum oldConstraint, DateTime oldConstraintDate)
         {
             DateTime newConstraintDate = constraintDate.DateValue.Date;
-            ConstraintTypeEnum newConstraintType = ConstraintTypeEnum.AsSoonAsPossible;
+            ConstraintTypeEnum newConstraintType = ConstraintTypeEnum.AS_SOON_AS_POSSIBLE;
             foreach (ConstraintTypeEnum eType in (ConstraintTypeEnum[])Enum.GetValues(typeof(ConstraintTypeEnum)))
             {
                 if (new MPPConstraintType(task.ParentFile, eType).ToString() == constraintType.StringValue)
@@ -925,7 +925,7 @@ namespace Velvario.ProjectMac
                 }
             }
 
-            if (newConstraintType == ConstraintTypeEnum.AsLateAsPossible || newConstraintType == ConstraintTypeEnum.AsSoonAsPossible)
+            if (newConstraintType == ConstraintTypeEnum.AS_LATE_AS_POSSIBLE || newConstraintType == ConstraintTypeEnum.AS_SOON_AS_POSSIBLE)
             {
                 newConstraintDate = DateTime.MinValue;
             }
@@ -933,7 +933,7 @@ namespace Velvario.ProjectMac
             {
                 newConstraintDate = task.Start.Date;
 
-                if (newConstraintType == ConstraintTypeEnum.FinishNoEarlierThan || newConstraintType == ConstraintTypeEnum.FinishNoLaterThan || newConstraintType == ConstraintTypeEnum.MustFinishOn)
+                if (newConstraintType == ConstraintTypeEnum.FINISH_NO_EARLIER_THAN || newConstraintType == ConstraintTypeEnum.FINISH_NO_LATER_THAN || newConstraintType == ConstraintTypeEnum.MUST_FINISH_ON)
                 {
                     newConstraintDate = task.Finish.Date;
                 }

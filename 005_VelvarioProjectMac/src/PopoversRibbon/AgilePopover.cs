@@ -57,7 +57,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 			{
 				ClosePopover?.Invoke();
 				Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.Agile_Scrum);
-				Document.mppFile.AgileMethodology = MPPFile.AgileMethodologies.scrum;
+				Document.mppFile.AgileMethodology = MPPFile.AgileMethodologies.Scrum;
 				SetRibbonNames();
 			};
 			kanbanButton.Activated += delegate
@@ -66,7 +66,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 				// This handler records the Agile_Scrum ribbon event, the same one the Scrum button
 				// records.
 				Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.Agile_Scrum);
-				Document.mppFile.AgileMethodology = MPPFile.AgileMethodologies.kanban;
+				Document.mppFile.AgileMethodology = MPPFile.AgileMethodologies.Kanban;
 				SetRibbonNames();
 			};
 

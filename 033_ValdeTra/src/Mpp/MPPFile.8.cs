@@ -208,7 +208,7 @@ namespace ValdeTra.Mpp
 
         public enum AgileMethodologies
         {
-            Scrum, Kanban, None
+            Scrum, Kanban, None, SAFE
         }
 
         public class CustomGanttPlaceholder

@@ -157,7 +157,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToMyCalendar
 				}
 				if (futureRadio.State == NSCellStateValue.On)
 				{
-					tasks = tasks.Where(t => t.Status != null && t.Status.StatusType == Mpp.MPPStatusTypeEnum.Future).ToList();
+					tasks = tasks.Where(t => t.Status != null && t.Status.StatusType == Mpp.MPPStatusTypeEnum.FUTURE_TASK).ToList();
 				}
 
 				// done with window

@@ -609,22 +609,22 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
             
             leftTopImageButton.Activated += (sender, e) =>
             {
-                _model.Type = ProgressLinesType.TypeEnum.PLUS_CUMULATIVE_PROGRESS;
+                _model.Type = ProgressLinesType.TypeEnum.LEFT_TOP;
                 SelectRightImageType();
             };
             leftBottomImageButton.Activated += (sender, e) =>
             {
-                _model.Type = ProgressLinesType.TypeEnum.VERTICAL_OF_PROGRESS_DATE_PLUS_DELTA;
+                _model.Type = ProgressLinesType.TypeEnum.LEFT_BOTTOM;
                 SelectRightImageType();
             };
             rightTopImageButton.Activated += (sender, e) =>
             {
-                _model.Type = ProgressLinesType.TypeEnum.ARBITRARY_PROGRESS_LINE;
+                _model.Type = ProgressLinesType.TypeEnum.RIGHT_TOP;
                 SelectRightImageType();
             };
             rightBottomImageButton.Activated += (sender, e) =>
             {
-                _model.Type = ProgressLinesType.TypeEnum.VERTICAL_OF_PROGRESS_DATE_MINUS_DURATION_COMPLETE;
+                _model.Type = ProgressLinesType.TypeEnum.RIGHT_BOTTOM;
                 SelectRightImageType();
             };
         }
@@ -635,25 +635,25 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
         /// </summary>
         private void SelectRightImageType()
         {
-            if (_model.Type == ProgressLinesType.TypeEnum.PLUS_CUMULATIVE_PROGRESS)
+            if (_model.Type == ProgressLinesType.TypeEnum.LEFT_TOP)
             {
                 SetCorrectImageForLeftTop(true);
                 SetCorrectImageForLeftBottom(false);
                 SetCorrectImageForRightTop(false);
                 SetCorrectImageForRightBottom(false);
-            }else if (_model.Type == ProgressLinesType.TypeEnum.VERTICAL_OF_PROGRESS_DATE_PLUS_DELTA)
+            }else if (_model.Type == ProgressLinesType.TypeEnum.LEFT_BOTTOM)
             {
                 SetCorrectImageForLeftTop(false);
                 SetCorrectImageForLeftBottom(true);
                 SetCorrectImageForRightTop(false);
                 SetCorrectImageForRightBottom(false);
-            }else if (_model.Type == ProgressLinesType.TypeEnum.ARBITRARY_PROGRESS_LINE)
+            }else if (_model.Type == ProgressLinesType.TypeEnum.RIGHT_TOP)
             {
                 SetCorrectImageForLeftTop(false);
                 SetCorrectImageForLeftBottom(false);
                 SetCorrectImageForRightTop(true);
                 SetCorrectImageForRightBottom(false);
-            }else if (_model.Type == ProgressLinesType.TypeEnum.VERTICAL_OF_PROGRESS_DATE_MINUS_DURATION_COMPLETE)
+            }else if (_model.Type == ProgressLinesType.TypeEnum.RIGHT_BOTTOM)
             {
                 SetCorrectImageForLeftTop(false);
                 SetCorrectImageForLeftBottom(false);

@@ -62,7 +62,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			// Nothing is merged or assigned unless the pool check passes. Only the three results
 			// in the message table have a text, so any other failing result would miss the lookup.
 			var mergePoolCheckResult = AlveTra.Global.app.mFile.MergePoolCheck(teamMembers, false);
-			if (mergePoolCheckResult != MPPFile.MergePoolCheckResult.Ok)
+			if (mergePoolCheckResult != MPPFile.MergePoolCheckResult.OK)
 			{
 				ErrorHandler.ShowMessage (AppDelegate.lang.ValueForKey (m_MergePoolCheckErrorMessages [mergePoolCheckResult]),NSAlertStyle.Informational);
 				return;
@@ -86,9 +86,9 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			
 		static readonly IReadOnlyDictionary <MPPFile.MergePoolCheckResult, string> m_MergePoolCheckErrorMessages = new Dictionary <MPPFile.MergePoolCheckResult, string>
 		{
-			{MPPFile.MergePoolCheckResult.ContainsDuplicate, "kResource_Import_CheckDuplicate"},
-			{MPPFile.MergePoolCheckResult.ContainsEmpty, "kResource_Import_CheckEmpty" },
-			{MPPFile.MergePoolCheckResult.BadFormat, "kResource_Export_CheckFormat" },
+			{MPPFile.MergePoolCheckResult.Duplicate, "kResource_Import_CheckDuplicate"},
+			{MPPFile.MergePoolCheckResult.Empty, "kResource_Import_CheckEmpty" },
+			{MPPFile.MergePoolCheckResult.Format, "kResource_Export_CheckFormat" },
 		};
 
 		/// <summary>

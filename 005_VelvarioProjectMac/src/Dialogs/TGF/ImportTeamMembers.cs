@@ -70,9 +70,9 @@ namespace Velvario.ProjectMac.Dialogs.TGF
     /// </summary>
     private static readonly IReadOnlyDictionary<MPPFile.MergePoolCheckResult, string> _mergePoolCheckErrorMessages = new Dictionary<MPPFile.MergePoolCheckResult, string>
     {
-        { MPPFile.MergePoolCheckResult.DuplicateResource, "kResource_Import_CheckDuplicate" },
-        { MPPFile.MergePoolCheckResult.EmptyResource, "kResource_Import_CheckEmpty" },
-        { MPPFile.MergePoolCheckResult.InvalidFormat, "kResource_Export_CheckFormat" }
+        { MPPFile.MergePoolCheckResult.Duplicate, "kResource_Import_CheckDuplicate" },
+        { MPPFile.MergePoolCheckResult.Empty, "kResource_Import_CheckEmpty" },
+        { MPPFile.MergePoolCheckResult.Format, "kResource_Export_CheckFormat" }
     };
 
     private void ImportClick()
@@ -81,7 +81,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
       // The pool is checked before merging so an invalid selection changes nothing.
       var isMerge = AlveTra.Global.app.mFile.MergePoolCheck(teamMembers, false);
 
-      if (isMerge != MPPFile.MergePoolCheckResult.Success)
+      if (isMerge != MPPFile.MergePoolCheckResult.OK)
       {
         ErrorHandler.ShowMessage(AlveTra.Global.app.Lang.ValueForKey(_mergePoolCheckErrorMessages[isMerge]),
                                  NSAlertStyle.Informational);

@@ -381,7 +381,7 @@ namespace Velvario.ProjectMac.Unify.Team
 			// The merge is checked first so that a failing pool never reaches MergePool; a result
 			// missing from the message map throws on lookup.
 			var mergePoolCheckResult = _task.ParentFile.MergePoolCheck(teamPoolResources, false);
-			if (mergePoolCheckResult != MPPTypes.MPPFile.MergePoolCheckResult.Ok) {
+			if (mergePoolCheckResult != MPPTypes.MPPFile.MergePoolCheckResult.OK) {
 				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey(_mergePoolCheckErrorMessages[mergePoolCheckResult]), NSAlertStyle.Informational);
 				return;
 			}
@@ -447,9 +447,9 @@ namespace Velvario.ProjectMac.Unify.Team
 		}
 
 		private static readonly IReadOnlyDictionary<MPPTypes.MPPFile.MergePoolCheckResult, string> _mergePoolCheckErrorMessages = new Dictionary<MPPTypes.MPPFile.MergePoolCheckResult, string> {
-			{ MPPTypes.MPPFile.MergePoolCheckResult.ProjectEmpty,		"kResource_Import_CheckEmpty" },
-			{ MPPTypes.MPPFile.MergePoolCheckResult.IncorrectFileType,	"kResource_Export_CheckFormat" },
-			{ MPPTypes.MPPFile.MergePoolCheckResult.DuplicatesInside,	"kResource_Import_CheckDuplicate" }
+			{ MPPTypes.MPPFile.MergePoolCheckResult.Empty,		"kResource_Import_CheckEmpty" },
+			{ MPPTypes.MPPFile.MergePoolCheckResult.Format,	"kResource_Export_CheckFormat" },
+			{ MPPTypes.MPPFile.MergePoolCheckResult.Duplicate,	"kResource_Import_CheckDuplicate" }
 		};
 
 		void GetResourcesFromAssignments()
