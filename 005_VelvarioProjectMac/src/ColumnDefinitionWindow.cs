@@ -256,7 +256,7 @@ namespace Velvario.ProjectMac
         {
             // The undo entry is registered before anything is changed, so that the insert or the
             // property writes below are part of one undoable step.
-            document.mppFile.undoManager.RegisterAction(UndoRedo.ActionType.DEFAULT, null, (ClassType)(-1), 65535);
+            document.mppFile.undoManager.RegisterAction(UndoRedo.ActionType.Column, null, (ClassType)(-1), 65535);
 
             Column column;
             if (insertMode)

@@ -255,7 +255,7 @@ namespace Velvario.ProjectMac
             {
                 // The undo step is registered before the change, so undo can restore the earlier
                 // state.
-                _view.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.EditTask,
+                _view.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Style,
                     null, ClassType.No_Task, 0xFFFF, default(Guid?));
 
                 // While collaborating, the reset is sent to collaborators and nothing is changed
@@ -303,7 +303,7 @@ namespace Velvario.ProjectMac
                 style.Bar_Top = barController.View.BarTextModel.BarTop;
                 style.Bar_Bottom = barController.View.BarTextModel.BarBottom;
                 
-                _view.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.EditTask,
+                _view.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Style,
                    null, ClassType.No_Task, 0xFFFF, default(Guid?));
 
                 if (AlveTra.Global.app.InCollaboration)

@@ -532,7 +532,7 @@ namespace Velvario.ProjectMac
 			// One undo entry covers the whole batch, and it is registered before any format is
 			// touched so the prior state can be restored. 65535 here matches the key used for
 			// whole-row text styles below.
-			mppFile.undoManager.RegisterAction(ActionType.SetTextStyle, null, ClassType.None, 65535, null);
+			mppFile.undoManager.RegisterAction(ActionType.Style, null, ClassType.None, 65535, null);
 			Format format;
 			Task task;
 			GridView gridView = screen.gridView;

@@ -670,12 +670,12 @@ namespace Velvario.ProjectMac
 			if (_advancedSettings.HasScaling)
 			{				
 				// Both AdjustTo and AdjustToWithoutChange select the adjust-to option.
-				scalingAdjustToRadioButton.State = _advancedSettings.Scaling == ScalingType.AdjustTo || 
-					_advancedSettings.Scaling == ScalingType.AdjustToWithoutChange ? NSCellStateValue.On : NSCellStateValue.Off;
+				scalingAdjustToRadioButton.State = _advancedSettings.Scaling == ScalingType.Adjust || 
+					_advancedSettings.Scaling == ScalingType.Default ? NSCellStateValue.On : NSCellStateValue.Off;
 				scalingFitToRadioButton.Enabled = _advancedSettings.HasScalingFitInto;
 				if (scalingFitToRadioButton.Enabled)
 				{
-					scalingFitToRadioButton.State = _advancedSettings.Scaling == ScalingType.FitIntoPages ?
+					scalingFitToRadioButton.State = _advancedSettings.Scaling == ScalingType.Fit ?
 						NSCellStateValue.On : NSCellStateValue.Off;
 					// When fit-to is available, adjust-to is always its opposite, so exactly one
 					// of the two is on.
@@ -755,11 +755,11 @@ namespace Velvario.ProjectMac
 			{
 				if (adjustTo == 100)
 				{
-					_advancedSettings.Scaling = ScalingType.AdjustToWithoutChange;
+					_advancedSettings.Scaling = ScalingType.Default;
 				}
 				else
 				{
-					_advancedSettings.Scaling = ScalingType.AdjustTo;
+					_advancedSettings.Scaling = ScalingType.Adjust;
 				}
 				_data.IsScaledToAdjust = true;
 			}
@@ -771,7 +771,7 @@ namespace Velvario.ProjectMac
 		{
 			if (scalingFitToRadioButton.State == NSCellStateValue.On)
 			{
-				_advancedSettings.Scaling = ScalingType.FitIntoPages;
+				_advancedSettings.Scaling = ScalingType.Fit;
 				_data.IsScaledToAdjust = false;
 			}
 			// A width or height that cannot be parsed falls back to 1 and is still stored. The

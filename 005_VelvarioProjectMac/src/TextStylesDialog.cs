@@ -332,7 +332,7 @@ namespace Velvario.ProjectMac
         /// </summary>
         void SaveStyles()
         {
-            m_View.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.TextStyleChanged, null);
+            m_View.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Style, null);
 
             var styleId = 0;
 

@@ -207,7 +207,7 @@ namespace Velvario.ProjectMac.Dialogs
         void SaveStyles()
         {
             // One undo entry is recorded before the list is overwritten in place.
-            m_View.mFile.undoManager.RegisterAction(ActionType.TextStyles, null);
+            m_View.mFile.undoManager.RegisterAction(ActionType.Style, null);
             var index = 0;
             // Writes back by position in dictionary order, which matches the order the styles were
             // read in.

@@ -204,7 +204,7 @@ namespace Velvario.ProjectMac.CustomViews.PMO.WorkSchedule
 
 			// With status None, details are shown only when there is text; every other status
 			// shows the box even if it is empty.
-			if (result == DayStatusValues.None && !string.IsNullOrEmpty(teamMemberDetails))
+			if (result == DayStatusValues.Free && !string.IsNullOrEmpty(teamMemberDetails))
 			{
 				lbDetails.Hidden = false;
 			}
@@ -236,19 +236,19 @@ namespace Velvario.ProjectMac.CustomViews.PMO.WorkSchedule
             string currentDayStatus = string.Empty;
             switch (dayCell.Status)
             {
-                case DayStatusValues.None:
+                case DayStatusValues.Free:
                     currentDayStatus = string.Format(AppDelegate.lang.ValueForKey("kTeamScheduling_Calendar_Info_2"), GetLongDate(dayCell.DayDateTime));
                     break;
 
-                case DayStatusValues.Vacation:
-                case DayStatusValues.VacationPlan:
+                case DayStatusValues.TimeOff:
+                case DayStatusValues.NonWorking:
                     currentDayStatus = string.Format(AppDelegate.lang.ValueForKey("kTeamScheduling_Calendar_Info_4"), GetLongDate(dayCell.DayDateTime));
                     lbDetailsTitle.StringValue = AppDelegate.lang.ValueForKey("kTeamScheduling_Calendar_Info_6");
                     lbDetailsTitle.Hidden = false;
                     break;
 
-                case DayStatusValues.Other:
-                case DayStatusValues.OtherPlan:
+                case DayStatusValues.Assigned:
+                case DayStatusValues.Overallocated:
                     currentDayStatus = string.Format(AppDelegate.lang.ValueForKey("kTeamScheduling_Calendar_Info_3"), GetLongDate(dayCell.DayDateTime)); ;
                     lbDetailsTitle.StringValue = AppDelegate.lang.ValueForKey("kTeamScheduling_Calendar_Info_5");
                     lbDetailsTitle.Hidden = false;
