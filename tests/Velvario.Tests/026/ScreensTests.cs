@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using AlveTra;
+using AlveTra.Gantt_Chart;
 using AlveTra.GridControl;
 using AlveTra.PseudoDrawing;
 using AlveTra.Screens;
@@ -32,8 +33,8 @@ namespace Velvario.Tests
 
         /// <summary>
         /// The Gantt screen fills its grid with one row per task and its timescale header with
-        /// the project's dates. (Bars need the bar styles of the global template, not in this
-        /// source: the template's Gantt Chart view has none.)
+        /// the project's dates, and paints (as NewGanttView does) one bar per task with the
+        /// template's bar styles, each running from its start to its finish on the timescale.
         /// </summary>
         [Fact]
         public void GanttFillsOneRowPerTaskUnderTheProjectsTimescale()
@@ -42,11 +43,26 @@ namespace Velvario.Tests
             var s = FillGantt(f);
             var header = new RecordingGraphics(800, 40);
             s.ganttControl.mHeader.Draw(header, true);
+            var chart = new RecordingGraphics(400, 300);
+            var gantt = s.ganttControl.gantt;
+            s.ganttControl.panelTasks.Size = new Size(400, 300);
+            gantt.Draw(chart, 300);
 
-            Assert.Equal(new object[] { EngineProject.Task(f, "A"), EngineProject.Task(f, "B") },
-                s.gridControl.TRows.Cast<TRow>().Select(r => r.Tag));
-            Assert.Equal(new DateTime(2026, 12, 14), s.ganttControl.gantt.mDate);
+            Task a = EngineProject.Task(f, "A"), b = EngineProject.Task(f, "B");
+            Assert.Equal(new object[] { a, b }, s.gridControl.TRows.Cast<TRow>().Select(r => r.Tag));
+            Assert.Equal(new DateTime(2026, 12, 14), gantt.mDate);
             Assert.Contains(header.Strings, x => x.Text.Contains("14"));
+
+            var ts = s.View.Timescale;
+            float step = GanttUnit.GetStep(ts, f.DatePattern, ts.BottomTier.Units, ts.Size, ts.BottomTier.Count, false, 100);
+            float X(DateTime date) => (float)(date - gantt.mDate).TotalDays * step;
+            foreach (var t in new[] { a, b })
+            {
+                Assert.Equal(X(t.Start), t.DrawOffset.X + t.DrawStart, 0);
+                Assert.Equal(X(t.Finish), t.DrawOffset.X + t.DrawFinish, 0);
+                Assert.Single(chart.Fills, r => Math.Abs(r.X - X(t.Start)) <= 1 && Math.Abs(r.Right - X(t.Finish)) <= 1);
+            }
+            Assert.True(a.DrawOffset.Y < b.DrawOffset.Y);
         }
     
         /// <summary>
