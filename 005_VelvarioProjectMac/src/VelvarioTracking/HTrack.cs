@@ -415,6 +415,59 @@ namespace Velvario.ProjectMac.VelvarioTracking {
 			HPM_GoogleDrivePicker_OpenDrive,
 			HPM_GoogleDrivePicker_SaveToRoot,
 			HPM_GoogleDrivePicker_SaveToSelectedFolder,
+
+			//Projects explorer
+			HPM_WhyUpgrade_AddFolder,
+			HPM_WhyUpgrade_AddFolder_Drive365,
+			HPM_WhyUpgrade_AddFolder_Dropbox,
+			HPM_WhyUpgrade_AddFolder_Box,
+			HPM_WhyUpgrade_AddFolder_OneDrive,
+			HPM_WhyUpgrade_AddFolder_GoogleDrive,
+			HPM_WhyUpgrade_AddFolder_ProjectOnline,
+			HPM_WhyUpgrade_AddFolder_SharePoint,
+			HPM_WhyUpgrade_AddFolder_NA,
+			HPM_WhyUpgrade_EditProject,
+			HPM_WhyUpgrade_EditProject_Drive365,
+			HPM_WhyUpgrade_Save_Dropbox,
+			HPM_WhyUpgrade_Save_Box,
+			HPM_WhyUpgrade_Save_OneDrive,
+			HPM_WhyUpgrade_Save_GoogleDrive,
+			HPM_WhyUpgrade_Save_ProjOnline,
+			HPM_WhyUpgrade_Save_SharePoint,
+			HPM_WhyUpgrade_Save_NA,
+
+			//Context menu
+			HPM_WhyUpgrade_From_ContextMenu_AddTaskToCalendar,
+			HPM_WhyUpgrade_From_ContextMenu_AddProjectToCalendar,
+
+			//Protect editing
+			HPMOptions_ProtectEditing,
+			HPM_FilesView_ProtectEditing,
+			HPMOptions_AllowEditFields,
+			HPM_FilesView_AllowEditFields,
+
+			//Save this project
+			Backstage_BackstagePanel_Save_GetStarted,
+			Backstage_BackstagePanel_SaveAs_GetStarted,
+
+			//Export intro
+			exporttoexcel_intro,
+			exporttoexcel_intro_without_backstage,
+			exporttoxml_intro,
+			exporttoxml_intro_without_backstage,
+			exporttompp_intro,
+			exporttompp_intro_without_backstage,
+			exporttopdf_chart_intro,
+			exporttopdf_chart_intro_without_backstage,
+			exporttoimage_chart_intro,
+			exporttoimage_chart_intro_without_backstage,
+
+			//Account
+			HPU_SignIn,
+			HPU_SignUp,
+
+			//In-app messages
+			HPP_IAM_ShareYourProject,
 		}
 
 		#endregion
