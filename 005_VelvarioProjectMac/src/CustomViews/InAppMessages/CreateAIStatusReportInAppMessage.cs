@@ -61,7 +61,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
 
         protected override void OnMessageShown()
         {
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.TopRightPrompt, AIStatusReportHookStatus.Shown);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Open, AIStatusReportHookStatus.Shown);
             Console.WriteLine("CreateAIStatusReportInAppMessage: Showing AI status report message popup.");
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(ValdeTra.src.support.Tracking.Tracking.AiStatusReportActions.ShowTopRightMessage);
         }
@@ -70,8 +70,8 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
         {
             // Closes the popup before opening the report, so both are not on screen at once.
             Close();
-            MyDocument.CurrentDocument?.ShowAiStatusReportScreen(true, AIStatusReportHookType.TopRightPrompt);
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.TopRightPrompt, AIStatusReportHookStatus.Accepted);            
+            MyDocument.CurrentDocument?.ShowAiStatusReportScreen(true, AIStatusReportHookType.Open);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Open, AIStatusReportHookStatus.Accepted);            
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(ValdeTra.src.support.Tracking.Tracking.AiStatusReportActions.ClickShowReport);
         }
 
@@ -145,7 +145,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
 
         protected override void OnCloseClicked()
         {
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.TopRightPrompt, AIStatusReportHookStatus.Dismiss);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Open, AIStatusReportHookStatus.Dismiss);
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(ValdeTra.src.support.Tracking.Tracking.AiStatusReportActions.ClickCloseTopRightMessage);
         }
 

@@ -124,7 +124,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             optionsButton.Hidden = !_saveMode;
             optionsButton.Activated += OptionsButton_Activated;
             navBar.Activated += (sender, e) => {
-                if (AnotherMajorOperationGoingOn() || _cloudType == CloudUtils.CloudStorage.SharePointAPI)
+                if (AnotherMajorOperationGoingOn() || _cloudType == CloudUtils.CloudStorage.SharePoint)
                     return;
                 // While the dialog is still opening a folder from a route, the crumbs would not
                 // match the path items.
@@ -569,7 +569,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                 }
             }
             switch (_cloudType) {
-                case CloudUtils.CloudStorage.Basecamp:
+                case CloudUtils.CloudStorage.BaseCamp:
                     if (!((BasecampConsumer)_consumer).HasSubfolderSupport())
                         createFolderButton.Hidden = true;
                     break;
@@ -590,7 +590,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                         signOutButton.Hidden = true;
                     }
                     break;
-                case CloudUtils.CloudStorage.SharePointAPI:
+                case CloudUtils.CloudStorage.SharePoint:
                     goUpButton.Hidden = createFolderButton.Hidden = true;
                     if(firstTime) {
                         navBar.RemoveFromSuperview();
@@ -813,7 +813,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             if (AnotherMajorOperationGoingOn()) {
                 return;
             }
-            if (_cloudType == CloudUtils.CloudStorage.Basecamp && GetSaveFolderId() == _consumer.getRootFolderId()) {
+            if (_cloudType == CloudUtils.CloudStorage.BaseCamp && GetSaveFolderId() == _consumer.getRootFolderId()) {
                 ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kProjectsExplorer_BasecampOutsideProjects"));
                 return;
             }
@@ -842,7 +842,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                     }
                     // customizaed for each cloud API since the way they show the list of files varies, reducing or augmenting
                     // the name of the file in the listing
-                    var nameDuplicateItem = GetNameDuplicateItem(_consumer is ProjectConsumer ? filename_clean : filename_clean + _defaultSaveExtension, ((ProjectsExplorerDataSource)tableView.DataSource).GetFilesAndFolders());
+                    var nameDuplicateItem = GetNameDuplicateItem(_consumer is ProjectConsumer ? filename_clean : filename_clean + _defaultSaveExtension, ((ProjectsExplorerDataSource)tableView.DataSource).GetFilesAndFolders(), false);
                     // file already exists.
                     // then the following is employed, excepting Basecamp, since that does not support overwriting.
                     // dialog -> yes (
@@ -854,7 +854,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                     // dialog -> no
                     //      -> perfomr pseudo operation equivalent to click on the item.
                     if (nameDuplicateItem != null) {
-                        if (_cloudType == CloudUtils.CloudStorage.Basecamp) {
+                        if (_cloudType == CloudUtils.CloudStorage.BaseCamp) {
                             ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kBaseCamp_OverwriteNotAllowed"));
                             return;
                         }
@@ -871,7 +871,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                     var folderId = GetSaveFolderId();
                     // verify which cloud the current instance is
                     var isOneDriveSharedWithMeFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && (string.Equals(folderId, "drive/sharedWithMe", StringComparison.OrdinalIgnoreCase) || folderId.StartsWith("remote", StringComparison.OrdinalIgnoreCase));
-                    var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDriveBusiness && string.Equals(folderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
+                    var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && string.Equals(folderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
                     // shouldn't be necessary, but need to validate
                     if (isOneDriveSharedWithMeFolder || isOneDriveUserFolder) {
                         ErrorHandler.ShowMessage(isOneDriveSharedWithMeFolder ? lang.ValueForKey("kFile_SaveFolderNotValid") : lang.ValueForKey("kFile_SaveFolderNotValid_Short"));
@@ -880,7 +880,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                 }
                 // if the user has selected an existing file with the save dialog, it should overwrite it
                 else if (!SelectedCloudItem.isFolder) {
-                    if (_cloudType == CloudUtils.CloudStorage.Basecamp) {
+                    if (_cloudType == CloudUtils.CloudStorage.BaseCamp) {
                         ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kBaseCamp_OverwriteNotAllowed"));
                         return;
                     }
@@ -1190,7 +1190,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                 return;
             }
             var saveFolderId = GetSaveFolderId();
-            if (_cloudType == CloudUtils.CloudStorage.Basecamp && saveFolderId == _consumer.getRootFolderId()) {
+            if (_cloudType == CloudUtils.CloudStorage.BaseCamp && saveFolderId == _consumer.getRootFolderId()) {
                 ErrorHandler.ShowMessage(lang.ValueForKey("kProjectsExplorer_BasecampOutsideProjects"));
                 return;
             }
@@ -1198,7 +1198,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             // these folders are referenced in the statement below, in case they aren't cached and need to be retrieved again 
             // to compare them with the curent folder id.
             var isOneDriveSharedWithMeFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && (string.Equals(saveFolderId, "drive/sharedWithMe", StringComparison.OrdinalIgnoreCase) || saveFolderId.StartsWith("remote", StringComparison.OrdinalIgnoreCase));
-            var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDriveBusiness && string.Equals(saveFolderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
+            var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && string.Equals(saveFolderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
             if (isOneDriveSharedWithMeFolder || isOneDriveUserFolder) {
                 ErrorHandler.ShowMessage(isOneDriveSharedWithMeFolder ? lang.ValueForKey("kFile_SaveFolderNotValid") : lang.ValueForKey("kFile_SaveFolderNotValid_Short"));
                 return;
@@ -1295,7 +1295,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             // these folders are referenced in the statement below, in case they aren't cached and need to be retrieved again 
             // to compare them with the curent folder id.
             var isOneDriveSharedWithMeFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && (string.Equals(saveFolderId, "drive/sharedWithMe", StringComparison.OrdinalIgnoreCase) || saveFolderId.StartsWith("remote", StringComparison.OrdinalIgnoreCase));
-            var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDriveBusiness && string.Equals(saveFolderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
+            var isOneDriveUserFolder = _cloudType == CloudUtils.CloudStorage.OneDrive && string.Equals(saveFolderId, _consumer.getRootFolderId(), StringComparison.OrdinalIgnoreCase);
             if (isOneDriveSharedWithMeFolder || isOneDriveUserFolder) {
                 ErrorHandler.ShowMessage(lang.ValueForKey("kFile_SaveFolderNotValid_Short"));
                 return;

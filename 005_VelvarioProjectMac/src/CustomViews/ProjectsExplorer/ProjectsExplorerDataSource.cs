@@ -53,16 +53,16 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer
 
             switch (sortingLogic)
             {
-                case CloudUtils.SortingLogic.sortByNameAscending:
+                case CloudUtils.SortingLogic.NameAsc:
                     sortDescriptor = new NSSortDescriptor("Name", true);
                     break;
-                case CloudUtils.SortingLogic.sortByDateAscending:
+                case CloudUtils.SortingLogic.DateAsc:
                     sortDescriptor = new NSSortDescriptor("lastEditedDate", false);
                     break;
-                case CloudUtils.SortingLogic.sortByNameDescending:
+                case CloudUtils.SortingLogic.NameDesc:
                     sortDescriptor = new NSSortDescriptor("Name", false);
                     break;
-                case CloudUtils.SortingLogic.sortByDateDescending:
+                case CloudUtils.SortingLogic.DateDesc:
                     sortDescriptor = new NSSortDescriptor("lastEditedDate", true);
                     break;
                 default:
@@ -176,7 +176,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer
                 _menu.ItemAt(1).Hidden = _menu.ItemAt(2).Hidden = cloudItem.isFolder;
                 // Item 3 is hidden for these two storage types and for division folders, whatever
                 // the item kind.
-                if (_cloudType == CloudUtils.CloudStorage.Mpp360 || _cloudType == CloudUtils.CloudStorage.Sharepoint365 || cloudItem.isDivisionFolder)
+                if (_cloudType == CloudUtils.CloudStorage.Drive365 || _cloudType == CloudUtils.CloudStorage.SharePoint || cloudItem.isDivisionFolder)
                 {
                     _menu.ItemAt(3).Hidden = true;
                 }

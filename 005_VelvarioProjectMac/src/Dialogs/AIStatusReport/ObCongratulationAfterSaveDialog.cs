@@ -44,7 +44,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                 ? ObCongratulationAfterSaveDialogActions.Dismiss
                 : DialogAction;
 
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.SavePrompt, AIStatusReportHookStatus.Dismiss);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Save, AIStatusReportHookStatus.Dismiss);
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickCloseSavePromptDialog);
         }
 
@@ -57,7 +57,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                 {
                     // The Shown hook is recorded before showDialog blocks. Accepted is recorded
                     // only after the user picks Generate.
-                    MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.SavePrompt, AIStatusReportHookStatus.Shown);
+                    MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Save, AIStatusReportHookStatus.Shown);
                     dialog.showDialog();
                     ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ShowSavePromptDialog);
 
@@ -67,14 +67,14 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                     {
                         // Accepted is recorded before the report screen opens. Dismiss was already
                         // written by OnClosePressed when the dialog was closed.
-                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.SavePrompt, AIStatusReportHookStatus.Accepted);
+                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Save, AIStatusReportHookStatus.Accepted);
 
                         ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickGenerateFromSavePromptDialog);
 
                         Console.WriteLine("ObCongratulationAfterSaveDialog: User clicked 'Generate AI Status Report' button.");
                         // Runs while the dialog is still inside its using block, so the report
                         // screen opens before the dialog is disposed.
-                        MyDocument.CurrentDocument?.ShowAiStatusReportScreen(true, AIStatusReportHookType.SavePrompt);
+                        MyDocument.CurrentDocument?.ShowAiStatusReportScreen(true, AIStatusReportHookType.Save);
                     }
                 }
             }

@@ -48,7 +48,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
             {
                 using (var dialog = new ObScheduleAfterAIReportSaveDialog())
                 {
-                    MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.ScheduleReportPrompt, AIStatusReportHookStatus.Shown);
+                    MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Schedule, AIStatusReportHookStatus.Shown);
                     dialog.showDialog();
                     ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ShowScheduleAfterAIReportSaveDialog);
 
@@ -56,7 +56,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                     {
                         ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickYesScheduleAfterAIReportSaveDialog);
 
-                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.ScheduleReportPrompt, AIStatusReportHookStatus.Accepted);
+                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Schedule, AIStatusReportHookStatus.Accepted);
 
                         Console.WriteLine(MyDocument.CurrentDocument?.fileLocation?.cloudConsumer);
 
@@ -79,7 +79,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                     {
                         // The Dismiss hook is recorded only for "No, thanks". Closing the dialog
                         // without a choice updates no hook.
-                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.ScheduleReportPrompt, AIStatusReportHookStatus.Dismiss);
+                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Schedule, AIStatusReportHookStatus.Dismiss);
                         ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickNoScheduleAfterAIReportSaveDialog);
                     }
                 }
