@@ -78,6 +78,23 @@ namespace ValdeTra.Mpp
         public static MPPColor Gray { get { return FromArgb(128, 128, 128); } }
         public static MPPColor Silver { get { return FromArgb(192, 192, 192); } }
 
+        /// <summary>
+        /// Task bar colours of the ribbon's Gantt style presets, one a style button: a light tint of
+        /// the preset's link colour.
+        /// </summary>
+        public static MPPColor SStyleButton1 { get { return FromArgb(146, 189, 233); } }
+        public static MPPColor SStyleButton2 { get { return FromArgb(156, 138, 193); } }
+        public static MPPColor SStyleButton3 { get { return FromArgb(140, 136, 164); } }
+        public static MPPColor SStyleButton4 { get { return FromArgb(137, 159, 196); } }
+        public static MPPColor SStyleButton5 { get { return FromArgb(165, 165, 165); } }
+        public static MPPColor SStyleButton6 { get { return FromArgb(127, 171, 202); } }
+        public static MPPColor SStyleButton7 { get { return FromArgb(140, 205, 220); } }
+        public static MPPColor SStyleButton8 { get { return FromArgb(127, 161, 210); } }
+        public static MPPColor SStyleButton9 { get { return FromArgb(127, 159, 199); } }
+        public static MPPColor SStyleButton10 { get { return FromArgb(127, 158, 212); } }
+        public static MPPColor SStyleButton11 { get { return FromArgb(231, 178, 127); } }
+        public static MPPColor SStyleButton12 { get { return FromArgb(127, 171, 190); } }
+
         public override bool Equals(object obj)
         {
             return obj is MPPColor && ((MPPColor)obj).m_argb == m_argb;
