@@ -1,4 +1,5 @@
-// Stands in for Apple's AppKit framework (NSAlert) on this host: no one answers, so an alert returns its first button.
+// Stands in for Apple's AppKit framework (NSAlert) on this host: the alert's text goes to standard error, no one answers,
+// so an alert returns its first button.
 using System;
 using System.Collections.Generic;
 using Foundation;
@@ -43,7 +44,11 @@ namespace AppKit
 			return button;
 		}
 
-		public nint RunModal () => 1000;
+		public nint RunModal ()
+		{
+			Console.Error.WriteLine ("Alert: " + MessageText + (string.IsNullOrEmpty (InformativeText) ? "" : " " + InformativeText));
+			return 1000;
+		}
 
 		public nint RunSheetModal (NSWindow window) => RunModal ();
 
