@@ -419,7 +419,7 @@ namespace Velvario.ProjectMac.CustomViews {
                     {{
                         action: 'SetCurrentPlatform',
                         data: {{
-                           CurrentPlatform: {JsonConvert.SerializeObject(Velvario.Graph.Mpp.Models.PlatformType.Mac.ToString())}
+                           CurrentPlatform: {JsonConvert.SerializeObject(Velvario.Graph.Mpp.Models.PlatformType.MacOS.ToString())}
                         }}
                     }}, '*');
                 ";

@@ -77,6 +77,8 @@ namespace Foundation
 
 		public virtual string Description => GetType ().Name;
 
+		public virtual NSObject Self => this;
+
 		public override string ToString () => Description;
 
 		public bool Equals (NSObject other) => Equals ((object) other);

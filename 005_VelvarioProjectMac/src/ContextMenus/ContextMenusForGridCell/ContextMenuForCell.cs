@@ -5,7 +5,6 @@ using Velvario.ProjectMac.VelvarioTracking;
 using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.support.Fill;
-using ValdeTra.Utility.DBBackup;
 using static MppPlusUtils;
 
 namespace Velvario.ProjectMac.ContextMenus.ContextMenusForGridCell

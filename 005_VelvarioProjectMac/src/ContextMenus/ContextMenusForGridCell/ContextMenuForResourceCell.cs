@@ -4,7 +4,6 @@ using Velvario.ProjectMac.VelvarioTracking;
 using AlveTra;
 using ValdeTra.Mpp;
 using ValdeTra.support.Fill;
-using ValdeTra.Utility.DBBackup;
 
 namespace Velvario.ProjectMac.ContextMenus.ContextMenusForGridCell
 {

@@ -65,6 +65,25 @@ namespace Velvario.ProjectMac.CustomViews.CustomControls
 
 		#endregion
 
+		protected void SetTemplateLayout(CGSize boxSize, CGRect imageFrame, CGRect titleFrame)
+		{
+			this.SetFrameSize(boxSize);
+			this._img.Frame = imageFrame;
+			this._title.Frame = titleFrame;
+		}
+
+		protected void SetTemplateStyle(NSColor borderColor, NSColor imageBorderColor)
+		{
+			BorderColor = borderColor;
+			this._img.Layer.BorderColor = imageBorderColor.CGColor;
+		}
+
+		public NSColor HoverBackgroundColor
+		{
+			get;
+			set;
+		} = NSColor.FromRgba(0.88235295f, 0.88235295f, 0.88235295f, 1);
+
 		private NSImageView _img;
 		private NSTextField _title;
 		public NSImage Image
@@ -129,9 +148,9 @@ namespace Velvario.ProjectMac.CustomViews.CustomControls
 				base.MouseEntered(theEvent);
 			// 0.88235295 is 225/255, a light gray; the tile and title share it so the title does
 			// not show a separate box.
-			this.BackgroundColor = NSColor.FromRgba(0.88235295f, 0.88235295f, 0.88235295f, 1);
+			this.BackgroundColor = HoverBackgroundColor;
 			this.NeedsDisplay = true;
-			this._title.BackgroundColor = NSColor.FromRgba(0.88235295f, 0.88235295f, 0.88235295f, 1);
+			this._title.BackgroundColor = HoverBackgroundColor;
 		}
 
 		public NSColor BackgroundColor

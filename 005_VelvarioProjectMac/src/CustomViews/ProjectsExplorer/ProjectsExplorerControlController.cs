@@ -20,6 +20,7 @@ using Velvario.ProjectMac.VelvarioTracking;
 using SolroTro;
 using WebKit;
 using static PrinoZa.CloudUtils;
+using Task = System.Threading.Tasks.Task;
 
 namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
     [Register("ProjectsExplorerControlController")]
