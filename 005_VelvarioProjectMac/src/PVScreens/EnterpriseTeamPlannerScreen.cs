@@ -7,8 +7,6 @@ using Velvario.ProjectMac.CustomViews.PMO.TeamMembersPlanner;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static AlveTra.GridControl.GridControlConstants;
-using static Velvario.ProjectMac.CustomViews.Grids.GridControl;
 using static Velvario.TeamScheduling.TeamSchedulingAppInterop;
 using AlveTra;
 using AlveTra.GridControl;
@@ -23,8 +21,6 @@ using AlveTra.Screens;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices;
 using Exceptionless;
-using static AlveTra.Team_Planner.ConstantsClass;
-using static AlveTra.Utility;
 
 namespace Velvario.ProjectMac.PVScreens
 {

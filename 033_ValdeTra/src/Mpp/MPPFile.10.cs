@@ -269,6 +269,7 @@ namespace ValdeTra.Mpp
         public Task ParentTask;
 
         public bool IsNewFile = false;
+        public bool SearchSubfolders = true;
         public bool IsTPDFinishDateCalculated = false;
         public bool refresh = false;
 

@@ -8,7 +8,6 @@ using Velvario.ProjectMac.Dialogs.AIStatusReport;
 using Velvario.Views.AiStatusReport;
 using Velvario.Views.AiStatusReport.Models;
 using Velvario.Views.AiStatusReport.Common;
-using Velvario.Views.AiStatusReport.Common.Localization;
 using Velvario.Views.AiStatusReport.Interfaces;
 using WebKit;
 using Velvario.Views.AiStatusReport.Mac;
@@ -385,7 +384,7 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
 
         public AiStatusReportDialogActions ShowUnsavedChangesDialog(string reportId, string content)
         {
-            var action = AiStatusReportDialogActions.Canceled;
+            var action = AiStatusReportDialogActions.Cancel;
             try
             {
                 var alert = new NSAlert
@@ -420,7 +419,7 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
             }
         }
 
-        public (bool Confirmed, string Name) ShowSaveReportDialog(string content)
+        public (bool save, string title) ShowSaveReportDialog(string content)
         {
             (bool Confirmed, string Name) nameData = (false, null);
             try
@@ -459,7 +458,7 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
             }
         }
 
-        public (bool Confirmed, string Name) ShowRenameReportDialog(string reportId, string currentName)
+        public (bool save, string title) ShowRenameReportDialog(string reportId, string currentName)
         {
             var nameData = PromptForName(
                 "kAI_Status_Report_RenameReportTitle",

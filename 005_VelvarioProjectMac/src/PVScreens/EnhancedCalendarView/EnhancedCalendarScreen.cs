@@ -357,7 +357,7 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView
                 width = height;
                 height = tmp;
             }
-            Controller.ExportPaperSize = new Reports.ReportDesigner.Models.PaperSize(PrintInfo.PaperName, Convert.ToInt32(width), Convert.ToInt32(height));
+            Controller.ExportPaperSize = new CylaNex.ReportDesigner.Models.PaperSize(PrintInfo.PaperName, Convert.ToInt32(width), Convert.ToInt32(height));
         }
 
         public override void GoToID(object mObject, int mID)
