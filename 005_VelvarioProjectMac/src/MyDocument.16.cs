@@ -125,6 +125,7 @@ namespace Velvario.ProjectMac {
         [Outlet] private NSButton presentationStyleButton8 { get; set; }
         [Outlet] private NSButton presentationStyleButton9 { get; set; }
         [Outlet] private LeftImageLockableButton progressLinesButton { get; set; }
+        [Outlet] public PurchaseOverlayView PurchaseOverlay { get; private set; }
         [Outlet] private LeftImageLockableButton projectGoalsButton { get; set; }
         [Outlet] private LockableButton projectInfoButton { get; set; }
         [Outlet] private CustomRibbonScrollView projectRibbonTabScrollView { get; set; }

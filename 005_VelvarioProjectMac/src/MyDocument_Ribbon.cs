@@ -930,7 +930,7 @@ namespace Velvario.ProjectMac
 				};
 			exitFullScreen.Title = AppDelegate.lang.ValueForKey("kWindow_FullScreen_Exit");
 			exitFullScreen.Activated += (sender, e) => { //NSControl: Button_Activated
-				ExitFullScreenAction();
+				FullScreenOff();
 			};
 
 			// A local monitor sees key-down events of this app only. Returning the event lets
