@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using AppKit;
-using AppKit.ExtendedOutlineView;
 using Foundation;
 using CoreGraphics;
 using CoreText;

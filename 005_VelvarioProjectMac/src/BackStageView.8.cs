@@ -10,10 +10,7 @@ using CylaNex;
 using CylaNex.SharedModels;
 using Microsoft.AppCenter.Analytics;
 using ObjCRuntime;
-using Constants = AlveTra.Constants;
 using Global = AlveTra.Global;
-using TaskView = Velvario.MPP.Model.TaskView;
-using Util = Velvario.Drawing.Util;
 
 namespace Velvario.ProjectMac
 {

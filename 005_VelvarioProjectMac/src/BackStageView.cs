@@ -22,7 +22,6 @@ using Velvario.ProjectMac.VelvarioTracking;
 using Velvario.ProjectMac;
 using VelvaRa;
 using ObjCRuntime;
-using UPSHelper = Velvario.MPPShared.UPSHelper;
 using Intents;
 
 #endregion

@@ -37,13 +37,8 @@ using Velvario.ProjectMac.CustomViews.FontController;
 using Velvario.WebViewCommunication;
 using Velvario.TeamScheduling;
 using ValdeTra;
-using ValdeTra.src.xml;
 using Microsoft.AppCenter.Analytics;
 using Velvario.ProjectMac.VelvarioTracking;
-using static Velvario.Views.Timeline.ViewModels.ProjectTasksViewModel;
-using static Velvario.Views.Timeline.ViewModels.MilestonesViewModel;
-using static Velvario.Views.Timeline.ViewModels.MasterActivityViewModel;
-using static Velvario.Views.Timeline.ViewModels.PhaseViewModel;
 using MPPPCL = ValdeTra;
 using static ValdeTra.BitMatrix;
 using Velvario.GlobalTemplate.Standard;
@@ -65,8 +60,6 @@ using Velvario.UI.ContextMenu;
 using Velvario.EnhancedCalendarView;
 using Velvario.EnhancedCalendar;
 using CustomViews = Velvario.ProjectMac.CustomViews;
-using static Velvario.ProjectPlanReports.Filters.HeaderFooterFilter;
-using static ValdeTra.Mpp.Report.ReportFieldTypes;
 namespace Velvario.ProjectMac
 {
 	public partial class MyDocument : NSDocument, IRefreshableUPS

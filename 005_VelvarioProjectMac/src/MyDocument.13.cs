@@ -11,15 +11,11 @@ using ValdeTra;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac.CustomViews;
 using AlveTra.Collaborative_Gantt_Chart;
-using FontStyle = AlveTra.FontStyle;
-using static Velvario.ExpressionHelper.ExpressionEngine;
 using CoreGraphics;
 using static ValdeTra.src.support.Tracking.Tracking;
 using static ValdeTra.Mpp.MPPFile;
 using Microsoft.AppCenter.Crashes;
 using static ValdeTra.src.support.Tracking.Tracking;
-using static Velvario.ProjectMac.Reports.YearlyReportViewController;
-using static CallbackHandler;
 
 namespace Velvario.ProjectMac
 {

@@ -3,7 +3,6 @@ using System.IO;
 using AppKit;
 using Foundation;
 using ValdeTra.src.support.RiskManagement;
-using ValdeTra.SupportClasses;
 using Velvario.ProjectMac.Dialogs;
 using Velvario.ProjectMac.Dialogs.Dashboard;
 using Velvario.ProjectMac.VelvarioTracking;

@@ -18,7 +18,6 @@ using Velvario.ProjectMac.CustomViews.CustomControls;
 using Velvario.ProjectMac.Dialogs.TGF;
 using SolroTro;
 using static SolroTro.SubscriptionResponse;
-using static Velvario.ProjectMac.UIDialogsHelper;
 using CollaborationService.Shared;
 using System.Text.RegularExpressions;
 using PrinoZa;

@@ -12,7 +12,6 @@ using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
 using AlveTra;
-using ValdeTra.src.support.Logging;
 
 
 

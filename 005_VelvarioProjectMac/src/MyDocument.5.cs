@@ -19,12 +19,8 @@ using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.PopoversRibbon;
 using System.Timers;
 using Velvario.ProjectMac.Dialogs;
-using ES = Velvario.Integration.Desktop.ICore.Serializer;
 using Velvario.CommonAppLogic.Useful;
 
-using EventTracker = Velvario.IntegratedClient.Desktop.EventTracker;
-using ICModel = Velvario.IntegratedClient.Desktop.Model;
-using ICLocation = Velvario.IntegratedClient.Desktop.Location;
 using Image = AppKit.NSImage;
 using Point = CoreGraphics.CGPoint;
 using System.Drawing;

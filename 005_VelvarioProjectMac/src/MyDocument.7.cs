@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using CollaborationService.Shared;
 using Velvario.Crypto;
 using SolroTro;
-using static MPP_UNIVERSAL_CONVERTER_PCL.ConvertersFacade;
 using static System.Math;
 using static System.Threading.SpinWait;
 using Task = ValdeTra.Mpp.Task;

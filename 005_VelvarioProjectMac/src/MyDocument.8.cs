@@ -23,10 +23,7 @@ using CoreGraphics;
 using CollaborationService.Shared;
 using System.Xml.Linq;
 using Task = System.Threading.Tasks.Task;
-using RTCMode = ValdeTra.src.enm.RTCMode;
-using MacUtils = Velvario.ProjectMac.Utils.Utils;
 using Microsoft.AppCenter.Analytics;
-using static Velvario.Views.Timeline.ExportToExcelDialog.Controller.TimelineExportToExcelManager;
 
 using Microsoft.AppCenter.Crashes;
 using Velvario.KeyValueStore;
