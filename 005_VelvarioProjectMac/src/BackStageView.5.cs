@@ -541,7 +541,7 @@ namespace Velvario.ProjectMac
 				// The subpage is hidden and its loading image animates until the result comes
 				// back. The task is discarded on purpose, and failures surface only as refresh ==
 				// false.
-				var _ = Task.Run (() => {
+				var _ = System.Threading.Tasks.Task.Run (() => {
 					var refresh = RefreshSubscriptionSilently ();
 
 					// AppKit views may only be touched on the main thread, so the UI update is

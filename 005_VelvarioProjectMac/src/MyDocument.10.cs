@@ -24,6 +24,7 @@ using Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields;
 using Velvario.ProjectMac.Dialogs.UpdateProject;
 using static AlveTra.Collaborative_Gantt_Chart.CollaborationManager;
 using SolroTro;
+using ValdeTra.support.RestrictProjectEditing;
 
 namespace Velvario.ProjectMac {
     public partial class MyDocument : NSDocument, IRefreshableUPS {

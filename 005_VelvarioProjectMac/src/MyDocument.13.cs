@@ -44,7 +44,7 @@ namespace Velvario.ProjectMac
                 }
                 // The FILE tab does not change SelectedTabType; it swaps the window content for
                 // the backstage page, so the previously selected tab stays current underneath.
-                if (tabType == RibbonTabType.FILE) {
+                if (tabType == RibbonTabType.File) {
                     // Screen events are re-enabled here before the content view is replaced.
                     if (CurrentScreen is INewScreen) ((INewScreen)CurrentScreen).EnableEvents();
                     // The window can be absent while the document is still being set up, and in

@@ -201,7 +201,7 @@ namespace Velvario.ProjectMac
 
             // A free store copy running as viewer with no license loses the task update button.
             // The format tab is relaid out, but only if the scrolling manager already exists.
-            if (AppDelegate.IsProjectViewer && AppDelegate.InStore && AppDelegate.LicenseMode == LicenseMode.None)
+            if (AppDelegate.IsProjectViewer && AppDelegate.InStore && AppDelegate.LicenseMode == LicenseModeEnum.READONLY)
             {
                 taskUpdateButton.Hidden = true;
                 HiddenRibbonButtons.Add(taskUpdateButton);
@@ -221,7 +221,7 @@ namespace Velvario.ProjectMac
                 if (new List<SubscriptionMode>()
                 {
                     SubscriptionMode.ViewerPlus,
-                    SubscriptionMode.None
+                    SubscriptionMode.Free
                 }.Contains(appDelegate.SubscriptionMode))
                 {
                     reportsRibbonBand.SetButtonsState();
@@ -318,7 +318,7 @@ namespace Velvario.ProjectMac
                     backStageController.SetupOrganizationTemplateUI();
                 }
 
-                if ((appDelegate.SubscriptionMode == SubscriptionMode.None) && AppDelegate.IsProjectViewer)
+                if ((appDelegate.SubscriptionMode == SubscriptionMode.Free) && AppDelegate.IsProjectViewer)
                 {
                     updateProjectButton.Hidden = true;
                     HiddenRibbonButtons.Add(updateProjectButton );

@@ -35,6 +35,7 @@ using Velvario.UI.ContextMenu;
 using GarnoRen;
 using static Velvario.ProjectMac.MyDocument;
 using System.Drawing;
+using Utils = ValdeTra.src.util.Utils;
 
 namespace Velvario.ProjectMac
 {

@@ -43,6 +43,7 @@ using Nevron.Nov.IO;
 using Nevron.Nov.Presentation;
 using System.Timers;
 using Timer = System.Threading.Timer;
+using Utils = ValdeTra.src.util.Utils;
 
 namespace Velvario.ProjectMac
 {

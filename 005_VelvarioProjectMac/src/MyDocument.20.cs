@@ -844,5 +844,23 @@ namespace Velvario.ProjectMac
 		}
 
 		#endregion
+
+		/// <summary>
+		/// The project's resources with an e-mail address that are not yet members of the
+		/// organisation, one per address; null when the members could not be read.
+		/// </summary>
+		List<MembersResponse.MemberModel> GetResourcePoolForExport(MembersClient client)
+		{
+			var response = client.GetOrganizationMembers(new MembersRequest { Email = UPSHelper.Instance.Email, Token = UPSHelper.Instance.Token });
+			if (response?.MembersList == null)
+			{
+				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey(response?.MessageKey ?? "kUPS_PleaseCheckInternet"));
+				return null;
+			}
+			var emails = new HashSet<string>(response.MembersList.Where(m => m.Email != null).Select(m => m.Email.ToLowerInvariant()));
+			return mppFile.AllResources.Cast<Resource>()
+				.Where(r => !string.IsNullOrEmpty(r.EmailAddress) && emails.Add(r.EmailAddress.ToLowerInvariant()))
+				.Select(r => new MembersResponse.MemberModel { Name = r.Name, Email = r.EmailAddress }).ToList();
+		}
 	}
 }

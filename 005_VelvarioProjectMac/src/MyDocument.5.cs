@@ -30,6 +30,8 @@ using Nevron.Nov;
 using Nevron.Nov.IO;
 using Velvario.ProjectSummaries;
 using System.Drawing;
+using ICloneable = ValdeTra.Support.Collections.ICloneable;
+using Utils = Velvario.CommonAppLogic.Useful.Utils;
 
 namespace Velvario.ProjectMac
 {

@@ -35,6 +35,7 @@ using ObjCRuntime;
 using SolroTro;
 using SolroTro.src.Models.Subprojects;
 using Task = System.Threading.Tasks.Task;
+using Global = AlveTra.Global;
 
 namespace Velvario.ProjectMac
 {

@@ -43,7 +43,7 @@ namespace Velvario.ProjectMac
             Dictionary<Task, int> rowCacheForTasks = [];
             for (int i = 0; i < viewData.AllTasks.Count; i++)
             {
-                rowCacheForTasks[viewData.AllTasks[i]] = i;
+                rowCacheForTasks[(Task)viewData.AllTasks[i]] = i;
             }
 
             // A null result from GetSelectedCells leaves the matrix empty.
@@ -140,7 +140,7 @@ namespace Velvario.ProjectMac
                             if (wasStyleAction) {
                                 newScreen.GetGridControl()?.UpdateEmptyCellsStyle(false);
                             }
-                            screenControl.RefreshScreen(setFocus: true);
+                            screenControl.RefreshScreen(true, preserveFocus: true);
                             screenControl.RefreshTable();
 
                             if (shouldRestoreFocusedCell && IsCurrentScreenWithGrid(screenControl)) {
@@ -179,7 +179,7 @@ namespace Velvario.ProjectMac
                         mppFile.undoManager.Redo();
                         SetDirty();
                         var screenControl = ((INewScreen)currentScreen).GetScreenControl();
-                        screenControl.RefreshScreen(setFocus: true);
+                        screenControl.RefreshScreen(true, preserveFocus: true);
                         screenControl.RefreshTable();
                     }
                 } else {

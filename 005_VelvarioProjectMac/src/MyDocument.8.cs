@@ -474,7 +474,7 @@ namespace Velvario.ProjectMac
 
                 ChatWithErixAdManager.Instance?.Dismiss(false);
 
-                AppDelegate.Instance.ErixCurrentProject = this.CurrentDocument.mppFile;
+                AppDelegate.Instance.ErixCurrentProject = CurrentDocument.mppFile;
                 erixChatUnmountedView = new ErixChatUnmounted();
                 nfloat embedX = 0;
                 const int erixChatWidth = 350;

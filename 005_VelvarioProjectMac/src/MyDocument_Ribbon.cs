@@ -521,7 +521,7 @@ namespace Velvario.ProjectMac
 
 					// Tab names are reset only when the dialog closes with the default button,
 					// because the agile choice can change what the tabs are called.
-					if (dialog.dialogResult == NSAlertButtonReturn.Default)
+					if (dialog.dialogResult == AgileMethodology.DialogResult.Ok)
 						SetRibbonTabNames();
 				};
 			moveProjectButton.Activated += (sender, e) =>
@@ -678,7 +678,7 @@ namespace Velvario.ProjectMac
 				dialog.showDialog();
 				EnableScreenEvents();
 
-				if (dialog.dialogResult == NSAlertButtonReturn.Default)
+				if (dialog.dialogResult == AgileMethodology.DialogResult.Ok)
 					SetRibbonTabNames();
 			};
 
@@ -712,7 +712,7 @@ namespace Velvario.ProjectMac
 				dialog.showDialog();
 				EnableScreenEvents();
 
-				if (dialog.dialogResult == NSAlertButtonReturn.Default)
+				if (dialog.dialogResult == AgileMethodology.DialogResult.Ok)
 					SetRibbonTabNames();
 			};
 
@@ -728,7 +728,7 @@ namespace Velvario.ProjectMac
 				{
 					var dialog = new ShareTypeChooser();
 					dialog.ShowDialog();
-					if (dialog.ResultShareType == ShareTypeChooser.ShareTypes.Cancel)
+					if (dialog.ResultShareType == ShareTypeChooser.ShareTypes.None)
 						return;
 					if (dialog.ResultShareType == ShareTypeChooser.ShareTypes.Project)
 						ShareLink(HTrack.Events.HPM_WhyUpgrade_Share_Ribbon);

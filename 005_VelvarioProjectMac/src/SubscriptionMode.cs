@@ -8,6 +8,7 @@ public enum SubscriptionMode
 NotInStore,
 Free,
 ViewerPlus,
-Editor
+Editor,
+EnterpriseEditor
 }
 }
