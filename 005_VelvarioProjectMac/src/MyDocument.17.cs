@@ -12,7 +12,6 @@ using ValdeTra.src.support;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
 using AlveTra;
-using ValdeTra.src.support.Logging;
 
 
 
@@ -44,6 +43,7 @@ using Nevron.Nov.IO;
 using Nevron.Nov.Presentation;
 using System.Timers;
 using Timer = System.Threading.Timer;
+using Utils = ValdeTra.src.util.Utils;
 
 namespace Velvario.ProjectMac
 {

@@ -22,7 +22,6 @@ using System.Threading.Tasks;
 using CollaborationService.Shared;
 using Velvario.Crypto;
 using SolroTro;
-using static MPP_UNIVERSAL_CONVERTER_PCL.ConvertersFacade;
 using static System.Math;
 using static System.Threading.SpinWait;
 using Task = ValdeTra.Mpp.Task;
@@ -44,7 +43,7 @@ namespace Velvario.ProjectMac
             Dictionary<Task, int> rowCacheForTasks = [];
             for (int i = 0; i < viewData.AllTasks.Count; i++)
             {
-                rowCacheForTasks[viewData.AllTasks[i]] = i;
+                rowCacheForTasks[(Task)viewData.AllTasks[i]] = i;
             }
 
             // A null result from GetSelectedCells leaves the matrix empty.
@@ -141,7 +140,7 @@ namespace Velvario.ProjectMac
                             if (wasStyleAction) {
                                 newScreen.GetGridControl()?.UpdateEmptyCellsStyle(false);
                             }
-                            screenControl.RefreshScreen(setFocus: true);
+                            screenControl.RefreshScreen(true, preserveFocus: true);
                             screenControl.RefreshTable();
 
                             if (shouldRestoreFocusedCell && IsCurrentScreenWithGrid(screenControl)) {
@@ -180,7 +179,7 @@ namespace Velvario.ProjectMac
                         mppFile.undoManager.Redo();
                         SetDirty();
                         var screenControl = ((INewScreen)currentScreen).GetScreenControl();
-                        screenControl.RefreshScreen(setFocus: true);
+                        screenControl.RefreshScreen(true, preserveFocus: true);
                         screenControl.RefreshTable();
                     }
                 } else {
