@@ -251,7 +251,7 @@ namespace Velvario.ProjectMac
                 // OK is disabled only when nothing is checked. "All" reports Unchecked in that
                 // case, so an empty filter cannot be applied. This handler uses okButton, so the
                 // buttons must exist before a node changes state.
-                okButton.Enabled = _dataSource.SelectAllNode.State != NodeState.Unchecked;
+                okButton.Enabled = _dataSource.SelectAllNode.State != NodeState.UnChecked;
             };
 
             _outlineTree.DataSource = _dataSource; 

@@ -13,7 +13,6 @@ using ValdeTra;
 using Velvario.ProjectMac.NSUtils;
 
 using System.Linq;
-using CSharpPopupMenu = Velvario.ProjectMac.Popuppanel.CSharpPopupMenu;
 
 namespace Velvario.ProjectMac
 {

@@ -8,6 +8,7 @@ using System.Security.Cryptography;
 using Velvario.ProjectMac;
 using AlveTra;
 using CylaNex;
+using ValdeTra.Mpp;
 
 namespace Velvario.ProjectMac
 {

@@ -504,7 +504,7 @@ namespace Velvario.ProjectMac
 			{
 				field = node.Column.ID;
 			}
-			if (node.State == NodeState.Unchecked)
+			if (node.State == NodeState.UnChecked)
 			{
 				// Unchecking removes only the series for this field in the current category.
 				ChartDefinition.Series.RemoveAll(series => series.FieldCategory == category && series.Field == field);

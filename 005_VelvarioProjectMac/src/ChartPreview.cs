@@ -6,7 +6,6 @@ using CoreGraphics;
 using Foundation;
 using ValdeTra.Mpp;
 using PrileFen.Reports.NewVisualReports.VisualElements;
-using CPlatform = AlveTra.CPlatform;
 using AlveTra.PseudoDrawing;
 
 namespace Velvario.ProjectMac

@@ -121,7 +121,7 @@ namespace Velvario.ProjectMac
         private void SetDateFormatComboBox(bool fromChangeEvent = false)
         {
             var formatId = ChartTimescale.DateFormat;
-            var dict = GetTimescaleDateFormat(ChartTimescale.Units);
+            var dict = GetTimescaleDateFormat((UnitsTypes)ChartTimescale.Units);
             var formates = dict.Values.ToList();
             var indexOfFirstId = dict.Keys.ToList().FindIndex(item => item == formatId.ToString());
             dateFormatCombobox.items = formates;
@@ -288,7 +288,7 @@ namespace Velvario.ProjectMac
         {
             try
             {
-                var dict = GetTimescaleDateFormat(ChartTimescale.Units);
+                var dict = GetTimescaleDateFormat((UnitsTypes)ChartTimescale.Units);
                 var index = (int)dateFormatCombobox.SelectedIndex;
                 // A SelectedIndex of -1 passes this check, and ElementAt then throws; the catch
                 // turns that into 0.
@@ -331,11 +331,11 @@ namespace Velvario.ProjectMac
         {
             switch(index)
             {
-                case 0: { return ChartTimescaleUnits.Mins; }
+                case 0: { return ChartTimescaleUnits.Minutes; }
                 case 1: { return ChartTimescaleUnits.Hours; }
                 case 2: { return ChartTimescaleUnits.Days; }
                 case 3: { return ChartTimescaleUnits.Weeks; }
-                case 4: { return ChartTimescaleUnits.ThirdOfMonth; }
+                case 4: { return ChartTimescaleUnits.ThirdsOfMonth; }
                 case 5: { return ChartTimescaleUnits.Months; }
                 case 6: { return ChartTimescaleUnits.Quarters; }
                 case 7: { return ChartTimescaleUnits.HalfYears; }
@@ -351,11 +351,11 @@ namespace Velvario.ProjectMac
         {
             switch (units)
             {
-                case ChartTimescaleUnits.Mins: { return "kFRMTimescale_Minutes"; }
+                case ChartTimescaleUnits.Minutes: { return "kFRMTimescale_Minutes"; }
                 case ChartTimescaleUnits.Hours: { return "kFRMTimescale_Hours"; }
                 case ChartTimescaleUnits.Days: { return "kFRMTimescale_Days"; }
                 case ChartTimescaleUnits.Weeks: { return "kFRMTimescale_Weeks"; }
-                case ChartTimescaleUnits.ThirdOfMonth: { return "kFRMTimescale_Thirds_of_Months"; }
+                case ChartTimescaleUnits.ThirdsOfMonth: { return "kFRMTimescale_Thirds_of_Months"; }
                 case ChartTimescaleUnits.Months: { return "kFRMTimescale_Months"; }
                 case ChartTimescaleUnits.Quarters: { return "kFRMTimescale_Quarters"; }
                 case ChartTimescaleUnits.HalfYears: { return "kFRMTimescale_Half_Years"; }

@@ -4,7 +4,7 @@ using Foundation;
 using ValdeTra.Mpp;
 using ObjCRuntime;
 using System;
-using static ValdeTra.Mpp.MppFile;
+using static ValdeTra.Mpp.MPPFile;
 
 namespace Velvario.ProjectMac
 {    

@@ -10,6 +10,7 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra.src.support.VisualReports;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using System.Text.RegularExpressions;
+using SolroTro.Funks;
 
 namespace Velvario.ProjectMac
 {

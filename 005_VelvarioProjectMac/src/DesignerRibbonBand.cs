@@ -3,6 +3,7 @@ using System.IO;
 using AppKit;
 using CoreGraphics;
 using Foundation;
+using ObjCRuntime;
 using ValdeTra;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.support.UndoSystem.EditActions.Reports;

@@ -6,7 +6,6 @@ using AppKit;
 using ObjCRuntime;
 using System.Linq;
 using System.Globalization;
-using static Velvario.ProjectMac.Common.Logging.Logger;
 using Velvario.ProjectMac.VelvarioTracking;
 using Velvario.ProjectMac.Dialogs.MppPassword;
 using Velvario.ProjectMac.Dialogs.MppPassword.RemovePassword;
@@ -23,6 +22,7 @@ using System.IO;
 using CoreGraphics;
 using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Xml;
+using SolroTro.Funks;
  
 namespace Velvario.ProjectMac
 {

@@ -109,8 +109,8 @@ namespace Velvario.ProjectMac
 					// Without a grid view, the new-style screen control handles the selection;
 					// otherwise only the single selected item is collapsed, and only if it is a
 					// Task.
-					if (document.CurrentScreen is Velvario.CommonAppLogic.View.INewScreen) {
-						(document.CurrentScreen as Velvario.CommonAppLogic.View.INewScreen).GetScreenControl().CollapseSelected();
+					if (document.CurrentScreen is INewScreen) {
+						(document.CurrentScreen as INewScreen).GetScreenControl().CollapseSelected();
 					} else {
 						Object o = document.CurrentScreen.SelectedItem;
 						if (o is Task) {
@@ -142,8 +142,8 @@ namespace Velvario.ProjectMac
 				} else {
 					// Same fallback order as collapsing: grid view, then new-style screen control,
 					// then a single selected Task.
-					if (document.CurrentScreen is Velvario.CommonAppLogic.View.INewScreen) {
-						(document.CurrentScreen as Velvario.CommonAppLogic.View.INewScreen).GetScreenControl().ExpandSelected();
+					if (document.CurrentScreen is INewScreen) {
+						(document.CurrentScreen as INewScreen).GetScreenControl().ExpandSelected();
 					} else {
 						Object o = document.CurrentScreen.SelectedItem;
 						if (o is Task) {
@@ -161,8 +161,8 @@ namespace Velvario.ProjectMac
 				} else {
 					// Without a grid view, the new-style screen expands everything; otherwise
 					// every level in the whole file is shown.
-					if (document.CurrentScreen is Velvario.CommonAppLogic.View.INewScreen) {
-						(document.CurrentScreen as Velvario.CommonAppLogic.View.INewScreen).GetScreenControl().ExpandAll();
+					if (document.CurrentScreen is INewScreen) {
+						(document.CurrentScreen as INewScreen).GetScreenControl().ExpandAll();
 					} else {
 						Utils.ShowAllLevels (document.mppFile);
 					}
@@ -181,8 +181,8 @@ namespace Velvario.ProjectMac
 				if((document.embeddedView.Subviews[0] as AbstractPVScreen).gridView != null) {
 					(document.embeddedView.Subviews[0] as AbstractPVScreen).gridView.gridViewModel.showOutlineLevel(level);
 				} else {
-					if (document.CurrentScreen is Velvario.CommonAppLogic.View.INewScreen) {
-						(document.CurrentScreen as Velvario.CommonAppLogic.View.INewScreen).GetScreenControl().ShowLevel(level);
+					if (document.CurrentScreen is INewScreen) {
+						(document.CurrentScreen as INewScreen).GetScreenControl().ShowLevel(level);
 					} else {
 						// This applies the level to the whole file, not only to the visible
 						// screen.

@@ -355,7 +355,7 @@ namespace Velvario.ProjectMac
 		/// </summary>
 		void SetAdvancedPrint()
 		{			
-			var settings = new AdvancedPrintSettings(SettingType.Gantt, _screenControl.View.ScreenType, _screenControl.View);
+			var settings = new AdvancedPrintSettings(SettingType.View, _screenControl.View.ScreenType, _screenControl.View);
 			settings.ViewData = _screenControl.View;
 			settings.mFile = _file;
 			var printerSettings = new PrinterSettings();
@@ -562,8 +562,8 @@ namespace Velvario.ProjectMac
 				calendarTwoMonthsRadioButton.State = _advancedSettings.PrintMonthsPerPage == 2 ? NSCellStateValue.On : NSCellStateValue.Off;
 				calendarPrintTitleCheckBox.State = _advancedSettings.PrintTitle ? NSCellStateValue.On : NSCellStateValue.Off;
 				calendarShowAdditionalCheckBox.State = _advancedSettings.ShowAdditional ? NSCellStateValue.On : NSCellStateValue.Off;
-				calendarAfterEveryRadioButton.State = _advancedSettings.ShowAdditionalType == AdditionalType.AfterEveryCalendar ? NSCellStateValue.On : NSCellStateValue.Off;
-				calendarAfterLastRadioButton.State = _advancedSettings.ShowAdditionalType == AdditionalType.AfterLastCalendar ? NSCellStateValue.On : NSCellStateValue.Off;
+				calendarAfterEveryRadioButton.State = _advancedSettings.ShowAdditionalType == AdditionalType.AfterEveryPage ? NSCellStateValue.On : NSCellStateValue.Off;
+				calendarAfterLastRadioButton.State = _advancedSettings.ShowAdditionalType == AdditionalType.AfterLastPage ? NSCellStateValue.On : NSCellStateValue.Off;
 
 				// This reads the checkbox state set just above, so that assignment must come
 				// first.
@@ -593,11 +593,11 @@ namespace Velvario.ProjectMac
 		{
 			if (calendarAfterEveryRadioButton.State == NSCellStateValue.On)
 			{
-				_advancedSettings.ShowAdditionalType = AdditionalType.AfterEveryCalendar;
+				_advancedSettings.ShowAdditionalType = AdditionalType.AfterEveryPage;
 			}
 			else
 			{
-				_advancedSettings.ShowAdditionalType = AdditionalType.AfterLastCalendar;
+				_advancedSettings.ShowAdditionalType = AdditionalType.AfterLastPage;
 			}
 		}
 

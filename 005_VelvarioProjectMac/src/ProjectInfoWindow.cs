@@ -1,6 +1,7 @@
 using System;
 
 using Foundation;
+using ObjCRuntime;
 using AppKit;
 using CoreGraphics;
 

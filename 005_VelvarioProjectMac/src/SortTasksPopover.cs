@@ -145,8 +145,8 @@ namespace Velvario.ProjectMac
 
 					// A quick sort always replaces any secondary and tertiary criteria, so only
 					// one key stays active.
-					document.mppFile.ActiveViewData.Sort_Criteria_2 = MppGlobals.MppConstants.MppRes_NULL_ID16;
-					document.mppFile.ActiveViewData.Sort_Criteria_3 = MppGlobals.MppConstants.MppRes_NULL_ID16;
+					document.mppFile.ActiveViewData.Sort_Criteria_2 = ValdeTra.Mpp.ViewData.DATA_DRAWING;
+					document.mppFile.ActiveViewData.Sort_Criteria_3 = ValdeTra.Mpp.ViewData.DATA_DRAWING;
 					document.mppFile.ActiveViewData.Sort_Criteria_2_Ascending = true;
 					document.mppFile.ActiveViewData.Sort_Criteria_3_Ascending = true;
 

@@ -54,7 +54,7 @@ namespace Velvario.ProjectMac
                         var node2 = (sender as ButtonAndTimelineNode).Node;
                         // Treats state 0 as unchecked and flips it; the reload redraws every check
                         // box.
-                        node2.State = ((int) node2.State == 0 ? NodeState.Checked : NodeState.Unchecked);
+                        node2.State = ((int) node2.State == 0 ? NodeState.Checked : NodeState.UnChecked);
                         
                         outlineView.ReloadData();
                     };

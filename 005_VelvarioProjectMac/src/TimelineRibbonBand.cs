@@ -353,17 +353,17 @@ namespace Velvario.ProjectMac
         private void AddNewTaskBarButtonAction(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Add_New_Task);
-            document.TimelineViewInsertTaskAction(TimelineView.TimelineViewController.TaskType.Task);
+            document.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.TaskBar);
         }
         private void AddNewCalloutButtonAction(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Add_New_Callout);
-            document.TimelineViewInsertTaskAction(TimelineView.TimelineViewController.TaskType.Callout);
+            document.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Callout);
         }
         private void AddNewMilestoneButtonAction(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Add_New_Milestone);
-            document.TimelineViewInsertTaskAction(TimelineView.TimelineViewController.TaskType.Milestone);
+            document.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Milestone);
         }
 
         private void TextStylesAction(object sender, EventArgs e)
@@ -386,7 +386,7 @@ namespace Velvario.ProjectMac
                 var def = controller.ApplicationDriver.GetTimelineDefinition();
                 // The dialog opens with the Task style from the current timeline definition. On OK
                 // the style type the user picked decides which default style is replaced.
-                var taskStyle = FormatHelper.CreateTextStyleBasedOnDefinitionStyles(TextStyleTypes.Task, def);
+                var taskStyle = FormatHelper.CreateTextStyleBasedOnDefinitionStyles(TextStyleTypes.TaskLabel, def);
 
                 var dialog = new TextStylesDialog(document.mppFile.ActiveViewData, document)
                 {
@@ -451,19 +451,19 @@ namespace Velvario.ProjectMac
         private void ZoomIn(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_In);
-            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ZoomIn);
+            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.In);
         }
 
         private void ZoomOut(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_Out);
-            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ZoomOut);
+            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.Out);
         }
 
         private void ZoomToScreen(object sender, EventArgs e)
         {
             HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_To_Screen);
-            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ZoomToFit);
+            document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ToScreen);
         }
 
         private void SetTextLines()

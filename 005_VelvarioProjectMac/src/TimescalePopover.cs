@@ -5,6 +5,7 @@ using Foundation;
 using ObjCRuntime;
 using ValdeTra;
 using Velvario.CommonAppLogic;
+using Useful = Velvario.CommonAppLogic.Useful;
 namespace Velvario.ProjectMac
 {
     /// <summary>

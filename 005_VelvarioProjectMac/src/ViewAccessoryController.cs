@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using AppKit;
 using ObjCRuntime;
 using ValdeTra;
+using ValdeTra.Mpp;
 using AlveTra;
 using System.Drawing;
 

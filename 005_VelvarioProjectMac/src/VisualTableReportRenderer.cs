@@ -9,9 +9,7 @@ using ValdeTra.Mpp;
 using AlveTra;
 using AlveTra.PseudoDrawing;
 using CylaNex;
-using static Velvario.ProjectMac.FileHeader;
 using Microsoft.AppCenter.Analytics;
-using Project = ValdeTra.Mpp.Project;
 
 
 namespace Velvario.ProjectMac
@@ -107,8 +105,8 @@ namespace Velvario.ProjectMac
             if (NSPrintOperation.CurrentOperation != null)  // Only print preview displays use NSPrintOperation.CurrentOperation.CurrentPage
             {
                 SetPaperSizes();
-                BaseFile mFile = _report.PageSettings.mFile;
-                PrintingViewData ViewData = mFile.ActiveViewData;
+                MPPFile mFile = _report.PageSettings.mFile;
+                ViewData ViewData = mFile.ActiveViewData;
                 _report.PageSettings.Current_Page = (int)NSPrintOperation.CurrentOperation.CurrentPage;
                 // The clip is saved before pagination and header or footer rendering, which may
                 // change it, and is restored afterwards so the page draws with the clip it had.

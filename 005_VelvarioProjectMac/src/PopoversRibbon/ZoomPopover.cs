@@ -41,7 +41,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 				Tracking.Track_ClickFromRibbon (Tracking.RibbonButtons.MPP_Ribbon_ViewTab_ZoomIn);
 				if (document.IsCurrentTimelineScreen ()) {
 					HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_In);
-					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ZoomIn);
+					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.In);
 				} else if (document.CurrentScreen is INewScreen)
 					(document.CurrentScreen as INewScreen).GetScreenControl ()?.ZoomIn ();
 			};
@@ -52,7 +52,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 				Tracking.Track_ClickFromRibbon (Tracking.RibbonButtons.MPP_Ribbon_ViewTab_ZoomOut);
 				if (document.IsCurrentTimelineScreen ()) {
 					HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_Out);
-					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ZoomOut);
+					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.Out);
 				} else if (document.CurrentScreen is INewScreen)
 					(document.CurrentScreen as INewScreen).GetScreenControl ()?.ZoomOut ();
 			};
@@ -64,7 +64,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 			{
 				if (document.IsCurrentTimelineScreen ()) {
 					HTrack.TrackEvent(HTrack.Events.HPM_TM_Zoom_To_Screen);
-					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.Zoom);
+					document.TimelineScreen.Controller.Zoom(TimelineDataExtractor.ZoomType.ToScreen);
 				} else if (document.CurrentScreen is INewScreen)
 					(document.CurrentScreen as INewScreen).GetScreenControl ()?.ShowZoom ();
 			};

@@ -241,7 +241,7 @@ namespace Velvario.ProjectMac.TellMeMore
 
                 // A single value cannot equal both Task and Resource, so this branch is never
                 // entered; the Task and Resource branches below handle each value.
-                if (dependencyType == DependencyType.Task && dependencyType == DependencyType.Resource)
+                if (dependencyType == DependencyType.TaskSelection && dependencyType == DependencyType.ResourceSelection)
                 {
                     if (!CheckIfTaskOrResourceSelected(document))
                         return false;
@@ -249,7 +249,7 @@ namespace Velvario.ProjectMac.TellMeMore
                     continue;
                 }
 
-                if (dependencyType == DependencyType.Task)
+                if (dependencyType == DependencyType.TaskSelection)
                 {
                     if (!CheckIfTaskSelected(document))
                         return false;
@@ -257,7 +257,7 @@ namespace Velvario.ProjectMac.TellMeMore
                     continue;
                 }
 
-                if (dependencyType == DependencyType.Resource)
+                if (dependencyType == DependencyType.ResourceSelection)
                 {
                     if (!CheckIfResourceSelected(document))
                         return false;
@@ -287,7 +287,7 @@ namespace Velvario.ProjectMac.TellMeMore
 
                     continue;
                 }
-                if (dependencyType == DependencyType.AvailableInNonFullScreen)
+                if (dependencyType == DependencyType.IsNotFullScreen)
                 {
                     if (document.IsInFullScreenMode())
                         return false;

@@ -106,7 +106,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 }
 
                 if (Controller.TimelineDefinition.Options.ZoomToScreen) {
-                    Controller.Zoom(Data.TimelineDataExtractor.ZoomType.Screen);
+                    Controller.Zoom(Data.TimelineDataExtractor.ZoomType.ToScreen);
                 }
             } catch (Exception ex) {
                 ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
@@ -125,10 +125,10 @@ namespace Velvario.ProjectMac.TimelineView {
 
         public void RegisterTimelineEditingAction(Data.TimelineDataExtractor.TimelineTrackingActions timelineEditingAction) {
             switch (timelineEditingAction) {
-                case Data.TimelineDataExtractor.TimelineTrackingActions.Delete:
+                case Data.TimelineDataExtractor.TimelineTrackingActions.DeleteItem:
                     ProjectMac.VelvarioTracking.HTrack.TrackEvent(ProjectMac.VelvarioTracking.HTrack.Events.HPM_TM_Delete_Item);
                     break;
-                case Data.TimelineDataExtractor.TimelineTrackingActions.Resize:
+                case Data.TimelineDataExtractor.TimelineTrackingActions.CalloutBracketResize:
                     ProjectMac.VelvarioTracking.HTrack.TrackEvent(ProjectMac.VelvarioTracking.HTrack.Events.HPM_TM_Callout_Bracket_Resize);
                     break;
                 case Data.TimelineDataExtractor.TimelineTrackingActions.ConvertCalloutToTask:
@@ -140,7 +140,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 case Data.TimelineDataExtractor.TimelineTrackingActions.ShowContextMenu:
                     ProjectMac.VelvarioTracking.HTrack.TrackEvent(ProjectMac.VelvarioTracking.HTrack.Events.HPM_TM_Show_Context_Menu);
                     break;
-                case Data.TimelineDataExtractor.TimelineTrackingActions.TaskBarRowIndexChanged:
+                case Data.TimelineDataExtractor.TimelineTrackingActions.ChangeTaskBarRowIndex:
                     ProjectMac.VelvarioTracking.HTrack.TrackEvent(ProjectMac.VelvarioTracking.HTrack.Events.HPM_TM_Change_TaskBar_RowIndex);
                     break;
             }
@@ -229,7 +229,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 // -1 means no existing task. In that case a new timeline task is inserted instead
                 // of opening the info dialog.
                 if (taskUniqueId == -1) {
-                    Document?.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Task);
+                    Document?.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.TaskBar);
                     return;
                 }
 
@@ -310,7 +310,7 @@ namespace Velvario.ProjectMac.TimelineView {
         }
 
         public void InsertNewTimelineTask() {
-            Document?.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Task);
+            Document?.TimelineViewInsertTaskAction(Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.TaskBar);
         }
 
         public void InsertNewTimelineCallout() {

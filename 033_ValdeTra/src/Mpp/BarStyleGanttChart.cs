@@ -91,6 +91,20 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// Whether every value of the style, shapes, colours, texts, tasks and dates, equals the other's.
+        /// </summary>
+        public bool IsSameAs(BarStyleGanttChart other)
+        {
+            return other != null && Start_Shape == other.Start_Shape && Start_Type == other.Start_Type && Start_Color == other.Start_Color
+                && Middle_Shape == other.Middle_Shape && Middle_Pattern == other.Middle_Pattern && Middle_Color == other.Middle_Color
+                && End_Shape == other.End_Shape && End_Type == other.End_Type && End_Color == other.End_Color
+                && Bar_Left == other.Bar_Left && Bar_Right == other.Bar_Right && Bar_Top == other.Bar_Top && Bar_Bottom == other.Bar_Bottom
+                && Bar_Inside == other.Bar_Inside && Style_Name == other.Style_Name && Style_ShowForTasks == other.Style_ShowForTasks
+                && Style_HideForTasks == other.Style_HideForTasks && Style_Row == other.Style_Row && Style_From == other.Style_From
+                && Style_To == other.Style_To && Bar_Type == other.Bar_Type && Color_RGB == other.Color_RGB && Standard == other.Standard;
+        }
+
+        /// <summary>
         /// Turns palette colours into stored RGB values (red in the low byte), so the style reads the same in any file.
         /// </summary>
         public void UpdateColors()

@@ -22,6 +22,15 @@ namespace ValdeTra.Mpp
         public bool Strike = false;
         public bool colorRGB = false;
 
+        /// <summary>
+        /// Neither bold nor italic; setting it clears both.
+        /// </summary>
+        public bool Regular
+        {
+            get { return !Bold && !Italic; }
+            set { if (value) Bold = Italic = false; }
+        }
+
         public TextStyle()
         {
         }

@@ -962,6 +962,7 @@ namespace AppKit
 		public virtual NSTitlePosition TitlePosition { get; set; } = NSTitlePosition.AtTop;
 		public virtual NSFont TitleFont { get; set; }
 		public virtual CGSize ContentViewMargins { get; set; }
+		public virtual NSBorderType BorderType { get; set; }
 
 		public virtual NSView ContentView {
 			get => Subviews.FirstOrDefault ();

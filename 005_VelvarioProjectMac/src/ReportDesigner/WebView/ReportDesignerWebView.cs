@@ -2,6 +2,7 @@ using CoreGraphics;
 using Foundation;
 using Velvario.WebViewCommunication.WebView;
 using System;
+using System.IO;
 using System.Threading.Tasks;
 using WebKit;
 
@@ -61,6 +62,16 @@ namespace Velvario.ProjectMac.ReportDesigner.WebView
             // The sender URL is empty when the web view has no current URL.
             WindowMessageReceivedEventArgs eventArgs = new WindowMessageReceivedEventArgs(this.Url?.ToString() ?? "", message);
             WindowMessageReceived?.Invoke(this, eventArgs);
+        }
+
+        public Task<Stream> PrintToPdfStream()
+        {
+            throw new NotSupportedException();
+        }
+
+        public Task<Stream> ExportToPng(bool fullsize = true)
+        {
+            throw new NotSupportedException();
         }
     }
 }
