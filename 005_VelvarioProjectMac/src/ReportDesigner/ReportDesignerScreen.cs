@@ -11,7 +11,6 @@ using CylaNex.ReportDesigner;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using Velvario.VisualReports;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
-using Velvario.VisualReports.FieldsPanel;
 using CylaNex.SharedModels.Models.ReportDefinition;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.support.VisualReports;
@@ -183,7 +182,7 @@ namespace Velvario.ProjectMac.ReportDesigner
         {
             if (originalElementDefinition.Type == ReportVisualElementTypes.Chart)
             {
-                var updatedChartDefinition = new ChartVisualElement(originalElementDefinition as ChartVisualElement, keepIndividualOptions: false);
+                var updatedChartDefinition = new ChartVisualElement(originalElementDefinition as ChartVisualElement, copyGuid: false);
                 updatedChartDefinition.Guid = originalElementDefinition.Guid;
                 updatedModel.GetChartDefinition(updatedChartDefinition);
                 _fieldsMainViewController.VisualElement = updatedChartDefinition;
@@ -193,7 +192,7 @@ namespace Velvario.ProjectMac.ReportDesigner
             else if (originalElementDefinition.Type == ReportVisualElementTypes.Table)
             {
                 var originalTableElement = originalElementDefinition as TableVisualElement;
-                var updatedTableDefinition = new TableVisualElement(originalTableElement, keepIndividualOptions: false);
+                var updatedTableDefinition = new TableVisualElement(originalTableElement, copyGuid: false);
                 updatedTableDefinition.Guid = originalElementDefinition.Guid;
                 updatedModel.GetTableDefinition(updatedTableDefinition);
                 // Runs after GetTableDefinition so the new field count is known.
@@ -218,12 +217,12 @@ namespace Velvario.ProjectMac.ReportDesigner
 
         public void Fill()
         {
-            Controller?.Refresh(withCustomFields: true, updateElements: true);
+            Controller?.Refresh(newItems: true, preserveFocus: false);
         }
 
         public override void Populate(bool newItems = true)
         {
-            Controller?.Refresh(withCustomFields: true, updateElements: true);
+            Controller?.Refresh(newItems: true, preserveFocus: false);
         }
 
         public override void FillScreen()
@@ -297,7 +296,7 @@ namespace Velvario.ProjectMac.ReportDesigner
             {
                 // Predefined date charts always reload the panel. Other elements reload only when
                 // their values differ beyond style, so style-only edits keep the panel state.
-                if (elementDefinition is ChartVisualElement chartDefinition && chartDefinition.Fields.Category == FieldCategory.Predefined && chartDefinition.Fields.ItemType == FieldTypes.Date || (!_fieldsMainViewController.VisualElement.HaveTheSameValues(elementDefinition, onlyStyle: true)))
+                if (elementDefinition is ChartVisualElement chartDefinition && chartDefinition.Fields.Category == FieldCategory.Predefined && chartDefinition.Fields.ItemType == FieldTypes.Date || (!_fieldsMainViewController.VisualElement.HaveTheSameValues(elementDefinition, checkGuid: true)))
                 {
                     _fieldsMainViewController.SetUpPanel(elementDefinition);
                 }
