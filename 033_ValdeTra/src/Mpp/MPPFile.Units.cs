@@ -4,9 +4,9 @@ namespace ValdeTra.Mpp
     {
         /// <summary>
         /// Re-expresses the tasks' durations and the tasks', resources' and assignments' work in
-        /// the units the options now name. When the hours per day, week or month changed, every
-        /// value is worked out again from its stored length, so 16 hours read 2 days on an 8 hour
-        /// day and 4 days on a 4 hour day.
+        /// the units the options now name; elapsed and percent durations keep theirs. When the
+        /// hours per day, week or month changed, every value is worked out again from its stored
+        /// length, so 16 hours read 2 days on an 8 hour day and 4 days on a 4 hour day.
         /// </summary>
         public void UpdateUnits(bool durationChanged, bool workChanged, bool workingDayChanged)
         {
@@ -49,28 +49,20 @@ namespace ValdeTra.Mpp
 
         private static void UpdateUnits(MPPDuration duration, bool recompute)
         {
-            if (duration == null)
+            if (duration == null || duration.IsElapsed() || duration.Type == TimeUnitsEnum.PERCENT)
                 return;
-            if (recompute)
-            {
-                var units = duration.Type;
-                duration.ChangeUnits(units == TimeUnitsEnum.MINUTES ? TimeUnitsEnum.HOURS : TimeUnitsEnum.MINUTES);
-                duration.ChangeUnits(units);
-            }
             duration.UpdateUnits();
+            if (recompute)
+                duration.Update();
         }
 
         private static void UpdateUnits(MPPWork work, bool recompute)
         {
             if (work == null)
                 return;
-            if (recompute)
-            {
-                var units = work.Type;
-                work.ChangeUnits(units == TimeUnitsEnum.MINUTES ? TimeUnitsEnum.HOURS : TimeUnitsEnum.MINUTES);
-                work.ChangeUnits(units);
-            }
             work.UpdateUnits();
+            if (recompute)
+                work.Update();
         }
     }
 }

@@ -707,6 +707,14 @@ namespace ValdeTra.Mpp
         {
             ChangeUnits(m_file.Options.Schedule.WorkTypeUnits);
         }
+
+        /// <summary>
+        /// Works m_work out again from the raw value, for a change of the hours per day, week or month.
+        /// </summary>
+        public void Update()
+        {
+            m_work = GetMPPWork((decimal)m_mppvalue);
+        }
         /// <summary>
         /// The raw value divided by 1000 gives minutes.
         /// </summary>
