@@ -517,7 +517,7 @@ namespace Velvario.ProjectMac
 				string errorKey = string.Empty;
 				// Any error from the check shows a warning and stops the merge, so no new member
 				// is added from this edit.
-				var mergePoolCheckResult = Global.app.mFile.MergePoolCheck(newTeamMemberResources);
+				var mergePoolCheckResult = Global.app.mFile.MergePoolCheck(newTeamMemberResources, false);
 				switch(mergePoolCheckResult)
 				{
 					case ValdeTra.Mpp.MPPFile.MergePoolCheckResult.Duplicate:

@@ -70,7 +70,7 @@ namespace Velvario.ProjectMac
 
         public void SetCheckBoxes()
         {
-            Options dataDefinition = this._timelineViewController.TimelineDefinition.Options;
+            var dataDefinition = this._timelineViewController.TimelineDefinition.Options;
             this.today.State = (NSCellStateValue)(dataDefinition.ShowToday ? 1 : 0);
             this.taskDates.State = (NSCellStateValue)(dataDefinition.ShowDates ? 1 : 0);
             this.timescale.State = (NSCellStateValue)(dataDefinition.ShowTimescale ? 1 : 0);

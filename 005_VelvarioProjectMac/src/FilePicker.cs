@@ -261,10 +261,10 @@ namespace Velvario.ProjectMac
                                     _document.mppFile.IsFromHPP = true;
 
                                 }
-                                catch (Exception e)
+                                catch (Exception ex)
                                 {
                                     saveStatus = false;
-                                    ErrorHandler.ShowMessage(e.Message, NSAlertStyle.Informational);
+                                    ErrorHandler.ShowMessage(ex.Message, NSAlertStyle.Informational);
 
                                     Close();
                                     return;
@@ -337,10 +337,10 @@ namespace Velvario.ProjectMac
                                     return; //Avoid closing FilePicker dialog
                                 }
                             }
-                            catch (Exception e)
+                            catch (Exception ex)
                             {
                                 saveStatus = false;
-                                ErrorHandler.ShowError(nameof(FilePicker), "openBtn.Activated", e);
+                                ErrorHandler.ShowError(nameof(FilePicker), "openBtn.Activated", ex);
                             }
                             //stopping long poll conection
                             if ((_document != null) && (_document.fileLocation != null) && (_document.fileLocation.cloudConsumer) != null && ((_document.fileLocation.cloudConsumer).ToLower() == "drive365") && (_document.fileLocation.Id != null))
@@ -365,7 +365,7 @@ namespace Velvario.ProjectMac
                 {
                     // Without a connection the remote logout steps are skipped. signedOut is still
                     // set and the dialog closes either way.
-                    if (MacUtils.isInternetAvailable(showMessageIfNoInternet: false))
+                    if (MacUtils.isInternetAvailable(false))
                     {
                         string logoutEndpoint = "";
                         if (consumer is OneDriveConsumer oneDriveConsumer)

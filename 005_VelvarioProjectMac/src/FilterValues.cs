@@ -268,7 +268,7 @@ namespace Velvario.ProjectMac
 
             foreach (FilterValue val in row.Values)
             {
-                if (val.ValueType == FilterValue.ValueTypes.User)
+                if (val.IsInteractive)
                     values.Add(val);
             }
             // Rows with no User values need no input and are skipped.

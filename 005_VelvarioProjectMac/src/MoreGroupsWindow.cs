@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Json;
 
 using Foundation;
 using AppKit;
 using ObjCRuntime;
 
-using Velvario.MppPlus;
 
 namespace Velvario.ProjectMac
 {	

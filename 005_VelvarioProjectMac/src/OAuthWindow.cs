@@ -15,6 +15,7 @@ using PrinoZa.TokenSecurity;
 using Velvario.ProjectMac;
 using CoreGraphics;
 using ValdeTra.src.support;
+using Tracking = ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.CustomViews.DropboxSignInControlOverlay;
 using Velvario.ProjectMac.CustomViews.GoogleSignInControlOverlay;
 using WebKit;

@@ -132,7 +132,7 @@ namespace Velvario.ProjectMac
             {
                 SetPaperSizes();
 
-                ValdeTra.src.support.CurrentView.CurrentViewData viewData = _report.PageSettings.mFile.ActiveViewData;
+                var viewData = _report.PageSettings.mFile.ActiveViewData;
 
                 // AppKit page numbers start at 1. The report keeps this 1-based number for header
                 // and footer fields, while PrintPage below takes a 0-based index.

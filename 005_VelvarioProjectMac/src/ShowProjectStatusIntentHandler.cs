@@ -201,7 +201,7 @@ namespace Velvario.ProjectMac
             }
             else if (!new ShowStatusSiriModel(intent).CheckFieldsSelection())
             {
-                completion(new ShowProjectStatusIntentResponse(ShowProjectStatusIntentResponseCode.StatusFieldsNotSelected, null));
+                completion(new ShowProjectStatusIntentResponse(ShowProjectStatusIntentResponseCode.NoSelectedField, null));
             }
             else if(!string.IsNullOrEmpty(ShowProjectStatusModel.NormalProjectStatus))
             {

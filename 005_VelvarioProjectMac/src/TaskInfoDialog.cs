@@ -230,7 +230,7 @@ namespace Velvario.ProjectMac
             {
                 _isEditable = value;
 
-                mppFields.ForEach(field => field.Editable = value);
+                mppFields.ForEach(@field => @field.Editable = value);
 
                 milestoneCheck.Enabled = value;
                 displayOnTimelineCheck.Enabled = value;
@@ -884,7 +884,7 @@ namespace Velvario.ProjectMac
         {
             if (oldType != taskType.StringValue)
             {
-                MPPTaskTypeEnum newType = MPPTaskTypeEnum.FixedUnits;
+                MPPTaskTypeEnum newType = MPPTaskTypeEnum.FIXED_UNITS;
                 foreach (MPPTaskTypeEnum eType in (MPPTaskTypeEnum[])Enum.GetValues(typeof(MPPTaskTypeEnum)))
                 {
                     if (new MPPTaskType(task.ParentFile, eType).ToString() == taskType.StringValue)

@@ -121,8 +121,8 @@ namespace Velvario.ProjectMac
 		{
 			try
 			{
-				Global.app?.upperView?.RefreshScreen();
-				Global.app?.lowerView?.RefreshScreen();
+				Global.app?.upperView?.RefreshScreen(false);
+				Global.app?.lowerView?.RefreshScreen(false);
 			}
 			catch (Exception ex)
 			{
@@ -267,7 +267,7 @@ namespace Velvario.ProjectMac
 				}
 				else
 				{
-					Global.app?.activeView?.RefreshScreen();
+					Global.app?.activeView?.RefreshScreen(false);
 				}
 				TeamMemberPlannerDialog.OnTeamWorkScheduleDataChanged();
 			}

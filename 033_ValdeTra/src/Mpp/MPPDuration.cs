@@ -206,7 +206,8 @@ namespace ValdeTra.Mpp
         /// Parses text such as "3 days?" in the file's language: a '?' marks it estimated, and
         /// correct and inrange record whether it parsed and whether the result stays under m_max.
         /// </summary>
-        public MPPDuration(MPPFile _file, string _duration, bool? _elapsed = false)
+        /// <param name="isMilliseconds">A bare number counts milliseconds, not the default unit.</param>
+        public MPPDuration(MPPFile _file, string _duration, bool? _elapsed = false, bool isMilliseconds = false)
         {
             correct = false;
             m_file = _file;
@@ -237,7 +238,7 @@ namespace ValdeTra.Mpp
                         CultureInfo.CurrentCulture,
                         out decimal mppvalue))
             {
-                m_type = _file.Options.Schedule.DurationTypeUnits;
+                m_type = isMilliseconds ? TimeUnitsEnum.Milliseconds : _file.Options.Schedule.DurationTypeUnits;
                 correct = true;
             }
             else
@@ -535,6 +536,9 @@ namespace ValdeTra.Mpp
                 case TimeUnitsEnum.MINUTES:
                     ms = _mppvalue / minuteValue;
                     break;
+                case TimeUnitsEnum.Milliseconds:
+                    ms = _mppvalue * 6000M;
+                    break;
                 case TimeUnitsEnum.ELAPSED_MINUTES:
                     ms = _mppvalue / elapsedMinuteValue;
                     m_elapsed = true;
@@ -630,6 +634,9 @@ namespace ValdeTra.Mpp
                     break;
                 case TimeUnitsEnum.ELAPSED_MONTHS:
                     ms = _mppvalue * elapsedMonthValue;
+                    break;
+                case TimeUnitsEnum.Milliseconds:
+                    ms = _mppvalue / 6000M;
                     break;
             }
             return ms;

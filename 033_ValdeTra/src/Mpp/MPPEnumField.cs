@@ -100,6 +100,18 @@ namespace ValdeTra.Mpp
             return GetText(m_value);
         }
 
+        /// <summary>
+        /// The member's label in the given language; a null language gives the file's.
+        /// </summary>
+        public string ToString(Lang lang)
+        {
+            string[] label;
+            if (lang == null || !Labels.TryGetValue(m_value, out label))
+                return ToString();
+            string text;
+            return lang.HPVDictionary != null && lang.HPVDictionary.TryGetValue(label[0], out text) && text != null ? text : label[1];
+        }
+
         public int CompareTo(object obj)
         {
             MPPEnumField<T> other = obj as MPPEnumField<T>;

@@ -509,6 +509,20 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// Removes a base calendar; the calendars built on it take the project calendar as their base.
+        /// </summary>
+        public void DeleteBaseCalendar(MPXCalendar calendar)
+        {
+            m_baseCalendars.Remove(calendar);
+            m_calendars.Remove(calendar);
+            MPXCalendar projectCalendar = GetProjectCalendar();
+            foreach (MPXCalendar c in m_calendars)
+            {
+                if (!c.IsBaseCalendar && c.BaseCalendar == calendar) c.BaseCalendar = projectCalendar;
+            }
+        }
+
+        /// <summary>
         /// A base calendar named Standard: Monday to Friday with the default hours.
         /// </summary>
         public MPXCalendar addDefaultBaseCalendar()
@@ -642,6 +656,7 @@ namespace ValdeTra.Mpp
                 this.OptionsViewDate = new OptionsViewDate(this.Lang);
             }
             this.InitProject();
+            this.IsImported = true;
             if (calculate)
             {
                 this.CalculateAll();

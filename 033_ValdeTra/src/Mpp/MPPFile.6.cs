@@ -139,6 +139,15 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// Writes the project as MPP. A template kept in memory only has no stream to write to.
+        /// </summary>
+        public void Save(Stream stream)
+        {
+            if (stream != null)
+                Save(stream, "MPP");
+        }
+
+        /// <summary>
         /// The format match ignores case. An unknown format returns an empty stream with an empty
         /// content type. MPP output is verified here and verified again by the stream overload of
         /// Save.

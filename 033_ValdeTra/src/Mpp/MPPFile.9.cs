@@ -34,6 +34,11 @@ namespace ValdeTra.Mpp
 
         public bool ImportIsRunning = false;
 
+        /// <summary>
+        /// The project was brought in through Import rather than made or opened as the document.
+        /// </summary>
+        public bool IsImported { get; private set; }
+
         public string DefaultViewName = string.Empty;
         public string DefaultViewBottomName = string.Empty;
         public string DefaultFilterName = string.Empty;

@@ -53,6 +53,16 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// Sets the date progress is reported against, noted in the user activity history.
+        /// </summary>
+        public void SetStatusDate(DateTime statusDate)
+        {
+            UserActivityHistory.AddSetStatusDateActivity(ProjectHeader.StatusDate, statusDate);
+            ProjectHeader.StatusDate = statusDate;
+            ProjectHeader.DateStatus = statusDate;
+        }
+
+        /// <summary>
         /// Moves the whole project to start on newStartDate: the project start, the constraint
         /// dates and the actual, stop and resume dates of every task move by the same number of
         /// days, the deadlines too when moveDeadlines is set; then the project is rescheduled.

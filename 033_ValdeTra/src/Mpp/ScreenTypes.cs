@@ -42,7 +42,7 @@ namespace ValdeTra.Mpp
         SGantt = GANTT_CHART,
         SGanttChartView = GANTT_CHART,
         ProjectGantt = GANTT_CHART,
-        TrackGantt = GANTT_CHART,
+        TrackGantt = trackingGantt,
         TrackingGantt = GANTT_CHART,
         NetworkDiagram = NETWORK_DIAGRAM,
         PERT = NETWORK_DIAGRAM,

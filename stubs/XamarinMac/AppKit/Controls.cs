@@ -290,6 +290,8 @@ namespace AppKit
 		}
 
 		public event EventHandler SelectionChanged;
+		// Raised with the notification as sender, as AppKit's comboBoxSelectionIsChanging: hands it on.
+		public event EventHandler SelectionIsChanging;
 		public event EventHandler WillPopUp;
 		public event EventHandler WillDismiss;
 
@@ -337,6 +339,7 @@ namespace AppKit
 		// Choosing an item puts it in the field and tells the listeners.
 		public virtual void SelectItem (nint itemIndex)
 		{
+			SelectionIsChanging?.Invoke (new NSNotification ("NSComboBoxSelectionIsChangingNotification", this, null), EventArgs.Empty);
 			selected = itemIndex >= 0 && itemIndex < Count ? itemIndex : -1;
 			if (selected >= 0)
 				StringValue = GetItemObject (selected)?.ToString () ?? "";

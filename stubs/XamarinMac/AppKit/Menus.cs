@@ -26,6 +26,10 @@ namespace AppKit
 		{
 		}
 
+		public NSMenu (NSCoder coder)
+		{
+		}
+
 		public string Title { get; set; } = "";
 		public bool AutoEnablesItems { get; set; } = true;
 		public NSMenuItem [] Items => items.ToArray ();

@@ -472,6 +472,15 @@ namespace AppKit
 		{
 		}
 
+		public NSViewController PresentingViewController { get; private set; }
+
+		// The presented controller is kept as the one this controller shows; no window appears.
+		public virtual void PresentViewControllerAsModalWindow (NSViewController viewController)
+		{
+			viewController.PresentingViewController = this;
+			_ = viewController.View;
+		}
+
 		public virtual void ViewWillAppear ()
 		{
 		}

@@ -162,7 +162,7 @@ namespace Velvario.ProjectMac.Unify.Divisions
 		{
             // Passing true asks the helper to check connectivity; without a connection the delete
             // is abandoned before any permission check.
-            if (!VelvarioMPP.SharedViews.MacUtils.isInternetAvailable(true))
+            if (!MacUtils.isInternetAvailable(true))
             {
                 var alert = new NSAlert();
                 alert.MessageText = "You need internet connection for this option";
@@ -206,16 +206,16 @@ namespace Velvario.ProjectMac.Unify.Divisions
 
 				// Stays None unless the dialog raises one of its events, so closing it without a
 				// choice cancels the delete.
-				var action = RemoveDivisionRequest.FilesActions.None;
+				var action = RemoveDivisionRequest.FilesActions.NotSet;
 				Action onMoveToRoot = () => { action = RemoveDivisionRequest.FilesActions.MoveToRoot; };
                 dialog.OnMoveToRoot += onMoveToRoot;
 
-				Action onDelete = () => { action = RemoveDivisionRequest.FilesActions.Delete; };
+				Action onDelete = () => { action = RemoveDivisionRequest.FilesActions.DeleteAll; };
 				dialog.OnDelete += onDelete;
 
 				dialog.ShowDialog();
 
-				if (action == RemoveDivisionRequest.FilesActions.None)
+				if (action == RemoveDivisionRequest.FilesActions.NotSet)
 				{
 					return;
 				}
@@ -293,7 +293,7 @@ namespace Velvario.ProjectMac.Unify.Divisions
 
         private async Task LoadDataFromUPS()
         {
-            if (!VelvarioMPP.SharedViews.MacUtils.isInternetAvailable(true))
+            if (!MacUtils.isInternetAvailable(true))
             {
                 var alert = new NSAlert();
                 alert.MessageText = "You need internet connection for this option";

@@ -9,6 +9,7 @@ using ObjCRuntime;
 using CoreGraphics;
 using SolroTro;
 using SolroTro.Models;
+using Funks = SolroTro.Funks;
 using static SolroTro.Models.TemplateOptions;
 using Velvario.GlobalTemplate.Standard;
 using Global = Velvario.GlobalTemplate.Standard.Global;
@@ -745,7 +746,7 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
             SetHolidaysGridCells();
         }
 
-        private enum ColumnHoliday
+        internal enum ColumnHoliday
         {
             Name,
             StartDate,

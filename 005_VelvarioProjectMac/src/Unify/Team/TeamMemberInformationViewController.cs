@@ -252,7 +252,7 @@ namespace Velvario.ProjectMac.Unify.Team
 			};
 			// Index 0 is Editor and 1 is Admin throughout this picker, matching SetValues and
 			// GetModel.
-			roleComboBox.SelectItem (GetDefaultRole () == GetTeamMembersInfoResponse.Roles.Admin ? 1 : 0);
+			roleComboBox.SelectItem (GetDefaultRole () == GetTeamMembersInfoResponse.Roles.ReadOnly ? 1 : 0);
 			// A user who is not an admin cannot hand out roles or admin rights, so both pickers
 			// are fixed to their second entry and disabled.
 			if (!ups.IsAdmin ())
@@ -646,7 +646,7 @@ namespace Velvario.ProjectMac.Unify.Team
 			{
 				Email = emailTextField.StringValue,
 				Name = nameTextField.StringValue,
-				Role = roleComboBox.IndexOfSelectedItem == 0 ? GetTeamMembersInfoResponse.Roles.Editor : GetTeamMembersInfoResponse.Roles.Admin,
+				Role = roleComboBox.IndexOfSelectedItem == 0 ? GetTeamMembersInfoResponse.Roles.Editor : GetTeamMembersInfoResponse.Roles.ReadOnly,
 				IsAdmin = adminComboBox.SelectedIndex == 0,
 				Divisions = divisionsComboBox.GetCheckedDivisions().Select(d => d.Id).ToArray(),
 				ScheduleType = GetScheduleType()
@@ -718,7 +718,7 @@ namespace Velvario.ProjectMac.Unify.Team
 			var ups = UPSHelper.Instance;
 			if (!ups.IsAdmin ())
 			{
-				return GetTeamMembersInfoResponse.Roles.Admin;
+				return GetTeamMembersInfoResponse.Roles.ReadOnly;
 			}
 
 			var isInBusinessPlan = ups.SubscriptionResponse.BussinesTrialWhilePurchased.HasValue && ups.SubscriptionResponse.BussinesTrialWhilePurchased.Value;
@@ -726,7 +726,7 @@ namespace Velvario.ProjectMac.Unify.Team
 			{
 				return GetTeamMembersInfoResponse.Roles.Editor;
 			}
-			return GetTeamMembersInfoResponse.Roles.Admin;
+			return GetTeamMembersInfoResponse.Roles.ReadOnly;
 		}
 
 		public new TeamMemberInformationView View

@@ -138,14 +138,14 @@ namespace Velvario.ProjectMac.Unify.Team
             if (isDelete)
             {
                 btn.Frame = new CGRect(80, 5, 30, 30);
-                var deleteImage = Velvario.MacHost.MacUtils.loadImageFromBundle("Images/Unify/removeIcon.png");
+                var deleteImage = Velvario.ProjectMac.MacUtils.loadImageFromBundle("Images/Unify/removeIcon.png");
                 deleteImage.Size = new CGSize(25, 25);
                 btn.Image = deleteImage;
             }
             else // Edit
             {
                 btn.Frame = new CGRect(40, 5, 30, 30);
-                var editImage = Velvario.MacHost.MacUtils.loadImageFromBundle("Images/Unify/editIcon.png");
+                var editImage = Velvario.ProjectMac.MacUtils.loadImageFromBundle("Images/Unify/editIcon.png");
                 editImage.Size = new CGSize(25, 25);
                 btn.Image = editImage;
             }

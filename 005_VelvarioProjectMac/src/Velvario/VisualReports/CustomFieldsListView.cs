@@ -6,6 +6,7 @@ using Foundation;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.VisualReports.FieldsPanelLists;
 using Velvario.ProjectMac.ReportDesigner;
+using Velvario.ProjectMac;
 using CylaNex.SharedModels.Models.ReportDefinition.Fields;
 using CylaNex.SharedModels.Models.ReportDefinition.VisualElements;
 using ObjCRuntime;

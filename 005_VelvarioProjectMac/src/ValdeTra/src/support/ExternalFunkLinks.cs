@@ -1,0 +1,7 @@
+namespace ValdeTra.src.support
+{
+    public static class ExternalFunkLinks
+    {
+        public const int ProjectOnlineDocs = 458;
+    }
+}

@@ -1,0 +1,7 @@
+namespace SolroTro.Funks
+{
+    public static class KnownPages
+    {
+        public const int TeamsComing = 454;
+    }
+}

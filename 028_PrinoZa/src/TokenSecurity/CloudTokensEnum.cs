@@ -1,0 +1,9 @@
+namespace PrinoZa.TokenSecurity
+{
+    public enum CloudTokensEnum
+    {
+        GoogleTokens,
+        DropboxTokens,
+        OneDriveTokens
+    }
+}

@@ -1,0 +1,7 @@
+namespace PrinoZa.Utils.Authorization
+{
+    public enum AuthorizationScope
+    {
+        email
+    }
+}
