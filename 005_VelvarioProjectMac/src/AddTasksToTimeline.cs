@@ -332,7 +332,7 @@ namespace Velvario.ProjectMac
 
                 node.State = (TimelineTasksIds.Contains(id))
                     ? NodeState.Checked
-                    : NodeState.Unchecked;
+                    : NodeState.UnChecked;
 
                 foreach (TimelineOutlineNode child in node.ChildNodes)
                 {

@@ -3,6 +3,7 @@ using System;
 using Foundation;
 using AppKit;
 using CoreGraphics;
+using ObjCRuntime;
 
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
