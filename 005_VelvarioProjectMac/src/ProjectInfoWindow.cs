@@ -4,6 +4,7 @@ using Foundation;
 using ObjCRuntime;
 using AppKit;
 using CoreGraphics;
+using ObjCRuntime;
 
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;

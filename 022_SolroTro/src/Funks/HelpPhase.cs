@@ -5,6 +5,6 @@ namespace ProjectPlus_PCL
     /// </summary>
     public static class HelpPhase
     {
-        public const int Task = 454;
+        public const int Task = 460;
     }
 }
