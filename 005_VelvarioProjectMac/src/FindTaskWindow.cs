@@ -16,7 +16,6 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra;
 using AlveTra.Screens;
 using SolroTro.Funks;
-using TaskUse = ValdeTra.ViewData.TaskUse;
 using ObjCRuntime;
 
 namespace Velvario.ProjectMac
@@ -36,8 +35,8 @@ namespace Velvario.ProjectMac
         /// </summary>
         private static Dictionary<string, ScreenControl.FindTasks_Status.EDirection> edirectionDict = new Dictionary<string, ScreenControl.FindTasks_Status.EDirection>()
         {
-            {(AppDelegate.lang.ShortLanguage != "En" ? AppDelegate.lang.HPVDictionary["kFRMFindTask_Search_Down"].ToString() : "Down"),  ScreenControl.FindTasks_Status.EDirection.down},
-            {(AppDelegate.lang.ShortLanguage != "En" ? AppDelegate.lang.HPVDictionary["kFRMFindTask_Search_Up"].ToString() : "Up"), ScreenControl.FindTasks_Status.EDirection.up},
+            {(AppDelegate.lang.ShortLanguage != "En" ? AppDelegate.lang.HPVDictionary["kFRMFindTask_Search_Down"].ToString() : "Down"),  ScreenControl.FindTasks_Status.EDirection.Down},
+            {(AppDelegate.lang.ShortLanguage != "En" ? AppDelegate.lang.HPVDictionary["kFRMFindTask_Search_Up"].ToString() : "Up"), ScreenControl.FindTasks_Status.EDirection.Up},
         };
 
         /// <summary>
@@ -47,10 +46,10 @@ namespace Velvario.ProjectMac
         /// </summary>
         private static Dictionary<string, ScreenControl.FindTasks_Status.ETestToPerform> eTestToPerform = new Dictionary<string, ScreenControl.FindTasks_Status.ETestToPerform>()
             {
-                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_Equals"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.equals},
-                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_NotEqual"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.notequal},
-                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_Contains"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.contains},
-                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_NotContain"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.notcontain},
+                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_Equals"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.Equals},
+                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_NotEqual"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.Equals_Not},
+                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_Contains"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.Contains},
+                {AppDelegate.lang.HPVDictionary["kFRMFindTask_Test_NotContain"].ToString(), ScreenControl.FindTasks_Status.ETestToPerform.Contains_Not},
             };
 
         private ScreenControl screenControl;
@@ -215,7 +214,7 @@ namespace Velvario.ProjectMac
                     ErrorHandler.ShowMessage(mMessage);
 
                     //We went to the end of the file
-                    if (screenControl.FindTasks_status.Direction == ScreenControl.FindTasks_Status.EDirection.down)
+                    if (screenControl.FindTasks_status.Direction == ScreenControl.FindTasks_Status.EDirection.Down)
                     {
                         screenControl.FindTasks_status.Index = 0;
                     }

@@ -6,7 +6,6 @@ using Foundation;
 using ObjCRuntime;
 using Velvario.CommonAppLogic.Useful;
 using ValdeTra.Mpp;
-using Environment = Velvario.CommonAppLogic.Environment;
 
 namespace Velvario.ProjectMac
 {

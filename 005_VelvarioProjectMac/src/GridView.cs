@@ -177,7 +177,7 @@ namespace Velvario.ProjectMac
                 {
                     int sel = selectionMatrix.Count;
                     foreach (int row in selectedRows)
-                        selectionMatrix.SetRow(row);
+                        selectionMatrix.SetRow(row, true);
 
                     if (sel != selectionMatrix.Count)
                         SetNeedsDisplay();

@@ -134,11 +134,11 @@ namespace Velvario.ProjectMac
             ganttControl.MouseButtons = AlveTra.PseudoInteractions.MouseButtons.Left;
 			// Any bar edit in progress is cancelled if the project is protected or the task
 			// belongs to a subproject. Each warning call is also what shows its message.
-			if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.none && document != null)
+			if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT && document != null)
 			{
 				if (document.ShowProjectIsProtectedWarning() || document.ShowCannotEditSubprojectTask())
 				{
-					ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.none;
+					ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
 				}
 			}
 

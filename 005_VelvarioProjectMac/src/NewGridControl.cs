@@ -19,6 +19,7 @@ using Task = ValdeTra.Mpp.Task;
 using ValdeTra.support.CopyPasteCutDelete;
 using Velvario.ProjectMac.CustomViews.ColumnTooltips;
 using Velvario.ProjectMac.CustomViews.Subprojects;
+using Velvario.HPV_Solo.Screens.Task_Sheet;
 
 namespace Velvario.ProjectMac
 {
@@ -850,7 +851,7 @@ namespace Velvario.ProjectMac
 		void SetupInputType (GridControl.TCell cell)
 		{
 			switch (cell.EditControlType) {
-			case GridControl.TCell.InputType.Duration:
+			case GridControl.TCell.InputType.DurationUpAndDown:
 				EditControl.mppDataType = MPPFieldType.MPPDuration;
 				if (cell.PColumn.FieldType == 20) {
 					EditControl.mppData = new MPPDuration (Global.app.mFile, cell.Text, true);
@@ -858,11 +859,11 @@ namespace Velvario.ProjectMac
 					EditControl.mppData = new MPPDuration (Global.app.mFile, cell.Text);
 				}
 				break;
-			case GridControl.TCell.InputType.Work:
+			case GridControl.TCell.InputType.WorkUpAndDown:
 				EditControl.mppDataType = MPPFieldType.MPPWork;
 				EditControl.mppData = new MPPWork (Global.app.mFile, cell.Text);
 				break;
-			case GridControl.TCell.InputType.Percent:
+			case GridControl.TCell.InputType.CompleteUpAndDown:
 				EditControl.mppDataType = MPPFieldType.MPPPercent;
 				// An empty percent or units cell starts the editor at "0%" instead of parsing
 				// empty text.
@@ -872,7 +873,7 @@ namespace Velvario.ProjectMac
 					EditControl.mppData = new MPPPercent (Global.app.mFile, cell.Text);
 				}
 				break;
-			case GridControl.TCell.InputType.Units:
+			case GridControl.TCell.InputType.MaxUnitsUpAndDown:
 				EditControl.mppDataType = MPPFieldType.MPPUnits;
 				if (string.IsNullOrWhiteSpace (cell.Text)) {
 					EditControl.mppData = new MPPUnits (Global.app.mFile, "0%");
@@ -880,14 +881,14 @@ namespace Velvario.ProjectMac
 					EditControl.mppData = new MPPUnits (Global.app.mFile, cell.Text);
 				}
 				break;
-			case GridControl.TCell.InputType.Date:
+			case GridControl.TCell.InputType.DateTimePicker:
 				EditControl.mppDataType = MPPFieldType.MPPDate;
 				// Assumes the cell's editor parameter holds a DateTime. Any other value throws an
 				// invalid-cast exception here.
 				EditControl.mppData = new MPPDate (Global.app.mFile, (DateTime)cell.parametersForEditor);
 				EditControl.IsForFinishDate = Column.IsTaskFinishDate (cell.PColumn.FieldType);
 				break;
-			case GridControl.TCell.InputType.List:
+			case GridControl.TCell.InputType.ComboBoxWithCheckBoxes:
 				EditControl.mppDataType = MPPFieldType.MPPTextList;
 				if (cell.Tag is Task && cell.PColumn.FieldType == 49) {
 					EditControl.mppData = (cell.Tag as Task).ResourceNames;
@@ -897,7 +898,7 @@ namespace Velvario.ProjectMac
 					}
 				}
 				break;
-			case GridControl.TCell.InputType.Edit:
+			case GridControl.TCell.InputType.Text: case GridControl.TCell.InputType.ComboBoxWithText:
 				EditControl.mppDataType = GetFieldType.GetType (cell.PColumn.FieldType, document.mppFile.ActiveViewData.ItemsType);
 				// Custom-format and risk fields use the attribute editor and skip loading a
 				// property value.

@@ -337,7 +337,7 @@ namespace Velvario.ProjectMac
 					totalWidth += tColumn.Width;
 				}
 
-				return new NewGridControl(new CGRect(0, 0, totalWidth, totalHeight), this.SResourceSheet, myDocument, forExportToImage: true);
+				return new NewGridControl(new CGRect(0, 0, totalWidth, totalHeight), this.SResourceSheet, myDocument, forPrint: true);
             }
 
             // Normal printing lays the sheet out on pages the size of the chosen paper.

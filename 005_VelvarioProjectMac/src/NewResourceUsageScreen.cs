@@ -326,13 +326,13 @@ namespace Velvario.ProjectMac
                     totalWidth += tColumn.Width;
                 }
 
-                var grid = new NewGridControl(new CGRect(0, 0, totalWidth, totalHeight), this.SResourceUsage, myDocument, forExportToImage: true);
+                var grid = new NewGridControl(new CGRect(0, 0, totalWidth, totalHeight), this.SResourceUsage, myDocument, forPrint: true);
                 // The timeline width is one timescale unit at the current zoom times the
                 // horizontal scroll range, so the whole timeline fits in the image.
                 var ganttWidth = GanttUnit.GetUnitSize(this.SResourceUsage.resUsage.mTimescale, myDocument.mppFile.DatePattern, this.SResourceUsage.resUsage.ZoomX) * this.SResourceUsage.resUsage.hScrollBar.Maximum;
                 var gantt = new NewResourceUsageControl(new CGRect(0, 0, ganttWidth, totalHeight));
                 // The timeline is given the export grid so its rows match the grid's rows.
-                gantt.Initialize(this.SResourceUsage, myDocument, grid, forExportToImage: true);
+                gantt.Initialize(this.SResourceUsage, myDocument, grid, forPrint: true);
 
                 // The grid goes on the left and the timeline right after it, at x equal to the
                 // grid width.

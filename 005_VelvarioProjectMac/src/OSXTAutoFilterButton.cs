@@ -440,7 +440,7 @@ namespace Velvario.ProjectMac
                 {
                     switch ((_selectedItem as AutoFilterListItemGenericTag).InformationType)
                     {
-                        case AutoFilterListItemGenericTag.GenericInformationTypes.AllItems:
+                        case AutoFilterListItemGenericTag.GenericInformationTypes.All:
 
                             ColumnAutoFilter.SelectedItem = _selectedItem as AutoFilterListItemGenericTag;
                             SwitchToAutoFilter();

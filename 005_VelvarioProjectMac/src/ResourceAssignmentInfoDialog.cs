@@ -132,7 +132,7 @@ namespace Velvario.ProjectMac
             // The help button opens the external help link in the default browser.
             helpBtn.Activated += (sender, e) =>
             {
-                SolroTro.UPS_Utilities.UPSUI_Mac.MacUtils.OpenUrl(
+                MacUtils.OpenUrl(
                     ExternalFunkLinkBuilder.GetLink(External_Link_Type.Help_Using_MS_Project)
                 );
             };
@@ -160,7 +160,7 @@ namespace Velvario.ProjectMac
             // This writes a Flat contour into the assignment itself, not only into the label. The
             // assignment keeps that contour after the dialog closes.
             if(assignment.WorkContour == null)
-                assignment.WorkContour = new MPPWorkContour(assignment.ParentFile, MPPWorkContourEnum.Flat);
+                assignment.WorkContour = new MPPWorkContour(assignment.ParentFile, MPPWorkContourEnum.FLAT);
             workContourLabel.StringValue = assignment.WorkContour.WorkContour.ToString();
 
             // Units are shown as a whole percentage with a sign appended. For example, a Percent

@@ -238,7 +238,7 @@ namespace Velvario.ProjectMac
         {
             // Values are sorted once here, after every source has added to the list, so the final
             // node order does not depend on the order they were collected in.
-            values.Sort(new MppFieldComparer());
+            values.Sort(new TreeFilterEngine.MppFieldComparer());
             foreach (var value in values)
             {
                 // An empty value is shown as "(blank)". The tag keeps the raw empty value, so

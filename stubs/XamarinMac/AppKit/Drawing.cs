@@ -181,6 +181,8 @@ namespace AppKit
 		{
 		}
 
+		public static void FrameRect (CGRect aRect, nfloat frameWidth) => FrameRectWithWidth (aRect, frameWidth);
+
 		public static void FrameRectWithWidth (CGRect aRect, nfloat frameWidth)
 		{
 		}

@@ -68,6 +68,11 @@ namespace AppKit
 		public virtual bool BecomeFirstResponder () => true;
 		public virtual bool ResignFirstResponder () => true;
 
+		// Nothing is restored at the next launch here, so there is no saved state to mark stale.
+		public virtual void InvalidateRestorableState ()
+		{
+		}
+
 		public virtual void MouseDown (NSEvent theEvent) => NextResponder?.MouseDown (theEvent);
 		public virtual void MouseUp (NSEvent theEvent) => NextResponder?.MouseUp (theEvent);
 		public virtual void MouseDragged (NSEvent theEvent) => NextResponder?.MouseDragged (theEvent);

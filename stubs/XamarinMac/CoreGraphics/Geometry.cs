@@ -108,6 +108,20 @@ namespace CoreGraphics
 
 		public void Offset (nfloat dx, nfloat dy) => Location = new CGPoint (X + dx, Y + dy);
 
+		// Becomes the overlap of both rectangles, or Empty where they do not meet.
+		public void Intersect (CGRect rect)
+		{
+			nfloat left = nfloat.Max (X, rect.X), top = nfloat.Max (Y, rect.Y);
+			nfloat right = nfloat.Min (Right, rect.Right), bottom = nfloat.Min (Bottom, rect.Bottom);
+			this = right < left || bottom < top ? Empty : new CGRect (left, top, right - left, bottom - top);
+		}
+
+		public CGRect UnionWith (CGRect rect)
+		{
+			nfloat left = nfloat.Min (X, rect.X), top = nfloat.Min (Y, rect.Y);
+			return new CGRect (left, top, nfloat.Max (Right, rect.Right) - left, nfloat.Max (Bottom, rect.Bottom) - top);
+		}
+
 		public static bool operator == (CGRect l, CGRect r) => l.Location == r.Location && l.Size == r.Size;
 		public static bool operator != (CGRect l, CGRect r) => !(l == r);
 		public bool Equals (CGRect other) => this == other;

@@ -87,6 +87,8 @@ namespace Foundation
 
 		public void BeginInvokeOnMainThread (Action action) => MainLoop.Post (action);
 
+		public void Invoke (Action action, double delay) => NSTimer.CreateScheduledTimer (delay, _ => action ());
+
 		public static NSObject FromObject (object obj)
 		{
 			switch (obj) {

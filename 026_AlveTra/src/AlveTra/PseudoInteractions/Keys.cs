@@ -21,6 +21,7 @@ namespace AlveTra.PseudoInteractions
         Up = 38,
         Right = 39,
         Down = 40,
+        Select = 41,
         Insert = 45,
         Delete = 46,
         E = 69,

@@ -1,0 +1,1 @@
+global using Mpp = ValdeTra.Mpp;
