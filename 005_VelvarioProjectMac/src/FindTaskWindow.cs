@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using CoreGraphics;
 using Foundation;
 using ValdeTra.Mpp;
+using Mpp = ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using AlveTra.Screens;
 using ValdeTra;

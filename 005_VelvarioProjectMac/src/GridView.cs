@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using ValdeTra.Mpp;
+using Mpp = ValdeTra.Mpp;
 using ValdeTra;
 using ValdeTra.support.CopyPasteCutDelete;
 using Velvario.CommonAppLogic;

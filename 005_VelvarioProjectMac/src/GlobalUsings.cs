@@ -1,1 +1,0 @@
-global using Mpp = ValdeTra.Mpp;
