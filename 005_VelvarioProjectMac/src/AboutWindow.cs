@@ -3,7 +3,6 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.License;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.License;
 using Velvario.ProjectMac.NSUtils;

@@ -4,7 +4,6 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.License;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.License;
 using Velvario.ProjectMac.NSUtils;

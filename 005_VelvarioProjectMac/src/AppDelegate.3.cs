@@ -326,6 +326,7 @@ namespace Velvario.ProjectMac
                 iap = new InAppPurchaseManager();
                 theObserver = new CustomPaymentObserver(this.iap);
                 SKPaymentQueue.DefaultQueue.AddTransactionObserver(theObserver);
+                ObserveInAppPurchases();
 
                 reachability = new NetworkReachability("wwww.google.com");
                 reachability.SetNotification((flags) =>
@@ -339,7 +340,8 @@ namespace Velvario.ProjectMac
                 reachability.Schedule();
             }
             AppDelegate.appirater = new Appirater.Appirater(new AppiraterSettings(AppleId, ApplicationName, true) { DaysUntilPrompt = 30, UsesUntilPrompt = 0 });
-            AppDelegate.appirater.AppLaunched();
+            if (!TakeSkipNextAutomaticRatePrompt())
+                AppDelegate.appirater.AppLaunched();
 
             RefreshRecentsMenu();
             RefreshRecentFoldersMenu();

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Foundation;
 using AppKit;
 using Newtonsoft.Json;
-using MimeKit;
 
 
 using ValdeTra.src.support.RiskManagement;
@@ -14,7 +13,6 @@ using Velvario.WebViewCommunication;
 
 using Velvario.KeyValueStore;
 using Microsoft.AppCenter.Crashes;
-using static ValdeTra.src.support.TimelineView.TimelineView;
 
 namespace Velvario.ProjectMac
 {

@@ -8,6 +8,8 @@ public enum SubscriptionMode
 NotInStore,
 Free,
 ViewerPlus,
-Editor
+Editor,
+Viewer,
+Trial
 }
 }

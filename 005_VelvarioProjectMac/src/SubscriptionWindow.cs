@@ -347,6 +347,15 @@ namespace Velvario.ProjectMac
 			this.Window.OrderOut(this);
 		}
 
+		/// <summary>
+		/// Closes the shared window when it is on screen; a window never created stays uncreated.
+		/// </summary>
+		public static void CloseDialogIfIsShown()
+		{
+			if (instance != null && instance.IsWindowLoaded && instance.Window.IsVisible)
+				instance.Close();
+		}
+
 		[Export("windowWillClose:")]
 		public void WindowWillClose(NSNotification notification)
 		{

@@ -57,6 +57,8 @@ namespace Velvario.ProjectMac
         private MasterSubprojectsClient masterSubprojectsClient;
         private readonly SolroTro.src.TrackingClient trackingClient;
 
+        public SolroTro.src.TrackingClient TrackingClient => trackingClient;
+
 
         private List<IRefreshableUPS> _refreshableList = new List<IRefreshableUPS>();
         public static string ApiUpsUrl = "https://portal.example/ups/api/";
@@ -142,6 +144,10 @@ namespace Velvario.ProjectMac
             // present when it was set up.
             DivisionsClient.GetAuthEmail = () => Instance.Email;
             DivisionsClient.GetAuthToken = () => Instance.Token;
+            trackingClient.GetAuthEmail = () => Instance.Email;
+            trackingClient.GetAuthToken = () => Instance.Token;
+            trackingClient.GetTrackingId = () => AccountTrackingManager.Instance.AccountTrackingId;
+            trackingClient.Platform = GetPlatform();
         }
 
         void SetCredentialsToDrive365CloudConsumer()
@@ -513,6 +519,107 @@ namespace Velvario.ProjectMac
             }
         }
 
+        /// <summary>
+        /// The application and channel the account service knows this build by, e.g. "HPM_STORE".
+        /// </summary>
+        public static string GetPlatform()
+        {
+            return (AppDelegate.IsProjectPlan ? "HPM" : "PVM") + (AppDelegate.InStore ? "_STORE" : "");
+        }
+
+        /// <summary>
+        /// Asks the portal whether the welcome survey is due and, when it is, shows it; choosing to
+        /// open a project there opens one.
+        /// </summary>
+        public void ShowSurveyIfNeed()
+        {
+            if (!IsLoggedIn() || AppDelegate.Enterprise || !ShouldShowSurvey())
+                return;
+            var surveyDlg = new SurveyDialog();
+            surveyDlg.showDialog();
+            var welcomeSurvey = new WelcomeSurvey();
+            welcomeSurvey.showDialog();
+            if (welcomeSurvey.SurveyOpenWasSelected)
+                AppDelegate.Instance.OpenExistingProjectSurvey();
+        }
+
+        /// <summary>
+        /// Records the user's first action (Open, New, Close) with the portal in the background;
+        /// failures are only tracked.
+        /// </summary>
+        public void SaveFirstActionNoWait(string firstAction)
+        {
+            var request = new SurveyRequest { Email = Email, Token = Token, FirstAction = firstAction };
+            Task.Run(async () =>
+            {
+                try
+                {
+                    using (var httpClient = new HttpClient())
+                    {
+                        var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+                        await httpClient.PostAsync(TgfUrls.Portal.WelcomeSurvey, content);
+                    }
+                }
+                catch (Exception ex)
+                {
+                    Tracking.TrackError(ex);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Shows Manage Plan; a plan the user went on to change is read again from the server.
+        /// </summary>
+        public void HandleManagePlan()
+        {
+            var dialog = new ManagePlanDialog();
+            dialog.showDialog();
+            if (dialog.PlanWasChanged)
+                RefreshSubscriptionFromServer();
+        }
+
+        /// <summary>
+        /// A plan bought on the web sites has run out: the store cannot renew it, so the trial-over
+        /// or subscription-expired dialog is shown.
+        /// </summary>
+        public void ShowSitesExpiredDialog()
+        {
+            if (IsInTrial())
+                TrialOverEnforcement.ShowDialog();
+            else
+                SubscriptionExpiredEnforcement.ShowDialog();
+        }
+
+        /// <summary>
+        /// Once a store sign-in or purchase has ended the enforcement flow, the licence, menus and
+        /// screens follow the new subscription.
+        /// </summary>
+        public void SetupStoreAppAfterEnforcementFlow(bool showSurvey)
+        {
+            AppDelegate.Instance.SetLicense();
+            AppDelegate.SetMenuItems(true);
+            RefreshUI();
+            if (showSurvey)
+                ShowSurveyIfNeed();
+        }
+
+        /// <summary>
+        /// After the store sign-in or sign-up page returned the account: signs in, and when the
+        /// account holds no valid subscription offers the store trial/purchase for the chosen plan.
+        /// </summary>
+        public void SignInSignUpStorePostProcessing(string email, string token, bool isBusinessSelected, bool showMessagesInStore, bool treatNoActiveSubscription)
+        {
+            SignInAndRefreshSubscription(email, token, showMessagesInStore, treatNoActiveSubscription);
+            if (!IsLoggedIn())
+                return;
+            if (IsSubscriptionValid())
+            {
+                SetupStoreAppAfterEnforcementFlow(true);
+                return;
+            }
+            StartOrBuyToManageProject.ShowStoreStartTrialToManageProjectsDialog(isBusinessSelected, isFromInitialEnforcement: true);
+        }
+
         public void SignIn()
         {
             SignInSignUp();
@@ -747,7 +854,7 @@ namespace Velvario.ProjectMac
                 }
                 try
                 {
-                    MyDocument.CurrentDocument?.UpdateBackstageAccountPageUI();
+                    MyDocument.CurrentDocument?.UpdateBackstageAccountPageUI(false);
                 }
                 catch (Exception ex)
                 {

@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
+using SolroTro.src.Models.Onboarding;
 using SolroTro.src.Models.Tracking;
 
 namespace SolroTro.src
@@ -20,9 +22,19 @@ namespace SolroTro.src
         public const string GetAccountTrackingIdEndpoint = "Tracking/GetAccountTrackingId";
         public const string GetAccountTrackingIdByAccountIdEndpoint = "Tracking/_GetAccountTrackingIdByAccountId";
         public const string LogAccountTrackingIdEndpoint = "Tracking/LogAccountTrackingId";
+        public const string TrackOnboardingEventEndpoint = "Tracking/TrackOnboardingEvent";
 
         private readonly string _endpoint;
         private readonly HttpClient _httpClient;
+
+        /// <summary>
+        /// Read for every onboarding event, so the event goes with the account signed in at that
+        /// moment; an event without an account carries the tracking id alone.
+        /// </summary>
+        public Func<string> GetAuthEmail;
+        public Func<string> GetAuthToken;
+        public Func<Guid?> GetTrackingId;
+        public string Platform;
 
         /// <summary>
         /// The endpoint needs a trailing slash, as both defaults have, or the relative paths
@@ -222,6 +234,35 @@ namespace SolroTro.src
             catch (Exception ex)
             {
                 throw new Exception($"Error fetching user tracking ID: {ex.Message}", ex);
+            }
+        }
+
+        /// <summary>
+        /// Posts one onboarding event; the step names the screen, the action (or sub-step) what
+        /// the user did there. Failures are swallowed: tracking never stops the caller.
+        /// </summary>
+        public async Task TrackOnboardingEvent(OnboardingSteps step = OnboardingSteps.Generic, string action = null, Dictionary<string, string> parameters = null, string onboardingSubSteps = null)
+        {
+            try
+            {
+                var payload = new TrackOnboardingEventRequest
+                {
+                    Email = GetAuthEmail?.Invoke(),
+                    Token = GetAuthToken?.Invoke(),
+                    TrackingId = GetTrackingId?.Invoke(),
+                    Step = step.ToString(),
+                    EventName = action ?? onboardingSubSteps,
+                    Parameters = parameters,
+                    Platform = Platform
+                };
+                var request = new HttpRequestMessage(HttpMethod.Post, TrackOnboardingEventEndpoint)
+                {
+                    Content = new StringContent(JsonConvert.SerializeObject(payload), Encoding.UTF8, "application/json")
+                };
+                await _httpClient.SendAsync(request);
+            }
+            catch (Exception)
+            {
             }
         }
 

@@ -363,6 +363,22 @@ namespace Velvario.ProjectMac.CustomViews.BottomPopupAd
             return null;
         }
 
+        /// <summary>
+        /// True while an ad is on screen in any document window.
+        /// </summary>
+        public bool IsAdVisible
+        {
+            get
+            {
+                foreach (var refAdView in m_AdViews)
+                {
+                    if (refAdView.TryGetTarget(out AbstractAdView adView) && adView.Superview != null && !adView.Hidden)
+                        return true;
+                }
+                return false;
+            }
+        }
+
         void RemoveInvalidReferences()
         {
             if (m_AdViews.Count == 0)
