@@ -11,6 +11,7 @@ using ValdeTra;
 using ValdeTra.Mpp;
 using ValdeTra.util;
 using AlveTra;
+using Global = AlveTra.Global;
 using Nevron.Nov.Dom;
 using Nevron.Nov.Graphics;
 
@@ -345,7 +346,7 @@ namespace Velvario.ProjectMac
 				{
 					mFile = newFile
 				};
-				AdvancedPrintSettings advPrintSettings = new AdvancedPrintSettings(SettingType.SETTINGS_PARTIAL, ScreenTypes.Unavailable, printViewData)
+				AdvancedPrintSettings advPrintSettings = new AdvancedPrintSettings(SettingType.Report, ScreenTypes.Unavailable, printViewData)
 				{
 					HasBorder = true,
 					HasPageNumber = true,

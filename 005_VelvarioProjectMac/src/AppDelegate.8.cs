@@ -18,7 +18,6 @@ using Newtonsoft.Json.Linq;
 using SolroTro.Models;
 using SolroTro;
 using PrinoZa;
-using ProjectMac.Dialogs.TGF;
 using Velvario.ProjectMac.Dialogs.TGF;
 using Velvario.ProjectMac.VelvarioTracking;
 using Velvario.ProjectMac.Dialogs;

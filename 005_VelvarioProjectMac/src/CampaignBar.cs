@@ -75,16 +75,16 @@ namespace Velvario.ProjectMac
 			// A campaign type with no case falls through, so the CTA does nothing.
 			switch (_campaign)
 			{
-				case Campaign.CampaignA:
+				case Campaign.A:
 					OnCtaButtonCampaignAClicked();
 					break;
-				case Campaign.CampaignB:
+				case Campaign.B:
 					OnCtaButtonCampaignBClicked();
 					break;
-				case Campaign.CampaignC:
+				case Campaign.C:
 					OnCtaButtonCampaignCClicked();
 					break;
-				case Campaign.CampaignD:
+				case Campaign.D:
 					OnCtaButtonCampaignDClicked();
 					break;
 			}
@@ -158,15 +158,15 @@ namespace Velvario.ProjectMac
 		{
 			switch (campaign.CampaignType)
 			{
-				case Campaign.CampaignA:
+				case Campaign.A:
 					m_BannerText = string.Format(AppDelegate.lang.ValueForKey("CampaignA_BannerText"), campaign.Discount);
 					m_CtaButtonText = AppDelegate.lang.ValueForKey("CampaignA_BannerButtonText");
 					break;
-				case Campaign.CampaignB:
+				case Campaign.B:
 					m_BannerText = string.Format(AppDelegate.lang.ValueForKey("CampaignB_BannerText"), campaign.Discount);
 					m_CtaButtonText = AppDelegate.lang.ValueForKey("CampaignB_BannerButtonText");
 					break;
-				case Campaign.CampaignC:
+				case Campaign.C:
 					// Whole days until the subscription finish date, e.g. finish on the 10th and
 					// today the 7th gives 3. This needs a non-null FinishDate. One day or fewer
 					// uses the "_day1" wording.
@@ -175,7 +175,7 @@ namespace Velvario.ProjectMac
 					m_BannerText = string.Format(AppDelegate.lang.ValueForKey(localizedKey), daysLeft, campaign.Discount);
 					m_CtaButtonText = AppDelegate.lang.ValueForKey("CampaignC_BannerButtonText");
 					break;
-				case Campaign.CampaignD:
+				case Campaign.D:
 					m_BannerText = campaign.HasCCAlreadyExpired ? AppDelegate.lang.ValueForKey("CampaignD_CardExpiredBannerText") : AppDelegate.lang.ValueForKey("CampaignD_CardAboutToExpireBannerText");
 					m_CtaButtonText = AppDelegate.lang.ValueForKey("CampaignD_BannerButtonText");
 					break;

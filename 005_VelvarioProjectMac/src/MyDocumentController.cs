@@ -290,7 +290,7 @@ namespace Velvario.ProjectMac {
 				// and logged with the URL and type. Nothing is shown to the user in that case.
 				switch (protocolType) {
 					case "share": {
-							ShareProtocolDataModel model = CustomProtocolUtils.GetShareProjectModel(jsonData);
+							ShareProtocolDataModel model = CustomProtocolUtils.ProcessData(jsonData);
 							// An individual share is resolved through the share service to a cloud
 							// file ID. Any other share is opened by its FileId through the URL
 							// path instead.

@@ -2,7 +2,6 @@ using Foundation;
 using AppKit;
 using CoreGraphics;
 using ObjCRuntime;
-using ValdeTra.src.UPS;
 using Microsoft.Win32;
 
 namespace Velvario.ProjectMac

@@ -1,7 +1,6 @@
 using Foundation;
 using AppKit;
 using ObjCRuntime;
-using ValdeTra.src.UPS;
 using ValdeTra.src.support.Tracking;
 
 namespace Velvario.ProjectMac

@@ -9,7 +9,6 @@ using System.CodeDom.Compiler;
 
 namespace Velvario.ProjectMac
 {
-	[Register ("SignInPopover")]
 	partial class SignInPopover
 	{
 		void ReleaseDesignerOutlets ()

@@ -9,7 +9,6 @@ using System.CodeDom.Compiler;
 
 namespace Velvario.ProjectMac
 {
-	[Register ("SignInUPSDialog")]
 	partial class SignInUPSDialog
 	{
 		[Outlet]

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using AppKit;
 using CoreFoundation;
 using Foundation;
+using JetBrains.Annotations;
 using PrinoZa;
 using AlveTra;
 using ValdeTra.Mpp;
@@ -28,6 +29,7 @@ using SolroTro.src.Errors;
 using SolroTro.src.Models;
 using SolroTro.src.Models.Share;
 using UPSWebSite.Api.Models;
+using Task = System.Threading.Tasks.Task;
 
 namespace Velvario.ProjectMac
 {
@@ -2462,7 +2464,7 @@ namespace Velvario.ProjectMac
 
         public bool Share(string shareAs, System.IO.MemoryStream memoryStream, string emails, string projectName, string projectlink, string message, string appCode)
         {
-            return shareClient.Share(new ShareRequest
+            return shareClient.Share(new SolroTro.Models.Share.ShareRequest
             {
                 Email = Email,
                 Token = Token,

@@ -27,6 +27,21 @@ namespace SolroTro.Util
         }
 
 
+        /// <summary>
+        /// Reads the data of an open_project link; null when decoding or JSON parsing fails.
+        /// </summary>
+        public static OpenProjectProtocolDataModel GetOpenProjectModel(string base64JsonString)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<OpenProjectProtocolDataModel>(Base64UrlEncoder.Decode(base64JsonString));
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
         public static string GetValueFromUrl(string url, string key)
         {
             Dictionary<string, string> parameters = GetAllParametersDict(url);

@@ -105,6 +105,7 @@ namespace AlveTra
                         mUnassignedRes = new Resource(mFile, true);
                     return mUnassignedRes;
                 }
+                set { mUnassignedRes = value; }
             }
 
             public void RefreshItems(string viewName)
