@@ -9,6 +9,8 @@ NotInStore,
 Free,
 ViewerPlus,
 Editor,
-EnterpriseEditor
+EnterpriseEditor,
+Viewer,
+Trial
 }
 }
