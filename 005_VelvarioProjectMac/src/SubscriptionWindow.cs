@@ -347,6 +347,17 @@ namespace Velvario.ProjectMac
 			this.Window.OrderOut(this);
 		}
 
+		/// <summary>
+		/// Shows the subscriptions, where a purchase can be restored; true when a subscription is
+		/// active once the window closes.
+		/// </summary>
+		public static bool ShowSubscriptionDialogAndRestore()
+		{
+			Instance.showDialog();
+			SubscriptionMode mode = (NSApplication.SharedApplication.Delegate as AppDelegate).SubscriptionMode;
+			return mode == SubscriptionMode.ViewerPlus || mode == SubscriptionMode.Editor;
+		}
+
 		[Export("windowWillClose:")]
 		public void WindowWillClose(NSNotification notification)
 		{

@@ -414,7 +414,7 @@ namespace Velvario.ProjectMac.Dialogs
 
             // A saved NULL joiner is shown as AND, so one of the two radios is always on when the
             // dialog opens.
-            this.andRadioButton.State = column.SelectedItem.AndOr == AutoFilter.AndOrEnum.AND || column.SelectedItem.AndOr == AutoFilter.AndOrEnum.NULL ? NSCellStateValue.On : NSCellStateValue.Off;
+            this.andRadioButton.State = column.SelectedItem.AndOr == AutoFilter.AndOrEnum.AND || column.SelectedItem.AndOr == AutoFilter.AndOrEnum.DEFAULT ? NSCellStateValue.On : NSCellStateValue.Off;
             this.orRadioButton.State = column.SelectedItem.AndOr == AutoFilter.AndOrEnum.OR ? NSCellStateValue.On : NSCellStateValue.Off;
 
 
@@ -459,7 +459,7 @@ namespace Velvario.ProjectMac.Dialogs
             {
                 AutoFilterListItemValueTag item = new AutoFilterListItemValueTag();
 
-                item.FilterName = (new AutoFilterListItemGenericTag(this.file, AutoFilterListItemGenericTag.GenericInformationTypes.EVERYTHING)).ToString();
+                item.FilterName = (new AutoFilterListItemGenericTag(this.file, AutoFilterListItemGenericTag.GenericInformationTypes.All)).ToString();
                 object filter1 = null;
                 // Index 0 of both type lists is always the NONE entry added first in
                 // SetLanguage, so "> 0" treats both "nothing selected" (-1) and that first entry

@@ -97,16 +97,16 @@ namespace Velvario.ProjectMac.Dialogs
 
             // An empty name field gives the task the placeholder name "<New Task>".
             if (nameField.StringValue.Length == 0)
-                NewTask.SetField(TaskField.Name, "<New Task>");
+                NewTask.SetField((int)ColumnID.Name, "<New Task>");
             else
-                NewTask.SetField(TaskField.Name, nameField.StringValue);
+                NewTask.SetField((int)ColumnID.Name, nameField.StringValue);
             try
             {
 
                 // Dates are passed as long date strings, so the task parses them back in the
                 // current culture.
-                NewTask.SetField(TaskField.Start, startDateFieldEditor.GetRightDateValue().ToLongDateString());
-                NewTask.SetField(TaskField.Finish, finishDateFieldEditor.GetRightDateValue().ToLongDateString());
+                NewTask.SetField((int)ColumnID.Start, startDateFieldEditor.GetRightDateValue().ToLongDateString());
+                NewTask.SetField((int)ColumnID.Finish, finishDateFieldEditor.GetRightDateValue().ToLongDateString());
 
             }
             catch (Exception ex)

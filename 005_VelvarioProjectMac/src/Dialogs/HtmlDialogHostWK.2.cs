@@ -103,6 +103,20 @@ namespace Velvario.ProjectMac.Dialogs
             }
         }
 
+        /// <summary>
+        /// A message the page posted to the window; true when it was handled here, false leaves it
+        /// to the dialog's own handling.
+        /// </summary>
+        protected virtual bool OnWindowMessageReceived(NSDictionary message)
+        {
+            return false;
+        }
+
+        internal bool HandleWindowMessage(NSDictionary message)
+        {
+            return OnWindowMessageReceived(message);
+        }
+
         protected async Task<string> CallJavascriptAsync(string script)
         {
             var result = await webView.EvaluateJavaScriptAsync(script);

@@ -574,6 +574,11 @@ namespace Velvario.ProjectMac.Dialogs
                     (NSDictionary)NSJsonSerialization.Deserialize(
                         NSData.FromString(message.Body?.ToString(), NSStringEncoding.UTF8), 0, out err);
 
+                if (_parent.HandleWindowMessage(dict))
+                {
+                    return;
+                }
+
                 var msgType = dict["type"]?.ToString();
                 var msgExtra = dict["extra"]?.ToString();
                 if (msgType == "buttonCloseClicked")

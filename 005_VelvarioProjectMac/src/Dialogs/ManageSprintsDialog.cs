@@ -613,7 +613,7 @@ namespace Velvario.ProjectMac.Dialogs
 		{
 			try
 			{
-				MPPDuration mppDuration = new DurationValidator(mFile).GetValidatedUserInput(dateValue);
+				var mppDuration = new DurationValidator(mFile).GetValidatedUserInput(dateValue);
 				return (mppDuration.Time == 0.0) ? 0 : 1;
 			}
 			catch

@@ -4,6 +4,7 @@ using AppKit;
 using Foundation;
 using ObjCRuntime;
 using ValdeTra.src.support;
+using Tracking = ValdeTra.src.support.Tracking;
 
 namespace Velvario.ProjectMac.Dialogs
 {

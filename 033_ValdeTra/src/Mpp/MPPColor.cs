@@ -61,6 +61,14 @@ namespace ValdeTra.Mpp
             return hex.Length == 8 ? new MPPColor(value) : new MPPColor(unchecked((int)0xFF000000) | value);
         }
 
+        /// <summary>
+        /// Eight hex digits, alpha first, without the "#" that FromHtml takes before them.
+        /// </summary>
+        public static string ToHtml(MPPColor color)
+        {
+            return color.ToArgb().ToString("X8", CultureInfo.InvariantCulture);
+        }
+
         public static MPPColor Black { get { return FromArgb(0, 0, 0); } }
         public static MPPColor White { get { return FromArgb(255, 255, 255); } }
         public static MPPColor Red { get { return FromArgb(255, 0, 0); } }

@@ -180,6 +180,34 @@ namespace ValdeTra.Mpp
         public SortedDictionary<int, ColumnTitle> ColumnsResource = new SortedDictionary<int, ColumnTitle>();
         public ColumnTitles Column_Titles;
 
+        /// <summary>
+        /// The task columns a user can pick, in the order of their display text.
+        /// </summary>
+        public ColumnTitle[] ColumnsTaskTitle
+        {
+            get { return ShownTitles(ColumnsTask.Values); }
+        }
+
+        /// <summary>
+        /// The resource columns a user can pick, in the order of their display text.
+        /// </summary>
+        public ColumnTitle[] ColumnsResourceTitle
+        {
+            get { return ShownTitles(ColumnsResource.Values); }
+        }
+
+        private static ColumnTitle[] ShownTitles(IEnumerable<ColumnTitle> titles)
+        {
+            ColumnTitle[] result = titles.Where(title => !title.IsNull).ToArray();
+            Array.Sort(result);
+            return result;
+        }
+
+        /// <summary>
+        /// Tells this open file apart from every other one in the running application.
+        /// </summary>
+        public readonly Guid ID = Guid.NewGuid();
+
         public SortedList SubProjectsInfo = new SortedList();
         public Hashtable SubProjects = new Hashtable();
         public ArrayList ExternalTasks = new ArrayList();

@@ -44,7 +44,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                 ? ObCongratulationAfterSaveDialogActions.Dismiss
                 : DialogAction;
 
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Save, AIStatusReportHookStatus.Dismiss);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Save, AIStatusReportHookStatus.Dismissed);
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickCloseSavePromptDialog);
         }
 

@@ -79,7 +79,7 @@ namespace Velvario.ProjectMac.Dialogs.AIStatusReport
                     {
                         // The Dismiss hook is recorded only for "No, thanks". Closing the dialog
                         // without a choice updates no hook.
-                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Schedule, AIStatusReportHookStatus.Dismiss);
+                        MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Schedule, AIStatusReportHookStatus.Dismissed);
                         ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(Tracking.AiStatusReportActions.ClickNoScheduleAfterAIReportSaveDialog);
                     }
                 }

@@ -6,7 +6,7 @@ using Foundation;
 using AppKit;
 using ObjCRuntime;
 using ValdeTra.Mpp;
-using static MoreTablesWindow;
+using static Velvario.ProjectMac.MoreTablesWindow;
 using CoreGraphics;
 using Tracking = ValdeTra.src.support.Tracking.Tracking;
 

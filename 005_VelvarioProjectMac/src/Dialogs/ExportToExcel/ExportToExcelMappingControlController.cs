@@ -311,7 +311,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 					gridCell.isListStrict = true;
 					gridCell.text = columnName;
 					gridCell.isEditable = true;
-					gridCell.width = 260f;
+					gridCell.width = 260;
 					break;
 				case 1:
 					gridCell.text = Utils.GetColumnNameForExcel (columnName);
@@ -438,11 +438,11 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 			mappingGrid.headerContent = new List<GridCellViewModelPackage> ();
 			GridCellViewModelPackage firstColumnHeader = new GridCellViewModelPackage {
 				text = _gridFirstColumnName,
-				width = 265f
+				width = 265
 			};
 			GridCellViewModelPackage secondColumnHeader = new GridCellViewModelPackage {
 				text = _gridSecondColumnName,
-				width = 265f
+				width = 265
 			};
 			mappingGrid.headerContent.Add (firstColumnHeader);
 			mappingGrid.headerContent.Add (secondColumnHeader);
@@ -500,7 +500,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 					text = projecName,
 					textAlignment = 2,
 					wraps = true,
-					width = 100f
+					width = 100
 				};
 				previewGrid.headerContent.Add (gridHeaderCell);
 			}

@@ -12,6 +12,7 @@ using static AlveTra.TimescaleDialog;
 using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using System.Linq;
+using GridlinesDetails = ValdeTra.Mpp.Gridlines.Line;
 
 namespace Velvario.ProjectMac.Dialogs.GridlinesDialog
 {

@@ -14,6 +14,7 @@ using ValdeTra.src.support.Tracking;
 using ValdeTra.Support.Collections;
 using SolroTro.Funks;
 using static ValdeTra.Mpp.ProgressLinesLineStyle;
+using Mpp = ValdeTra.Mpp;
 
 namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
 {

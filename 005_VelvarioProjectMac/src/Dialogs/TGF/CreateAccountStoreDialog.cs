@@ -360,7 +360,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
         private void InitializeFooterView()
         {
             CGRect viewFrame = new CGRect(0, 0, _dialogWidth, 30);
-            _footerView = new FooterView(viewFrame, useCountdown: true, hasCreateAccount: false, false);
+            _footerView = new FooterView(viewFrame, false, false, false);
             _mainView.AddSubview(_footerView);
         }
 

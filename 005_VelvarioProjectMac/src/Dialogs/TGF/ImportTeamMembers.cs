@@ -111,7 +111,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
       {
       }
       // Asks for a fresh member list, then shows whatever list is held right now.
-      SolroTro.src.Helpers.UPSHelper.Instance.RefreshTeamMembers();
+      UPSHelper.Instance.RefreshTeamMembers();
       RefreshTeamMembers();
     }
 
@@ -119,7 +119,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
     {
       try
       {
-        var members = SolroTro.src.Helpers.UPSHelper.Instance.TeamMembers;
+        var members = UPSHelper.Instance.TeamMembers;
         if (members == null || members.Length == 0)
           CallJavascript("setMembers([])");
         else

@@ -1,6 +1,9 @@
 using SolroTro.src;
 using AppKit;
 using System;
+using System.Web;
+using Newtonsoft.Json;
+using SolroTro.src.Models;
 
 namespace Velvario.ProjectMac.Dialogs.TGF
 {
@@ -16,6 +19,15 @@ namespace Velvario.ProjectMac.Dialogs.TGF
             SetAuthCookies = true;
             AddUIRunJavaScriptConfirmationPanelEvent = true;
             AddUIRunJavaScriptAlertPanel = true;
+        }
+
+        /// <summary>
+        /// Opens the list with the settings of a new schedule filled in; with showImmediately the
+        /// schedule form is shown at once.
+        /// </summary>
+        public ScheduledReports(CreateCopilotScheduleSettingsRequest request, bool showImmediately) : this()
+        {
+            Url += "?settings=" + HttpUtility.UrlEncode(JsonConvert.SerializeObject(request)) + "&showImmediately=" + showImmediately.ToString().ToLowerInvariant();
         }
 
         public override bool IsAllowedUrl(string url)

@@ -1,4 +1,3 @@
-using ValdeTra.src.support.CloudStorage.Actions;
 using ValdeTra.src.support.Tracking;
 using Velvario.ProjectMac.Unify;
 using Velvario.ProjectMac.Unify.Team;

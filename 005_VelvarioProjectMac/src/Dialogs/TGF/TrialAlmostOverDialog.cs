@@ -2,7 +2,6 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 using SolroTro.Models;
-using ValdeTra.core.Helpers;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
 using Velvario.ProjectMac.VelvarioTracking;
@@ -41,13 +40,13 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			// Closing before tracking lets the caller act on BuyWasPressed without waiting on
 			// tracking.
 			Close();
-			Tracking.Track_Click_BuyNow(BuyNowSources.TrialAlmostOver);
+			Tracking.Track_Click_BuyNow(Tracking.BuyNowSources.TrialAlmostOver);
 			HTrack.TrackEvent(HTrack.Events.HPM_Ads_TrialAlmostOver_ClickBuyNow);
 		}
 
 		void MoreInformationClick()
 		{
-			Tracking.Track_Click_SubscriptionMoreInformation(BuyNowSources.TrialAlmostOver);
+			Tracking.Track_Click_SubscriptionMoreInformation(Tracking.BuyNowSources.TrialAlmostOver);
 			HTrack.TrackEvent(HTrack.Events.HPM_Ads_TrialAlmostOver_ClickMoreInformation);
 			UPSHelper.Instance.ShowAccountInformation();
 		}

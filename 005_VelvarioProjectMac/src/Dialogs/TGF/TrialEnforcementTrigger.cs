@@ -16,6 +16,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
         CreateNew,
         Share,
         
-        OnboardingActivationBar
+        OnboardingActivationBar,
+        ShowOnStartup
     }
 }

@@ -2,7 +2,6 @@ using CoreGraphics;
 using Foundation;
 using AppKit;
 using SolroTro.Models;
-using ValdeTra.core.Helpers;
 using ValdeTra.src.support.Tracking;
 using SolroTro.Funks;
 using Velvario.ProjectMac.VelvarioTracking;
@@ -42,13 +41,13 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			// Close happens before tracking so the caller can react to BuyWasPressed straight
 			// away.
 			Close();
-			Tracking.Track_Click_BuyNow(BuyNowSources.TrialOver);
+			Tracking.Track_Click_BuyNow(Tracking.BuyNowSources.TrialOver);
 			HTrack.TrackEvent(HTrack.Events.HPM_Ads_TrialOver_ClickBuyNow);
 		}
 
 		void MoreInformationClick()
 		{
-			Tracking.Track_Click_SubscriptionMoreInformation(BuyNowSources.TrialOver);
+			Tracking.Track_Click_SubscriptionMoreInformation(Tracking.BuyNowSources.TrialOver);
 			HTrack.TrackEvent(HTrack.Events.HPM_Ads_TrialOver_ClickMoreInformation);
 			UPSHelper.Instance.ShowAccountInformation();
 		}

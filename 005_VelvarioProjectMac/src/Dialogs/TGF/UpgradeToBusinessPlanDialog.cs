@@ -4,7 +4,6 @@ using Foundation;
 using AppKit;
 using CollaborationService.Shared;
 using ValdeTra.src.support.Tracking;
-using ValdeTra.core.Helpers;
 using System.Drawing;
 using SolroTro.Models;
 

@@ -9,6 +9,7 @@ using ValdeTra.src.support.Tracking;
 using SolroTro;
 using SolroTro.src.Models;
 using System.Threading.Tasks;
+using Task = System.Threading.Tasks.Task;
 using Velvario.ProjectMac.VelvarioTracking;
 using OSPlatform=System.Runtime.InteropServices.OSPlatform;
 using static Velvario.ProjectMac.VelvarioTracking.HTrack;

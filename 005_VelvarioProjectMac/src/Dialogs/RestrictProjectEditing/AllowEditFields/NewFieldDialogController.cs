@@ -421,7 +421,7 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         AppKit.NSTextField titleLabel { get; set; }
 
         [Outlet]
-        Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields.StrictComboBox typeComboBox { get; set; }
+        Velvario.ProjectMac.StrictComboBox typeComboBox { get; set; }
 
         [Outlet]
         AppKit.NSTextField typeLabel { get; set; }
