@@ -62,6 +62,7 @@ namespace SolroTro.src
             public static string MoreDetailsCompleteView => BaseUrl + "/App/MoreDetailsCompleteView";
             public static string MoreDetailsView => BaseUrl + "/App/MoreDetailsView";
             public static string MyTasks => BaseUrl + "/App/MyTasks";
+            public static string Onboarding => BaseUrl + "/App/Onboarding";
             public static string OnboardingHasAnsweredAndPerformedFreeAction => BaseUrl + "/api/Onboarding/HasAnsweredAndPerformedFreeAction";
             public static string OnboardingSaveFreeActionMade => BaseUrl + "/api/Onboarding/SaveFreeActionMade";
             public static string OptionsForStartTrial => BaseUrl + "/App/OptionsForStartTrial";

@@ -232,7 +232,7 @@ namespace ValdeTra.Mpp
         public SortedList MPPFonts = new SortedList();
         public HashSet<int> TaskUpdateEditableTaskFields = new HashSet<int>();
 
-        internal List<CustomGanttPlaceholder> customGanttPlaceholders = new List<CustomGanttPlaceholder>();
+        public List<CustomGanttPlaceholder> customGanttPlaceholders = new List<CustomGanttPlaceholder>();
         public Dictionary<ViewData, CustomGanttPlaceholder> UsedCustomGanttPlaceholders = new Dictionary<ViewData, CustomGanttPlaceholder>();
 
         /// <summary>

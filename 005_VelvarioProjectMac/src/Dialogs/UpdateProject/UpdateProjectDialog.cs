@@ -235,7 +235,7 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
             // default start time, since the picker only gives a date.
             if (!((DateFormat)MppFile.OptionsViewDate.Patterns[MppFile.OptionsViewDate.Default]).HasTime)
             {
-                date = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile: MppFile, date: date, isStartDate: true);
+                date = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, date, false);
             }
 
             return date;
@@ -300,7 +300,7 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
             else
             {
                 var today = MppFile.ProjectHeader.CurrentDate.Date;
-                today = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile: MppFile, date: today, isStartDate: true);
+                today = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, today, false);
                 InitMppFieldEditor(dpUpdateDate, new MPPDate(MppFile, today), MPPFieldType.MPPDate);
                 InitMppFieldEditor(dpRescheduleDate, new MPPDate(MppFile, today), MPPFieldType.MPPDate);
             }
