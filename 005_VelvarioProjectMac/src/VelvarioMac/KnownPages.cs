@@ -5,6 +5,6 @@ namespace VelvarioMac
     /// </summary>
     public static class KnownPages
     {
-        public const int TeamsComing = 448;
+        public const int TeamsComing = 455;
     }
 }

@@ -5,6 +5,6 @@ namespace SolroTro.Calculations.Data
     /// </summary>
     public static class FunkType
     {
-        public const int AutoFilter = 450;
+        public const int AutoFilter = 457;
     }
 }

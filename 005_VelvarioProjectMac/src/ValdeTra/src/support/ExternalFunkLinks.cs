@@ -5,6 +5,6 @@ namespace ValdeTra.src.support
     /// </summary>
     public static class ExternalFunkLinks
     {
-        public const int ProjectOnlineDocs = 449;
+        public const int ProjectOnlineDocs = 456;
     }
 }
