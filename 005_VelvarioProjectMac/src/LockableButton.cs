@@ -186,7 +186,7 @@ namespace Velvario.ProjectMac
 				// only when it passes.
 				if(document.CheckRightsForFunc(buttonsToFuncs[button])) {
 				    document.ChangesWereMade = true;
-				    document.SwitchToFilter(filterName, reorderVisibleColumnsFirst: false);
+				    document.SwitchToFilter(filterName, false, true);
 				}
 			};
 		}

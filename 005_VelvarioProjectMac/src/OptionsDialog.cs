@@ -23,6 +23,7 @@ using CoreGraphics;
 using static Velvario.CommonAppLogic.GridViewModelPackage;
 using System.Xml;
 using SolroTro.Funks;
+using Mpp = ValdeTra.Mpp;
  
 namespace Velvario.ProjectMac
 {

@@ -96,7 +96,7 @@ namespace Velvario.ProjectMac
 					// The local file is checked out first and its stream inserted; if the insert
 					// fails, the stream is checked back in, and if it succeeds the subproject
 					// keeps the stream.
-					Stream stream = document.CheckOutFile (item.FullPath);
+					Stream stream = document.CheckOutFile (item.FullPath, false);
 					if (stream != null) {
 						var subproject = document.InsertSubproject (stream, item.FullPath, "");
 						if (subproject != null) {

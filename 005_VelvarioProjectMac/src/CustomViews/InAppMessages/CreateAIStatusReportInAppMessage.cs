@@ -145,7 +145,7 @@ namespace Velvario.ProjectMac.CustomViews.InAppMessages
 
         protected override void OnCloseClicked()
         {
-            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Open, AIStatusReportHookStatus.Dismiss);
+            MyDocument.CurrentDocument?.UpdateAIStatusReportHookAndReload(AIStatusReportHookType.Open, AIStatusReportHookStatus.Dismissed);
             ValdeTra.src.support.Tracking.Tracking.Track_AiStatusReportAction(ValdeTra.src.support.Tracking.Tracking.AiStatusReportActions.ClickCloseTopRightMessage);
         }
 
