@@ -33,7 +33,7 @@ using Task = System.Threading.Tasks.Task;
 
 namespace Velvario.ProjectMac
 {
-    public class UPSHelper
+    public class UPSHelper : AbstractUserInformationProvider
     {
         public const string KEY_EMAIL_TOKEN = "UPS_EmailToken_JSON";
         public const string KEY_SUBSCRIPTION_RESPONSE = "UPS_SubscriptionResponse_JSON";
@@ -191,6 +191,16 @@ namespace Velvario.ProjectMac
         {
             return EmailToken != null;
         }
+
+        public override Guid TrackingId => AccountTrackingManager.Instance.AccountTrackingId;
+
+        public override bool UserIsLoggedIn => IsLoggedIn();
+
+        public override string UpsEmail => Email;
+
+        public override string UpsToken => Token;
+
+        public override string Platform => GetPlatform();
 
         public bool ShouldShowRenewButtons()
         {
@@ -751,7 +761,7 @@ namespace Velvario.ProjectMac
         /// Stores the credentials before anything else, because LogAccountTrackingId and the
         /// refresh below read them through the Email and Token properties.
         /// </summary>
-        public void SignInAndRefreshSubscription(string email, string token, bool showMessagesInStore, bool treatNoActiveSubscription = true)
+        public void SignInAndRefreshSubscription(string email, string token, bool showMessagesInStore = true, bool treatNoActiveSubscription = true)
         {
             EmailToken = new EmailToken
             {

@@ -24,6 +24,8 @@ namespace SolroTro
         const string StartBusinessTrialFromStandardTrialPath = "Account/StartBusinessTrialFromStandardTrial";
         const string StartBusinessTrialPath = "Account/StartBusinessTrial";
         const string CancelBusinessTrialPath = "Account/CancelBusinessTrial";
+        const string StartBusinessTrialWithDaysPath = "Account/StartBusinessTrialWithDays";
+        const string GetTrialDaysPath = "Account/GetTrialDays";
         int _timeOutInSeconds;
 
         readonly string _apiUrl = "https://www.planservice.example/ups/api/";
@@ -283,6 +285,42 @@ namespace SolroTro
                 }
             }
         }
+        /// <summary>
+        /// StartBusinessTrial for a trial of the given length; true means only a 2xx status.
+        /// </summary>
+        public bool StartBusinessTrialWithDays(BusinessTrialRequest request, int trialDays)
+        {
+            using (var httpClient = new HttpClient())
+            {
+                StringContent stringContent = new StringContent(JsonConvert.SerializeObject(request), System.Text.UnicodeEncoding.UTF8, "application/json");
+                if (_timeOutInSeconds > 0)
+                {
+                    httpClient.Timeout = new TimeSpan(0, 0, _timeOutInSeconds);
+                }
+
+                var r = httpClient.PostAsync(_apiUrl + StartBusinessTrialWithDaysPath + "?trialDays=" + trialDays, stringContent).Result;
+                return r.IsSuccessStatusCode;
+            }
+        }
+
+        /// <summary>
+        /// The length of a new trial in days; a non-success status throws.
+        /// </summary>
+        public int GetTrialDays()
+        {
+            using (var httpClient = new HttpClient())
+            {
+                if (_timeOutInSeconds > 0)
+                {
+                    httpClient.Timeout = new TimeSpan(0, 0, _timeOutInSeconds);
+                }
+
+                var r = httpClient.GetAsync(_apiUrl + GetTrialDaysPath).Result;
+                r.EnsureSuccessStatusCode();
+                return JsonConvert.DeserializeObject<int>(r.Content.ReadAsStringAsync().Result);
+            }
+        }
+
         /// <summary>
         /// Uses the same request type as StartBusinessTrial; true means only a 2xx status.
         /// </summary>

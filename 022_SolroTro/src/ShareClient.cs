@@ -17,6 +17,7 @@ namespace SolroTro.src
         private const string IsFileSharedWithPath = "Share/IsFileSharedWith";
         private const string GetSharedFileInfoPath = "Share/GetSharedFileInfo";
         private const string OpenSharePath = "Share/OpenShare";
+        private const string ShareViewPath = "Share/ShareView";
 
         private readonly string _apiUrl = "https://www.service-host.example/ups/api/";
         private int _timeOutInSeconds; 
@@ -69,6 +70,49 @@ namespace SolroTro.src
                 }
 
                 return true;
+            }
+        }
+
+        /// <summary>
+        /// Sends one view of a cloud project to the given addresses; false when the call fails.
+        /// </summary>
+        public bool ShareView(string email, string token, string toEmails, string message, string viewType, string viewName, string fileId, string projectName, string appCode)
+        {
+            using (var client = new HttpClient())
+            {
+                var request = new SolroTro.Models.Share.ShareViewRequest
+                {
+                    Email = email,
+                    Token = token,
+                    ToEmails = toEmails,
+                    Message = message,
+                    ViewType = viewType,
+                    ViewName = viewName,
+                    FileId = fileId,
+                    ProjectName = projectName,
+                    AppCode = appCode
+                };
+
+                var content = new StringContent(JsonConvert.SerializeObject(request), Encoding.UTF8, "application/json");
+
+                if (_timeOutInSeconds > 0)
+                {
+                    client.Timeout = new TimeSpan(0, 0, _timeOutInSeconds);
+                }
+
+                try
+                {
+                    var response = client.PostAsync(_apiUrl + ShareViewPath, content).Result;
+                    if (response.IsSuccessStatusCode)
+                    {
+                        return JsonConvert.DeserializeObject<bool>(response.Content.ReadAsStringAsync().Result);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+
+                return false;
             }
         }
 

@@ -24,6 +24,8 @@ namespace SolroTro
         public string Role { get; set; }
         public bool? BussinesTrialWhilePurchased { get; set; }
         public string FromStore { get; set; }
+        public int IdUser { get; set; }
+        public string TransactionId { get; set; }
         public List<TeamMember> TeamMembers { get; set; }
         public bool IsTeamOwner { get; set; }
         public string TeamType { get; set; }

@@ -1,3 +1,7 @@
+using System;
+using System.Net.Http;
+using Newtonsoft.Json;
+
 namespace SolroTro
 {
     public class Utils
@@ -67,6 +71,28 @@ namespace SolroTro
             {
                 return "https://www.viewer-store.example/purchase/";
             }
+        }
+
+        /// <summary>
+        /// Reads the JSON the address answers with as a T; the default of T when the call fails.
+        /// </summary>
+        public static T GetJsonContentOfUrl<T>(string url)
+        {
+            try
+            {
+                using (var client = new HttpClient())
+                {
+                    var response = client.GetAsync(url).Result;
+                    if (response.IsSuccessStatusCode)
+                    {
+                        return JsonConvert.DeserializeObject<T>(response.Content.ReadAsStringAsync().Result);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return default(T);
         }
     }
 }

@@ -276,7 +276,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
                 // The dialog closes before sign-out so the modal loop is not running while
                 // UPSHelper acts.
                 Close();
-                UPSHelper.Instance.SignOut(false);
+                UPSHelper.Instance.SignOut();
             };
         }
 
@@ -399,7 +399,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
             // enforcement close path.
             if (AppDelegate.SubscriptionEnforcement && !_skipClosing)
             {
-                AppDelegate.CloseInEnforcement(closeSurvey: true);
+                AppDelegate.CloseInEnforcement();
             }
         }
 

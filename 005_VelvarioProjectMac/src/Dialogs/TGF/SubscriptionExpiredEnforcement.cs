@@ -106,7 +106,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 
 			// A forced server refresh runs first so the plan checks below see the current
 			// subscription, not a cached one.
-			UPSHelper.Instance.RefreshSubscriptionFromServer(true, force: true);
+			UPSHelper.Instance.RefreshSubscriptionFromServer(true, true);
 
 			// The dialog closes only when a standard or business plan is active; otherwise it
 			// stays open with a message.

@@ -102,7 +102,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 			Tracking.Track_TrialOverEnforcement(Tracking.TrackEnforcementAction.AlreadyPurchase);
 
 			// A forced refresh comes first so an already purchased plan is seen.
-			UPSHelper.Instance.RefreshSubscriptionFromServer(true,force: true);
+			UPSHelper.Instance.RefreshSubscriptionFromServer(true,true);
 
 			// The dialog stays open with a message unless a standard or business plan is now
 			// active.

@@ -111,7 +111,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 						UPSHelper.Instance.StartBusinessTrialWithDays();
 						// Refresh after starting the trial so the app sees the business plan
 						// before the confirmation shows.
-						UPSHelper.Instance.RefreshSubscriptionFromServer(true, force: true);
+						UPSHelper.Instance.RefreshSubscriptionFromServer(true, true);
 						ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kStartBusinessTrialConfirmation_Info"), alertStyle: NSAlertStyle.Informational);
 					}
 				}

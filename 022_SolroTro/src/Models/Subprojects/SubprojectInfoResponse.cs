@@ -1,0 +1,8 @@
+namespace SolroTro.src.Models.Subprojects
+{
+    public class SubprojectInfoResponse
+    {
+        public string SubprojectGuid { get; set; }
+        public string MasterProjectGuid { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace SolroTro.src.Models.Subprojects
+{
+    public class SubprojectsRefresh
+    {
+        public string SubprojectGuid { get; set; }
+        public bool ShouldBeRefreshed { get; set; }
+    }
+}
