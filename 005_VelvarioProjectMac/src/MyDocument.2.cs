@@ -287,8 +287,8 @@ namespace Velvario.ProjectMac
 			else
 			{ //All other clouds
 				var openDialog =
-					new ProjectsExplorerDialog(this, cloudNameType, cloud, isSaving: true,
-						dashboardSaveOnly: dashboardMode, showFolderFilter: false);
+					new ProjectsExplorerDialog(this, cloudNameType, cloud, saveMode: true,
+						dashboardConfigMode: dashboardMode);
 				try {
 					openDialog.OpeningFolderId = openingFolder; 
 					if (fileNameFromSaveFor != null)

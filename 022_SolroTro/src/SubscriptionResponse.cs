@@ -65,6 +65,7 @@ namespace SolroTro
 
         public bool IsAdmin { get; set; }
         public bool IsAutoRenewEnabled { get; set; }
+        public bool IsStripePaymentMethod { get; set; }
         public bool HasBillingProfile { get; set; }
         public bool IsInAutoRenewableTrial { get; set; }
         public bool IsTrialNotStarted { get; set; }
