@@ -343,7 +343,7 @@ namespace Velvario.ProjectMac
                         {
                             foreach (FilterValue val in row.Values)
                             {
-                                if (val.ValueType == FilterValue.ValueTypes.Prompt)
+                                if (val.ValueType == FilterValue.ValueTypes.READ)
                                 {
                                     this.ResetFilter_ = true;
                                     break;
@@ -380,7 +380,7 @@ namespace Velvario.ProjectMac
                     {
                         foreach (FilterValue fv in (activeView.Filter.Rows[j] as ValdeTra.Mpp.Filter.Row).Values)
                         {
-                            if (fv.ValueType == FilterValue.ValueTypes.Prompt && fv.Value == null)
+                            if (fv.ValueType == FilterValue.ValueTypes.READ && fv.Value == null)
                             {
                                 askForValues = true;
                                 break;

@@ -749,7 +749,7 @@ namespace Velvario.ProjectMac
                 if (ganttStylesButtonView.Hidden != shouldHideGanttStylesButton)
                 {
                     ganttStylesButtonView.Hidden = shouldHideGanttStylesButton;
-                    RibbonScrollingManager?.RearrangeButtonsIfNeed(this, formatTab, shouldAnimateAction: false);
+                    RibbonScrollingManager?.RearrangeButtonsIfNeed(this, formatTab);
                 }
             }
 

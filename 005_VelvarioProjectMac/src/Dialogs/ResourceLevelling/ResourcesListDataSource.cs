@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using AppKit;
 using Foundation;
 using SolroTro.Funks;
+using ValdeTra.Mpp;
+using ValdeTra.support.UserActivity;
 
 namespace Velvario.ProjectMac.Dialogs.ResourceLevelling
 {
@@ -14,6 +16,24 @@ namespace Velvario.ProjectMac.Dialogs.ResourceLevelling
         public static void OpenHelpLink()
         {
             MacUtils.OpenUrl(ExternalFunkLinkBuilder.GetLink(369));
+        }
+
+        /// <summary>
+        /// Records the outcome of a levelling run and tells it: no fix, nothing to level, or the
+        /// delays given.
+        /// </summary>
+        public static void ShowLevelingResult(MPPFile mppFile, LevelingResult result)
+        {
+            if (!result.Success) {
+                mppFile.UserActivityHistory.AddLevelingResultActivity(Activities.LevelingResult.Fail);
+                new NoFixFoundAlert().ShowDialog();
+            } else if (result.Empty) {
+                mppFile.UserActivityHistory.AddLevelingResultActivity(Activities.LevelingResult.NoNeed);
+                new NoLevelingNeededAlert().ShowDialog();
+            } else {
+                mppFile.UserActivityHistory.AddLevelingResultActivity(Activities.LevelingResult.Success);
+                new LevelingResultsDialog(mppFile, result).ShowDialog();
+            }
         }
     }
 
