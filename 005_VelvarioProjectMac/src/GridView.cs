@@ -4,6 +4,7 @@ using System.Linq;
 using AppKit;
 using Foundation;
 using ValdeTra.Mpp;
+using Mpp = ValdeTra.Mpp;
 using ValdeTra;
 using ValdeTra.support.CopyPasteCutDelete;
 using Velvario.CommonAppLogic;
@@ -177,7 +178,7 @@ namespace Velvario.ProjectMac
                 {
                     int sel = selectionMatrix.Count;
                     foreach (int row in selectedRows)
-                        selectionMatrix.SetRow(row);
+                        selectionMatrix.SetRow(row, true);
 
                     if (sel != selectionMatrix.Count)
                         SetNeedsDisplay();

@@ -347,6 +347,26 @@ namespace Velvario.ProjectMac
 			this.Window.OrderOut(this);
 		}
 
+		/// <summary>
+		/// Closes the shared window when it is on screen; a window never created stays uncreated.
+		/// </summary>
+		public static void CloseDialogIfIsShown()
+		{
+			if (instance != null && instance.IsWindowLoaded && instance.Window.IsVisible)
+				instance.Close();
+		}
+
+		/// <summary>
+		/// Shows the subscriptions, where a purchase can be restored; true when a subscription is
+		/// active once the window closes.
+		/// </summary>
+		public static bool ShowSubscriptionDialogAndRestore()
+		{
+			Instance.showDialog();
+			SubscriptionMode mode = (NSApplication.SharedApplication.Delegate as AppDelegate).SubscriptionMode;
+			return mode == SubscriptionMode.ViewerPlus || mode == SubscriptionMode.Editor;
+		}
+
 		[Export("windowWillClose:")]
 		public void WindowWillClose(NSNotification notification)
 		{

@@ -5,6 +5,6 @@ namespace SolroTro.Funks
     /// </summary>
     public static class Context_Sensitive_Help_Tags
     {
-        public const int CustomizeDashboardWidget = 453;
+        public const int CustomizeDashboardWidget = 459;
     }
 }

@@ -180,6 +180,34 @@ namespace ValdeTra.Mpp
         public SortedDictionary<int, ColumnTitle> ColumnsResource = new SortedDictionary<int, ColumnTitle>();
         public ColumnTitles Column_Titles;
 
+        /// <summary>
+        /// The task columns a user can pick, in the order of their display text.
+        /// </summary>
+        public ColumnTitle[] ColumnsTaskTitle
+        {
+            get { return ShownTitles(ColumnsTask.Values); }
+        }
+
+        /// <summary>
+        /// The resource columns a user can pick, in the order of their display text.
+        /// </summary>
+        public ColumnTitle[] ColumnsResourceTitle
+        {
+            get { return ShownTitles(ColumnsResource.Values); }
+        }
+
+        private static ColumnTitle[] ShownTitles(IEnumerable<ColumnTitle> titles)
+        {
+            ColumnTitle[] result = titles.Where(title => !title.IsNull).ToArray();
+            Array.Sort(result);
+            return result;
+        }
+
+        /// <summary>
+        /// Tells this open file apart from every other one in the running application.
+        /// </summary>
+        public readonly Guid ID = Guid.NewGuid();
+
         public SortedList SubProjectsInfo = new SortedList();
         public Hashtable SubProjects = new Hashtable();
         public ArrayList ExternalTasks = new ArrayList();
@@ -204,7 +232,7 @@ namespace ValdeTra.Mpp
         public SortedList MPPFonts = new SortedList();
         public HashSet<int> TaskUpdateEditableTaskFields = new HashSet<int>();
 
-        internal List<CustomGanttPlaceholder> customGanttPlaceholders = new List<CustomGanttPlaceholder>();
+        public List<CustomGanttPlaceholder> customGanttPlaceholders = new List<CustomGanttPlaceholder>();
         public Dictionary<ViewData, CustomGanttPlaceholder> UsedCustomGanttPlaceholders = new Dictionary<ViewData, CustomGanttPlaceholder>();
 
         /// <summary>
@@ -510,6 +538,20 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
+        /// Removes a base calendar; the calendars built on it take the project calendar as their base.
+        /// </summary>
+        public void DeleteBaseCalendar(MPXCalendar calendar)
+        {
+            m_baseCalendars.Remove(calendar);
+            m_calendars.Remove(calendar);
+            MPXCalendar projectCalendar = GetProjectCalendar();
+            foreach (MPXCalendar c in m_calendars)
+            {
+                if (!c.IsBaseCalendar && c.BaseCalendar == calendar) c.BaseCalendar = projectCalendar;
+            }
+        }
+
+        /// <summary>
         /// A base calendar named Standard: Monday to Friday with the default hours.
         /// </summary>
         public MPXCalendar addDefaultBaseCalendar()
@@ -643,6 +685,7 @@ namespace ValdeTra.Mpp
                 this.OptionsViewDate = new OptionsViewDate(this.Lang);
             }
             this.InitProject();
+            this.IsImported = true;
             if (calculate)
             {
                 this.CalculateAll();

@@ -13,6 +13,7 @@ namespace AlveTra.PseudoInteractions
         Return = 13,
         Escape = 27,
         Space = 32,
+        Select = Space,
         Prior = 33,
         Next = 34,
         End = 35,
