@@ -11,6 +11,7 @@ using ValdeTra.Mpp;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.support.RestrictProjectEditing.Model;
 using ValdeTra.support.UserActivity;
+using Activities = ValdeTra.support.UserActivity.Activities;
 using AlveTra;
 using AlveTra.GridControl;
 using Velvario.ProjectMac.CustomViews.CollaborationControls;

@@ -4,7 +4,7 @@ using AppKit;
 using Foundation;
 using SolroTro.Funks;
 using ValdeTra.Mpp;
-using ValdeTra.support.UserActivity;
+using Activities = ValdeTra.support.UserActivity.Activities;
 
 namespace Velvario.ProjectMac.Dialogs.ResourceLevelling
 {
