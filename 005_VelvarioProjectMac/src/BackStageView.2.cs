@@ -89,7 +89,7 @@ namespace Velvario.ProjectMac
                         // Only a web view of type TGF in the non-enterprise build asks whether to
                         // share the project or the view. All other views share the project link
                         // directly.
-                        if (AlveTra.Global.Enterprise == false && MyDocument.mppFile.ActiveViewData.ScreenType == ValdeTra.Mpp.ScreenTypes.VIEW_TYPE_WEBVIEW_TGF) {
+                        if (AlveTra.Global.Enterprise == false && MyDocument.mppFile.ActiveViewData.ScreenType == ValdeTra.Mpp.ScreenTypes.PlanningPoker) {
                             ShareTypeChooser shareTypeChooser = new ShareTypeChooser();
                             shareTypeChooser.ShowDialog();
                             if (shareTypeChooser.ResultShareType == ShareTypeChooser.ShareTypes.None) {

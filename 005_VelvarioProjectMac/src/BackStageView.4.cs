@@ -20,6 +20,7 @@ using Analytics = Microsoft.AppCenter.Analytics.Analytics;
 using Crashes = Microsoft.AppCenter.Crashes.Crashes;
 using OutlineView = AppKit.NSOutlineView;
 using AlveTra;
+using Mpp = ValdeTra.Mpp;
 
 namespace Velvario.ProjectMac
 {
@@ -411,7 +412,7 @@ namespace Velvario.ProjectMac
                 }
                 else
                 {
-                    ReportsWindow win = new ReportsWindow(MyDocument, CylaNex.rpGroups.OVERVIEW, true);
+                    ReportsWindow win = new ReportsWindow(MyDocument, CylaNex.rpGroups.rpgOverview, true);
                     win.showDialog();
                 }
             };

@@ -14,7 +14,6 @@ using ObjCRuntime;
 
 namespace Velvario.ProjectMac
 {
-	[Register ("BackStageView")]
 	public partial class BackStageView : NSView
 	{
 		/// <summary>

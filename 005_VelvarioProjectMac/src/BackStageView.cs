@@ -179,7 +179,7 @@ namespace Velvario.ProjectMac {
 				SetUpgradeToBusinessAdPosition();
 			}
 
-			// Subscription, Organization and More subpages show account state that may have
+			// Purchase, organization and account information subpages show account state that may have
 			// changed while the panel was hidden, so they are refreshed on each show.
 			if (CurrentPage == accountPage && UPSHelper.Instance.IsLoggedIn())
 			{
@@ -187,9 +187,9 @@ namespace Velvario.ProjectMac {
 				if (accountList.SelectedRow != -1)
 				{
 					var accType = ((AccountPageItem)items.ElementAt((int)accountList.SelectedRow)).Type;
-					if (accType == AccountPageSelection.Subscription ||
-						accType == AccountPageSelection.Organization ||
-						accType == AccountPageSelection.More)
+					if (accType == AccountPageSelection.Purchase ||
+						accType == AccountPageSelection.Organization_Information ||
+						accType == AccountPageSelection.Account_Information)
 					{
 						UpdateAccountSubpageInfo(accType, true);
                     }
@@ -253,7 +253,7 @@ namespace Velvario.ProjectMac {
 					var recentURL = new NSUrl(recentFile.Item3);
 					if (recentURL.IsFileUrl) {
 						if (recentURL.LastPathComponent != null) {
-							recentProjectDataSource.Items.Add(new RecentProjectItem(recentURL.LastPathComponent, recentURL.Path, recentFile.Item3, (isInCloudDocsFolder ? FileFromType.LocalFileFromiCloud : FileFromType.Computer)));
+							recentProjectDataSource.Items.Add(new RecentProjectItem(recentURL.LastPathComponent, recentURL.Path, recentFile.Item3, (isInCloudDocsFolder ? FileFromType.ICloud : FileFromType.Computer)));
 						}
 					} else if (recentURL.LastPathComponent != null) {
 						recentProjectDataSource.Items.Add(new RecentProjectItem(recentURL.LastPathComponent, recentURL.ToString(), recentFile.Item3, FileFromType.URL));

@@ -14,6 +14,7 @@ namespace Velvario.ProjectMac
         bool _showLock;
         public ToggleableFunctionalities ToggleableFunc = ToggleableFunctionalities.free;
         public bool IsRibbonFunctionality = true;
+        public bool Flag;
         public TextFieldWithEvents AssignedTriangleButton { get; set; }
 
         public LockableButton(NativeHandle handle) : base(handle)
