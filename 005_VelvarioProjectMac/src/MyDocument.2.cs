@@ -462,6 +462,22 @@ namespace Velvario.ProjectMac
 			}
 		}
 
+		/// <summary>
+		/// Saves the project's tasks as a new task list on the consumer's site; the document then
+		/// stays joined to that list, as one opened from it is.
+		/// </summary>
+		private void SaveToSharepointTaskList(string fileName, PrinoZa.SharepointConsumer consumer) {
+			try {
+				consumer.SaveTaskList(new ValdeTra.schedule.SharePointTaskList(mppFile) { Title = fileName });
+				SharePointConsumer = consumer;
+				mppFile.UserActivityHistory.AddSaveActivity("tasklist", consumer.name);
+			}
+			catch (Exception ex) {
+				ValdeTra.src.support.Tracking.Tracking.TrackError(ex);
+				ErrorHandler.ShowMessage(ex.Message);
+			}
+		}
+
 		public void ShowSharePointUrlAlert(SharepointLocationChooser locationChooser, PrinoZa.CloudStorageConsumer cloud, string cloudName, string urlString = null) {
 			bool taskList = locationChooser.Type == SharePointLocationType.TaskList;
 			var alert = new NSAlert();

@@ -360,6 +360,36 @@ namespace PrinoZa
             }
         }
 
+        /// <summary>
+        /// Creates a task list named after the list's title, with the note, task id and work
+        /// columns a standard task list lacks, and adds one item per task in task order, so the
+        /// item ids follow the task ids that predecessors and parents name.
+        /// </summary>
+        public void SaveTaskList(SharePointTaskList taskList)
+        {
+            var list = JObject.Parse(SharepointRequest("web/lists", "POST", JsonBody(new JObject { ["__metadata"] = new JObject { ["type"] = "SP.List" }, ["BaseTemplate"] = 171, ["Title"] = taskList.Title }.ToString())))["d"];
+            var listQuery = "web/lists(guid'" + list["Id"] + "')";
+            foreach (var field in new[] { ("Notes", 3), ("TaskUID", 9), ("Work", 2) })
+            {
+                SharepointRequest(listQuery + "/fields", "POST", JsonBody(new JObject { ["__metadata"] = new JObject { ["type"] = "SP.Field" }, ["Title"] = field.Item1, ["FieldTypeKind"] = field.Item2 }.ToString()));
+            }
+            taskList.HasNotes = taskList.HasTaskUid = taskList.HasWork = taskList.HasParentID = true;
+            taskList.AuthorizeUri = config.authorizeUri;
+            taskList.Url = config.authorizeUri + "/Lists/" + taskList.Title;
+            taskList.ListItemEntityType = list["ListItemEntityTypeFullName"].ToString();
+            taskList.SiteUsers = new Dictionary<string, int>();
+            foreach (var user in JObject.Parse(SharepointRequest("web/siteusers"))["d"]["results"])
+            {
+                taskList.SiteUsers[user["Title"].ToString()] = (int)user["Id"];
+            }
+            foreach (var item in taskList.GenerateTasksJson())
+            {
+                SharepointRequest(listQuery + "/items", "POST", JsonBody(item));
+            }
+            TaskList = taskList;
+            TaskListUrl = taskList.Url;
+        }
+
         public override CloudItem CreateFolder(string folderName, string folderId = null)
         {
             var path = (folderId ?? getRootFolderId()).TrimEnd('/') + "/" + folderName;
