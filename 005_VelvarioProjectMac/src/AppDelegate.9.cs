@@ -235,7 +235,7 @@ namespace Velvario.ProjectMac {
         }
       }
     }
-    private void RefreshSubscription()
+    internal void RefreshSubscription()
     {
       RefreshSubscriptionViewModel refreshResult;
       // After the refresh, one message is shown only if none was already displayed: success if the

@@ -169,10 +169,10 @@ namespace Velvario.ProjectMac
                 NSAlert nSAlert = new NSAlert() { AlertStyle = NSAlertStyle.Informational, MessageText = "Plan changed successfully.", InformativeText = dialog.ChangePlanText };
                 nSAlert.AddButton("OK");
                 nSAlert.RunModal();
-                RefreshSubscription();
+                AppDelegate.Instance.RefreshSubscription();
             }
             if (dialog.PlanWasChanged == true || dialog.SubscriptionWasCanceled == true) {
-                RefreshSubscription();
+                AppDelegate.Instance.RefreshSubscription();
             }
         }
 

@@ -424,9 +424,8 @@ namespace Velvario.ProjectMac
 
         public void SetupOrganizationTemplateUI()
         {
-            // Called with suppressDialog set to true so the subscription check does not show any
-            // UI.
-            var isEntitled = (NSApplication.SharedApplication.Delegate as AppDelegate).MppPlusSubscriptionValid(suppressDialog: true);
+            // Called with noRefresh set to true so the subscription check does not reach the server.
+            var isEntitled = (NSApplication.SharedApplication.Delegate as AppDelegate).MppPlusSubscriptionValid(noRefresh: true);
         }
     }
 }

@@ -862,5 +862,13 @@ namespace Velvario.ProjectMac
 				.Where(r => !string.IsNullOrEmpty(r.EmailAddress) && emails.Add(r.EmailAddress.ToLowerInvariant()))
 				.Select(r => new MembersResponse.MemberModel { Name = r.Name, Email = r.EmailAddress }).ToList();
 		}
+
+		/// <summary>
+		/// The warnings a cloud save asks the user to accept first; none stops a project's save.
+		/// </summary>
+		bool ShowSaveWarnings()
+		{
+			return true;
+		}
 	}
 }
