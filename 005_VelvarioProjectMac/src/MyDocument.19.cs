@@ -108,6 +108,78 @@ namespace Velvario.ProjectMac
 
 		#endregion
 
+		#region Window
+
+		public override string WindowNibName => "MyDocument";
+
+		/// <summary>
+		/// The document's window is up: the ribbon, its tabs and buttons, the backstage and the bars
+		/// are set up, the project's views get their screens and the active view is shown. A
+		/// workbook or CSV opened as a document goes on to the Excel import.
+		/// </summary>
+		public override void WindowControllerDidLoadNib(NSWindowController windowController)
+		{
+			base.WindowControllerDidLoadNib(windowController);
+			SetupLanguage();
+			SetUpTaskTab();
+			SetUpProjectTab();
+			SetUpViewTab();
+			SetUpFormatTab();
+			SetUpReportsTab();
+			SetUpDesignerTab();
+			SetUpTimelineTab();
+			SetUpScrumTab();
+			SetUpShareTab();
+			SetUpWindowTab();
+			SetUpHelpTab();
+			InitRibbonBar();
+			InitButtonsEvent();
+			InitButtonsEventForGanttStyles();
+			InitBackStage();
+			InitShareBar();
+			InitInviteTeamMemberBar();
+			SetEmbeddedViewLayout();
+			InitLeftSideViewNameLabel();
+			InitTellMeMoreControlController();
+			StoreRibbonBarsSize();
+			StoreRibbonBarsItemsFrames();
+
+			ConstructViews();
+			SwitchToView(mppFile.ActiveViewData?.Name ?? AppDelegate.lang.ValueForKey("kView_Gantt_Chart"));
+			if (_wasExcelOpened)
+				OnOpenExcelFile(AppDelegate.Instance);
+		}
+
+		/// <summary>
+		/// The ribbon's and the menus' commands act on the screen shown.
+		/// </summary>
+		void BindScreenActions(AbstractPVScreen screen)
+		{
+			ScreenControl control = (screen as INewScreen)?.GetScreenControl();
+			UndoAction = () => UndoActionImpl(screen);
+			RedoAction = () => RedoActionImpl(screen);
+			CutAction = () => control?.CutToClipboard();
+			CopyAction = () => control?.CopyToClipboard();
+			PasteAction = () => control?.PasteFromClipboard();
+			SelectAllAction = () => control?.SelectAll();
+			LinkAction = () => control?.Link();
+			UnlinkAction = () => control?.Unlink();
+			InsertTaskAction = () => control?.InsertNewItem();
+			InsertBlankTaskAction = () => control?.InsertBlankItem();
+			InsertSummaryTaskAction = () => control?.InsertSummaryTask();
+			InsertResourceAction = () => control?.InsertNewItem();
+			InsertAction = () => control?.InsertNewItem();
+			IndentAction = () => control?.Indent();
+			OutdentAction = () => control?.Outdent();
+			DeleteAction = () => control?.DeleteItem();
+			InsertColumnAction = () => control?.InsertColumn();
+			HideColumnAction = () => control?.HideColumn();
+			TaskInfoAction = () => control?.TaskInformation();
+			TaskNotesAction = () => control?.TaskNotes();
+		}
+
+		#endregion
+
 		#region Views
 
 		/// <summary>
@@ -183,6 +255,7 @@ namespace Velvario.ProjectMac
 
 			if (screen is INewScreen shown)
 				shown.WillBeVisible();
+			BindScreenActions(screen);
 			FillChildScreen(screen);
 			RefreshEnableDisableButtons();
 		}

@@ -206,10 +206,26 @@ namespace AppKit
 			}
 		}
 
+		// The document's window comes from its nib, with the document as the nib's owner, when it
+		// names one; else a plain window.
 		public virtual void MakeWindowControllers ()
 		{
-			if (windowControllers.Count == 0)
+			if (windowControllers.Count != 0)
+				return;
+			if (WindowNibName == null) {
 				AddWindowController (new NSWindowController (new NSWindow ()));
+				return;
+			}
+			var controller = new NSWindowController (WindowNibName, this);
+			AddWindowController (controller);
+			if (controller.Window != null)
+				WindowControllerDidLoadNib (controller);
+		}
+
+		public virtual string WindowNibName => null;
+
+		public virtual void WindowControllerDidLoadNib (NSWindowController windowController)
+		{
 		}
 
 		public void AddWindowController (NSWindowController windowController)

@@ -32,20 +32,25 @@ namespace AppKit
 		static readonly List<WeakReference<NSObject>> owners = new List<WeakReference<NSObject>> ();
 
 		// Loading a nib for its owner: each [Outlet] still empty gets an object of its declared type,
-		// made as a nib makes it (from a coder when the type takes one); the views made go into the
-		// nib's top view; every object made is woken, then the owner.
+		// made as a nib makes it (from a coder when the type takes one), the views made for a view go
+		// into it; every object made is woken, the owner's views go into the nib's top view, then
+		// the owner is woken.
 		internal static void Load (NSObject owner, NSView topView)
 		{
 			lock (owners)
 				owners.Add (new WeakReference<NSObject> (owner));
 			var made = new List<NSObject> ();
-			Fill (owner, topView, made, 0);
+			var placed = new List<(NSView, NSView)> ();
+			Fill (owner, topView, made, placed, 0);
 			foreach (var obj in made)
 				obj.AwakeFromNib ();
+			foreach (var (parent, view) in placed)
+				if (view.Superview == null)
+					parent.AddSubview (view);
 			owner.AwakeFromNib ();
 		}
 
-		static void Fill (NSObject owner, NSView topView, List<NSObject> made, int depth)
+		static void Fill (NSObject owner, NSView topView, List<NSObject> made, List<(NSView, NSView)> placed, int depth)
 		{
 			foreach (var outlet in Outlets (owner.GetType ())) {
 				if (outlet.GetValue (owner) != null || outlet.GetSetMethod (true) == null)
@@ -55,10 +60,14 @@ namespace AppKit
 					continue;
 				outlet.SetValue (owner, obj);
 				made.Add (obj);
-				if (obj is NSView view && topView != null && view.Superview == null)
-					topView.AddSubview (view);
-				if (depth < 2)
-					Fill (obj, obj as NSView, made, depth + 1);
+				if (obj is NSView view && topView != null) {
+					if (depth == 0)
+						placed.Add ((topView, view.EnclosingScrollView ?? view));
+					else if ((view.EnclosingScrollView ?? view).Superview == null)
+						topView.AddSubview (view.EnclosingScrollView ?? view);
+				}
+				if (depth < 5)
+					Fill (obj, obj as NSView, made, placed, depth + 1);
 			}
 		}
 
@@ -75,10 +84,12 @@ namespace AppKit
 			if (type == null || type.IsAbstract || !typeof (NSObject).IsAssignableFrom (type))
 				return null;
 			var fromCoder = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new [] { typeof (NSCoder) }, null);
-			if (fromCoder != null)
-				return (NSObject) fromCoder.Invoke (new object [] { new NSCoder () });
 			var plain = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			return (NSObject) plain?.Invoke (null);
+			var made = fromCoder != null ? (NSObject) fromCoder.Invoke (new object [] { new NSCoder () }) : (NSObject) plain?.Invoke (null);
+			// Tables, outlines, text and collection views sit in a scroll view in a nib.
+			if (made is NSTableView || made is NSTextView || made is NSCollectionView)
+				new NSScrollView ().DocumentView = (NSView) made;
+			return made;
 		}
 
 		// The type a controller's nib gives its window or view: the one its own Window or View property declares.

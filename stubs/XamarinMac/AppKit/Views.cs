@@ -233,7 +233,12 @@ namespace AppKit
 		public bool PostsBoundsChangedNotifications { get; set; }
 		public virtual bool Hidden { get; set; }
 		public virtual bool WantsLayer { get; set; }
-		public virtual CoreAnimation.CALayer Layer { get; set; }
+		// A view that wants a layer, or sits in a layer-backed view, has its backing layer.
+		CoreAnimation.CALayer layer;
+		public virtual CoreAnimation.CALayer Layer {
+			get => layer ??= WantsLayer || Superview?.Layer != null ? new CoreAnimation.CALayer () : null;
+			set => layer = value;
+		}
 		public virtual NSFocusRingType FocusRingType { get; set; }
 		public virtual string Identifier { get; set; }
 		public virtual string ToolTip { get; set; }
@@ -531,7 +536,12 @@ namespace AppKit
 		public virtual NSTextAlignment Alignment { get; set; }
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
-		public virtual NSCell Cell { get; set; }
+		// A control always has its cell, of the kind the control draws with.
+		NSCell cell;
+		public virtual NSCell Cell {
+			get => cell ??= this is NSButton ? new NSButtonCell () : this is NSTextField ? new NSTextFieldCell () : new NSActionCell ();
+			set => cell = value;
+		}
 		public NSText CurrentEditor => Window?.FirstResponder as NSText;
 		public virtual bool RefusesFirstResponder { get; set; }
 		public virtual NSLineBreakMode LineBreakMode { get; set; }
