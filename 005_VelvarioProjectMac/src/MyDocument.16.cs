@@ -210,7 +210,7 @@ namespace Velvario.ProjectMac {
         [Outlet] private CustomRibbonTab taskTab { get; set; }
         [Outlet] private NSButton taskTabLeftScroller { get; set; }
         [Outlet] private NSButton taskTabRightScroller { get; set; }
-        [Outlet] private NSScrollView taskTabScrollView { get; set; }
+        [Outlet] private CustomRibbonScrollView taskTabScrollView { get; set; }
         [Outlet] private LockableButton taskUpdateButton { get; set; }
         [Outlet] private TextFieldWithEvents taskUsageDownTriangle { get; set; }
         [Outlet] private NSPopover taskUsagePopover { get; set; }

@@ -120,6 +120,10 @@ namespace Velvario.ProjectMac
 		public override void WindowControllerDidLoadNib(NSWindowController windowController)
 		{
 			base.WindowControllerDidLoadNib(windowController);
+			erixChatMountedView.Hidden = true;
+			_ribbonScrollingManager = new RibbonScrollerManager(this, scrollTabView.Frame.Location, (int)windowController.Window.ContentView.Frame.Width, 74);
+			fontControler = new CustomViews.FontController.FontViewController(this);
+			fontControllerView.AddSubview(fontControler.View);
 			SetupLanguage();
 			SetUpTaskTab();
 			SetUpProjectTab();
@@ -137,12 +141,12 @@ namespace Velvario.ProjectMac
 			InitButtonsEventForGanttStyles();
 			InitBackStage();
 			InitShareBar();
-			InitInviteTeamMemberBar();
 			SetEmbeddedViewLayout();
 			InitLeftSideViewNameLabel();
 			InitTellMeMoreControlController();
 			StoreRibbonBarsSize();
 			StoreRibbonBarsItemsFrames();
+			CustomViews.ColumnTooltips.ColumnTooltipManager.Instance.Initialize(this);
 
 			ConstructViews();
 			SwitchToView(mppFile.ActiveViewData?.Name ?? AppDelegate.lang.ValueForKey("kView_Gantt_Chart"));

@@ -133,10 +133,6 @@ namespace AppKit
 
 		public NSWindow WindowWithWindowNumber (nint windowNum) => NSWindow.AllWindows.FirstOrDefault (w => w.WindowNumber == windowNum);
 
-		static Type FindRegistered (string name) =>
-			AppDomain.CurrentDomain.GetAssemblies ()
-				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
-				.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name);
 
 		// What the main nib and AppKit do at launch: the delegate registered as "AppDelegate" is made
 		// and woken, launching is announced to it, the shared document controller opens each path
@@ -145,7 +141,7 @@ namespace AppKit
 		{
 			Init ();
 			var app = SharedApplication;
-			var delegateType = FindRegistered ("AppDelegate");
+			var delegateType = Nib.Registered ("AppDelegate");
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;

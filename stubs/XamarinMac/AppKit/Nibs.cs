@@ -92,6 +92,11 @@ namespace AppKit
 			return made;
 		}
 
+		internal static Type Registered (string name) =>
+			AppDomain.CurrentDomain.GetAssemblies ()
+				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
+				.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name);
+
 		// The type a controller's nib gives its window or view: the one its own Window or View property declares.
 		internal static Type Declared (object controller, string name, Type baseType)
 		{

@@ -532,7 +532,7 @@ namespace AppKit
 		public virtual double DoubleValue { get => double.TryParse (StringValue, out var v) ? v : 0; set => StringValue = value.ToString (); }
 		public virtual float FloatValue { get => (float) DoubleValue; set => DoubleValue = value; }
 		public virtual bool Enabled { get; set; } = true;
-		public virtual NSFont Font { get; set; }
+		public virtual NSFont Font { get; set; } = NSFont.SystemFontOfSize (13);
 		public virtual NSTextAlignment Alignment { get; set; }
 		public virtual NSObject Target { get; set; }
 		public virtual Selector Action { get; set; }
@@ -820,7 +820,7 @@ namespace AppKit
 		public virtual void DrawInteriorWithFrame (CGRect cellFrame, NSView inView)
 		{
 		}
-		public virtual NSFont Font { get; set; }
+		public virtual NSFont Font { get; set; } = NSFont.SystemFontOfSize (13);
 		public virtual bool Wraps { get; set; }
 		public virtual bool Scrollable { get; set; }
 		public virtual bool Enabled { get; set; } = true;
@@ -876,7 +876,7 @@ namespace AppKit
 		public virtual bool VerticallyResizable { get; set; } = true;
 		public virtual NSColor BackgroundColor { get; set; }
 		public virtual NSColor TextColor { get; set; }
-		public virtual NSFont Font { get; set; }
+		public virtual NSFont Font { get; set; } = NSFont.SystemFontOfSize (13);
 		public virtual NSTextAlignment Alignment { get; set; }
 		public virtual CGSize MaxSize { get; set; }
 		public virtual CGSize MinSize { get; set; }
@@ -953,18 +953,31 @@ namespace AppKit
 	{
 		public NSBox ()
 		{
+			base.AddSubview (new NSView ());
 		}
 
 		public NSBox (CGRect frameRect) : base (frameRect)
 		{
+			base.AddSubview (new NSView (new CGRect (CGPoint.Empty, frameRect.Size)));
 		}
 
 		protected internal NSBox (NativeHandle handle) : base (handle)
 		{
+			base.AddSubview (new NSView ());
 		}
 
 		public NSBox (NSCoder coder) : base (coder)
 		{
+			base.AddSubview (new NSView ());
+		}
+
+		// A box holds its items in its content view.
+		public override void AddSubview (NSView aView)
+		{
+			if (ContentView == null)
+				base.AddSubview (aView);
+			else
+				ContentView.AddSubview (aView);
 		}
 
 		public virtual string Title { get; set; } = "";

@@ -105,10 +105,17 @@ namespace Foundation
 		}
 
 		// No nib files exist on this host.
+		// No nib file exists here: a nib named after the class registered under its name gives one
+		// object of that class, its outlets filled, as its top-level object.
 		public bool LoadNibNamed (string nibName, NSObject owner, out NSArray topLevelObjects)
 		{
-			topLevelObjects = new NSArray ();
-			return false;
+			var made = AppKit.Nib.Make (AppKit.Nib.Registered (nibName));
+			topLevelObjects = made == null ? new NSArray () : NSArray.FromNSObjects (made);
+			if (made != null)
+				AppKit.Nib.Load (made, made as AppKit.NSView);
+			if (owner != null)
+				AppKit.Nib.Load (owner, made as AppKit.NSView);
+			return made != null || owner != null;
 		}
 	}
 

@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AppKit;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    /// <summary>The application's start changes the process-wide state the other tests build on: it runs alone.</summary>
+    [CollectionDefinition("Application", DisableParallelization = true)]
+    public class ApplicationCollection
+    {
+    }
+
+    [Collection("Application")]
+    public class ApplicationStartTests
+    {
+        /// <summary>
+        /// Starts the application as the README does, on a project file the engine wrote; a click on the
+        /// ribbon's Insert Task and then quit come on standard input.
+        /// </summary>
+        [Fact]
+        public void StartsOnAFileInsertsATaskAndQuits()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "2d");
+            EngineProject.Add(f, "Build", "3d");
+            string path = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+
+            Console.SetIn(new StringReader("MyDocument.insertTaskButton\nquit\n"));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+
+            var document = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
+            var names = document.mppFile.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
+            Assert.Equal(3, names.Length);
+            Assert.Equal(new[] { "Design", "Build" }, names.Where(n => n == "Design" || n == "Build").ToArray());
+        }
+    }
+}
