@@ -31,9 +31,9 @@ namespace Velvario.ProjectMac
 		}
 
 		/// <summary>
-		/// "mpp" (and the start templates) are read by the engine, "public.xml" is imported into a
-		/// new project, and a workbook or CSV ("cloud.excel") gives an empty project that the Excel
-		/// import fills once the window shows.
+		/// "mpp" (and the start templates) are read by the engine and scheduled with the user's date
+		/// format, "public.xml" is imported into a new project, and a workbook or CSV ("cloud.excel")
+		/// gives an empty project that the Excel import fills once the window shows.
 		/// </summary>
 		bool ReadFromStream(Stream stream, string fileName, string typeName, out NSError outError)
 		{
@@ -45,8 +45,9 @@ namespace Velvario.ProjectMac
 				MPPFile file;
 				if (type == "public.xml" || type == "xml")
 				{
-					file = new MPPFile(AppDelegate.lang, false, AppDelegate.GetGlobalMPP());
+					file = new MPPFile(AppDelegate.lang, true, AppDelegate.GetGlobalMPP());
 					file.ImportFromXML(stream);
+					ImportWithDateFormat(file);
 				}
 				else if (type == "cloud.excel" || extension == ".xlsx" || extension == ".xls" || extension == ".csv")
 				{
@@ -56,6 +57,7 @@ namespace Velvario.ProjectMac
 				else
 				{
 					file = new MPPFile(stream, fileName, AppDelegate.lang, false, AppDelegate.GetGlobalMPP());
+					ImportWithDateFormat(file);
 				}
 
 				mppFile = file;
@@ -83,6 +85,15 @@ namespace Velvario.ProjectMac
 					new NSObject[] { new NSString("NSLocalizedDescription") }));
 				return false;
 			}
+		}
+
+		/// <summary>
+		/// The project read is shown with the user's date format and scheduled.
+		/// </summary>
+		static void ImportWithDateFormat(MPPFile file)
+		{
+			file.OptionsViewDate = new OptionsViewDate(file.Lang) { Default = (int)NSUserDefaults.StandardUserDefaults.IntForKey("dateFormat") };
+			file.Import(true);
 		}
 
 		/// <summary>
@@ -133,6 +144,7 @@ namespace Velvario.ProjectMac
 			SetUpDesignerTab();
 			SetUpTimelineTab();
 			SetUpScrumTab();
+			SetUpKanbanTab();
 			SetUpShareTab();
 			SetUpWindowTab();
 			SetUpHelpTab();
@@ -152,6 +164,20 @@ namespace Velvario.ProjectMac
 			SwitchToView(mppFile.ActiveViewData?.Name ?? AppDelegate.lang.ValueForKey("kView_Gantt_Chart"));
 			if (_wasExcelOpened)
 				OnOpenExcelFile(AppDelegate.Instance);
+		}
+
+		/// <summary>
+		/// The Kanban tab, where a project of no methodology opens, shows its board's buttons as the
+		/// Scrum tab does.
+		/// </summary>
+		void SetUpKanbanTab()
+		{
+			kanbanTab.Title = "Kanban";
+			kanbanTabScrollView.Title = "Kanban";
+			kanbanTabScrollView.Document = this;
+			kanbanTab.ScrollView = kanbanTabScrollView;
+			if (!RibbonTabsDictionary.ContainsKey(TabType.Kanban))
+				RibbonTabsDictionary.Add(TabType.Kanban, kanbanTab);
 		}
 
 		/// <summary>

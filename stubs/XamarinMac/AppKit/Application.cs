@@ -145,8 +145,10 @@ namespace AppKit
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
-			if (app.Delegate != null)
+			if (app.Delegate != null) {
 				Nib.Load (app.Delegate, null);
+				Nib.Connect (app.Delegate, "MainMenu");
+			}
 			Nib.Load (controller, null);
 
 			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
@@ -164,14 +166,29 @@ namespace AppKit
 		// The user's clicks come as lines on standard input: "<OwnerClass>.<outlet>" clicks that control, "quit" terminates.
 		static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string> ();
 
+		static volatile bool inputEnded;
+
 		static void ReadCommands (TextReader input)
 		{
 			var reader = new Thread (() => {
 				string line;
 				while ((line = input.ReadLine ()) != null)
 					commands.Enqueue (line.Trim ());
+				inputEnded = true;
 			}) { IsBackground = true, Name = "standard input" };
 			reader.Start ();
+		}
+
+		// The next line on standard input, what the user types into a panel; null once input has ended.
+		internal static string NextLine ()
+		{
+			string line;
+			while (!commands.TryDequeue (out line)) {
+				if (inputEnded && commands.IsEmpty)
+					return null;
+				Thread.Sleep (10);
+			}
+			return line;
 		}
 
 		// Runs the commands that came in, on the main loop; answers false, so a loop goes on.

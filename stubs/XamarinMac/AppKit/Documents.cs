@@ -153,6 +153,19 @@ namespace AppKit
 			return document;
 		}
 
+		[Export ("newDocument:")]
+		public virtual void NewDocument (NSObject sender) => OpenUntitledDocument (true, out _);
+
+		[Export ("openDocument:")]
+		public virtual void OpenDocument (NSObject sender)
+		{
+			var panel = NSOpenPanel.OpenPanel;
+			BeginOpenPanel (panel, null, result => {
+				if (result == 1 && panel.Url != null)
+					OpenDocument (panel.Url, true, out _);
+			});
+		}
+
 		public virtual void BeginOpenPanel (NSOpenPanel openPanel, NSArray inTypes, NSDocumentControllerOpenPanelResultHandler completionHandler)
 		{
 			openPanel.BeginSheet (null, result => completionHandler?.Invoke (result));
@@ -277,6 +290,7 @@ namespace AppKit
 		}
 
 		// A document that has no file yet asks for one with the save panel first.
+		[Export ("saveDocument:")]
 		public virtual void SaveDocument (NSObject sender)
 		{
 			if (FileUrl == null) {
@@ -287,6 +301,7 @@ namespace AppKit
 				UpdateChangeCount (NSDocumentChangeType.Cleared);
 		}
 
+		[Export ("saveDocumentAs:")]
 		public virtual void SaveDocumentAs (NSObject sender)
 		{
 			var panel = NSSavePanel.SavePanel;

@@ -2,7 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
 using System.Reflection;
+using System.Xml.Linq;
 using Foundation;
 using ObjCRuntime;
 
@@ -92,6 +94,48 @@ namespace AppKit
 			return made;
 		}
 
+		// The actions a nib connects its owner's outlets to, from the nib's .xib in the bundle's
+		// resources, where one ships: each outlet's object sends its action up the responder chain
+		// (target -1, the first responder) or to the owner (target -2).
+		internal static void Connect (NSObject owner, string nibName)
+		{
+			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
+			if (!File.Exists (path))
+				return;
+			var xib = XDocument.Load (path);
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			var ownerElement = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("customClass") == name);
+			foreach (var outlet in ownerElement?.Element ("connections")?.Elements ("outlet") ?? Enumerable.Empty<XElement> ()) {
+				var destination = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("id") == (string) outlet.Attribute ("destination"));
+				var action = destination?.Element ("connections")?.Element ("action");
+				var property = owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (action == null || property == null)
+					continue;
+				var selector = new Selector ((string) action.Attribute ("selector"));
+				var to = (string) action.Attribute ("target") == "-2" ? owner : null;
+				switch (property.GetValue (owner)) {
+				case NSMenuItem item:
+					item.Action = selector;
+					item.Target = to;
+					break;
+				case NSControl control:
+					control.Action = selector;
+					control.Target = to;
+					break;
+				}
+			}
+		}
+
+		// An action's own exception reaches the caller, as a message sent in Objective-C raises it.
+		static void Call (MethodInfo method, object receiver, object [] arguments)
+		{
+			try {
+				method.Invoke (receiver, arguments);
+			} catch (TargetInvocationException e) when (e.InnerException != null) {
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
+			}
+		}
+
 		internal static Type Registered (string name) =>
 			AppDomain.CurrentDomain.GetAssemblies ()
 				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
@@ -149,7 +193,7 @@ namespace AppKit
 						return Click (property.GetValue (owner));
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
 					if (action != null) {
-						action.Invoke (owner, new object [] { null });
+						Call (action, owner, new object [] { null });
 						return true;
 					}
 				}
@@ -184,12 +228,12 @@ namespace AppKit
 				return;
 			var app = NSApplication.SharedApplication;
 			var controller = app?.KeyWindow?.WindowController;
-			var chain = target != null ? new [] { target } : new NSObject [] { controller, controller?.Document, app?.Delegate };
+			var chain = target != null ? new [] { target } : new NSObject [] { controller, controller?.Document, app?.Delegate, NSDocumentController.SharedDocumentController };
 			foreach (var receiver in chain.Where (r => r != null)) {
 				var method = receiver.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 					.FirstOrDefault (m => m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == action.Name));
 				if (method != null) {
-					method.Invoke (receiver, method.GetParameters ().Length == 1 ? new object [] { sender } : null);
+					Call (method, receiver, method.GetParameters ().Length == 1 ? new object [] { sender } : null);
 					return;
 				}
 			}

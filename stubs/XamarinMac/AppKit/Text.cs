@@ -1,5 +1,6 @@
 // Stands in for Apple's AppKit and Foundation text types (NSAttributedString, NSRange) on this host.
 using System;
+using System.IO;
 using System.Collections.Generic;
 using AppKit;
 using CoreGraphics;
@@ -195,7 +196,15 @@ namespace AppKit
 		public bool AllowsOtherFileTypes { get; set; }
 
 		// No one answers a panel on this host: it is cancelled.
-		public virtual nint RunModal () => 0;
+		// The user types the file's path on standard input; an empty line cancels.
+		public virtual nint RunModal ()
+		{
+			var path = NSApplication.NextLine ();
+			if (string.IsNullOrEmpty (path))
+				return 0;
+			Url = NSUrl.FromFilename (Path.GetFullPath (path));
+			return 1;
+		}
 
 		public void BeginSheet (NSWindow window, Action<nint> onComplete) => onComplete?.Invoke (RunModal ());
 	}
