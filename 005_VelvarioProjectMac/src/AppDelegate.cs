@@ -275,13 +275,13 @@ namespace Velvario.ProjectMac
 
 			try
 			{
+				ColumnRelationship.Instance.SetLang(lang);
+
 				// The "{0}" placeholder is filled per language file to collect each language's
 				// display name.
 				Lang.PrefetchDisplayNames(
 					NSBundle.MainBundle.BundlePath + "/Contents/Resources/Languages/{0}.xml",
 					file => StreamUtils.GetReadStream(file));
-				
-				ColumnRelationship.Instance.SetLang(lang);
 			}
 			catch (Exception ex)
 			{

@@ -503,6 +503,10 @@ namespace ValdeTra.Mpp
 						mpxjTask.Rollup = new MPPBool(mFile, (metaData[10] & 0x08) != 0);
 						mpxjTask.SPI = new MPPNumber(mFile, mpxjTask.BCWS.Cost != 0 ? mpxjTask.BCWP.Cost / mpxjTask.BCWS.Cost : 0);  //Schedule performance index (SPI)         
 						mpxjTask.Start = new MPPDate(mFile, MPPUtility.getTimestamp(data, 88));
+						// The file holds no scheduled dates of their own: they are the task's start, finish and duration.
+						mpxjTask.ScheduledStart = new MPPDate(mFile, mpxjTask.Start.Date);
+						mpxjTask.ScheduledFinish = new MPPDate(mFile, mpxjTask.Finish.Date);
+						mpxjTask.ScheduledDuration = new MPPDuration(mFile, mpxjTask.Duration);
 						mpxjTask.StartSlack = new MPPDuration(mFile, MPPUtility.getInt(data, 28), MPPUtility.getShort(data, 64));
 						mpxjTask.Start1 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 52, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Start2 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 55, mFile.Outline_Code.LookupTableValues)));

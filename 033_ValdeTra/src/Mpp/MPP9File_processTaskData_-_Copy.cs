@@ -592,6 +592,10 @@ namespace ValdeTra.Mpp
 						
 						task.SPI = new MPPNumber(mFile, (task.BCWS.Cost != decimal.Zero) ? task.BCWP.Cost / task.BCWS.Cost : decimal.Zero);
 						task.Start = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 88));
+						// The file holds no scheduled dates of their own: they are the task's start, finish and duration.
+						task.ScheduledStart = new MPPDate(mFile, task.Start.Date);
+						task.ScheduledFinish = new MPPDate(mFile, task.Finish.Date);
+						task.ScheduledDuration = new MPPDuration(mFile, task.Duration);
 						task.StartSlack = new MPPDuration(mFile, MPPUtility.getInt(metaData, 28), MPPUtility.getShort(metaData, 64));
 						task.Start1 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_START1));
 						task.Start2 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_START2));

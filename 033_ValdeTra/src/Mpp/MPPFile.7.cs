@@ -563,9 +563,10 @@ namespace ValdeTra.Mpp
             {
                 // The key scan starts with size at -12 so the first pass lands on the header
                 // offset itself. Each record is a 12-byte header (size, key, type) followed by
-                // size bytes of data. The loop has no end bound, so a key that is absent runs past
-                // the buffer and throws.
+                // size bytes of data. A key the stream does not hold leaves it unchanged.
                 offset += 12 + size;
+                if (offset + 12 > data.Length)
+                    return 0;
                 size = MPPUtility.getInt(data, offset);
                 keyValue = MPPUtility.getInt(data, offset + 4);
                 int type = MPPUtility.getInt(data, offset + 8);
@@ -598,6 +599,8 @@ namespace ValdeTra.Mpp
             while (keyValue != key)
             {
                 offset += 12 + size;
+                if (offset + 12 > data.Length)
+                    return 0;
                 size = MPPUtility.getInt(data, offset);
                 keyValue = MPPUtility.getInt(data, offset + 4);
                 int type = MPPUtility.getInt(data, offset + 8);
