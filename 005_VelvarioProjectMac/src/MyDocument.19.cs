@@ -191,7 +191,13 @@ namespace Velvario.ProjectMac
 			CutAction = () => control?.CutToClipboard();
 			CopyAction = () => control?.CopyToClipboard();
 			PasteAction = () => control?.PasteFromClipboard();
-			SelectAllAction = () => control?.SelectAll();
+			SelectAllAction = () =>
+			{
+				if ((screen as INewScreen)?.GetGridControl() is AlveTra.GridControl.GridControl grid)
+					grid.SelectAll(true);
+				else
+					control?.SelectAll();
+			};
 			LinkAction = () => control?.Link();
 			UnlinkAction = () => control?.Unlink();
 			InsertTaskAction = () => control?.InsertNewItem();
