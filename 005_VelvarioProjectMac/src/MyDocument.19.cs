@@ -31,9 +31,10 @@ namespace Velvario.ProjectMac
 		}
 
 		/// <summary>
-		/// "mpp" (and the start templates) are read by the engine and scheduled with the user's date
-		/// format, "public.xml" is imported into a new project, and a workbook or CSV ("cloud.excel")
-		/// gives an empty project that the Excel import fills once the window shows.
+		/// "mpp" (and the start templates, which give a new "Project1") are read by the engine and
+		/// scheduled with the user's date format, "public.xml" is imported into a new project, and a
+		/// workbook or CSV ("cloud.excel") gives an empty project that the Excel import fills once
+		/// the window shows.
 		/// </summary>
 		bool ReadFromStream(Stream stream, string fileName, string typeName, out NSError outError)
 		{
@@ -56,7 +57,7 @@ namespace Velvario.ProjectMac
 				}
 				else
 				{
-					file = new MPPFile(stream, fileName, AppDelegate.lang, false, AppDelegate.GetGlobalMPP());
+					file = new MPPFile(stream, IsNewFile ? "Project1" : fileName, AppDelegate.lang, false, AppDelegate.GetGlobalMPP()) { IsNewFile = IsNewFile };
 					ImportWithDateFormat(file);
 				}
 
@@ -181,16 +182,18 @@ namespace Velvario.ProjectMac
 		}
 
 		/// <summary>
-		/// The ribbon's and the menus' commands act on the screen shown.
+		/// The ribbon's and the menus' commands act on the screen shown; those that edit the project
+		/// mark the document changed.
 		/// </summary>
 		void BindScreenActions(AbstractPVScreen screen)
 		{
 			ScreenControl control = (screen as INewScreen)?.GetScreenControl();
+			Action edit(Action change) => () => { change(); ChangesWereMade = true; };
 			UndoAction = () => UndoActionImpl(screen);
 			RedoAction = () => RedoActionImpl(screen);
-			CutAction = () => control?.CutToClipboard();
+			CutAction = edit(() => control?.CutToClipboard());
 			CopyAction = () => control?.CopyToClipboard();
-			PasteAction = () => control?.PasteFromClipboard();
+			PasteAction = edit(() => control?.PasteFromClipboard());
 			SelectAllAction = () =>
 			{
 				if ((screen as INewScreen)?.GetGridControl() is AlveTra.GridControl.GridControl grid)
@@ -198,16 +201,16 @@ namespace Velvario.ProjectMac
 				else
 					control?.SelectAll();
 			};
-			LinkAction = () => control?.Link();
-			UnlinkAction = () => control?.Unlink();
-			InsertTaskAction = () => control?.InsertNewItem();
-			InsertBlankTaskAction = () => control?.InsertBlankItem();
-			InsertSummaryTaskAction = () => control?.InsertSummaryTask();
-			InsertResourceAction = () => control?.InsertNewItem();
-			InsertAction = () => control?.InsertNewItem();
-			IndentAction = () => control?.Indent();
-			OutdentAction = () => control?.Outdent();
-			DeleteAction = () => control?.DeleteItem();
+			LinkAction = edit(() => control?.Link());
+			UnlinkAction = edit(() => control?.Unlink());
+			InsertTaskAction = edit(() => control?.InsertNewItem());
+			InsertBlankTaskAction = edit(() => control?.InsertBlankItem());
+			InsertSummaryTaskAction = edit(() => control?.InsertSummaryTask());
+			InsertResourceAction = edit(() => control?.InsertNewItem());
+			InsertAction = edit(() => control?.InsertNewItem());
+			IndentAction = edit(() => control?.Indent());
+			OutdentAction = edit(() => control?.Outdent());
+			DeleteAction = edit(() => control?.DeleteItem());
 			InsertColumnAction = () => control?.InsertColumn();
 			HideColumnAction = () => control?.HideColumn();
 			TaskInfoAction = () => control?.TaskInformation();
