@@ -206,6 +206,7 @@ namespace Velvario.ProjectMac
 			InsertTaskAction = edit(() => control?.InsertNewItem());
 			InsertBlankTaskAction = edit(() => control?.InsertBlankItem());
 			InsertSummaryTaskAction = edit(() => control?.InsertSummaryTask());
+			InsertMilestoneFromTaskTab = type => edit(() => control?.InsertMilestone())();
 			InsertResourceAction = edit(() => control?.InsertNewItem());
 			InsertAction = edit(() => control?.InsertNewItem());
 			IndentAction = edit(() => control?.Indent());

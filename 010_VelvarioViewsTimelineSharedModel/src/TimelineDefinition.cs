@@ -9,11 +9,11 @@ namespace Velvario.Views.Timeline.SharedModels.Models
 
         public Options Options { get; set; }
 
-        public List<TimelineBarDefinition> TimelineBars { get; set; }
+        public List<TimelineBarDefinition> TimelineBars { get; set; } = new List<TimelineBarDefinition>();
 
-        public List<TaskBarDefinition> Tasks { get; set; }
-        public List<MilestoneDefinition> Milestones { get; set; }
-        public List<CalloutDefinition> Callouts { get; set; }
+        public List<TaskBarDefinition> Tasks { get; set; } = new List<TaskBarDefinition>();
+        public List<MilestoneDefinition> Milestones { get; set; } = new List<MilestoneDefinition>();
+        public List<CalloutDefinition> Callouts { get; set; } = new List<CalloutDefinition>();
     }
 
     public class TimelineBarDefinition
