@@ -548,7 +548,7 @@ namespace Velvario.ProjectMac
         }
 
         [Outlet]
-        AppKit.NSComboBox calendar { get; set; }
+        StrictComboBox calendar { get; set; }
 
         [Outlet]
         AppKit.NSTextField calendarLabel { get; set; }

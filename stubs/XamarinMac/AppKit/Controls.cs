@@ -343,7 +343,7 @@ namespace AppKit
 			selected = itemIndex >= 0 && itemIndex < Count ? itemIndex : -1;
 			if (selected >= 0)
 				StringValue = GetItemObject (selected)?.ToString () ?? "";
-			SelectionChanged?.Invoke (this, EventArgs.Empty);
+			SelectionChanged?.Invoke (new NSNotification ("NSComboBoxSelectionDidChangeNotification", this, null), EventArgs.Empty);
 		}
 
 		public virtual void DeselectItem (nint itemIndex)

@@ -164,12 +164,18 @@ namespace AppKit
 			return copy;
 		}
 
+		// Drawing between LockFocus and UnlockFocus goes to the image's context, which draws nothing.
+		NSGraphicsContext previousContext;
+
 		public void LockFocus ()
 		{
+			previousContext = NSGraphicsContext.CurrentContext;
+			NSGraphicsContext.CurrentContext = new NSGraphicsContext ();
 		}
 
 		public void UnlockFocus ()
 		{
+			NSGraphicsContext.CurrentContext = previousContext;
 		}
 	}
 

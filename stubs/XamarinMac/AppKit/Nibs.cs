@@ -87,7 +87,11 @@ namespace AppKit
 				return null;
 			var fromCoder = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new [] { typeof (NSCoder) }, null);
 			var plain = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-			var made = fromCoder != null ? (NSObject) fromCoder.Invoke (new object [] { new NSCoder () }) : (NSObject) plain?.Invoke (null);
+			// A class with neither is made natively and wrapped through its handle constructor.
+			var wrapped = type.GetConstructor (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new [] { typeof (NativeHandle) }, null);
+			var made = fromCoder != null ? (NSObject) fromCoder.Invoke (new object [] { new NSCoder () })
+				: plain != null ? (NSObject) plain.Invoke (null)
+				: (NSObject) wrapped?.Invoke (new object [] { NativeHandle.Zero });
 			// Tables, outlines, text and collection views sit in a scroll view in a nib.
 			if (made is NSTableView || made is NSTextView || made is NSCollectionView)
 				new NSScrollView ().DocumentView = (NSView) made;
