@@ -123,5 +123,15 @@ namespace Velvario.Tests.Timeline020
             controller.DisplayAsCallout();
             Assert.Empty((await webView.Command("DisplayAsCalloutCommand"))["args"]);
         }
+
+        /// <summary>A project whose timeline view holds no definition yet opens on an empty timeline.</summary>
+        [Fact]
+        public void NewDefinitionIsPrunedToAnEmptyTimeline()
+        {
+            var definition = TimelineDataExtractor.RemoveUnexistingTasksFromDefinition(new TimelineDefinition(), EngineProject.Create());
+            Assert.Empty(definition.Tasks);
+            Assert.Empty(definition.Milestones);
+            Assert.Empty(definition.Callouts);
+        }
     }
 }
