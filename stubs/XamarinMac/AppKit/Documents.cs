@@ -220,19 +220,12 @@ namespace AppKit
 		}
 
 		// The document's window comes from its nib, with the document as the nib's owner, when it
-		// names one; else a plain window.
+		// names one (loaded when the window is first wanted); else a plain window.
 		public virtual void MakeWindowControllers ()
 		{
 			if (windowControllers.Count != 0)
 				return;
-			if (WindowNibName == null) {
-				AddWindowController (new NSWindowController (new NSWindow ()));
-				return;
-			}
-			var controller = new NSWindowController (WindowNibName, this);
-			AddWindowController (controller);
-			if (controller.Window != null)
-				WindowControllerDidLoadNib (controller);
+			AddWindowController (WindowNibName == null ? new NSWindowController (new NSWindow ()) : new NSWindowController (WindowNibName, this));
 		}
 
 		public virtual string WindowNibName => null;

@@ -100,7 +100,7 @@ namespace AppKit
 
 		// The actions a nib connects its owner's outlets to, from the nib's .xib in the bundle's
 		// resources, where one ships: each outlet's object sends its action up the responder chain
-		// (target -1, the first responder) or to the owner (target -2).
+		// (target -1, the first responder) or to the owner (target -2), and a menu item is in its menu.
 		internal static void Connect (NSObject owner, string nibName)
 		{
 			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
@@ -121,6 +121,7 @@ namespace AppKit
 				case NSMenuItem item:
 					item.Action = selector;
 					item.Target = to;
+					Menu (destination.Parent?.Parent)?.AddItem (item);
 					break;
 				case NSControl control:
 					control.Action = selector;
@@ -138,6 +139,18 @@ namespace AppKit
 			} catch (TargetInvocationException e) when (e.InnerException != null) {
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
 			}
+		}
+
+		// The menu a xib's <menu> element stands for, one per element.
+		static readonly Dictionary<XElement, NSMenu> menus = new Dictionary<XElement, NSMenu> ();
+
+		static NSMenu Menu (XElement element)
+		{
+			if (element?.Name != "menu")
+				return null;
+			if (!menus.TryGetValue (element, out var menu))
+				menus [element] = menu = new NSMenu ((string) element.Attribute ("title") ?? "");
+			return menu;
 		}
 
 		internal static Type Registered (string name) =>

@@ -387,6 +387,8 @@ namespace AppKit
 					if (fromNib)
 						Nib.Load (Owner ?? this, window.ContentView);
 					WindowDidLoad ();
+					if (Document != null && Owner == Document)
+						Document.WindowControllerDidLoadNib (this);
 				}
 				return window;
 			}
