@@ -107,6 +107,13 @@ namespace AppKit
 			if (!File.Exists (path))
 				return;
 			var xib = XDocument.Load (path);
+			// The application's main menu: each top-level item with its submenu.
+			var main = xib.Descendants ("menu").FirstOrDefault (e => (string) e.Attribute ("systemMenu") == "main");
+			if (main != null && NSApplication.SharedApplication.MainMenu == null) {
+				NSApplication.SharedApplication.MainMenu = Menu (main);
+				foreach (var top in main.Element ("items")?.Elements ("menuItem") ?? Enumerable.Empty<XElement> ())
+					Menu (main).AddItem (new NSMenuItem ((string) top.Attribute ("title") ?? "") { Submenu = Menu (top.Element ("menu")) });
+			}
 			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
 			var ownerElement = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("customClass") == name);
 			foreach (var outlet in ownerElement?.Element ("connections")?.Elements ("outlet") ?? Enumerable.Empty<XElement> ()) {
