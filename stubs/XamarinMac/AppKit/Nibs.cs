@@ -37,13 +37,13 @@ namespace AppKit
 		// made as a nib makes it (from a coder when the type takes one), the views made for a view go
 		// into it; every object made is woken, the owner's views go into the nib's top view, then
 		// the owner is woken.
-		internal static void Load (NSObject owner, NSView topView)
+		internal static void Load (NSObject owner, NSView topView, NSObject nibOwner = null)
 		{
 			lock (owners)
 				owners.Add (new WeakReference<NSObject> (owner));
 			var made = new List<NSObject> ();
 			var placed = new List<(NSView, NSView)> ();
-			Fill (owner, topView, made, placed, 0);
+			Fill (owner, topView, made, placed, 0, nibOwner ?? owner);
 			foreach (var obj in made)
 				obj.AwakeFromNib ();
 			foreach (var (parent, view) in placed)
@@ -52,11 +52,16 @@ namespace AppKit
 			owner.AwakeFromNib ();
 		}
 
-		static void Fill (NSObject owner, NSView topView, List<NSObject> made, List<(NSView, NSView)> placed, int depth)
+		static void Fill (NSObject owner, NSView topView, List<NSObject> made, List<(NSView, NSView)> placed, int depth, NSObject nibOwner)
 		{
 			foreach (var outlet in Outlets (owner.GetType ())) {
 				if (outlet.GetValue (owner) != null || outlet.GetSetMethod (true) == null)
 					continue;
+				// An outlet of the nib owner's own class is the nib's owner.
+				if (outlet.PropertyType.Assembly != typeof (Nib).Assembly && outlet.PropertyType.IsInstanceOfType (nibOwner)) {
+					outlet.SetValue (owner, nibOwner);
+					continue;
+				}
 				var obj = Make (outlet.PropertyType);
 				if (obj == null)
 					continue;
@@ -69,7 +74,7 @@ namespace AppKit
 						topView.AddSubview (view.EnclosingScrollView ?? view);
 				}
 				if (depth < 5)
-					Fill (obj, obj as NSView, made, placed, depth + 1);
+					Fill (obj, obj as NSView, made, placed, depth + 1, nibOwner);
 			}
 		}
 
@@ -100,7 +105,8 @@ namespace AppKit
 
 		// The actions a nib connects its owner's outlets to, from the nib's .xib in the bundle's
 		// resources, where one ships: each outlet's object sends its action up the responder chain
-		// (target -1, the first responder) or to the owner (target -2), and a menu item is in its menu.
+		// (target -1, the first responder) or to the owner (target -2), and a menu item is in its menu;
+		// a popover outlet gets its content.
 		internal static void Connect (NSObject owner, string nibName)
 		{
 			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
@@ -117,9 +123,23 @@ namespace AppKit
 			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
 			var ownerElement = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("customClass") == name);
 			foreach (var outlet in ownerElement?.Element ("connections")?.Elements ("outlet") ?? Enumerable.Empty<XElement> ()) {
-				var destination = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("id") == (string) outlet.Attribute ("destination"));
+				var destination = Find (xib, (string) outlet.Attribute ("destination"));
 				var action = destination?.Element ("connections")?.Element ("action");
 				var property = owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				if (property?.GetValue (owner) is NSPopover popover && destination.Name == "popover") {
+					// A popover shows its content view controller's view, of the class the xib names.
+					var controller = Find (xib, Outlet (destination, "contentViewController"));
+					var viewElement = Find (xib, Outlet (controller, "view"));
+					var view = Make (Registered ((string) viewElement?.Attribute ("customClass"))) as NSView;
+					if (view != null) {
+						// Its outlets to the nib's owner (-2) are the owner itself.
+						foreach (var toOwner in viewElement.Element ("connections")?.Elements ("outlet").Where (o => (string) o.Attribute ("destination") == "-2") ?? Enumerable.Empty<XElement> ())
+							view.GetType ().GetProperty ((string) toOwner.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.SetValue (view, owner);
+						Load (view, view, owner);
+						popover.ContentViewController = new NSViewController { View = view };
+					}
+					continue;
+				}
 				if (action == null || property == null)
 					continue;
 				var selector = new Selector ((string) action.Attribute ("selector"));
@@ -147,6 +167,11 @@ namespace AppKit
 				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture (e.InnerException).Throw ();
 			}
 		}
+
+		static XElement Find (XDocument xib, string id) => id == null ? null : xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("id") == id);
+
+		static string Outlet (XElement element, string property) =>
+			(string) element?.Element ("connections")?.Elements ("outlet").FirstOrDefault (o => (string) o.Attribute ("property") == property)?.Attribute ("destination");
 
 		// The menu a xib's <menu> element stands for, one per element.
 		static readonly Dictionary<XElement, NSMenu> menus = new Dictionary<XElement, NSMenu> ();

@@ -384,8 +384,11 @@ namespace AppKit
 					WindowWillLoad ();
 					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
 					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
-					if (fromNib)
+					if (fromNib) {
 						Nib.Load (Owner ?? this, window.ContentView);
+						if (WindowNibName != null)
+							Nib.Connect (Owner ?? this, WindowNibName);
+					}
 					WindowDidLoad ();
 					if (Document != null && Owner == Document)
 						Document.WindowControllerDidLoadNib (this);
