@@ -296,7 +296,15 @@ namespace AppKit
 		public event EventHandler WillDismiss;
 
 		public virtual bool UsesDataSource { get; set; }
-		public virtual NSComboBoxDataSource DataSource { get; set; }
+		// A combo box given a data source is one its nib marks as using it.
+		NSComboBoxDataSource dataSource;
+		public virtual NSComboBoxDataSource DataSource {
+			get => dataSource;
+			set {
+				dataSource = value;
+				UsesDataSource |= value != null;
+			}
+		}
 		public virtual bool Completes { get; set; }
 		public virtual bool HasVerticalScroller { get; set; } = true;
 		public virtual nint VisibleItems { get; set; } = 5;
