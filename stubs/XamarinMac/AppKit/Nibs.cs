@@ -129,12 +129,8 @@ namespace AppKit
 				if (property?.GetValue (owner) is NSPopover popover && destination.Name == "popover") {
 					// A popover shows its content view controller's view, of the class the xib names.
 					var controller = Find (xib, Outlet (destination, "contentViewController"));
-					var viewElement = Find (xib, Outlet (controller, "view"));
-					var view = Make (Registered ((string) viewElement?.Attribute ("customClass"))) as NSView;
+					var view = Make (Registered ((string) Find (xib, Outlet (controller, "view"))?.Attribute ("customClass"))) as NSView;
 					if (view != null) {
-						// Its outlets to the nib's owner (-2) are the owner itself.
-						foreach (var toOwner in viewElement.Element ("connections")?.Elements ("outlet").Where (o => (string) o.Attribute ("destination") == "-2") ?? Enumerable.Empty<XElement> ())
-							view.GetType ().GetProperty ((string) toOwner.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.SetValue (view, owner);
 						Load (view, view, owner);
 						popover.ContentViewController = new NSViewController { View = view };
 					}
@@ -185,10 +181,23 @@ namespace AppKit
 			return menu;
 		}
 
-		internal static Type Registered (string name) =>
-			AppDomain.CurrentDomain.GetAssemblies ()
-				.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
-				.FirstOrDefault (t => t.GetCustomAttribute<RegisterAttribute> (false)?.Name == name);
+		// The classes registered under each name, found once in the loaded assemblies and again when
+		// a name is not among them yet.
+		static Dictionary<string, Type> registered;
+
+		internal static Type Registered (string name)
+		{
+			if (name == null)
+				return null;
+			if (registered == null || !registered.ContainsKey (name))
+				registered = AppDomain.CurrentDomain.GetAssemblies ()
+					.SelectMany (a => { try { return a.GetTypes (); } catch (ReflectionTypeLoadException e) { return e.Types.Where (t => t != null); } })
+					.Select (t => (Type: t, Name: t.GetCustomAttribute<RegisterAttribute> (false)?.Name))
+					.Where (r => r.Name != null)
+					.GroupBy (r => r.Name)
+					.ToDictionary (g => g.Key, g => g.First ().Type);
+			return registered.TryGetValue (name, out var type) ? type : null;
+		}
 
 		// The type a controller's nib gives its window or view: the one its own Window or View property declares.
 		internal static Type Declared (object controller, string name, Type baseType)
