@@ -19,8 +19,13 @@ namespace Velvario.ProjectMac
 	{
 		#region Reading and writing
 
+		/// <summary>
+		/// A document read from a file on this computer is located by its path (the save prompt names
+		/// it, new-from-existing rewrites it); one opened from a cloud has its location already.
+		/// </summary>
 		public override bool ReadFromUrl(NSUrl url, string typeName, out NSError outError)
 		{
+			fileLocation ??= new PrinoZa.CloudItem { FullPath = url.Path, Name = IsNewFile ? "Project1" : Path.GetFileName(url.Path) };
 			using (var stream = File.OpenRead(url.Path))
 				return ReadFromStream(stream, url.Path, typeName, out outError);
 		}

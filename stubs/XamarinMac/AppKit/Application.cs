@@ -136,11 +136,14 @@ namespace AppKit
 
 		// What the main nib and AppKit do at launch: the delegate registered as "AppDelegate" is made
 		// and woken, launching is announced to it, the shared document controller opens each path
-		// on the command line or an untitled document, and the main loop runs until Terminate.
+		// on the command line or an untitled document (a file that fails to open has its error presented),
+		// and the main loop runs until Terminate. Each Main starts a new run, not yet terminated.
 		public static void Main (string [] args)
 		{
 			Init ();
 			var app = SharedApplication;
+			app.terminated = false;
+			commands.Clear ();
 			var delegateType = Nib.Registered ("AppDelegate");
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
@@ -154,7 +157,8 @@ namespace AppKit
 			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
 			var paths = (args ?? new string [0]).Where (a => !a.StartsWith ("-", StringComparison.Ordinal)).ToArray ();
 			foreach (var path in paths)
-				controller.OpenDocument (NSUrl.FromFilename (path), true, out NSError _);
+				if (controller.OpenDocument (NSUrl.FromFilename (path), true, out NSError error) == null)
+					controller.PresentError (error);
 			app.Delegate?.DidFinishLaunching (new NSNotification ("NSApplicationDidFinishLaunchingNotification", app, null));
 			if (paths.Length == 0 && controller.Documents.Length == 0)
 				controller.OpenUntitledDocument (true, out NSError _);
@@ -168,12 +172,16 @@ namespace AppKit
 
 		static volatile bool inputEnded;
 
+		// Each line typed wakes the run loop, as an event does, so a loop waiting in NSRunLoop.RunUntil runs it too.
 		static void ReadCommands (TextReader input)
 		{
+			inputEnded = false;
 			var reader = new Thread (() => {
 				string line;
-				while ((line = input.ReadLine ()) != null)
+				while ((line = input.ReadLine ()) != null) {
 					commands.Enqueue (line.Trim ());
+					MainLoop.Queue (() => Poll ());
+				}
 				inputEnded = true;
 			}) { IsBackground = true, Name = "standard input" };
 			reader.Start ();
@@ -191,10 +199,11 @@ namespace AppKit
 			return line;
 		}
 
-		// Runs the commands that came in, on the main loop; answers false, so a loop goes on.
+		// Runs the commands that came in, on the main loop; answers false, so a loop goes on. Lines wait while the
+		// innermost modal session ends, stopped or its window closed (for the loop outside it), and after termination.
 		static bool Poll ()
 		{
-			while (commands.TryDequeue (out var command)) {
+			while (!SharedApplication.Ending && commands.TryDequeue (out var command)) {
 				if (command.Length == 0)
 					continue;
 				if (command == "quit")
@@ -205,17 +214,36 @@ namespace AppKit
 			return false;
 		}
 
+		bool Ending => terminated || modalSessions.Count > 0 && (modalSessions.Peek ().Stopped || modalSessions.Peek ().Window?.IsVisible == false);
+
 		public void Run () => MainLoop.Run (() => Poll () || terminated);
 
+		// As AppKit terminates: each document is asked whether it may close, an edited one through its own save
+		// prompt, and is closed once it is no longer edited (it is given no delegate: the native message it would
+		// answer one with cannot be sent here); a document left open cancels the termination. Then the delegate
+		// is asked, and the open modal sessions end, aborted; their windows close, so that a loop waiting for its
+		// window to close ends too.
 		public void Terminate (NSObject sender)
 		{
+			var controller = NSDocumentController.SharedDocumentController;
+			foreach (var document in controller.Documents) {
+				document.CanCloseDocument (null, null, 0);
+				if (controller.Documents.Contains (document) && !document.IsDocumentEdited)
+					document.Close ();
+				if (controller.Documents.Contains (document))
+					return;
+			}
 			var reply = Delegate?.ApplicationShouldTerminate (this) ?? NSApplicationTerminateReply.Now;
 			if (reply != NSApplicationTerminateReply.Now)
 				return;
 			Delegate?.WillTerminate (new NSNotification ("NSApplicationWillTerminateNotification", this, null));
 			terminated = true;
-			foreach (var session in modalSessions)
+			foreach (var session in modalSessions.ToArray ())
+				session.Window?.Close ();
+			foreach (var session in modalSessions) {
+				session.Code = (nint) (long) NSRunResponse.Aborted;
 				session.Stopped = true;
+			}
 		}
 
 		public void ActivateIgnoringOtherApps (bool flag)
@@ -258,6 +286,7 @@ namespace AppKit
 
 		public void StopModal () => StopModalWithCode ((nint) (long) NSRunResponse.Stopped);
 
+		// The session stops with the code, and the run loop wakes for its loop to see it.
 		public void StopModalWithCode (nint returnCode)
 		{
 			if (modalSessions.Count == 0)
@@ -265,6 +294,7 @@ namespace AppKit
 			var session = modalSessions.Peek ();
 			session.Code = returnCode;
 			session.Stopped = true;
+			MainLoop.Queue (() => { });
 		}
 
 		public void AbortModal () => StopModalWithCode ((nint) (long) NSRunResponse.Aborted);

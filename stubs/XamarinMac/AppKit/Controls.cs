@@ -344,13 +344,16 @@ namespace AppKit
 
 		public virtual NSObject SelectedValue => GetItemObject (SelectedIndex);
 
-		// Choosing an item puts it in the field and tells the listeners.
+		// Choosing an item puts it in the field and tells the listeners; an index out of range chooses none and tells no one.
 		public virtual void SelectItem (nint itemIndex)
 		{
+			if (itemIndex < 0 || itemIndex >= Count) {
+				selected = -1;
+				return;
+			}
 			SelectionIsChanging?.Invoke (new NSNotification ("NSComboBoxSelectionIsChangingNotification", this, null), EventArgs.Empty);
-			selected = itemIndex >= 0 && itemIndex < Count ? itemIndex : -1;
-			if (selected >= 0)
-				StringValue = GetItemObject (selected)?.ToString () ?? "";
+			selected = itemIndex;
+			StringValue = GetItemObject (selected)?.ToString () ?? "";
 			SelectionChanged?.Invoke (new NSNotification ("NSComboBoxSelectionDidChangeNotification", this, null), EventArgs.Empty);
 		}
 

@@ -115,9 +115,16 @@ namespace AppKit
 			{ "csv", "cloud.excel" },
 		};
 
+		// A file that is not there has no type: the error tells so.
 		public virtual string TypeForUrl (NSUrl url, out NSError outError)
 		{
 			outError = null;
+			if (!File.Exists (url.Path)) {
+				outError = new NSError (new NSString ("NSCocoaErrorDomain"), 260, NSDictionary.FromObjectsAndKeys (
+					new NSObject [] { new NSString ("The file \"" + Path.GetFileName (url.Path) + "\" couldn't be opened because there is no such file.") },
+					new NSObject [] { new NSString ("NSLocalizedDescription") }));
+				return null;
+			}
 			var extension = Path.GetExtension (url.Path).TrimStart ('.').ToLowerInvariant ();
 			return documentTypes.TryGetValue (extension, out var typeName) ? typeName : extension;
 		}
@@ -142,6 +149,8 @@ namespace AppKit
 			if (open != null)
 				return open;
 			var typeName = TypeForUrl (url, out outError);
+			if (typeName == null)
+				return null;
 			var document = MakeDocument (url, typeName, out outError) as NSDocument;
 			if (document == null)
 				return null;
@@ -161,9 +170,16 @@ namespace AppKit
 		{
 			var panel = NSOpenPanel.OpenPanel;
 			BeginOpenPanel (panel, null, result => {
-				if (result == 1 && panel.Url != null)
-					OpenDocument (panel.Url, true, out _);
+				if (result == 1 && panel.Url != null && OpenDocument (panel.Url, true, out var error) == null)
+					PresentError (error);
 			});
+		}
+
+		// The error is shown to the user in an alert, as presentError: shows it.
+		public virtual bool PresentError (NSError error)
+		{
+			new NSAlert { MessageText = error?.LocalizedDescription ?? "The document could not be opened." }.RunModal ();
+			return false;
 		}
 
 		public virtual void BeginOpenPanel (NSOpenPanel openPanel, NSArray inTypes, NSDocumentControllerOpenPanelResultHandler completionHandler)

@@ -44,12 +44,25 @@ namespace AppKit
 			var made = new List<NSObject> ();
 			var placed = new List<(NSView, NSView)> ();
 			Fill (owner, topView, made, placed, 0, nibOwner ?? owner);
+			// The views a nib lays out inside its views (not its controls, which it sizes to their content) fill the
+			// view they are in and follow its size.
+			foreach (var view in made.OfType<NSView> ().Select (v => v.EnclosingScrollView ?? v).Where (v => v.Superview != null && !(v is NSControl) && v.Frame.Size.IsEmpty)) {
+				view.Frame = view.Superview.Bounds;
+				view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
+			}
 			foreach (var obj in made)
-				obj.AwakeFromNib ();
+				Wake (obj);
 			foreach (var (parent, view) in placed)
 				if (view.Superview == null)
 					parent.AddSubview (view);
-			owner.AwakeFromNib ();
+			Wake (owner);
+		}
+
+		// awakeFromNib reaches the method a class exports under that selector, else the virtual AwakeFromNib.
+		static void Wake (NSObject obj)
+		{
+			if (!Send (obj, "awakeFromNib"))
+				obj.AwakeFromNib ();
 		}
 
 		static void Fill (NSObject owner, NSView topView, List<NSObject> made, List<(NSView, NSView)> placed, int depth, NSObject nibOwner)
@@ -62,7 +75,7 @@ namespace AppKit
 					outlet.SetValue (owner, nibOwner);
 					continue;
 				}
-				var obj = Make (outlet.PropertyType);
+				var obj = Make (Custom (owner, outlet));
 				if (obj == null)
 					continue;
 				outlet.SetValue (owner, obj);
@@ -164,6 +177,17 @@ namespace AppKit
 			}
 		}
 
+		// Sends a message to the method the receiver's class exports under the selector; false when it has none.
+		internal static bool Send (NSObject receiver, string selector, params object [] arguments)
+		{
+			var method = receiver?.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault (m => m.GetParameters ().Length == arguments.Length && m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == selector));
+			if (method == null)
+				return false;
+			Call (method, receiver, arguments);
+			return true;
+		}
+
 		static XElement Find (XDocument xib, string id) => id == null ? null : xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("id") == id);
 
 		static string Outlet (XElement element, string property) =>
@@ -197,6 +221,30 @@ namespace AppKit
 					.GroupBy (r => r.Name)
 					.ToDictionary (g => g.Key, g => g.First ().Type);
 			return registered.TryGetValue (name, out var type) ? type : null;
+		}
+
+		// The class a .xib in the bundle's resources gives the object an outlet of its owner's class connects to,
+		// where it names one of the outlet's type; else the outlet's declared type.
+		static Dictionary<(string, string), string> customClasses;
+
+		static Type Custom (NSObject owner, PropertyInfo outlet)
+		{
+			if (customClasses == null) {
+				customClasses = new Dictionary<(string, string), string> ();
+				var resources = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources");
+				foreach (var path in Directory.Exists (resources) ? Directory.GetFiles (resources, "*.xib") : new string [0]) {
+					var xib = XDocument.Load (path);
+					foreach (var connection in xib.Descendants ("outlet")) {
+						var from = (string) connection.Parent?.Parent?.Attribute ("customClass");
+						var to = (string) Find (xib, (string) connection.Attribute ("destination"))?.Attribute ("customClass");
+						if (from != null && to != null)
+							customClasses [(from, (string) connection.Attribute ("property"))] = to;
+					}
+				}
+			}
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			var type = customClasses.TryGetValue ((name, outlet.Name), out var custom) ? Registered (custom) : null;
+			return type != null && outlet.PropertyType.IsAssignableFrom (type) ? type : outlet.PropertyType;
 		}
 
 		// The type a controller's nib gives its window or view: the one its own Window or View property declares.
@@ -237,7 +285,8 @@ namespace AppKit
 		}
 
 		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
-		// the owner's action method of that name.
+		// the owner's action method of that name; the application delegate's actions are reached only
+		// through the main menu's items that MainMenu.xib connects.
 		internal static bool Fire (string name)
 		{
 			var dot = name.LastIndexOf ('.');
@@ -250,7 +299,7 @@ namespace AppKit
 					if (property != null && property.GetIndexParameters ().Length == 0)
 						return Click (property.GetValue (owner));
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
-					if (action != null) {
+					if (action != null && owner != NSApplication.SharedApplication.Delegate) {
 						Call (action, owner, new object [] { null });
 						return true;
 					}

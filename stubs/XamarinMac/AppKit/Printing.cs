@@ -1,4 +1,4 @@
-// Stands in for Apple's AppKit framework (NSPrintOperation, NSPrintPanel, NSPrinter) on this host: no printer is attached, so a print panel is cancelled and an operation prints nothing.
+// Stands in for Apple's AppKit framework (NSPrintOperation, NSPrintPanel, NSPrinter) on this host: no printer is attached, so a print panel run on its own is cancelled, and an operation paginates and draws its view's pages while no paper or PDF comes out.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -70,9 +70,30 @@ namespace AppKit
 
 		public static NSPrintOperation FromView (NSView view, NSPrintInfo printInfo) => CurrentOperation = new NSPrintOperation (view) { PrintInfo = printInfo };
 
-		public bool RunOperation () => false;
+		// As the print system runs it (its print panel, where shown, answered with Print): the view gives its page
+		// range and each page's rect, and each page is drawn with this operation current and a page context; a view
+		// that does not know its pages is drawn whole on one page. Nothing is rendered to paper or a file here.
+		public bool RunOperation ()
+		{
+			var context = NSGraphicsContext.CurrentContext;
+			CurrentOperation = this;
+			NSGraphicsContext.CurrentContext = new NSGraphicsContext ();
+			try {
+				var range = new NSRange (1, 1);
+				var known = View.KnowsPageRange (ref range);
+				if (!known)
+					range = new NSRange (1, 1);
+				for (CurrentPage = range.Location; CurrentPage < range.Location + range.Length; CurrentPage++) {
+					View.DrawRect (known ? View.RectForPage (CurrentPage) : View.Bounds);
+					View.DrawPageBorder (PrintInfo.PaperSize);
+				}
+				return true;
+			} finally {
+				NSGraphicsContext.CurrentContext = context;
+			}
+		}
 
-		// The sheet ends at once as RunOperation does, and the delegate's method exported under the selector hears how it ran.
+		// The sheet runs the operation, and the delegate's method exported under the selector hears how it ran.
 		public void RunOperationModal (NSWindow docWindow, NSObject del, Selector didRunSelector, IntPtr contextInfo)
 		{
 			var success = RunOperation ();

@@ -130,6 +130,8 @@ namespace AppKit
 		public virtual string Title { get; set; } = "";
 		public NSWindowStyle StyleMask { get; set; }
 		public NSWindowDelegate Delegate { get; set; }
+		// The delegate a nib connects (its File's Owner), told through the window delegate methods it exports.
+		public NSObject WeakDelegate { get; set; }
 		public NSWindowController WindowController { get; set; }
 		public NSColor BackgroundColor { get; set; }
 		public bool MovableByWindowBackground { get; set; }
@@ -235,14 +237,17 @@ namespace AppKit
 		{
 		}
 
+		// The delegates hear that the window will close; closing wakes the run loop, so a modal loop waiting in it looks again.
 		public virtual void Close ()
 		{
 			var notification = new NSNotification ("NSWindowWillCloseNotification", this, null);
 			Delegate?.WillClose (notification);
+			Nib.Send (WeakDelegate, "windowWillClose:", notification);
 			WillClose?.Invoke (this, EventArgs.Empty);
 			OrderOut (this);
 			lock (AllWindows)
 				AllWindows.Remove (this);
+			MainLoop.Queue (() => { });
 		}
 
 		public void PerformClose (NSObject sender)
@@ -385,6 +390,7 @@ namespace AppKit
 					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
 					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
 					if (fromNib) {
+						window.WeakDelegate = Owner ?? this;
 						Nib.Load (Owner ?? this, window.ContentView);
 						if (WindowNibName != null)
 							Nib.Connect (Owner ?? this, WindowNibName);
@@ -462,15 +468,18 @@ namespace AppKit
 
 		public virtual string Title { get; set; }
 
-		// No nib file exists here: a view from a nib is of the class the View property declares, with the outlets filled.
+		// No nib file exists here: a view from a nib is of the class the View property declares, with its own
+		// outlets and the controller's filled, woken before the controller.
 		public virtual void LoadView ()
 		{
 			if (view != null)
 				return;
 			var fromNib = NibName != null || Nib.Outlets (GetType ()).Any ();
 			view = fromNib ? (NSView) Nib.Make (Nib.Declared (this, nameof (View), typeof (NSView))) ?? new NSView () : new NSView ();
-			if (fromNib)
+			if (fromNib) {
+				Nib.Load (view, view, this);
 				Nib.Load (this, view);
+			}
 		}
 
 		public virtual void ViewDidLoad ()

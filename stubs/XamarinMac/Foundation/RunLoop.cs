@@ -41,10 +41,15 @@ namespace Foundation
 			}
 		}
 
-		// Runs queued work until stop answers true; loops nest, as modal sessions do.
+		// Work from another thread that waits in the queue for a loop to run it, as an input source waits for the run loop.
+		public static void Queue (Action action) => queue.Add (action);
+
+		// Runs queued work until stop answers true; loops nest, as modal sessions do. The thread that runs the outermost
+		// loop is the main thread.
 		public static void Run (Func<bool> stop)
 		{
-			mainThread ??= Thread.CurrentThread;
+			if (depth == 0)
+				mainThread = Thread.CurrentThread;
 			depth++;
 			try {
 				while (!stop ()) {
@@ -59,7 +64,8 @@ namespace Foundation
 		// Runs the next piece of queued work, waiting for it until the limit.
 		public static bool RunOne (DateTime limitUtc)
 		{
-			mainThread ??= Thread.CurrentThread;
+			if (depth == 0)
+				mainThread = Thread.CurrentThread;
 			var wait = limitUtc - DateTime.UtcNow;
 			depth++;
 			try {

@@ -20,10 +20,11 @@ namespace Velvario.Tests.App005
     {
         /// <summary>
         /// Starts the application as the README does, on a project file the engine wrote; a click on the
-        /// ribbon's Insert Task and then quit come on standard input.
+        /// ribbon's Insert Task and then quit come on standard input. Quit asks to save the edited project
+        /// (the alert's first button, Save) and closes it.
         /// </summary>
         [Fact]
-        public void StartsOnAFileInsertsATaskAndQuits()
+        public void StartsOnAFileInsertsATaskAndQuitSavingIt()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "Design", "2d");
@@ -35,8 +36,8 @@ namespace Velvario.Tests.App005
             Console.SetIn(new StringReader("MyDocument.insertTaskButton\nquit\n"));
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
 
-            var document = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
-            var names = document.mppFile.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
+            Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
+            var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
             Assert.Equal(3, names.Length);
             Assert.Equal(new[] { "Design", "Build" }, names.Where(n => n == "Design" || n == "Build").ToArray());
         }
