@@ -221,6 +221,32 @@ namespace Velvario.ProjectMac
 			HideColumnAction = () => control?.HideColumn();
 			TaskInfoAction = () => control?.TaskInformation();
 			TaskNotesAction = () => control?.TaskNotes();
+			ResourceInfoAction = () => control?.TaskInformation();
+			ResourceNotesAction = () => control?.TaskNotes();
+			bool tasks = mppFile.ActiveViewData.ItemsType == ClassType.Task;
+			void show(NSPopover popover, Action refresh, object sender)
+			{
+				refresh();
+				popover.Show(((NSView)sender).Bounds, (NSView)sender, NSRectEdge.MaxYEdge);
+			}
+			SortAction = (sender, e) =>
+			{
+				if (tasks)
+					show(sortTasksPopover, ((SortTasksPopover)sortTasksPopover.ContentViewController.View).RefreshButtonStates, sender);
+				else
+					new SortByWindow(this).showDialog();
+			};
+			FilterAction = (sender, e) =>
+			{
+				if (tasks)
+					show(filterTasksPopover, ((FilterTasksPopover)filterTasksPopover.ContentViewController.View).RefreshButtonStates, sender);
+				else
+					show(filterResourcesPopover, ((FilterResourcesPopover)filterResourcesPopover.ContentViewController.View).RefreshButtonStates, sender);
+			};
+			OutlineAction = (sender, e) => show(outlinePopover, ((OutlinePopoverVelvario)outlinePopover.ContentViewController.View).RefreshButtonStates, sender);
+			AutoFilterAction = (sender, e) => edit(() => control?.AutoFilterActivate(mppFile.AutoFilterActive = !mppFile.AutoFilterActive))();
+			TablesAction = ShowMoreTablesWindow;
+			TimescaleAction = (sender, e) => ShowTimeScaleDialog(1);
 		}
 
 		#endregion
@@ -301,6 +327,7 @@ namespace Velvario.ProjectMac
 			if (screen is INewScreen shown)
 				shown.WillBeVisible();
 			BindScreenActions(screen);
+			(screen as EnhancedCalendarScreen)?.Initialize();
 			FillChildScreen(screen);
 			RefreshEnableDisableButtons();
 		}

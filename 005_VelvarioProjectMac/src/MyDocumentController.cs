@@ -754,7 +754,7 @@ namespace Velvario.ProjectMac {
 		/// off, the alert can enable it, and its callback re-runs this method so the report opens
 		/// right after.
 		/// </summary>
-		void RiskBtn_Activated (object sender, EventArgs e)
+		internal void RiskBtn_Activated (object sender, EventArgs e)
 		{
 			if (CurrentDocument != null && !((MyDocument)CurrentDocument).CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.riskViewScreen)) {
 				return;

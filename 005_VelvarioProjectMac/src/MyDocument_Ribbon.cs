@@ -448,6 +448,17 @@ namespace Velvario.ProjectMac
 					if (CurrentScreen is INewScreen)
 						((INewScreen)CurrentScreen).GetScreenControl()?.ShowZoom();
 				};
+			zoomInButton.Activated += (sender, e) =>
+				{
+					Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.MPP_Ribbon_ViewTab_ZoomIn);
+					(CurrentScreen as INewScreen)?.GetScreenControl()?.ZoomIn();
+				};
+			zoomOutButton.Activated += (sender, e) =>
+				{
+					Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.MPP_Ribbon_ViewTab_ZoomOut);
+					(CurrentScreen as INewScreen)?.GetScreenControl()?.ZoomOut();
+				};
+			riskBtn.Activated += ((MyDocumentController)NSDocumentController.SharedDocumentController).RiskBtn_Activated;
 			criticalPathButton.Activated += (sender, e) =>
 				{ //NSControl: Button_Activated
 					Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.Ribbon_View_CriticalPath);

@@ -253,8 +253,7 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView
 
         /// <summary>
         /// The tracking event fires on every call, while the view and controller are built only
-        /// once per guard. _wasInitialized is never set here, so repeated calls build another
-        /// subview and controller.
+        /// once.
         /// </summary>
         public void Initialize()
         {
@@ -274,6 +273,7 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView
                 Controller = new EnhancedCalendarViewController(this, enhancedCalendarView.WebView);
                 
                 enhancedCalendarView.EnhancedCalendar = this;
+                _wasInitialized = true;
             }
         }
         

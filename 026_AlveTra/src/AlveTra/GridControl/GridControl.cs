@@ -438,7 +438,7 @@ namespace AlveTra.GridControl
 				ScreenType = _View.ScreenType;
 				switch (_View.ScreenType)
 				{
-					case ScreenTypes.Task:
+					case ScreenTypes.TASK_SHEET:
 					case ScreenTypes.Calendar:
 					case ScreenTypes.BarChart:
 						itemList = (ArrayList)ScreenControlParent.AllTasks.Clone();
@@ -511,7 +511,7 @@ namespace AlveTra.GridControl
 			{
 				mTable = _View.Table;
 				colct = AllItems;
-				if (_View.ScreenType == ScreenTypes.ResourceSheet || _View.ScreenType == ScreenTypes.Task)
+				if (_View.ScreenType == ScreenTypes.ResourceSheet || _View.ScreenType == ScreenTypes.TASK_SHEET)
 					hHeader = 18;
 
 				if (mTable != null)
