@@ -141,13 +141,14 @@ namespace AppKit
 		{
 			Init ();
 			var app = SharedApplication;
+			app.terminated = false;
 			var delegateType = Nib.Registered ("AppDelegate");
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
 			if (app.Delegate != null) {
-				Nib.Load (app.Delegate, null);
 				Nib.Connect (app.Delegate, "MainMenu");
+				Nib.Load (app.Delegate, null);
 			}
 			Nib.Load (controller, null);
 
@@ -170,6 +171,7 @@ namespace AppKit
 
 		static void ReadCommands (TextReader input)
 		{
+			inputEnded = false;
 			var reader = new Thread (() => {
 				string line;
 				while ((line = input.ReadLine ()) != null)
@@ -207,6 +209,7 @@ namespace AppKit
 
 		public void Run () => MainLoop.Run (() => Poll () || terminated);
 
+		[Export ("terminate:")]
 		public void Terminate (NSObject sender)
 		{
 			var reply = Delegate?.ApplicationShouldTerminate (this) ?? NSApplicationTerminateReply.Now;

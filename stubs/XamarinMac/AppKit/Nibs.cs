@@ -103,55 +103,115 @@ namespace AppKit
 			return made;
 		}
 
-		// The actions a nib connects its owner's outlets to, from the nib's .xib in the bundle's
-		// resources, where one ships: each outlet's object sends its action up the responder chain
-		// (target -1, the first responder) or to the owner (target -2), and a menu item is in its menu;
-		// a popover outlet gets its content.
-		internal static void Connect (NSObject owner, string nibName)
+		// A nib's .xib in the bundle's resources, where one ships, describes objects of the nib: called
+		// before its owner's outlets are filled, each empty outlet it names gets the object it describes,
+		// made as a nib makes it (not yet woken) and put into the top view: a menu with its items, a menu
+		// item in its place in its menu (the main menu whole), a button of its type and state (a nib's
+		// radio buttons that send one action are a group: choosing one turns the others off), a table
+		// with its columns, each with the action it sends up the responder chain (target -1), to the
+		// owner (-2) or to another object of the nib. Called again once they are filled, a popover
+		// outlet gets its content. The main nib's objects are its owner and the shared document controller.
+		internal static void Connect (NSObject owner, string nibName, NSView topView = null)
 		{
 			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
 			if (!File.Exists (path))
 				return;
 			var xib = XDocument.Load (path);
-			// The application's main menu: each top-level item with its submenu.
+			var made = new Dictionary<XElement, NSObject> ();
 			var main = xib.Descendants ("menu").FirstOrDefault (e => (string) e.Attribute ("systemMenu") == "main");
-			if (main != null && NSApplication.SharedApplication.MainMenu == null) {
-				NSApplication.SharedApplication.MainMenu = Menu (main);
-				foreach (var top in main.Element ("items")?.Elements ("menuItem") ?? Enumerable.Empty<XElement> ())
-					Menu (main).AddItem (new NSMenuItem ((string) top.Attribute ("title") ?? "") { Submenu = Menu (top.Element ("menu")) });
-			}
-			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
-			var ownerElement = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("customClass") == name);
-			foreach (var outlet in ownerElement?.Element ("connections")?.Elements ("outlet") ?? Enumerable.Empty<XElement> ()) {
-				var destination = Find (xib, (string) outlet.Attribute ("destination"));
-				var action = destination?.Element ("connections")?.Element ("action");
-				var property = owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (property?.GetValue (owner) is NSPopover popover && destination.Name == "popover") {
-					// A popover shows its content view controller's view, of the class the xib names.
-					var controller = Find (xib, Outlet (destination, "contentViewController"));
-					var view = Make (Registered ((string) Find (xib, Outlet (controller, "view"))?.Attribute ("customClass"))) as NSView;
-					if (view != null) {
-						Load (view, view, owner);
-						popover.ContentViewController = new NSViewController { View = view };
+			if (main != null)
+				NSApplication.SharedApplication.MainMenu = (NSMenu) Made (xib, main, typeof (NSMenu), made, owner);
+			foreach (var element in xib.Descendants ("customObject")) {
+				var instance = Instance (element, owner);
+				foreach (var outlet in (instance == null ? null : element.Element ("connections")?.Elements ("outlet")) ?? Enumerable.Empty<XElement> ()) {
+					var destination = Find (xib, (string) outlet.Attribute ("destination"));
+					var property = instance.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (destination == null || property == null)
+						continue;
+					var value = property.GetValue (instance);
+					if (value == null && destination.Name != "popover" && property.GetSetMethod (true) != null) {
+						property.SetValue (instance, value = Made (xib, destination, property.PropertyType, made, owner));
+						if (value is NSView view)
+							topView?.AddSubview (view.EnclosingScrollView ?? view);
 					}
-					continue;
-				}
-				if (action == null || property == null)
-					continue;
-				var selector = new Selector ((string) action.Attribute ("selector"));
-				var to = (string) action.Attribute ("target") == "-2" ? owner : null;
-				switch (property.GetValue (owner)) {
-				case NSMenuItem item:
-					item.Action = selector;
-					item.Target = to;
-					Menu (destination.Parent?.Parent)?.AddItem (item);
-					break;
-				case NSControl control:
-					control.Action = selector;
-					control.Target = to;
-					break;
+					if (value is NSPopover popover && popover.ContentViewController == null && destination.Name == "popover") {
+						// A popover shows its content view controller's view, of the class the xib names.
+						var controller = Find (xib, Outlet (destination, "contentViewController"));
+						var content = Make (Registered ((string) Find (xib, Outlet (controller, "view"))?.Attribute ("customClass"))) as NSView;
+						if (content != null) {
+							Load (content, content, owner);
+							popover.ContentViewController = new NSViewController { View = content };
+						}
+					}
 				}
 			}
+			foreach (var group in made.Where (m => m.Value is NSButton && (string) m.Key.Element ("buttonCell")?.Attribute ("type") == "radio")
+					.GroupBy (m => (string) m.Key.Element ("connections")?.Element ("action")?.Attribute ("selector")).Where (g => g.Key != null)) {
+				var radios = group.Select (m => (NSButton) m.Value).ToArray ();
+				foreach (var radio in radios)
+					radio.Activated += (sender, e) => {
+						foreach (var other in radios)
+							other.State = other == sender ? NSCellStateValue.On : NSCellStateValue.Off;
+					};
+			}
+		}
+
+		// The object a xib element describes, made once for each element of the nib.
+		static NSObject Made (XDocument xib, XElement element, Type type, Dictionary<XElement, NSObject> made, NSObject owner)
+		{
+			if (made.TryGetValue (element, out var obj))
+				return obj;
+			made [element] = obj = (string) element.Attribute ("isSeparatorItem") == "YES" ? NSMenuItem.SeparatorItem
+				: Make (Registered ((string) element.Attribute ("customClass")) ?? type);
+			var cell = element.Element ("buttonCell");
+			switch (obj) {
+			case NSMenu menu:
+				menu.Title = (string) element.Attribute ("title") ?? "";
+				foreach (var item in element.Element ("items")?.Elements ("menuItem") ?? Enumerable.Empty<XElement> ())
+					menu.AddItem ((NSMenuItem) Made (xib, item, typeof (NSMenuItem), made, owner));
+				break;
+			case NSMenuItem item:
+				item.Title = (string) element.Attribute ("title") ?? "";
+				if (element.Element ("menu") != null)
+					item.Submenu = (NSMenu) Made (xib, element.Element ("menu"), typeof (NSMenu), made, owner);
+				break;
+			case NSButton button when cell != null:
+				if ((string) cell.Attribute ("type") == "radio" || (string) cell.Attribute ("type") == "check")
+					button.SetButtonType ((string) cell.Attribute ("type") == "radio" ? NSButtonType.Radio : NSButtonType.Switch);
+				if ((string) cell.Attribute ("state") == "on")
+					button.State = NSCellStateValue.On;
+				break;
+			case NSTableView table:
+				foreach (var column in element.Element ("tableColumns")?.Elements ("tableColumn") ?? Enumerable.Empty<XElement> ())
+					table.AddColumn (new NSTableColumn ((string) column.Attribute ("identifier")));
+				break;
+			}
+			var action = element.Element ("connections")?.Element ("action");
+			if (action != null) {
+				var selector = new Selector ((string) action.Attribute ("selector"));
+				var id = (string) action.Attribute ("target");
+				var target = id == "-1" ? null : id == "-2" ? owner : Instance (Find (xib, id), owner);
+				if (obj is NSMenuItem item) {
+					item.Action = selector;
+					item.Target = target;
+				} else if (obj is NSControl control) {
+					control.Action = selector;
+					control.Target = target;
+				}
+			}
+			return obj;
+		}
+
+		// The object a nib's custom object stands for: its owner, or the shared document controller
+		// (the main nib makes it).
+		static NSObject Instance (XElement element, NSObject owner)
+		{
+			var type = Registered ((string) element?.Attribute ("customClass"));
+			if (type == null)
+				return null;
+			if (type.IsInstanceOfType (owner))
+				return owner;
+			return typeof (NSDocumentController).IsAssignableFrom (type) && type.IsInstanceOfType (NSDocumentController.SharedDocumentController) ? NSDocumentController.SharedDocumentController : null;
 		}
 
 		// An action's own exception reaches the caller, as a message sent in Objective-C raises it.
@@ -168,18 +228,6 @@ namespace AppKit
 
 		static string Outlet (XElement element, string property) =>
 			(string) element?.Element ("connections")?.Elements ("outlet").FirstOrDefault (o => (string) o.Attribute ("property") == property)?.Attribute ("destination");
-
-		// The menu a xib's <menu> element stands for, one per element.
-		static readonly Dictionary<XElement, NSMenu> menus = new Dictionary<XElement, NSMenu> ();
-
-		static NSMenu Menu (XElement element)
-		{
-			if (element?.Name != "menu")
-				return null;
-			if (!menus.TryGetValue (element, out var menu))
-				menus [element] = menu = new NSMenu ((string) element.Attribute ("title") ?? "");
-			return menu;
-		}
 
 		// The classes registered under each name, found once in the loaded assemblies and again when
 		// a name is not among them yet.
@@ -278,15 +326,20 @@ namespace AppKit
 			return false;
 		}
 
-		// Sends an action as AppKit does: to its target, or else up the chain of the key window's
-		// controller, its document and the application's delegate, to the first that has the method.
+		// Sends an action as AppKit does: to its target, or else up the chain of the key window's first
+		// responder and the views it sits in, the window, its delegate, its controller, its document, the
+		// application and its delegate, to the first that has the method.
 		internal static void SendAction (Selector action, NSObject target, NSObject sender)
 		{
 			if (action == null)
 				return;
 			var app = NSApplication.SharedApplication;
-			var controller = app?.KeyWindow?.WindowController;
-			var chain = target != null ? new [] { target } : new NSObject [] { controller, controller?.Document, app?.Delegate, NSDocumentController.SharedDocumentController };
+			var window = app?.KeyWindow;
+			var controller = window?.WindowController;
+			var responders = new List<NSObject> ();
+			for (var responder = window?.FirstResponder; responder != null && responder != window; responder = (responder as NSView)?.Superview ?? responder.NextResponder)
+				responders.Add (responder);
+			var chain = target != null ? new [] { target } : responders.Concat (new NSObject [] { window, window?.Delegate, controller, controller?.Document, app, app?.Delegate, NSDocumentController.SharedDocumentController });
 			foreach (var receiver in chain.Where (r => r != null)) {
 				var method = receiver.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 					.FirstOrDefault (m => m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == action.Name));

@@ -245,6 +245,7 @@ namespace AppKit
 				AllWindows.Remove (this);
 		}
 
+		[Export ("performClose:")]
 		public void PerformClose (NSObject sender)
 		{
 			if ((Delegate == null || Delegate.WindowShouldClose (sender)) && (WindowShouldClose == null || WindowShouldClose (sender)))
@@ -385,6 +386,8 @@ namespace AppKit
 					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
 					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
 					if (fromNib) {
+						if (WindowNibName != null)
+							Nib.Connect (Owner ?? this, WindowNibName, window.ContentView);
 						Nib.Load (Owner ?? this, window.ContentView);
 						if (WindowNibName != null)
 							Nib.Connect (Owner ?? this, WindowNibName);
