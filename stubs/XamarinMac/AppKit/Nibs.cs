@@ -108,8 +108,8 @@ namespace AppKit
 		// made as a nib makes it (not yet woken) and put into the top view: a menu with its items, a menu
 		// item in its place in its menu (the main menu whole), a button of its type and state (a nib's
 		// radio buttons that send one action are a group: choosing one turns the others off), a table
-		// with its columns, each with the action it sends up the responder chain (target -1), to the
-		// owner (-2) or to another object of the nib. Called again once they are filled, a popover
+		// with its columns, a view with its subviews in their order and its tag, each with the action it
+		// sends up the responder chain (target -1), to the owner (-2) or to another object of the nib. Called again once they are filled, a popover
 		// outlet gets its content. The main nib's objects are its owner and the shared document controller.
 		internal static void Connect (NSObject owner, string nibName, NSView topView = null)
 		{
@@ -131,7 +131,7 @@ namespace AppKit
 					var value = property.GetValue (instance);
 					if (value == null && destination.Name != "popover" && property.GetSetMethod (true) != null) {
 						property.SetValue (instance, value = Made (xib, destination, property.PropertyType, made, owner));
-						if (value is NSView view)
+						if (value is NSView view && (view.EnclosingScrollView ?? view).Superview == null)
 							topView?.AddSubview (view.EnclosingScrollView ?? view);
 					}
 					if (value is NSPopover popover && popover.ContentViewController == null && destination.Name == "popover") {
@@ -161,6 +161,12 @@ namespace AppKit
 		{
 			if (made.TryGetValue (element, out var obj))
 				return obj;
+			// A view among another's subviews is made with that view, its subviews in their order.
+			if (element.Parent?.Name == "subviews") {
+				Made (xib, element.Parent.Parent, typeof (NSView), made, owner);
+				if (made.TryGetValue (element, out obj))
+					return obj;
+			}
 			made [element] = obj = (string) element.Attribute ("isSeparatorItem") == "YES" ? NSMenuItem.SeparatorItem
 				: Make (Registered ((string) element.Attribute ("customClass")) ?? type);
 			var cell = element.Element ("buttonCell");
@@ -185,6 +191,12 @@ namespace AppKit
 				foreach (var column in element.Element ("tableColumns")?.Elements ("tableColumn") ?? Enumerable.Empty<XElement> ())
 					table.AddColumn (new NSTableColumn ((string) column.Attribute ("identifier")));
 				break;
+			}
+			if (obj is NSView parent) {
+				foreach (var subview in element.Element ("subviews")?.Elements () ?? Enumerable.Empty<XElement> ())
+					parent.AddSubview ((NSView) Made (xib, subview, subview.Name == "button" ? typeof (NSButton) : typeof (NSView), made, owner));
+				if (element.Attribute ("tag") != null)
+					parent.Tag = (int) element.Attribute ("tag");
 			}
 			var action = element.Element ("connections")?.Element ("action");
 			if (action != null) {
