@@ -103,14 +103,14 @@ namespace AppKit
 			return made;
 		}
 
-		// A nib's .xib in the bundle's resources, where one ships, describes objects of the nib: called
-		// before its owner's outlets are filled, each empty outlet it names gets the object it describes,
-		// made as a nib makes it (not yet woken) and put into the top view: a menu with its items, a menu
-		// item in its place in its menu (the main menu whole), a button of its type and state (a nib's
-		// radio buttons that send one action are a group: choosing one turns the others off), a table
-		// with its columns, a view with its subviews in their order and its tag, each with the action it
-		// sends up the responder chain (target -1), to the owner (-2) or to another object of the nib. Called again once they are filled, a popover
-		// outlet gets its content. The main nib's objects are its owner and the shared document controller.
+		// A nib's .xib in the bundle's resources, where one ships, describes objects of the nib. Called
+		// before the owner's outlets are filled, it gives each empty outlet it names the object it
+		// describes, made as a nib makes it and put into the top view: a menu with its items (the main
+		// menu whole), a button of its type and state (radio buttons that send one action are a group:
+		// choosing one turns the others off), a table with its columns, a view with its subviews in
+		// their order and its tag, each with the action it sends up the responder chain (target -1), to
+		// the owner (-2) or to another object of the nib. Called again once they are filled, it gives a
+		// popover outlet its content. The main nib's objects are its owner and the shared document controller.
 		internal static void Connect (NSObject owner, string nibName, NSView topView = null)
 		{
 			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
