@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using AppKit;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac;
 using Xunit;
@@ -14,7 +13,7 @@ namespace Velvario.Tests.App005
     {
         /// <summary>
         /// The main menu's Edit > Undo takes back a task inserted through the ribbon: the first its
-        /// name, the second the row.
+        /// name, the second the row. Quit saves the project (the save prompt's first button).
         /// </summary>
         [Fact]
         public void EditUndoTakesBackAnInsertedTask()
@@ -28,9 +27,8 @@ namespace Velvario.Tests.App005
             Console.SetIn(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nAppDelegate.undoMenuItem\nquit\n"));
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
 
-            var document = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single(d => d.FileUrl?.Path == path);
-            NSDocumentController.SharedDocumentController.RemoveDocument(document);
-            Assert.Equal(new[] { "Design" }, document.mppFile.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray());
+            var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name);
+            Assert.Equal(new[] { "Design" }, names.ToArray());
         }
     }
 }
