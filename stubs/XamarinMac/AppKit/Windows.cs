@@ -250,9 +250,18 @@ namespace AppKit
 			MainLoop.Queue (() => { });
 		}
 
+		// A document's window asks its document, as its window controller does (shouldCloseWindowController:):
+		// an edited one asks to save through its own prompt, and it is closed once it is no longer edited.
 		[Export ("performClose:")]
 		public void PerformClose (NSObject sender)
 		{
+			var document = WindowController?.Document;
+			if (document != null) {
+				document.CanCloseDocument (null, null, 0);
+				if (NSDocumentController.SharedDocumentController.Documents.Contains (document) && !document.IsDocumentEdited)
+					document.Close ();
+				return;
+			}
 			if ((Delegate == null || Delegate.WindowShouldClose (sender)) && (WindowShouldClose == null || WindowShouldClose (sender)))
 				Close ();
 		}
