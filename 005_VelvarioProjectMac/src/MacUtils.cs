@@ -254,7 +254,11 @@ namespace Velvario.ProjectMac
         /// -1 means not yet checked, 0 means offline and 1 means online.
         /// </summary>
         private static int isOnline = -1;
-        static NetworkReachability reachability = new NetworkReachability("www.google.com");
+        /// <summary>
+        /// The host probed: the VELVARIO_REACHABILITY_HOST environment variable where it is set, so
+        /// runs and tests that point the services at this machine probe it.
+        /// </summary>
+        static NetworkReachability reachability = new NetworkReachability(Environment.GetEnvironmentVariable("VELVARIO_REACHABILITY_HOST") ?? "www.google.com");
 
         public static bool isInternetAvailable(bool shouldForceRefresh = false)
         {

@@ -63,9 +63,9 @@ namespace Velvario.ProjectMac
 
 
         private List<IRefreshableUPS> _refreshableList = new List<IRefreshableUPS>();
-        public static string ApiUpsUrl = "https://portal.example/ups/api/";
-        public static string AccountUpsUrl = "https://portal.example/ups/Account";
-        public static string BaseUrl = "https://portal.example/ups";
+        public static string ApiUpsUrl = TgfUrls.Ups("https://portal.example/ups/api/");
+        public static string AccountUpsUrl = TgfUrls.Ups("https://portal.example/ups/Account");
+        public static string BaseUrl = TgfUrls.Ups("https://portal.example/ups");
 
 
         public DivisionInformation[] Divisions { get; private set; } = new DivisionInformation[0];

@@ -28,7 +28,7 @@ namespace SolroTro
         const string GetTrialDaysPath = "Account/GetTrialDays";
         int _timeOutInSeconds;
 
-        readonly string _apiUrl = "https://www.planservice.example/ups/api/";
+        readonly string _apiUrl = src.TgfUrls.Ups("https://www.planservice.example/ups/api/");
 
         /// <summary>
         /// A call with no arguments binds to this constructor, not to the one with optional

@@ -12,7 +12,7 @@ namespace SolroTro.src
     /// </summary>
     public class CampaignClient
     {
-        private readonly string _apiUrl = "https://www.project-planner.example/ups/api/";
+        private readonly string _apiUrl = TgfUrls.Ups("https://www.project-planner.example/ups/api/");
         /// <summary>
         /// Zero or a negative value leaves HttpClient's default timeout in place.
         /// </summary>

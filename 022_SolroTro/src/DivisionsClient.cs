@@ -15,7 +15,7 @@ namespace SolroTro.src
     {
         private const string AppSecret = "YOUR_APP_SECRET";
 
-        private readonly Uri m_ApiUrl = new Uri("https://www.service-host.example/ups/api/");
+        private readonly Uri m_ApiUrl = new Uri(TgfUrls.Ups("https://www.service-host.example/ups/api/"));
         private HttpClient m_HttpClient;
         private TimeSpan m_Timeout = TimeSpan.FromSeconds(15);
 

@@ -18,7 +18,7 @@ namespace SolroTro.src
         private const string SaveSubprojectsInfoPath = "MasterSubprojects/SaveSubprojectsInfo";
         private const string ShouldRefreshSubprojectsPath = "MasterSubprojects/ShouldRefreshSubprojects";
 
-        private readonly string m_ApiUrl = "https://www.service-host.example/ups/api/";
+        private readonly string m_ApiUrl = TgfUrls.Ups("https://www.service-host.example/ups/api/");
         private int m_TimeOutInSeconds;
 
         public MasterSubprojectsClient(string apiUrl = null, int timeOutInSeconds = 0)

@@ -17,7 +17,7 @@ namespace SolroTro
         const string SetDivisionsPath = "Members/SetDivisions";
         int _timeOutInSeconds;
 
-        readonly string _apiUrl = "https://www.planservice.example/ups/api/";
+        readonly string _apiUrl = src.TgfUrls.Ups("https://www.planservice.example/ups/api/");
 
         public MembersClient(string apiUrl = null, int timeOutInSeconds = 0)
         {

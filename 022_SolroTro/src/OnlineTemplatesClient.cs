@@ -32,7 +32,7 @@ namespace SolroTro
         const string GetSubscriptionDetailsPath = "Search/";
         readonly int _timeOutInSeconds;
 
-        readonly string _apiUrl = "https://www.planservice.example/onlinetemplatesservice/api/";
+        readonly string _apiUrl = Environment.GetEnvironmentVariable("VELVARIO_ONLINE_TEMPLATES_URL") ?? "https://www.planservice.example/onlinetemplatesservice/api/";
 
         public OnlineTemplatesClient(string apiUrl = null, int timeOutInSeconds = 0)
         {

@@ -19,7 +19,7 @@ namespace SolroTro.src
         private const string OpenSharePath = "Share/OpenShare";
         private const string ShareViewPath = "Share/ShareView";
 
-        private readonly string _apiUrl = "https://www.service-host.example/ups/api/";
+        private readonly string _apiUrl = TgfUrls.Ups("https://www.service-host.example/ups/api/");
         private int _timeOutInSeconds; 
 
         public ShareClient(string apiUrl = null, int timeOutInSeconds = 0)

@@ -26,7 +26,7 @@ namespace SolroTro
         /// Static, so every UPSClient shares it. Passing a URL to the constructor, or calling
         /// SetBeta, redirects all instances, including ones already created.
         /// </summary>
-        static private string _apiUrl = "https://www.planning-service.example/ups/api/";
+        static private string _apiUrl = src.TgfUrls.Ups("https://www.planning-service.example/ups/api/");
         private int _timeOutInSeconds = 0;
 
         protected readonly string _appSecret = "YOUR_APP_SECRET";

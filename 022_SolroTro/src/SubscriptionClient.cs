@@ -23,7 +23,7 @@ namespace SolroTro
         const string SetMicrosoftStoreIdPath = "Subscription/SetMsId";
         int _timeOutInSeconds;
 
-        readonly string _apiUrl = "https://www.planservice.example/ups/api/";
+        readonly string _apiUrl = src.TgfUrls.Ups("https://www.planservice.example/ups/api/");
 
         public SubscriptionClient(string apiUrl = null, int timeOutInSeconds = 0)
         {

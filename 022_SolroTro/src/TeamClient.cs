@@ -24,7 +24,7 @@ namespace SolroTro.src
         private const string CanBeInvitedPath = "Team/IsUserInAnotherTeam";
         private const string SendTeamInvitationPath = "Team/SendTeamInvitation";
 
-        private readonly string m_ApiUrl = "https://www.service-host.example/ups/api/";
+        private readonly string m_ApiUrl = TgfUrls.Ups("https://www.service-host.example/ups/api/");
         private int m_TimeOutInSeconds;
         
         /// <summary>

@@ -1,3 +1,5 @@
+using System;
+
 namespace SolroTro.src
 {
     /// <summary>
@@ -6,7 +8,14 @@ namespace SolroTro.src
     /// </summary>
     public static class TgfUrls
     {
-        const string LiveBaseUrl = "https://www.planning-service.example/ups";
+        /// <summary>
+        /// The account service's address (its portal pages, with its API under "/api/"): the
+        /// VELVARIO_UPS_URL environment variable where it is set, so runs and tests point it at
+        /// this machine; else the live address.
+        /// </summary>
+        static readonly string Setting = Environment.GetEnvironmentVariable("VELVARIO_UPS_URL")?.TrimEnd('/');
+
+        static readonly string LiveBaseUrl = Setting ?? "https://www.planning-service.example/ups";
         const string BetaBaseUrl = "https://www.planning-service.example/upsbeta";
 
         static string _baseUrl = LiveBaseUrl;
@@ -17,6 +26,12 @@ namespace SolroTro.src
         }
 
         public static string UpsApiEndpoint => _baseUrl + "/api/";
+
+        /// <summary>
+        /// An address the code gives under the live account service's "/ups" path, read under the
+        /// setting above where it is set.
+        /// </summary>
+        public static string Ups(string givenUrl) => Setting == null ? givenUrl : Setting + givenUrl.Substring(givenUrl.IndexOf("/ups") + 4);
 
         public static string EnterpriseReportsDesigner => _baseUrl + "/App/EnterpriseReportsDesigner";
         public static string MoreInfoBusinessPlan => "https://www.planning-service.example/business-plan";

@@ -21,15 +21,15 @@ namespace SolroTro
             }
             else
             {    
-                BaseUrl = "https://www.planning-service.example/ups/";
+                BaseUrl = src.TgfUrls.Ups("https://www.planning-service.example/ups/");
                 PurchaseUrl = "https://www.planning-service.example/purchase/";
-                RenewUrl = "https://www.planning-service.example/ups/Purchase/Renew";
+                RenewUrl = src.TgfUrls.Ups("https://www.planning-service.example/ups/Purchase/Renew");
             }
         }
 
-        static string BaseUrl = "https://www.planning-service.example/ups/";
+        static string BaseUrl = src.TgfUrls.Ups("https://www.planning-service.example/ups/");
         static string PurchaseUrl = "https://www.planning-service.example/purchase";
-        static string RenewUrl = "https://www.planning-service.example/ups/Purchase/Renew";
+        static string RenewUrl = src.TgfUrls.Ups("https://www.planning-service.example/ups/Purchase/Renew");
         static string PurchaseViewerPage = "Purchase/PurchaseAdvancedViewer";
         static string RenewViewerPage = "Purchase/RenewAdvancedViewer";
 

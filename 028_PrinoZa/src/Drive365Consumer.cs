@@ -18,7 +18,13 @@ namespace PrinoZa
     {
         HttpClient httpClient;
         public const string ApiDrive365Beta = "https://www.cloudhub.example/drive365beta/";
-        public const string ApiDrive365Live = "https://www.cloudhub.example/drive365service/";
+        /// <summary>
+        /// The Drive365 service's folder (its SOAP services and api/GetDocument), ending in "/": the
+        /// VELVARIO_DRIVE365_URL environment variable where it is set, so runs and tests point it
+        /// at this machine.
+        /// </summary>
+        public static readonly string Setting = Environment.GetEnvironmentVariable("VELVARIO_DRIVE365_URL");
+        public static readonly string ApiDrive365Live = Setting ?? "https://www.cloudhub.example/drive365service/";
         public const string ApiUpsUrl = "https://www.cloudhub.example/upsbeta/api/";
         public const string ApiUpsLocalUrl = "http://localhost/UPS/api/";
         public SubscriptionResponse SubscriptionResponse;

@@ -104,7 +104,7 @@ namespace Velvario.ProjectMac.CustomViews {
 
             webview.Configuration.UserContentController.AddUserScript(userScript);
 
-            var request = new NSMutableUrlRequest (url: new NSUrl("https://www.erix-assistant.example/erix/Chat/v2"))
+            var request = new NSMutableUrlRequest (url: new NSUrl(Environment.GetEnvironmentVariable("VELVARIO_ERIX_URL") ?? "https://www.erix-assistant.example/erix/Chat/v2"))
             {
                 HttpMethod = "GET"
             };

@@ -32,7 +32,7 @@ namespace Velvario.ProjectMac.VelvarioTracking {
 		/// </summary>
 		static bool m_Enabled = true;
 
-		public const string EndpointClick = "https://www.tracking.example/htrack/click";
+		public static readonly string EndpointClick = Environment.GetEnvironmentVariable("VELVARIO_HTRACK_URL") ?? "https://www.tracking.example/htrack/click";
 		const string HTRACK_SETTINGS_ENABLED = "HTRACK_SETTINGS_ENABLED";
 		const string HTRACK_SETTINGS_FIRED_EVENTS = "HTRACK_SETTINGS_FIRED_EVENTS";
 

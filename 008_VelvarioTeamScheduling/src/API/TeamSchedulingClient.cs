@@ -13,7 +13,7 @@ namespace Velvario.TeamScheduling.API
         readonly static HttpClient m_HttpClient = new HttpClient();
 
         // api endpoints
-        const string LiveApiEndpoint = "https://service.example/ups/api/TeamScheduling/GetUpdates";
+        static readonly string LiveApiEndpoint = SolroTro.src.TgfUrls.Ups("https://service.example/ups/api/TeamScheduling/GetUpdates");
         /// <summary>
         /// Chosen on each request, so changing the beta setting applies to the next poll.
         /// </summary>

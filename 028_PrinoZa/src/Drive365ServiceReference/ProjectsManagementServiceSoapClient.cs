@@ -1130,7 +1130,7 @@ namespace PrinoZa.Drive365ServiceReference
                 BasicHttpBinding result = new BasicHttpBinding();
                 result.MaxBufferSize = int.MaxValue;
                 result.MaxReceivedMessageSize = int.MaxValue;
-                result.Security.Mode = BasicHttpSecurityMode.Transport;
+                result.Security.Mode = GetEndpointAddress(endpointConfiguration).Uri.Scheme == "https" ? BasicHttpSecurityMode.Transport : BasicHttpSecurityMode.None;
                 return result;
             }
             throw new InvalidOperationException(string.Format("Could not find endpoint with name '{0}'.", endpointConfiguration));
@@ -1140,7 +1140,7 @@ namespace PrinoZa.Drive365ServiceReference
         {
             if (endpointConfiguration == EndpointConfiguration.ProjectsManagementServiceSoap)
             {
-                return new EndpointAddress("https://www.service.example/drive365beta/ProjectsManagementService.asmx");
+                return new EndpointAddress((Drive365Consumer.Setting ?? "https://www.service.example/drive365beta/") + "ProjectsManagementService.asmx");
             }
             throw new InvalidOperationException(string.Format("Could not find endpoint with name '{0}'.", endpointConfiguration));
         }

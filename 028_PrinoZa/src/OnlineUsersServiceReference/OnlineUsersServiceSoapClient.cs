@@ -430,7 +430,7 @@ namespace PrinoZa.OnlineUsersServiceReference {
                 System.ServiceModel.BasicHttpBinding result = new System.ServiceModel.BasicHttpBinding();
                 result.MaxBufferSize = int.MaxValue;
                 result.MaxReceivedMessageSize = int.MaxValue;
-                result.Security.Mode = System.ServiceModel.BasicHttpSecurityMode.Transport;
+                result.Security.Mode = OnlineUsersServiceSoapClient.GetEndpointAddress(endpointConfiguration).Uri.Scheme == "https" ? System.ServiceModel.BasicHttpSecurityMode.Transport : System.ServiceModel.BasicHttpSecurityMode.None;
                 return result;
             }
             throw new System.InvalidOperationException(string.Format("Could not find endpoint with name \'{0}\'.", endpointConfiguration));
@@ -438,7 +438,7 @@ namespace PrinoZa.OnlineUsersServiceReference {
         
         private static System.ServiceModel.EndpointAddress GetEndpointAddress(EndpointConfiguration endpointConfiguration) {
             if ((endpointConfiguration == EndpointConfiguration.OnlineUsersServiceSoap)) {
-                return new System.ServiceModel.EndpointAddress("https://www.storage-service.example/drive/OnlineUsersService.asmx");
+                return new System.ServiceModel.EndpointAddress((Drive365Consumer.Setting ?? "https://www.storage-service.example/drive/") + "OnlineUsersService.asmx");
             }
             throw new System.InvalidOperationException(string.Format("Could not find endpoint with name \'{0}\'.", endpointConfiguration));
         }

@@ -1,6 +1,11 @@
 // Stands in for Apple's SystemConfiguration framework (NetworkReachability) on this host.
-// No network is reachable from here: the flags say so, and no change is ever notified.
+// As on a Mac, an address of this machine (localhost, a loopback address, its host name or one
+// of its interfaces' addresses) is reachable, directly; no other network is reachable from here,
+// and no change is ever notified.
 using System;
+using System.Linq;
+using System.Net;
+using System.Net.NetworkInformation;
 
 namespace SystemConfiguration
 {
@@ -39,8 +44,17 @@ namespace SystemConfiguration
 
 		public StatusCode TryGetFlags (out NetworkReachabilityFlags flags)
 		{
-			flags = default;
+			flags = IsThisMachine (Address) ? NetworkReachabilityFlags.Reachable | NetworkReachabilityFlags.IsLocalAddress | NetworkReachabilityFlags.IsDirect : default;
 			return StatusCode.OK;
+		}
+
+		static bool IsThisMachine (string address)
+		{
+			if (string.Equals (address, "localhost", StringComparison.OrdinalIgnoreCase) || string.Equals (address, Dns.GetHostName (), StringComparison.OrdinalIgnoreCase))
+				return true;
+			if (!IPAddress.TryParse (address, out var ip))
+				return false;
+			return IPAddress.IsLoopback (ip) || NetworkInterface.GetAllNetworkInterfaces ().SelectMany (n => n.GetIPProperties ().UnicastAddresses).Any (a => a.Address.Equals (ip));
 		}
 
 		public StatusCode SetNotification (Notification callback)

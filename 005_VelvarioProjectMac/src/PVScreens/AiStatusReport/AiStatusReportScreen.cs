@@ -45,9 +45,10 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
         public Action OnResetButtons;
         /// <summary>
         /// Base address of the report service; the last path segment switches between "beta" and
-        /// "live" on AppDelegate.UseBetaServices, read on each access.
+        /// "live" on AppDelegate.UseBetaServices, read on each access. The VELVARIO_AI_STATUS_REPORT_URL
+        /// environment variable, where it is set, takes the place of the host part.
         /// </summary>
-        private string _serviceUrl => $"https://reports.copilot.example/{(AppDelegate.UseBetaServices ? "beta" : "live")}";
+        private string _serviceUrl => $"{Environment.GetEnvironmentVariable("VELVARIO_AI_STATUS_REPORT_URL") ?? "https://reports.copilot.example"}/{(AppDelegate.UseBetaServices ? "beta" : "live")}";
 
         public AiStatusReportWebView WebView => _webView;
 

@@ -25,7 +25,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
     {
         #region params
         public static readonly object MppLocker = new object();                  // MPP is not threadsafe
-        private string ServerUrl = "https://www.service.example/collaborationservice";
+        private string ServerUrl = Environment.GetEnvironmentVariable("VELVARIO_COLLABORATION_URL") ?? "https://www.service.example/collaborationservice";
         private static readonly object SyncRoot = new object();
         public const int SecondsForAutoCloseDialog = 180;
         public static bool UseBetaServer = true;
