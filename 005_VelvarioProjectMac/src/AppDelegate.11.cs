@@ -21,6 +21,10 @@ namespace Velvario.ProjectMac
 				new OneDriveBusinessForWebConsumer(),
 				new SharepointConsumer(),
 				new ProjectConsumer(lang),
+				new SignedOutGoogleDriveConsumer(),
+				new SignedOutDropboxConsumer(),
+				new SignedOutBoxConsumer(),
+				new SignedOutOneDriveConsumer(),
 			};
 			foreach (var consumer in consumers)
 				clouds[consumer.name.ToLowerInvariant()] = consumer;

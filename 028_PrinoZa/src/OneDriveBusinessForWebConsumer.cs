@@ -23,6 +23,8 @@ namespace PrinoZa
         public OneDriveBusinessForWebConsumer() : base()
         {
             this.name = "OneDrive(business)";
+            config = new OAuthServiceConfig { authorizeUri = "https://login.microsoftonline.com/common/oauth2/authorize", tokenUri = "https://login.microsoftonline.com/common/oauth2/token" };
+            token = new OAuthToken();
         }
 
         public void RedeemCodeForAccessToken(string accessCode, string redirectUri)
