@@ -549,6 +549,12 @@ namespace Velvario.ProjectMac
                 return;
             var surveyDlg = new SurveyDialog();
             surveyDlg.showDialog();
+            // With the onboarding experience on, its welcome dialog asks for the first action.
+            if (AppDelegate.IsOnboardingExperienceOn)
+            {
+                Dialogs.Onboarding.ObWelcomeToProjectDialog.ShowObWelcomeToProjectDialog();
+                return;
+            }
             var welcomeSurvey = new WelcomeSurvey();
             welcomeSurvey.showDialog();
             if (welcomeSurvey.SurveyOpenWasSelected)
