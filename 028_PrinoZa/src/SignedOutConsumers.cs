@@ -1,8 +1,8 @@
 // Stands in for the clients of Google Drive, Dropbox, Box and OneDrive (personal), outside services
-// whose sign-in is OAuth in a web page, which cannot run here: each consumer has its sign-in
-// pages (no application key) and an empty token, nobody is signed in (TokenIsOk answers false, so the application
-// asks for the sign-in, which does not complete), and a storage call, which needs a signed-in
-// account, throws.
+// whose sign-in is OAuth in a web page, which cannot run here: each consumer has its sign-in pages
+// (no application key) and an empty token, nobody is signed in (TokenIsOk answers false, so the
+// application asks for the sign-in, which does not complete), and a storage or sign-out call, which
+// needs a signed-in account, throws.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,7 +32,7 @@ namespace PrinoZa
 		public override bool HasPermissionToEditFile(string fileId) => false;
 		public override List<CloudFileCollaborator> GetFileCollaborators(string fileId) => throw NotSignedIn();
 		public override bool GrantCollaboratorAccess(string fileId, List<CloudFileCollaborator> list) => false;
-		public override string GetLogOutEndpoint() => config.authorizeUri;
+		public override string GetLogOutEndpoint() => throw NotSignedIn();
 		public override bool RenameItem(CloudItem item, string newName) => false;
 		public override bool DeleteFile(CloudItem item) => false;
 		public override CloudItem CreateFolder(string folderName, string folderId = null) => throw NotSignedIn();
@@ -61,7 +61,7 @@ namespace PrinoZa
 		public override bool HasPermissionToEditFile(string fileId) => false;
 		public override List<CloudFileCollaborator> GetFileCollaborators(string fileId) => throw NotSignedIn();
 		public override bool GrantCollaboratorAccess(string fileId, List<CloudFileCollaborator> list) => false;
-		public override string GetLogOutEndpoint() => config.authorizeUri;
+		public override string GetLogOutEndpoint() => throw NotSignedIn();
 		public override bool RenameItem(CloudItem item, string newName) => false;
 		public override bool DeleteFile(CloudItem item) => false;
 		public override CloudItem CreateFolder(string folderName, string folderId = null) => throw NotSignedIn();
@@ -90,7 +90,7 @@ namespace PrinoZa
 		public override bool HasPermissionToEditFile(string fileId) => false;
 		public override List<CloudFileCollaborator> GetFileCollaborators(string fileId) => throw NotSignedIn();
 		public override bool GrantCollaboratorAccess(string fileId, List<CloudFileCollaborator> list) => false;
-		public override string GetLogOutEndpoint() => config.authorizeUri;
+		public override string GetLogOutEndpoint() => throw NotSignedIn();
 		public override bool RenameItem(CloudItem item, string newName) => false;
 		public override bool DeleteFile(CloudItem item) => false;
 		public override CloudItem CreateFolder(string folderName, string folderId = null) => throw NotSignedIn();
@@ -119,12 +119,12 @@ namespace PrinoZa
 		public override bool HasPermissionToEditFile(string fileId) => false;
 		public override List<CloudFileCollaborator> GetFileCollaborators(string fileId) => throw NotSignedIn();
 		public override bool GrantCollaboratorAccess(string fileId, List<CloudFileCollaborator> list) => false;
-		public override string GetLogOutEndpoint() => config.authorizeUri;
+		public override string GetLogOutEndpoint() => throw NotSignedIn();
 		public override bool RenameItem(CloudItem item, string newName) => false;
 		public override bool DeleteFile(CloudItem item) => false;
 		public override CloudItem CreateFolder(string folderName, string folderId = null) => throw NotSignedIn();
 		public override bool IsOneDriveBusiness => false;
 		public override void RedeemCodeForAccessToken(string accessCode, string redirectUri) => throw NotSignedIn();
-		public override string GetLogOutEndpointWithoutBusinessReset() => GetLogOutEndpoint();
+		public override string GetLogOutEndpointWithoutBusinessReset() => throw NotSignedIn();
 	}
 }
