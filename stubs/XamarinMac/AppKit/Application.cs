@@ -149,8 +149,8 @@ namespace AppKit
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
 			if (app.Delegate != null) {
-				Nib.Load (app.Delegate, null);
 				Nib.Connect (app.Delegate, "MainMenu");
+				Nib.Load (app.Delegate, null);
 			}
 			Nib.Load (controller, null);
 
@@ -223,6 +223,7 @@ namespace AppKit
 		// answer one with cannot be sent here); a document left open cancels the termination. Then the delegate
 		// is asked, and the open modal sessions end, aborted; their windows close, so that a loop waiting for its
 		// window to close ends too.
+		[Export ("terminate:")]
 		public void Terminate (NSObject sender)
 		{
 			var controller = NSDocumentController.SharedDocumentController;
