@@ -251,9 +251,8 @@ namespace Velvario.ProjectMac.Dialogs.LayoutDialog
                 _view.GLayout.DateFormatType = AlveTra.Global.app.OptionsViewDate.GetID((int)dateFormatComboBox.SelectedIndex - 1);
             }
 
-            // This stores the combo index, not the height value from BarHeightList, while
-            // SetBarHeightComboBox matches stored values against list entries.
-            _view.GLayout.BarHeight = (int)barHeightComboBox.SelectedIndex;
+            // The combo index is the position in BarHeightList, as SetBarHeightComboBox sets it.
+            _view.GLayout.BarHeight = ViewData.BarHeightList[barHeightComboBox.SelectedIndex];
             _view.GLayout.AlwaysRollup = alwaysRollUpCheckBox.State == NSCellStateValue.On;
             _view.GLayout.HideRollup = hideRollupBarsCheckBox.State == NSCellStateValue.On;
             _view.GLayout.RoundBars = roundBarsCheckBox.State == NSCellStateValue.On;
