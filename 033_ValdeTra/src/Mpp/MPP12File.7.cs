@@ -1296,7 +1296,7 @@ namespace ValdeTra.Mpp
 
                         viewTableData.GLayout.LinkType = (LinkTypeEnum)linkType;
                         viewTableData.GLayout.DateFormatType = dateFormat;
-                        viewTableData.GLayout.BarHeight = barHeight;
+                        viewTableData.GLayout.BarHeight = ViewData.BarHeightList[barHeight];
                         viewTableData.GLayout.AlwaysRollup = alwaysRollup == 1;
                         viewTableData.GLayout.HideRollup = hideRollup == 1;
                         viewTableData.GLayout.RoundBars = roundBars == 1;

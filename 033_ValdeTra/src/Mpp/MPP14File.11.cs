@@ -1539,7 +1539,7 @@ namespace ValdeTra.Mpp
 
                                     showView.GLayout.LinkType = (LinkTypeEnum)(byte)linkTypeValue;
                                     showView.GLayout.DateFormatType = (Int32)dateFormatValue;
-                                    showView.GLayout.BarHeight = (Int32)barHeightValue;
+                                    showView.GLayout.BarHeight = ViewData.BarHeightList[barHeightValue];
                                     showView.GLayout.AlwaysRollup = alwaysRollUpValue == 1;
                                     showView.GLayout.HideRollup = hideRollUpValue == 1;
                                     showView.GLayout.RoundBars = roundBarsValue == 1;

@@ -1126,7 +1126,7 @@ namespace ValdeTra.Mpp
 
 						v.GLayout.LinkType=(LinkTypeEnum)(byte)linksStyle;
 						v.GLayout.DateFormatType=rowTextAlignment;
-						v.GLayout.BarHeight=rowHeight;
+						v.GLayout.BarHeight=ViewData.BarHeightList[rowHeight];
 						v.GLayout.AlwaysRollup=alwatRollup==1;
 						v.GLayout.HideRollup=hideRollup==1;
 						v.GLayout.RoundBars=roundBars==1;
