@@ -192,8 +192,9 @@ namespace Velvario.ProjectMac
 					exportToExcelDialog.FinishWasPressed += stream =>
 					{
 						// The dialog's stream is stored for WriteToUrl to write out with the xlsx
-						// type; the result is not used here.
+						// type, which leaves the project's name as it is; the result is not used here.
 						_excelStream = stream;
+						wasInSave = true;
 						var check = WriteToUrl(panel.Url, ext, out NSError error);
 					};
 					exportToExcelDialog.ShowDialog();
@@ -310,9 +311,16 @@ namespace Velvario.ProjectMac
 				if (printInfo.PaperSize.Width < 1041.25 || printInfo.PaperSize.Height < 1473.50)
 					printInfo.PaperSize = new CGSize(1041.25, 1473.50);
 				printInfo.Orientation = NSPrintingOrientation.Landscape;
-				// The save job disposition sends the output to a file instead of a printer, and
-				// the panel is hidden so the export runs without a print dialog.
+				// The save job disposition sends the output to the file the user names instead of
+				// a printer, and the panel is hidden so the export runs without a print dialog.
+				var savePanel = NSSavePanel.SavePanel;
+				savePanel.Title = GetRibbonText("kFile_ExportToPDF");
+				savePanel.NameFieldStringValue = mppFile.ProjectHeader.ProjectTab;
+				savePanel.AllowedFileTypes = new[] { "pdf" };
+				if (savePanel.RunModal() != (nint)(int)NSModalResponse.OK || savePanel.Url == null)
+					return;
 				printInfo.JobDisposition = "NSPrintSaveJob";
+				printInfo.Dictionary[new NSString("NSJobSavingURL")] = savePanel.Url;
 				printInfo.HorizontalPagination = NSPrintingPaginationMode.Fit;
 				printInfo.VerticalPagination = NSPrintingPaginationMode.Fit;
 				var pi = printInfo;
@@ -357,7 +365,10 @@ namespace Velvario.ProjectMac
 					(CurrentScreen as TimelineScreen).ExportToPng();
 					return;
 				}
+				// The image is no save of the project: its name stays.
+				wasInSave = true;
 				SaveAs("PNG", GetRibbonText("kFile_ExportToImage"), false);
+				wasInSave = false;
 			}
 
 			// This runs even when rights or the read-only check stop the export, so the resource

@@ -103,17 +103,50 @@ namespace Velvario.ProjectMac
 		}
 
 		/// <summary>
-		/// The bytes AppKit writes for a save: MS Project XML for the XML types, an .mpp otherwise.
+		/// The bytes AppKit writes for a save: the Excel export's workbook for "xlsx", the current
+		/// screen's image for "png", the report chosen for export for "pdf-report", "csv-report" and
+		/// "xml-report", MS Project XML for the XML types, an .mpp otherwise.
 		/// </summary>
 		public override NSData GetAsData(string documentType, out NSError outError)
 		{
 			outError = null;
 			string type = (documentType ?? "").ToLowerInvariant();
+			if (type == "xlsx")
+				return NSData.FromArray(_excelStream.ToArray());
+			if (type == "png")
+				return new NSBitmapImageRep(MacUtils.ConvertToNSImage(CurrentScreen.Print(PrintInfo, this, true)).CGImage).RepresentationUsingTypeProperties(NSBitmapImageFileType.Png);
+			if (type == "pdf-report")
+				return ReportAsPdf();
 			using (var stream = new MemoryStream())
 			{
+				if (type == "xml-report")
+				{
+					ReportRenderer.GetReportForExport(_report).ExportXML(stream);
+					return NSData.FromArray(stream.ToArray());
+				}
+				if (type == "csv-report")
+				{
+					_report.Export(_report.Name + ".csv", stream);
+					return NSData.FromArray(stream.ToArray());
+				}
 				mppFile.Save(stream, type == "public.xml" || type == "xml" ? "XML" : "MPP");
 				return NSData.FromArray(stream.ToArray());
 			}
+		}
+
+		/// <summary>
+		/// The report chosen for export printed into a PDF file, as its renderer prints it; null when
+		/// nothing was printed.
+		/// </summary>
+		NSData ReportAsPdf()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pdf");
+			var renderer = ReportRenderer.DispatchReportRenderer(_report);
+			var printOperation = NSPrintOperation.FromView(renderer, renderer.printInfo);
+			printOperation.PrintInfo.JobDisposition = "NSPrintSaveJob";
+			printOperation.PrintInfo.Dictionary[new NSString("NSJobSavingURL")] = NSUrl.FromFilename(path);
+			printOperation.ShowsPrintPanel = false;
+			return printOperation.RunOperation() && File.Exists(path) ? NSData.FromFile(path) : null;
 		}
 
 		public static string GetCorrectFileName(string fileName)
@@ -331,12 +364,29 @@ namespace Velvario.ProjectMac
 			new ProjectInfoWindow(mppFile, this).showDialog();
 		}
 
+		/// <summary>
+		/// The page setup is kept in the view's print settings; its Print button goes on to print.
+		/// </summary>
 		public void ShowPageSetup(bool isShownFromPrint, PageSetupTabs selectedTab)
 		{
 			ScreenControl screenControl = (CurrentScreen as INewScreen)?.GetScreenControl();
 			if (screenControl == null)
 				return;
-			new PageSetupDialog(screenControl, this, isShownFromPrint) { SelectedTab = selectedTab }.showDialog();
+			var dialog = new PageSetupDialog(screenControl, this, isShownFromPrint) { SelectedTab = selectedTab };
+			dialog.showDialog();
+			if (dialog.ShowPrintPanel && CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.print))
+				PrintDocument(this);
+		}
+
+		/// <summary>
+		/// File > Print: the current screen's print view, its pages laid out by a print operation
+		/// with the document's print info.
+		/// </summary>
+		public override void PrintDocument(NSObject sender)
+		{
+			var printView = CurrentScreen?.Print(PrintInfo, this, false);
+			if (printView != null)
+				NSPrintOperation.FromView(printView, PrintInfo).RunOperation();
 		}
 
 		public void ShowCompareProjectsDialog()

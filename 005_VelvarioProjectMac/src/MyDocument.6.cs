@@ -95,7 +95,8 @@ namespace Velvario.ProjectMac
                 if (forReports)
                 {
                     // The "-report" suffix selects the report export type for the same file
-                    // extension.
+                    // extension; the project keeps its name.
+                    wasInSave = true;
                     WriteToUrl(saveDialog.Url, type + "-report", out _);
                     return;
                 }

@@ -26,6 +26,9 @@ namespace Velvario.ProjectMac
 			_screen = screen;
 			_printable = printable;
 			_printInfo = printInfo;
+			// A view never set up in Page Setup gets the print settings that dialog makes for it.
+			if (screen.PageSettings == null)
+				screen.PageSettings = new AdvancedPrintSettings(SettingType.View, screen.View.ScreenType, screen.View) { ViewData = screen.View, mFile = screen.View.mFile, PrinterSettings = new PrinterSettings() };
 		}
 
 		public bool HasDataToPrint()

@@ -11,7 +11,7 @@ namespace Velvario.ProjectMac
 {
 	/// <summary>
 	/// Lists the classic reports of one group of the Reports menu; the chosen report is printed
-	/// through its renderer.
+	/// through its renderer, or exported.
 	/// </summary>
 	[Register("ReportsWindow")]
 	public class ReportsWindow : NSWindowController
@@ -66,8 +66,10 @@ namespace Velvario.ProjectMac
 			if (_reports.Count > 0)
 				listView.SelectRow(Math.Max(selected, 0), false);
 
+			exportButton.Title = MyDocument.GetRibbonItemText("kExport", 15);
 			listView.DoubleClick += (s, e) => PrintSelectedReport();
 			selectButton.Activated += (s, e) => PrintSelectedReport();
+			exportButton.Activated += (s, e) => ExportSelectedReport();
 			cancelButton.Activated += (s, e) => Close();
 		}
 
@@ -107,8 +109,34 @@ namespace Velvario.ProjectMac
 			NSPrintOperation.FromView(renderer, renderer.printInfo).RunOperation();
 		}
 
+		/// <summary>
+		/// The chosen report is saved in the format picked among those its renderer writes.
+		/// </summary>
+		void ExportSelectedReport()
+		{
+			var row = (int)listView.SelectedRow;
+			if (row < 0 || row >= _reports.Count)
+				return;
+			var report = _document.m_Reports.GetReport(_reports[row]);
+			var renderer = report == null ? null : ReportRenderer.GetReportForExport(report);
+			if (renderer == null)
+				return;
+			var types = new List<string>();
+			if (renderer.CanExportPDF)
+				types.Add("PDF");
+			if (renderer.CanExportCSV)
+				types.Add("CSV");
+			if (renderer.CanExportXML)
+				types.Add("XML");
+			_document._report = report;
+			new ChooseReportExportType(types) { OkWasPressed = type => _document.SaveAs(type, MyDocument.GetRibbonItemText("kExport", 15), true) }.showDialog();
+		}
+
 		[Outlet]
 		protected NSTableView listView { get; set; }
+
+		[Outlet]
+		protected NSButton exportButton { get; set; }
 
 		[Outlet]
 		protected NSButton selectButton { get; set; }

@@ -66,7 +66,7 @@ namespace CylaNex
                             view.Name = VTR.Definition.Name;
                             view.Table = mTable;
                             view.TableName = VTR.Definition.Table.Name;
-                            foreach (Filter fil in mFile.Filters)
+                            foreach (Filter fil in ReportBase.WithGlobal<Filter>(mFile, f => f.Filters))
                             {
                                 if (fil.Name == VTR.Definition.Filter && fil.Type == view.ItemsType)
                                 {
@@ -191,7 +191,7 @@ namespace CylaNex
                             view.Name = SR.Definition.Name;
                             view.Table = mTable;
                             view.TableName = SR.Definition.Table;
-                            foreach (Filter fil in mFile.Filters)
+                            foreach (Filter fil in ReportBase.WithGlobal<Filter>(mFile, f => f.Filters))
                             {
                                 if (fil.Name == SR.Definition.Filter && fil.Type == view.ItemsType)
                                 {
@@ -1649,7 +1649,7 @@ namespace CylaNex
         public static ArrayList FilterListValues(MPPFile mFile, string mFilterName, ArrayList mItems, HPCL.Mpp.ClassType mType)
         {
             var mySortedItems = (ArrayList)mItems.Clone();
-            foreach (Filter fil in mFile.Filters)
+            foreach (Filter fil in ReportBase.WithGlobal<Filter>(mFile, f => f.Filters))
             {
                 if (fil.Name == mFilterName && fil.Type == mType)
                 {

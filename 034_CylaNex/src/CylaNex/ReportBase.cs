@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 
 using AlveTra;
 using AlveTra.PseudoDrawing;
@@ -122,6 +123,12 @@ namespace CylaNex
             return mFilter;
         }
 
+        /// <summary>
+        /// The file's tables or filters, then those of its global template.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<T> WithGlobal<T>(MPPFile file, Func<MPPFile, ArrayList> items) =>
+            items(file).Cast<T>().Concat(file.Global == null ? Enumerable.Empty<T>() : items(file.Global).Cast<T>());
+
         public Table GetTableByName(string sTableName, bool bResourceFlag)
         {
             Table mTable = null;
@@ -137,8 +144,8 @@ namespace CylaNex
             }
 
             // Both the name and the resource flag must match, so a task table and a resource table
-            // may share a name.
-            foreach (Table mItem in ParentFile.Tables)
+            // may share a name. A standard table the file lacks is the global template's.
+            foreach (Table mItem in WithGlobal<Table>(ParentFile, f => f.Tables))
             {
                 if (mItem.Name == sTableName && mItem.ResourceFlag == bResourceFlag)
                 {

@@ -304,7 +304,7 @@ namespace CylaNex
 								// rebuilds the duration from its stored value times 100, in the
 								// file's default work unit, so CSV cells print in the same unit
 								// and rounding as the printed grid.
-								md = new MPXDuration( (int) new MPPWork( ParentFile, 0L ).Type, mppWork.MppValue * 100.0, default( DurationType ) );
+								md = new MPXDuration( (int) new MPPWork( ParentFile, 0L ).Type, mppWork.MppValue * 100.0, DurationType.Work );
 								if ( md.Duration > 0.0 )
 								{
 									file.Write( md.ToString( Global.lang, ParentFile ) );
@@ -590,10 +590,10 @@ namespace CylaNex
 				var mppWork  = new MPPWork( mReportFile, md.ToString( Global.lang, mReportFile ) );
 				
 				// Fix an MPXWork value
-				md    = new MPXDuration( (int) new MPPWork( mReportFile, 0L ).Type, mppWork.MppValue * 100.0, default( DurationType ) );
+				md    = new MPXDuration( (int) new MPPWork( mReportFile, 0L ).Type, mppWork.MppValue * 100.0, DurationType.Work );
 				if ( md.Duration > 0.0 )
 				{
-					g.DrawString( md.ToString( Global.lang, mReportFile ), fReportFont, Brushes.Black, new AlveTra.Rectangle( pOffset.X, pOffset.Y, DateColumnWidth, ItemHeight ), (StringFormat) null );
+					g.DrawString( md.ToString( Global.lang, mReportFile ), fReportFont, Brushes.Black, new AlveTra.Rectangle( pOffset.X, pOffset.Y, DateColumnWidth, ItemHeight ), new StringFormat() );
 				} // end if
 
 				tmpDate = tmpDate.AddDays( 1D );

@@ -327,7 +327,7 @@ namespace CylaNex.Core.Data
                 if (!String.IsNullOrEmpty(chartDef.Filter))
                 {
                     var filter =
-                        projectFile.Filters.Cast<Filter>()
+                        projectFile.Filters.Cast<Filter>().Concat(projectFile.Global?.Filters.Cast<Filter>() ?? Enumerable.Empty<Filter>())
                                    .FirstOrDefault(f => f.Type == ClassType.Task && f.Name == chartDef.Filter);
                     if (filter != null)
                     {
@@ -743,7 +743,7 @@ namespace CylaNex.Core.Data
                 if (!String.IsNullOrEmpty(chartDef.Filter))
                 {
                     var filter =
-                        projectFile.Filters.Cast<Filter>()
+                        projectFile.Filters.Cast<Filter>().Concat(projectFile.Global?.Filters.Cast<Filter>() ?? Enumerable.Empty<Filter>())
                                    .FirstOrDefault(f => f.Type == ClassType.Resource && f.Name == chartDef.Filter);
                     if (filter != null)
                     {

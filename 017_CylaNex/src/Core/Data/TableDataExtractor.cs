@@ -123,9 +123,9 @@ namespace CylaNex.Core.Data
 
                 if (!string.IsNullOrEmpty(tableDef.Filter))
                 {
-                    // Only a task filter with exactly this name is used; an unknown name leaves
-                    // the view unfiltered.
-                    var filter = projectFile.Filters.Cast<Filter>()
+                    // Only a task filter with exactly this name is used, the file's or else its
+                    // global template's; an unknown name leaves the view unfiltered.
+                    var filter = projectFile.Filters.Cast<Filter>().Concat(projectFile.Global?.Filters.Cast<Filter>() ?? Enumerable.Empty<Filter>())
                         .FirstOrDefault(f => f.Type == ClassType.Task && f.Name == tableDef.Filter);
 
                     if(filter != null)
@@ -311,7 +311,7 @@ namespace CylaNex.Core.Data
 
                 if (!string.IsNullOrEmpty(tableDef.Filter))
                 {
-                    var filter = projectFile.Filters.Cast<Filter>()
+                    var filter = projectFile.Filters.Cast<Filter>().Concat(projectFile.Global?.Filters.Cast<Filter>() ?? Enumerable.Empty<Filter>())
                         .FirstOrDefault(f => f.Type == ClassType.Resource && f.Name == tableDef.Filter);
 
                     if (filter != null)

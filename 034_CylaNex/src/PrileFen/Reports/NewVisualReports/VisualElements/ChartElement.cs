@@ -277,6 +277,8 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				viewData.SetRel(this.m_ProjectFile);
 				viewData.Fill(this.m_ProjectFile, this.m_ProjectFile.Lang.ValueForKey("kView_Resource_Sheet"));
 				viewData.PrepareSubviews();
+				// A group the file lacks leaves the view ungrouped.
+				isGroup &= viewData.Group?.Name == chartDef.GroupName;
 				// Filtering is applied only if the view resolved the filter name, and
 				// AllFiltredResource is read either way.
 				if (viewData.Filter != null)
@@ -358,6 +360,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				viewData.Fill(this.m_ProjectFile, this.m_ProjectFile.Lang.ValueForKey("kView_Task_Sheet"));
 				this.m_ProjectFile.ProjectHeader.ShowProjectSummaryTask = tmpShowProjectSummaryTask;// need to set this as R4D does
 				viewData.PrepareSubviews();
+				isGroup &= viewData.Group?.Name == chartDef.GroupName;
 				if (viewData.Filter != null)
 				{
 					viewData.FilterAllTasks();
@@ -391,8 +394,7 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 				{
 					var arr = viewData.Group.GroupList(new ValdeTra.Support.Collections.ArrayList(allTasks), this.m_ProjectFile, this.m_ProjectFile.Lang.ValueForKey("kView_Task_Sheet"));
 					// GroupList returns group header rows, each followed by its members. Member
-					// values are summed under the last header seen, so a member that came before
-					// any header would be looked up under a null key.
+					// values are summed under the last header seen.
 					string grouping = null;
 					foreach (ValdeTra.Mpp.Task task in arr)
 					{
