@@ -1682,14 +1682,14 @@ namespace ValdeTra.Mpp {
                 }
 
                 if (props12.m_map.ContainsKey(Props.START)) {
-                    file.ProjectHeader.SavedStartDate = props12.getTimestamp(Props.START);
+                    file.ProjectHeader.StartDate = file.ProjectHeader.SavedStartDate = props12.getTimestamp(Props.START);
                 }
 
                 if (props12.m_map.ContainsKey(Props.FINISH)) {
                     file.ProjectHeader.SavedFinishDate = props12.getTimestamp(Props.FINISH);
                 }
 
-                // This checks StartDate and FinishDate, not the saved dates just read. IsFirst is
+                // This checks StartDate, read just above, and FinishDate. IsFirst is
                 // cleared only when neither is DateTime.MinValue, and it is never set to true
                 // here.
                 if (file.ProjectHeader.StartDate != DateTime.MinValue && file.ProjectHeader.FinishDate != DateTime.MinValue) {

@@ -1361,7 +1361,7 @@ namespace ValdeTra.Mpp
 
                 if (defaultProps.m_map.ContainsKey(Props.START))
                 {
-                    file.ProjectHeader.SavedStartDate = defaultProps.getTimestamp(Props.START);
+                    file.ProjectHeader.StartDate = file.ProjectHeader.SavedStartDate = defaultProps.getTimestamp(Props.START);
                 }
 
                 if (defaultProps.m_map.ContainsKey(Props.FINISH))

@@ -77,7 +77,7 @@ namespace ValdeTra.Mpp
 
             if (props.m_map.ContainsKey(Props.NAME)) file.ProjectHeader.ProjectTab = props.getUnicodeString(Props.NAME);
             if (props.m_map.ContainsKey(Props.CALENDAR)) file.ProjectHeader.Calendar = props.getUnicodeString(Props.CALENDAR);
-            if (props.m_map.ContainsKey(Props.START)) file.ProjectHeader.SavedStartDate = props.getTimestamp(Props.START);
+            if (props.m_map.ContainsKey(Props.START)) file.ProjectHeader.StartDate = file.ProjectHeader.SavedStartDate = props.getTimestamp(Props.START);
             if (props.m_map.ContainsKey(Props.FINISH)) file.ProjectHeader.SavedFinishDate = props.getTimestamp(Props.FINISH);
 
             if (file.ProjectHeader.StartDate != DateTime.MinValue && file.ProjectHeader.FinishDate != DateTime.MinValue) file.ProjectHeader.IsFirst = false;

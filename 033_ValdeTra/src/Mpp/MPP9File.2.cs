@@ -936,7 +936,7 @@ namespace ValdeTra.Mpp
 
                 if (props9.m_map.ContainsKey(Props.NAME)) file.ProjectHeader.ProjectTab = props9.getUnicodeString(Props.NAME);
                 if (props9.m_map.ContainsKey(Props.CALENDAR)) file.ProjectHeader.Calendar = props9.getUnicodeString(Props.CALENDAR);
-                if (props9.m_map.ContainsKey(Props.START)) file.ProjectHeader.SavedStartDate = props9.getTimestamp(Props.START);
+                if (props9.m_map.ContainsKey(Props.START)) file.ProjectHeader.StartDate = file.ProjectHeader.SavedStartDate = props9.getTimestamp(Props.START);
                 if (props9.m_map.ContainsKey(Props.FINISH)) file.ProjectHeader.SavedFinishDate = props9.getTimestamp(Props.FINISH);
 
                 // IsFirst is cleared only when both StartDate and FinishDate hold a value other

@@ -672,10 +672,15 @@ namespace ValdeTra.Mpp
 
         /// <summary>
         /// Makes a read file ready to show: numbering, outline and resource data, and with
-        /// calculate a full schedule pass over it and its subprojects.
+        /// calculate a full schedule pass over it and its subprojects. A new file, read from a
+        /// template, starts today.
         /// </summary>
         public void Import(bool calculate)
         {
+            if (this.IsNewFile)
+            {
+                this.ProjectHeader.StartDate = DateTime.Today;
+            }
             if (this.DatePattern == null)
             {
                 this.DatePattern = new MPPDatePattern(this.Lang);

@@ -44,6 +44,8 @@ namespace ValdeTra.Mpp
             this.Lang = lang;
 
             this.process(doc);
+            // A project made from the template starts today, not on the template's own start.
+            this.ProjectHeader.StartDate = System.DateTime.Today;
 
             this.DatePattern = new MPPDatePattern(lang);
 

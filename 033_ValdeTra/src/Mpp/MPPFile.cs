@@ -256,6 +256,15 @@ namespace ValdeTra.Mpp
                 // loaded.
                 PostProcessing();
 
+                // With merging on, the resources read are folded into the merged (public) list
+                // that the views, leveling and the resource dialogs work on; a subproject's are
+                // folded into its master's when it is loaded.
+                if (_MergeResources && !IsSubProject)
+                {
+                    AllResourcesMerged = new Dictionary<string, Resource>();
+                    MergeAllResources(AllResources);
+                }
+
                 // The task with unique ID 0 is the project summary task. When it has no name, it
                 // takes the project title, which PostProcessing defaults to the file name.
                 ProjectTask = this.getTaskByUniqueID(0);

@@ -22,12 +22,20 @@ namespace ValdeTra.Mpp
 
         static readonly IReadOnlyDictionary<TaskTimephasedFields, string> TimephasedFieldsTitles = new Dictionary<TaskTimephasedFields, string>
         {
+            { TaskTimephasedFields.Work, "TASK_WORK" },
+            { TaskTimephasedFields.ActualWork, "TASK_ACTUAL_WORK" },
+            { TaskTimephasedFields.RemainingWork, "TASK_REMAINING_WORK" },
+            { TaskTimephasedFields.BaselineWork, "TASK_BASELINE_WORK" },
+            { TaskTimephasedFields.BaselineRemainingWork, "kTaskTPD_BaselineRemainingWork" },
             { TaskTimephasedFields.RemainingCumulativeWork, "kTaskTPD_RemainingCumulativeWork" },
             { TaskTimephasedFields.RemainingCumulativeActualWork, "kTaskTPD_RemainingCumulativeActualWork" },
             { TaskTimephasedFields.BaselineRemainingCumulativeWork, "kTaskTPD_BaselineRemainingCumulativeWork" },
+            { TaskTimephasedFields.ActualTasks, "kTaskTPD_ActualTasks" },
             { TaskTimephasedFields.RemainingTasks, "kTaskTPD_RemainingTasks" },
             { TaskTimephasedFields.RemainingActualTasks, "kTaskTPD_RemainingActualTasks" },
             { TaskTimephasedFields.BaselineRemainingTasks, "kTaskTPD_BaselineRemainingTasks" },
+            { TaskTimephasedFields.ActualCost, "TASK_ACTUAL_COST" },
+            { TaskTimephasedFields.BaselineCost, "TASK_BASELINE_COST" },
             { TaskTimephasedFields.ACWP, "TASK_ACWP" },
             { TaskTimephasedFields.BCWP, "TASK_BCWP" },
             { TaskTimephasedFields.BCWS, "TASK_BCWS" },
@@ -35,6 +43,11 @@ namespace ValdeTra.Mpp
             { TaskTimephasedFields.SV, "TASK_SV" },
             { TaskTimephasedFields.SPI, "TASK_SPI" },
             { TaskTimephasedFields.CPI, "TASK_CPI" },
+            { TaskTimephasedFields.ACWPCost, "kTaskTPD_ACWPCost" },
+            { TaskTimephasedFields.BCWPCost, "kTaskTPD_BCWPCost" },
+            { TaskTimephasedFields.BCWSCost, "kTaskTPD_BCWSCost" },
+            { TaskTimephasedFields.CVCost, "kTaskTPD_CVCost" },
+            { TaskTimephasedFields.SVCost, "kTaskTPD_SVCost" },
         };
 
         public enum WhatToRead : int

@@ -452,7 +452,7 @@ namespace CylaNex
 					{
 						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Line,
 						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
-						Field = 80
+						Field = (int)TaskTimephasedFields.RemainingCumulativeWork
 					}
 				}
 			});
@@ -631,13 +631,13 @@ namespace CylaNex
 					{
 						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Bar,
 						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
-						Field = 81
+						Field = (int)TaskTimephasedFields.RemainingTasks
 					},
 					new src.mpp.Report.ChartDefinition.DataSeries
 					{
 						Type = src.mpp.Report.ChartDefinition.DataSeries.Types.Bar,
 						FieldCategory = src.mpp.Report.ChartDefinition.DataSeries.Categories.Task_Time,
-						Field = 82
+						Field = (int)TaskTimephasedFields.RemainingActualTasks
 					}
 				}
 			});
