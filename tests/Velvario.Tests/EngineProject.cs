@@ -50,7 +50,7 @@ namespace Velvario.Tests
                 global.SetGlobal(stream, Lang, new OptionsViewDate(Lang));
             MPPFile f;
             using (var stream = StartFile())
-                f = new MPPFile(stream, "starten.dat", Lang, false, global);
+                f = new MPPFile(stream, "starten.dat", Lang, false, global) { IsNewFile = true };
             f.Import(true);
             f.ActiveViewData = f.Views[Lang.ValueForKey("kView_Gantt_Chart")];
             return f;

@@ -1234,7 +1234,7 @@ namespace ValdeTra.Mpp
 			//
 			if (isFrom2013) task.LevelingDelay = new MPPDuration(mFile, MPPUtility.getInt(data, OFFSET_158b),
 				MPPUtility.getShort(data, OFFSET_164b));
-			else task.LevelingDelay = new MPPDuration(mFile, "0", null);
+			else task.LevelingDelay = new MPPDuration(mFile, MPPUtility.getInt(data, 58), MPPUtility.getShort(data, 62));
 
 			//-------------------------------------------------------------
 			// LinkedFields - Not Present, DEFAULT FALSE

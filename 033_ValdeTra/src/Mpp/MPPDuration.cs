@@ -1050,8 +1050,11 @@ namespace ValdeTra.Mpp
         /// </summary>
         internal void Change(TimeSpan span)
         {
-            // The span is added to the raw value and the duration recomputed in the current units,
-            // so the unit type never changes here.
+            // The span is calendar time: it is added to the raw value and the duration recomputed
+            // in the elapsed form of the current units, e.g. 0 days changed by 3 days of 24 hours
+            // is 3 edays.
+            m_elapsed = true;
+            SetElapsedUnits();
             m_mppvalue += span.TotalMinutes * 10.0;
             m_duration = GetDuration((decimal)m_mppvalue);
         }

@@ -236,9 +236,12 @@ namespace ValdeTra.Mpp
         public Dictionary<ViewData, CustomGanttPlaceholder> UsedCustomGanttPlaceholders = new Dictionary<ViewData, CustomGanttPlaceholder>();
 
         /// <summary>
-        /// Language keys of the standard views whose layout is written again on each save.
+        /// Language keys of the standard views whose layout is written again on each save: those
+        /// the writer rewrites (Gantt charts, sheets, calendar, timeline, team planner) that the
+        /// file holds.
         /// </summary>
-        internal List<string> customViews = new List<string>();
+        internal List<string> customViews => new[] { "kView_Gantt_Chart", "kView_Tracking_Gantt", "kView_Task_Sheet", "kView_Calendar", "kView_Timeline", "kView_Resource_Sheet", "kView_Team_Planner" }
+            .Where(key => Views.ContainsKey(Lang.ValueForKey(key))).ToList();
 
         #endregion
 

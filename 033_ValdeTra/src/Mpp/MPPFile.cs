@@ -386,6 +386,13 @@ namespace ValdeTra.Mpp
 
                 SetMetrics();
 
+                Section = "views from the global";
+                // Microsoft Project files carry only the views they used: a view of the global
+                // template the file lacks is taken from it.
+                if (Global != null)
+                    foreach (ViewData globalView in Global.Views.Values.Where(v => !Views.ContainsKey(v.Name)).ToList())
+                        AddViewFromGlobal(globalView);
+
                 Section = "foreach ViewData";
                 var dic = new Dictionary<string, ViewData>();
                 foreach (ViewData view in Views.Values)
@@ -395,6 +402,9 @@ namespace ValdeTra.Mpp
                     // would make Add throw.
                     if (!view.Deleted)
                     {
+                        // Views read carry no English name unless the file was written here.
+                        if (string.IsNullOrEmpty(view.EnglishName))
+                            view.EnglishName = Lang.GetViewEnglishName(view.Name);
                         view.SetRel(this);
                         if (!view.Deleted)
                             dic.Add(view.Name, view);
@@ -572,6 +582,9 @@ namespace ValdeTra.Mpp
 
                         t.Splits = startFinishDatePairs;
                     }
+
+                    // The scheduler keeps the splits read as working-time offsets from the start.
+                    t.SetSplitsFromDates();
 
                 }
 
@@ -867,6 +880,25 @@ namespace ValdeTra.Mpp
                 }
             }
             m_views[view.Name] = view;
+        }
+
+        /// <summary>
+        /// Adds a copy of a view of the global template, as no view of the file (ID -1, as the
+        /// global's views), with the global's table, filter and group it shows where the file has
+        /// none of that name.
+        /// </summary>
+        private void AddViewFromGlobal(ViewData globalView)
+        {
+            ViewData view = (ViewData)globalView.Clone();
+            view.ID = -1;
+            view.EnglishName = globalView.EnglishName;
+            if (globalView.Table != null && !Tables.Cast<Table>().Any(t => t.Name == globalView.Table.Name && t.ResourceFlag == globalView.Table.ResourceFlag))
+                addTable((Table)globalView.Table.Clone());
+            if (globalView.Filter != null && !Filters.Cast<Filter>().Any(f => f.Name == globalView.Filter.Name && f.Type == globalView.Filter.Type))
+                addFilter((Filter)globalView.Filter.Clone());
+            if (globalView.Group != null && !Groups.Cast<Group>().Any(g => g.Name == globalView.Group.Name && g.Type == globalView.Group.Type))
+                addGroup((Group)globalView.Group.Clone());
+            addView(view);
         }
 
         /// <summary>

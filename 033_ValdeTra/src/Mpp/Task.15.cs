@@ -515,6 +515,25 @@ namespace ValdeTra.Mpp
             return true;
         }
 
+        /// <summary>
+        /// Takes the splits read, the start and end of each pause in turn in Splits, as the
+        /// working-time offsets from the start that the scheduler keeps.
+        /// </summary>
+        internal void SetSplitsFromDates()
+        {
+            if (m_Splits == null || m_Splits.Count < 2 || m_Start == null)
+            {
+                return;
+            }
+            MPXCalendar cal = GetCalendar();
+            m_splits.Clear();
+            for (int i = 0; i + 1 < m_Splits.Count; i += 2)
+            {
+                m_splits.Add(new Split(cal.getTimeSpan(m_Start.Date, (DateTime)m_Splits[i]), cal.getTimeSpan(m_Start.Date, (DateTime)m_Splits[i + 1])));
+            }
+            m_splits.Sort();
+        }
+
         #endregion
 
         #region Styles
@@ -655,6 +674,8 @@ namespace ValdeTra.Mpp
                 MPPUtility.setInt(data, 48, actual);
                 MPPUtility.setInt(data, 52, (Duration != null ? (int)Duration.MppValue : 0) - actual);
                 MPPUtility.setShort(data, 56, ConstraintType != null ? (int)ConstraintType.Type : 0);
+                MPPUtility.setInt(data, 58, LevelingDelay != null ? (int)LevelingDelay.MppValue : 0);
+                MPPUtility.setShort(data, 62, LevelingDelay != null ? LevelingDelay.TypeAsInt : 0);
                 MPPUtility.setTimestamp(data, 64, (IsManual && ScheduledStart != null ? ScheduledStart : Start).Date);
                 MPPUtility.setTimestamp(data, 68, (IsManual && ScheduledFinish != null ? ScheduledFinish : Finish).Date);
                 MPPUtility.setTimestamp(data, 72, ActualStart != null ? ActualStart.Date : DateTime.MinValue);
@@ -722,7 +743,37 @@ namespace ValdeTra.Mpp
                     values.Add(new VarValue { value = data, id = m_UniqueID, field = field });
                 }
             }
+            // The notes (RTF text), the baseline duration's units and the baselines 1-10 go under
+            // the keys the reader reads them from.
+            AddVarValue(values, TASK_RTF_NOTES, string.IsNullOrEmpty(Notes) ? null : ParentFile.getData(Notes, false));
+            if (BaselineDuration != null) AddVarValue(values, 179, (short)BaselineDuration.TypeAsInt);
+            for (int n = 0; n < baselineVarKeys.Length; n++)
+            {
+                // The columns of a baseline's start, finish and duration run in threes.
+                MPPDate start = (MPPDate)MPPFields.GetTaskPropertyValue(Column.TASK_BASELINE1_START + 3 * n, this);
+                MPPDuration duration = (MPPDuration)MPPFields.GetTaskPropertyValue(Column.TASK_BASELINE1_DURATION + 3 * n, this);
+                if (start == null || start.Date == DateTime.MinValue || duration == null) continue;
+                AddVarValue(values, baselineVarKeys[n], start);
+                AddVarValue(values, baselineVarKeys[n] + 1, MPPFields.GetTaskPropertyValue(Column.TASK_BASELINE1_FINISH + 3 * n, this));
+                AddVarValue(values, baselineVarKeys[n] + 5, duration);
+                AddVarValue(values, baselineVarKeys[n] + 6, (short)duration.TypeAsInt);
+            }
             return values;
+        }
+
+        /// <summary>
+        /// The keys the reader reads the start of baselines 1 to 10 from; the finish, duration and
+        /// duration units follow at +1, +5 and +6.
+        /// </summary>
+        private static readonly int[] baselineVarKeys = { 482, 493, 504, 515, 526, 544, 555, 566, 577, 588 };
+
+        private void AddVarValue(List<VarValue> values, int key, object value)
+        {
+            byte[] data = ParentFile.getData(value, false);
+            if (data != null && data.Length > 0)
+            {
+                values.Add(new VarValue { value = data, id = m_UniqueID, field = key });
+            }
         }
 
         #endregion
@@ -732,7 +783,7 @@ namespace ValdeTra.Mpp
         static Task()
         {
             // The variable values the 2010 reader reads back under their own field ids, sorted.
-            Regex varField = new Regex(@"^TASK_(NAME|CONTACT|(TEXT|START|FINISH|COST|DATE)[0-9]+|NUMBER([16-9]|1[0-9]|20)|BASELINE[0-9]*_(COST|WORK)|BASELINE_(START|FINISH))$");
+            Regex varField = new Regex(@"^TASK_(NAME|CONTACT|(TEXT|START|FINISH|COST|DATE)[0-9]+|NUMBER([16-9]|1[0-9]|20)|BASELINE[0-9]*_(COST|WORK)|BASELINE_(START|FINISH|DURATION))$");
             varFields = typeof(Column).GetFields(BindingFlags.Public | BindingFlags.Static)
                 .Where(f => f.IsLiteral && f.FieldType == typeof(int) && varField.IsMatch(f.Name))
                 .Select(f => (int)f.GetRawConstantValue()).Distinct().OrderBy(f => f).ToList();

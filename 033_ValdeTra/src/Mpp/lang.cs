@@ -527,8 +527,8 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
-        /// Every language file must open and load; a missing or malformed file makes LoadLangFile
-        /// throw, which stops the loop and leaves later language columns null.
+        /// A language whose file cannot be opened keeps a null column; a malformed file makes
+        /// LoadLangFile throw, which stops the loop and leaves later language columns null.
         /// </summary>
         public static void PrefetchDisplayNames(string languagePathFormat, System.Func<string, System.IO.Stream> openStream)
         {
@@ -553,7 +553,16 @@ namespace ValdeTra.Mpp
             {
                 // languagePathFormat takes the language name as its {0} argument, e.g.
                 // "Lang/{0}.xml" becomes "Lang/German.xml".
-                using (var stream = openStream(string.Format(languagePathFormat, languages[i])))
+                System.IO.Stream languageStream;
+                try
+                {
+                    languageStream = openStream(string.Format(languagePathFormat, languages[i]));
+                }
+                catch (System.IO.IOException)
+                {
+                    continue;
+                }
+                using (var stream = languageStream)
                 {
                     var xmlLang = new Lang();
                     xmlLang.LoadLangFile(stream);
