@@ -7,7 +7,7 @@ namespace Velvario.Views.Timeline.SharedModels.Models
     {
         public bool DefaultTimelineView { get; set; }
 
-        public Options Options { get; set; }
+        public Options Options { get; set; } = new Options();
 
         public List<TimelineBarDefinition> TimelineBars { get; set; } = new List<TimelineBarDefinition>();
 

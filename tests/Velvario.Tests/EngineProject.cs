@@ -23,16 +23,24 @@ namespace Velvario.Tests
             }
         }
 
-        /// <summary>The application's English language file, loaded once.</summary>
+        /// <summary>
+        /// The application's English language file, loaded once, with the view, table, filter and
+        /// group names of the languages, as the application's start loads them.
+        /// </summary>
         public static Lang Lang
         {
             get
             {
-                if (lang != null) return lang;
-                var l = new Lang();
-                using (var stream = File.OpenRead(Path.Combine(Resources, "Languages", "English.xml")))
-                    l.LoadLangFile(stream);
-                return lang = l;
+                // the names are loaded into the engine's shared tables once, before any test reads them
+                lock (typeof(EngineProject))
+                {
+                    if (lang != null) return lang;
+                    var l = new Lang();
+                    using (var stream = File.OpenRead(Path.Combine(Resources, "Languages", "English.xml")))
+                        l.LoadLangFile(stream);
+                    Lang.PrefetchDisplayNames(Path.Combine(Resources, "Languages", "{0}.xml"), File.OpenRead);
+                    return lang = l;
+                }
             }
         }
 

@@ -3853,7 +3853,7 @@ namespace ValdeTra.Mpp
                     replaceData(ref varData, 574619690, 16, newName);
                     MPPFile.CustomGanttPlaceholder pl = mFile.UsedCustomGanttPlaceholders[this];
                     byte[] buffer = mFile.GetDocumentEntry(2, "CV_iew", "FixedData");
-                    MPPUtility.setUnicode(buffer, pl.NameOffset, Name);
+                    MPPUtility.setUnicode(buffer, pl.NameOffset, Name + "\0");
                     mFile.SetDocumentEntry(2, "CV_iew", "FixedData", buffer);
                 }
                 //Print Settings
