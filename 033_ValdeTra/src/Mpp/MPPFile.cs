@@ -606,6 +606,10 @@ namespace ValdeTra.Mpp
 
                 foreach (Filter filter in Filters)
                 {
+                    // Filters read carry no English name unless the file was written here; the
+                    // writer finds a view's filter by it.
+                    if (string.IsNullOrEmpty(filter.EnglishName))
+                        filter.EnglishName = Lang.GetFilterEnglishName(filter.Name);
                     // Interactive filters are marked to ask for values when applied.
                     filter.SetDynamicTypeAndValue();
                     filter.RequestValues = filter.IsInteractive;
