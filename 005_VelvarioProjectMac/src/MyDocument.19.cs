@@ -19,10 +19,39 @@ namespace Velvario.ProjectMac
 	{
 		#region Reading and writing
 
+		/// <summary>
+		/// The project read from a file (also a template, the sample or the start file of a new
+		/// project, which get no file URL) is at the file's location.
+		/// </summary>
 		public override bool ReadFromUrl(NSUrl url, string typeName, out NSError outError)
 		{
+			fileLocation = new PrinoZa.CloudItem { FullPath = url.AbsoluteString, Name = DisplayName };
 			using (var stream = File.OpenRead(url.Path))
 				return ReadFromStream(stream, url.Path, typeName, out outError);
+		}
+
+		/// <summary>
+		/// AppKit sets the file's URL when the document is read from the file and after each save
+		/// to it: the file was saved. The document is then at the file's location with no unsaved
+		/// changes, and the file and its folder go to the recent lists. DoNotTriggerFileWasSaved
+		/// sets the URL alone.
+		/// </summary>
+		public override NSUrl FileUrl
+		{
+			get => base.FileUrl;
+			set
+			{
+				base.FileUrl = value;
+				if (value == null || DoNotTriggerFileWasSaved)
+					return;
+				fileLocation = new PrinoZa.CloudItem { FullPath = value.AbsoluteString, Name = value.LastPathComponent };
+				ChangesWereMade = false;
+				SaveWithSuccesFromCloud = true;
+				if (_shouldAddFileToRecentList)
+					AppDelegate.addRecentFile(fileLocation);
+				if (_shouldAddRecentFolder)
+					AppDelegate.AddRecentFolder(new RecentFolderItem { FolderName = Path.GetFileName(Path.GetDirectoryName(value.Path)), FolderPath = Path.GetDirectoryName(value.Path) });
+			}
 		}
 
 		public override bool ReadFromData(NSData data, string typeName, out NSError outError)
@@ -57,10 +86,28 @@ namespace Velvario.ProjectMac
 				}
 				else
 				{
-					file = new MPPFile(stream, IsNewFile ? "Project1" : fileName, AppDelegate.lang, false, AppDelegate.GetGlobalMPP()) { IsNewFile = IsNewFile };
+					// A file with a password opens with the one the user gives, and saves with it again.
+					var passwordDialog = new Dialogs.PasswordDialog(fileName, stream);
+					if (passwordDialog.IsEncrypted())
+					{
+						passwordDialog.ShowDialog();
+						if (!passwordDialog.decrypted)
+							return false;
+						stream = passwordDialog.decryptedStream;
+					}
+					// The check read the file: it is read again from its start.
+					if (stream.CanSeek)
+						stream.Seek(0, SeekOrigin.Begin);
+					file = new MPPFile(stream, IsNewFile ? "Project1" : fileName, AppDelegate.lang, false, AppDelegate.GetGlobalMPP()) { IsNewFile = IsNewFile, PasswordProtection = passwordDialog.Password };
+					if (passwordDialog.decrypted)
+						file.UserActivityHistory.AddPasswordActivity();
+					// A new project is of the methodology it was made for (Scrum, Kanban or Waterfall).
+					if (IsNewFile)
+						file.AgileMethodology = Methodology;
 					ImportWithDateFormat(file);
 				}
 
+				file.alert = AskNonWorkingDate;
 				mppFile = file;
 				UnassignedRes = new Resource(mppFile, true);
 
@@ -98,6 +145,28 @@ namespace Velvario.ProjectMac
 		}
 
 		/// <summary>
+		/// The engine's question when a task's date falls on a non-working day or before the project
+		/// starts: Continue (1), for a non-working day also Make it a working day (2), or Cancel (0).
+		/// </summary>
+		static int AskNonWorkingDate(MPPFile.AlertType type)
+		{
+			bool nonWorking = type != MPPFile.AlertType.START_BEFOREPROJECTSTART;
+			var alert = new NSAlert
+			{
+				MessageText = AppDelegate.lang.ValueForKey("kFRMPlanningWizard"),
+				InformativeText = type == MPPFile.AlertType.START_NONWORKINGDAY ? "The task starts on a non-working day."
+					: type == MPPFile.AlertType.FINISH_NONWORKINGDAY ? "The task finishes on a non-working day."
+					: "The task starts before the project starts."
+			};
+			alert.AddButton("Continue");
+			if (nonWorking)
+				alert.AddButton("Make it a working day");
+			alert.AddButton("Cancel");
+			nint answer = alert.RunModal();
+			return answer == 1000 ? 1 : nonWorking && answer == 1001 ? 2 : 0;
+		}
+
+		/// <summary>
 		/// The bytes AppKit writes for a save: MS Project XML for the XML types, an .mpp otherwise.
 		/// </summary>
 		public override NSData GetAsData(string documentType, out NSError outError)
@@ -109,6 +178,15 @@ namespace Velvario.ProjectMac
 				mppFile.Save(stream, type == "public.xml" || type == "xml" ? "XML" : "MPP");
 				return NSData.FromArray(stream.ToArray());
 			}
+		}
+
+		/// <summary>
+		/// The save panel has the Options button that sets the password the project is saved with.
+		/// </summary>
+		public override bool PrepareSavePanel(NSSavePanel savePanel)
+		{
+			savePanel.AccessoryView = new Dialogs.SaveMpp.SaveMppDialogAccessoryViewController().View;
+			return true;
 		}
 
 		public static string GetCorrectFileName(string fileName)
@@ -334,9 +412,20 @@ namespace Velvario.ProjectMac
 			new PageSetupDialog(screenControl, this, isShownFromPrint) { SelectedTab = selectedTab }.showDialog();
 		}
 
+		/// <summary>
+		/// The two projects compared are shown in the Task Sheet, in the comparison table of the
+		/// table chosen.
+		/// </summary>
 		public void ShowCompareProjectsDialog()
 		{
-			new CompareProjectsDialog(this, mppFile).ShowDialog();
+			var dialog = new CompareProjectsDialog(this, mppFile);
+			dialog.ShowDialog();
+			if (dialog.DialogResult != CompareProjectsDialog.DialogResults.Ok)
+				return;
+			ViewData view = mppFile.Views[AppDelegate.lang.ValueForKey("kView_Task_Sheet")];
+			view.Table = new Table(dialog.TableName, false, mppFile.Lang);
+			view.TableName = dialog.TableName;
+			SwitchToView(view.Name);
 		}
 
 		/// <summary>
@@ -352,13 +441,13 @@ namespace Velvario.ProjectMac
 			if (openPanel.RunModal() != (nint)(int)NSModalResponse.OK || openPanel.Url == null)
 				return;
 
+			// The dashboard is read first: a file that is none leaves the open projects as they are.
 			var document = new MyDocument();
 			document.MakeWindowControllers();
+			if (!AppDelegate.Instance.FileOpenDashboard(openPanel.Url.Path, document))
+				return;
 			NSDocumentController.SharedDocumentController.AddDocument(document);
-			if (AppDelegate.Instance.FileOpenDashboard(openPanel.Url.Path, document))
-				document.WindowControllers[0].ShowWindow(this);
-			else
-				document.Close();
+			document.WindowControllers[0].ShowWindow(this);
 		}
 
 		#endregion

@@ -75,7 +75,7 @@ namespace Velvario.ProjectMac
 
 		public void SetDirty()
 		{
-			UpdateChangeCount(NSDocumentChangeType.Done);
+			ChangesWereMade = true;
 		}
 
 		/// <summary>
@@ -861,6 +861,28 @@ namespace Velvario.ProjectMac
 			return mppFile.AllResources.Cast<Resource>()
 				.Where(r => !string.IsNullOrEmpty(r.EmailAddress) && emails.Add(r.EmailAddress.ToLowerInvariant()))
 				.Select(r => new MembersResponse.MemberModel { Name = r.Name, Email = r.EmailAddress }).ToList();
+		}
+
+		/// <summary>
+		/// Add People to Resource Pool: the project's work resources that are not yet members of
+		/// the organisation, to add to it with their e-mail addresses.
+		/// </summary>
+		void ShowResourcePoolDialog()
+		{
+			if (!UPSHelper.Instance.IsLoggedIn())
+			{
+				AppDelegate.Instance.ShowGetStartedOrSignUpInStoreDialog(HTrack.Events.HPM_WhyUpgrade_ExportTeam);
+				return;
+			}
+			var client = AppDelegate.UseBetaServices ? new MembersClient("https://www.planner-services.example/upsbeta/api/") : new MembersClient();
+			var response = client.GetOrganizationMembers(new MembersRequest { Email = UPSHelper.Instance.Email, Token = UPSHelper.Instance.Token });
+			if (response?.MembersList == null)
+			{
+				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey(response?.MessageKey ?? "kUPS_PleaseCheckInternet"));
+				return;
+			}
+			var pool = mppFile.MergePoolExport(response.MembersList.Select(m => new PoolResource(m.Name, m.Email)).ToList());
+			new ResourcePoolDialog(mppFile, pool, client, this, true).ShowDialog();
 		}
 
 		/// <summary>

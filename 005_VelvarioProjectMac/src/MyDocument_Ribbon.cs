@@ -250,6 +250,7 @@ namespace Velvario.ProjectMac
 					ShowResourcePoolExportDialog(sender, e);
 				}
 			};
+			addPeopleToResourcePoolButton.Activated += (sender, e) => ShowResourcePoolDialog();
 			manageTeamButton.Activated += (sender, e) =>
 			{ //NSControl: Button_Activated
 				Tracking.Track_ClickFromRibbon(Tracking.RibbonButtons.Ribbon_Team_ManageTeam);

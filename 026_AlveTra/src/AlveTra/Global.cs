@@ -76,12 +76,32 @@ namespace AlveTra
             public ScreenControl upperView;
             public ScreenControl lowerView;
             public bool IsWindowSplit;
-            public bool changesWereMade;
+            private bool mChangesWereMade;
             public bool SwitchFill;
             public bool FillTasks;
             public bool InCollaboration;
             public Settings AppSettings = new Settings();
             public Action<Task> OpenSubproject;
+
+            /// <summary>
+            /// The application's mark on the open file's document that it has unsaved changes.
+            /// </summary>
+            public Action ChangesMade;
+
+            /// <summary>
+            /// Set by the screens and dialogs that change the open file; a change marks its
+            /// document edited.
+            /// </summary>
+            public bool changesWereMade
+            {
+                get { return mChangesWereMade; }
+                set
+                {
+                    mChangesWereMade = value;
+                    if (value)
+                        ChangesMade?.Invoke();
+                }
+            }
 
             public bool mppIsOpen
             {

@@ -282,7 +282,8 @@ namespace AppKit
 			}
 		}
 
-		// A document that has no file yet asks for one with the save panel first.
+		// A document that has no file yet asks for one with the save panel first. After a save the
+		// document is given its file's URL again, as AppKit does.
 		[Export ("saveDocument:")]
 		public virtual void SaveDocument (NSObject sender)
 		{
@@ -290,16 +291,21 @@ namespace AppKit
 				SaveDocumentAs (sender);
 				return;
 			}
-			if (WriteToUrl (FileUrl, FileType, out _))
+			if (WriteToUrl (FileUrl, FileType, out _)) {
+				FileUrl = FileUrl;
 				UpdateChangeCount (NSDocumentChangeType.Cleared);
+			}
 		}
+
+		// The document may add its own controls to the save panel before it shows.
+		public virtual bool PrepareSavePanel (NSSavePanel savePanel) => true;
 
 		[Export ("saveDocumentAs:")]
 		public virtual void SaveDocumentAs (NSObject sender)
 		{
 			var panel = NSSavePanel.SavePanel;
 			panel.NameFieldStringValue = DisplayName;
-			if (panel.RunModal () != 1 || panel.Url == null)
+			if (!PrepareSavePanel (panel) || panel.RunModal () != 1 || panel.Url == null)
 				return;
 			if (WriteToUrl (panel.Url, FileType, out _)) {
 				FileUrl = panel.Url;

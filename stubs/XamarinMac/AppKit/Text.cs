@@ -194,6 +194,7 @@ namespace AppKit
 		public UniformTypeIdentifiers.UTType [] AllowedContentTypes { get; set; }
 		public bool CanCreateDirectories { get; set; }
 		public bool AllowsOtherFileTypes { get; set; }
+		public NSView AccessoryView { get; set; }
 
 		// No one answers a panel on this host: it is cancelled.
 		// The user types the file's path on standard input; an empty line cancels.
