@@ -20,12 +20,13 @@ namespace Velvario.ProjectMac
 		#region Reading and writing
 
 		/// <summary>
-		/// The project read from a file (also a template, the sample or the start file of a new
-		/// project, which get no file URL) is at the file's location.
+		/// A document read from a file on this computer is located by its file URL (the save prompt
+		/// names it, new-from-existing rewrites it, Open Recent opens it); one opened from a cloud has
+		/// its location already.
 		/// </summary>
 		public override bool ReadFromUrl(NSUrl url, string typeName, out NSError outError)
 		{
-			fileLocation = new PrinoZa.CloudItem { FullPath = url.AbsoluteString, Name = DisplayName };
+			fileLocation ??= new PrinoZa.CloudItem { FullPath = url.AbsoluteString, Name = IsNewFile ? "Project1" : Path.GetFileName(url.Path) };
 			using (var stream = File.OpenRead(url.Path))
 				return ReadFromStream(stream, url.Path, typeName, out outError);
 		}
