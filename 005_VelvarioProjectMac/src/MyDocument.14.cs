@@ -648,6 +648,9 @@ namespace Velvario.ProjectMac
             var newSubInfo = new SubprojectInfo(mppFile, path, task.UniqueID);
             newSubInfo.SetLink(link);
 
+            // The inserted row takes the subproject's name: one that keeps none is named after its file.
+            if (string.IsNullOrEmpty(spMPP.ProjectTask.Name))
+                spMPP.ProjectTask.Name = Path.GetFileNameWithoutExtension(path.Replace('\\', '/'));
             mppFile.ProcessSubproject(spMPP, newSubInfo, task);
             string _path = newSubInfo.IsFromCloud ? newSubInfo.CloudFileId : newSubInfo.LongPathAbs;
             if (!MasterTasksUniqueIdsAndPathList.ContainsKey(_path))

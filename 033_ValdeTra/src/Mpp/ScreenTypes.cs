@@ -88,7 +88,7 @@ namespace ValdeTra.Mpp
         KANBANSCREEN = TASK_BOARD,
         Combination = COMBINATION_VIEW,
         Network = 101,
-        Task = 102,
+        Task = TASK_SHEET,
         TASK = 103,
         Tasks = 104,
         Outline = 105,

@@ -144,6 +144,8 @@ namespace AppKit
 			var app = SharedApplication;
 			app.terminated = false;
 			commands.Clear ();
+			// The user's lines are read from the start: a dialog shown while launching (a file's password) takes them.
+			ReadCommands (Console.In);
 			var delegateType = Nib.Registered ("AppDelegate");
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
@@ -152,7 +154,11 @@ namespace AppKit
 				Nib.Load (app.Delegate, null);
 				Nib.Connect (app.Delegate, "MainMenu");
 			}
-			Nib.Load (controller, null);
+			// The shared document controller lives as long as the process: its nib is loaded once.
+			if (!controllerLoaded) {
+				controllerLoaded = true;
+				Nib.Load (controller, null);
+			}
 
 			app.Delegate?.WillFinishLaunching (new NSNotification ("NSApplicationWillFinishLaunchingNotification", app, null));
 			var paths = (args ?? new string [0]).Where (a => !a.StartsWith ("-", StringComparison.Ordinal)).ToArray ();
@@ -163,7 +169,6 @@ namespace AppKit
 			if (paths.Length == 0 && controller.Documents.Length == 0)
 				controller.OpenUntitledDocument (true, out NSError _);
 
-			ReadCommands (Console.In);
 			MainLoop.Run (() => Poll () || app.terminated);
 		}
 
@@ -171,6 +176,8 @@ namespace AppKit
 		static readonly ConcurrentQueue<string> commands = new ConcurrentQueue<string> ();
 
 		static volatile bool inputEnded;
+
+		static bool controllerLoaded;
 
 		// Each line typed wakes the run loop, as an event does, so a loop waiting in NSRunLoop.RunUntil runs it too.
 		static void ReadCommands (TextReader input)

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AppKit;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    /// <summary>
+    /// A document's life through the application: started as the README does, with the user's lines
+    /// on standard input, on projects the engine wrote; what was saved is read back with the engine.
+    /// </summary>
+    [Collection("Application")]
+    public class DocumentTests
+    {
+        static string Temp(string name) => Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".mpp");
+
+        /// <summary>Design (2 days) and Build (3 days), saved to a new file.</summary>
+        static string Project(string password = null)
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "2d");
+            EngineProject.Add(f, "Build", "3d");
+            f.PasswordProtection = password;
+            string path = Temp("project");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            return path;
+        }
+
+        static void Run(string lines, params string[] args)
+        {
+            Console.SetIn(new StringReader(lines));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
+        }
+
+        static MPPFile Reopen(string path) => EngineProject.Reopen(File.ReadAllBytes(path), path);
+
+        static string[] Names(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
+
+        /// <summary>A file opened is first in File > Open Recent, and choosing it there opens it again.</summary>
+        [Fact]
+        public void OpenRecentOpensTheFileOpenedLast()
+        {
+            string path = Project();
+            Run("quit\n", path);
+
+            var recent = (NSMenu)typeof(AppDelegate).GetProperty("recentMenu", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(AppDelegate.Instance);
+            Assert.Equal(Path.GetFileName(path), recent.Items[0].Title);
+            recent.Items[0].PerformClick();
+            var document = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
+            document.Close();
+            Assert.Equal(path, document.FileUrl.Path);
+            Assert.Equal(new[] { "Design", "Build" }, Names(document.mppFile));
+        }
+
+        /// <summary>File > New > Scrum Project makes a Scrum project, and saves it so.</summary>
+        [Fact]
+        public void NewScrumProjectIsSavedAsScrum()
+        {
+            string path = Temp("scrum");
+            Run("AppDelegate.newFromScrumMenuItem\nAppDelegate.saveAsMenuItem\n" + path + "\nquit\n");
+
+            Assert.Equal(MPPFile.AgileMethodologies.Scrum, Reopen(path).AgileMethodology);
+        }
+
+        /// <summary>
+        /// New from Existing opens a copy with no file: quit asks to save the edited copy (Save), which
+        /// takes a new path, closes the copy and leaves the existing project as it was.
+        /// </summary>
+        [Fact]
+        public void ClosePromptSavesANewFromExistingCopyToANewFile()
+        {
+            string existing = Project(), copy = Temp("copy");
+            Run("AppDelegate.newFromExistingMenuItem\n" + existing + "\nMyDocument.insertTaskButton\nquit\n" + copy + "\n");
+
+            Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
+            Assert.Equal(3, Names(Reopen(copy)).Length);
+            Assert.Equal(new[] { "Design", "Build" }, Names(Reopen(existing)));
+        }
+
+        /// <summary>
+        /// Report > Compare Projects with a later version (Build takes 5 days): the Entry comparison
+        /// shows each task's duration in both and the difference, here saved with the project.
+        /// </summary>
+        [Fact]
+        public void CompareProjectsShowsTheDurationsOfBoth()
+        {
+            string path = Project(), later = Temp("later");
+            var f = Reopen(path);
+            f.Import(true);
+            EngineProject.Task(f, "Build").SetField(Column.TASK_DURATION, "5d");
+            using (var stream = File.Create(later))
+                f.Save(stream, "MPP");
+
+            Run("MyDocumentController.compareMenuItem\nCompareProjectsDialog.browseBtn\n" + later + "\nCompareProjectsDialog.okBtn\nAppDelegate.saveMenuItem\nquit\n", path);
+
+            var build = EngineProject.Task(Reopen(path), "Build");
+            Assert.Equal(new[] { "3 days", "5 days", "-2 days" }, new[] { build.Text4, build.Text5, build.Text6 });
+        }
+    }
+}
