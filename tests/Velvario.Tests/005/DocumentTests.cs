@@ -68,14 +68,14 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
-        /// New from Existing opens a copy with no file: quit asks to save the edited copy (Save), which
-        /// takes a new path, closes the copy and leaves the existing project as it was.
+        /// New from Existing opens a copy with no file: File > Close asks to save the edited copy (Save),
+        /// which takes a new path, closes the copy and leaves the existing project as it was.
         /// </summary>
         [Fact]
         public void ClosePromptSavesANewFromExistingCopyToANewFile()
         {
             string existing = Project(), copy = Temp("copy");
-            Run("AppDelegate.newFromExistingMenuItem\n" + existing + "\nMyDocument.insertTaskButton\nquit\n" + copy + "\n");
+            Run("AppDelegate.newFromExistingMenuItem\n" + existing + "\nMyDocument.insertTaskButton\nAppDelegate.closeMenuItem\n" + copy + "\nquit\n");
 
             Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
             Assert.Equal(3, Names(Reopen(copy)).Length);
