@@ -83,6 +83,45 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// A Project 2010+ file with a password asks for it when it opens; given the right one it opens,
+        /// and saved again (Save in the prompt of quit) it keeps the password.
+        /// </summary>
+        [Fact]
+        public void PasswordOpensAProtectedFile()
+        {
+            MPPFile.MppEncryption = new Velvario.Crypto.MppEncryption();
+            string path = Project("secret");
+            Console.SetIn(new PasswordInput("secret", "PasswordDialog.okButton\nMyDocument.insertTaskButton\nquit\n"));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+
+            Assert.Throws<MPPPasswordException>(() => Reopen(path));
+            using (var decrypted = new Velvario.Crypto.MppEncryption().Decrypt(File.OpenRead(path), "secret"))
+                Assert.Equal(3, Names(new MPPFile(decrypted, path, EngineProject.Lang, false, null)).Length);
+        }
+
+        /// <summary>
+        /// Standard input that first types the password into the prompt once it shows (the stand-in has
+        /// no line that types yet), then gives the lines.
+        /// </summary>
+        sealed class PasswordInput : StringReader
+        {
+            string password;
+
+            public PasswordInput(string password, string lines) : base(lines) => this.password = password;
+
+            public override string ReadLine()
+            {
+                for (int wait = 0; password != null && wait < 1000; wait++, System.Threading.Thread.Sleep(10))
+                    if (NSApplication.SharedApplication.ModalWindow?.WindowController is Velvario.ProjectMac.Dialogs.PasswordDialog prompt)
+                    {
+                        ((NSTextField)prompt.GetType().GetProperty("passwordText", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(prompt)).StringValue = password;
+                        password = null;
+                    }
+                return base.ReadLine();
+            }
+        }
+
+        /// <summary>
         /// Report > Compare Projects with a later version (Build takes 5 days): the Entry comparison
         /// shows each task's duration in both and the difference, here saved with the project.
         /// </summary>
