@@ -874,7 +874,7 @@ namespace Velvario.ProjectMac
 				AppDelegate.Instance.ShowGetStartedOrSignUpInStoreDialog(HTrack.Events.HPM_WhyUpgrade_ExportTeam);
 				return;
 			}
-			var client = AppDelegate.UseBetaServices ? new MembersClient("https://www.planner-services.example/upsbeta/api/") : new MembersClient();
+			var client = new MembersClient();
 			var response = client.GetOrganizationMembers(new MembersRequest { Email = UPSHelper.Instance.Email, Token = UPSHelper.Instance.Token });
 			if (response?.MembersList == null)
 			{
