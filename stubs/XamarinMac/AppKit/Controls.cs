@@ -790,8 +790,11 @@ namespace AppKit
 		{
 		}
 
+		// A matrix from a nib is the radio group its library gives: two radio buttons, the first on.
 		public NSMatrix (NSCoder coder) : base (coder)
 		{
+			Cells = new NSCell [] { new NSButtonCell { State = NSCellStateValue.On }, new NSButtonCell () };
+			SelectedCell = Cells [0];
 		}
 
 		public virtual NSCell [] Cells { get; set; } = new NSCell [0];
@@ -806,12 +809,24 @@ namespace AppKit
 			return SelectedCell != null;
 		}
 
-		public virtual void SelectCell (nint row, nint column) => SelectedCell = row >= 0 && row < Cells.Length ? Cells [row] : null;
+		public virtual void SelectCell (nint row, nint column)
+		{
+			SelectedCell = row >= 0 && row < Cells.Length ? Cells [row] : null;
+			if (Mode == NSMatrixMode.Radio && SelectedCell != null)
+				SetState (1, row, column);
+		}
 
+		// In a radio matrix, turning one cell on turns the others off.
 		public virtual void SetState (nint value, nint row, nint column)
 		{
-			if (row >= 0 && row < Cells.Length)
-				Cells [row].State = (NSCellStateValue) (long) value;
+			if (row < 0 || row >= Cells.Length)
+				return;
+			if (Mode == NSMatrixMode.Radio && value != 0) {
+				foreach (var cell in Cells)
+					cell.State = NSCellStateValue.Off;
+				SelectedCell = Cells [row];
+			}
+			Cells [row].State = (NSCellStateValue) (long) value;
 		}
 	}
 }

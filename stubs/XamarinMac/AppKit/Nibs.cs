@@ -236,19 +236,47 @@ namespace AppKit
 			return false;
 		}
 
-		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
-		// the owner's action method of that name.
+		// What a click can reach: the live objects, then what their outlets hold, the views in their
+		// views and a popover's content, as far as they go.
+		static IEnumerable<NSObject> Reachable ()
+		{
+			var seen = new HashSet<NSObject> (ReferenceEqualityComparer.Instance);
+			var next = new Queue<NSObject> (Live ());
+			while (next.Count > 0) {
+				var obj = next.Dequeue ();
+				if (obj == null || !seen.Add (obj))
+					continue;
+				yield return obj;
+				foreach (var outlet in Outlets (obj.GetType ()))
+					next.Enqueue (outlet.GetValue (obj) as NSObject);
+				foreach (var view in (obj as NSView)?.Subviews ?? new NSView [0])
+					next.Enqueue (view);
+				next.Enqueue ((obj as NSWindow)?.ContentView);
+				next.Enqueue ((obj as NSPopover)?.ContentViewController?.View);
+			}
+		}
+
+		// Clicks the control named "<OwnerClass>.<outlet>" on a live object of that class (one of that
+		// very class before one of a subclass), or calls the owner's action method of that name. After
+		// the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to type
+		// or choose (UserInput).
 		internal static bool Fire (string name)
 		{
+			var equals = name.IndexOf ('=');
+			var value = equals > 0 ? name.Substring (equals + 1) : null;
+			name = equals > 0 ? name.Substring (0, equals) : name;
+			var at = name.IndexOfAny (new [] { '[', '@' });
+			var place = at > 0 ? name.Substring (at) : null;
+			name = at > 0 ? name.Substring (0, at) : name;
 			var dot = name.LastIndexOf ('.');
 			if (dot <= 0)
 				return false;
 			var member = name.Substring (dot + 1);
-			foreach (var owner in Live ().Where (o => IsA (o, name.Substring (0, dot)))) {
+			foreach (var owner in Reachable ().Where (o => IsA (o, name.Substring (0, dot))).OrderBy (o => o.GetType ().Name != name.Substring (0, dot))) {
 				for (var t = owner.GetType (); t != null; t = t.BaseType) {
 					var property = t.GetProperty (member, Members);
 					if (property != null && property.GetIndexParameters ().Length == 0)
-						return Click (property.GetValue (owner));
+						return UserInput.Act (property.GetValue (owner), place, value);
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
 					if (action != null) {
 						Call (action, owner, new object [] { null });
@@ -259,13 +287,15 @@ namespace AppKit
 			return false;
 		}
 
-		static bool Click (object control)
+		// A control clicks itself; a view that is not one, or whose class handles the mouse itself,
+		// gets the mouse going down and up in its middle.
+		internal static bool Click (object control)
 		{
 			switch (control) {
 			case NSMenuItem item:
 				item.PerformClick ();
 				return true;
-			case NSControl button:
+			case NSControl button when !UserInput.HandlesMouse (button):
 				return button.PerformClick (null);
 			case NSActionCell cell:
 				cell.PerformClick (null);
@@ -273,6 +303,9 @@ namespace AppKit
 			case NSView view when view.GestureRecognizers.Length > 0:
 				foreach (var recognizer in view.GestureRecognizers)
 					recognizer.Recognize ();
+				return true;
+			case NSView view:
+				UserInput.Press (view, view.Bounds.Width / 2, view.Bounds.Height / 2);
 				return true;
 			}
 			return false;

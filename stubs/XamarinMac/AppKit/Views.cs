@@ -652,8 +652,11 @@ namespace AppKit
 		{
 		}
 
+		// A nib gives its button the type a click needs: one whose type the code never sets is taken
+		// as a checkbox (a push button's state is never read).
 		public NSButton (NSCoder coder) : base (coder)
 		{
+			type = null;
 		}
 
 		public virtual string Title { get; set; } = "";
@@ -674,18 +677,24 @@ namespace AppKit
 
 		public override CGSize FittingSize => TextMetrics.Measure (Title, Font, 0) is var size ? new CGSize (size.Width + 16, NMath.Max (size.Height, 21)) : default;
 
-		NSButtonType type;
+		NSButtonType? type = NSButtonType.MomentaryLightButton;
 
 		public void SetButtonType (NSButtonType aType) => type = aType;
 
+		// A click turns a radio button on and a checkbox or toggle over.
 		public override bool PerformClick (NSObject sender)
 		{
 			if (!Enabled)
 				return false;
-			if (type == NSButtonType.Switch || type == NSButtonType.Radio || type == NSButtonType.PushOnPushOff || type == NSButtonType.Toggle || type == NSButtonType.OnOff)
+			if (type == NSButtonType.Radio)
+				State = NSCellStateValue.On;
+			else if (type == null || type == NSButtonType.Switch || type == NSButtonType.PushOnPushOff || type == NSButtonType.Toggle || type == NSButtonType.OnOff)
 				State = State == NSCellStateValue.On ? NSCellStateValue.Off : NSCellStateValue.On;
 			return base.PerformClick (sender);
 		}
+
+		// The button tracks the mouse until it goes up and then clicks, as AppKit's does.
+		public override void MouseDown (NSEvent theEvent) => PerformClick (this);
 	}
 
 	[Register ("NSTextField", true)]
