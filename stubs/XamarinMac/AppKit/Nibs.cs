@@ -256,12 +256,12 @@ namespace AppKit
 			}
 		}
 
-		// Clicks the control named "<OwnerClass>.<outlet>" on a live object of that class (one of that
-		// very class before one of a subclass), or calls the owner's action method of that name. After
-		// the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to type
-		// or choose (UserInput).
+		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
+		// the owner's action method of that name.
 		internal static bool Fire (string name)
 		{
+			// After the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to
+			// type or choose (UserInput); an object of that very class comes before one of a subclass.
 			var equals = name.IndexOf ('=');
 			var value = equals > 0 ? name.Substring (equals + 1) : null;
 			name = equals > 0 ? name.Substring (0, equals) : name;
