@@ -210,6 +210,25 @@ namespace AppKit
 			return baseType;
 		}
 
+		// The frame and the autoresizing a nib's .xib gives each view its owner's outlets connect to.
+		internal static void Frames (NSObject owner, string nibName)
+		{
+			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
+			if (!File.Exists (path))
+				return;
+			var xib = XDocument.Load (path);
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			foreach (var outlet in xib.Descendants ().Where (e => (string) e.Attribute ("customClass") == name).Elements ("connections").Elements ("outlet")) {
+				var destination = Find (xib, (string) outlet.Attribute ("destination"));
+				var frame = destination?.Elements ("rect").FirstOrDefault (r => (string) r.Attribute ("key") == "frame");
+				if (frame == null || !(owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue (owner) is NSView view))
+					continue;
+				view.Frame = new CoreGraphics.CGRect ((double) frame.Attribute ("x"), (double) frame.Attribute ("y"), (double) frame.Attribute ("width"), (double) frame.Attribute ("height"));
+				view.AutoresizingMask = (NSViewResizingMask) new [] { "flexibleMinX", "widthSizable", "flexibleMaxX", "flexibleMinY", "heightSizable", "flexibleMaxY" }
+					.Select ((flag, bit) => (string) destination.Element ("autoresizingMask")?.Attribute (flag) == "YES" ? 1UL << bit : 0).Aggregate (0UL, (a, b) => a | b);
+			}
+		}
+
 		static IEnumerable<NSObject> Live ()
 		{
 			var app = NSApplication.SharedApplication;

@@ -386,8 +386,10 @@ namespace AppKit
 					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
 					if (fromNib) {
 						Nib.Load (Owner ?? this, window.ContentView);
-						if (WindowNibName != null)
+						if (WindowNibName != null) {
 							Nib.Connect (Owner ?? this, WindowNibName);
+							Nib.Frames (Owner ?? this, WindowNibName);
+						}
 					}
 					WindowDidLoad ();
 					if (Document != null && Owner == Document)
