@@ -318,6 +318,25 @@ namespace AppKit
 			return baseType;
 		}
 
+		// The frame and the autoresizing a nib's .xib gives each view its owner's outlets connect to.
+		internal static void Frames (NSObject owner, string nibName)
+		{
+			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
+			if (!File.Exists (path))
+				return;
+			var xib = XDocument.Load (path);
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			foreach (var outlet in xib.Descendants ().Where (e => (string) e.Attribute ("customClass") == name).Elements ("connections").Elements ("outlet")) {
+				var destination = Find (xib, (string) outlet.Attribute ("destination"));
+				var frame = destination?.Elements ("rect").FirstOrDefault (r => (string) r.Attribute ("key") == "frame");
+				if (frame == null || !(owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue (owner) is NSView view))
+					continue;
+				view.Frame = new CoreGraphics.CGRect ((double) frame.Attribute ("x"), (double) frame.Attribute ("y"), (double) frame.Attribute ("width"), (double) frame.Attribute ("height"));
+				view.AutoresizingMask = (NSViewResizingMask) new [] { "flexibleMinX", "widthSizable", "flexibleMaxX", "flexibleMinY", "heightSizable", "flexibleMaxY" }
+					.Select ((flag, bit) => (string) destination.Element ("autoresizingMask")?.Attribute (flag) == "YES" ? 1UL << bit : 0).Aggregate (0UL, (a, b) => a | b);
+			}
+		}
+
 		static IEnumerable<NSObject> Live ()
 		{
 			var app = NSApplication.SharedApplication;
@@ -344,20 +363,48 @@ namespace AppKit
 			return false;
 		}
 
+		// What a click can reach: the live objects, then what their outlets hold, the views in their
+		// views and a popover's content, as far as they go.
+		static IEnumerable<NSObject> Reachable ()
+		{
+			var seen = new HashSet<NSObject> (ReferenceEqualityComparer.Instance);
+			var next = new Queue<NSObject> (Live ());
+			while (next.Count > 0) {
+				var obj = next.Dequeue ();
+				if (obj == null || !seen.Add (obj))
+					continue;
+				yield return obj;
+				foreach (var outlet in Outlets (obj.GetType ()))
+					next.Enqueue (outlet.GetValue (obj) as NSObject);
+				foreach (var view in (obj as NSView)?.Subviews ?? new NSView [0])
+					next.Enqueue (view);
+				next.Enqueue ((obj as NSWindow)?.ContentView);
+				next.Enqueue ((obj as NSPopover)?.ContentViewController?.View);
+			}
+		}
+
 		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
 		// the owner's action method of that name; the application delegate's actions are reached only
 		// through the main menu's items that MainMenu.xib connects.
 		internal static bool Fire (string name)
 		{
+			// After the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to
+			// type or choose (UserInput); an object of that very class comes before one of a subclass.
+			var equals = name.IndexOf ('=');
+			var value = equals > 0 ? name.Substring (equals + 1) : null;
+			name = equals > 0 ? name.Substring (0, equals) : name;
+			var at = name.IndexOfAny (new [] { '[', '@' });
+			var place = at > 0 ? name.Substring (at) : null;
+			name = at > 0 ? name.Substring (0, at) : name;
 			var dot = name.LastIndexOf ('.');
 			if (dot <= 0)
 				return false;
 			var member = name.Substring (dot + 1);
-			foreach (var owner in Live ().Where (o => IsA (o, name.Substring (0, dot)))) {
+			foreach (var owner in Reachable ().Where (o => IsA (o, name.Substring (0, dot))).OrderBy (o => o.GetType ().Name != name.Substring (0, dot))) {
 				for (var t = owner.GetType (); t != null; t = t.BaseType) {
 					var property = t.GetProperty (member, Members);
 					if (property != null && property.GetIndexParameters ().Length == 0)
-						return Click (property.GetValue (owner));
+						return UserInput.Act (property.GetValue (owner), place, value);
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
 					if (action != null && owner != NSApplication.SharedApplication.Delegate) {
 						Call (action, owner, new object [] { null });
@@ -368,13 +415,15 @@ namespace AppKit
 			return false;
 		}
 
-		static bool Click (object control)
+		// A control clicks itself; a view that is not one, or whose class handles the mouse itself,
+		// gets the mouse going down and up in its middle.
+		internal static bool Click (object control)
 		{
 			switch (control) {
 			case NSMenuItem item:
 				item.PerformClick ();
 				return true;
-			case NSControl button:
+			case NSControl button when !UserInput.HandlesMouse (button):
 				return button.PerformClick (null);
 			case NSActionCell cell:
 				cell.PerformClick (null);
@@ -382,6 +431,9 @@ namespace AppKit
 			case NSView view when view.GestureRecognizers.Length > 0:
 				foreach (var recognizer in view.GestureRecognizers)
 					recognizer.Recognize ();
+				return true;
+			case NSView view:
+				UserInput.Press (view, view.Bounds.Width / 2, view.Bounds.Height / 2);
 				return true;
 			}
 			return false;

@@ -404,8 +404,10 @@ namespace AppKit
 						if (WindowNibName != null)
 							Nib.Connect (Owner ?? this, WindowNibName, window.ContentView);
 						Nib.Load (Owner ?? this, window.ContentView);
-						if (WindowNibName != null)
+						if (WindowNibName != null) {
 							Nib.Connect (Owner ?? this, WindowNibName);
+							Nib.Frames (Owner ?? this, WindowNibName);
+						}
 					}
 					WindowDidLoad ();
 					if (Document != null && Owner == Document)
