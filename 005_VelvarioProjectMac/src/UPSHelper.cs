@@ -63,9 +63,9 @@ namespace Velvario.ProjectMac
 
 
         private List<IRefreshableUPS> _refreshableList = new List<IRefreshableUPS>();
-        public static string ApiUpsUrl = "https://portal.example/ups/api/";
-        public static string AccountUpsUrl = "https://portal.example/ups/Account";
-        public static string BaseUrl = "https://portal.example/ups";
+        public static string ApiUpsUrl = TgfUrls.Ups("https://portal.example/ups/api/");
+        public static string AccountUpsUrl = TgfUrls.Ups("https://portal.example/ups/Account");
+        public static string BaseUrl = TgfUrls.Ups("https://portal.example/ups");
 
 
         public DivisionInformation[] Divisions { get; private set; } = new DivisionInformation[0];
@@ -549,6 +549,12 @@ namespace Velvario.ProjectMac
                 return;
             var surveyDlg = new SurveyDialog();
             surveyDlg.showDialog();
+            // With the onboarding experience on, its welcome dialog asks for the first action.
+            if (AppDelegate.IsOnboardingExperienceOn)
+            {
+                Dialogs.Onboarding.ObWelcomeToProjectDialog.ShowObWelcomeToProjectDialog();
+                return;
+            }
             var welcomeSurvey = new WelcomeSurvey();
             welcomeSurvey.showDialog();
             if (welcomeSurvey.SurveyOpenWasSelected)
