@@ -1,7 +1,9 @@
 using System.Globalization;
+using System.Linq;
 using System.IO;
 using System.Text;
 using CylaNex;
+using ValdeTra.Mpp;
 using Xunit;
 
 namespace Velvario.Tests.Reports
@@ -42,6 +44,40 @@ namespace Velvario.Tests.Reports
             Assert.Equal(string.Join(sep, "ID", "(Indicators)", "Name", "Duration", "Start", "Finish", "Predecessors", "Resource Names"), lines[3].TrimEnd('\r'));
             Assert.Equal(string.Join(sep, "\"1\"", "\"\"", "\"A\"", "\"3 days\"", "\"12/14/26 8:00 AM\"", "\"12/16/26 5:00 PM\"", "\"\"", "\"Bob\""), lines[4].TrimEnd('\r'));
             Assert.Equal(string.Join(sep, "\"2\"", "\"\"", "\"B\"", "\"2 days\"", "\"12/17/26 8:00 AM\"", "\"12/18/26 5:00 PM\"", "\"1\"", "\"\""), lines[5].TrimEnd('\r'));
+        }
+
+        [Fact]
+        public void CriticalTasksReportWhoseGroupTheFileLacksDrawsItsChartUngrouped()
+        {
+            var f = ReportPages.Project();
+            f.Groups.Remove(f.Groups.Cast<Group>().Single(g => g.Name == "Critical"));
+            var texts = ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.CriticalTasks));
+            Assert.Equal(new[] { "Critical tasks", "A", "B", "Critical Tasks" }, texts.Take(4));
+        }
+
+        [Fact]
+        public void UnstartedTasksReportTakesItsFilterFromTheGlobalTemplate()
+        {
+            var f = ReportPages.Project();
+            f.Filters.Clear();
+            var texts = ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.UnstartedTasks));
+            Assert.Equal(new[] { "A", "B" }, texts.Where(t => t == "A" || t == "B"));
+        }
+
+        [Fact]
+        public void BudgetReportTakesTheCostTableFromTheGlobalTemplate()
+        {
+            var f = ReportPages.Project();
+            f.Tables.Remove(f.Tables.Cast<Table>().Single(t => t.Name == "Cost" && !t.ResourceFlag));
+            var texts = ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.BudgetReport));
+            Assert.Equal(new[] { "1", "ID", "A", "Name", "$0.00", "Fixed Cost", "", "Fixed Cost Accrual", "$240.00", "Cost" }, texts.Take(10));
+        }
+
+        [Fact]
+        public void WhoDoesWhatWhenPrintsEachDaysWorkInHours()
+        {
+            var texts = ReportPages.Print(ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.WhoDoesWhatWhen));
+            Assert.Equal(new[] { "12/14", "12/15", "12/16", "12/17", "12/18", "Bob", "8 hrs", "8 hrs", "8 hrs", "A", "8 hrs", "8 hrs", "8 hrs" }, texts);
         }
     }
 }
