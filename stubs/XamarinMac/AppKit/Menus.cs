@@ -161,10 +161,11 @@ namespace AppKit
 		public bool IsSeparatorItem { get; private set; }
 		public bool HasSubmenu => Submenu != null;
 
-		// Fires the item's Activated handler, as choosing it in the menu does.
+		// Fires the item's Activated handler, as choosing it in the menu does. A menu that enables its
+		// items itself (AppKit's default) ignores Enabled: its item acts when a handler or responder takes it.
 		public void PerformClick ()
 		{
-			if (!Enabled)
+			if (!Enabled && Menu?.AutoEnablesItems != true)
 				return;
 			Activated?.Invoke (this, EventArgs.Empty);
 			Nib.SendAction (Action, Target, this);
