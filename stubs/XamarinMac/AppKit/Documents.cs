@@ -63,7 +63,7 @@ namespace AppKit
 
 		public NSDocument [] Documents => documents.ToArray ();
 
-		public NSDocument CurrentDocument => documents.LastOrDefault (d => d.WindowControllers.Any (c => c.Window != null && c.Window.IsMainWindow)) ?? documents.LastOrDefault ();
+		public NSDocument CurrentDocument => documents.LastOrDefault (d => d.WindowControllers.Any (c => c.IsWindowLoaded && c.Window.IsMainWindow)) ?? documents.LastOrDefault ();
 
 		public string DefaultType => "mpp";
 

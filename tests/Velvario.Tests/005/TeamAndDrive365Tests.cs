@@ -1,0 +1,148 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using AppKit;
+using Foundation;
+using PrinoZa;
+using SolroTro.Models;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Velvario.TeamScheduling;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+	/// <summary>
+	/// The account service and Drive365 the application reads its addresses of once, at their first use: this
+	/// process's are the replacement's (stubs/VelvarioServices) on a free port of this machine.
+	/// </summary>
+	static class Services
+	{
+		public static string Url;
+
+		[ModuleInitializer]
+		internal static void PointTheApplicationAtThem()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			Url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			Environment.SetEnvironmentVariable("VELVARIO_UPS_URL", Url + "/ups");
+			Environment.SetEnvironmentVariable("VELVARIO_DRIVE365_URL", Url + "/drive365/");
+		}
+	}
+
+	[Collection("Application")]
+	public class TeamAndDrive365Tests
+	{
+		/// <summary>Runs the steps on the application's main loop as its first line of input; then quit.</summary>
+		class Steps : StringReader
+		{
+			readonly Action steps;
+			public ExceptionDispatchInfo Failure;
+			bool ran;
+
+			public Steps(Action steps) : base("quit\n") { this.steps = steps; }
+
+			public override string ReadLine()
+			{
+				if (!ran)
+				{
+					ran = true;
+					NSApplication.SharedApplication.InvokeOnMainThread(() =>
+					{
+						try { steps(); }
+						catch (Exception e) { Failure = ExceptionDispatchInfo.Capture(e); }
+						finally
+						{
+							// The sign-in ends with the steps, dropped as the sign-out drops it (which then asks to sign in again).
+							NSUserDefaults.StandardUserDefaults.RemoveObject(UPSHelper.KEY_EMAIL_TOKEN);
+							NSUserDefaults.StandardUserDefaults.RemoveObject(UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+							UPSHelper.Instance.RefreshInformationFromStorage();
+							TeamWorkSchedule.Active = false;
+							SynchronizationContext.SetSynchronizationContext(null);
+						}
+					});
+				}
+				return base.ReadLine();
+			}
+		}
+
+		/// <summary>
+		/// The team's owner, whose team subscription the test wrote into the replacement's store, signs in with
+		/// the email and token it set; adds Ann to the team; saves the open project, where Ann has a task, to the
+		/// team's Drive365 folder; gets the team schedule's update for it; lists and reopens it, renames and
+		/// deletes it; and sets the global template and reads it back.
+		/// </summary>
+		[Fact]
+		public void TheTeamsOwnerWorksWithTheTeamDrive365AndTheGlobalTemplate()
+		{
+			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"", ""Team"": ""owner@team.test"",
+				""Subscription"": { ""SubscriptionType"": ""PMO"", ""SubscriptionStatus"": ""Active"", ""StartDate"": ""2026-01-01T00:00:00"", ""FinishDate"": ""2099-01-01T00:00:00"", ""TeamType"": ""Business"",
+					""Role"": ""Editor"", ""IsAdmin"": true, ""IsTeamOwner"": true, ""QtyPmo"": 5 } } } }");
+			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
+			server.StartAsync().Wait();
+
+			var f = EngineProject.Create(new DateTime(2026, 12, 14));
+			EngineProject.AddResource(f, "Ann").SetField(Column.RESOURCE_EMAIL_ADDRESS, "ann@team.test");
+			EngineProject.Add(f, "Design", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Ann");
+			string path = Path.Combine(data, "Plan.mpp");
+			using (var stream = File.Create(path))
+				f.Save(stream, "MPP");
+
+			var steps = new Steps(() =>
+			{
+				// AppKit's main thread has a synchronization context, which team scheduling schedules its
+				// updates on; the stand-in's main loop has none, so the steps run in the default one.
+				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+				var ups = UPSHelper.Instance;
+				ups.SignInAndRefreshSubscription("owner@team.test", "t0k3n");
+				Assert.True(ups.IsTeamSubscriptionValid());
+
+				Assert.NotNull(UPSHelper.AddNewTeamMember(new GetTeamMembersInfoResponse.TeamMemberInfo { Name = "Ann", Email = "ann@team.test", Role = GetTeamMembersInfoResponse.Roles.Editor }));
+				Assert.Contains(ups.TeamMembers, m => m.Email == "ann@team.test" && m.Role == "Editor");
+
+				var drive365 = (Drive365Consumer)AppDelegate.clouds["drive365"];
+				Assert.True(drive365.TokenIsOk());
+				var folder = ups.SubscriptionResponse.Drive365OrganizationFolderId;
+				var content = new MemoryStream();
+				MyDocument.CurrentDocument.mppFile.Save(content, "MPP");
+				content.Position = 0;
+				var saved = drive365.SaveCreateDocument(content, "Team plan.mpp", null, folder);
+
+				var updated = new ManualResetEventSlim();
+				TeamWorkSchedule.Instance.DataChanged += (s, e) => { if (TeamWorkSchedule.Instance.GetProjectByGuid(saved.Id) != null) updated.Set(); };
+				ups.RefreshTeamMembers();
+				Assert.True(updated.Wait(TimeSpan.FromSeconds(30)));
+				var assignment = TeamWorkSchedule.Instance.GetProjectByGuid(saved.Id).Assignments.Single();
+				Assert.Equal(("ann@team.test", "Design"), (assignment.Email, TeamWorkSchedule.Instance.GetTaskById(assignment.TeamTaskId).Name));
+
+				var listed = drive365.ListFilesInFolder(folder, new[] { ".mpp" }).Single();
+				((AppDelegate)NSApplication.SharedApplication.Delegate).OpenFromCloud(listed);
+				var reopened = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single(d => d.fileLocation?.Id == saved.Id);
+				Assert.Contains(reopened.mppFile.AllTasks.Cast<Task>(), t => t.Name == "Design");
+				Assert.True(drive365.RenameItem(listed, "Renamed plan.mpp"));
+				Assert.Equal("Renamed plan.mpp", drive365.GetFileMetadata(saved.Id).Name);
+				Assert.True(drive365.DeleteFile(listed));
+				Assert.Empty(drive365.ListFilesInFolder(folder, new[] { ".mpp" }));
+
+				ups.GlobalSettings.Currency = GlobalTemplate.Standard.Global.Currencies[1];
+				ups.SaveGlobalSettingsAsync().Wait();
+				ups.GlobalSettings.Currency = GlobalTemplate.Standard.Global.Currencies[0];
+				Assert.True(ups.RefreshGlobalSettings());
+				Assert.Equal(GlobalTemplate.Standard.Global.Currencies[1], ups.GlobalSettings.Currency);
+			});
+			Console.SetIn(steps);
+			typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+			server.StopAsync().Wait();
+			steps.Failure?.Throw();
+		}
+	}
+}
