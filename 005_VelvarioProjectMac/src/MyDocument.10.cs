@@ -186,7 +186,7 @@ namespace Velvario.ProjectMac {
                 return;
 
             LevelAllDialog levelAllDialog = new LevelAllDialog(mppFile, GetSelectedTasks(), this);
-            levelAllDialog.OKButtonWasPressed += () => RefreshScreen();
+            levelAllDialog.OKButtonWasPressed += () => { ChangesWereMade = true; RefreshScreen(); };
             levelAllDialog.ShowDialog();
         }
 
@@ -197,7 +197,7 @@ namespace Velvario.ProjectMac {
                 return;
 
             LevelResourcesDialog levelAllDialog = new LevelResourcesDialog(mppFile, this);
-            levelAllDialog.OKButtonWasPressed += () => RefreshScreen();
+            levelAllDialog.OKButtonWasPressed += () => { ChangesWereMade = true; RefreshScreen(); };
             levelAllDialog.ShowDialog();
         }
 
@@ -208,7 +208,7 @@ namespace Velvario.ProjectMac {
                 return;
 
             ClearLevellingDialog levelAllDialog = new ClearLevellingDialog(mppFile, GetSelectedTasks(), this);
-            levelAllDialog.OKButtonWasPressed += () => RefreshScreen();
+            levelAllDialog.OKButtonWasPressed += () => { ChangesWereMade = true; RefreshScreen(); };
             levelAllDialog.ShowDialog();
         }
 

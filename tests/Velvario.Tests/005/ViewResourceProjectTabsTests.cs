@@ -5,6 +5,8 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using AppKit;
+using Foundation;
+using Newtonsoft.Json;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac;
 using Xunit;
@@ -46,16 +48,52 @@ namespace Velvario.Tests.App005
             }
         }
 
+        /// <summary>The project file the last run opened (and quit saved).</summary>
+        static string Path;
+
         /// <summary>Starts the application on the project with the script on standard input.</summary>
         static void Run(MPPFile project, params object[] steps)
         {
-            string path = Path.Combine(Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(Path))
                 project.Save(stream, "MPP");
+            // The 026 screen tests make part of the drawing library's start-up; the application makes its own
+            // (the overallocation indicator among it) only while that part is unset.
+            AlveTra.GridControl.TColumn.ColumnImages = null;
             var script = new Script(steps);
             Console.SetIn(script);
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { Path } });
             if (script.Failed != null) throw script.Failed;
+        }
+
+        /// <summary>
+        /// Runs the application as a user signed in with an active business plan (as the account keeps it from an
+        /// earlier sign-in, read once the application has started), which levelling and risk ask for; signed out
+        /// again afterwards.
+        /// </summary>
+        static void RunOnBusinessPlan(MPPFile project, params object[] steps)
+        {
+            var defaults = NSUserDefaults.StandardUserDefaults;
+            Action signIn = () =>
+            {
+                defaults.SetString(JsonConvert.SerializeObject(new EmailToken { Email = "owner@example.test", Token = "token" }), UPSHelper.KEY_EMAIL_TOKEN);
+                defaults.SetString(JsonConvert.SerializeObject(new SolroTro.SubscriptionResponse
+                {
+                    SubscriptionType = "PMO", SubscriptionStatus = "Active", TeamType = "Business", Role = "Editor",
+                    StartDate = DateTime.Now.AddDays(-1), FinishDate = DateTime.Now.AddDays(30)
+                }), UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                UPSHelper.Instance.RefreshInformationFromStorage();
+            };
+            try
+            {
+                Run(project, new object[] { signIn }.Concat(steps).ToArray());
+            }
+            finally
+            {
+                defaults.RemoveObject(UPSHelper.KEY_EMAIL_TOKEN);
+                defaults.RemoveObject(UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                UPSHelper.Instance.RefreshInformationFromStorage();
+            }
         }
 
         static MyDocument Document => NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
@@ -88,6 +126,33 @@ namespace Velvario.Tests.App005
                 "SortTasksPopover.sortFinishButton", (Action)(() => rows = Rows()), "quit");
             Assert.True(shown);
             Assert.Equal(new[] { "C", "A", "B" }, rows);
+        }
+
+        [Fact]
+        public void LevelAllDelaysTheOverallocatedResourcesTask()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var a = EngineProject.Add(f, "A", "3d");
+            var c = EngineProject.Add(f, "C", "4d");
+            EngineProject.AddResource(f, "Bob");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            c.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            RunOnBusinessPlan(f, "MyDocument.teamLevellAllButton", "LevelAllDialog.okButton", "LevelingResultsDialog.okButton", "quit");
+
+            var saved = EngineProject.Reopen(File.ReadAllBytes(Path), Path);
+            Assert.Equal(new DateTime(2026, 12, 14, 8, 0, 0), EngineProject.Task(saved, "A").Start);
+            Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(saved, "C").Start);
+        }
+
+        [Fact]
+        public void RiskIsEnabledFromTheRibbon()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            bool enabled = false;
+            RunOnBusinessPlan(f, "MyDocument.riskBtn", "RiskNotEnabledAlert.optionsButton", "OptionsDialog.enableRiskManagementCheck=on",
+                "OptionsDialog.okButton", (Action)(() => enabled = Document.mppFile.RiskManagement.Enabled), "quit");
+            Assert.True(enabled);
         }
     }
 }

@@ -959,8 +959,8 @@ namespace AlveTra.GridControl
             if (Global.HPPMode &&
                 mView != null &&
                 (mView.ScreenType == ScreenTypes.Gantt ||
-                 mView.ScreenType == ScreenTypes.NewTask ||
-                 mView.ScreenType == ScreenTypes.Methods)
+                 mView.ScreenType == ScreenTypes.TASK_SHEET ||
+                 mView.ScreenType == ScreenTypes.RESOURCE_SHEET)
                 )
             {
                 editable = mTable != null && !mTable.IsCompare();
