@@ -144,6 +144,7 @@ namespace AppKit
 			var app = SharedApplication;
 			app.terminated = false;
 			commands.Clear ();
+			MainLoop.Launch (true);
 			// The user's lines are read from the start: a dialog shown while launching (a file's password) takes them.
 			ReadCommands (Console.In);
 			var delegateType = Nib.Registered ("AppDelegate");
@@ -170,6 +171,7 @@ namespace AppKit
 				controller.OpenUntitledDocument (true, out NSError _);
 
 			MainLoop.Run (() => Poll () || app.terminated);
+			MainLoop.Launch (false);
 		}
 
 		// The user's clicks come as lines on standard input: "<OwnerClass>.<outlet>" clicks that control, "quit" terminates.

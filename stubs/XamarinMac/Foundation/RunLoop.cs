@@ -6,18 +6,38 @@ using System.Threading;
 namespace Foundation
 {
 	// The main thread's queue of work: NSApplication.Main runs it until the application terminates.
-	// While no loop runs, work posted to the main thread runs at once on the caller's thread.
+	// While no loop runs, work posted to the main thread runs at once on the caller's thread, but
+	// once the application launches it waits for the loop, as it waits for the run loop on a Mac.
 	internal static class MainLoop
 	{
 		static readonly BlockingCollection<Action> queue = new BlockingCollection<Action> ();
 		static Thread mainThread;
 		static int depth;
+		static bool launched;
+
+		// The application launches on this thread (true) or has ended (false); while it runs, the
+		// main thread's synchronization context posts to this loop, as AppKit's does to the run loop.
+		public static void Launch (bool start)
+		{
+			mainThread = Thread.CurrentThread;
+			launched = start;
+			SynchronizationContext.SetSynchronizationContext (start ? new Context () : null);
+		}
+
+		sealed class Context : SynchronizationContext
+		{
+			public override void Post (SendOrPostCallback d, object state) => MainLoop.Post (() => d (state));
+
+			public override void Send (SendOrPostCallback d, object state) => Invoke (() => d (state));
+
+			public override SynchronizationContext CreateCopy () => this;
+		}
 
 		public static bool IsMainThread => mainThread == null || Thread.CurrentThread == mainThread;
 
 		public static void Post (Action action)
 		{
-			if (depth == 0)
+			if (depth == 0 && !launched)
 				action ();
 			else
 				queue.Add (action);
@@ -25,7 +45,7 @@ namespace Foundation
 
 		public static void Invoke (Action action)
 		{
-			if (depth == 0 || IsMainThread) {
+			if (depth == 0 && !launched || IsMainThread) {
 				action ();
 				return;
 			}

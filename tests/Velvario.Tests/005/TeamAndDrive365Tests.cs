@@ -66,12 +66,19 @@ namespace Velvario.Tests.App005
 							NSUserDefaults.StandardUserDefaults.RemoveObject(UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
 							UPSHelper.Instance.RefreshInformationFromStorage();
 							TeamWorkSchedule.Active = false;
-							SynchronizationContext.SetSynchronizationContext(null);
 						}
 					});
 				}
 				return base.ReadLine();
 			}
+		}
+
+		/// <summary>The steps run on the main thread: what comes back to it runs while they wait.</summary>
+		static bool RunLoopUntil(Func<bool> done)
+		{
+			for (var limit = DateTime.UtcNow.AddSeconds(30); !done() && DateTime.UtcNow < limit; )
+				NSRunLoop.Current.RunUntil(NSDate.FromTimeIntervalSinceNow(0.1));
+			return done();
 		}
 
 		/// <summary>
@@ -99,9 +106,6 @@ namespace Velvario.Tests.App005
 
 			var steps = new Steps(() =>
 			{
-				// AppKit's main thread has a synchronization context, which team scheduling schedules its
-				// updates on; the stand-in's main loop has none, so the steps run in the default one.
-				SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
 				var ups = UPSHelper.Instance;
 				ups.SignInAndRefreshSubscription("owner@team.test", "t0k3n");
 				Assert.True(ups.IsTeamSubscriptionValid());
@@ -120,7 +124,7 @@ namespace Velvario.Tests.App005
 				var updated = new ManualResetEventSlim();
 				TeamWorkSchedule.Instance.DataChanged += (s, e) => { if (TeamWorkSchedule.Instance.GetProjectByGuid(saved.Id) != null) updated.Set(); };
 				ups.RefreshTeamMembers();
-				Assert.True(updated.Wait(TimeSpan.FromSeconds(30)));
+				Assert.True(RunLoopUntil(() => updated.IsSet));
 				var assignment = TeamWorkSchedule.Instance.GetProjectByGuid(saved.Id).Assignments.Single();
 				Assert.Equal(("ann@team.test", "Design"), (assignment.Email, TeamWorkSchedule.Instance.GetTaskById(assignment.TeamTaskId).Name));
 
@@ -134,7 +138,8 @@ namespace Velvario.Tests.App005
 				Assert.Empty(drive365.ListFilesInFolder(folder, new[] { ".mpp" }));
 
 				ups.GlobalSettings.Currency = GlobalTemplate.Standard.Global.Currencies[1];
-				ups.SaveGlobalSettingsAsync().Wait();
+				var saving = ups.SaveGlobalSettingsAsync();
+				Assert.True(RunLoopUntil(() => saving.IsCompleted));
 				ups.GlobalSettings.Currency = GlobalTemplate.Standard.Global.Currencies[0];
 				Assert.True(ups.RefreshGlobalSettings());
 				Assert.Equal(GlobalTemplate.Standard.Global.Currencies[1], ups.GlobalSettings.Currency);
