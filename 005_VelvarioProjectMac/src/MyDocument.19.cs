@@ -212,6 +212,8 @@ namespace Velvario.ProjectMac
 			IndentAction = edit(() => control?.Indent());
 			OutdentAction = edit(() => control?.Outdent());
 			DeleteAction = edit(() => control?.DeleteItem());
+			FillDown = edit(() => control?.FillInGrid(ValdeTra.support.Fill.FillType.Down));
+			FillUp = edit(() => control?.FillInGrid(ValdeTra.support.Fill.FillType.Up));
 			InsertColumnAction = () => control?.InsertColumn();
 			HideColumnAction = () => control?.HideColumn();
 			TaskInfoAction = () => control?.TaskInformation();

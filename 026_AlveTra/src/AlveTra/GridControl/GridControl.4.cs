@@ -485,8 +485,10 @@ namespace AlveTra.GridControl
 
         public BitMatrix GetSelectedCellsFromGrid()
         {
-            // Get the selected cells
-            ValdeTra.BitMatrix cellsToCopy = new ValdeTra.BitMatrix(TRows.Count + TRowsEmpty.Count, TColumns.Count);
+            // Get the selected cells; their rows count in the view's list, whose hidden project
+            // summary at its head has no row in the grid
+            int first = AllItems.Count > 0 && AllItems[0] is Task && ((Task)AllItems[0]).UniqueID == 0 && !mFile.ProjectHeader.ShowProjectSummaryTask ? 1 : 0;
+            ValdeTra.BitMatrix cellsToCopy = new ValdeTra.BitMatrix(first + TRows.Count + TRowsEmpty.Count, TColumns.Count);
             int index;
             foreach (TColumn column in SelectedColumns)
             {
@@ -494,12 +496,12 @@ namespace AlveTra.GridControl
             }
             foreach (TRow row in SelectedRows)
             {
-                index = row.RowIndex;
+                index = first + row.RowIndex;
                 cellsToCopy.SetRow(index, true);
             }
             foreach (TCell cell in SelectedCells)
             {
-                index = cell.PRow.RowIndex;
+                index = first + cell.PRow.RowIndex;
                 cellsToCopy.Set(index, cell.PColumn.ColumnIndex, true);
             }
             return cellsToCopy;

@@ -119,6 +119,14 @@ namespace AlveTra.GridControl
 
         public void CopyUsingCopyPasteManager()
         {
+            try
+            {
+                mFile.clipboardData = CopyPasteManager.ClipboardDataForSelection(mView, GetSelectedCellsFromGrid(), false);
+            }
+            catch (SelectionException e)
+            {
+                TreatSelectionException?.Invoke(e, false);
+            }
         }
 
         /// <summary>
@@ -228,8 +236,33 @@ namespace AlveTra.GridControl
             return sharedDataDictionary;
         }
 
+        /// <summary>
+        /// Pastes what the project's clipboard holds at the top-left selected cell; in a shared
+        /// session the paste goes to the collaboration manager only, as a delete does.
+        /// </summary>
         public void PasteUsingCopyPasteManager()
         {
+            var clipboard = mFile.clipboardData;
+            if (clipboard == null)
+                return;
+            try
+            {
+                var selectedCells = GetSelectedCellsFromGrid();
+                if (IsCollaborative)
+                {
+                    CollaborationManager.Instance.Paste(clipboard, GetCollaborationViewModel(selectedCells), GetCollaborativeSharedObjectDictionaryForPaste(selectedCells, clipboard));
+                    return;
+                }
+                SaveSelection();
+                CopyPasteManager.Paste(clipboard, mView, selectedCells);
+                Global.app.changesWereMade = true;
+                ScreenControlParent.RefreshScreen(true);
+                RestoreSelection();
+            }
+            catch (SelectionException e)
+            {
+                TreatSelectionException?.Invoke(e, true);
+            }
         }
 
 	    /// <summary>
@@ -289,8 +322,31 @@ namespace AlveTra.GridControl
             }
         }
 
+        /// <summary>
+        /// Copies the selection with the selected summaries' subtasks, then deletes it; in a shared
+        /// session the delete goes to the collaboration manager only.
+        /// </summary>
         public void CutUsingCutManager()
         {
+            try
+            {
+                var selectedCells = GetSelectedCellsFromGrid();
+                if (IsCollaborative)
+                {
+                    mFile.clipboardData = CopyPasteManager.ClipboardDataForSelection(mView, selectedCells, true);
+                    CollaborationManager.Instance.Delete(GetCollaborationViewModel(selectedCells));
+                    return;
+                }
+                SaveSelection();
+                mFile.clipboardData = CutManager.CutSelection(mView, selectedCells);
+                Global.app.changesWereMade = true;
+                ScreenControlParent.RefreshScreen(true);
+                RestoreSelection();
+            }
+            catch (SelectionException e)
+            {
+                TreatSelectionException?.Invoke(e, false);
+            }
         }
 
         public void CutTask()

@@ -293,13 +293,13 @@ namespace AlveTra.GridControl
             }
             else if (type == FillType.Up)
             {
-                if (SelectedCells.TopLeftCell?.Tag != null)
-                    entitiesToFillFrom.Add(SelectedCells.TopLeftCell.Tag);
+                if (SelectedCells.BottomRightCell?.Tag != null)
+                    entitiesToFillFrom.Add(SelectedCells.BottomRightCell.Tag);
             }
             else if (type == FillType.Down)
             {
-                if (SelectedCells.BottomRightCell?.Tag != null)
-                    entitiesToFillFrom.Add(SelectedCells.BottomRightCell.Tag);
+                if (SelectedCells.TopLeftCell?.Tag != null)
+                    entitiesToFillFrom.Add(SelectedCells.TopLeftCell.Tag);
             }
 
             if (IsCollaborative)
