@@ -1861,6 +1861,9 @@ namespace Velvario.ProjectMac
             SetWBS(oldWBS);
             SetDeadline(oldDeadline, oldDeadlineString);
             SetPriority(oldPriority);
+            // The writes above do not schedule; the project is scheduled once they are all made.
+            if (refreshNeeded)
+                task.ParentFile.CalculateProject();
         }
         /// <summary>
         /// On each tab switch, copies the live name and duration into the target tab's editors and

@@ -794,6 +794,8 @@ namespace AlveTra.Screens
             else
                 ((Resource)item).SetField(FindTasks_status.FieldType, fieldText, null, false);
 
+            // The value is written without scheduling, so the project is scheduled here.
+            Global.app.mFile.CalculateProject();
             RefreshScreen(true, false);
 
             if (FindTasks_FindNext())
@@ -871,6 +873,8 @@ namespace AlveTra.Screens
                     ((Resource)item).SetField(FindTasks_status.FieldType, fieldText, null, false);
             }
 
+            // The values are written without scheduling, so the project is scheduled once after.
+            Global.app.mFile.CalculateProject();
             RefreshScreen(true, false);
             return rowsToReplace.Count;
         }
