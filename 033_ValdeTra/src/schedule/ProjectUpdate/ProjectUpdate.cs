@@ -84,11 +84,16 @@ namespace ValdeTra.src.schedule.ProjectUpdate
                 {
                     if (!task.Summary.Bool)
                     {
-                        changed |= Set(task, Column.TASK_ACTUAL_START, model.ActualStart);
-                        changed |= Set(task, Column.TASK_PERCENT_COMPLETE, model.PercentComplete);
-                        changed |= Set(task, Column.TASK_ACTUAL_DURATION, model.ActualDuration);
-                        changed |= SetRemainingDuration(task, model.RemainingDuration);
-                        changed |= Set(task, Column.TASK_ACTUAL_FINISH, model.ActualFinish);
+                        // The dialog sends every field it shows; a value the task already has is
+                        // no edit and is left out, so that it does not undo the edits before it.
+                        string actualStart = Edited(model.ActualStart, task.ActualStart), percent = Edited(model.PercentComplete, task.PercentComplete),
+                            actualDuration = Edited(model.ActualDuration, task.ActualDuration), remaining = Edited(model.RemainingDuration, task.RemainingDuration),
+                            actualFinish = Edited(model.ActualFinish, task.ActualFinish);
+                        changed |= Set(task, Column.TASK_ACTUAL_START, actualStart);
+                        changed |= Set(task, Column.TASK_PERCENT_COMPLETE, percent);
+                        changed |= Set(task, Column.TASK_ACTUAL_DURATION, actualDuration);
+                        changed |= SetRemainingDuration(task, remaining);
+                        changed |= Set(task, Column.TASK_ACTUAL_FINISH, actualFinish);
                     }
                     if (model.Notes != null)
                         changed |= Set(task, Column.TASK_NOTES, model.Notes, true);
@@ -221,6 +226,17 @@ namespace ValdeTra.src.schedule.ProjectUpdate
             if (changed && actual.MppValue > 0)
                 Set(task, Column.TASK_ACTUAL_DURATION, actual.ToString(), false, true);
             return changed;
+        }
+
+        /// <summary>
+        /// The text, or null when it is the value the task holds (a date by its time, the others as
+        /// the field shows them).
+        /// </summary>
+        private static string Edited(string value, object current)
+        {
+            if (current is MPPDate date)
+                return new MPPDate(date.ParentFile, value).Date == date.Date ? null : value;
+            return value == current.ToString() ? null : value;
         }
 
         /// <summary>
