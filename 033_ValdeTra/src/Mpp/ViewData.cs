@@ -2516,12 +2516,24 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// Kanban TFS-187. This function is used when
         /// demoting tasks after indent and outdent. If such action 
-        /// results in parent task becoming the successor of it's 
-        /// child, this function removes corresponding relations.
+        /// results in parent task becoming the successor or the
+        /// predecessor of it's child, this function removes
+        /// corresponding relations.
         /// </summary>
         /// <param name="task"></param>
         public void RemoveTaskIncorrectSuccessorRelationsIfExist(Task task)
         {
+            // A parent that is the task's predecessor is as incorrect, and that relation is
+            // removed the same way.
+            if (task.ParentTask != null && task.Predecessors.Cast<MPPRelation>().Any(r => r.RelTask.UniqueID == task.ParentTask.UniqueID))
+            {
+                MPPRelationList validPredecessors = new MPPRelationList();
+                foreach (MPPRelation relation in task.Predecessors)
+                    if (relation.RelTask.UniqueID != task.ParentTask.UniqueID)
+                        validPredecessors.add(relation);
+                task.SetField(47, validPredecessors.Count > 0 ? validPredecessors.ToString() : "", true, false, null);
+            }
+
             /* If task has no successors, no need to check for incorrect
              * successor relations
              */
