@@ -324,6 +324,7 @@ namespace Velvario.ProjectMac
 				Global.Platform = AlveTra.Platform.OSX;
 				Global.lang = AppDelegate.lang;
 				Global.app.Lang = AppDelegate.lang;
+				Global.app.DocumentChanged = () => { if (MyDocument.CurrentDocument != null) MyDocument.CurrentDocument.ChangesWereMade = true; };
 				Global.HPPMode = AppDelegate.HPPMode;
 				Global.ProductName = AppDelegate.ApplicationName;
 

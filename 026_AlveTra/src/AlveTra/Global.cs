@@ -76,7 +76,23 @@ namespace AlveTra
             public ScreenControl upperView;
             public ScreenControl lowerView;
             public bool IsWindowSplit;
-            public bool changesWereMade;
+            private bool mChangesWereMade;
+
+            /// <summary>
+            /// Set when the user has edited the open document; the application is told, so that
+            /// it marks its document changed.
+            /// </summary>
+            public bool changesWereMade
+            {
+                get { return mChangesWereMade; }
+                set
+                {
+                    mChangesWereMade = value;
+                    if (value)
+                        DocumentChanged?.Invoke();
+                }
+            }
+            public Action DocumentChanged;
             public bool SwitchFill;
             public bool FillTasks;
             public bool InCollaboration;

@@ -550,7 +550,10 @@ namespace AlveTra.Gantt_Chart
                     if (mTimescale.BottomTier.Units >= UnitsTypes.Days)
                         date = date.Date;
                     if (split.SplitAt(date, TimeSpan.FromHours(mFile.DefaultSettings.DefaultHoursInDay)))
+                    {
+                        Global.app.changesWereMade = true;
                         Screen.RefreshScreen(false);
+                    }
                 }
                 return;
             }
