@@ -262,6 +262,9 @@ namespace Velvario.ProjectMac
 			}
 
 			Global.app.mFile.SetColumnsTitle ();
+			// A staged name is an edit of the project, so the document is marked changed.
+			if (modifiedCustomFields.Count > 0)
+				Global.app.changesWereMade = true;
 
 			Close ();
 		}
