@@ -77,10 +77,20 @@ namespace AlveTra
             public ScreenControl lowerView;
             public bool IsWindowSplit;
             private bool mChangesWereMade;
+            public bool SwitchFill;
+            public bool FillTasks;
+            public bool InCollaboration;
+            public Settings AppSettings = new Settings();
+            public Action<Task> OpenSubproject;
 
             /// <summary>
-            /// Set when the user has edited the open document; the application is told, so that
-            /// it marks its document changed.
+            /// The application's mark on the open file's document that it has unsaved changes.
+            /// </summary>
+            public Action ChangesMade;
+
+            /// <summary>
+            /// Set by the screens and dialogs that change the open file; a change marks its
+            /// document edited.
             /// </summary>
             public bool changesWereMade
             {
@@ -89,15 +99,9 @@ namespace AlveTra
                 {
                     mChangesWereMade = value;
                     if (value)
-                        DocumentChanged?.Invoke();
+                        ChangesMade?.Invoke();
                 }
             }
-            public Action DocumentChanged;
-            public bool SwitchFill;
-            public bool FillTasks;
-            public bool InCollaboration;
-            public Settings AppSettings = new Settings();
-            public Action<Task> OpenSubproject;
 
             public bool mppIsOpen
             {

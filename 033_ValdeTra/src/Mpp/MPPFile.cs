@@ -256,6 +256,15 @@ namespace ValdeTra.Mpp
                 // loaded.
                 PostProcessing();
 
+                // With merging on, the resources read are folded into the merged (public) list
+                // that the views, leveling and the resource dialogs work on; a subproject's are
+                // folded into its master's when it is loaded.
+                if (_MergeResources && !IsSubProject)
+                {
+                    AllResourcesMerged = new Dictionary<string, Resource>();
+                    MergeAllResources(AllResources);
+                }
+
                 // The task with unique ID 0 is the project summary task. When it has no name, it
                 // takes the project title, which PostProcessing defaults to the file name.
                 ProjectTask = this.getTaskByUniqueID(0);
@@ -377,6 +386,13 @@ namespace ValdeTra.Mpp
 
                 SetMetrics();
 
+                Section = "views from the global";
+                // Microsoft Project files carry only the views they used: a view of the global
+                // template the file lacks is taken from it.
+                if (Global != null)
+                    foreach (ViewData globalView in Global.Views.Values.Where(v => !Views.ContainsKey(v.Name)).ToList())
+                        AddViewFromGlobal(globalView);
+
                 Section = "foreach ViewData";
                 var dic = new Dictionary<string, ViewData>();
                 foreach (ViewData view in Views.Values)
@@ -386,6 +402,9 @@ namespace ValdeTra.Mpp
                     // would make Add throw.
                     if (!view.Deleted)
                     {
+                        // Views read carry no English name unless the file was written here.
+                        if (string.IsNullOrEmpty(view.EnglishName))
+                            view.EnglishName = Lang.GetViewEnglishName(view.Name);
                         view.SetRel(this);
                         if (!view.Deleted)
                             dic.Add(view.Name, view);
@@ -564,6 +583,9 @@ namespace ValdeTra.Mpp
                         t.Splits = startFinishDatePairs;
                     }
 
+                    // The scheduler keeps the splits read as working-time offsets from the start.
+                    t.SetSplitsFromDates();
+
                 }
 
                 foreach (Group group in this.Groups)
@@ -584,6 +606,10 @@ namespace ValdeTra.Mpp
 
                 foreach (Filter filter in Filters)
                 {
+                    // Filters read carry no English name unless the file was written here; the
+                    // writer finds a view's filter by it.
+                    if (string.IsNullOrEmpty(filter.EnglishName))
+                        filter.EnglishName = Lang.GetFilterEnglishName(filter.Name);
                     // Interactive filters are marked to ask for values when applied.
                     filter.SetDynamicTypeAndValue();
                     filter.RequestValues = filter.IsInteractive;
@@ -858,6 +884,25 @@ namespace ValdeTra.Mpp
                 }
             }
             m_views[view.Name] = view;
+        }
+
+        /// <summary>
+        /// Adds a copy of a view of the global template, as no view of the file (ID -1, as the
+        /// global's views), with the global's table, filter and group it shows where the file has
+        /// none of that name.
+        /// </summary>
+        private void AddViewFromGlobal(ViewData globalView)
+        {
+            ViewData view = (ViewData)globalView.Clone();
+            view.ID = -1;
+            view.EnglishName = globalView.EnglishName;
+            if (globalView.Table != null && !Tables.Cast<Table>().Any(t => t.Name == globalView.Table.Name && t.ResourceFlag == globalView.Table.ResourceFlag))
+                addTable((Table)globalView.Table.Clone());
+            if (globalView.Filter != null && !Filters.Cast<Filter>().Any(f => f.Name == globalView.Filter.Name && f.Type == globalView.Filter.Type))
+                addFilter((Filter)globalView.Filter.Clone());
+            if (globalView.Group != null && !Groups.Cast<Group>().Any(g => g.Name == globalView.Group.Name && g.Type == globalView.Group.Type))
+                addGroup((Group)globalView.Group.Clone());
+            addView(view);
         }
 
         /// <summary>

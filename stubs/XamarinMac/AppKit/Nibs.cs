@@ -44,12 +44,25 @@ namespace AppKit
 			var made = new List<NSObject> ();
 			var placed = new List<(NSView, NSView)> ();
 			Fill (owner, topView, made, placed, 0, nibOwner ?? owner);
+			// The views a nib lays out inside its views (not its controls, which it sizes to their content) fill the
+			// view they are in and follow its size.
+			foreach (var view in made.OfType<NSView> ().Select (v => v.EnclosingScrollView ?? v).Where (v => v.Superview != null && !(v is NSControl) && v.Frame.Size.IsEmpty)) {
+				view.Frame = view.Superview.Bounds;
+				view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
+			}
 			foreach (var obj in made)
-				obj.AwakeFromNib ();
+				Wake (obj);
 			foreach (var (parent, view) in placed)
 				if (view.Superview == null)
 					parent.AddSubview (view);
-			owner.AwakeFromNib ();
+			Wake (owner);
+		}
+
+		// awakeFromNib reaches the method a class exports under that selector, else the virtual AwakeFromNib.
+		static void Wake (NSObject obj)
+		{
+			if (!Send (obj, "awakeFromNib"))
+				obj.AwakeFromNib ();
 		}
 
 		static void Fill (NSObject owner, NSView topView, List<NSObject> made, List<(NSView, NSView)> placed, int depth, NSObject nibOwner)
@@ -62,7 +75,7 @@ namespace AppKit
 					outlet.SetValue (owner, nibOwner);
 					continue;
 				}
-				var obj = Make (outlet.PropertyType);
+				var obj = Make (Custom (owner, outlet));
 				if (obj == null)
 					continue;
 				outlet.SetValue (owner, obj);
@@ -103,55 +116,127 @@ namespace AppKit
 			return made;
 		}
 
-		// The actions a nib connects its owner's outlets to, from the nib's .xib in the bundle's
-		// resources, where one ships: each outlet's object sends its action up the responder chain
-		// (target -1, the first responder) or to the owner (target -2), and a menu item is in its menu;
-		// a popover outlet gets its content.
-		internal static void Connect (NSObject owner, string nibName)
+		// A nib's .xib in the bundle's resources, where one ships, describes objects of the nib. Called
+		// before the owner's outlets are filled, it gives each empty outlet it names the object it
+		// describes, made as a nib makes it and put into the top view: a menu with its items (the main
+		// menu whole), a button of its type and state (radio buttons that send one action are a group:
+		// choosing one turns the others off), a table with its columns, a view with its subviews in
+		// their order and its tag, each with the action it sends up the responder chain (target -1), to
+		// the owner (-2) or to another object of the nib. Called again once they are filled, it gives a
+		// popover outlet its content. The main nib's objects are its owner and the shared document controller.
+		internal static void Connect (NSObject owner, string nibName, NSView topView = null)
 		{
 			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
 			if (!File.Exists (path))
 				return;
 			var xib = XDocument.Load (path);
-			// The application's main menu: each top-level item with its submenu.
+			var made = new Dictionary<XElement, NSObject> ();
 			var main = xib.Descendants ("menu").FirstOrDefault (e => (string) e.Attribute ("systemMenu") == "main");
-			if (main != null && NSApplication.SharedApplication.MainMenu == null) {
-				NSApplication.SharedApplication.MainMenu = Menu (main);
-				foreach (var top in main.Element ("items")?.Elements ("menuItem") ?? Enumerable.Empty<XElement> ())
-					Menu (main).AddItem (new NSMenuItem ((string) top.Attribute ("title") ?? "") { Submenu = Menu (top.Element ("menu")) });
-			}
-			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
-			var ownerElement = xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("customClass") == name);
-			foreach (var outlet in ownerElement?.Element ("connections")?.Elements ("outlet") ?? Enumerable.Empty<XElement> ()) {
-				var destination = Find (xib, (string) outlet.Attribute ("destination"));
-				var action = destination?.Element ("connections")?.Element ("action");
-				var property = owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				if (property?.GetValue (owner) is NSPopover popover && destination.Name == "popover") {
-					// A popover shows its content view controller's view, of the class the xib names.
-					var controller = Find (xib, Outlet (destination, "contentViewController"));
-					var view = Make (Registered ((string) Find (xib, Outlet (controller, "view"))?.Attribute ("customClass"))) as NSView;
-					if (view != null) {
-						Load (view, view, owner);
-						popover.ContentViewController = new NSViewController { View = view };
+			if (main != null)
+				NSApplication.SharedApplication.MainMenu = (NSMenu) Made (xib, main, typeof (NSMenu), made, owner);
+			foreach (var element in xib.Descendants ("customObject")) {
+				var instance = Instance (element, owner);
+				foreach (var outlet in (instance == null ? null : element.Element ("connections")?.Elements ("outlet")) ?? Enumerable.Empty<XElement> ()) {
+					var destination = Find (xib, (string) outlet.Attribute ("destination"));
+					var property = instance.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+					if (destination == null || property == null)
+						continue;
+					var value = property.GetValue (instance);
+					if (value == null && destination.Name != "popover" && property.GetSetMethod (true) != null) {
+						property.SetValue (instance, value = Made (xib, destination, property.PropertyType, made, owner));
+						if (value is NSView view && (view.EnclosingScrollView ?? view).Superview == null)
+							topView?.AddSubview (view.EnclosingScrollView ?? view);
 					}
-					continue;
-				}
-				if (action == null || property == null)
-					continue;
-				var selector = new Selector ((string) action.Attribute ("selector"));
-				var to = (string) action.Attribute ("target") == "-2" ? owner : null;
-				switch (property.GetValue (owner)) {
-				case NSMenuItem item:
-					item.Action = selector;
-					item.Target = to;
-					Menu (destination.Parent?.Parent)?.AddItem (item);
-					break;
-				case NSControl control:
-					control.Action = selector;
-					control.Target = to;
-					break;
+					if (value is NSPopover popover && popover.ContentViewController == null && destination.Name == "popover") {
+						// A popover shows its content view controller's view, of the class the xib names.
+						var controller = Find (xib, Outlet (destination, "contentViewController"));
+						var content = Make (Registered ((string) Find (xib, Outlet (controller, "view"))?.Attribute ("customClass"))) as NSView;
+						if (content != null) {
+							Load (content, content, owner);
+							popover.ContentViewController = new NSViewController { View = content };
+						}
+					}
 				}
 			}
+			foreach (var group in made.Where (m => m.Value is NSButton && (string) m.Key.Element ("buttonCell")?.Attribute ("type") == "radio")
+					.GroupBy (m => (string) m.Key.Element ("connections")?.Element ("action")?.Attribute ("selector")).Where (g => g.Key != null)) {
+				var radios = group.Select (m => (NSButton) m.Value).ToArray ();
+				foreach (var radio in radios)
+					radio.Activated += (sender, e) => {
+						foreach (var other in radios)
+							other.State = other == sender ? NSCellStateValue.On : NSCellStateValue.Off;
+					};
+			}
+		}
+
+		// The object a xib element describes, made once for each element of the nib.
+		static NSObject Made (XDocument xib, XElement element, Type type, Dictionary<XElement, NSObject> made, NSObject owner)
+		{
+			if (made.TryGetValue (element, out var obj))
+				return obj;
+			// A view among another's subviews is made with that view, its subviews in their order.
+			if (element.Parent?.Name == "subviews") {
+				Made (xib, element.Parent.Parent, typeof (NSView), made, owner);
+				if (made.TryGetValue (element, out obj))
+					return obj;
+			}
+			made [element] = obj = (string) element.Attribute ("isSeparatorItem") == "YES" ? NSMenuItem.SeparatorItem
+				: Make (Registered ((string) element.Attribute ("customClass")) ?? type);
+			var cell = element.Element ("buttonCell");
+			switch (obj) {
+			case NSMenu menu:
+				menu.Title = (string) element.Attribute ("title") ?? "";
+				foreach (var item in element.Element ("items")?.Elements ("menuItem") ?? Enumerable.Empty<XElement> ())
+					menu.AddItem ((NSMenuItem) Made (xib, item, typeof (NSMenuItem), made, owner));
+				break;
+			case NSMenuItem item:
+				item.Title = (string) element.Attribute ("title") ?? "";
+				if (element.Element ("menu") != null)
+					item.Submenu = (NSMenu) Made (xib, element.Element ("menu"), typeof (NSMenu), made, owner);
+				break;
+			case NSButton button when cell != null:
+				if ((string) cell.Attribute ("type") == "radio" || (string) cell.Attribute ("type") == "check")
+					button.SetButtonType ((string) cell.Attribute ("type") == "radio" ? NSButtonType.Radio : NSButtonType.Switch);
+				if ((string) cell.Attribute ("state") == "on")
+					button.State = NSCellStateValue.On;
+				break;
+			case NSTableView table:
+				foreach (var column in element.Element ("tableColumns")?.Elements ("tableColumn") ?? Enumerable.Empty<XElement> ())
+					table.AddColumn (new NSTableColumn ((string) column.Attribute ("identifier")));
+				break;
+			}
+			if (obj is NSView parent) {
+				foreach (var subview in element.Element ("subviews")?.Elements () ?? Enumerable.Empty<XElement> ())
+					parent.AddSubview ((NSView) Made (xib, subview, subview.Name == "button" ? typeof (NSButton) : typeof (NSView), made, owner));
+				if (element.Attribute ("tag") != null)
+					parent.Tag = (int) element.Attribute ("tag");
+			}
+			var action = element.Element ("connections")?.Element ("action");
+			if (action != null) {
+				var selector = new Selector ((string) action.Attribute ("selector"));
+				var id = (string) action.Attribute ("target");
+				var target = id == "-1" ? null : id == "-2" ? owner : Instance (Find (xib, id), owner);
+				if (obj is NSMenuItem item) {
+					item.Action = selector;
+					item.Target = target;
+				} else if (obj is NSControl control) {
+					control.Action = selector;
+					control.Target = target;
+				}
+			}
+			return obj;
+		}
+
+		// The object a nib's custom object stands for: its owner, or the shared document controller
+		// (the main nib makes it).
+		static NSObject Instance (XElement element, NSObject owner)
+		{
+			var type = Registered ((string) element?.Attribute ("customClass"));
+			if (type == null)
+				return null;
+			if (type.IsInstanceOfType (owner))
+				return owner;
+			return typeof (NSDocumentController).IsAssignableFrom (type) && type.IsInstanceOfType (NSDocumentController.SharedDocumentController) ? NSDocumentController.SharedDocumentController : null;
 		}
 
 		// An action's own exception reaches the caller, as a message sent in Objective-C raises it.
@@ -164,22 +249,21 @@ namespace AppKit
 			}
 		}
 
+		// Sends a message to the method the receiver's class exports under the selector; false when it has none.
+		internal static bool Send (NSObject receiver, string selector, params object [] arguments)
+		{
+			var method = receiver?.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+				.FirstOrDefault (m => m.GetParameters ().Length == arguments.Length && m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == selector));
+			if (method == null)
+				return false;
+			Call (method, receiver, arguments);
+			return true;
+		}
+
 		static XElement Find (XDocument xib, string id) => id == null ? null : xib.Descendants ().FirstOrDefault (e => (string) e.Attribute ("id") == id);
 
 		static string Outlet (XElement element, string property) =>
 			(string) element?.Element ("connections")?.Elements ("outlet").FirstOrDefault (o => (string) o.Attribute ("property") == property)?.Attribute ("destination");
-
-		// The menu a xib's <menu> element stands for, one per element.
-		static readonly Dictionary<XElement, NSMenu> menus = new Dictionary<XElement, NSMenu> ();
-
-		static NSMenu Menu (XElement element)
-		{
-			if (element?.Name != "menu")
-				return null;
-			if (!menus.TryGetValue (element, out var menu))
-				menus [element] = menu = new NSMenu ((string) element.Attribute ("title") ?? "");
-			return menu;
-		}
 
 		// The classes registered under each name, found once in the loaded assemblies and again when
 		// a name is not among them yet.
@@ -199,6 +283,30 @@ namespace AppKit
 			return registered.TryGetValue (name, out var type) ? type : null;
 		}
 
+		// The class a .xib in the bundle's resources gives the object an outlet of its owner's class connects to,
+		// where it names one of the outlet's type; else the outlet's declared type.
+		static Dictionary<(string, string), string> customClasses;
+
+		static Type Custom (NSObject owner, PropertyInfo outlet)
+		{
+			if (customClasses == null) {
+				customClasses = new Dictionary<(string, string), string> ();
+				var resources = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources");
+				foreach (var path in Directory.Exists (resources) ? Directory.GetFiles (resources, "*.xib") : new string [0]) {
+					var xib = XDocument.Load (path);
+					foreach (var connection in xib.Descendants ("outlet")) {
+						var from = (string) connection.Parent?.Parent?.Attribute ("customClass");
+						var to = (string) Find (xib, (string) connection.Attribute ("destination"))?.Attribute ("customClass");
+						if (from != null && to != null)
+							customClasses [(from, (string) connection.Attribute ("property"))] = to;
+					}
+				}
+			}
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			var type = customClasses.TryGetValue ((name, outlet.Name), out var custom) ? Registered (custom) : null;
+			return type != null && outlet.PropertyType.IsAssignableFrom (type) ? type : outlet.PropertyType;
+		}
+
 		// The type a controller's nib gives its window or view: the one its own Window or View property declares.
 		internal static Type Declared (object controller, string name, Type baseType)
 		{
@@ -208,6 +316,25 @@ namespace AppKit
 					return property.PropertyType;
 			}
 			return baseType;
+		}
+
+		// The frame and the autoresizing a nib's .xib gives each view its owner's outlets connect to.
+		internal static void Frames (NSObject owner, string nibName)
+		{
+			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
+			if (!File.Exists (path))
+				return;
+			var xib = XDocument.Load (path);
+			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			foreach (var outlet in xib.Descendants ().Where (e => (string) e.Attribute ("customClass") == name).Elements ("connections").Elements ("outlet")) {
+				var destination = Find (xib, (string) outlet.Attribute ("destination"));
+				var frame = destination?.Elements ("rect").FirstOrDefault (r => (string) r.Attribute ("key") == "frame");
+				if (frame == null || !(owner.GetType ().GetProperty ((string) outlet.Attribute ("property"), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue (owner) is NSView view))
+					continue;
+				view.Frame = new CoreGraphics.CGRect ((double) frame.Attribute ("x"), (double) frame.Attribute ("y"), (double) frame.Attribute ("width"), (double) frame.Attribute ("height"));
+				view.AutoresizingMask = (NSViewResizingMask) new [] { "flexibleMinX", "widthSizable", "flexibleMaxX", "flexibleMinY", "heightSizable", "flexibleMaxY" }
+					.Select ((flag, bit) => (string) destination.Element ("autoresizingMask")?.Attribute (flag) == "YES" ? 1UL << bit : 0).Aggregate (0UL, (a, b) => a | b);
+			}
 		}
 
 		static IEnumerable<NSObject> Live ()
@@ -236,21 +363,50 @@ namespace AppKit
 			return false;
 		}
 
+		// What a click can reach: the live objects, then what their outlets hold, the views in their
+		// views and a popover's content, as far as they go.
+		static IEnumerable<NSObject> Reachable ()
+		{
+			var seen = new HashSet<NSObject> (ReferenceEqualityComparer.Instance);
+			var next = new Queue<NSObject> (Live ());
+			while (next.Count > 0) {
+				var obj = next.Dequeue ();
+				if (obj == null || !seen.Add (obj))
+					continue;
+				yield return obj;
+				foreach (var outlet in Outlets (obj.GetType ()))
+					next.Enqueue (outlet.GetValue (obj) as NSObject);
+				foreach (var view in (obj as NSView)?.Subviews ?? new NSView [0])
+					next.Enqueue (view);
+				next.Enqueue ((obj as NSWindow)?.ContentView);
+				next.Enqueue ((obj as NSPopover)?.ContentViewController?.View);
+			}
+		}
+
 		// Clicks the control named "<OwnerClass>.<outlet>" on the live object of that class, or calls
-		// the owner's action method of that name.
+		// the owner's action method of that name; the application delegate's actions are reached only
+		// through the main menu's items that MainMenu.xib connects.
 		internal static bool Fire (string name)
 		{
+			// After the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to
+			// type or choose (UserInput); an object of that very class comes before one of a subclass.
+			var equals = name.IndexOf ('=');
+			var value = equals > 0 ? name.Substring (equals + 1) : null;
+			name = equals > 0 ? name.Substring (0, equals) : name;
+			var at = name.IndexOfAny (new [] { '[', '@' });
+			var place = at > 0 ? name.Substring (at) : null;
+			name = at > 0 ? name.Substring (0, at) : name;
 			var dot = name.LastIndexOf ('.');
 			if (dot <= 0)
 				return false;
 			var member = name.Substring (dot + 1);
-			foreach (var owner in Live ().Where (o => IsA (o, name.Substring (0, dot)))) {
+			foreach (var owner in Reachable ().Where (o => IsA (o, name.Substring (0, dot))).OrderBy (o => o.GetType ().Name != name.Substring (0, dot))) {
 				for (var t = owner.GetType (); t != null; t = t.BaseType) {
 					var property = t.GetProperty (member, Members);
 					if (property != null && property.GetIndexParameters ().Length == 0)
-						return Click (property.GetValue (owner));
+						return UserInput.Act (property.GetValue (owner), place, value);
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
-					if (action != null) {
+					if (action != null && owner != NSApplication.SharedApplication.Delegate) {
 						Call (action, owner, new object [] { null });
 						return true;
 					}
@@ -259,13 +415,15 @@ namespace AppKit
 			return false;
 		}
 
-		static bool Click (object control)
+		// A control clicks itself; a view that is not one, or whose class handles the mouse itself,
+		// gets the mouse going down and up in its middle.
+		internal static bool Click (object control)
 		{
 			switch (control) {
 			case NSMenuItem item:
 				item.PerformClick ();
 				return true;
-			case NSControl button:
+			case NSControl button when !UserInput.HandlesMouse (button):
 				return button.PerformClick (null);
 			case NSActionCell cell:
 				cell.PerformClick (null);
@@ -274,19 +432,27 @@ namespace AppKit
 				foreach (var recognizer in view.GestureRecognizers)
 					recognizer.Recognize ();
 				return true;
+			case NSView view:
+				UserInput.Press (view, view.Bounds.Width / 2, view.Bounds.Height / 2);
+				return true;
 			}
 			return false;
 		}
 
-		// Sends an action as AppKit does: to its target, or else up the chain of the key window's
-		// controller, its document and the application's delegate, to the first that has the method.
+		// Sends an action as AppKit does: to its target, or else up the chain of the key window's first
+		// responder and the views it sits in, the window, its delegate, its controller, its document, the
+		// application and its delegate, to the first that has the method.
 		internal static void SendAction (Selector action, NSObject target, NSObject sender)
 		{
 			if (action == null)
 				return;
 			var app = NSApplication.SharedApplication;
-			var controller = app?.KeyWindow?.WindowController;
-			var chain = target != null ? new [] { target } : new NSObject [] { controller, controller?.Document, app?.Delegate, NSDocumentController.SharedDocumentController };
+			var window = app?.KeyWindow;
+			var controller = window?.WindowController;
+			var responders = new List<NSObject> ();
+			for (var responder = window?.FirstResponder; responder != null && responder != window; responder = (responder as NSView)?.Superview ?? responder.NextResponder)
+				responders.Add (responder);
+			var chain = target != null ? new [] { target } : responders.Concat (new NSObject [] { window, window?.Delegate, controller, controller?.Document, app, app?.Delegate, NSDocumentController.SharedDocumentController });
 			foreach (var receiver in chain.Where (r => r != null)) {
 				var method = receiver.GetType ().GetMethods (BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
 					.FirstOrDefault (m => m.GetCustomAttributes<ExportAttribute> (true).Any (a => a.Selector == action.Name));

@@ -130,6 +130,8 @@ namespace AppKit
 		public virtual string Title { get; set; } = "";
 		public NSWindowStyle StyleMask { get; set; }
 		public NSWindowDelegate Delegate { get; set; }
+		// The delegate a nib connects (its File's Owner), told through the window delegate methods it exports.
+		public NSObject WeakDelegate { get; set; }
 		public NSWindowController WindowController { get; set; }
 		public NSColor BackgroundColor { get; set; }
 		public bool MovableByWindowBackground { get; set; }
@@ -235,18 +237,31 @@ namespace AppKit
 		{
 		}
 
+		// The delegates hear that the window will close; closing wakes the run loop, so a modal loop waiting in it looks again.
 		public virtual void Close ()
 		{
 			var notification = new NSNotification ("NSWindowWillCloseNotification", this, null);
 			Delegate?.WillClose (notification);
+			Nib.Send (WeakDelegate, "windowWillClose:", notification);
 			WillClose?.Invoke (this, EventArgs.Empty);
 			OrderOut (this);
 			lock (AllWindows)
 				AllWindows.Remove (this);
+			MainLoop.Queue (() => { });
 		}
 
+		// A document's window asks its document, as its window controller does (shouldCloseWindowController:):
+		// an edited one asks to save through its own prompt, and it is closed once it is no longer edited.
+		[Export ("performClose:")]
 		public void PerformClose (NSObject sender)
 		{
+			var document = WindowController?.Document;
+			if (document != null) {
+				document.CanCloseDocument (null, null, 0);
+				if (NSDocumentController.SharedDocumentController.Documents.Contains (document) && !document.IsDocumentEdited)
+					document.Close ();
+				return;
+			}
 			if ((Delegate == null || Delegate.WindowShouldClose (sender)) && (WindowShouldClose == null || WindowShouldClose (sender)))
 				Close ();
 		}
@@ -385,9 +400,14 @@ namespace AppKit
 					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
 					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
 					if (fromNib) {
-						Nib.Load (Owner ?? this, window.ContentView);
+						window.WeakDelegate = Owner ?? this;
 						if (WindowNibName != null)
+							Nib.Connect (Owner ?? this, WindowNibName, window.ContentView);
+						Nib.Load (Owner ?? this, window.ContentView);
+						if (WindowNibName != null) {
 							Nib.Connect (Owner ?? this, WindowNibName);
+							Nib.Frames (Owner ?? this, WindowNibName);
+						}
 					}
 					WindowDidLoad ();
 					if (Document != null && Owner == Document)
@@ -462,15 +482,18 @@ namespace AppKit
 
 		public virtual string Title { get; set; }
 
-		// No nib file exists here: a view from a nib is of the class the View property declares, with the outlets filled.
+		// No nib file exists here: a view from a nib is of the class the View property declares, with its own
+		// outlets and the controller's filled, woken before the controller.
 		public virtual void LoadView ()
 		{
 			if (view != null)
 				return;
 			var fromNib = NibName != null || Nib.Outlets (GetType ()).Any ();
 			view = fromNib ? (NSView) Nib.Make (Nib.Declared (this, nameof (View), typeof (NSView))) ?? new NSView () : new NSView ();
-			if (fromNib)
+			if (fromNib) {
+				Nib.Load (view, view, this);
 				Nib.Load (this, view);
+			}
 		}
 
 		public virtual void ViewDidLoad ()
