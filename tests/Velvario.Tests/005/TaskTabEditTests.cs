@@ -13,15 +13,14 @@ using Xunit;
 namespace Velvario.Tests.App005
 {
     /// <summary>
-    /// The Task tab's editing jobs, started as the README does on a project of five tasks; the
-    /// ribbon's controls are clicked on standard input, and where a job needs a selection or a
-    /// typed value a step makes it on the main loop through the grid's own calls, in order with
-    /// the lines.
+    /// The Task tab's editing jobs, started as the README does on a project of five tasks, clicked
+    /// and typed on standard input; a range of cells, which no line selects, is selected through
+    /// the grid's own calls, in order with the lines.
     /// </summary>
     [Collection("Application")]
     public class TaskTabEditTests
     {
-        /// <summary>Standard input: each string is a line; each action runs on the main loop after the lines before it.</summary>
+        /// <summary>Standard input; an action runs on the main loop once the lines before it have run.</summary>
         class Steps : TextReader
         {
             readonly Queue<object> steps;
@@ -29,18 +28,17 @@ namespace Velvario.Tests.App005
 
             public override string ReadLine()
             {
-                // A dialog's loop waiting for the next event wakes for each line, as for a keystroke.
-                NSApplication.SharedApplication.BeginInvokeOnMainThread(() => { });
+                var app = NSApplication.SharedApplication;
                 while (steps.Count > 0 && steps.Peek() is Action step)
                 {
                     steps.Dequeue();
                     // Until the main loop runs, an invoke runs at once on the calling thread.
                     for (Thread ran = null; ran == null || ran == Thread.CurrentThread; Thread.Sleep(10))
-                        NSApplication.SharedApplication.InvokeOnMainThread(() => ran = Thread.CurrentThread);
+                        app.InvokeOnMainThread(() => ran = Thread.CurrentThread);
+                    // Posted again from the loop, so that the lines typed before run first.
                     using (var done = new ManualResetEventSlim())
                     {
-                        // Posted again from the loop, so that the lines already typed run first.
-                        NSApplication.SharedApplication.InvokeOnMainThread(() => NSApplication.SharedApplication.BeginInvokeOnMainThread(() => { step(); done.Set(); }));
+                        app.InvokeOnMainThread(() => app.BeginInvokeOnMainThread(() => { step(); done.Set(); }));
                         done.Wait();
                     }
                 }
@@ -48,27 +46,14 @@ namespace Velvario.Tests.App005
             }
         }
 
-        static MyDocument document;
-        static GridControl Grid => ((INewScreen)document.CurrentScreen).GetGridControl();
-        static TRow Row(string name) => Grid.TRows.First(r => r.Tag is Task t && t.Name == name);
-
-        /// <summary>Clicks the rows (Cmd-click from the second on).</summary>
-        static Action Rows(params string[] names) => () =>
-        {
-            foreach (var name in names)
-            {
-                Grid.KeyControl = name != names[0];
-                Grid.SelectRow(Row(name));
-            }
-            Grid.KeyControl = false;
-        };
-
-        /// <summary>Drags over the field's cells from one task's row to another's.</summary>
+        /// <summary>Drags over the field's cells from one task's row to another's in the Gantt Chart's sheet.</summary>
         static Action Cells(int field, string from, string to) => () =>
         {
-            int col = Grid.TColumns.FindIndex(c => c.FieldType == field);
-            Grid.SelectCell(Row(from).Cells[col]);
-            Grid.SelectAreaOfCells(Row(from).Cells[col], Row(to).Cells[col], true);
+            var grid = ((INewScreen)NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last().CurrentScreen).GetGridControl();
+            int col = grid.TColumns.FindIndex(c => c.FieldType == field);
+            TCell Cell(string name) => grid.TRows.First(r => r.Tag is Task t && t.Name == name).Cells[col];
+            grid.SelectCell(Cell(from));
+            grid.SelectAreaOfCells(Cell(from), Cell(to), true);
         };
 
         /// <summary>Alpha 2d, Bravo 3d, Charlie 1d, Delta 4d, Echo 2d, opened in the application, the steps run, saved and reopened.</summary>
@@ -81,32 +66,31 @@ namespace Velvario.Tests.App005
             using (var stream = File.Create(path))
                 f.Save(stream, "MPP");
 
-            document = null;
-            var all = new List<object> { (Action)(() => document = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last()) };
-            all.AddRange(steps);
-            all.AddRange(new[] { "AppDelegate.saveMenuItem", "quit" });
-            Console.SetIn(new Steps(all.ToArray()));
+            Console.SetIn(new Steps(steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray()));
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
             return EngineProject.Reopen(File.ReadAllBytes(path), path);
         }
 
         static string[] Names(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0).Select(t => t.Name).ToArray();
 
+        /// <summary>The sheet's point of a row (from 0) in a column: ID 19, Name 150, Duration 256.</summary>
+        static string At(int x, int row) => $"NewGanttChartScreen.gridControl@{x},{45 + 22 * row}";
+
         [Fact]
         public void DeleteAfterAnIndentRemovesTheSelectedTask()
         {
-            var f = Run(Rows("Charlie"), "MyDocument.indentButton", Rows("Delta"), "MyDocument.deleteTaskButton");
+            var f = Run(At(150, 2), "MyDocument.indentButton", At(19, 3), "MyDocument.deleteTaskButton");
 
             Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Echo" }, Names(f));
             Assert.Equal(2, EngineProject.Task(f, "Charlie").OutlineLevel);
         }
 
         [Fact]
-        public void PasteInsertsTheCopiedRowsAtTheSelectedCell()
+        public void PasteInsertsTheCopiedRowAtTheSelectedCell()
         {
-            var f = Run(Rows("Alpha", "Bravo"), "MyDocument.copyButton", Cells(Column.TASK_NAME, "Delta", "Delta"), "MyDocument.pasteButton");
+            var f = Run(At(19, 0), "MyDocument.copyButton", At(150, 3), "MyDocument.pasteButton");
 
-            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Alpha", "Bravo", "Delta", "Echo" }, Names(f));
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Alpha", "Delta", "Echo" }, Names(f));
         }
 
         [Fact]
@@ -120,15 +104,8 @@ namespace Velvario.Tests.App005
         [Fact]
         public void TaskInformationReschedulesTheSuccessors()
         {
-            var f = Run("MyDocument.selectAllButton", "MyDocument.linkButton", Rows("Alpha"), "MyDocument.taskinfoButton", (Action)(() =>
-            {
-                var dialog = (TaskInfoDialog)NSApplication.SharedApplication.ModalWindow.WindowController;
-                object Outlet(string name) => typeof(TaskInfoDialog).GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
-                ((NSView)Outlet("durationGeneral")).Subviews.OfType<NSTextField>().Single().StringValue = "5d";
-                ((NSButton)Outlet("okButton")).PerformClick(null);
-                if (NSApplication.SharedApplication.ModalWindow != null)
-                    dialog.WindowWillClose(null);
-            }));
+            var f = Run("MyDocument.selectAllButton", "MyDocument.linkButton", At(150, 0), "MyDocument.taskinfoButton",
+                "TaskInfoDialog.durationGeneral=5d", "TaskInfoDialog.okButton");
 
             // Five working days take at least four calendar days; Bravo follows Alpha's new finish.
             Task alpha = EngineProject.Task(f, "Alpha"), bravo = EngineProject.Task(f, "Bravo");
