@@ -69,6 +69,19 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void IndentingATaskUnderItsPredecessorDropsTheLink()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var a = EngineProject.Add(f, "A", "1d");
+            var b = EngineProject.Add(f, "B", "3d");
+            EngineProject.Link(b, "1");
+            f.ActiveViewData.IndentTasks(new System.Collections.Generic.List<Task> { b });
+
+            Assert.Equal("", b.Predecessors.ToString());
+            Assert.Equal((D(4, 8), D(6, 17)), (a.Start.Date, a.Finish.Date));  // the summary spans B, Mon-Wed
+        }
+
+        [Fact]
         public void ConstraintsMoveOrPinTheDates()
         {
             // P (2d, Mon-Tue) -> X (1d, Wed as soon as possible); L (8d) sets the project finish, Wed 13th.

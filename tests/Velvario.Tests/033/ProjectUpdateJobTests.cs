@@ -47,5 +47,17 @@ namespace Velvario.Tests.Engine033
             f.undoManager.Undo();
             Assert.Equal((D(12, 17), D(4, 8)), (b.Finish.Date, d.Start.Date));
         }
+
+        [Fact]
+        public void UpdateTasksKeepsThePercentTypedBesideTheDurationsShown()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var a = EngineProject.Add(f, "A", "2d");
+            // The dialog sends every field it shows; only the % complete was typed.
+            var model = new UpdateTasksModel { PercentComplete = "40%", ActualDuration = a.ActualDuration.ToString(), RemainingDuration = a.RemainingDuration.ToString() };
+
+            Assert.True(ProjectUpdate.UpdateTasks(f, new[] { a }, model));
+            Assert.Equal(40m, a.PercentComplete.Percent);
+        }
     }
 }
