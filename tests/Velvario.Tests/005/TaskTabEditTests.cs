@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AlveTra.GridControl;
+using AppKit;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    /// <summary>
+    /// The Task tab's editing jobs, started as the README does on a project of five tasks, clicked
+    /// and typed on standard input; a range of cells, which no line selects, is selected through
+    /// the grid's own calls, in order with the lines.
+    /// </summary>
+    [Collection("Application")]
+    public class TaskTabEditTests
+    {
+        /// <summary>Standard input; an action runs on the main loop once the lines before it have run.</summary>
+        class Steps : TextReader
+        {
+            readonly Queue<object> steps;
+            public Steps(object[] s) => steps = new Queue<object>(s);
+
+            public override string ReadLine()
+            {
+                var app = NSApplication.SharedApplication;
+                while (steps.Count > 0 && steps.Peek() is Action step)
+                {
+                    steps.Dequeue();
+                    // Until the main loop runs, an invoke runs at once on the calling thread.
+                    for (Thread ran = null; ran == null || ran == Thread.CurrentThread; Thread.Sleep(10))
+                        app.InvokeOnMainThread(() => ran = Thread.CurrentThread);
+                    // Posted again from the loop, so that the lines typed before run first.
+                    using (var done = new ManualResetEventSlim())
+                    {
+                        app.InvokeOnMainThread(() => app.BeginInvokeOnMainThread(() => { step(); done.Set(); }));
+                        done.Wait();
+                    }
+                }
+                return steps.Count > 0 ? (string)steps.Dequeue() : null;
+            }
+        }
+
+        /// <summary>Drags over the field's cells from one task's row to another's in the Gantt Chart's sheet.</summary>
+        static Action Cells(int field, string from, string to) => () =>
+        {
+            var grid = ((INewScreen)NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last().CurrentScreen).GetGridControl();
+            int col = grid.TColumns.FindIndex(c => c.FieldType == field);
+            TCell Cell(string name) => grid.TRows.First(r => r.Tag is Task t && t.Name == name).Cells[col];
+            grid.SelectCell(Cell(from));
+            grid.SelectAreaOfCells(Cell(from), Cell(to), true);
+        };
+
+        /// <summary>Alpha 2d, Bravo 3d, Charlie 1d, Delta 4d, Echo 2d, opened in the application, the steps run, saved and reopened.</summary>
+        static MPPFile Run(params object[] steps)
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            foreach (var (name, duration) in new[] { ("Alpha", "2d"), ("Bravo", "3d"), ("Charlie", "1d"), ("Delta", "4d"), ("Echo", "2d") })
+                EngineProject.Add(f, name, duration);
+            string path = Path.Combine(Path.GetTempPath(), "tasktab-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+
+            Console.SetIn(new Steps(steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray()));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            return EngineProject.Reopen(File.ReadAllBytes(path), path);
+        }
+
+        static string[] Names(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0).Select(t => t.Name).ToArray();
+
+        /// <summary>The sheet's point of a row (from 0) in a column: ID 19, Name 150, Duration 256.</summary>
+        static string At(int x, int row) => $"NewGanttChartScreen.gridControl@{x},{45 + 22 * row}";
+
+        [Fact]
+        public void DeleteAfterAnIndentRemovesTheSelectedTask()
+        {
+            var f = Run(At(150, 2), "MyDocument.indentButton", At(19, 3), "MyDocument.deleteTaskButton");
+
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Echo" }, Names(f));
+            Assert.Equal(2, EngineProject.Task(f, "Charlie").OutlineLevel);
+        }
+
+        [Fact]
+        public void PasteInsertsTheCopiedRowAtTheSelectedCell()
+        {
+            var f = Run(At(19, 0), "MyDocument.copyButton", At(150, 3), "MyDocument.pasteButton");
+
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Alpha", "Delta", "Echo" }, Names(f));
+        }
+
+        [Fact]
+        public void FillDownCopiesTheTopCellIntoTheCellsBelow()
+        {
+            var f = Run(Cells(Column.TASK_DURATION, "Bravo", "Delta"), "MyDocument.fillTaskButton");
+
+            Assert.Equal(new[] { "2 days", "3 days", "3 days", "3 days", "2 days" }, f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0).Select(t => t.Duration.ToString()));
+        }
+
+        [Fact]
+        public void TaskInformationReschedulesTheSuccessors()
+        {
+            var f = Run("MyDocument.selectAllButton", "MyDocument.linkButton", At(150, 0), "MyDocument.taskinfoButton",
+                "TaskInfoDialog.durationGeneral=5d", "TaskInfoDialog.okButton");
+
+            // Five working days take at least four calendar days; Bravo follows Alpha's new finish.
+            Task alpha = EngineProject.Task(f, "Alpha"), bravo = EngineProject.Task(f, "Bravo");
+            Assert.True((alpha.Finish.Date - alpha.Start.Date).TotalDays >= 4);
+            Assert.True(bravo.Start.Date > alpha.Finish.Date);
+        }
+    }
+}
