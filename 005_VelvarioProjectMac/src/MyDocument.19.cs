@@ -170,7 +170,8 @@ namespace Velvario.ProjectMac
 		/// <summary>
 		/// The bytes AppKit writes for a save: the Excel export's workbook for "xlsx", the current
 		/// screen's image for "png", the report chosen for export for "pdf-report", "csv-report" and
-		/// "xml-report", MS Project XML for the XML types, an .mpp otherwise.
+		/// "xml-report", MS Project XML for the XML types (a dashboard's definition for a dashboard),
+		/// an .mpp otherwise.
 		/// </summary>
 		public override NSData GetAsData(string documentType, out NSError outError)
 		{
@@ -194,7 +195,10 @@ namespace Velvario.ProjectMac
 					_report.Export(_report.Name + ".csv", stream);
 					return NSData.FromArray(stream.ToArray());
 				}
-				mppFile.Save(stream, type == "public.xml" || type == "xml" ? "XML" : "MPP");
+				if (mppFile.IsDashboardFile && (type == "public.xml" || type == "xml"))
+					mppFile.ExportDashboardToXML(stream);
+				else
+					mppFile.Save(stream, type == "public.xml" || type == "xml" ? "XML" : "MPP");
 				return NSData.FromArray(stream.ToArray());
 			}
 		}
@@ -216,9 +220,15 @@ namespace Velvario.ProjectMac
 
 		/// <summary>
 		/// The save panel has the Options button that sets the password the project is saved with.
+		/// A dashboard cannot be saved, as the File tab's Save As tells (it is exported instead).
 		/// </summary>
 		public override bool PrepareSavePanel(NSSavePanel savePanel)
 		{
+			if (mppFile.IsDashboardFile)
+			{
+				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kDashboard_CannotSave"), NSAlertStyle.Informational);
+				return false;
+			}
 			savePanel.AccessoryView = new Dialogs.SaveMpp.SaveMppDialogAccessoryViewController().View;
 			return true;
 		}

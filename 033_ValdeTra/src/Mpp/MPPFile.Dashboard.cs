@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
 
 namespace ValdeTra.Mpp
 {
@@ -21,7 +23,8 @@ namespace ValdeTra.Mpp
         /// Reads a dashboard definition: a Dashboard element holding Project elements (the
         /// DashboardProjects entries) and Column elements (field ids). A project given as a bare
         /// path comes from an older dashboard file: it is read as a file on disk and isOldFile is
-        /// set. False when the stream is no dashboard.
+        /// set. The dashboard's own project is the engine's blank template, with its views, tables
+        /// and options and without its tasks. False when the stream is no dashboard.
         /// </summary>
         public bool ImportDashboardFromXML(Stream stream, ref bool isOldFile)
         {
@@ -37,6 +40,8 @@ namespace ValdeTra.Mpp
             if (document.DocumentElement == null || document.DocumentElement.Name != "Dashboard")
                 return false;
 
+            process(new MemoryStream(GetNodeData(getElement(getElement(LoadXmlFromResource("Save.xml").Root, "EN"), "Project"))));
+            AllTasks.Clear();
             DashboardProjects.Clear();
             DashboardColumns.Clear();
             foreach (XmlNode node in document.DocumentElement.GetElementsByTagName("Project"))
@@ -57,6 +62,17 @@ namespace ValdeTra.Mpp
                     DashboardColumns.Add(fieldId);
             }
             return true;
+        }
+
+        /// <summary>
+        /// Writes the dashboard definition ImportDashboardFromXML reads: a Dashboard element with
+        /// a Project element for each DashboardProjects entry and a Column element for each field id.
+        /// </summary>
+        public void ExportDashboardToXML(Stream stream)
+        {
+            new XDocument(new XElement("Dashboard",
+                DashboardProjects.Select(project => new XElement("Project", project)),
+                DashboardColumns.Select(fieldId => new XElement("Column", fieldId)))).Save(stream);
         }
     }
 }

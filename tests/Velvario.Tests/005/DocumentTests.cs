@@ -140,5 +140,23 @@ namespace Velvario.Tests.App005
             var build = EngineProject.Task(Reopen(path), "Build");
             Assert.Equal(new[] { "3 days", "5 days", "-2 days" }, new[] { build.Text4, build.Text5, build.Text6 });
         }
+
+        /// <summary>
+        /// Report > Dashboard opens a dashboard of two projects; Export To > Dashboard writes its
+        /// definition, which Report > Dashboard opens again with the tasks of both projects (the last
+        /// project shown).
+        /// </summary>
+        [Fact]
+        public void ExportedDashboardOpensAgain()
+        {
+            string first = Project(), second = Project(), dashboard = Path.ChangeExtension(Temp("dashboard"), ".xml"), exported = Path.ChangeExtension(Temp("exported"), ".xml");
+            File.WriteAllText(dashboard, "<Dashboard><Project>" + first + "</Project><Project>" + second + "</Project></Dashboard>");
+            Run("MyDocumentController.dashboardMenuItem\n" + dashboard + "\nMyDocumentController.exportToDashboardMenuItem\n" + exported
+                + "\nMyDocumentController.dashboardMenuItem\n" + exported + "\nquit\n", first);
+
+            var file = AlveTra.Global.app.mFile;
+            Assert.True(file.IsDashboardFile);
+            Assert.Equal(new[] { "Design", "Build", "Design", "Build" }, Names(file));
+        }
     }
 }
