@@ -107,7 +107,7 @@ namespace AppKit
 		}
 
 		// The document types the application's Info.plist declares, by file extension.
-		static readonly Dictionary<string, string> documentTypes = new Dictionary<string, string> {
+		internal static readonly Dictionary<string, string> documentTypes = new Dictionary<string, string> {
 			{ "mpp", "mpp" },
 			{ "xml", "public.xml" },
 			{ "xlsx", "cloud.excel" },
@@ -316,6 +316,8 @@ namespace AppKit
 		// The document may add its own controls to the save panel before it shows.
 		public virtual bool PrepareSavePanel (NSSavePanel savePanel) => true;
 
+		// The file is written in the type of the extension given (the save panel's file format), and
+		// the document is of that type from then on.
 		[Export ("saveDocumentAs:")]
 		public virtual void SaveDocumentAs (NSObject sender)
 		{
@@ -323,6 +325,8 @@ namespace AppKit
 			panel.NameFieldStringValue = DisplayName;
 			if (!PrepareSavePanel (panel) || panel.RunModal () != 1 || panel.Url == null)
 				return;
+			if (NSDocumentController.documentTypes.TryGetValue (Path.GetExtension (panel.Url.Path).TrimStart ('.').ToLowerInvariant (), out var typeName))
+				FileType = typeName;
 			if (WriteToUrl (panel.Url, FileType, out _)) {
 				FileUrl = panel.Url;
 				UpdateChangeCount (NSDocumentChangeType.Cleared);
