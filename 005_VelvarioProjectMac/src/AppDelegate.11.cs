@@ -48,7 +48,9 @@ namespace Velvario.ProjectMac
 
 		/// <summary>
 		/// Lets the user pick an Excel workbook or CSV file, in a sheet on the given document's
-		/// window, and opens it; the new document runs the import.
+		/// window, and opens it; the new document runs the import. Without an editor subscription
+		/// the file is refused before it opens, as the new document would refuse it, so the open
+		/// project is not asked to close for it.
 		/// </summary>
 		public void OpenExcelCSVFiles(MyDocument document)
 		{
@@ -59,8 +61,15 @@ namespace Velvario.ProjectMac
 			openPanel.AllowedFileTypes = new[] { "xlsx", "xls", "csv" };
 			openPanel.BeginSheet(document?.WindowForSheet, result =>
 			{
-				if (result == (nint)(int)NSModalResponse.OK && openPanel.Url != null)
+				if (result != (nint)(int)NSModalResponse.OK || openPanel.Url == null)
+					return;
+				if (SubscriptionMode == SubscriptionMode.Editor || SubscriptionMode == SubscriptionMode.EnterpriseEditor)
 					OpenLocalDocument(openPanel.Url);
+				else
+				{
+					new NSAlert { MessageText = "You need a Standard Editor subscription in order to open Excel or CSV files." }.RunModal();
+					document?.CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.importExcel);
+				}
 			});
 		}
 

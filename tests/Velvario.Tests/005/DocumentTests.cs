@@ -158,5 +158,19 @@ namespace Velvario.Tests.App005
             Assert.True(file.IsDashboardFile);
             Assert.Equal(new[] { "Design", "Build", "Design", "Build" }, Names(file));
         }
+
+        /// <summary>
+        /// Without a subscription, Import from Excel refuses the CSV chosen before it opens: the open
+        /// project stays open, and a task inserted next lands in it (saved at quit).
+        /// </summary>
+        [Fact]
+        public void RefusedCsvImportLeavesTheProjectOpen()
+        {
+            string path = Project(), csv = Path.ChangeExtension(Temp("plan"), ".csv");
+            File.WriteAllText(csv, "Name,Duration\nTest,2d\n");
+            Run("MyDocumentController.importFromExcelMenuItem\n" + csv + "\nMyDocument.insertTaskButton\nquit\n", path);
+
+            Assert.Equal(3, Names(Reopen(path)).Length);
+        }
     }
 }
