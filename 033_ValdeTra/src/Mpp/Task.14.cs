@@ -28,7 +28,8 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
-        /// Spreads the task's dates over its assignments and works out their work and cost again.
+        /// Spreads the task's dates over its assignments and works out their work and cost again,
+        /// and their resources' totals.
         /// </summary>
         internal void SetAssignments()
         {
@@ -42,11 +43,12 @@ namespace ValdeTra.Mpp
                 ra.Finish = new MPPDate(ParentFile, m_Finish.Date);
                 ra.SetWork();
                 ra.SetCost();
+                ra.Resource?.SetWorkCost();
             }
         }
 
         /// <summary>
-        /// Works out the cost of every assignment again, keeping its work.
+        /// Works out the cost of every assignment again, keeping its work, and its resource's totals.
         /// </summary>
         internal void SetAssignmentsCost()
         {
@@ -57,6 +59,7 @@ namespace ValdeTra.Mpp
             foreach (ResourceAssignment ra in m_assignments)
             {
                 ra.SetCost();
+                ra.Resource?.SetWorkCost();
             }
         }
 

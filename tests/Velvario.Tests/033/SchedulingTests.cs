@@ -63,5 +63,16 @@ namespace Velvario.Tests.Engine033
             Assert.Equal((D(11, 8), D(12, 17)), (b.LateStart.Date, b.LateFinish.Date));
             Assert.Equal((D(7, 8), D(12, 17)), (c.LateStart.Date, c.LateFinish.Date));
         }
+
+        [Fact]
+        public void ResourceTotalsTheWorkAndCostOfItsAssignments()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var a = EngineProject.Add(f, "A", "2d");
+            var r = EngineProject.AddResource(f, "R");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "R");
+            r.SetField(Column.RESOURCE_STANDARD_RATE, "50");
+            Assert.Equal((16m, 800m), (r.Work.Work, r.Cost.Cost));
+        }
     }
 }
