@@ -773,6 +773,7 @@ namespace ValdeTra.Mpp
                 ra.AssignmentUniqueID = XmlInt(node, "UID") ?? ResourceAssignmentUniqueID;
                 ra.LinkedFields = new MPPBool(this, false);
                 ra.Units = new MPPPercent(this, (XmlNumber(node, "Units") ?? 1) * 100);
+                ra.AssignmentPeakUnits = ra.Units.Percent / 100;
                 ra.Work = XmlWork(node, "Work") ?? new MPPWork(this, 0m);
                 ra.ActualWork = XmlWork(node, "ActualWork") ?? new MPPWork(this, 0m);
                 ra.RemainingWork = XmlWork(node, "RemainingWork") ?? new MPPWork(this, ra.Work);

@@ -479,9 +479,7 @@ namespace ValdeTra.Mpp
             }
             MPXCalendar cal = GetCalendar(true);
             TimeSpan span = cal.getDuration(m_Start.Date, m_Finish.Date, new List<Split>());
-            MPPDuration duration = new MPPDuration(ParentFile, span);
-            duration.ChangeUnits(m_Duration != null ? m_Duration.Type : ParentFile.Options.Schedule.DurationTypeUnits);
-            m_Duration = duration;
+            m_Duration = new MPPDuration(ParentFile, span, m_Duration != null ? m_Duration.Type : ParentFile.Options.Schedule.DurationTypeUnits, false);
             m_Milestone.Bool = false;
 
             DateTime actualStart = DateTime.MaxValue;
@@ -584,9 +582,7 @@ namespace ValdeTra.Mpp
             {
                 span = from <= to ? cal.getTimeSpan(from, to) : cal.getTimeSpan(to, from).Negate();
             }
-            MPPDuration slack = new MPPDuration(ParentFile, span);
-            slack.ChangeUnits(units);
-            return slack;
+            return new MPPDuration(ParentFile, span, units, false);
         }
 
         /// <summary>

@@ -62,6 +62,29 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(EngineProject.Task(f, "B").Finish.Date, EngineProject.Task(g, "B").Finish.Date);
         }
 
+        /// <summary>
+        /// MS Project XML opened as the application opens it (imported into a new project, then
+        /// scheduled) keeps the assignments' work and cost, and saves as .mpp, on a 7.5-hour day.
+        /// </summary>
+        [Fact]
+        public void MsProjectXmlOpenedKeepsWorkAndCostAndSavesAsMpp()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            f.DefaultSettings.setDefaultHoursInDay = 7.5f;
+            var a = EngineProject.Add(f, "A", "1d");
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "10");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            var xml = new MemoryStream();
+            f.Save(xml, "XML");
+
+            var g = new MPPFile(EngineProject.Lang, true, EngineProject.Create());
+            g.ImportFromXML(new MemoryStream(xml.ToArray()));
+            g.Import(true);
+            var a2 = EngineProject.Task(g, "A");
+            Assert.Equal((7.5, 75m), (a2.Work.Span().TotalHours, a2.Cost.Cost));
+            g.Save(new MemoryStream(), "MPP");
+        }
+
         [Fact]
         public void ProjectSavedWithAPasswordOpensWithItAndRefusesAWrongOne()
         {
