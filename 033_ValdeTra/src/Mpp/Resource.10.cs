@@ -42,7 +42,18 @@ namespace ValdeTra.Mpp
             }
             ParentFile.undoManager.RegisterAction(UndoRedo.ActionType.Cell, this, ClassType.RESOURCE, field, bulkOperationGuid);
 
+            string oldName = Name;
             bool ok = SetFieldValue(field, value);
+            // A merged resource stands for its children, the files' own resources, which are saved
+            // and looked up by name: they take the value, and the merged list its new name.
+            foreach (Resource child in Children)
+            {
+                child.SetFieldValue(field, value);
+            }
+            if (ok && IsSummary && field == Column.RESOURCE_NAME && ParentFile.VisibleParent.AllResourcesMerged?.Remove(oldName) == true)
+            {
+                ParentFile.VisibleParent.AllResourcesMerged[Name] = this;
+            }
             if (ok)
             {
                 if (m_UpdateNeeded != null) m_UpdateNeeded.Bool = true;

@@ -100,5 +100,34 @@ namespace Velvario.Tests.Engine033
             Assert.True(rows[0].UniqueID < 0);
             Assert.Equal("M", rows[1].Name);
         }
+
+        /// <summary>
+        /// With merging on, a name and rate typed on the resource sheet's new row are the saved
+        /// resource's, the one a task assigned by that name gets.
+        /// </summary>
+        [Fact]
+        public void AMergedResourceKeepsTheNameAndRateTypedOnTheSheet()
+        {
+            var f = EngineProject.Create(Monday);
+            var a = EngineProject.Add(f, "A", "2d");
+            f.MergeResources = true;
+            f.AllResourcesMerged = new System.Collections.Generic.Dictionary<string, Resource>();
+            var bob = f.ActiveViewData.InsertResources(0, 1)[0];
+            bob.SetField(Column.RESOURCE_NAME, "Bob");
+            bob.SetField(Column.RESOURCE_STANDARD_RATE, "50");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+
+            var g = SaveAndOpen(f);
+            Assert.Equal(new[] { "Bob" }, g.AllResources.Cast<Resource>().Select(r => r.Name));
+            Assert.Equal(800m, EngineProject.Task(g, "A").Cost.Cost);
+        }
+
+        /// <summary>A new project starts today at the default start time, and keeps it saved.</summary>
+        [Fact]
+        public void ANewProjectStartsTodayAtTheDefaultStartTime()
+        {
+            var g = SaveAndOpen(EngineProject.Create());
+            Assert.Equal(DateTime.Today.AddHours(8), g.ProjectHeader.StartDate);
+        }
     }
 }
