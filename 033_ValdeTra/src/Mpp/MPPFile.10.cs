@@ -676,13 +676,13 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// Makes a read file ready to show: numbering, outline and resource data, and with
         /// calculate a full schedule pass over it and its subprojects. A new file, read from a
-        /// template, starts today.
+        /// template, starts today at the default start time.
         /// </summary>
         public void Import(bool calculate)
         {
             if (this.IsNewFile)
             {
-                this.ProjectHeader.StartDate = DateTime.Today;
+                this.ProjectHeader.StartDate = ValdeTra.src.util.DateUtil.AddDefaultStartOrEndTimeOfDay(this, DateTime.Today, false);
             }
             if (this.DatePattern == null)
             {

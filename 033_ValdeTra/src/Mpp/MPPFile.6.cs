@@ -44,8 +44,8 @@ namespace ValdeTra.Mpp
             this.Lang = lang;
 
             this.process(doc);
-            // A project made from the template starts today, not on the template's own start.
-            this.ProjectHeader.StartDate = System.DateTime.Today;
+            // A project made from the template starts today at the default start time, not on the template's own start.
+            this.ProjectHeader.StartDate = ValdeTra.src.util.DateUtil.AddDefaultStartOrEndTimeOfDay(this, System.DateTime.Today, false);
 
             this.DatePattern = new MPPDatePattern(lang);
 
