@@ -417,8 +417,9 @@ namespace CylaNex
 
                 if (UseImages)
                 {
-                    // Icon slot width comes from the first icon scaled by zoom, or 18 with none.
-                    int W2 = (Images.Count > 0) ? (((AlveTra.PseudoDrawing.Image)(Images[0])).Width * xZoom / 100) : 18;
+                    // Icon slot width comes from the first icon scaled by zoom, or 18 (as TextWidth
+                    // counts each icon) with none or one without a size.
+                    int W2 = (Images.Count > 0 && ((AlveTra.PseudoDrawing.Image)(Images[0])).Width > 0) ? (((AlveTra.PseudoDrawing.Image)(Images[0])).Width * xZoom / 100) : 18;
                     // Only as many icons as fit are drawn: a 60-wide cell with 18-wide slots shows
                     // 3.
                     int iPos = Math.Min(Images.Count, (int)((W) - 2) / W2);

@@ -74,6 +74,41 @@ namespace Velvario.Tests.Reports
         }
 
         [Fact]
+        public void OverbudgetResourcesReportListsTheResourcesCostingMoreThanTheirBaseline()
+        {
+            var f = ReportPages.Project();
+            EngineProject.AddResource(f, "Ann");
+            var texts = ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.OverbudgetResources));
+            Assert.Equal(new[] { "Bob", "$240.00" }, texts.Where(t => t == "Ann" || t == "Bob" || t == "$240.00").Take(2));
+            Assert.DoesNotContain("Ann", texts);
+        }
+
+        class NoSize : AlveTra.PseudoDrawing.Image
+        {
+            public int Width { get; set; }
+            public int Height { get; set; }
+            public void Dispose() { }
+        }
+
+        /// <summary>Indicator images without a size (this source ships none) take the icon width the report counts.</summary>
+        [Fact]
+        public void TaskReportDrawsIndicatorsWithoutASize()
+        {
+            var f = ReportPages.Project();
+            EngineProject.Task(f, "A").SetField(Column.TASK_NOTES, "Pour the slab");
+            var images = RIndicators.miscellaneous;
+            RIndicators.miscellaneous = new AlveTra.PseudoDrawing.ImageList { Images = new AlveTra.PseudoDrawing.Image[] { new NoSize(), new NoSize(), new NoSize(), new NoSize() } };
+            try
+            {
+                Assert.Contains("A", ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.Task)));
+            }
+            finally
+            {
+                RIndicators.miscellaneous = images;
+            }
+        }
+
+        [Fact]
         public void WhoDoesWhatWhenPrintsEachDaysWorkInHours()
         {
             var texts = ReportPages.Print(ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.WhoDoesWhatWhen));
