@@ -103,7 +103,7 @@ namespace Velvario.ProjectMac
 			}
 			var report = _document.m_Reports.GetReport(_reports[row]);
 			var renderer = report == null ? null : ReportRenderer.DispatchReportRenderer(report);
-			if (renderer == null)
+			if (renderer == null || !AskFilterValues(report))
 				return;
 			Close();
 			NSPrintOperation.FromView(renderer, renderer.printInfo).RunOperation();
@@ -119,7 +119,7 @@ namespace Velvario.ProjectMac
 				return;
 			var report = _document.m_Reports.GetReport(_reports[row]);
 			var renderer = report == null ? null : ReportRenderer.GetReportForExport(report);
-			if (renderer == null)
+			if (renderer == null || !AskFilterValues(report))
 				return;
 			var types = new List<string>();
 			if (renderer.CanExportPDF)
@@ -130,6 +130,23 @@ namespace Velvario.ProjectMac
 				types.Add("XML");
 			_document._report = report;
 			new ChooseReportExportType(types) { OkWasPressed = type => _document.SaveAs(type, MyDocument.GetRibbonItemText("kExport", 15), true) }.showDialog();
+		}
+
+		/// <summary>
+		/// The values the report's filter asks for (the filter it lists its rows with: the project's,
+		/// else the global template's), asked as the Filter ribbon asks them, and the report's rows
+		/// listed again with them; false when cancelled.
+		/// </summary>
+		bool AskFilterValues(ReportBase report)
+		{
+			var simple = report as SimpleReport;
+			if (simple == null)
+				return true;
+			if (!_document.ShowFilterValuesDialogIfNcessary(ReportBase.WithGlobal<ValdeTra.Mpp.Filter>(_document.mppFile, f => f.Filters)
+				.FirstOrDefault(f => f.Name == simple.Definition.Filter && f.Type == simple.ReportClassType)))
+				return false;
+			simple.Init();
+			return true;
 		}
 
 		[Outlet]
