@@ -31,5 +31,28 @@ namespace Velvario.Tests.App005
             Assert.NotNull(build);
             Assert.Equal("3 days", build.Duration.ToString());
         }
+
+        /// <summary>
+        /// A duration typed into the first row's Duration cell moves that task's finish and its
+        /// successor's start; File > Save As writes them.
+        /// </summary>
+        [Fact]
+        public void ADurationTypedIntoTheSheetReschedulesTheProject()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var design = EngineProject.Add(f, "Design", "2d");
+            EngineProject.Link(EngineProject.Add(f, "Build", "3d"), design.VisibleID.ToString());
+            string path = Path.Combine(Path.GetTempPath(), "sheet-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            string saved = Path.ChangeExtension(path, ".saved.mpp");
+
+            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@256,45=5d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+
+            var g = EngineProject.Reopen(File.ReadAllBytes(saved), saved);
+            Assert.Equal(new DateTime(2026, 12, 18, 17, 0, 0), (DateTime)EngineProject.Task(g, "Design").Finish);
+            Assert.Equal(new DateTime(2026, 12, 21, 8, 0, 0), (DateTime)EngineProject.Task(g, "Build").Start);
+        }
     }
 }

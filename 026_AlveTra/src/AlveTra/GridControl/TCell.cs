@@ -2704,7 +2704,11 @@ namespace AlveTra.GridControl
                                     Text = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
                                     Global.app.changesWereMade = modified;
                                     if (modified)
+                                    {
                                         PColumn.ParentGrid.SaveSelection(false);
+                                        // The field is written without scheduling, so the project is scheduled here.
+                                        mFile.CalculateProject();
+                                    }
                                 }
                                 catch (MPPPredecessorsException ex)
                                 {
@@ -2917,6 +2921,8 @@ namespace AlveTra.GridControl
                             if (modified)
                             {
                                 PColumn.ParentGrid.SaveSelection(false);
+                                // The field is written without scheduling, so the project is scheduled here.
+                                mFile.CalculateProject();
                             }
                         }
                         else if (Current.GetType() == typeof(ValdeTra.Mpp.Resource))
