@@ -9,10 +9,18 @@ using Xunit;
 
 namespace Velvario.Tests.App005
 {
-    /// <summary>The application's start changes the process-wide state the other tests build on: it runs alone.</summary>
+    /// <summary>
+    /// The application's start changes the process-wide state the other tests build on: it runs alone, and
+    /// makes its own start-up of the grids, which the screen tests have made without the application.
+    /// </summary>
     [CollectionDefinition("Application", DisableParallelization = true)]
-    public class ApplicationCollection
+    public class ApplicationCollection : ICollectionFixture<ApplicationCollection>
     {
+        public ApplicationCollection()
+        {
+            AlveTra.Global.lang = null;
+            AlveTra.GridControl.TColumn.ColumnImages = null;
+        }
     }
 
     [Collection("Application")]
