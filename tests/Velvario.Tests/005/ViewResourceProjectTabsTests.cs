@@ -57,9 +57,6 @@ namespace Velvario.Tests.App005
             Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
             using (var stream = File.Create(Path))
                 project.Save(stream, "MPP");
-            // The 026 screen tests make part of the drawing library's start-up; the application makes its own
-            // (the overallocation indicator among it) only while that part is unset.
-            AlveTra.GridControl.TColumn.ColumnImages = null;
             var script = new Script(steps);
             Console.SetIn(script);
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { Path } });
