@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using AppKit;
+using Foundation;
+using Newtonsoft.Json;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    /// <summary>The View, Resource and Project tabs, clicked on standard input.</summary>
+    [Collection("Application")]
+    public class ViewResourceProjectTabsTests
+    {
+        /// <summary>
+        /// Standard input that types each line given and, for a check given between the lines, waits until the
+        /// application's run loop has run the lines before it and runs the check there.
+        /// </summary>
+        class Script : TextReader
+        {
+            readonly Queue<object> steps;
+            public Exception Failed;
+
+            public Script(object[] steps) { this.steps = new Queue<object>(steps); }
+
+            public override string ReadLine()
+            {
+                while (steps.Count > 0 && steps.Peek() is Action check)
+                {
+                    steps.Dequeue();
+                    // Before the run loop starts, work sent to the main thread runs at once on this one.
+                    Thread ran;
+                    do
+                    {
+                        ran = null;
+                        NSApplication.SharedApplication.InvokeOnMainThread(() => ran = Thread.CurrentThread);
+                        if (ran == Thread.CurrentThread) Thread.Sleep(20);
+                    }
+                    while (ran == Thread.CurrentThread);
+                    NSApplication.SharedApplication.InvokeOnMainThread(() => { try { check(); } catch (Exception e) { Failed ??= e; } });
+                }
+                return steps.Count > 0 ? (string)steps.Dequeue() : null;
+            }
+        }
+
+        /// <summary>The project file the last run opened (and quit saved).</summary>
+        static string Path;
+
+        /// <summary>Starts the application on the project with the script on standard input.</summary>
+        static void Run(MPPFile project, params object[] steps)
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(Path))
+                project.Save(stream, "MPP");
+            var script = new Script(steps);
+            Console.SetIn(script);
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { Path } });
+            if (script.Failed != null) throw script.Failed;
+        }
+
+        /// <summary>
+        /// Runs the application as a user signed in with an active business plan (as the account keeps it from an
+        /// earlier sign-in, read once the application has started), which levelling and risk ask for; signed out
+        /// again afterwards.
+        /// </summary>
+        static void RunOnBusinessPlan(MPPFile project, params object[] steps)
+        {
+            var defaults = NSUserDefaults.StandardUserDefaults;
+            Action signIn = () =>
+            {
+                defaults.SetString(JsonConvert.SerializeObject(new EmailToken { Email = "owner@example.test", Token = "token" }), UPSHelper.KEY_EMAIL_TOKEN);
+                defaults.SetString(JsonConvert.SerializeObject(new SolroTro.SubscriptionResponse
+                {
+                    SubscriptionType = "PMO", SubscriptionStatus = "Active", TeamType = "Business", Role = "Editor",
+                    StartDate = DateTime.Now.AddDays(-1), FinishDate = DateTime.Now.AddDays(30)
+                }), UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                UPSHelper.Instance.RefreshInformationFromStorage();
+            };
+            try
+            {
+                Run(project, new object[] { signIn }.Concat(steps).ToArray());
+            }
+            finally
+            {
+                defaults.RemoveObject(UPSHelper.KEY_EMAIL_TOKEN);
+                defaults.RemoveObject(UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                UPSHelper.Instance.RefreshInformationFromStorage();
+            }
+        }
+
+        static MyDocument Document => NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
+
+        /// <summary>The task names in the rows of the shown screen's grid.</summary>
+        static string[] Rows() =>
+            ((INewScreen)Document.CurrentScreen).GetGridControl().TRows.Cast<AlveTra.GridControl.TRow>().Select(r => (r.Tag as Task)?.Name).ToArray();
+
+        [Fact]
+        public void TaskSheetShowsTheProjectsTasks()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            EngineProject.Add(f, "B", "2d");
+            string[] rows = null;
+            Run(f, "OtherTaskViewsPopover.taskSheetButton", (Action)(() => rows = Rows()), "quit");
+            Assert.Equal(new[] { "A", "B" }, rows);
+        }
+
+        [Fact]
+        public void SortByFinishFromTheRibbon()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            EngineProject.Link(EngineProject.Add(f, "B", "2d"), "1");
+            EngineProject.Add(f, "C", "1d");
+            string[] rows = null;
+            bool shown = false;
+            Run(f, "MyDocument.sortButton", (Action)(() => shown = Document.sortTasksPopover.Shown),
+                "SortTasksPopover.sortFinishButton", (Action)(() => rows = Rows()), "quit");
+            Assert.True(shown);
+            Assert.Equal(new[] { "C", "A", "B" }, rows);
+        }
+
+        [Fact]
+        public void LevelAllDelaysTheOverallocatedResourcesTask()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var a = EngineProject.Add(f, "A", "3d");
+            var c = EngineProject.Add(f, "C", "4d");
+            EngineProject.AddResource(f, "Bob");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            c.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            RunOnBusinessPlan(f, "MyDocument.teamLevellAllButton", "LevelAllDialog.okButton", "LevelingResultsDialog.okButton", "quit");
+
+            var saved = EngineProject.Reopen(File.ReadAllBytes(Path), Path);
+            Assert.Equal(new DateTime(2026, 12, 14, 8, 0, 0), EngineProject.Task(saved, "A").Start);
+            Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(saved, "C").Start);
+        }
+
+        [Fact]
+        public void RiskIsEnabledFromTheRibbon()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            bool enabled = false;
+            RunOnBusinessPlan(f, "MyDocument.riskBtn", "RiskNotEnabledAlert.optionsButton", "OptionsDialog.enableRiskManagementCheck=on",
+                "OptionsDialog.okButton", (Action)(() => enabled = Document.mppFile.RiskManagement.Enabled), "quit");
+            Assert.True(enabled);
+        }
+    }
+}
