@@ -98,8 +98,11 @@ namespace AppKit
 			return EndEditing (field);
 		}
 
+		// Return is first offered to the field's delegate as insertNewline:, which may take it.
 		static bool EndEditing (NSTextField field)
 		{
+			if (field.Delegate?.DoCommandBySelector (field, new NSTextView { FieldEditor = true, Value = field.StringValue }, new ObjCRuntime.Selector ("insertNewline:")) == true)
+				return true;
 			field.DidEndEditing (new NSNotification ("NSTextDidEndEditingNotification", field, new NSDictionary ((NSString) "NSTextMovement", (NSNumber) 16)));
 			return field.PerformClick (null);
 		}

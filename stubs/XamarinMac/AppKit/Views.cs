@@ -754,11 +754,31 @@ namespace AppKit
 			set => base.StringValue = value ?? "";
 		}
 
-		public virtual void DidEndEditing (NSNotification notification) => EditingEnded?.Invoke (this, EventArgs.Empty);
+		public virtual void DidEndEditing (NSNotification notification)
+		{
+			EditingEnded?.Invoke (this, EventArgs.Empty);
+			Delegate?.EditingEnded (Post ("NSControlTextDidEndEditingNotification", notification));
+		}
 
-		public virtual void DidBeginEditing (NSNotification notification) => EditingBegan?.Invoke (this, EventArgs.Empty);
+		public virtual void DidBeginEditing (NSNotification notification)
+		{
+			EditingBegan?.Invoke (this, EventArgs.Empty);
+			Delegate?.EditingBegan (Post ("NSControlTextDidBeginEditingNotification", notification));
+		}
 
-		public virtual void DidChange (NSNotification notification) => Changed?.Invoke (this, EventArgs.Empty);
+		public virtual void DidChange (NSNotification notification)
+		{
+			Changed?.Invoke (this, EventArgs.Empty);
+			Delegate?.Changed (Post ("NSControlTextDidChangeNotification", notification));
+		}
+
+		// The field posts its editing as the control's notification, which its delegate hears (controlTextDid…:).
+		NSNotification Post (string name, NSNotification notification)
+		{
+			var posted = new NSNotification (name, this, notification?.UserInfo);
+			NSNotificationCenter.DefaultCenter.PostNotification (posted);
+			return posted;
+		}
 	}
 
 	[Register ("NSSecureTextField", true)]
