@@ -44,10 +44,12 @@ namespace AppKit
 			var made = new List<NSObject> ();
 			var placed = new List<(NSView, NSView)> ();
 			Fill (owner, topView, made, placed, 0, nibOwner ?? owner);
-			// The views a nib lays out inside its views (not its controls, which it sizes to their content) fill the
-			// view they are in and follow its size.
-			foreach (var view in made.OfType<NSView> ().Select (v => v.EnclosingScrollView ?? v).Where (v => v.Superview != null && !(v is NSControl) && v.Frame.Size.IsEmpty)) {
-				view.Frame = view.Superview.Bounds;
+			// The views a nib lays out inside its views (not its controls, which it sizes to their content), and the
+			// scroll views it puts into its top view, fill the view they are in and follow its size.
+			foreach (var (parent, view) in made.OfType<NSView> ().Select (v => v.EnclosingScrollView ?? v)
+					.Select (v => (v.Superview ?? (v is NSScrollView ? placed.FirstOrDefault (p => p.Item2 == v).Item1 : null), v))
+					.Where (p => p.Item1 != null && !(p.v is NSControl) && p.v.Frame.Size.IsEmpty)) {
+				view.Frame = parent.Bounds;
 				view.AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable;
 			}
 			foreach (var obj in made)

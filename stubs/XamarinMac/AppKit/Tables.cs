@@ -298,6 +298,8 @@ namespace AppKit
 		readonly List<NSTableColumn> columns = new List<NSTableColumn> ();
 		readonly SortedSet<nint> selectedRows = new SortedSet<nint> ();
 		readonly SortedSet<nint> selectedColumns = new SortedSet<nint> ();
+		readonly Dictionary<string, NSNib> nibs = new Dictionary<string, NSNib> ();
+		readonly Dictionary<(nint Column, nint Row), NSView> cellViews = new Dictionary<(nint Column, nint Row), NSView> ();
 
 		public NSTableView ()
 		{
@@ -393,10 +395,19 @@ namespace AppKit
 		{
 			var count = RowCount;
 			selectedRows.RemoveWhere (r => r >= count);
+			DropViews (cellViews.Keys.ToList ());
 		}
 
-		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes)
+		public virtual void ReloadData (NSIndexSet rowIndexes, NSIndexSet columnIndexes) =>
+			DropViews (cellViews.Keys.Where (c => rowIndexes.Contains ((nuint) c.Row) && columnIndexes.Contains ((nuint) c.Column)).ToList ());
+
+		// A reload lets go of the cells' views; the delegate is asked for them again.
+		void DropViews (List<(nint Column, nint Row)> cells)
 		{
+			foreach (var cell in cells) {
+				cellViews [cell].RemoveFromSuperview ();
+				cellViews.Remove (cell);
+			}
 		}
 
 		public virtual void NoteNumberOfRowsChanged () => ReloadData ();
@@ -535,9 +546,20 @@ namespace AppKit
 
 		public virtual nint ColumnForView (NSView view) => -1;
 
-		// Nothing is laid out on screen: a view for a cell is asked of the delegate when wanted.
-		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary) =>
-			makeIfNecessary && column >= 0 && column < columns.Count ? Delegate?.GetViewForItem (this, columns [(int) column], row) : null;
+		// Nothing is laid out on screen: a cell's view is asked of the delegate when first wanted and kept
+		// in the table at the cell's place, as a table keeps the views of the rows it shows.
+		public virtual NSView GetView (nint column, nint row, bool makeIfNecessary)
+		{
+			if (cellViews.TryGetValue ((column, row), out var view) || !makeIfNecessary || column < 0 || column >= columns.Count)
+				return view;
+			view = Delegate?.GetViewForItem (this, columns [(int) column], row);
+			if (view != null) {
+				cellViews [(column, row)] = view;
+				view.Frame = GetCellFrame (column, row);
+				AddSubview (view);
+			}
+			return view;
+		}
 
 		public virtual NSView GetView (nint column, nint row) => GetView (column, row, true);
 
@@ -546,11 +568,18 @@ namespace AppKit
 		public virtual NSTableRowView GetRowView (nint row, bool makeIfNecessary) =>
 			makeIfNecessary ? Delegate?.CoreGetRowView (this, row) ?? new NSTableRowView () : null;
 
-		public virtual NSView MakeView (string identifier, NSObject owner) => null;
-
-		public virtual void RegisterNib (NSNib nib, string identifier)
+		// No nib file exists here: the nib registered for the identifier makes a view of the class registered
+		// under the nib's name, loaded as the nib would be for its owner; a view with no nib is not made.
+		public virtual NSView MakeView (string identifier, NSObject owner)
 		{
+			if (identifier == null || !nibs.TryGetValue (identifier, out var nib) || !(Nib.Make (Nib.Registered (nib.NibName)) is NSView view))
+				return null;
+			Nib.Load (view, view, owner);
+			view.Identifier = identifier;
+			return view;
 		}
+
+		public virtual void RegisterNib (NSNib nib, string identifier) => nibs [identifier] = nib;
 
 		public virtual void SetDropRowDropOperation (nint row, NSTableViewDropOperation dropOperation)
 		{

@@ -29,6 +29,9 @@ namespace AppKit
 				matrix.SelectCell (row, column);
 				return matrix.PerformClick (null);
 			case NSTableView table when place [0] == '[' && row >= 0 && row < table.RowCount && column < table.ColumnCount:
+				// A table whose class handles the mouse itself gets the click at the cell's view, which takes the typing.
+				if (HandlesMouse (table) && column >= 0 && table.GetView (column, row, true) is NSView cellView && !(cellView is NSControl))
+					return value == null ? Nib.Click (cellView) : Enter (cellView, value);
 				// A click on a row selects it and sends the table's action; a control in the cell takes the click.
 				table.ClickedRow = row;
 				table.ClickedColumn = column;
@@ -107,17 +110,19 @@ namespace AppKit
 			return field.PerformClick (null);
 		}
 
-		// Keystrokes go to the field the view edits in, or else to the view, which may open one for
-		// them; Return then ends the editing.
+		// Keystrokes go to the field the view edits in, or else to the view: the first may open one,
+		// which takes the rest as typed; Return then ends the editing.
 		static bool Type (NSView view, string text)
 		{
 			var field = Editor (view);
 			if (field != null)
 				return Return (field, text);
-			Key (view, text, 0);
+			Key (view, text.Length > 1 ? text.Substring (0, 1) : text, 0);
 			field = Editor (view);
 			if (field != null)
-				return EndEditing (field);
+				return Return (field, text);
+			if (text.Length > 1)
+				Key (view, text.Substring (1), 0);
 			Key (view, "\r", (ushort) NSKey.Return);
 			return true;
 		}
