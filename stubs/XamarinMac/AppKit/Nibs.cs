@@ -390,11 +390,15 @@ namespace AppKit
 		// through the main menu's items that MainMenu.xib connects.
 		internal static bool Fire (string name)
 		{
-			// After the outlet, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to
-			// type or choose (UserInput); an object of that very class comes before one of a subclass.
+			// After the outlet, "/Title" names the button of that title among the views in the view it
+			// holds, "[row]", "[row,column]" or "@x,y" says where to click and "=value" what to type or
+			// choose (UserInput); an object of that very class comes before one of a subclass.
 			var equals = name.IndexOf ('=');
 			var value = equals > 0 ? name.Substring (equals + 1) : null;
 			name = equals > 0 ? name.Substring (0, equals) : name;
+			var slash = name.IndexOf ('/');
+			var title = slash > 0 ? name.Substring (slash + 1) : null;
+			name = slash > 0 ? name.Substring (0, slash) : name;
 			var at = name.IndexOfAny (new [] { '[', '@' });
 			var place = at > 0 ? name.Substring (at) : null;
 			name = at > 0 ? name.Substring (0, at) : name;
@@ -406,7 +410,7 @@ namespace AppKit
 				for (var t = owner.GetType (); t != null; t = t.BaseType) {
 					var property = t.GetProperty (member, Members);
 					if (property != null && property.GetIndexParameters ().Length == 0)
-						return UserInput.Act (property.GetValue (owner), place, value);
+						return UserInput.Act (title == null ? property.GetValue (owner) : Titled (property.GetValue (owner), title), place, value);
 					var action = t.GetMethods (Members).FirstOrDefault (m => m.Name == member && m.GetParameters ().Length == 1 && m.GetCustomAttribute<ActionAttribute> () != null);
 					if (action != null && owner != NSApplication.SharedApplication.Delegate) {
 						Call (action, owner, new object [] { null });
@@ -415,6 +419,22 @@ namespace AppKit
 				}
 			}
 			return false;
+		}
+
+		// The button of that title (its line breaks read as spaces) among the views in a view, or in the
+		// view a popover or window shows, as a user finds it by what it says.
+		static NSButton Titled (object obj, string title)
+		{
+			var next = new Queue<NSView> ();
+			next.Enqueue ((obj as NSPopover)?.ContentViewController?.View ?? (obj as NSWindow)?.ContentView ?? obj as NSView);
+			while (next.Count > 0) {
+				var view = next.Dequeue ();
+				if (view is NSButton button && string.Join (" ", (button.Title ?? "").Split ((char []) null, StringSplitOptions.RemoveEmptyEntries)) == title)
+					return button;
+				foreach (var subview in view?.Subviews ?? new NSView [0])
+					next.Enqueue (subview);
+			}
+			return null;
 		}
 
 		// A control clicks itself; a view that is not one, or whose class handles the mouse itself,
