@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    [Collection("Application")]
+    public class AssignResourcesTests
+    {
+        /// <summary>
+        /// Task B's row (after A, which Bob works on) is clicked, Assign Resources opened from the
+        /// ribbon and Bob's name cell clicked in the dialog's grid, then Assign and OK; File > Save As
+        /// writes the assignment to the file.
+        /// </summary>
+        [Fact]
+        public void AssignsTheResourceClickedInTheDialogsGrid()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            EngineProject.Link(EngineProject.Add(f, "B", "2d"), "1");
+            string path = Path.Combine(Path.GetTempPath(), "assign-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            string saved = Path.ChangeExtension(path, ".saved.mpp");
+
+            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.assignResourcesButton\nAssignPopover.resourceButton\n" +
+                "AssignResourcesDialog.grid[0,1]\nAssignResourcesDialog.assignBtn\nAssignResourcesDialog.okBtn\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+
+            var b = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "B");
+            Assert.Equal(new[] { "Bob" }, b.ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name));
+        }
+    }
+}
