@@ -94,6 +94,7 @@ namespace Velvario.ProjectMac {
 
 			foreach (RibbonButton button in AllButtons())
 				button.ParentDocument = document;
+			((PopoversRibbon.NewVisualReportPopover)document.NewVisualReporsPopover.ContentViewController.View).Document = document;
 
 			SetLocksForButtons();
 		}

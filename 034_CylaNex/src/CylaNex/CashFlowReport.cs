@@ -132,8 +132,9 @@ namespace CylaNex
                         double lTmin = 0;
                         for (DateTime t = start; t < next; t = t.AddDays(1))
                         {
-                            if (t >= task.Start && t <= task.Finish)
-                                lTmin += task.GetCalendar(false, false).GetHoursTillDayEnd(t);
+                            // The day's working hours of the task: from its start on its first day, up to its finish on its last.
+                            if (t.AddDays(1) > task.Start && t <= task.Finish)
+                                lTmin += task.GetCalendar(false, false).GetHoursTillDayEnd(t < task.Start ? task.Start : t) - (t.AddDays(1) > task.Finish ? task.GetCalendar(false, false).GetHoursTillDayEnd(task.Finish) : 0);
                         }
 
                         if ((task.Finish <= next) & firstUse)
@@ -324,13 +325,13 @@ namespace CylaNex
             }
             sw.WriteLine();
 
-            int itemIndex = 0;
-            foreach (Task t in mReportFile.AllTasks)
+            // The rows of the tasks, summaries (whose values are hidden) and the total left out.
+            foreach (CFItem item in Items)
             {
-                if (!t.IsNull && (t.UniqueID > 0) && (t.Summary == false) && (itemIndex < Items.Count))
+                if (item.task != null && !item.hidden)
                 {
-                    sw.Write(CEscape(t.Name) + Comma);
-                    foreach (decimal v in ((CFItem)Items[itemIndex++]).values)
+                    sw.Write(CEscape(item.task.Name) + Comma);
+                    foreach (decimal v in item.values)
                     {
                         sw.Write(CEscape(mReportFile.CurrencySettings.CurrencySymbol + v.ToString("N", Nfi)));
                         sw.Write(Comma);

@@ -318,6 +318,8 @@ namespace CylaNex.Core.Data
                 if (!String.IsNullOrEmpty(chartDef.GroupBy))
                 {
                     view.GroupName = chartDef.GroupBy;
+                    // The file's group of that name, else its global template's (SetRel looks in the file only).
+                    view.Group = projectFile.Global?.Groups.Cast<Group>().FirstOrDefault(g => g.Type == ClassType.Task && g.Name == chartDef.GroupBy);
                 }
                 view.Highlight = false;
                 view.ItemsType = ClassType.Task;
@@ -366,6 +368,9 @@ namespace CylaNex.Core.Data
                 // under their parents.
                 view.Sort.KeepOutlineStructure = chartDef.ShowHierarchy;
                 ApplyTempViewSort(view, chartDef.SortBy);
+                // Outline levels go back to the file's first, so an earlier grouping does not carry over.
+                foreach (Task task in projectFile.AllTasks)
+                    task.OutlineLevel = task.OutlineLevelOriginal;
                 view.Fill(projectFile, projectFile.Lang.ValueForKey(TaskDummyViewKey));
                 projectFile.ProjectHeader.ShowProjectSummaryTask = showProjectSummaryTask;
                 

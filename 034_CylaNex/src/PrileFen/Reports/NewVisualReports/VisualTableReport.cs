@@ -729,7 +729,8 @@ namespace PrileFen.Reports.NewVisualReports
         public override void Export(string FileName, Stream stream)
         {
             // Detail lists are built just before the base export, so they reflect the grid's
-            // current rows.
+            // current rows; reading Computations first fills the grid when nothing has printed it yet.
+            _ = Computations;
             CreateExportData();
             base.Export(FileName, stream);
         }
