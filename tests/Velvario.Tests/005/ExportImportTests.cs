@@ -100,5 +100,85 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "3 days", "2 days", "0 days" }, tasks.Select(t => t.GetTaskFieldText(Column.TASK_DURATION, 0, EngineProject.Lang)));
             Assert.Equal(new[] { "", "1", "2" }, tasks.Select(t => t.GetTaskFieldText(Column.TASK_PREDECESSORS, 0, EngineProject.Lang)));
         }
+
+        /// <summary>
+        /// A project with a summary, Phase (Design and Build, 3 and 4 days, linked), and a task, Docs.
+        /// </summary>
+        static string PhaseProject()
+        {
+            string project = Temp(".mpp");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Phase", null);
+            var design = EngineProject.Add(f, "Design", "3d");
+            var build = EngineProject.Add(f, "Build", "4d");
+            EngineProject.Add(f, "Docs", "1d");
+            f.ActiveViewData.IndentTasks(new System.Collections.Generic.List<Task> { design, build });
+            EngineProject.Link(build, design.VisibleID.ToString());
+            using (var stream = File.Create(project))
+                f.Save(stream, "MPP");
+            return project;
+        }
+
+        /// <summary>
+        /// Critical Tasks, a visual table report, exported as CSV before anything printed it: its task rows.
+        /// </summary>
+        [Fact]
+        public void CriticalTasksReportExportsItsRowsAsCsv()
+        {
+            string critical = Temp(".csv");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[2]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", critical));
+
+            Assert.Equal(new[] { "Design", "Build" }, File.ReadAllLines(critical).Skip(4).Select(l => l.Split(',')[1].Trim('"')));
+        }
+
+        /// <summary>
+        /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
+        /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
+        /// </summary>
+        [Fact]
+        public void TaskCostOverviewChartsTheTopLevelTasksAndTheirStatus()
+        {
+            MyDocument document = null;
+            Run(PhaseProject(), new Input(d => { document = d; d.mppFile.Groups.Remove(d.mppFile.Groups.Cast<Group>().Single(g => g.Name == "Status")); },
+                "MyDocumentController.visualReportsMenuItem", "VisualReportsDialog.listView[8]", "VisualReportsDialog.okButton",
+                "MyDocumentController.visualReportsMenuItem", "VisualReportsDialog.listView[8]", "VisualReportsDialog.okButton"));
+
+            var report = document.ReportDesigner.Controller.Report;
+            Assert.Equal("Task Cost Overview", report.Definition.Title);
+            Assert.Equal(new[] { "Phase", "Docs" }, report.Data.ChartsData[report.Definition.Charts[0].Guid].Labels);
+            Assert.Equal(new[] { "Status: Future Task" }, report.Data.ChartsData[report.Definition.Charts[1].Guid].Labels);
+        }
+
+        /// <summary>
+        /// Report > New Report > Table, named Costs, for a signed-in user: the project holds the report,
+        /// shown in the report designer.
+        /// </summary>
+        [Fact]
+        public void NewTableReportIsAddedToTheProject()
+        {
+            MyDocument document = null;
+            try
+            {
+                Run(PhaseProject(), new Input(d =>
+                {
+                    document = d;
+                    NSUserDefaults.StandardUserDefaults.SetString("{\"Email\":\"ann@team.test\",\"Token\":\"t0k3n\"}", UPSHelper.KEY_EMAIL_TOKEN);
+                    NSUserDefaults.StandardUserDefaults.SetString("{\"SubscriptionType\":\"PMO\",\"SubscriptionStatus\":\"Active\",\"FinishDate\":\"2099-01-01T00:00:00\",\"TeamType\":\"Business\",\"Role\":\"Editor\"}", UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                    UPSHelper.Instance.RefreshInformationFromStorage();
+                }, "ReportsRibbonBand.newReportBtn", "NewVisualReportPopover.newTableReportBtn", "ReportNameDialog.nameTextField=Costs", "ReportNameDialog.okButton"));
+            }
+            finally
+            {
+                NSUserDefaults.StandardUserDefaults.RemoveObject(UPSHelper.KEY_EMAIL_TOKEN);
+                NSUserDefaults.StandardUserDefaults.RemoveObject(UPSHelper.KEY_SUBSCRIPTION_RESPONSE);
+                UPSHelper.Instance.RefreshInformationFromStorage();
+            }
+
+            Assert.Equal(new[] { "Costs" }, document.mppFile.VisualReports.Select(r => r.Title));
+            Assert.Single(document.mppFile.VisualReports[0].Tables);
+            Assert.Same(document.ReportDesigner, document.CurrentScreen);
+        }
     }
 }

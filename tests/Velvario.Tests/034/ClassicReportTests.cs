@@ -79,5 +79,25 @@ namespace Velvario.Tests.Reports
             var texts = ReportPages.Print(ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.WhoDoesWhatWhen));
             Assert.Equal(new[] { "12/14", "12/15", "12/16", "12/17", "12/18", "Bob", "8 hrs", "8 hrs", "8 hrs", "A", "8 hrs", "8 hrs", "8 hrs" }, texts);
         }
+
+        [Fact]
+        public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
+        {
+            var f = EngineProject.Create(new System.DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Phase", null);
+            var design = EngineProject.Add(f, "Design", "3d");
+            var build = EngineProject.Add(f, "Build", "4d");
+            f.ActiveViewData.IndentTasks(new System.Collections.Generic.List<Task> { design, build });
+            EngineProject.AddResource(f, "Ann").SetField(Column.RESOURCE_STANDARD_RATE, "50");
+            EngineProject.Link(build, design.VisibleID.ToString());
+            design.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
+            build.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
+            var stream = new MemoryStream();
+            ReportPages.Reports(f).GetReport(ReportsStandardEnum.CashFlow).Export("CashFlow.csv", stream);
+            var sep = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+            Assert.Equal(new[] { string.Join(sep, "\"Design\"", "\"$1,200.00\"", "\"$0.00\"", "\"$0.00\"", "\"$1,200.00\"", ""),
+                string.Join(sep, "\"Build\"", "\"$800.00\"", "\"$800.00\"", "\"$0.00\"", "\"$1,600.00\"", "") },
+                Encoding.UTF8.GetString(stream.ToArray()).Split('\n').Skip(1).Select(l => l.TrimEnd('\r')).Where(l => l != ""));
+        }
     }
 }
