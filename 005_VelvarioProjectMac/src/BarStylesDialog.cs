@@ -495,6 +495,7 @@ namespace Velvario.ProjectMac
                     {
                         case 0:
                             contentCol.text = bar.Style_Name;
+                            contentCol.dataType = MPPFieldType.STRING;
                             break;
                         case 1:
                             // The appearance cell is drawn from nine values joined by "~", in this

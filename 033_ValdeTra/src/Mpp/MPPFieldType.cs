@@ -6,6 +6,8 @@ namespace ValdeTra.Mpp
     /// </summary>
     public enum MPPFieldType
     {
+        // The first member is the default (default(MPPFieldType)) that the application's grids give a list column.
+        MPPTextList,
         NONE,
         INT,
         BOOL,
@@ -32,7 +34,6 @@ namespace ValdeTra.Mpp
         MPPResourceType,
         MPPTaskType,
         MPPTaskMode,
-        MPPTextList,
         MPPWork,
         MPPWorkContour,
         MPPWorkgroup,

@@ -749,6 +749,11 @@ namespace AppKit
 
 		public virtual void SelectText (NSObject sender) => Window?.MakeFirstResponder (this);
 
+		// A field that becomes first responder edits in the window's field editor, a text view holding its
+		// text, which takes its place as first responder (the field's CurrentEditor) and hands actions on to it.
+		public override bool BecomeFirstResponder () =>
+			Window == null || !(Editable || Selectable) || Window.MakeFirstResponder (new NSTextView { FieldEditor = true, Value = StringValue, NextResponder = this });
+
 		public override string StringValue {
 			get => base.StringValue;
 			set => base.StringValue = value ?? "";

@@ -34,5 +34,29 @@ namespace Velvario.Tests.App005
             var b = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "B");
             Assert.Equal(new[] { "Bob" }, b.ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name));
         }
+
+        /// <summary>
+        /// Task B's row is clicked, Task Information opened from the ribbon and Bob's name typed into
+        /// the first row of its Resources grid (the resources' combo box), then OK; File > Save As writes
+        /// the assignment to the file.
+        /// </summary>
+        [Fact]
+        public void AssignsTheResourceTypedIntoTaskInformationsResourcesGrid()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            EngineProject.Add(f, "B", "2d");
+            string path = Path.Combine(Path.GetTempPath(), "taskinfo-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            string saved = Path.ChangeExtension(path, ".saved.mpp");
+
+            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.taskinfoButton\nTaskInfoDialog.resourcesGrid[0,0]=Bob\n" +
+                "TaskInfoDialog.okButton\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
+            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+
+            var b = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "B");
+            Assert.Equal(new[] { "Bob" }, b.ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name));
+        }
     }
 }
