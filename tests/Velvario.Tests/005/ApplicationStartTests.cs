@@ -19,7 +19,6 @@ namespace Velvario.Tests.App005
         public ApplicationCollection()
         {
             AlveTra.Global.lang = null;
-            AlveTra.GridControl.TColumn.ColumnImages = null;
         }
     }
 
