@@ -67,6 +67,9 @@ namespace AppKit
 				if (index >= 0)
 					combo.SelectItem (index);
 				return Return (combo, value);
+			case NSComboBoxCell comboCell:
+				comboCell.StringValue = value;
+				return true;
 			case NSTextField field:
 				return Return (field, value);
 			case NSButton button when value == "on" || value == "off":
