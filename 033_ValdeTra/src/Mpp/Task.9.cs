@@ -841,7 +841,7 @@ namespace ValdeTra.Mpp
                 ParentTask.Summary.Bool = true;
 
                 // A task comes back active only when its parent is active.
-                m_Active.Bool = ParentTask.m_Active.Bool;
+                m_Active.Bool = ParentTask.IsActive;
 
                 // WBS codes are rebuilt across the file because the new place in the outline
                 // changes the numbering.

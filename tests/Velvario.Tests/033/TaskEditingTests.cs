@@ -52,5 +52,17 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(0, b.Successors.Count);
             Assert.Equal(Monday, c.Start.Date);
         }
+
+        /// <summary>
+        /// The 2000-2007 readers leave a task's Active unset, which counts as active: a task typed in
+        /// under such a parent (the project's summary) is active too.
+        /// </summary>
+        [Fact]
+        public void TaskAddedUnderAParentWithNoActiveValueIsActive()
+        {
+            var f = EngineProject.Create(Monday);
+            f.ProjectTask.Active = null;
+            Assert.True(EngineProject.Add(f, "A", "1d").IsActive);
+        }
     }
 }
