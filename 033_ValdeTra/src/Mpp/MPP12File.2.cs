@@ -1848,7 +1848,6 @@ namespace ValdeTra.Mpp {
                 // These run after the task aliases but before the resource aliases below. They see
                 // renamed task fields but not yet renamed resource fields.
                 file.Outline_Code.ProcessProps();
-                file.RiskManagement.Init(file);
                 EnhancedCalendarViewUtils.AddEnhancedCalendarView(file);
 
                 DirectoryEntry resourceDir = (DirectoryEntry)projectDir.getEntry("TBkndRsc");

@@ -1582,7 +1582,6 @@ namespace ValdeTra.Mpp
                 }
 
                 file.Outline_Code.ProcessProps();
-                file.RiskManagement.Init(file);
 
                 // Add the default Calendar view.
                 EnhancedCalendarViewUtils.AddEnhancedCalendarView(file);

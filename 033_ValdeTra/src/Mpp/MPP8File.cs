@@ -111,7 +111,6 @@ namespace ValdeTra.Mpp
             file.UpdateCurrencyFormat("");
 
             file.Outline_Code.ProcessProps();
-            file.RiskManagement.Init(file);
             ValdeTra.src.support.CalendarView.EnhancedCalendarViewUtils.AddEnhancedCalendarView(file);
         }
 

@@ -1018,9 +1018,6 @@ namespace ValdeTra.Mpp
 
                 file.Outline_Code.ProcessProps();
 
-                // Runs after the outline codes have taken the properties.
-                file.RiskManagement.Init(file);
-
                 ValdeTra.src.support.CalendarView.EnhancedCalendarViewUtils.AddEnhancedCalendarView(file);
           }
             catch (SubprojectNotFoundException ex)

@@ -252,6 +252,9 @@ namespace ValdeTra.Mpp
                     throw new Exception("switch (format) (type=" + iSwitch.ToString() + "): " + ex.Message, ex);
                 }
 
+                // The risk table, group and view go in beside the tables, groups and filters read.
+                RiskManagement.Init(this);
+
                 // Post-processing relies on the tasks, views and calendars that the format parser
                 // loaded.
                 PostProcessing();

@@ -147,9 +147,13 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "A", "3d");
             bool enabled = false;
+            ViewData view = null;
             RunOnBusinessPlan(f, "MyDocument.riskBtn", "RiskNotEnabledAlert.optionsButton", "OptionsDialog.enableRiskManagementCheck=on",
-                "OptionsDialog.okButton", (Action)(() => enabled = Document.mppFile.RiskManagement.Enabled), "quit");
+                "OptionsDialog.okButton", (Action)(() => (enabled, view) = (Document.mppFile.RiskManagement.Enabled, Document.mppFile.ActiveViewData)), "quit");
             Assert.True(enabled);
+            // the risk view is shown, grouped by the risk field
+            Assert.Equal("Risk View", view.EnglishName);
+            Assert.Equal(view.mFile.RiskManagement.RiskFieldId, ((Group.GroupBy)view.Group.Rows[0]).FieldName);
         }
     }
 }

@@ -288,7 +288,7 @@ namespace ValdeTra.src.support.RiskManagement
 
         private void AddRiskView()
         {
-            if ( m_ParentFile == null || m_ParentFile.Filters == null || m_ParentFile.Filters.Count == 0 )
+            if ( m_ParentFile == null || m_ParentFile.Global == null || m_ParentFile.Filters == null || m_ParentFile.Filters.Count == 0 )
                 return;
 
             // First throws if no filter has the English name "All Tasks".
