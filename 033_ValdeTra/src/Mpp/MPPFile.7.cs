@@ -214,6 +214,15 @@ namespace ValdeTra.Mpp
             }
             // This block uses 2-byte alignment through the align overload of replaceData.
             replaceData(ref data, 54525961, sizeFieldSize, type, (short)(this.ProjectHeader.ShowProjectSummaryTask ? 1 : 0));
+            // The AutoFilter button's state (Filter Active), a record the template's Props lack,
+            // goes at their end: a 12-byte header (length 2, key, type 2) and the flag.
+            Array.Resize(ref data, data.Length + 14);
+            MPPUtility.setInt(data, data.Length - 14, 2);
+            MPPUtility.setInt(data, data.Length - 10, 54525962);
+            MPPUtility.setInt(data, data.Length - 6, 2);
+            MPPUtility.setShort(data, data.Length - 2, (short)(this.AutoFilterActive ? 1 : 0));
+            MPPUtility.ShortAdd(data, 12, 1);
+            headerSize += 14;
             headerSize += replaceData(ref data, 54525959, sizeFieldSize, type, DefaultViewName);
             if (PageSetupTimescaleDateRangeStart != DateTime.MinValue)
                 replaceData(ref data, 54525981, sizeFieldSize, type, PageSetupTimescaleDateRangeStart);

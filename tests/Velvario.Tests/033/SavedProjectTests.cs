@@ -129,5 +129,18 @@ namespace Velvario.Tests.Engine033
             var g = SaveAndOpen(EngineProject.Create());
             Assert.Equal(DateTime.Today.AddHours(8), g.ProjectHeader.StartDate);
         }
+
+        [Fact]
+        public void ASaveKeepsTheAutoFilterOn()
+        {
+            var f = EngineProject.Create(Monday);
+            EngineProject.Add(f, "A", "3d");
+            EngineProject.Add(f, "B", "2d");
+            // as the AutoFilter button and the Name column's list with only A checked do
+            f.AutoFilterActive = true;
+            f.ActiveViewData.AutoFilter.TreeFilterInstance.ModifyFilter(Column.TASK_NAME, new System.Collections.Generic.List<object> { "A" });
+
+            Assert.True(SaveAndOpen(f).AutoFilterActive);
+        }
     }
 }
