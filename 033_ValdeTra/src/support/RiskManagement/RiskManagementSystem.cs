@@ -291,8 +291,9 @@ namespace ValdeTra.src.support.RiskManagement
             if ( m_ParentFile == null || m_ParentFile.Global == null || m_ParentFile.Filters == null || m_ParentFile.Filters.Count == 0 )
                 return;
 
-            // First throws if no filter has the English name "All Tasks".
-            Filter filter = m_ParentFile.Filters.Cast<Filter>().First( f => f.EnglishName == "All Tasks" );
+            // First throws if no filter has the English name "All Tasks"; filters read are given
+            // theirs only after the views are set up, so their names are looked up too.
+            Filter filter = m_ParentFile.Filters.Cast<Filter>().First( f => f.EnglishName == "All Tasks" || Lang.GetFilterEnglishName( f.Name ) == "All Tasks" );
 
             ViewData viewToClone = m_ParentFile.Global.Views.FirstOrDefault( v => v.Value.EnglishName == "Gantt Chart" ).Value;
 
