@@ -221,10 +221,13 @@ namespace Velvario.ProjectMac
         }
 
         /// <summary>
-        /// Blocks until StopModal is called from WindowWillClose, then hides the window.
+        /// Blocks until StopModal is called from WindowWillClose, then hides the window. A row after
+        /// the first is shown in the modal loop the first one runs, which its StopModal ends.
         /// </summary>
         private void showDialog()
         {
+            if (NSApplication.SharedApplication.ModalWindow == this.Window)
+                return;
             NSApplication.SharedApplication.RunModalForWindow(this.Window);
             NSApplication.SharedApplication.EndSheet(this.Window);
             this.Window.OrderOut (this);
@@ -250,8 +253,7 @@ namespace Velvario.ProjectMac
         }
 
         /// <summary>
-        /// Called again for each row, so every further row adds one level of call depth and of
-        /// nested modal loop.
+        /// Called again for each row, so every further row adds one level of call depth.
         /// </summary>
         private void ShowForm()
         {

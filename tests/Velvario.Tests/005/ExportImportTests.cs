@@ -134,6 +134,21 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Tasks Starting Soon asks the two dates of its filter, one after the other, and is exported.
+        /// </summary>
+        [Fact]
+        public void TasksStartingSoonAsksItsTwoDatesAndExports()
+        {
+            string soon = Temp(".csv");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.currentActivitiesMenuItem", "ReportsWindow.listView[1]", "ReportsWindow.exportButton",
+                "FilterValues.buttonOK", "FilterValues.buttonOK",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", soon));
+
+            Assert.Contains("Tasks starting soon", File.ReadAllText(soon));
+        }
+
+        /// <summary>
         /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
         /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
         /// </summary>
