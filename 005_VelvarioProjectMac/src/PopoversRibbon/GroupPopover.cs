@@ -199,7 +199,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 
 					if (document.CurrentScreen is INewScreen)
 					{
-						document.FillScreen();
+						document.FillScreen(true);
 					}
 				}
 			};
