@@ -138,12 +138,14 @@ namespace Velvario.ProjectMac {
             if (mppFile.RestrictionManager.AreAnyRestriction) {
                 UnprotectEditingDialogController dialog = new UnprotectEditingDialogController(mppFile);
                 dialog.ShowDialog();
+                if (!mppFile.RestrictionManager.AreAnyRestriction) ChangesWereMade = true;
             } else {
                 // The business-plan check guards only the protect path. Unprotecting is never
                 // gated by it.
                 if (AppDelegate.Instance.ShowBusinessPlanUpgrade(eventId)) return;
                 ProtectEditingDialogController dialog = new ProtectEditingDialogController(mppFile);
                 dialog.ShowDialog();
+                if (mppFile.RestrictionManager.AreAnyRestriction) ChangesWereMade = true;
             }
         }
 

@@ -157,7 +157,8 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing
                 OkButtonActivated = () =>
                 {
                     // Runs only when the two passwords match; this dialog is then closed too,
-                    // while a mismatch or Cancel leaves it open.
+                    // once the confirmation's modal session has ended, while a mismatch or
+                    // Cancel leaves it open.
                     _mppfile.RestrictionManager.ProtectProject(new AccessDataModel
                     {
                         TeamMemberEmails = _teamMemberEmails,
@@ -166,9 +167,10 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing
 
                     Tracking.Track_ProjectRestrictions(Tracking.TrackedEvents.ProtectedProject);
                     HTrack.TrackEvent(HTrack.Events.HPM_ProtectEditing_ProtectEditing);
-                    Close();
                 }
             }.ShowDialog();
+            if (_mppfile.RestrictionManager.AreAnyRestriction)
+                Close();
         }
 
         /// <summary>
