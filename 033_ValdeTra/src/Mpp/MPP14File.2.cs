@@ -1330,7 +1330,7 @@ namespace ValdeTra.Mpp
                     }
 
                     offset += 4;
-                    itemCount = MPPUtility.getInt(data, offset);
+                    itemCount = offset < data.Length - 4 ? MPPUtility.getInt(data, offset) : 0;
                     offset += 4;
                     for (var loop = 0; loop < itemCount; ++loop)
                     {
