@@ -142,6 +142,46 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void GroupFromTheRibbonShowsItsGroupRows()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            string[] rows = null;
+            Run(f, "MyDocument.groupButton", "MyDocument.groupPopover/Milestones", (Action)(() => rows = Rows()), "quit");
+            Assert.Equal(new[] { "Milestone: No", "A" }, rows);
+        }
+
+        [Fact]
+        public void ResourceInformationKeepsAWorkResourcesCalendar()
+        {
+            var f = EngineProject.Build();
+            RunOnBusinessPlan(f, "MyDocument.viewResourceSheetButton", "NewResourceSheetScreen.gridControl@20,45", "MyDocument.resourceInfoButton",
+                "ResourceInfoDialog.okButton", "AppDelegate.saveMenuItem", "quit");
+
+            var bob = (Resource)EngineProject.Reopen(File.ReadAllBytes(Path), Path).AllResources[0];
+            Assert.Equal(MPPResourceTypeEnum.WORK, bob.Type.ResourceType);
+            Assert.Equal("Standard", bob.BaseCalendar);
+        }
+
+        [Fact]
+        public void ProtectEditingFromTheRibbonIsSaved()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            try
+            {
+                RunOnBusinessPlan(f, (Action)(() => AppDelegate.Instance.SetLicense()), "MyDocument.protectPlanButton", "ProtectPlanPopover.protectEditingButton",
+                    "ProtectEditingDialogController.passwordInput=pw", "ProtectEditingDialogController.okButton",
+                    "ConfirmPasswordDialogController.passwordInput=pw", "ConfirmPasswordDialogController.okButton", "quit");
+            }
+            finally
+            {
+                AppDelegate.Instance?.SetLicense();
+            }
+            Assert.True(EngineProject.Reopen(File.ReadAllBytes(Path), Path).RestrictionManager.AreAnyRestriction);
+        }
+
+        [Fact]
         public void RiskIsEnabledFromTheRibbon()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
