@@ -305,12 +305,13 @@ namespace Velvario.ProjectMac
             types.Add(AppDelegate.lang.ValueForKey("kFRMResSheet_Material"));
             types.Add(AppDelegate.lang.ValueForKey("RESOURCE_COST"));
             typeComboBox.items = types;
-            // The enum's values map to combo positions: Work (0), Material (1) and Cost (2).
-            switch (resource.Type.ResourceType)
+            // The enum's numeric values map to combo positions: 2 is Work (0), 1 is Material (1),
+            // and -1 is Cost (2). Any other value leaves nothing selected.
+            switch ((int)(resource.Type.ResourceType))
             {
-                case MPPResourceTypeEnum.WORK: typeComboBox.SelectItem(0); break;
-                case MPPResourceTypeEnum.MATERIAL: typeComboBox.SelectItem(1); break;
-                case MPPResourceTypeEnum.COST: typeComboBox.SelectItem(2); break;
+                case 2: typeComboBox.SelectItem(0); break;
+                case 1: typeComboBox.SelectItem(1); break;
+                case -1: typeComboBox.SelectItem(2); break;
             }
             if (resource.Generic != null)
                 genericCheck.State = resource.Generic.Bool ? NSCellStateValue.On : NSCellStateValue.Off;

@@ -17,6 +17,8 @@ namespace ValdeTra.Mpp
     public partial class MPPFile
     {
         private static readonly XNamespace MSPDI = "http://schemas.microsoft.com/project";
+        // The resource types in the order of their numbers in the XML format.
+        private static readonly MPPResourceTypeEnum[] XmlResourceTypes = { MPPResourceTypeEnum.MATERIAL, MPPResourceTypeEnum.WORK, MPPResourceTypeEnum.COST };
 
         /// <summary>
         /// The MSPDI link type codes are those of RelationEnum: 0 FF, 1 FS, 2 SF, 3 SS.
@@ -272,7 +274,7 @@ namespace ValdeTra.Mpp
                 XmlValue("UID", r.UniqueID),
                 XmlValue("ID", r.ID),
                 XmlValue("Name", r.Name),
-                XmlValue("Type", r.Type != null ? (int)r.Type.ResourceType : (int)MPPResourceTypeEnum.WORK),
+                XmlValue("Type", Array.IndexOf(XmlResourceTypes, r.Type != null ? r.Type.ResourceType : MPPResourceTypeEnum.WORK)),
                 XmlValue("IsNull", r.IsNull),
                 XmlValue("Initials", r.Initials),
                 XmlValue("MaterialLabel", r.MaterialLabel),
@@ -702,7 +704,7 @@ namespace ValdeTra.Mpp
                 res.ID = XmlInt(node, "ID") ?? uid;
                 res.Name = XmlText(node, "Name") ?? "";
                 res.IsNull = XmlBool(node, "IsNull") ?? false;
-                res.Type = new MPPResourceType(this, XmlInt(node, "Type") ?? (int)MPPResourceTypeEnum.WORK);
+                res.Type = new MPPResourceType(this, XmlResourceTypes[XmlInt(node, "Type") ?? 1]);
                 res.Initials = XmlText(node, "Initials") ?? "";
                 res.MaterialLabel = XmlText(node, "MaterialLabel") ?? "";
                 res.Group = XmlText(node, "Group") ?? "";

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace ValdeTra.Mpp
 {
-    public enum MPPResourceTypeEnum { MATERIAL = 0, WORK = 1, COST = 2 }
+    public enum MPPResourceTypeEnum { MATERIAL = 1, WORK = 2, COST = -1 }
 
     public class MPPResourceType : MPPEnumField<MPPResourceTypeEnum>
     {
