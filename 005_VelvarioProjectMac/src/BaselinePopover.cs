@@ -100,6 +100,7 @@ namespace Velvario.ProjectMac
             
             SetBaselineDialog setBaselineDialog = new SetBaselineDialog(document.mppFile, selectedTasks, document);
             setBaselineDialog.OKButtonWasPressed += delegate {
+                document.ChangesWereMade = true;
                 document.RefreshScreen(true);
             };
             setBaselineDialog.ShowDialog ();
@@ -116,6 +117,7 @@ namespace Velvario.ProjectMac
 
             ClearBaselineDialog clearBaselineDialog = new ClearBaselineDialog(document.mppFile, selectedTasks, document);
             clearBaselineDialog.OKButtonWasPressed += delegate {
+                document.ChangesWereMade = true;
                 document.RefreshScreen(true);
             };
             clearBaselineDialog.ShowDialog ();

@@ -683,6 +683,7 @@ namespace Velvario.ProjectMac
                 // but skipped the restore because RestoreExceptions is false.
                 if (_shouldRecalculateProject)
                 {
+                    document.ChangesWereMade = true;
                     RecalculateProject(recalculateAfterFieldsAreUpdated);
                 }
             };

@@ -840,6 +840,7 @@ namespace Velvario.ProjectMac
 								if (CurrentScreen is INewScreen)
 									((INewScreen)CurrentScreen).GetGridControl()?.UpdateEmptyCellsStyle();
 
+								ChangesWereMade = true;
 								RefreshScreen();
 							}
 						}.showDialog();

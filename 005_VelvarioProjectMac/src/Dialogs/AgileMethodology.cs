@@ -94,6 +94,7 @@ namespace Velvario.ProjectMac.Dialogs
 				// Callers read dialogResult after showDialog returns; it stays None if the window
 				// is closed without either button.
 				dialogResult = DialogResult.Ok;
+				document.ChangesWereMade = true;
 				this.Close();
 			});
 			cancelBtn.Activated += ((sender, e) => {

@@ -117,6 +117,7 @@ namespace Velvario.ProjectMac.Dialogs
 				{
 					mFile.ProjectHeader.AgileCustomDate = DateTime.MinValue;
 				}
+				_document.ChangesWereMade = true;
 				if (_document.CurrentScreen is INewScreen)
 					_document.FillScreen();
 				Close();

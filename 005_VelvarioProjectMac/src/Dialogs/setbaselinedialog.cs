@@ -198,6 +198,7 @@ namespace Velvario.ProjectMac.Dialogs
 				// not raised on this path, only on the direct save below.
 				dlg.YesWasPressed += delegate
 				{
+					_document.ChangesWereMade = true;
 					_document.RefreshScreen(true);
 					Close();
 				};

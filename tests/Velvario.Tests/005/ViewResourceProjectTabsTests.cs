@@ -142,6 +142,17 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void ABaselineSetFromTheRibbonIsSavedAtQuit()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            Run(f, "MyDocument.baselineButton", "BaselinePopover.setBaselineButton", "SetBaselineDialog.okButton", "quit");
+
+            var saved = EngineProject.Reopen(File.ReadAllBytes(Path), Path);
+            Assert.Equal(new DateTime(2026, 12, 14, 8, 0, 0), EngineProject.Task(saved, "A").BaselineStart);
+        }
+
+        [Fact]
         public void GroupFromTheRibbonShowsItsGroupRows()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
