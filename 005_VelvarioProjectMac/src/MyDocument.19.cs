@@ -561,7 +561,7 @@ namespace Velvario.ProjectMac
 			{
 				if (fileLocation?.cloudConsumer == null || !AppDelegate.clouds.ContainsKey(fileLocation.cloudConsumer.ToLowerInvariant()))
 				{
-					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive") }.RunModal();
+					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive365") }.RunModal();
 					return;
 				}
 				shareParams = AppDelegate.clouds[fileLocation.cloudConsumer.ToLowerInvariant()].GenerateShareUrlParam(fileLocation);
@@ -594,7 +594,7 @@ namespace Velvario.ProjectMac
 		{
 			if (fileLocation?.cloudConsumer == null || !AppDelegate.clouds.ContainsKey(fileLocation.cloudConsumer.ToLowerInvariant()))
 			{
-				new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive") }.RunModal();
+				new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive365") }.RunModal();
 				return;
 			}
 			string link = GetShareLink(AppDelegate.clouds[fileLocation.cloudConsumer.ToLowerInvariant()].GenerateShareUrlParam(fileLocation));

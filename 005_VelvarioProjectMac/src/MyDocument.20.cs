@@ -711,7 +711,7 @@ namespace Velvario.ProjectMac
 			{
 				if (fileLocation?.cloudConsumer == null || !AppDelegate.clouds.ContainsKey(fileLocation.cloudConsumer.ToLowerInvariant()))
 				{
-					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive") }.RunModal();
+					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive365") }.RunModal();
 					return;
 				}
 				shareParams = AppDelegate.clouds[fileLocation.cloudConsumer.ToLowerInvariant()].GenerateShareUrlParam(fileLocation);
