@@ -683,6 +683,12 @@ namespace Velvario.ProjectMac
 
 		public void ShowManageTeamDialog()
 		{
+			// The File tab's Team box calls this with nobody signed in: the team needs an account.
+			if (!UPSHelper.Instance.IsLoggedIn())
+			{
+				AppDelegate.Instance.ShowGetStartedOrSignUpInStoreDialog();
+				return;
+			}
 			new TeamDialog().ShowDialog();
 		}
 
