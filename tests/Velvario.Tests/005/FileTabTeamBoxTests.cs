@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Velvario.ProjectMac;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    [Collection("Application")]
+    public class FileTabTeamBoxTests
+    {
+        /// <summary>
+        /// The File tab's Home page Team box, with nobody signed in, asks to sign in (the sign-in dialog, whose page
+        /// does not load here): no team dialog opens, so its Add New Member is no control, and nothing fails.
+        /// </summary>
+        [Fact]
+        public void TheTeamBoxAsksASignedOutUserToSignIn()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "team-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                EngineProject.Create(new DateTime(2026, 12, 14)).Save(stream, "MPP");
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            try
+            {
+                Console.SetIn(new StringReader("MyDocument.ribbonBar@20,-18\nBackStageView.menu[0]\nBackStageView.homeTeamBox\nTeamDialog.addNewMemberButton\nquit\n"));
+                typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            Assert.Contains("No control TeamDialog.addNewMemberButton", error.ToString());
+            Assert.DoesNotContain("An error has occurred", error.ToString());
+        }
+    }
+}
