@@ -683,6 +683,12 @@ namespace Velvario.ProjectMac
 
 		public void ShowManageTeamDialog()
 		{
+			// The File tab's Team box calls this with nobody signed in: the team needs an account.
+			if (!UPSHelper.Instance.IsLoggedIn())
+			{
+				AppDelegate.Instance.ShowGetStartedOrSignUpInStoreDialog();
+				return;
+			}
 			new TeamDialog().ShowDialog();
 		}
 
@@ -711,7 +717,7 @@ namespace Velvario.ProjectMac
 			{
 				if (fileLocation?.cloudConsumer == null || !AppDelegate.clouds.ContainsKey(fileLocation.cloudConsumer.ToLowerInvariant()))
 				{
-					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive") }.RunModal();
+					new NSAlert { MessageText = GetRibbonText("kDashboard_SaveFileDrive365") }.RunModal();
 					return;
 				}
 				shareParams = AppDelegate.clouds[fileLocation.cloudConsumer.ToLowerInvariant()].GenerateShareUrlParam(fileLocation);
