@@ -114,6 +114,12 @@ namespace Velvario.ProjectMac
 		/// </summary>
 		void ExportSelectedReport()
 		{
+			// Exports need an editor's licence, as the File menu's exports do.
+			if (AppDelegate.LicenseMode == LicenseModeEnum.READONLY)
+			{
+				AppDelegate.Instance.ShowEditorRequiredOrGetStartedDialog();
+				return;
+			}
 			var row = (int)listView.SelectedRow;
 			if (row < 0 || row >= _reports.Count)
 				return;
