@@ -590,6 +590,10 @@ namespace ValdeTra.Mpp
 
                 foreach (Group group in this.Groups)
                 {
+                    // Groups read, and those taken from the global, carry no English name unless
+                    // the file was written here; the writer finds a view's group by it.
+                    if (string.IsNullOrEmpty(group.EnglishName))
+                        group.EnglishName = Lang.GetGroupEnglishName(group.Name);
                     // Groups that group assignments are always shown in the menu.
                     if (group.GroupAssignments)
                     {
