@@ -779,6 +779,7 @@ namespace CylaNex.ReportDesigner
             projectFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Reports_Report_Insert);
 
             projectFile.VisualReports.AddReport(report.Definition);
+            AlveTra.Global.app.changesWereMade = true;
         }
 
         #endregion New Report
