@@ -284,7 +284,9 @@ namespace Velvario.ProjectMac
 			CustomViews.ColumnTooltips.ColumnTooltipManager.Instance.Initialize(this);
 
 			ConstructViews();
-			SwitchToView(mppFile.ActiveViewData?.Name ?? AppDelegate.lang.ValueForKey("kView_Gantt_Chart"));
+			// a file opens on the view it was saved on
+			var firstView = mppFile.ActiveViewData?.Name ?? mppFile.DefaultViewName;
+			SwitchToView(pvScreens.ContainsKey(firstView ?? "") && mppFile.Views.ContainsKey(firstView) ? firstView : AppDelegate.lang.ValueForKey("kView_Gantt_Chart"));
 			if (_wasExcelOpened)
 				OnOpenExcelFile(AppDelegate.Instance);
 		}
