@@ -172,5 +172,19 @@ namespace Velvario.Tests.App005
 
             Assert.Equal(3, Names(Reopen(path)).Length);
         }
+
+        /// <summary>A file saved on the Task Sheet opens on it: saved again, the Task Sheet is its view.</summary>
+        [Fact]
+        public void AFileOpensOnTheViewItWasSavedOn()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            f.ActiveViewData = f.Views[f.Lang.ValueForKey("kView_Task_Sheet")];
+            string path = Temp("sheet"), copy = Temp("copy");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            Run("AppDelegate.saveAsMenuItem\n" + copy + "\nquit\n", path);
+
+            Assert.Equal(f.Lang.ValueForKey("kView_Task_Sheet"), Reopen(copy).DefaultViewName);
+        }
     }
 }
