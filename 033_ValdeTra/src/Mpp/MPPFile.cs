@@ -390,11 +390,26 @@ namespace ValdeTra.Mpp
                 SetMetrics();
 
                 Section = "views from the global";
-                // Microsoft Project files carry only the views they used: a view of the global
-                // template the file lacks is taken from it.
+                // Microsoft Project files carry only the views, tables, filters and groups they
+                // used: one of the global template the file lacks is taken from it.
                 if (Global != null)
+                {
                     foreach (ViewData globalView in Global.Views.Values.Where(v => !Views.ContainsKey(v.Name)).ToList())
                         AddViewFromGlobal(globalView);
+                    foreach (Table table in Global.Tables.Cast<Table>().Where(g => !Tables.Cast<Table>().Any(t => t.Name == g.Name && t.ResourceFlag == g.ResourceFlag)).ToList())
+                        addTable((Table)table.Clone());
+                    foreach (Filter filter in Global.Filters.Cast<Filter>().Where(g => !Filters.Cast<Filter>().Any(f => f.Name == g.Name && f.Type == g.Type)).ToList())
+                        addFilter((Filter)filter.Clone());
+                    foreach (Group group in Global.Groups.Cast<Group>().Where(g => !Groups.Cast<Group>().Any(x => x.Name == g.Name && x.Type == g.Type)).ToList())
+                    {
+                        // the writer names a group by its English name
+                        var copy = (Group)group.Clone();
+                        copy.EnglishName = group.EnglishName;
+                        copy.MaintainHierarchy = group.MaintainHierarchy;
+                        copy.GroupAssignments = group.GroupAssignments;
+                        addGroup(copy);
+                    }
+                }
 
                 Section = "foreach ViewData";
                 var dic = new Dictionary<string, ViewData>();
