@@ -102,6 +102,24 @@ namespace Velvario.Tests.Engine033
         }
 
         /// <summary>
+        /// A file opened takes the filters of the global template it lacks (a Microsoft Project file
+        /// carries only those it used), as the filter lists offer them.
+        /// </summary>
+        [Fact]
+        public void AFileOpenedTakesTheGlobalFiltersItLacks()
+        {
+            var f = EngineProject.Create(Monday);
+            var keyDates = (Filter)f.Global.Filters.Cast<Filter>().Single(x => x.Name == f.Lang.ValueForKey("kFilter_Milestones")).Clone();
+            keyDates.Name = "Key dates";
+            f.Global.Filters.Add(keyDates);
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+
+            var g = new MPPFile(new MemoryStream(ms.ToArray()), "plan.mpp", f.Lang, false, f.Global);
+            Assert.Contains(g.Filters.Cast<Filter>(), x => x.Name == "Key dates");
+        }
+
+        /// <summary>
         /// With merging on, a name and rate typed on the resource sheet's new row are the saved
         /// resource's, the one a task assigned by that name gets.
         /// </summary>
