@@ -102,12 +102,13 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
-        /// A project with a summary, Phase (Design and Build, 3 and 4 days, linked), and a task, Docs.
+        /// A project a week from today (its tasks are future tasks) with a summary, Phase (Design and
+        /// Build, 3 and 4 days, linked), and a task, Docs.
         /// </summary>
         static string PhaseProject()
         {
             string project = Temp(".mpp");
-            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var f = EngineProject.Create(DateTime.Today.AddDays(7));
             EngineProject.Add(f, "Phase", null);
             var design = EngineProject.Add(f, "Design", "3d");
             var build = EngineProject.Add(f, "Build", "4d");
