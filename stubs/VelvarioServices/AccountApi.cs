@@ -308,21 +308,27 @@ namespace VelvarioServices
 			});
 		}
 
+		/// <summary>The application's English language file, which the engine reads a project with.</summary>
+		internal static Lang English()
+		{
+			if (lang == null)
+			{
+				var l = new Lang();
+				using (var stream = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "English.xml")))
+					l.LoadLangFile(stream);
+				lang = l;
+			}
+			return lang;
+		}
+
 		/// <summary>The project's tasks and its team members' assignments; null for a file the engine cannot read.</summary>
 		static ProjectInfo Project(Store store, string id, Store.File file, string[] emails)
 		{
 			try
 			{
-				if (lang == null)
-				{
-					var l = new Lang();
-					using (var stream = File.OpenRead(Path.Combine(AppContext.BaseDirectory, "English.xml")))
-						l.LoadLangFile(stream);
-					lang = l;
-				}
 				using (var stream = File.OpenRead(store.ContentPath(id)))
 				{
-					var project = ProjectFileProcessor.ExtractProjectMetadata(new MPPFile(stream, file.Name, lang, false, null), emails, id);
+					var project = ProjectFileProcessor.ExtractProjectMetadata(new MPPFile(stream, file.Name, English(), false, null), emails, id);
 					project.UpdatedAt = file.LastEdited;
 					ProjectInfo.SetProjectId(project, file.Number);
 					return project;

@@ -1,8 +1,9 @@
-// Stands in for the vendor's account service API and the Drive365 storage service, which cannot be reached
-// from here: a small working replacement on this machine (ASP.NET Core's own web server, bound to 127.0.0.1),
-// started as the README says:
+// Stands in for the vendor's account service API, the Drive365 storage service and the online templates search,
+// which cannot be reached from here: a small working replacement on this machine (ASP.NET Core's own web server,
+// bound to 127.0.0.1), started as the README says:
 //   dotnet run --project stubs/VelvarioServices -- --urls http://127.0.0.1:5080 --data /tmp/velvario-services
-// and reached through VELVARIO_UPS_URL=http://127.0.0.1:5080/ups and VELVARIO_DRIVE365_URL=http://127.0.0.1:5080/drive365/.
+// and reached through VELVARIO_UPS_URL=http://127.0.0.1:5080/ups, VELVARIO_DRIVE365_URL=http://127.0.0.1:5080/drive365/
+// and VELVARIO_ONLINE_TEMPLATES_URL=http://127.0.0.1:5080/onlinetemplates/api/.
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Routing;
@@ -32,6 +33,7 @@ namespace VelvarioServices
 			routes.UseSoapEndpoint<OnlineUsers>("/drive365/OnlineUsersService.asmx", new SoapEncoderOptions(), SoapSerializer.XmlSerializer);
 			Drive365.Map(app, store);
 			AccountApi.Map(app, store);
+			OnlineTemplates.Map(app);
 			return app;
 		}
 	}
