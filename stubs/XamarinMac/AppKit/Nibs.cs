@@ -112,9 +112,11 @@ namespace AppKit
 			var made = fromCoder != null ? (NSObject) fromCoder.Invoke (new object [] { new NSCoder () })
 				: plain != null ? (NSObject) plain.Invoke (null)
 				: (NSObject) wrapped?.Invoke (new object [] { NativeHandle.Zero });
-			// Tables, outlines, text and collection views sit in a scroll view in a nib.
+			// Tables, outlines, text and collection views sit in a scroll view in a nib, and a scroll view holds a document view.
 			if (made is NSTableView || made is NSTextView || made is NSCollectionView)
 				new NSScrollView ().DocumentView = (NSView) made;
+			else if (made is NSScrollView scrollView)
+				scrollView.DocumentView = new NSView { AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable };
 			return made;
 		}
 

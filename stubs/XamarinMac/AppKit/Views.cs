@@ -489,7 +489,9 @@ namespace AppKit
 
 		public NSTrackingArea [] TrackingAreas () => trackingAreas.ToArray ();
 
-		public void ScrollPoint (CGPoint aPoint) => Bounds = new CGRect (aPoint, Bounds.Size);
+		// In a clip view, as far as the view reaches past it (AppKit constrains the scroll so).
+		public void ScrollPoint (CGPoint aPoint) => Bounds = new CGRect (Superview is NSClipView clip
+			? new CGPoint (Math.Max (0, Math.Min (aPoint.X, Frame.Width - clip.Frame.Width)), Math.Max (0, Math.Min (aPoint.Y, Frame.Height - clip.Frame.Height))) : aPoint, Bounds.Size);
 
 		public virtual CGRect VisibleRect () => Bounds;
 	}
@@ -1082,7 +1084,8 @@ namespace AppKit
 	[Register ("NSScrollView", true)]
 	public class NSScrollView : NSView
 	{
-		readonly NSClipView contentView = new NSClipView ();
+		// AppKit tiles the clip view to fill the scroll view.
+		readonly NSClipView contentView = new NSClipView { AutoresizingMask = NSViewResizingMask.WidthSizable | NSViewResizingMask.HeightSizable };
 
 		public NSScrollView ()
 		{
