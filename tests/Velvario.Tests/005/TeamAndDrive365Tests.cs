@@ -19,8 +19,8 @@ using Xunit;
 namespace Velvario.Tests.App005
 {
 	/// <summary>
-	/// The account service and Drive365 the application reads its addresses of once, at their first use: this
-	/// process's are the replacement's (stubs/VelvarioServices) on a free port of this machine.
+	/// The account service, Drive365 and the online templates search the application reads its addresses of once, at
+	/// their first use: this process's are the replacement's (stubs/VelvarioServices) on a free port of this machine.
 	/// </summary>
 	static class Services
 	{
@@ -35,6 +35,7 @@ namespace Velvario.Tests.App005
 			listener.Stop();
 			Environment.SetEnvironmentVariable("VELVARIO_UPS_URL", Url + "/ups");
 			Environment.SetEnvironmentVariable("VELVARIO_DRIVE365_URL", Url + "/drive365/");
+			Environment.SetEnvironmentVariable("VELVARIO_ONLINE_TEMPLATES_URL", Url + "/onlinetemplates/api/");
 		}
 	}
 
