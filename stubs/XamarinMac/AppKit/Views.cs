@@ -489,7 +489,7 @@ namespace AppKit
 
 		public NSTrackingArea [] TrackingAreas () => trackingAreas.ToArray ();
 
-		// In a clip view, as far as the view reaches past it (AppKit constrains the scroll so).
+		// In a clip view the scroll stops where the view ends, as AppKit constrains it.
 		public void ScrollPoint (CGPoint aPoint) => Bounds = new CGRect (Superview is NSClipView clip
 			? new CGPoint (Math.Max (0, Math.Min (aPoint.X, Frame.Width - clip.Frame.Width)), Math.Max (0, Math.Min (aPoint.Y, Frame.Height - clip.Frame.Height))) : aPoint, Bounds.Size);
 
