@@ -516,6 +516,7 @@ namespace Velvario.ProjectMac
                     var cell = new Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage
                     {
                         textStyle = this._textStyle,
+                        dataType = MPPFieldType.STRING,
                         width = costGrid.headerContent[colInd].width
                     };
 
@@ -560,6 +561,7 @@ namespace Velvario.ProjectMac
                     var cell = new Velvario.CommonAppLogic.GridViewModelPackage.GridCellViewModelPackage
                     {
                         textStyle = this._textStyle,
+                        dataType = MPPFieldType.STRING,
                         width = costGrid.headerContent[colInd].width * 2
                     };
 

@@ -114,7 +114,7 @@ namespace AppKit
 		}
 
 		// Keystrokes go to the field the view edits in, or else to the view: the first may open one,
-		// which takes the rest as typed; Return then ends the editing.
+		// which takes the rest as typed, or the rest may (keys before it are lost); Return then ends the editing.
 		static bool Type (NSView view, string text)
 		{
 			var field = Editor (view);
@@ -126,6 +126,9 @@ namespace AppKit
 				return Return (field, text);
 			if (text.Length > 1)
 				Key (view, text.Substring (1), 0);
+			field = Editor (view);
+			if (field != null)
+				return EndEditing (field);
 			Key (view, "\r", (ushort) NSKey.Return);
 			return true;
 		}

@@ -175,6 +175,17 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void ResourceInformationKeepsAStandardRateTypedIntoTheCostGrid()
+        {
+            var f = EngineProject.Build();
+            RunOnBusinessPlan(f, "MyDocument.viewResourceSheetButton", "NewResourceSheetScreen.gridControl@20,45", "MyDocument.resourceInfoButton",
+                "ResourceInfoDialog.costGrid[0,0]=40", "ResourceInfoDialog.okButton", "AppDelegate.saveMenuItem", "quit");
+
+            var bob = (Resource)EngineProject.Reopen(File.ReadAllBytes(Path), Path).AllResources[0];
+            Assert.Equal(40m, bob.StandardRate.Cost);
+        }
+
+        [Fact]
         public void ProtectEditingFromTheRibbonIsSaved()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
