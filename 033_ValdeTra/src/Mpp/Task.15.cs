@@ -758,6 +758,18 @@ namespace ValdeTra.Mpp
                 AddVarValue(values, baselineVarKeys[n] + 5, duration);
                 AddVarValue(values, baselineVarKeys[n] + 6, (short)duration.TypeAsInt);
             }
+            // An outline code goes, under the key after its column, as the unique ID of its value in
+            // the file's lookup table (added there when the table lacks it), as getArrayIndex reads it.
+            for (int field = Column.TASK_OUTLINE_CODE1; field <= Column.TASK_OUTLINE_CODE10; field += 2)
+            {
+                string code = (string)MPPFields.GetTaskPropertyValue(field, this);
+                if (string.IsNullOrEmpty(code)) continue;
+                byte[] data = new byte[26];
+                data[0] = 1;
+                data[1] = 7;
+                MPPUtility.setInt(data, 2, (ParentFile.Outline_Code.GetDefByValue(field, code) ?? ParentFile.Outline_Code.AddLookupValue(field, code)).Item);
+                AddVarValue(values, field + 1, data);
+            }
             return values;
         }
 

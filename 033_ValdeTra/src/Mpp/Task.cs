@@ -2050,7 +2050,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// Raw byte forms of outline codes 1 to 10, kept beside the string fields m_OutlineCode1 to
         /// m_OutlineCode10. They are internal, so other code in the assembly can set them directly.
-        /// Nothing here keeps a byte array in step with its string, so any change must update both.
+        /// They are as read; a save writes each code from its string (GetVarValues).
         /// </summary>
         internal byte[] OutlineCode1Value;
         internal byte[] OutlineCode2Value;

@@ -101,6 +101,16 @@ namespace Velvario.Tests.Engine033
             Assert.Equal("M", rows[1].Name);
         }
 
+        /// <summary>An outline code typed on a task (the field risk management keeps a risk in) is kept.</summary>
+        [Fact]
+        public void ASaveKeepsAnOutlineCode()
+        {
+            var f = EngineProject.Create(Monday);
+            EngineProject.Add(f, "A", "2d").SetField(Column.TASK_OUTLINE_CODE1, "High");
+
+            Assert.Equal("High", EngineProject.Task(SaveAndOpen(f), "A").OutlineCode1);
+        }
+
         /// <summary>
         /// A file opened takes the filters of the global template it lacks (a Microsoft Project file
         /// carries only those it used), as the filter lists offer them.
