@@ -223,7 +223,7 @@ namespace ValdeTra.Mpp
                 XmlValue("CreateDate", XmlDateOf(t.Created)),
                 XmlValue("WBS", t.WBS),
                 XmlValue("OutlineNumber", t.OutlineNumber),
-                XmlValue("OutlineLevel", t.OutlineLevel),
+                XmlValue("OutlineLevel", t.OutlineLevelOriginal),
                 XmlValue("Priority", t.Priority),
                 XmlValue("Start", XmlDateOf(t.Start)),
                 XmlValue("Finish", XmlDateOf(t.Finish)),

@@ -219,7 +219,7 @@ namespace ValdeTra.Mpp
             int max = above == null ? 1 : above.OutlineLevel + 1;
             level = Math.Min(level, max);
             if (level == OutlineLevel) return false;
-            OutlineLevel = level;
+            OutlineLevel = OutlineLevelOriginal = level;
             ParentFile.updateStructure();
             foreach (Task t in ParentFile.AllTasks)
             {
@@ -668,7 +668,7 @@ namespace ValdeTra.Mpp
                 MPPUtility.setTimestamp(data, 16, Stop != null ? Stop.Date : DateTime.MinValue);
                 MPPUtility.setTimestamp(data, 20, Resume != null ? Resume.Date : DateTime.MinValue);
                 MPPUtility.setInt(data, 24, FreeSlack != null ? (int)FreeSlack.MppValue : 0);
-                MPPUtility.setShort(data, 40, OutlineLevel);
+                MPPUtility.setShort(data, 40, OutlineLevelOriginal);
                 MPPUtility.setInt(data, 42, scheduled != null ? (int)scheduled.MppValue : 0);
                 MPPUtility.setShort(data, 46, units);
                 MPPUtility.setInt(data, 48, actual);

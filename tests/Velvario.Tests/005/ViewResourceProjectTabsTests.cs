@@ -163,6 +163,15 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void SaveWhileGroupedKeepsTheOutlineLevels()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            Run(f, "MyDocument.groupButton", "MyDocument.groupPopover/Milestones", "AppDelegate.saveMenuItem", "quit");
+            Assert.Equal(1, EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(Path), Path), "A").OutlineLevel);
+        }
+
+        [Fact]
         public void ResourceInformationKeepsAWorkResourcesCalendar()
         {
             var f = EngineProject.Build();
