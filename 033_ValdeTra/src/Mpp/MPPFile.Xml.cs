@@ -697,6 +697,9 @@ namespace ValdeTra.Mpp
             foreach (XElement node in XmlChildren(resourcesNode, "Resource").OrderBy(n => XmlInt(n, "ID") ?? 0))
             {
                 int uid = XmlInt(node, "UID") ?? 0;
+                // Unique ID 0 is skipped and never becomes a resource, as in the .mpp readers.
+                if (uid == 0)
+                    continue;
                 Resource res = addResource();
                 res.InitFields();
                 res.Schedule(false);

@@ -62,6 +62,18 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(EngineProject.Task(f, "B").Finish.Date, EngineProject.Task(g, "B").Finish.Date);
         }
 
+        /// <summary>MS Project XML's resource of unique ID 0 becomes no resource, as in the .mpp readers.</summary>
+        [Fact]
+        public void MsProjectXmlResourceOfUniqueId0IsNoResource()
+        {
+            var ms = new MemoryStream();
+            EngineProject.Build().Save(ms, "XML");
+            string xml = System.Text.Encoding.UTF8.GetString(ms.ToArray()).Replace("<Resources>", "<Resources><Resource><UID>0</UID><ID>0</ID><Type>1</Type></Resource>");
+            var g = new MPPFile(EngineProject.Lang);
+            g.ImportFromXML(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)));
+            Assert.Equal(new[] { "Bob" }, g.AllResources.Cast<Resource>().Select(r => r.Name).ToArray());
+        }
+
         /// <summary>
         /// MS Project XML opened as the application opens it (imported into a new project, then
         /// scheduled) keeps the assignments' work and cost, and saves as .mpp, on a 7.5-hour day.
