@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using AppKit;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac;
@@ -40,8 +39,7 @@ namespace Velvario.Tests.App005
             using (var stream = File.Create(path))
                 f.Save(stream, "MPP");
 
-            Console.SetIn(new StringReader("MyDocument.insertTaskButton\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nquit\n"), path);
 
             Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
             var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();

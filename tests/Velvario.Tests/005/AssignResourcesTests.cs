@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac;
 using Xunit;
@@ -27,9 +26,8 @@ namespace Velvario.Tests.App005
                 f.Save(stream, "MPP");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
-            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.assignResourcesButton\nAssignPopover.resourceButton\n" +
-                "AssignResourcesDialog.grid[0,1]\nAssignResourcesDialog.assignBtn\nAssignResourcesDialog.okBtn\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.assignResourcesButton\nAssignPopover.resourceButton\n" +
+                "AssignResourcesDialog.grid[0,1]\nAssignResourcesDialog.assignBtn\nAssignResourcesDialog.okBtn\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);
 
             var b = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "B");
             Assert.Equal(new[] { "Bob" }, b.ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name));
@@ -51,9 +49,8 @@ namespace Velvario.Tests.App005
                 f.Save(stream, "MPP");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
-            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.taskinfoButton\nTaskInfoDialog.resourcesGrid[0,0]=Bob\n" +
-                "TaskInfoDialog.okButton\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.taskinfoButton\nTaskInfoDialog.resourcesGrid[0,0]=Bob\n" +
+                "TaskInfoDialog.okButton\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);
 
             var b = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "B");
             Assert.Equal(new[] { "Bob" }, b.ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name));

@@ -33,8 +33,7 @@ namespace Velvario.Tests.App005
 
         static void Run(string lines, params string[] args)
         {
-            Console.SetIn(new StringReader(lines));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
+            TheApplication.Main(new StringReader(lines), args);
         }
 
         static MPPFile Reopen(string path) => EngineProject.Reopen(File.ReadAllBytes(path), path);
@@ -91,8 +90,7 @@ namespace Velvario.Tests.App005
         {
             MPPFile.MppEncryption = new Velvario.Crypto.MppEncryption();
             string path = Project("secret");
-            Console.SetIn(new PasswordInput("secret", "PasswordDialog.okButton\nMyDocument.insertTaskButton\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new PasswordInput("secret", "PasswordDialog.okButton\nMyDocument.insertTaskButton\nquit\n"), path);
 
             Assert.Throws<MPPPasswordException>(() => Reopen(path));
             using (var decrypted = new Velvario.Crypto.MppEncryption().Decrypt(File.OpenRead(path), "secret"))

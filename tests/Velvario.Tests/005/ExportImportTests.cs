@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using AppKit;
 using ClosedXML.Excel;
@@ -51,8 +50,7 @@ namespace Velvario.Tests.App005
 
         static void Run(string path, Input input)
         {
-            Console.SetIn(input);
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { path == null ? new string[0] : new[] { path } });
+            TheApplication.Main(input, path == null ? new string[0] : new[] { path });
         }
 
         static string Temp(string extension) => Path.Combine(Path.GetTempPath(), "r18-" + Guid.NewGuid().ToString("N") + extension);

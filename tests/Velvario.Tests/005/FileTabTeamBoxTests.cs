@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Velvario.ProjectMac;
 using Xunit;
 
@@ -24,8 +23,7 @@ namespace Velvario.Tests.App005
             Console.SetError(error);
             try
             {
-                Console.SetIn(new StringReader("MyDocument.ribbonBar@20,-18\nBackStageView.menu[0]\nBackStageView.homeTeamBox\nTeamDialog.addNewMemberButton\nquit\n"));
-                typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+                TheApplication.Main(new StringReader("MyDocument.ribbonBar@20,-18\nBackStageView.menu[0]\nBackStageView.homeTeamBox\nTeamDialog.addNewMemberButton\nquit\n"), path);
             }
             finally
             {

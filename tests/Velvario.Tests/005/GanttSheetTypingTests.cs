@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using Velvario.ProjectMac;
 using Xunit;
 
@@ -24,8 +23,7 @@ namespace Velvario.Tests.App005
                 f.Save(stream, "MPP");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
-            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@150,67=Build\nNewGanttChartScreen.gridControl@256,67=3d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@150,67=Build\nNewGanttChartScreen.gridControl@256,67=3d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);
 
             var build = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(saved), saved), "Build");
             Assert.NotNull(build);
@@ -47,8 +45,7 @@ namespace Velvario.Tests.App005
                 f.Save(stream, "MPP");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
-            Console.SetIn(new StringReader("NewGanttChartScreen.gridControl@256,45=5d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@256,45=5d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);
 
             var g = EngineProject.Reopen(File.ReadAllBytes(saved), saved);
             Assert.Equal(new DateTime(2026, 12, 18, 17, 0, 0), (DateTime)EngineProject.Task(g, "Design").Finish);

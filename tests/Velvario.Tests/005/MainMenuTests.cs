@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using ValdeTra.Mpp;
 using Velvario.ProjectMac;
 using Xunit;
@@ -24,8 +23,7 @@ namespace Velvario.Tests.App005
             using (var stream = File.Create(path))
                 f.Save(stream, "MPP");
 
-            Console.SetIn(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nAppDelegate.undoMenuItem\nquit\n"));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nAppDelegate.undoMenuItem\nquit\n"), path);
 
             var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name);
             Assert.Equal(new[] { "Design" }, names.ToArray());

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using AppKit;
 using ValdeTra.Mpp;
@@ -66,8 +65,7 @@ namespace Velvario.Tests.App005
 
 			var input = new Input("MyDocument.ribbonBar@20,-18", "BackStageView.menu[1]", "BackStageView.newSearchTextField=construction", "results",
 				"SearchTemplatesPageController.collectionView@100,15", "TemplateDescriptionWindowController.createButton", "opened", "AppDelegate.saveAsMenuItem", saved);
-			Console.SetIn(input);
-			typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+			TheApplication.Main(input, path);
 			server.StopAsync().Wait();
 
 			Assert.Equal(Services.Url + "/onlinetemplates/templates/Commercial%20Construction.mpp", input.Opened);

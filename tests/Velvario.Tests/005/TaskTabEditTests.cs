@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using AlveTra.GridControl;
 using AppKit;
 using ValdeTra.Mpp;
@@ -20,32 +18,6 @@ namespace Velvario.Tests.App005
     [Collection("Application")]
     public class TaskTabEditTests
     {
-        /// <summary>Standard input; an action runs on the main loop once the lines before it have run.</summary>
-        class Steps : TextReader
-        {
-            readonly Queue<object> steps;
-            public Steps(object[] s) => steps = new Queue<object>(s);
-
-            public override string ReadLine()
-            {
-                var app = NSApplication.SharedApplication;
-                while (steps.Count > 0 && steps.Peek() is Action step)
-                {
-                    steps.Dequeue();
-                    // Until the main loop runs, an invoke runs at once on the calling thread.
-                    for (Thread ran = null; ran == null || ran == Thread.CurrentThread; Thread.Sleep(10))
-                        app.InvokeOnMainThread(() => ran = Thread.CurrentThread);
-                    // Posted again from the loop, so that the lines typed before run first.
-                    using (var done = new ManualResetEventSlim())
-                    {
-                        app.InvokeOnMainThread(() => app.BeginInvokeOnMainThread(() => { step(); done.Set(); }));
-                        done.Wait();
-                    }
-                }
-                return steps.Count > 0 ? (string)steps.Dequeue() : null;
-            }
-        }
-
         /// <summary>Drags over the field's cells from one task's row to another's in the Gantt Chart's sheet.</summary>
         static Action Cells(int field, string from, string to) => () =>
         {
@@ -66,8 +38,9 @@ namespace Velvario.Tests.App005
             using (var stream = File.Create(path))
                 f.Save(stream, "MPP");
 
-            Console.SetIn(new Steps(steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray()));
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+            var script = new TheApplication.Script(steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray());
+            TheApplication.Main(script, path);
+            if (script.Failed != null) throw script.Failed;
             return EngineProject.Reopen(File.ReadAllBytes(path), path);
         }
 

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Threading;
@@ -145,8 +144,7 @@ namespace Velvario.Tests.App005
 				Assert.True(ups.RefreshGlobalSettings());
 				Assert.Equal(GlobalTemplate.Standard.Global.Currencies[1], ups.GlobalSettings.Currency);
 			});
-			Console.SetIn(steps);
-			typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { path } });
+			TheApplication.Main(steps, path);
 			server.StopAsync().Wait();
 			steps.Failure?.Throw();
 		}

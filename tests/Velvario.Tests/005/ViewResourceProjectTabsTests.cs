@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using AppKit;
 using Foundation;
 using Newtonsoft.Json;
@@ -17,37 +15,6 @@ namespace Velvario.Tests.App005
     [Collection("Application")]
     public class ViewResourceProjectTabsTests
     {
-        /// <summary>
-        /// Standard input that types each line given and, for a check given between the lines, waits until the
-        /// application's run loop has run the lines before it and runs the check there.
-        /// </summary>
-        class Script : TextReader
-        {
-            readonly Queue<object> steps;
-            public Exception Failed;
-
-            public Script(object[] steps) { this.steps = new Queue<object>(steps); }
-
-            public override string ReadLine()
-            {
-                while (steps.Count > 0 && steps.Peek() is Action check)
-                {
-                    steps.Dequeue();
-                    // Before the run loop starts, work sent to the main thread runs at once on this one.
-                    Thread ran;
-                    do
-                    {
-                        ran = null;
-                        NSApplication.SharedApplication.InvokeOnMainThread(() => ran = Thread.CurrentThread);
-                        if (ran == Thread.CurrentThread) Thread.Sleep(20);
-                    }
-                    while (ran == Thread.CurrentThread);
-                    NSApplication.SharedApplication.InvokeOnMainThread(() => { try { check(); } catch (Exception e) { Failed ??= e; } });
-                }
-                return steps.Count > 0 ? (string)steps.Dequeue() : null;
-            }
-        }
-
         /// <summary>The project file the last run opened (and quit saved).</summary>
         static string Path;
 
@@ -57,9 +24,8 @@ namespace Velvario.Tests.App005
             Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
             using (var stream = File.Create(Path))
                 project.Save(stream, "MPP");
-            var script = new Script(steps);
-            Console.SetIn(script);
-            typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new[] { Path } });
+            var script = new TheApplication.Script(steps);
+            TheApplication.Main(script, Path);
             if (script.Failed != null) throw script.Failed;
         }
 
