@@ -910,20 +910,14 @@ namespace ValdeTra.Mpp
 
         /// <summary>
         /// Adds a copy of a view of the global template, as no view of the file (ID -1, as the
-        /// global's views), with the global's table, filter and group it shows where the file has
-        /// none of that name.
+        /// global's views); the table, filter and group it shows are found by name among the
+        /// file's, which take the global's that the file lacks.
         /// </summary>
         private void AddViewFromGlobal(ViewData globalView)
         {
             ViewData view = (ViewData)globalView.Clone();
             view.ID = -1;
             view.EnglishName = globalView.EnglishName;
-            if (globalView.Table != null && !Tables.Cast<Table>().Any(t => t.Name == globalView.Table.Name && t.ResourceFlag == globalView.Table.ResourceFlag))
-                addTable((Table)globalView.Table.Clone());
-            if (globalView.Filter != null && !Filters.Cast<Filter>().Any(f => f.Name == globalView.Filter.Name && f.Type == globalView.Filter.Type))
-                addFilter((Filter)globalView.Filter.Clone());
-            if (globalView.Group != null && !Groups.Cast<Group>().Any(g => g.Name == globalView.Group.Name && g.Type == globalView.Group.Type))
-                addGroup((Group)globalView.Group.Clone());
             addView(view);
         }
 
