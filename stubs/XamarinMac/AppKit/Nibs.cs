@@ -130,10 +130,9 @@ namespace AppKit
 		// popover outlet its content. The main nib's objects are its owner and the shared document controller.
 		internal static void Connect (NSObject owner, string nibName, NSView topView = null)
 		{
-			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
-			if (!File.Exists (path))
+			var xib = Xib (nibName);
+			if (xib == null)
 				return;
-			var xib = XDocument.Load (path);
 			var made = new Dictionary<XElement, NSObject> ();
 			var main = xib.Descendants ("menu").FirstOrDefault (e => (string) e.Attribute ("systemMenu") == "main");
 			if (main != null)
@@ -297,7 +296,7 @@ namespace AppKit
 				customClasses = new Dictionary<(string, string), string> ();
 				var resources = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources");
 				foreach (var path in Directory.Exists (resources) ? Directory.GetFiles (resources, "*.xib") : new string [0]) {
-					var xib = XDocument.Load (path);
+					var xib = Xib (Path.GetFileNameWithoutExtension (path));
 					foreach (var connection in xib.Descendants ("outlet")) {
 						var from = (string) connection.Parent?.Parent?.Attribute ("customClass");
 						var to = (string) Find (xib, (string) connection.Attribute ("destination"))?.Attribute ("customClass");
@@ -306,8 +305,7 @@ namespace AppKit
 					}
 				}
 			}
-			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
-			var type = customClasses.TryGetValue ((name, outlet.Name), out var custom) ? Registered (custom) : null;
+			var type = customClasses.TryGetValue ((RegisteredName (owner), outlet.Name), out var custom) ? Registered (custom) : null;
 			return type != null && outlet.PropertyType.IsAssignableFrom (type) ? type : outlet.PropertyType;
 		}
 
@@ -322,14 +320,28 @@ namespace AppKit
 			return baseType;
 		}
 
+		// A nib's .xib in the bundle's resources, read once; null where none ships.
+		static readonly Dictionary<string, XDocument> xibs = new Dictionary<string, XDocument> ();
+
+		static XDocument Xib (string nibName)
+		{
+			if (!xibs.TryGetValue (nibName, out var xib)) {
+				var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
+				xibs [nibName] = xib = File.Exists (path) ? XDocument.Load (path) : null;
+			}
+			return xib;
+		}
+
+		// The name an object's class is registered under, as a nib names it.
+		static string RegisteredName (NSObject obj) => obj.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? obj.GetType ().Name;
+
 		// The frame and the autoresizing a nib's .xib gives each view its owner's outlets connect to.
 		internal static void Frames (NSObject owner, string nibName)
 		{
-			var path = Path.Combine (NSBundle.MainBundle.BundlePath, "Contents", "Resources", nibName + ".xib");
-			if (!File.Exists (path))
+			var xib = Xib (nibName);
+			if (xib == null)
 				return;
-			var xib = XDocument.Load (path);
-			var name = owner.GetType ().GetCustomAttribute<RegisterAttribute> (false)?.Name ?? owner.GetType ().Name;
+			var name = RegisteredName (owner);
 			foreach (var outlet in xib.Descendants ().Where (e => (string) e.Attribute ("customClass") == name).Elements ("connections").Elements ("outlet")) {
 				var destination = Find (xib, (string) outlet.Attribute ("destination"));
 				var frame = destination?.Elements ("rect").FirstOrDefault (r => (string) r.Attribute ("key") == "frame");
