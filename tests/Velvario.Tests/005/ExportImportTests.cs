@@ -147,6 +147,37 @@ namespace Velvario.Tests.App005
             Assert.Contains("Tasks starting soon", File.ReadAllText(soon));
         }
 
+        /// <summary>The names of the tasks of a file read back.</summary>
+        static string[] Tasks(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
+
+        /// <summary>
+        /// Export to XML, behind the editor licence it asks for: the MS Project XML written, read back, holds the project's tasks.
+        /// </summary>
+        [Fact]
+        public void ExportToXmlWritesTheProjectsTasks()
+        {
+            string xml = Temp(".xml");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToXMLMenuItem", xml));
+
+            var f = new MPPFile(EngineProject.Lang, true, EngineProject.Create());
+            using (var stream = File.OpenRead(xml))
+                f.ImportFromXML(stream);
+            f.Import(true);
+            Assert.Equal(new[] { "Phase", "Design", "Build", "Docs" }, Tasks(f));
+        }
+
+        /// <summary>
+        /// Export to MPP, behind the editor licence it asks for: the .mpp written, read back, holds the project's tasks.
+        /// </summary>
+        [Fact]
+        public void ExportToMppWritesTheProjectsTasks()
+        {
+            string mpp = Temp(".mpp");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToMPPMenuItem", mpp));
+
+            Assert.Equal(new[] { "Phase", "Design", "Build", "Docs" }, Tasks(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)));
+        }
+
         /// <summary>
         /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
         /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
