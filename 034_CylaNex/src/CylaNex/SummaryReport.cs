@@ -338,64 +338,64 @@ namespace CylaNex
 
             /******* Headers *******/
             Buffer.WriteLine("Dates" + txtOut + txtOut + txtOut + txtOut);
-            s = "Start:" + txtOut + sDateStartDate;
-            s2 = "Finish:" + txtOut + sDateFinishDate;
+            s = "Start:" + txtOut + CEscape(sDateStartDate);
+            s2 = "Finish:" + txtOut + CEscape(sDateFinishDate);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Baseline start:" + txtOut + sDateBaseLineStart;
-            s2 = "Baseline finish:" + txtOut + sDateBaseLineFinish;
+            s = "Baseline start:" + txtOut + CEscape(sDateBaseLineStart);
+            s2 = "Baseline finish:" + txtOut + CEscape(sDateBaseLineFinish);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Actual start:" + txtOut + sDateActualStart;
-            s2 = "Actual finish:" + txtOut + sDateActualFinish;
+            s = "Actual start:" + txtOut + CEscape(sDateActualStart);
+            s2 = "Actual finish:" + txtOut + CEscape(sDateActualFinish);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Start variance:" + txtOut + sDateStartVariance;
-            s2 = "Finish variance:" + txtOut + sDateFinishVariance;
+            s = "Start variance:" + txtOut + CEscape(sDateStartVariance);
+            s2 = "Finish variance:" + txtOut + CEscape(sDateFinishVariance);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
             Buffer.WriteLine("");
 
             Buffer.WriteLine("Duration" + txtOut + txtOut + txtOut + txtOut + txtOut);
-            s = "Schedule from:" + txtOut + sDurScheduleFrom;
-            s2 = "Remaining:" + txtOut + sDurRemaining;
+            s = "Schedule from:" + txtOut + CEscape(sDurScheduleFrom);
+            s2 = "Remaining:" + txtOut + CEscape(sDurRemaining);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Baseline start:" + txtOut + sDurDateBaseline;
-            s2 = "Actual:" + txtOut + sDurDateActual;
+            s = "Baseline start:" + txtOut + CEscape(sDurDateBaseline);
+            s2 = "Actual:" + txtOut + CEscape(sDurDateActual);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Variance:" + txtOut + sDurDateVariance;
-            s2 = "Percent complete:" + txtOut + sDurPercentComplete;
+            s = "Variance:" + txtOut + CEscape(sDurDateVariance);
+            s2 = "Percent complete:" + txtOut + CEscape(sDurPercentComplete);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
             Buffer.WriteLine("");
 
             Buffer.WriteLine("Work" + txtOut + txtOut + txtOut + txtOut + txtOut);
-            s = "Schedule from:" + txtOut + sWScheduleFrom;
-            s2 = "Remaining:" + txtOut + sWScheduleRemaining;
+            s = "Schedule from:" + txtOut + CEscape(sWScheduleFrom);
+            s2 = "Remaining:" + txtOut + CEscape(sWScheduleRemaining);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Baseline start:" + txtOut + sWBaselineWork;
-            s2 = "Actual:" + txtOut + sWBaselineStart;
+            s = "Baseline start:" + txtOut + CEscape(sWBaselineWork);
+            s2 = "Actual:" + txtOut + CEscape(sWBaselineStart);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Variance:" + txtOut + sWWorkVariance;
-            s2 = "Percent complete:" + txtOut + sWPercentageComplete;
+            s = "Variance:" + txtOut + CEscape(sWWorkVariance);
+            s2 = "Percent complete:" + txtOut + CEscape(sWPercentageComplete);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
             Buffer.WriteLine("");
 
             Buffer.WriteLine("Costs" + txtOut + txtOut + txtOut + txtOut + txtOut);
-            s = "Schedule from:" + txtOut + sCScheduleFrom;
-            s2 = "Remaining:" + txtOut + sCScheduleRemaining;
+            s = "Schedule from:" + txtOut + CEscape(sCScheduleFrom);
+            s2 = "Remaining:" + txtOut + CEscape(sCScheduleRemaining);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Baseline start:" + txtOut + sCBaselineStart;
-            s2 = "Actual:" + txtOut + sCBaselineWork;
+            s = "Baseline start:" + txtOut + CEscape(sCBaselineStart);
+            s2 = "Actual:" + txtOut + CEscape(sCBaselineWork);
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
-            s = "Variance:" + txtOut + sCWorkVariance;
+            s = "Variance:" + txtOut + CEscape(sCWorkVariance);
             Buffer.WriteLine(s + txtOut + txtOut + txtOut + txtOut + txtOut);
 
             Buffer.WriteLine("");
@@ -418,6 +418,11 @@ namespace CylaNex
             Buffer.WriteLine(s + txtOut + txtOut + s2 + txtOut);
 
             Buffer.Dispose();
+        }
+
+        public string CEscape(string _input)
+        {
+            return "\"" + _input + "\"";
         }
         #endregion
 

@@ -179,6 +179,34 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Build, 15 days from Mon 12/14/2026 to Fri 1/1/2027 by Bob at $48 an hour: $5,760.
+        /// </summary>
+        static string CostProject()
+        {
+            string project = Temp(".mpp");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "48");
+            EngineProject.Add(f, "Build", "15d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            using (var stream = File.Create(project))
+                f.Save(stream, "MPP");
+            return project;
+        }
+
+        /// <summary>
+        /// Project Summary exported as CSV: each cost of $1,000 or more is one cell.
+        /// </summary>
+        [Fact]
+        public void ProjectSummaryCsvKeepsEachCostInOneCell()
+        {
+            string summary = Temp(".csv");
+            Run(CostProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[0]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", summary));
+
+            Assert.Contains("Schedule from:,\"$5,760.00\",,Remaining:,\"$5,760.00\",", File.ReadAllLines(summary));
+        }
+
+        /// <summary>
         /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
         /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
         /// </summary>
