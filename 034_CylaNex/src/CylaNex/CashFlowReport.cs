@@ -575,7 +575,7 @@ namespace CylaNex
 
         public DateTime GetSunday(DateTime date)
         {
-            return date.AddDays(-1 * (int)date.DayOfWeek);
+            return date.AddDays(-1 * (int)date.DayOfWeek).Date;
         }
 
 

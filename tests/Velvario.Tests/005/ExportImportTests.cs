@@ -207,6 +207,20 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Cash Flow exported as CSV: its weeks end with the one that holds the finish, Sunday 12/27/2026.
+        /// </summary>
+        [Fact]
+        public void CashFlowCsvEndsWithTheWeekOfTheFinish()
+        {
+            string cashFlow = Temp(".csv");
+            Run(CostProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.costsReportMenuItem", "ReportsWindow.listView[0]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", cashFlow));
+
+            Assert.Equal("Task Name,12/13/26,12/20/26,12/27/26,       Total,", File.ReadLines(cashFlow).First());
+        }
+
+        /// <summary>
         /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
         /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
         /// </summary>

@@ -23,7 +23,7 @@ namespace Velvario.Tests.Reports
         public void CashFlowReportPrintsEachTasksCostInItsWeek()
         {
             var texts = ReportPages.Print(ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CashFlow));
-            Assert.Equal(new[] { "12/13/26", "12/20/26", "Total", "A", "$240.00", "$240.00", "B", "Total", "$240.00", "$240.00" }, texts);
+            Assert.Equal(new[] { "12/13/26", "Total", "A", "$240.00", "$240.00", "B", "Total", "$240.00", "$240.00" }, texts);
         }
 
         [Fact]
@@ -130,8 +130,8 @@ namespace Velvario.Tests.Reports
             var stream = new MemoryStream();
             ReportPages.Reports(f).GetReport(ReportsStandardEnum.CashFlow).Export("CashFlow.csv", stream);
             var sep = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
-            Assert.Equal(new[] { string.Join(sep, "\"Design\"", "\"$1,200.00\"", "\"$0.00\"", "\"$0.00\"", "\"$1,200.00\"", ""),
-                string.Join(sep, "\"Build\"", "\"$800.00\"", "\"$800.00\"", "\"$0.00\"", "\"$1,600.00\"", "") },
+            Assert.Equal(new[] { string.Join(sep, "\"Design\"", "\"$1,200.00\"", "\"$0.00\"", "\"$1,200.00\"", ""),
+                string.Join(sep, "\"Build\"", "\"$800.00\"", "\"$800.00\"", "\"$1,600.00\"", "") },
                 Encoding.UTF8.GetString(stream.ToArray()).Split('\n').Skip(1).Select(l => l.TrimEnd('\r')).Where(l => l != ""));
         }
     }
