@@ -147,6 +147,79 @@ namespace Velvario.Tests.App005
             Assert.Contains("Tasks starting soon", File.ReadAllText(soon));
         }
 
+        /// <summary>The names of the tasks of a file read back.</summary>
+        static string[] Tasks(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name).ToArray();
+
+        /// <summary>
+        /// Export to XML, behind the editor licence it asks for: the MS Project XML written, read back, holds the project's tasks.
+        /// </summary>
+        [Fact]
+        public void ExportToXmlWritesTheProjectsTasks()
+        {
+            string xml = Temp(".xml");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToXMLMenuItem", xml));
+
+            var f = new MPPFile(EngineProject.Lang, true, EngineProject.Create());
+            using (var stream = File.OpenRead(xml))
+                f.ImportFromXML(stream);
+            f.Import(true);
+            Assert.Equal(new[] { "Phase", "Design", "Build", "Docs" }, Tasks(f));
+        }
+
+        /// <summary>
+        /// Export to MPP, behind the editor licence it asks for: the .mpp written, read back, holds the project's tasks.
+        /// </summary>
+        [Fact]
+        public void ExportToMppWritesTheProjectsTasks()
+        {
+            string mpp = Temp(".mpp");
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToMPPMenuItem", mpp));
+
+            Assert.Equal(new[] { "Phase", "Design", "Build", "Docs" }, Tasks(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)));
+        }
+
+        /// <summary>
+        /// Build, 15 days from Mon 12/14/2026 to Fri 1/1/2027 by Bob at $48 an hour: $5,760.
+        /// </summary>
+        static string CostProject()
+        {
+            string project = Temp(".mpp");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "48");
+            EngineProject.Add(f, "Build", "15d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            using (var stream = File.Create(project))
+                f.Save(stream, "MPP");
+            return project;
+        }
+
+        /// <summary>
+        /// Project Summary exported as CSV: each cost of $1,000 or more is one cell.
+        /// </summary>
+        [Fact]
+        public void ProjectSummaryCsvKeepsEachCostInOneCell()
+        {
+            string summary = Temp(".csv");
+            Run(CostProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[0]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", summary));
+
+            Assert.Contains("Schedule from:,\"$5,760.00\",,Remaining:,\"$5,760.00\",", File.ReadAllLines(summary));
+        }
+
+        /// <summary>
+        /// Cash Flow exported as CSV: its weeks end with the one that holds the finish, Sunday 12/27/2026.
+        /// </summary>
+        [Fact]
+        public void CashFlowCsvEndsWithTheWeekOfTheFinish()
+        {
+            string cashFlow = Temp(".csv");
+            Run(CostProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.costsReportMenuItem", "ReportsWindow.listView[0]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=CSV", "ChooseReportExportType.okButton", cashFlow));
+
+            Assert.Equal("Task Name,12/13/26,12/20/26,12/27/26,       Total,", File.ReadLines(cashFlow).First());
+        }
+
         /// <summary>
         /// The Task Cost Overview visual report, opened twice, on a project whose own groups lack Status:
         /// its cost chart lists the top-level tasks, its status chart groups them by the global template's Status.
