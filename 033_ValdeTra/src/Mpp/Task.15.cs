@@ -187,6 +187,7 @@ namespace ValdeTra.Mpp
                 if (bool.TryParse(value, out b)) return new MPPBool(file, b);
                 return new MPPBool(file, value == "1" || value.Equals(file.Lang.ValueForKey("kYes"), StringComparison.OrdinalIgnoreCase));
             }
+            if (type == typeof(bool)) return bool.TryParse(value, out bool flag) ? flag : (object)null;
             if (type == typeof(MPPCost)) return new MPPCost(file, value);
             if (type == typeof(MPPWork)) return new MPPWork(file, value);
             if (type == typeof(MPPDuration)) return new MPPDuration(file, value);

@@ -129,6 +129,16 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void HideSubtasksCollapsesTheSelectedSummary()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "1d");
+            EngineProject.Add(f, "Build", "2d").SetField(Column.TASK_OUTLINE_LEVEL, "2");
+            Run(f, "NewGanttChartScreen.gridControl@20,45", "MyDocument.outlineButton", "OutlinePopoverVelvario.hideSubtasksButton", "quit");
+            Assert.True(EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(Path), Path), "Design").Collapsed);
+        }
+
+        [Fact]
         public void SaveWhileGroupedKeepsTheOutlineLevels()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
