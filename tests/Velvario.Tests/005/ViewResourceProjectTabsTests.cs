@@ -92,6 +92,27 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void CompareProjectsShowsTheComparedRows()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "3d");
+            EngineProject.Link(EngineProject.Add(f, "Build", "5d"), "1");
+            var bytes = new MemoryStream();
+            f.Save(bytes, "MPP");
+            var v2 = EngineProject.Reopen(bytes.ToArray(), "v2.mpp");
+            EngineProject.Task(v2, "Build").SetField(Column.TASK_DURATION, "8d");
+            v2.ActiveViewData = v2.Views[EngineProject.Lang.ValueForKey("kView_Gantt_Chart")];
+            EngineProject.Add(v2, "Deploy", "1d");
+            var v2Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "compare-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(v2Path))
+                v2.Save(stream, "MPP");
+            string[] rows = null;
+            Run(f, "MyDocumentController.compareMenuItem", "CompareProjectsDialog.browseBtn", v2Path, "CompareProjectsDialog.okBtn",
+                (Action)(() => rows = Rows()), "quit");
+            Assert.Equal(new[] { "Design", "Build", "Deploy" }, rows);
+        }
+
+        [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));

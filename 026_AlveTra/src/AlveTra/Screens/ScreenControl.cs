@@ -492,8 +492,8 @@ namespace AlveTra.Screens
                     throw new Exception("ScreenControl.Fill: View.mFile is null");
             }
             // Works on a copy, so removing hidden tasks here never changes the file's own task
-            // list.
-            ArrayList AllTasks = (ArrayList)mFile.AllTasks.Clone();
+            // list. A compare table shows the merged list MPPFile.Compare put in the view.
+            ArrayList AllTasks = (ArrayList)(View.Table != null && View.Table.IsCompare() ? View.AllTasks : mFile.AllTasks).Clone();
 
             //External Tasks hide/show
             ArrayList AllTasksToRemove = new ArrayList();
