@@ -277,6 +277,8 @@ namespace Velvario.ProjectMac.Dialogs
 		void SetupFieldsGrid()
 		{
 			dataGrid.CanEdit = true;
+			// A sprint is added through "sprint through", never typed into a row after the last.
+			dataGrid.trailingEmptyRowsCount = 0;
 			dataGrid.canReorderRowsByDraggingColumn = -1;
 			dataGrid.canResizeColumns = false;
 			dataGrid.canReorderColumns = false;

@@ -113,6 +113,18 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void TypingIntoTheRowAfterTheLastSprintLeavesTheSprints()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            Run(f, "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn", "MyDocument.scrumManageBtn",
+                "ManageSprintsDialog.dataGrid[4,1]=Gamma", "ManageSprintsDialog.dataGrid[3,1]=Gamma", "ManageSprintsDialog.okBtn", "AppDelegate.saveMenuItem", "quit");
+            var sprints = EngineProject.Reopen(File.ReadAllBytes(Path), Path).Sprints;
+            Assert.Equal(4, sprints.Count);
+            Assert.Equal("Gamma", sprints[3].Title);
+        }
+
+        [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
