@@ -331,6 +331,13 @@ namespace Velvario.ProjectMac
 			InsertBlankTaskAction = edit(() => control?.InsertBlankItem());
 			InsertSummaryTaskAction = edit(() => control?.InsertSummaryTask());
 			InsertMilestoneFromTaskTab = type => edit(() => control?.InsertMilestone())();
+			TimelineViewInsertTaskAction = type => edit(() =>
+			{
+				Task task = mppFile.AddTaskAtEnd();
+				if (type == Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Milestone)
+					task.SetField(Column.TASK_DURATION, "0d");
+				timelineScreen.Controller.AddNewTasksToTimeline(new List<Task> { task }, type);
+			})();
 			InsertResourceAction = edit(() => control?.InsertNewItem());
 			InsertAction = edit(() => control?.InsertNewItem());
 			IndentAction = edit(() => control?.Indent());

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using System.Linq;
+using AppKit;
+using ValdeTra.Mpp;
+using Velvario.ProjectMac;
+using Velvario.ProjectMac.PVScreens.EnhancedCalendarView;
+using Xunit;
+
+namespace Velvario.Tests.App005
+{
+    /// <summary>The timeline's tasks, the enhanced calendar and the tables of Task Usage, clicked on standard input.</summary>
+    [Collection("Application")]
+    public class TimelineCalendarUsageTests
+    {
+        /// <summary>The project file the last run opened (and saved).</summary>
+        static string Path;
+
+        /// <summary>A blank project with tasks A (3 days) and B (2 days).</summary>
+        static MPPFile Project()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            EngineProject.Add(f, "B", "2d");
+            return f;
+        }
+
+        /// <summary>Starts the application on the project (or the last run's file) with the script on standard input.</summary>
+        static void Run(MPPFile project, params object[] steps)
+        {
+            if (project != null)
+            {
+                Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "timeline-" + Guid.NewGuid().ToString("N") + ".mpp");
+                using (var stream = File.Create(Path))
+                    project.Save(stream, "MPP");
+            }
+            var script = new TheApplication.Script(steps);
+            TheApplication.Main(script, Path);
+            if (script.Failed != null) throw script.Failed;
+        }
+
+        static MPPFile Saved() => EngineProject.Reopen(File.ReadAllBytes(Path), Path);
+
+        static ViewData SavedView(string englishName) => Saved().Views.Values.Single(v => v.EnglishName == englishName);
+
+        [Fact]
+        public void NewTaskBarAndMilestoneFromTheTimelineRibbonAreSavedOnTheTimeline()
+        {
+            Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addNewTaskBarButton",
+                "TimelineRibbonBand.addNewMilestoneButton", "AppDelegate.saveMenuItem", "quit");
+
+            var saved = Saved();
+            var timeline = saved.Views.Values.Single(v => v.ScreenType == ScreenTypes.TIMELINE).TimelineDefinition;
+            var bar = saved.getTaskByUniqueID((int)timeline.Tasks.Single(t => t.OnTimeline).TaskUniqueID);
+            var milestone = saved.getTaskByUniqueID((int)timeline.Milestones.Single(t => t.OnTimeline).TaskUniqueID);
+            Assert.Equal(new[] { "<New Task>", "<New Task>" }, new[] { bar.Name, milestone.Name });
+            Assert.True(milestone.Milestone.Bool);
+        }
+    }
+}
