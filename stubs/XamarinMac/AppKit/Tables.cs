@@ -552,7 +552,7 @@ namespace AppKit
 		{
 			if (cellViews.TryGetValue ((column, row), out var view) || !makeIfNecessary || column < 0 || column >= columns.Count)
 				return view;
-			view = Delegate?.GetViewForItem (this, columns [(int) column], row);
+			view = ViewFromDelegate (columns [(int) column], row);
 			if (view != null) {
 				cellViews [(column, row)] = view;
 				view.Frame = GetCellFrame (column, row);
@@ -560,6 +560,8 @@ namespace AppKit
 			}
 			return view;
 		}
+
+		internal virtual NSView ViewFromDelegate (NSTableColumn column, nint row) => Delegate?.GetViewForItem (this, column, row);
 
 		public virtual NSView GetView (nint column, nint row) => GetView (column, row, true);
 
@@ -804,10 +806,7 @@ namespace AppKit
 			rows = null;
 		}
 
-		public override NSView GetView (nint column, nint row, bool makeIfNecessary)
-		{
-			var cols = TableColumns ();
-			return makeIfNecessary && column >= 0 && column < cols.Length ? Delegate?.GetView (this, cols [column], ItemAtRow (row)) : null;
-		}
+		// A row's view is asked of the outline's delegate for the row's item, and kept as a table keeps it.
+		internal override NSView ViewFromDelegate (NSTableColumn column, nint row) => Delegate?.GetView (this, column, ItemAtRow (row));
 	}
 }

@@ -56,5 +56,16 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "<New Task>", "<New Task>" }, new[] { bar.Name, milestone.Name });
             Assert.True(milestone.Milestone.Bool);
         }
+
+        [Fact]
+        public void ExistingTasksTickedInAddTasksToTimelineAreSavedOnTheTimeline()
+        {
+            Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addExistingTaskButton",
+                "AddTasksToTimeline.taskOutlineView[2,0]=on", "AddTasksToTimeline.okButton", "AppDelegate.saveMenuItem", "quit");
+
+            var saved = Saved();
+            var timeline = saved.Views.Values.Single(v => v.ScreenType == ScreenTypes.TIMELINE).TimelineDefinition;
+            Assert.Equal(new[] { "B" }, timeline.Tasks.Where(t => t.OnTimeline).Select(t => saved.getTaskByUniqueID((int)t.TaskUniqueID).Name));
+        }
     }
 }
