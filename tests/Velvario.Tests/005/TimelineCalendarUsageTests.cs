@@ -67,5 +67,15 @@ namespace Velvario.Tests.App005
             var timeline = saved.Views.Values.Single(v => v.ScreenType == ScreenTypes.TIMELINE).TimelineDefinition;
             Assert.Equal(new[] { "B" }, timeline.Tasks.Where(t => t.OnTimeline).Select(t => saved.getTaskByUniqueID((int)t.TaskUniqueID).Name));
         }
+
+        [Fact]
+        public void TheEnhancedCalendarsTextStylesAreSaved()
+        {
+            Run(Project(), "MyDocument.enhancedCalendarViewButton", "MyDocument.textStylesButton",
+                "EnhnancedCalendarTextStylesDialog.comboBoxFields=Name,Duration", "EnhnancedCalendarTextStylesDialog.okButton",
+                "AppDelegate.saveMenuItem", "quit");
+
+            Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_DURATION }, Saved().EnhancedCalendarDefinition.Styles[0].FieldsList);
+        }
     }
 }
