@@ -84,6 +84,7 @@ namespace ValdeTra.Mpp
             {"Backlog Sheet", "kView_Backlog_Sheet"},
             {"Bar Rollup", "kView_Bar_Rollup"},
             {"Calendar", "kView_Calendar"},
+            {"Enhanced Calendar", "kView_EnhancedCalendar"},
             {"Current Sprint Board", "kView_Current_Sprint_Board"},
             {"Current Sprint Sheet", "kView_Current_Sprint_Sheet"},
             {"Descriptive Network Diagram", "kView_Descriptive_Network_Diagram"},

@@ -77,5 +77,15 @@ namespace Velvario.Tests.App005
 
             Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_DURATION }, Saved().EnhancedCalendarDefinition.Styles[0].FieldsList);
         }
+
+        [Fact]
+        public void AFileSavedOnTheEnhancedCalendarReopensOnIt()
+        {
+            Run(Project(), "MyDocument.enhancedCalendarViewButton", "AppDelegate.saveMenuItem", "quit");
+            object shown = null;
+            Run(null, (Action)(() => shown = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single().CurrentScreen), "quit");
+
+            Assert.IsType<EnhancedCalendarScreen>(shown);
+        }
     }
 }
