@@ -237,10 +237,10 @@ namespace ValdeTra.Mpp
 
         /// <summary>
         /// Language keys of the standard views whose layout is written again on each save: those
-        /// the writer rewrites (Gantt charts, sheets, calendar, timeline, team planner) that the
-        /// file holds.
+        /// the writer rewrites (Gantt charts, sheets, calendar, timeline, team planner, usage views'
+        /// tables) that the file holds.
         /// </summary>
-        internal List<string> customViews => new[] { "kView_Gantt_Chart", "kView_Tracking_Gantt", "kView_Task_Sheet", "kView_Calendar", "kView_Timeline", "kView_Resource_Sheet", "kView_Team_Planner" }
+        internal List<string> customViews => new[] { "kView_Gantt_Chart", "kView_Tracking_Gantt", "kView_Task_Sheet", "kView_Calendar", "kView_Timeline", "kView_Resource_Sheet", "kView_Team_Planner", "kView_Task_Usage", "kView_Resource_Usage" }
             .Where(key => Views.ContainsKey(Lang.ValueForKey(key))).ToList();
 
         #endregion

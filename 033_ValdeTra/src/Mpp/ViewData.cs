@@ -3931,6 +3931,9 @@ namespace ValdeTra.Mpp
                 SetVarField(ref varData, TIMELINE_DATA);
             }
 
+            if (ScreenType == ScreenTypes.TASK_USAGE || ScreenType == ScreenTypes.RESOURCE_USAGE)
+                SetVarField(ref varData, TABLE);
+
             if (ScreenType == ScreenTypes.TEAM_PLANNER)
             {
                 //Print Settings

@@ -87,5 +87,16 @@ namespace Velvario.Tests.App005
 
             Assert.IsType<EnhancedCalendarScreen>(shown);
         }
+
+        [Fact]
+        public void ATableAppliedInTaskUsageIsSaved()
+        {
+            var f = Project();
+            int cost = new MoreTablesWindow.TablesDataSource(f, true).tables.IndexOf("Cost");
+            Run(f, "MyDocument.viewTaskUsageButton", "MyDocumentController.tableMenuItem", $"MoreTablesWindow.tablesList[{cost}]",
+                "MoreTablesWindow.applyButton", "AppDelegate.saveMenuItem", "quit");
+
+            Assert.Equal("Cost", SavedView("Task Usage").TableName);
+        }
     }
 }
