@@ -1,5 +1,5 @@
 // Stands in for Apple's AppKit framework (NSAlert) on this host: the alert's text goes to standard error, no one answers,
-// so an alert returns its first button.
+// so an alert returns its first button (one with a text field takes the next line typed into it first).
 using System;
 using System.Collections.Generic;
 using Foundation;
@@ -44,9 +44,17 @@ namespace AppKit
 			return button;
 		}
 
+		// An alert with a text field takes the next line typed into the field, as a file panel takes its path,
+		// and its first button answers; with no line left it is cancelled, by its last button.
 		public nint RunModal ()
 		{
 			Console.Error.WriteLine ("Alert: " + MessageText + (string.IsNullOrEmpty (InformativeText) ? "" : " " + InformativeText));
+			if (AccessoryView is NSTextField field) {
+				var line = NSApplication.NextLine ();
+				if (line == null)
+					return 999 + Math.Max (buttons.Count, 1);
+				field.StringValue = line;
+			}
 			return 1000;
 		}
 

@@ -338,8 +338,23 @@ namespace AppKit
 		{
 		}
 
+		// As AppKit asks: an edited document asks whether to save (Save, Cancel, Don't Save), and Save saves it
+		// (one with no file takes a path from the save panel); the delegate is then sent the selector with
+		// whether the document may close: it is no longer edited, or its changes are not to be saved.
 		public virtual void CanCloseDocument (NSObject delegateObject, Selector shouldCloseSelector, nint contextInfo)
 		{
+			nint answer = 1000;
+			if (IsDocumentEdited) {
+				var alert = new NSAlert { MessageText = "Do you want to save the changes made to the document \u201c" + DisplayName + "\u201d?", InformativeText = "Your changes will be lost if you don't save them." };
+				alert.AddButton ("Save");
+				alert.AddButton ("Cancel");
+				alert.AddButton ("Don't Save");
+				answer = alert.RunSheetModal (WindowForSheet);
+				if (answer == 1000)
+					SaveDocument (this);
+			}
+			if (delegateObject != null && shouldCloseSelector != null)
+				Nib.Send (delegateObject, shouldCloseSelector.Name, this, !IsDocumentEdited || answer == 1002, contextInfo);
 		}
 
 		public virtual void Close ()

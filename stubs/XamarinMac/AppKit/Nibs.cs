@@ -452,11 +452,12 @@ namespace AppKit
 		}
 
 		// A control clicks itself; a view that is not one, or whose class handles the mouse itself,
-		// gets the mouse going down and up in its middle.
+		// gets the mouse going down and up in its middle. A menu item is clicked only in the menu that
+		// holds it: one a nib leaves out of its menus (a debug outlet) is reached by no click.
 		internal static bool Click (object control)
 		{
 			switch (control) {
-			case NSMenuItem item:
+			case NSMenuItem item when item.Menu != null:
 				item.PerformClick ();
 				return true;
 			case NSControl button when !UserInput.HandlesMouse (button):

@@ -141,10 +141,20 @@ namespace Foundation
 	{
 		readonly Uri uri;
 
+		// As NSURL's initWithString: refuses (the native init returns nil, and the constructor throws) only a
+		// string with a character a URL may not hold unescaped or a broken percent escape: "http://" is a URL.
 		public NSUrl (string urlString)
 		{
-			uri = new Uri (urlString, UriKind.RelativeOrAbsolute);
+			if (!Uri.TryCreate (urlString, UriKind.RelativeOrAbsolute, out uri)) {
+				if (urlString == null || urlString.Any (c => c <= ' ' || c > '~' || "\"<>\\^`{|}".IndexOf (c) >= 0) || System.Text.RegularExpressions.Regex.IsMatch (urlString, "%(?![0-9A-Fa-f]{2})"))
+					throw new Exception ("Could not initialize an instance of the type 'Foundation.NSUrl': the native 'initWithString:' method returned nil.");
+				uri = new Uri ("", UriKind.Relative);
+				text = urlString;
+			}
 		}
+
+		// The string of a URL that Uri parses none of (a scheme with no host yet).
+		readonly string text;
 
 		public static NSUrl FromString (string s) => Uri.TryCreate (s, UriKind.Absolute, out _) ? new NSUrl (s) : null;
 
@@ -154,7 +164,7 @@ namespace Foundation
 
 		public static NSUrl CreateFileUrl (string path, NSUrl relativeToUrl) => FromFilename (relativeToUrl is null ? path : System.IO.Path.Combine (relativeToUrl.Path, path));
 
-		public string AbsoluteString => uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.OriginalString;
+		public string AbsoluteString => text ?? (uri.IsAbsoluteUri ? uri.AbsoluteUri : uri.OriginalString);
 		public bool IsFileUrl => uri.IsAbsoluteUri && uri.IsFile;
 		public string Path => uri.IsAbsoluteUri ? Uri.UnescapeDataString (uri.AbsolutePath) : uri.OriginalString;
 		public string RelativePath => Path;
