@@ -429,7 +429,8 @@ namespace Velvario.ProjectMac
             var doNotSave = false;
             SaveAllSelectedInCanCloseDocument = false;
 
-            if (ChangesWereMade)
+            // A dashboard cannot be saved (it has no file location): it closes without the prompt.
+            if (ChangesWereMade && !mppFile.IsDashboardFile)
             {
                 bool isCurrentScreenReportDesign = IsCurrentScreenReportDesign();
 

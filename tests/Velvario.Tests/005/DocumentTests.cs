@@ -157,6 +157,17 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Design", "Build", "Design", "Build" }, Names(file));
         }
 
+        /// <summary>A dashboard whose subtasks were shown, which cannot be saved, closes at quit: no document is left.</summary>
+        [Fact]
+        public void AnEditedDashboardClosesAtQuit()
+        {
+            string dashboard = Path.ChangeExtension(Temp("dashboard"), ".xml");
+            File.WriteAllText(dashboard, "<Dashboard><Project>" + Project() + "</Project><Project>" + Project() + "</Project></Dashboard>");
+            Run("MyDocumentController.dashboardMenuItem\n" + dashboard + "\nMyDocument.outlineButton\nOutlinePopoverVelvario.showSubTasksButton\nquit\n");
+
+            Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
+        }
+
         /// <summary>
         /// Without a subscription, Import from Excel refuses the CSV chosen before it opens: the open
         /// project stays open, and a task inserted next lands in it (saved at quit).
