@@ -1112,6 +1112,7 @@ namespace Velvario.ProjectMac
                     {
                         case 0:
                             currentCell.text = exception.Name;
+                            currentCell.dataType = MPPFieldType.STRING;
                             break;
                         case 1:
                         case 2:
@@ -1161,6 +1162,7 @@ namespace Velvario.ProjectMac
                     {
                         case 0:
                             currentCell.text = workWeek.Name;
+                            currentCell.dataType = MPPFieldType.STRING;
                             break;
                         case 1:
                         case 2:
