@@ -10,12 +10,15 @@ namespace AppKit
 	internal static class UserInput
 	{
 		// After the outlet, "[row]" or "[row,column]" clicks a row or a cell of a table, an outline
-		// view or a matrix and "@x,y" the point x, y points from the view's top-left corner; "=value"
-		// then types or chooses value there, or in the control itself.
+		// view or a matrix and "@x,y" the point x, y points from the view's top-left corner ("@x,y+shift"
+		// with shift held); "=value" then types or chooses value there, or in the control itself.
 		internal static bool Act (object target, string place, string value)
 		{
 			if (place == null)
 				return value == null ? Nib.Click (target) : Enter (target, value);
+			var shift = place [0] == '@' && place.EndsWith ("+shift", StringComparison.Ordinal);
+			if (shift)
+				place = place.Substring (0, place.Length - "+shift".Length);
 			var numbers = place.Substring (1).TrimEnd (']').Split (',').Select (n => double.TryParse (n, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : double.NaN).ToArray ();
 			if (numbers.Length > 2 || numbers.Any (double.IsNaN))
 				return false;
@@ -23,7 +26,7 @@ namespace AppKit
 			var column = numbers.Length > 1 ? (nint) numbers [1] : -1;
 			switch (target) {
 			case NSView view when place [0] == '@' && numbers.Length == 2:
-				Press (view, (nfloat) numbers [0], (nfloat) numbers [1]);
+				Press (view, (nfloat) numbers [0], (nfloat) numbers [1], shift ? NSEventModifierMask.ShiftKeyMask : 0);
 				return value == null || Type (view, value);
 			case NSMatrix matrix when place [0] == '[' && value == null && row >= 0 && row < matrix.Cells.Length:
 				matrix.SelectCell (row, column);
@@ -161,13 +164,14 @@ namespace AppKit
 		}
 
 		// The mouse goes down and up at x, y points from the view's top-left corner, to the view under
-		// it there; a button's own MouseDown follows the mouse until it is up.
-		internal static void Press (NSView view, nfloat x, nfloat y)
+		// it there, with the modifier keys given held; a button's own MouseDown follows the mouse until it is up.
+		internal static void Press (NSView view, nfloat x, nfloat y, NSEventModifierMask modifiers = 0)
 		{
 			var point = new CGPoint (view.Bounds.X + x, view.IsFlipped ? view.Bounds.Y + y : view.Bounds.Bottom - y);
 			var hit = view.HitTest (view.Superview == null ? point : view.ConvertPointToView (point, view.Superview)) ?? view;
+			NSEvent.CurrentModifierFlags = modifiers;
 			foreach (var type in new [] { NSEventType.LeftMouseDown, NSEventType.LeftMouseUp }) {
-				var theEvent = NSEvent.PassMonitors (NSEvent.MouseEvent (type, view.ConvertPointToView (point, null), 0, Now, view.Window?.WindowNumber ?? 0, null, 0, 1, 1));
+				var theEvent = NSEvent.PassMonitors (NSEvent.MouseEvent (type, view.ConvertPointToView (point, null), modifiers, Now, view.Window?.WindowNumber ?? 0, null, 0, 1, 1));
 				if (theEvent == null)
 					continue;
 				NSApplication.SharedApplication.CurrentEvent = theEvent;
@@ -176,6 +180,7 @@ namespace AppKit
 				else if (!(hit is NSButton))
 					hit.MouseUp (theEvent);
 			}
+			NSEvent.CurrentModifierFlags = 0;
 		}
 
 		// A class of the application's own that handles the mouse itself.
