@@ -1200,6 +1200,17 @@ namespace AppKit
 
 		public virtual nfloat KnobProportion { get; set; }
 		public virtual NSScrollerStyle ScrollerStyle { get; set; }
+
+		// A click in the scroller moves the knob's middle to that spot, as dragging the knob there
+		// does (0 at the left or top end, 1 at the other), and sends the action.
+		public override void MouseDown (NSEvent theEvent)
+		{
+			var point = ConvertPointFromView (theEvent.LocationInWindow, null);
+			var (at, length) = Bounds.Width >= Bounds.Height ? (point.X, Bounds.Width) : (Bounds.Height - point.Y, Bounds.Height);
+			var track = length * (1 - KnobProportion);
+			DoubleValue = track <= 0 ? 0 : Math.Clamp ((double) ((at - length * KnobProportion / 2) / track), 0, 1);
+			PerformClick (this);
+		}
 		public virtual NSControlTint ControlTint { get; set; }
 
 		public static nfloat GetScrollerWidth (NSControlSize controlSize, NSScrollerStyle scrollerStyle) => scrollerStyle == NSScrollerStyle.Overlay ? 0 : 15;
