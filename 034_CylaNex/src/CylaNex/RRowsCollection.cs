@@ -86,9 +86,10 @@ namespace CylaNex {
                     Task parent;
                     if (r.Tag is Task) {
                         // A row gets linked only when its outline parent was itself kept as a row.
-                        // A row whose parent was skipped stays at the top level.
+                        // A row whose parent was skipped, or whose task is its own parent, stays at
+                        // the top level.
                         parent = (Task)((Task)r.Tag).ParentItem[""];
-                        if (parent != null && taskToRRow.Contains(parent.UniqueID)) {
+                        if (parent != null && parent != r.Tag && taskToRRow.Contains(parent.UniqueID)) {
                             r2 = (RRow)taskToRRow[parent.UniqueID];
                             r.Parent = r2;
                             r2.SubRows.Add(r);

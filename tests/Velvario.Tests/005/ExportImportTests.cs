@@ -238,6 +238,33 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Status: Future Task" }, report.Data.ChartsData[report.Definition.Charts[1].Guid].Labels);
         }
 
+        /// <summary>Prints a report of the Reports window, as its select button does without a licence: what went to standard error.</summary>
+        static string PrintReport(string project, string menuItem, int report)
+        {
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            try
+            {
+                Run(project, new Input(null, "MyDocumentController." + menuItem, "ReportsWindow.listView[" + report + "]", "ReportsWindow.selectButton"));
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            return error.ToString();
+        }
+
+        /// <summary>
+        /// Top Level Tasks printed for a project saved by the engine, whose summary task reads back as its own
+        /// outline parent: the summary's row stays at the top level and the report prints.
+        /// </summary>
+        [Fact]
+        public void TopLevelTasksPrintsTheSummaryRowAtTheTopLevel()
+        {
+            Assert.DoesNotContain("An error has occurred", PrintReport(PhaseProject(), "overviewMenuItem", 1));
+        }
+
         /// <summary>
         /// Report > New Report > Table, named Costs, for a signed-in user: the project holds the report,
         /// shown in the report designer.
