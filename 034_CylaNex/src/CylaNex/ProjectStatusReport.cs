@@ -1195,13 +1195,12 @@ namespace CylaNex
                 }
             }
 
-            var howManyLinesTaskOccupies = 0;
+            var howManyLinesTaskOccupies = 1;
             // Set here for DrawTaskRow, so this must run before the task row of the same task is
             // drawn.
             hasNameColumn = tasksNameIncluded;
             if (tasksNameIncluded)
             {
-                howManyLinesTaskOccupies++;
                 const int widthTaskName = 290;
                 // The 290 and 15 here must match the name width and margin in DrawTaskRow, or the
                 // row count will not match the lines actually drawn.

@@ -256,6 +256,23 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Project Status printed on Letter, portrait, for twenty late tasks (started in 2020, not done): the pages
+        /// counted before the first page is printed are all printed.
+        /// </summary>
+        [Fact]
+        public void ProjectStatusPrintsEveryPageItCounted()
+        {
+            string project = Temp(".mpp");
+            var f = EngineProject.Create(new DateTime(2020, 1, 6));
+            for (int i = 1; i <= 20; i++)
+                EngineProject.Add(f, "T" + i, "1d");
+            using (var stream = File.Create(project))
+                f.Save(stream, "MPP");
+
+            Assert.DoesNotContain("An error has occurred", PrintReport(project, "overviewMenuItem", 5));
+        }
+
+        /// <summary>
         /// Top Level Tasks printed for a project saved by the engine, whose summary task reads back as its own
         /// outline parent: the summary's row stays at the top level and the report prints.
         /// </summary>
