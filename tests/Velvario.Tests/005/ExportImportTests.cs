@@ -238,6 +238,50 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Status: Future Task" }, report.Data.ChartsData[report.Definition.Charts[1].Guid].Labels);
         }
 
+        /// <summary>Prints a report of the Reports window, as its select button does without a licence: what went to standard error.</summary>
+        static string PrintReport(string project, string menuItem, int report)
+        {
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            try
+            {
+                Run(project, new Input(null, "MyDocumentController." + menuItem, "ReportsWindow.listView[" + report + "]", "ReportsWindow.selectButton"));
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            return error.ToString();
+        }
+
+        /// <summary>
+        /// Project Status printed on Letter, portrait, for twenty late tasks (started in 2020, not done): the pages
+        /// counted before the first page is printed are all printed.
+        /// </summary>
+        [Fact]
+        public void ProjectStatusPrintsEveryPageItCounted()
+        {
+            string project = Temp(".mpp");
+            var f = EngineProject.Create(new DateTime(2020, 1, 6));
+            for (int i = 1; i <= 20; i++)
+                EngineProject.Add(f, "T" + i, "1d");
+            using (var stream = File.Create(project))
+                f.Save(stream, "MPP");
+
+            Assert.DoesNotContain("An error has occurred", PrintReport(project, "overviewMenuItem", 5));
+        }
+
+        /// <summary>
+        /// Top Level Tasks printed for a project saved by the engine, whose summary task reads back as its own
+        /// outline parent: the summary's row stays at the top level and the report prints.
+        /// </summary>
+        [Fact]
+        public void TopLevelTasksPrintsTheSummaryRowAtTheTopLevel()
+        {
+            Assert.DoesNotContain("An error has occurred", PrintReport(PhaseProject(), "overviewMenuItem", 1));
+        }
+
         /// <summary>
         /// Report > New Report > Table, named Costs, for a signed-in user: the project holds the report,
         /// shown in the report designer.
