@@ -523,7 +523,6 @@ namespace Velvario.ProjectMac
 				return;
 			ViewData view = mppFile.Views[AppDelegate.lang.ValueForKey("kView_Task_Sheet")];
 			view.Table = new Table(dialog.TableName, false, mppFile.Lang);
-			view.TableName = dialog.TableName;
 			SwitchToView(view.Name);
 		}
 

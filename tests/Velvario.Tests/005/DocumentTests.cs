@@ -140,6 +140,20 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// A project saved as a new file after Compare Projects opens again, on the Task Sheet in the
+        /// file's own Entry table (the comparison table is the session's, not the file's).
+        /// </summary>
+        [Fact]
+        public void AProjectSavedAfterACompareOpensAgain()
+        {
+            string path = Project(), saved = Temp("saved");
+            Run("MyDocumentController.compareMenuItem\nCompareProjectsDialog.browseBtn\n" + Project() + "\nCompareProjectsDialog.okBtn\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n", path);
+            Run("quit\n", saved);
+
+            Assert.Equal(EngineProject.Lang.ValueForKey("kTable_Entry"), AlveTra.Global.app.mFile.ActiveViewData.Table?.Name);
+        }
+
+        /// <summary>
         /// Report > Dashboard opens a dashboard of two projects; Export To > Dashboard writes its
         /// definition, which Report > Dashboard opens again with the tasks of both projects (the last
         /// project shown).
