@@ -259,6 +259,7 @@ namespace ValdeTra.Mpp
                 task.Created = new MPPDate(file, MPPUtility.getTimestamp(data, TASK_CREATED));
                 task.ConstraintType = new MPPConstraintType(file, MPPUtility.getShort(data, TASK_CONSTRAINT_TYPE));
                 task.ConstraintDate = new MPPDate(file, MPPUtility.getTimestamp(data, TASK_CONSTRAINT_DATE));
+                task.Type = new MPPTaskType(file, MPPUtility.getShort(data, TASK_TYPE));
                 task.Milestone = new MPPBool(file, MPPUtility.getInt(data, TASK_DURATION) == 0 && task.UniqueID != 0);
                 // Only a recurring task's summary carries a recurrence block.
                 task.Recurring = new MPPBool(file, MPPUtility.getInt(data, TASK_RECURRING_DATA) < 0);
@@ -418,6 +419,7 @@ namespace ValdeTra.Mpp
         private const int TASK_FINISH = 0x64;
         private const int TASK_CONSTRAINT_TYPE = 0x58;
         private const int TASK_CONSTRAINT_DATE = 0x78;
+        private const int TASK_TYPE = 0x86;
         private const int TASK_CREATED = 0x86;
         private const int TASK_NAME = 0x108;
         private const int TASK_RECURRING_DATA = 0x138;
