@@ -420,7 +420,7 @@ namespace ValdeTra.Mpp
         private const int TASK_CONSTRAINT_TYPE = 0x58;
         private const int TASK_CONSTRAINT_DATE = 0x78;
         private const int TASK_TYPE = 0x86;
-        private const int TASK_CREATED = 0x86;
+        private const int TASK_CREATED = 0x8A;
         private const int TASK_NAME = 0x108;
         private const int TASK_RECURRING_DATA = 0x138;
 
