@@ -171,10 +171,12 @@ namespace ValdeTra.Mpp
                         {
                             mTask.generateOutlineNumber(this, mChild);
                         }
-                        // Tasks without a parent form the file's top-level children.
+                        // Tasks without a parent form the file's top-level children. A parent left from
+                        // reading (the summary task read as its own) is dropped, as the walk up above ends at null.
                         if (mChild == null)
                         {
                             m_childTasks.Add(mTask);
+                            mTask.ParentTask = null;
                         }
                         else
                         {

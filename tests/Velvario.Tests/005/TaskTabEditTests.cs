@@ -85,5 +85,24 @@ namespace Velvario.Tests.App005
             Assert.True((alpha.Finish.Date - alpha.Start.Date).TotalDays >= 4);
             Assert.True(bravo.Start.Date > alpha.Finish.Date);
         }
+
+        /// <summary>
+        /// MS Project XML of one task opened, Fill Up on the blank row below it, saved as .mpp: the save's check
+        /// reads the file back without walking up from the summary task, read as its own parent, for ever.
+        /// </summary>
+        [Fact]
+        public void FillUpOnTheBlankRowOfAnXmlProjectSavesAsMpp()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Alpha", "2d");
+            string xml = Path.Combine(Path.GetTempPath(), "fillup-" + Guid.NewGuid().ToString("N") + ".xml"), mpp = Path.ChangeExtension(xml, ".mpp");
+            using (var stream = File.Create(xml))
+                f.Save(stream, "XML");
+
+            var run = System.Threading.Tasks.Task.Run(() => TheApplication.Main(new StringReader(string.Join("\n", At(20, 1),
+                "MyDocument.fillDownTriangle", "FillPopover.fillUpButton", "AppDelegate.saveAsMenuItem", mpp, "quit\n")), xml));
+            Assert.True(run.Wait(TimeSpan.FromMinutes(2)), "the save never ended");
+            Assert.Equal(new[] { "Alpha" }, Names(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)).Where(n => n != "").ToArray());
+        }
     }
 }
