@@ -813,7 +813,8 @@ namespace ValdeTra.Mpp
                                 }
                                 fimptMax = MPPUtility.getByte(data, offset);
                                 offset += ASSIGNMENT_START;
-                                if (!(data.Length < offset + fimptMax * explodedIdCount))
+                                // A view that holds no styles (the blank project an XML is read into) keeps the global's.
+                                if ((fimptMax > 0 || showView.BarStyles == null) && !(data.Length < offset + fimptMax * explodedIdCount))
                                 {
                                     showView.BarStyles = new ArrayList();
                                     for (int cu = 0; cu < fimptMax; ++cu)

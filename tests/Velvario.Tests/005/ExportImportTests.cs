@@ -179,6 +179,24 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// MS Project XML opened, the critical path shown, saved as .mpp: the Gantt Chart keeps the global's bar styles
+        /// (the blank project the XML is read into holds none) and ends with the critical path's.
+        /// </summary>
+        [Fact]
+        public void OpenedXmlShowsTheCriticalPathAmongTheGanttBarStyles()
+        {
+            string xml = Temp(".xml"), mpp = Path.ChangeExtension(xml, ".mpp");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "3d");
+            using (var stream = File.Create(xml))
+                f.Save(stream, "XML");
+            Run(xml, new Input(null, "MyDocument.criticalPathButton", "AppDelegate.saveAsMenuItem", mpp));
+
+            var styles = EngineProject.Reopen(File.ReadAllBytes(mpp), mpp).Views[EngineProject.Lang.ValueForKey("kView_Gantt_Chart")].BarStyles.Cast<BarStyleGanttChart>();
+            Assert.Equal(new[] { "Task", "Critical Path" }, new[] { styles.First().Style_Name, styles.Last().Style_Name });
+        }
+
+        /// <summary>
         /// Build, 15 days from Mon 12/14/2026 to Fri 1/1/2027 by Bob at $48 an hour: $5,760.
         /// </summary>
         static string CostProject()
