@@ -125,6 +125,8 @@ namespace ValdeTra.Mpp
             AssignmentsFromXml(XmlChild(project, "Assignments"), tasks, resources);
 
             PostProcessing();
+            // The XML holds no sprints: the default ones follow the no-sprint entry, as a scheduled .mpp gets them.
+            Sprints.ManageSprints(false);
 
             ProjectTask = getTaskByUniqueID(0);
             if (ProjectTask != null && string.IsNullOrEmpty(ProjectTask.Name))

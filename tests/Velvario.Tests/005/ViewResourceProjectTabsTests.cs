@@ -124,6 +124,28 @@ namespace Velvario.Tests.App005
             Assert.Equal("Gamma", sprints[3].Title);
         }
 
+        /// <summary>
+        /// MS Project XML opened, sprints added through a custom date: the project read from the XML has the default
+        /// sprints after the no-sprint entry, as a .mpp has, and they run on to that date.
+        /// </summary>
+        [Fact]
+        public void SprintsThroughACustomDateAreAddedToAnOpenedXml()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            string xml = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sprints-" + Guid.NewGuid().ToString("N") + ".xml"), mpp = System.IO.Path.ChangeExtension(xml, ".mpp");
+            using (var stream = File.Create(xml))
+                f.Save(stream, "XML");
+            var script = new TheApplication.Script(new object[] { "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn",
+                "MyDocument.scrumManageBtn", "ManageSprintsDialog.sprintThroughCombo=Agile custom date", "ManageSprintsDialog.customDatePicker=3/1/2027",
+                "ManageSprintsDialog.okBtn", "AppDelegate.saveAsMenuItem", mpp, "quit" });
+            TheApplication.Main(script, xml);
+            if (script.Failed != null) throw script.Failed;
+            var sprints = EngineProject.Reopen(File.ReadAllBytes(mpp), mpp).Sprints.GetList();
+            Assert.Equal(new DateTime(2026, 12, 14), sprints[1].Start.Date.Date);
+            Assert.True(sprints.Last().Finish.Date >= new DateTime(2027, 3, 1));
+        }
+
         [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
