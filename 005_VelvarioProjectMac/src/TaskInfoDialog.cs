@@ -1817,7 +1817,7 @@ namespace Velvario.ProjectMac
         void SetFieldsForTask()
         {
             string oldName = task.Name;
-            bool oldInactive = !task.Active.Bool;
+            bool oldInactive = !task.IsActive;
             MPPDuration oldDuration = new MPPDuration(task.ParentFile, task.Duration);
             bool oldMilestone = task.Milestone.Bool;
             bool oldDisplayOnTimeline = GetDisplayOnTimelineControlState();

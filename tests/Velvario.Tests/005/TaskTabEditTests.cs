@@ -85,5 +85,15 @@ namespace Velvario.Tests.App005
             Assert.True((alpha.Finish.Date - alpha.Start.Date).TotalDays >= 4);
             Assert.True(bravo.Start.Date > alpha.Finish.Date);
         }
+
+        [Fact]
+        public void TaskInformationEditsATaskWithNoActiveFlag()
+        {
+            // A Project 2000-2007 file leaves a task's Active flag unset.
+            Action unset = () => EngineProject.Task(NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last().mppFile, "Alpha").Active = null;
+            var f = Run(unset, At(150, 0), "MyDocument.taskinfoButton", "TaskInfoDialog.nameGeneral=Design", "TaskInfoDialog.okButton");
+
+            Assert.Equal("Design", Names(f)[0]);
+        }
     }
 }
