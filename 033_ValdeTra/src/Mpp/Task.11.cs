@@ -997,8 +997,8 @@ namespace ValdeTra.Mpp
             {
                 // Completed time is kept fixed while the total changes, so percent scales by old
                 // over new. For example, 50% of 4 days becomes 25% of 8 days. An old duration of
-                // zero gives 0%.
-                m_PercentComplete.Percent *= (decimal)((oldDuration.MppValue > 0.0D) ? (oldDuration.MppValue / newDuration.MppValue) : 0.0D);
+                // zero gives 0%; a new duration of zero gives 100%.
+                m_PercentComplete.Percent = (oldDuration.MppValue > 0.0D && newDuration.MppValue == 0.0D) ? 100.0M : m_PercentComplete.Percent * (decimal)((oldDuration.MppValue > 0.0D) ? (oldDuration.MppValue / newDuration.MppValue) : 0.0D);
                 // A shrink that reaches or passes 100% is clamped to 100, and the actual finish is
                 // set to the new finish. Below 100 the actual finish is cleared.
                 if (m_PercentComplete.Percent >= 100.0M)

@@ -95,5 +95,15 @@ namespace Velvario.Tests.App005
 
             Assert.Equal("Design", Names(f)[0]);
         }
+
+        [Fact]
+        public void ZeroDurationTypedOnAStartedTaskCompletesIt()
+        {
+            var f = Run(At(150, 0), "MyDocument.taskinfoButton", "TaskInfoDialog.percentComplete=50%", "TaskInfoDialog.okButton", At(256, 0) + "=0d");
+
+            Task alpha = EngineProject.Task(f, "Alpha");
+            Assert.Equal("0 days", alpha.Duration.ToString());
+            Assert.Equal(100.0M, alpha.PercentComplete.Percent);
+        }
     }
 }
