@@ -104,5 +104,25 @@ namespace Velvario.Tests.App005
             Assert.True(run.Wait(TimeSpan.FromMinutes(2)), "the save never ended");
             Assert.Equal(new[] { "Alpha" }, Names(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)).Where(n => n != "").ToArray());
         }
+
+        [Fact]
+        public void TaskInformationEditsATaskWithNoActiveFlag()
+        {
+            // A Project 2000-2007 file leaves a task's Active flag unset.
+            Action unset = () => EngineProject.Task(NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last().mppFile, "Alpha").Active = null;
+            var f = Run(unset, At(150, 0), "MyDocument.taskinfoButton", "TaskInfoDialog.nameGeneral=Design", "TaskInfoDialog.okButton");
+
+            Assert.Equal("Design", Names(f)[0]);
+        }
+
+        [Fact]
+        public void ZeroDurationTypedOnAStartedTaskCompletesIt()
+        {
+            var f = Run(At(150, 0), "MyDocument.taskinfoButton", "TaskInfoDialog.percentComplete=50%", "TaskInfoDialog.okButton", At(256, 0) + "=0d");
+
+            Task alpha = EngineProject.Task(f, "Alpha");
+            Assert.Equal("0 days", alpha.Duration.ToString());
+            Assert.Equal(100.0M, alpha.PercentComplete.Percent);
+        }
     }
 }
