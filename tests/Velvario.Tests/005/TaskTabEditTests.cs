@@ -105,16 +105,17 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Alpha" }, Names(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)).Where(n => n != "").ToArray());
         }
 
+        /// <summary>Task Information renames a task whose Active flag is unset, as a Project 2000-2007 file leaves it.</summary>
         [Fact]
         public void TaskInformationEditsATaskWithNoActiveFlag()
         {
-            // A Project 2000-2007 file leaves a task's Active flag unset.
             Action unset = () => EngineProject.Task(NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Last().mppFile, "Alpha").Active = null;
             var f = Run(unset, At(150, 0), "MyDocument.taskinfoButton", "TaskInfoDialog.nameGeneral=Design", "TaskInfoDialog.okButton");
 
             Assert.Equal("Design", Names(f)[0]);
         }
 
+        /// <summary>0d typed into the Duration cell of a task 50% complete: a 0-day task, 100% complete.</summary>
         [Fact]
         public void ZeroDurationTypedOnAStartedTaskCompletesIt()
         {
