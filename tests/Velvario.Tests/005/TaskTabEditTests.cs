@@ -124,5 +124,16 @@ namespace Velvario.Tests.App005
             Assert.Equal("0 days", alpha.Duration.ToString());
             Assert.Equal(100.0M, alpha.PercentComplete.Percent);
         }
+
+        [Fact]
+        public void PasteOfACutSummaryKeepsItsSubtasksInOrder()
+        {
+            // the view is shown afresh, so its rows lack the hidden project summary that an indent puts back
+            var f = Run(At(150, 1), "MyDocument.indentButton", At(150, 2), "MyDocument.indentButton", At(150, 3), "MyDocument.indentButton",
+                "MyDocument.viewGanttChartButton", At(20, 0), "MyDocument.cutButton", At(20, 1), "MyDocument.pasteButton");
+
+            Assert.Equal(new[] { "Echo", "Alpha", "Bravo", "Charlie", "Delta" }, Names(f));
+            Assert.Equal(2, EngineProject.Task(f, "Bravo").OutlineLevel);
+        }
     }
 }

@@ -599,9 +599,13 @@ namespace ValdeTra.support.CopyPasteCutDelete
 
 
             Dictionary<int, Task> oldIdsNewTasksDictionary = new Dictionary<int, Task>();
+            Task lastTask = null;
             foreach (var clpTask in hppFormat.Tasks)
             {
-                Task rowTask = viewData.InsertTask(topRow++, viewData.AllTasks.Cast<Task>().ToList());
+                // Each row goes below the row pasted before it, found in the view's list as it is
+                // now: a level change re-lays that list (a hidden project summary comes back on top).
+                if (lastTask != null) topRow = viewData.AllTasks.IndexOf(lastTask) + 1;
+                Task rowTask = lastTask = viewData.InsertTask(topRow, viewData.AllTasks.Cast<Task>().ToList());
                 clpTask.newTask = rowTask;
                 // Null rows still get an inserted blank task so row positions match the copy, but
                 // they carry no fields and take no part in the level shift or link mapping.
