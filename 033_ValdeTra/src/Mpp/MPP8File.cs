@@ -252,7 +252,8 @@ namespace ValdeTra.Mpp
                 task.OutlineLevelOriginal = task.OutlineLevel;
                 parentMap[task.UniqueID] = MPPUtility.getInt(data, TASK_PARENT_UNIQUE_ID);
 
-                task.Duration = new MPPDuration(file, MPPUtility.getInt(data, TASK_DURATION), MPPUtility.getShort(data, TASK_DURATION_UNITS));
+                task.Estimated = new MPPBool(file, (MPPUtility.getShort(data, TASK_DURATION_UNITS) & DURATION_CONFIRMED_MASK) != 0);
+                task.Duration = new MPPDuration(file, MPPUtility.getInt(data, TASK_DURATION), MPPUtility.getShort(data, TASK_DURATION_UNITS), task.Estimated.Bool);
                 task.RemainingDuration = new MPPDuration(file, task.Duration);
                 task.Start = new MPPDate(file, MPPUtility.getTimestamp(data, TASK_START));
                 task.Finish = new MPPDate(file, MPPUtility.getTimestamp(data, TASK_FINISH));
@@ -415,6 +416,7 @@ namespace ValdeTra.Mpp
         /// </summary>
         private const int TASK_DURATION = 0x44;
         private const int TASK_DURATION_UNITS = 0x48;
+        private const int DURATION_CONFIRMED_MASK = 0x20;
         private const int TASK_START = 0x60;
         private const int TASK_FINISH = 0x64;
         private const int TASK_CONSTRAINT_TYPE = 0x58;
