@@ -136,5 +136,15 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Echo", "Alpha", "Bravo", "Charlie", "Delta" }, Names(f));
             Assert.Equal(2, EngineProject.Task(f, "Bravo").OutlineLevel);
         }
+
+        [Fact]
+        public void PasteOfACutSummaryBelowABlankRowKeepsItsSubtask()
+        {
+            // pasted past the last task, a blank row fills the gap; the subtask's indent gave it a parent
+            var f = Run(At(150, 1), "MyDocument.indentButton", At(20, 0), "MyDocument.cutButton", At(20, 4), "MyDocument.pasteButton");
+
+            Assert.Equal(new[] { "Charlie", "Delta", "Echo", "", "Alpha", "Bravo" }, Names(f));
+            Assert.Equal(2, EngineProject.Task(f, "Bravo").OutlineLevel);
+        }
     }
 }

@@ -558,7 +558,8 @@ namespace ValdeTra.src.schedule.PDM
                         {
                             foreach (Task child in element.ChildTasks)
                             {
-                                if (child.IsManual)
+                                // A blank row has no node (skipped above) though the outline may give it a parent.
+                                if (child.IsManual || child.IsNull)
                                     continue;
 
                                 if (child.IsManual && child.HasPlaceholder)
