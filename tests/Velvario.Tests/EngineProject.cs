@@ -116,6 +116,15 @@ namespace Velvario.Tests
             return null;
         }
 
+        /// <summary>Saves the project as a new .mpp in the temporary folder, its name beginning with name: the file's path.</summary>
+        public static string Save(MPPFile f, string name)
+        {
+            string path = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N") + ".mpp");
+            using (var stream = File.Create(path))
+                f.Save(stream, "MPP");
+            return path;
+        }
+
         /// <summary>Opens saved bytes as the open path does.</summary>
         public static MPPFile Reopen(byte[] bytes, string name) => new MPPFile(new MemoryStream(bytes), name, Lang, false, null);
     }

@@ -35,9 +35,7 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "Design", "2d");
             EngineProject.Add(f, "Build", "3d");
-            string path = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "start");
 
             TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nquit\n"), path);
 

@@ -21,9 +21,7 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
             EngineProject.Link(EngineProject.Add(f, "B", "2d"), "1");
-            string path = Path.Combine(Path.GetTempPath(), "assign-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "assign");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
             TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.assignResourcesButton\nAssignPopover.resourceButton\n" +
@@ -44,9 +42,7 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
             EngineProject.Add(f, "B", "2d");
-            string path = Path.Combine(Path.GetTempPath(), "taskinfo-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "taskinfo");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
             TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@20,67\nMyDocument.taskinfoButton\nTaskInfoDialog.resourcesGrid[0,0]=Bob\n" +

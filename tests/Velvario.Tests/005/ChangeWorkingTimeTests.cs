@@ -21,9 +21,7 @@ namespace Velvario.Tests.App005
             var holiday = f.GetProjectCalendar().addCalendarException(-1);
             holiday.Name = "Holiday";
             holiday.FromDate = holiday.ToDate = new DateTime(2026, 12, 16);
-            string path = Path.Combine(Path.GetTempPath(), "cwt-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "cwt");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
             TheApplication.Main(new StringReader("MyDocument.changeWorkingTimeButton\nChangeWorkingTime.exceptionsGrid[0,0]=Renamed\nChangeWorkingTime.okButton\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);

@@ -25,10 +25,7 @@ namespace Velvario.Tests.App005
             EngineProject.Add(f, "Design", "2d");
             EngineProject.Add(f, "Build", "3d");
             f.PasswordProtection = password;
-            string path = Temp("project");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
-            return path;
+            return EngineProject.Save(f, "project");
         }
 
         static void Run(string lines, params string[] args)

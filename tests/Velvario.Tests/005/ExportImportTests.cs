@@ -105,7 +105,6 @@ namespace Velvario.Tests.App005
         /// </summary>
         static string PhaseProject()
         {
-            string project = Temp(".mpp");
             var f = EngineProject.Create(DateTime.Today.AddDays(7));
             EngineProject.Add(f, "Phase", null);
             var design = EngineProject.Add(f, "Design", "3d");
@@ -113,9 +112,7 @@ namespace Velvario.Tests.App005
             EngineProject.Add(f, "Docs", "1d");
             f.ActiveViewData.IndentTasks(new System.Collections.Generic.List<Task> { design, build });
             EngineProject.Link(build, design.VisibleID.ToString());
-            using (var stream = File.Create(project))
-                f.Save(stream, "MPP");
-            return project;
+            return EngineProject.Save(f, "r18");
         }
 
         /// <summary>
@@ -201,13 +198,10 @@ namespace Velvario.Tests.App005
         /// </summary>
         static string CostProject()
         {
-            string project = Temp(".mpp");
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "48");
             EngineProject.Add(f, "Build", "15d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
-            using (var stream = File.Create(project))
-                f.Save(stream, "MPP");
-            return project;
+            return EngineProject.Save(f, "r18");
         }
 
         /// <summary>

@@ -15,9 +15,7 @@ namespace Velvario.Tests.App005
         [Fact]
         public void TheTeamBoxAsksASignedOutUserToSignIn()
         {
-            string path = Path.Combine(Path.GetTempPath(), "team-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                EngineProject.Create(new DateTime(2026, 12, 14)).Save(stream, "MPP");
+            string path = EngineProject.Save(EngineProject.Create(new DateTime(2026, 12, 14)), "team");
             var error = new StringWriter();
             var standardError = Console.Error;
             Console.SetError(error);

@@ -18,9 +18,7 @@ namespace Velvario.Tests.App005
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "Design", "2d");
-            string path = Path.Combine(Path.GetTempPath(), "sheet-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "sheet");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
             TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@150,67=Build\nNewGanttChartScreen.gridControl@256,67=3d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);
@@ -40,9 +38,7 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             var design = EngineProject.Add(f, "Design", "2d");
             EngineProject.Link(EngineProject.Add(f, "Build", "3d"), design.VisibleID.ToString());
-            string path = Path.Combine(Path.GetTempPath(), "sheet-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "sheet");
             string saved = Path.ChangeExtension(path, ".saved.mpp");
 
             TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@256,45=5d\nAppDelegate.saveAsMenuItem\n" + saved + "\nquit\n"), path);

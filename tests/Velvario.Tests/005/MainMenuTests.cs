@@ -19,9 +19,7 @@ namespace Velvario.Tests.App005
         {
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             EngineProject.Add(f, "Design", "2d");
-            string path = Path.Combine(Path.GetTempPath(), "undo-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "undo");
 
             TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nAppDelegate.undoMenuItem\nquit\n"), path);
 

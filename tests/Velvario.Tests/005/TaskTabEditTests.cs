@@ -34,13 +34,9 @@ namespace Velvario.Tests.App005
             var f = EngineProject.Create(new DateTime(2026, 12, 14));
             foreach (var (name, duration) in new[] { ("Alpha", "2d"), ("Bravo", "3d"), ("Charlie", "1d"), ("Delta", "4d"), ("Echo", "2d") })
                 EngineProject.Add(f, name, duration);
-            string path = Path.Combine(Path.GetTempPath(), "tasktab-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(path))
-                f.Save(stream, "MPP");
+            string path = EngineProject.Save(f, "tasktab");
 
-            var script = new TheApplication.Script(steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray());
-            TheApplication.Main(script, path);
-            if (script.Failed != null) throw script.Failed;
+            TheApplication.Run(path, steps.Concat(new[] { "AppDelegate.saveMenuItem", "quit" }).ToArray());
             return EngineProject.Reopen(File.ReadAllBytes(path), path);
         }
 

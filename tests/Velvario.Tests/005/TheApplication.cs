@@ -17,6 +17,14 @@ namespace Velvario.Tests.App005
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
         }
 
+        /// <summary>Starts the application on the file with the script's steps on standard input; what a step threw is thrown.</summary>
+        public static void Run(string path, params object[] steps)
+        {
+            var script = new Script(steps);
+            Main(script, path);
+            if (script.Failed != null) throw script.Failed;
+        }
+
         /// <summary>
         /// Standard input that types each line given; an action given between the lines runs on the main loop once
         /// the lines before it have run, and what it throws is kept for the test.

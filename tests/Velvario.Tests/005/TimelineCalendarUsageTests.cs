@@ -30,13 +30,9 @@ namespace Velvario.Tests.App005
         {
             if (project != null)
             {
-                Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "timeline-" + Guid.NewGuid().ToString("N") + ".mpp");
-                using (var stream = File.Create(Path))
-                    project.Save(stream, "MPP");
+                Path = EngineProject.Save(project, "timeline");
             }
-            var script = new TheApplication.Script(steps);
-            TheApplication.Main(script, Path);
-            if (script.Failed != null) throw script.Failed;
+            TheApplication.Run(Path, steps);
         }
 
         static MPPFile Saved() => EngineProject.Reopen(File.ReadAllBytes(Path), Path);

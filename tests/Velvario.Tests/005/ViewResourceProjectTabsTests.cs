@@ -21,12 +21,8 @@ namespace Velvario.Tests.App005
         /// <summary>Starts the application on the project with the script on standard input.</summary>
         static void Run(MPPFile project, params object[] steps)
         {
-            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tabs-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(Path))
-                project.Save(stream, "MPP");
-            var script = new TheApplication.Script(steps);
-            TheApplication.Main(script, Path);
-            if (script.Failed != null) throw script.Failed;
+            Path = EngineProject.Save(project, "tabs");
+            TheApplication.Run(Path, steps);
         }
 
         /// <summary>
@@ -103,9 +99,7 @@ namespace Velvario.Tests.App005
             EngineProject.Task(v2, "Build").SetField(Column.TASK_DURATION, "8d");
             v2.ActiveViewData = v2.Views[EngineProject.Lang.ValueForKey("kView_Gantt_Chart")];
             EngineProject.Add(v2, "Deploy", "1d");
-            var v2Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "compare-" + Guid.NewGuid().ToString("N") + ".mpp");
-            using (var stream = File.Create(v2Path))
-                v2.Save(stream, "MPP");
+            var v2Path = EngineProject.Save(v2, "compare");
             string[] rows = null;
             Run(f, "MyDocumentController.compareMenuItem", "CompareProjectsDialog.browseBtn", v2Path, "CompareProjectsDialog.okBtn",
                 (Action)(() => rows = Rows()), "quit");
@@ -136,11 +130,9 @@ namespace Velvario.Tests.App005
             string xml = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sprints-" + Guid.NewGuid().ToString("N") + ".xml"), mpp = System.IO.Path.ChangeExtension(xml, ".mpp");
             using (var stream = File.Create(xml))
                 f.Save(stream, "XML");
-            var script = new TheApplication.Script(new object[] { "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn",
+            TheApplication.Run(xml, "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn",
                 "MyDocument.scrumManageBtn", "ManageSprintsDialog.sprintThroughCombo=Agile custom date", "ManageSprintsDialog.customDatePicker=3/1/2027",
-                "ManageSprintsDialog.okBtn", "AppDelegate.saveAsMenuItem", mpp, "quit" });
-            TheApplication.Main(script, xml);
-            if (script.Failed != null) throw script.Failed;
+                "ManageSprintsDialog.okBtn", "AppDelegate.saveAsMenuItem", mpp, "quit");
             var sprints = EngineProject.Reopen(File.ReadAllBytes(mpp), mpp).Sprints.GetList();
             Assert.Equal(new DateTime(2026, 12, 14), sprints[1].Start.Date.Date);
             Assert.True(sprints.Last().Finish.Date >= new DateTime(2027, 3, 1));
