@@ -168,6 +168,24 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Design", "Build", "Design", "Build" }, Names(file));
         }
 
+        /// <summary>
+        /// A dashboard's top row spans its projects as it opens: a 10-day project and a shorter one
+        /// give it the 10-day project's finish (it ran to the day the dashboard was opened).
+        /// </summary>
+        [Fact]
+        public void DashboardTopRowRunsToTheLastFinish()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "10d");
+            string longer = EngineProject.Save(f, "longer"), dashboard = Path.ChangeExtension(Temp("dashboard"), ".xml");
+            File.WriteAllText(dashboard, "<Dashboard><Project>" + longer + "</Project><Project>" + Project() + "</Project></Dashboard>");
+            Task top = null;
+            TheApplication.Run(longer, "MyDocumentController.dashboardMenuItem", dashboard, (Action)(() => top = AlveTra.Global.app.mFile.ProjectTask), "quit");
+
+            Assert.Equal(new DateTime(2026, 12, 25, 17, 0, 0), top.Finish.Date);
+            Assert.Equal("10 days", top.Duration.ToString());
+        }
+
         /// <summary>A dashboard whose subtasks were shown, which cannot be saved, closes at quit: no document is left.</summary>
         [Fact]
         public void AnEditedDashboardClosesAtQuit()

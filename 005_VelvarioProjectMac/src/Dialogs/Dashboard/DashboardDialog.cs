@@ -29,6 +29,8 @@ namespace Velvario.ProjectMac.Dialogs.Dashboard
 				stream.Seek(0, SeekOrigin.Begin);
 				file.process(stream);
 			}
+			// Read, not scheduled: its header takes the finish the file saved (the readers give it the start).
+			file.ProjectHeader.FinishDate = file.ProjectHeader.SavedFinishDate;
 			return file;
 		}
 	}
