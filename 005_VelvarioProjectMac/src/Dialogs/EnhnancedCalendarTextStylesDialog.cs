@@ -104,9 +104,7 @@ namespace Velvario.ProjectMac.Dialogs
             // Requires at least one style; an empty list throws here.
             _textStyle = m_styles[0];
 
-            // Styles after the first are named from the enum values in order starting at 1, so
-            // list position must match the enum order.
-            var mEnum = 1;  
+            // Styles after the first are named after their Type, the one the calendar applies them by.
             m_TextStyles = new Dictionary<string, EnhancedCalendarTaskTextStyle>();
             textStylesList = new List<string>() { sAll };
             // The dictionary and the combo list are built in the same order, so a combo index
@@ -114,7 +112,7 @@ namespace Velvario.ProjectMac.Dialogs
             m_TextStyles.Add(sAll, m_styles[0]);
             foreach (var style in m_styles.Skip(1))
             {
-                var name = EnumName(((EnhancedCalendarTextStyleTypeEnum)(mEnum++)).ToString());
+                var name = EnumName(style.Type.ToString());
                 m_TextStyles.Add(name, style);
                 textStylesList.Add(name);
             }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using ValdeTra.Mpp;
+using Velvario.EnhancedCalendar.SharedModels.Enums;
 using Velvario.ProjectMac;
 using Velvario.ProjectMac.PVScreens.EnhancedCalendarView;
 using Xunit;
@@ -72,6 +73,18 @@ namespace Velvario.Tests.App005
                 "AppDelegate.saveMenuItem", "quit");
 
             Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_DURATION }, Saved().EnhancedCalendarDefinition.Styles[0].FieldsList);
+        }
+
+        [Fact]
+        public void AnEnhancedCalendarStyleChosenByNameGetsTheFields()
+        {
+            Run(Project(), "MyDocument.enhancedCalendarViewButton", "MyDocument.textStylesButton",
+                "EnhnancedCalendarTextStylesDialog.comboBoxStyles=Critical Tasks", "EnhnancedCalendarTextStylesDialog.comboBoxFields=Name,Finish",
+                "EnhnancedCalendarTextStylesDialog.okButton", "AppDelegate.saveMenuItem", "quit");
+
+            var styles = Saved().EnhancedCalendarDefinition.Styles;
+            Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_FINISH }, styles.Single(s => s.Type == EnhancedCalendarTextStyleTypeEnum.CriticalTasks).FieldsList);
+            Assert.Equal(new[] { Column.TASK_NAME }, styles.Single(s => s.Type == EnhancedCalendarTextStyleTypeEnum.MilestoneTasks).FieldsList);
         }
 
         [Fact]
