@@ -333,10 +333,16 @@ namespace Velvario.ProjectMac
 			InsertMilestoneFromTaskTab = type => edit(() => control?.InsertMilestone())();
 			TimelineViewInsertTaskAction = type => edit(() =>
 			{
+				// One undo step takes back the task and its place on the timeline: the rows, kept as Insert Task keeps them, and the timeline's definition.
+				Guid step = Guid.NewGuid();
+				mppFile.undoManager.RegisterAction(UndoRedo.ActionType.Row, bulkOperationGuid: step);
+				mppFile.undoManager.RegisterAction(UndoRedo.ActionType.Style, timelineScreen.Controller.TimelineDefinition, bulkOperationGuid: step);
+				mppFile.undoManager.Pause();
 				Task task = mppFile.AddTaskAtEnd();
 				if (type == Velvario.Views.Timeline.TimelineView.TimelineViewController.TaskType.Milestone)
 					task.SetField(Column.TASK_DURATION, "0d");
 				timelineScreen.Controller.AddNewTasksToTimeline(new List<Task> { task }, type);
+				mppFile.undoManager.Resume();
 			})();
 			InsertResourceAction = edit(() => control?.InsertNewItem());
 			InsertAction = edit(() => control?.InsertNewItem());

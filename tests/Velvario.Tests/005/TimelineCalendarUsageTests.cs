@@ -55,6 +55,17 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void OneUndoTakesBackANewTimelineMilestoneAndItsPlaceOnTheTimeline()
+        {
+            Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addNewMilestoneButton",
+                "MyDocument.viewGanttChartButton", "AppDelegate.undoMenuItem", "AppDelegate.saveMenuItem", "quit");
+
+            var saved = Saved();
+            Assert.Equal(new[] { "A", "B" }, saved.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name));
+            Assert.DoesNotContain(saved.Views.Values.Single(v => v.ScreenType == ScreenTypes.TIMELINE).TimelineDefinition.Milestones, m => m.OnTimeline);
+        }
+
+        [Fact]
         public void ExistingTasksTickedInAddTasksToTimelineAreSavedOnTheTimeline()
         {
             Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addExistingTaskButton",
