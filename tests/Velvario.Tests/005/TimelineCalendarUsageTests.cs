@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using AppKit;
 using ValdeTra.Mpp;
+using Velvario.EnhancedCalendar.SharedModels.Enums;
 using Velvario.ProjectMac;
 using Velvario.ProjectMac.PVScreens.EnhancedCalendarView;
 using Xunit;
@@ -54,6 +55,17 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void OneUndoTakesBackANewTimelineMilestoneAndItsPlaceOnTheTimeline()
+        {
+            Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addNewMilestoneButton",
+                "MyDocument.viewGanttChartButton", "AppDelegate.undoMenuItem", "AppDelegate.saveMenuItem", "quit");
+
+            var saved = Saved();
+            Assert.Equal(new[] { "A", "B" }, saved.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name));
+            Assert.DoesNotContain(saved.Views.Values.Single(v => v.ScreenType == ScreenTypes.TIMELINE).TimelineDefinition.Milestones, m => m.OnTimeline);
+        }
+
+        [Fact]
         public void ExistingTasksTickedInAddTasksToTimelineAreSavedOnTheTimeline()
         {
             Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addExistingTaskButton",
@@ -72,6 +84,18 @@ namespace Velvario.Tests.App005
                 "AppDelegate.saveMenuItem", "quit");
 
             Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_DURATION }, Saved().EnhancedCalendarDefinition.Styles[0].FieldsList);
+        }
+
+        [Fact]
+        public void AnEnhancedCalendarStyleChosenByNameGetsTheFields()
+        {
+            Run(Project(), "MyDocument.enhancedCalendarViewButton", "MyDocument.textStylesButton",
+                "EnhnancedCalendarTextStylesDialog.comboBoxStyles=Critical Tasks", "EnhnancedCalendarTextStylesDialog.comboBoxFields=Name,Finish",
+                "EnhnancedCalendarTextStylesDialog.okButton", "AppDelegate.saveMenuItem", "quit");
+
+            var styles = Saved().EnhancedCalendarDefinition.Styles;
+            Assert.Equal(new[] { Column.TASK_NAME, Column.TASK_FINISH }, styles.Single(s => s.Type == EnhancedCalendarTextStyleTypeEnum.CriticalTasks).FieldsList);
+            Assert.Equal(new[] { Column.TASK_NAME }, styles.Single(s => s.Type == EnhancedCalendarTextStyleTypeEnum.MilestoneTasks).FieldsList);
         }
 
         [Fact]
