@@ -125,6 +125,11 @@ namespace ValdeTra.Mpp
             AssignmentsFromXml(XmlChild(project, "Assignments"), tasks, resources);
 
             PostProcessing();
+            if (_MergeResources && !IsSubProject)
+            {
+                AllResourcesMerged = new Dictionary<string, Resource>();
+                MergeAllResources(AllResources);
+            }
             // The XML holds no sprints: the default ones follow the no-sprint entry, as a scheduled .mpp gets them.
             Sprints.ManageSprints(false);
 

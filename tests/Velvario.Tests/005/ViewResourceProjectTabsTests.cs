@@ -154,6 +154,24 @@ namespace Velvario.Tests.App005
             Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(saved, "C").Start);
         }
 
+        /// <summary>MS Project XML opened: its resources are the merged ones leveling reads, as an .mpp's are.</summary>
+        [Fact]
+        public void LevelAllDelaysTheOverallocatedResourcesTaskOfAnOpenedXml()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var a = EngineProject.Add(f, "A", "3d");
+            var c = EngineProject.Add(f, "C", "4d");
+            EngineProject.AddResource(f, "Bob");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            c.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            string xml = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "level-" + Guid.NewGuid().ToString("N") + ".xml"), mpp = System.IO.Path.ChangeExtension(xml, ".mpp");
+            using (var stream = File.Create(xml))
+                f.Save(stream, "XML");
+            TheApplication.Run(xml, "MyDocument.teamLevellAllButton", "LevelAllDialog.okButton", "LevelingResultsDialog.okButton", "AppDelegate.saveAsMenuItem", mpp, "quit");
+
+            Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp), "C").Start);
+        }
+
         [Fact]
         public void ABaselineSetFromTheRibbonIsSavedAtQuit()
         {
