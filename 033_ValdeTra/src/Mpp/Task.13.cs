@@ -503,6 +503,7 @@ namespace ValdeTra.Mpp
             decimal percent = durationMinutes > 0 ? Math.Round(actualMinutes / durationMinutes * 100m, 0) : (allFinished ? 100m : 0m);
             m_PercentComplete = new MPPPercent(ParentFile, percent);
             m_PercentWorkComplete = new MPPPercent(ParentFile, workTicks > 0 ? Math.Round(actualTicks / workTicks * 100m, 0) : percent);
+            if (!IsManual) SetAssignments();
             SetActualAndRemainingDuration();
             SetWorkCost();
             SetMetrics(false, false);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using ValdeTra.Mpp;
 using Xunit;
@@ -63,6 +64,28 @@ namespace Velvario.Tests.Engine033
             var f = EngineProject.Create(Monday);
             f.ProjectTask.Active = null;
             Assert.True(EngineProject.Add(f, "A", "1d").IsActive);
+        }
+
+        /// <summary>
+        /// A task read with its resource and made a summary by indenting a later task under it keeps
+        /// the assignment through a save as .mpp: the summary's assignment follows the summary's dates.
+        /// </summary>
+        [Fact]
+        public void ReadAssignmentOfATaskMadeSummaryIsSaved()
+        {
+            var f = EngineProject.Create(Monday);
+            var a = EngineProject.Add(f, "A", "2d");
+            EngineProject.Add(f, "X", "1d");
+            EngineProject.Link(EngineProject.Add(f, "B", "1d"), a.VisibleID.ToString());
+            EngineProject.AddResource(f, "Bob");
+            EngineProject.Task(f, "X").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            var g = EngineProject.Reopen(File.ReadAllBytes(EngineProject.Save(f, "read")), "read.mpp");
+            g.ActiveViewData = g.Views[g.Lang.ValueForKey("kView_Gantt_Chart")];
+
+            Assert.True(g.ActiveViewData.IndentTasks(new List<Task> { EngineProject.Task(g, "B") }));
+            var x = EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(EngineProject.Save(g, "summary")), "summary.mpp"), "X");
+            Assert.True(x.Summary.Bool);
+            Assert.Equal("Bob", x.ResourceAssignments.Cast<ResourceAssignment>().Single().Resource.Name);
         }
     }
 }
