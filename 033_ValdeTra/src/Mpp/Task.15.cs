@@ -220,6 +220,12 @@ namespace ValdeTra.Mpp
             int max = above == null ? 1 : above.OutlineLevel + 1;
             level = Math.Min(level, max);
             if (level == OutlineLevel) return false;
+            // Its subtasks, the rows below it at deeper levels, move with it.
+            for (int i = index + 1; i < ParentFile.AllTasks.Count && ((Task)ParentFile.AllTasks[i]).OutlineLevel > OutlineLevel; i++)
+            {
+                Task child = (Task)ParentFile.AllTasks[i];
+                child.OutlineLevel = child.OutlineLevelOriginal = child.OutlineLevel + level - OutlineLevel;
+            }
             OutlineLevel = OutlineLevelOriginal = level;
             ParentFile.updateStructure();
             foreach (Task t in ParentFile.AllTasks)

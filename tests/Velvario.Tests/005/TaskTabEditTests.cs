@@ -55,6 +55,15 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void IndentOfASummaryTakesItsSubtasks()
+        {
+            var f = Run(At(19, 2), "MyDocument.indentButton", At(19, 1), "MyDocument.indentButton");
+
+            Assert.Equal(new[] { 1, 2, 3, 1 }, new[] { "Alpha", "Bravo", "Charlie", "Delta" }.Select(n => EngineProject.Task(f, n).OutlineLevel));
+            Assert.True(EngineProject.Task(f, "Bravo").Summary.Bool);
+        }
+
+        [Fact]
         public void PasteInsertsTheCopiedRowAtTheSelectedCell()
         {
             var f = Run(At(19, 0), "MyDocument.copyButton", At(150, 3), "MyDocument.pasteButton");
