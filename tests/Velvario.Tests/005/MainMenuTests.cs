@@ -11,8 +11,8 @@ namespace Velvario.Tests.App005
     public class MainMenuTests
     {
         /// <summary>
-        /// The main menu's Edit > Undo takes back a task inserted through the ribbon: the first its
-        /// name, the second the row. Quit saves the project (the save prompt's first button).
+        /// The main menu's Edit > Undo takes back a task inserted through the ribbon, its row and its
+        /// name in one step. Quit saves the project (the save prompt's first button).
         /// </summary>
         [Fact]
         public void EditUndoTakesBackAnInsertedTask()
@@ -21,7 +21,7 @@ namespace Velvario.Tests.App005
             EngineProject.Add(f, "Design", "2d");
             string path = EngineProject.Save(f, "undo");
 
-            TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nAppDelegate.undoMenuItem\nquit\n"), path);
+            TheApplication.Main(new StringReader("MyDocument.insertTaskButton\nAppDelegate.undoMenuItem\nquit\n"), path);
 
             var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name);
             Assert.Equal(new[] { "Design" }, names.ToArray());

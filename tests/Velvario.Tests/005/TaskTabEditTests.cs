@@ -122,6 +122,20 @@ namespace Velvario.Tests.App005
             Assert.Equal(100.0M, alpha.PercentComplete.Percent);
         }
 
+        /// <summary>
+        /// A task, a milestone and a summary inserted at a clicked Name cell are each taken back by one Undo (each
+        /// click on another cell: a click on the focused one opens its editor, and Undo waits for the edit).
+        /// </summary>
+        [Fact]
+        public void OneUndoTakesBackATaskMilestoneOrSummaryInsertedAtACell()
+        {
+            var f = Run(At(150, 2), "MyDocument.insertTaskButton", "AppDelegate.undoMenuItem", At(150, 3), "MyDocument.insertMilestoneButton",
+                "AppDelegate.undoMenuItem", At(150, 2), "MyDocument.insertSummaryButton", "AppDelegate.undoMenuItem");
+
+            Assert.Equal(new[] { "Alpha", "Bravo", "Charlie", "Delta", "Echo" }, Names(f));
+            Assert.Equal(1, EngineProject.Task(f, "Charlie").OutlineLevel);
+        }
+
         [Fact]
         public void PasteOfACutSummaryKeepsItsSubtasksInOrder()
         {

@@ -869,9 +869,14 @@ namespace AlveTra.GridControl
                     if (newTask == null)
                         return;
                     SetAllItems();
-                    // A blank insert keeps the new task unnamed.
+                    // A blank insert keeps the new task unnamed. The name is part of the insert's
+                    // one undo step, as ViewData.InsertTasks names its tasks; recording is then left
+                    // as it was (Insert Summary at the end inserts a second task while it is paused).
+                    bool paused = mFile.undoManager.IsRegisteringPaused;
+                    mFile.undoManager.Pause();
                     if (!blank)
                         newTask.SetField(Column.TASK_NAME, "<New Task>");
+                    mFile.undoManager.IsRegisteringPaused = paused;
                     Global.app.changesWereMade = true;
                     SelectedCells.Clear();
                     ScreenControlParent.RefreshScreen(true, false);
@@ -919,6 +924,8 @@ namespace AlveTra.GridControl
             if (count == countAfter)
                 return;
             Task t = (Task)FocusedCell.PRow.Tag;
+            // The name and the indent below are part of the insert's one undo step.
+            mFile.undoManager.Pause();
             t.SetField(Column.TASK_NAME, "<New Summary Task>");
             TCell c = NextRow(FocusedCell);
             SelectCell(c, true);
@@ -936,6 +943,7 @@ namespace AlveTra.GridControl
             List<Task> tlist = new List<Task>(){nextRow};
                 // Indenting the task below under the new task makes the new task a summary.
                 mView.IndentTasks(tlist);
+            mFile.undoManager.Resume();
             TCell cell = FocusedCell;
             SelectedCells.Clear();
 
@@ -965,11 +973,14 @@ namespace AlveTra.GridControl
                 return null;
             }
             Task t = (Task)FocusedCell.PRow.Tag;
+            // The milestone's fields are part of the insert's one undo step.
+            mFile.undoManager.Pause();
             t.SetField(Column.TASK_NAME, "<New Milestone Task>");
             t.SetField(Column.TASK_START, mFile.ProjectHeader.StartDate.ToLongDateString());
             // A milestone gets zero duration, zero actual duration and the project start date.
             t.SetField(Column.TASK_DURATION,"0 day?");
             t.SetField(Column.TASK_ACTUAL_DURATION, "0");
+            mFile.undoManager.Resume();
             t.Milestone = new MPPBool(mFile, "true");
             t.Milestone.Bool = true;
             TCell cell = FocusedCell;

@@ -94,7 +94,10 @@ namespace AlveTra.GridControl
                 // SetAllItems runs before the new resource's ID is set.
                 SetAllItems();
 
+                // The name is part of the insert's one undo step, as ViewData.InsertResources names its resources.
+                mFile.undoManager.Pause();
                 _t.SetField((int)Task.Field.FIELD_ID, "<New Resource>", null);
+                mFile.undoManager.Resume();
 
                 Global.app.changesWereMade = true;
 
