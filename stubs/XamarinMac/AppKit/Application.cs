@@ -151,6 +151,7 @@ namespace AppKit
 			if (delegateType != null)
 				app.Delegate = (NSApplicationDelegate) Activator.CreateInstance (delegateType);
 			var controller = NSDocumentController.SharedDocumentController;
+			Nib.NewRun (controller);
 			if (app.Delegate != null) {
 				Nib.Connect (app.Delegate, "MainMenu");
 				Nib.Load (app.Delegate, null);

@@ -33,6 +33,13 @@ namespace AppKit
 
 		static readonly List<WeakReference<NSObject>> owners = new List<WeakReference<NSObject>> ();
 
+		// A new run starts with the nibs it loads, as a new process: those of an earlier run are let go but the one kept.
+		internal static void NewRun (NSObject kept)
+		{
+			lock (owners)
+				owners.RemoveAll (reference => !reference.TryGetTarget (out var owner) || owner != kept);
+		}
+
 		// Loading a nib for its owner: each [Outlet] still empty gets an object of its declared type,
 		// made as a nib makes it (from a coder when the type takes one), the views made for a view go
 		// into it; every object made is woken, the owner's views go into the nib's top view, then

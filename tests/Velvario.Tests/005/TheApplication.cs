@@ -14,6 +14,8 @@ namespace Velvario.Tests.App005
         public static void Main(TextReader input, params string[] args)
         {
             Console.SetIn(input);
+            // Each run is a new process of the application: the errors an earlier run kept for tracking are not tracked again.
+            AppDelegate.UntrackedExceptions.Clear();
             typeof(MainClass).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { args });
         }
 
