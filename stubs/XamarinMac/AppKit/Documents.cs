@@ -317,12 +317,14 @@ namespace AppKit
 		public virtual bool PrepareSavePanel (NSSavePanel savePanel) => true;
 
 		// The file is written in the type of the extension given (the save panel's file format), and
-		// the document is of that type from then on.
+		// the document is of that type from then on. The panel allows the declared types' extensions, the
+		// document's own first, so a name typed with none of them gets the document's.
 		[Export ("saveDocumentAs:")]
 		public virtual void SaveDocumentAs (NSObject sender)
 		{
 			var panel = NSSavePanel.SavePanel;
 			panel.NameFieldStringValue = DisplayName;
+			panel.AllowedFileTypes = NSDocumentController.documentTypes.OrderBy (type => type.Value != FileType).Select (type => type.Key).ToArray ();
 			if (!PrepareSavePanel (panel) || panel.RunModal () != 1 || panel.Url == null)
 				return;
 			if (NSDocumentController.documentTypes.TryGetValue (Path.GetExtension (panel.Url.Path).TrimStart ('.').ToLowerInvariant (), out var typeName))

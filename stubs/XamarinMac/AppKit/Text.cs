@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using System.Collections.Generic;
+using System.Linq;
 using AppKit;
 using CoreGraphics;
 using Foundation;
@@ -203,6 +204,10 @@ namespace AppKit
 			var path = NSApplication.NextLine ();
 			if (string.IsNullOrEmpty (path))
 				return 0;
+			// A save panel gives a name without one of its file types the first of them, as the host's panel does.
+			if (!(this is NSOpenPanel) && !AllowsOtherFileTypes && AllowedFileTypes?.Length > 0
+				&& !AllowedFileTypes.Any (type => path.EndsWith ("." + type, StringComparison.OrdinalIgnoreCase)))
+				path += "." + AllowedFileTypes [0];
 			Url = NSUrl.FromFilename (Path.GetFullPath (path));
 			return 1;
 		}

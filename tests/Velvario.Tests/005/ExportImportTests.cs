@@ -164,14 +164,16 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
-        /// Export to MPP, behind the editor licence it asks for: the .mpp written, read back, holds the project's tasks.
+        /// Export to MPP, behind the editor licence it asks for: the .mpp written, read back, holds the project's tasks; a name
+        /// typed with another extension gets .mpp, as the save panel allows only that type.
         /// </summary>
         [Fact]
         public void ExportToMppWritesTheProjectsTasks()
         {
-            string mpp = Temp(".mpp");
-            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToMPPMenuItem", mpp));
+            string typed = Temp(".txt"), mpp = typed + ".mpp";
+            Run(PhaseProject(), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT, "MyDocumentController.exportToMPPMenuItem", typed));
 
+            Assert.False(File.Exists(typed));
             Assert.Equal(new[] { "Phase", "Design", "Build", "Docs" }, Tasks(EngineProject.Reopen(File.ReadAllBytes(mpp), mpp)));
         }
 
