@@ -346,8 +346,8 @@ namespace Velvario.ProjectMac
 			})();
 			InsertResourceAction = edit(() => control?.InsertNewItem());
 			InsertAction = edit(() => control?.InsertNewItem());
-			IndentAction = edit(() => control?.Indent());
-			OutdentAction = edit(() => control?.Outdent());
+			IndentAction = () => control?.Indent();
+			OutdentAction = () => control?.Outdent();
 			DeleteAction = edit(() => control?.DeleteItem());
 			FillDown = edit(() => control?.FillInGrid(ValdeTra.support.Fill.FillType.Down));
 			FillUp = edit(() => control?.FillInGrid(ValdeTra.support.Fill.FillType.Up));

@@ -211,6 +211,17 @@ namespace Velvario.Tests.App005
             Assert.Equal(3, Names(Reopen(path)).Length);
         }
 
+        /// <summary>Indent and Outdent on the first task, which change nothing, leave the project unedited: quit saves nothing.</summary>
+        [Fact]
+        public void AnIndentThatChangesNothingIsNoEdit()
+        {
+            string path = Project();
+            File.SetLastWriteTimeUtc(path, new DateTime(2026, 1, 1));
+            Run("NewGanttChartScreen.gridControl@20,45\nMyDocument.indentButton\nMyDocument.outdentButton\nquit\n", path);
+
+            Assert.Equal(new DateTime(2026, 1, 1), File.GetLastWriteTimeUtc(path));
+        }
+
         /// <summary>A file saved on the Task Sheet opens on it: saved again, the Task Sheet is its view.</summary>
         [Fact]
         public void AFileOpensOnTheViewItWasSavedOn()
