@@ -1046,7 +1046,7 @@ namespace ValdeTra.Mpp
 		public decimal CostPerUseCalculated { get; private set; }
 		public decimal StdRateCalculated { get; private set; }
 
-        private MPXCalendar GetCalendar()
+        internal MPXCalendar GetCalendar()
         {
             MPXCalendar calendar = this.Calendar;
             if (this.Task != null)

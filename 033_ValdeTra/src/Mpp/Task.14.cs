@@ -39,6 +39,14 @@ namespace ValdeTra.Mpp
             }
             foreach (ResourceAssignment ra in m_assignments)
             {
+                // A contoured assignment's work is not its span at its peak units (a turtle works
+                // 70% of it): its units become its work over its span, so it keeps its work.
+                if (ra.WorkContour != null && ra.WorkContour.WorkContour != MPPWorkContourEnum.FLAT)
+                {
+                    TimeSpan span = ra.GetCalendar().getDuration(ra.Start.Date, ra.Finish.Date, m_splits);
+                    if (span.Ticks > 0)
+                        ra.AssignmentPeakUnits = (decimal)ra.Work.Span().Ticks / span.Ticks;
+                }
                 ra.Start = new MPPDate(ParentFile, m_Start.Date);
                 ra.Finish = new MPPDate(ParentFile, m_Finish.Date);
                 ra.SetWork();

@@ -97,6 +97,35 @@ namespace Velvario.Tests.Engine033
             g.Save(new MemoryStream(), "MPP");
         }
 
+        /// <summary>
+        /// A contoured assignment (a turtle works 70% of its span at its units) keeps its work as
+        /// the application opens its project, which schedules it, saves it as .mpp, and opens and
+        /// saves that again.
+        /// </summary>
+        [Fact]
+        public void ContouredAssignmentKeepsItsWorkThroughOpenAndSave()
+        {
+            var f = EngineProject.Build();
+            var ra = EngineProject.Task(f, "A").ResourceAssignments.Cast<ResourceAssignment>().Single(r => r.Resource != null);
+            ra.WorkContour = new MPPWorkContour(f, MPPWorkContourEnum.TURTLE);
+            ra.Work = new MPPWork(f, TimeSpan.FromHours(16.8));
+            var xml = new MemoryStream();
+            f.Save(xml, "XML");
+
+            var g = new MPPFile(EngineProject.Lang, true, EngineProject.Create());
+            g.ImportFromXML(new MemoryStream(xml.ToArray()));
+            g.Import(true);
+            var mpp = new MemoryStream();
+            g.Save(mpp, "MPP");
+            var h = EngineProject.Reopen(mpp.ToArray(), "turtle.mpp");
+            h.Import(true);
+            var again = new MemoryStream();
+            h.Save(again, "MPP");
+
+            foreach (var file in new[] { g, h, EngineProject.Reopen(again.ToArray(), "again.mpp") })
+                Assert.Equal(16.8, Math.Round(EngineProject.Task(file, "A").ResourceAssignments.Cast<ResourceAssignment>().Single(r => r.Resource != null).Work.Span().TotalHours, 2));
+        }
+
         [Fact]
         public void ProjectSavedWithAPasswordOpensWithItAndRefusesAWrongOne()
         {
