@@ -131,7 +131,7 @@ namespace Velvario.Tests.App005
             using (var stream = File.Create(xml))
                 f.Save(stream, "XML");
             TheApplication.Run(xml, "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn",
-                "MyDocument.scrumManageBtn", "ManageSprintsDialog.sprintThroughCombo=Agile custom date", "ManageSprintsDialog.customDatePicker=3/1/2027",
+                "MyDocument.scrumManageBtn", "ManageSprintsDialog.sprintThroughCombo=Custom date", "ManageSprintsDialog.customDatePicker=3/1/2027",
                 "ManageSprintsDialog.okBtn", "AppDelegate.saveAsMenuItem", mpp, "quit");
             var sprints = EngineProject.Reopen(File.ReadAllBytes(mpp), mpp).Sprints.GetList();
             Assert.Equal(new DateTime(2026, 12, 14), sprints[1].Start.Date.Date);
