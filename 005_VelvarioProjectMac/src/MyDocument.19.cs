@@ -254,6 +254,7 @@ namespace Velvario.ProjectMac
 		public override void WindowControllerDidLoadNib(NSWindowController windowController)
 		{
 			base.WindowControllerDidLoadNib(windowController);
+			((MyNSWindow)windowController.Window).MyDocument = this;
 			erixChatMountedView.Hidden = true;
 			_ribbonScrollingManager = new RibbonScrollerManager(this, scrollTabView.Frame.Location, (int)windowController.Window.ContentView.Frame.Width, 74);
 			fontControler = new CustomViews.FontController.FontViewController(this);

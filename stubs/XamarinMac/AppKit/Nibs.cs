@@ -327,6 +327,16 @@ namespace AppKit
 			return baseType;
 		}
 
+		// The class a window nib's .xib names for the window its owner's window outlet connects to; null where it names none.
+		internal static Type WindowClass (string nibName)
+		{
+			var xib = nibName == null ? null : Xib (nibName);
+			if (xib == null)
+				return null;
+			var type = Registered ((string) Find (xib, Outlet (Find (xib, "-2"), "window"))?.Attribute ("customClass"));
+			return typeof (NSWindow).IsAssignableFrom (type) ? type : null;
+		}
+
 		// A nib's .xib in the bundle's resources, read once; null where none ships.
 		static readonly Dictionary<string, XDocument> xibs = new Dictionary<string, XDocument> ();
 

@@ -350,10 +350,14 @@ namespace AppKit
 			aView.ViewDidMoveToWindow ();
 		}
 
+		// A view leaves its window's responder chain: the window becomes its own first responder in
+		// place of the view or one in it.
 		public virtual void RemoveFromSuperview ()
 		{
 			if (Superview == null)
 				return;
+			if (Window?.FirstResponder is NSView responder && responder.IsDescendantOf (this))
+				Window.MakeFirstResponder (null);
 			Superview.subviews.Remove (this);
 			Superview = null;
 			ViewDidMoveToSuperview ();

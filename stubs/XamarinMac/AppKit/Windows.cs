@@ -391,14 +391,15 @@ namespace AppKit
 		public NSDocument Document { get; set; }
 
 		// No nib file exists here: a controller without a window gets one as if its nib were loaded,
-		// of the class its Window property declares, with its owner's outlets filled.
+		// of the class the nib's .xib gives its owner's window outlet, else the one its Window property
+		// declares, with its owner's outlets filled.
 		public virtual NSWindow Window {
 			get {
 				if (window == null && !loaded) {
 					loaded = true;
 					WindowWillLoad ();
 					var fromNib = WindowNibName != null || Nib.Outlets (GetType ()).Any ();
-					Window = fromNib ? (NSWindow) Nib.Make (Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
+					Window = fromNib ? (NSWindow) Nib.Make (Nib.WindowClass (WindowNibName) ?? Nib.Declared (this, nameof (Window), typeof (NSWindow))) ?? new NSWindow () : new NSWindow ();
 					if (fromNib) {
 						window.WeakDelegate = Owner ?? this;
 						if (WindowNibName != null)

@@ -66,6 +66,18 @@ namespace Velvario.Tests.App005
         }
 
         [Fact]
+        public void EditUndoAndRedoOnTheTimelineTakeBackAndBringBackANewMilestone()
+        {
+            MPPFile undone = null;
+            Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addNewMilestoneButton", "AppDelegate.undoMenuItem",
+                "AppDelegate.saveMenuItem", (Action)(() => undone = Saved()), "AppDelegate.redoMenuItem", "AppDelegate.saveMenuItem", "quit");
+
+            string[] names(MPPFile f) => f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name).ToArray();
+            Assert.Equal(new[] { "A", "B" }, names(undone));
+            Assert.Equal(new[] { "A", "B", "<New Task>" }, names(Saved()));
+        }
+
+        [Fact]
         public void ExistingTasksTickedInAddTasksToTimelineAreSavedOnTheTimeline()
         {
             Run(Project(), "MyDocument.viewTimelineButton", "TimelineRibbonBand.addExistingTaskButton",
