@@ -126,6 +126,8 @@ namespace ValdeTra.Mpp
                         mTask.clearChildTasks();
                         lvl = mTask.OutlineLevel;
                         mChild = null;
+                        Task mAbove = mParent;
+                        int aboveLvl = curParentLvl;
                         if (mParent != null)
                         {
                             // At the same level as the previous task, this task is a sibling and
@@ -156,9 +158,10 @@ namespace ValdeTra.Mpp
                             }
                         }
 
-                        // The current task is the reference point for the next task in list order.
-                        mParent = mTask;
-                        curParentLvl = lvl;
+                        // The current task is the reference point for the next task in list order. A blank row is
+                        // no task: the task above it stays the reference.
+                        mParent = mTask.IsNull ? mAbove : mTask;
+                        curParentLvl = mTask.IsNull ? aboveLvl : lvl;
 
                         // WBS and outline numbers are derived from the parent's values. This works
                         // because a parent always precedes its children in list order and has

@@ -214,9 +214,9 @@ namespace ValdeTra.Mpp
             int level;
             if (!int.TryParse(value, out level)) return false;
             level = Math.Max(1, level);
-            // A task can go at most one level below the task above it.
+            // A task can go at most one level below the task above it, the nearest row above that is not blank.
             int index = ParentFile.AllTasks.IndexOf(this);
-            Task above = index > 1 ? (Task)ParentFile.AllTasks[index - 1] : null;
+            Task above = ParentFile.AllTasks.Cast<Task>().Take(index).Skip(1).LastOrDefault(t => !t.IsNull);
             int max = above == null ? 1 : above.OutlineLevel + 1;
             level = Math.Min(level, max);
             if (level == OutlineLevel) return false;

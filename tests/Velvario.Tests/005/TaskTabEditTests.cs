@@ -165,5 +165,23 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Charlie", "Delta", "Echo", "", "Alpha", "Bravo" }, Names(f));
             Assert.Equal(2, EngineProject.Task(f, "Bravo").OutlineLevel);
         }
+
+        /// <summary>
+        /// The untitled project: Design typed in the first row, Build in the third, the second left blank; Build indented
+        /// goes under Design, the nearest task above it, and the blank row stays a blank row.
+        /// </summary>
+        [Fact]
+        public void IndentBelowABlankRowMakesTheTaskAboveASummary()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "blankindent-" + Guid.NewGuid().ToString("N") + ".mpp");
+            TheApplication.Main(new StringReader(string.Join("\n", At(150, 0) + "=Design", At(150, 2) + "=Build", At(20, 2), "MyDocument.indentButton",
+                "AppDelegate.saveAsMenuItem", path, "quit\n")));
+
+            var f = EngineProject.Reopen(File.ReadAllBytes(path), path);
+            Assert.Equal(new[] { "Design", "", "Build" }, Names(f));
+            Assert.True(((Task)f.AllTasks[2]).IsNull);
+            Assert.True(EngineProject.Task(f, "Design").Summary.Bool);
+            Assert.Equal("Design", EngineProject.Task(f, "Build").ParentTask.Name);
+        }
     }
 }
