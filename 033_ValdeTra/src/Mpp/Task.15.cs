@@ -220,10 +220,11 @@ namespace ValdeTra.Mpp
             int max = above == null ? 1 : above.OutlineLevel + 1;
             level = Math.Min(level, max);
             if (level == OutlineLevel) return false;
-            // Its subtasks, the rows below it at deeper levels, move with it.
-            for (int i = index + 1; i < ParentFile.AllTasks.Count && ((Task)ParentFile.AllTasks[i]).OutlineLevel > OutlineLevel; i++)
+            // Its subtasks, the rows below it at deeper levels, move with it; blank rows among them are no task.
+            for (int i = index + 1; i < ParentFile.AllTasks.Count && (((Task)ParentFile.AllTasks[i]).IsNull || ((Task)ParentFile.AllTasks[i]).OutlineLevel > OutlineLevel); i++)
             {
                 Task child = (Task)ParentFile.AllTasks[i];
+                if (child.IsNull) continue;
                 child.OutlineLevel = child.OutlineLevelOriginal = child.OutlineLevel + level - OutlineLevel;
             }
             OutlineLevel = OutlineLevelOriginal = level;

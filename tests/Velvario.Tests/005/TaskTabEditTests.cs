@@ -183,5 +183,22 @@ namespace Velvario.Tests.App005
             Assert.True(EngineProject.Task(f, "Design").Summary.Bool);
             Assert.Equal("Design", EngineProject.Task(f, "Build").ParentTask.Name);
         }
+
+        /// <summary>
+        /// P, A, B, a blank row and C: B indented under A, C twice under B; A indented takes B and C, past the blank
+        /// row, one level down with it.
+        /// </summary>
+        [Fact]
+        public void IndentingASummaryTakesItsSubtasksBelowABlankRow()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "blanksummary-" + Guid.NewGuid().ToString("N") + ".mpp");
+            TheApplication.Main(new StringReader(string.Join("\n", At(150, 0) + "=P", At(150, 1) + "=A", At(150, 2) + "=B", At(150, 4) + "=C",
+                At(20, 2), "MyDocument.indentButton", At(20, 4), "MyDocument.indentButton", "MyDocument.indentButton",
+                At(20, 1), "MyDocument.indentButton", "AppDelegate.saveAsMenuItem", path, "quit\n")));
+
+            var f = EngineProject.Reopen(File.ReadAllBytes(path), path);
+            Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { "P", "A", "B", "C" }.Select(n => EngineProject.Task(f, n).OutlineLevel));
+            Assert.Equal("B", EngineProject.Task(f, "C").ParentTask.Name);
+        }
     }
 }
