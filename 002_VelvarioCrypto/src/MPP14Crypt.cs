@@ -221,7 +221,7 @@ namespace Velvario.Crypto
 
             int pageCount = pEncryptedByte.Length / pageSize;
 
-            byte i = 0;
+            int i = 0;
 
             byte[] tempBuffer = new byte[pageSize];
 
@@ -233,7 +233,8 @@ namespace Velvario.Crypto
                 Array.Copy(pEncryptedByte
                     , (i * pageSize), tempBuffer, 0, _pageSize);
 
-                Array.Copy(Decrypt(tempBuffer, pIndexByte, i)
+                Array.Copy(BitConverter.GetBytes(i), 1, pIndexByte, 1, Math.Min(3, pIndexByte.Length - 1));
+                Array.Copy(Decrypt(tempBuffer, pIndexByte, (byte)i)
                     , 0, retVal, (i * pageSize), _pageSize);
                 i++;
             }
@@ -310,7 +311,7 @@ namespace Velvario.Crypto
             var retVal = new byte[plainData.Length];
             int pageSize = 4096;
             int pageCount = plainData.Length / pageSize;
-            byte i = 0;
+            int i = 0;
 
             byte[] tmpBuffer = new byte[pageSize];
             while (i <= pageCount)
@@ -320,7 +321,8 @@ namespace Velvario.Crypto
                 _pageSize = (_pageSize > pageSize) ? pageSize : _pageSize;
 
                 Array.Copy(plainData, (i * pageSize), tmpBuffer, 0, _pageSize);
-                Array.Copy(Encrypt(tmpBuffer, pIndexByte, i), 0, retVal, (i * pageSize), _pageSize);
+                Array.Copy(BitConverter.GetBytes(i), 1, pIndexByte, 1, Math.Min(3, pIndexByte.Length - 1));
+                Array.Copy(Encrypt(tmpBuffer, pIndexByte, (byte)i), 0, retVal, (i * pageSize), _pageSize);
                 i++;
             }
             return retVal;
