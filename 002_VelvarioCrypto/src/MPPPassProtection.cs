@@ -89,7 +89,7 @@ namespace Velvario.Crypto
 			
             if (!(_IsMPP14))
             {
-                if (string.Empty != Password)
+                if (_IsPassProtected && string.Empty != Password)
                 {
                     mPassHash = new UnicodeEncoding().GetBytes(Password);
                     byte[] Salt = new byte[16];
@@ -119,7 +119,7 @@ namespace Velvario.Crypto
             }
             else
             {
-                if (string.Empty != Password)
+                if (_IsPassProtected && string.Empty != Password)
                 {
                     // The newer format reads its XML encryption descriptor from the root "Props14"
                     // stream and leaves verification to MPP14Crypt.DecryptInit.
