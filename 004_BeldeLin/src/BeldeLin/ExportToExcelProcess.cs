@@ -261,7 +261,7 @@ namespace BeldeLin
                 // symbol $ shows as $12.50.
                 cell.Style.NumberFormat.Format = _file.CurrencySettings.CurrencySymbol + "0.00";
             }
-            else if (columnType == typeof(MPPWork) || columnType == typeof(MPPDuration))
+            else if (columnType == typeof(MPPWork) || columnType == typeof(MPPDuration) || columnType == typeof(MPPUnits))
             {
                 cell.DataType = XLDataType.Text;
             }
@@ -276,7 +276,7 @@ namespace BeldeLin
                 // $40.00/h.
                 cell.Style.NumberFormat.Format = _file.CurrencySettings.CurrencySymbol + "0.00\"/h\"";
             }
-            else if (columnType == typeof(MPPPercent) || columnType == typeof(MPPUnits))
+            else if (columnType == typeof(MPPPercent))
             {
                 // The percent sign is a literal, so the stored number is shown as is: 75 shows as
                 // 75.00%, not 7500.00%.
