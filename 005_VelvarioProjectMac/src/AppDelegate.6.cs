@@ -460,12 +460,14 @@ namespace Velvario.ProjectMac
 								}
 								var r = cloud.GetDocument(browser.SelectedFile);
 								// XML files from Drive365 load as dashboards and skip
-								// ReadFromData. This branch never removes the document, even when
+								// ReadFromData. This branch removes the document when
 								// FileOpenDashboard returns false.
 								if ((cloud is Drive365Consumer) && document.fileLocation.Name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase))
 								{
-									FileOpenDashboard(browser.SelectedFile.Name, document, r.fileStream);
-									document.WindowControllers[0].ShowWindow(this);
+									if (FileOpenDashboard(browser.SelectedFile.Name, document, r.fileStream))
+										document.WindowControllers[0].ShowWindow(this);
+									else
+										NSDocumentController.SharedDocumentController.RemoveDocument(document);
 								}
 								else
 								{
