@@ -552,10 +552,10 @@ namespace Velvario.ProjectMac
 					return attachedMpp.MppFile;
 			}
 
-			// When nothing matched, this dereferences CurrentDocument without a null check and
-			// throws if there is no current document.
+			// When nothing matched, this reads CurrentDocument again and yields null if there is
+			// no current document.
 			if (file == null)
-				file = MyDocument.CurrentDocument.mppFile;
+				file = MyDocument.CurrentDocument?.mppFile;
 			
 			return file;
 		}
