@@ -609,7 +609,7 @@ namespace Velvario.ProjectMac
 
                 style.Style_Name = grid.gridContent[row][0].text;
 
-                var i_taskTypes = grid.gridContent[row][2].text.Replace(" ", "").Split(',');
+                var i_taskTypes = grid.gridContent[row][2].text.Split(',').Select(x => x.Trim()).ToArray();
                 // The grid shows rows as 1 to 4 while the style stores them from 0. Example: "2"
                 // is stored as 1.
                 style.Style_Row = int.Parse(grid.gridContent[row][3].text) - 1;
