@@ -30,6 +30,7 @@ namespace Velvario.ProjectMac
         MPPFile _mppFile;
         public int SelectedCalendar;
         ArrayList _calendars;
+        System.Collections.Generic.List<MPXCalendar> _listedCalendars = new System.Collections.Generic.List<MPXCalendar>();
         int _projectCalendar;
         int _currentCalendar;
 
@@ -107,7 +108,7 @@ namespace Velvario.ProjectMac
 
             okButton.Activated += (sender, e) =>
             {
-                SelectedCalendar = ((MPXCalendar)_calendars[(int)calendarComboBox.SelectedIndex]).UniqueID;
+                SelectedCalendar = _listedCalendars[(int)calendarComboBox.SelectedIndex].UniqueID;
                 Close();
             };
 
@@ -139,6 +140,7 @@ namespace Velvario.ProjectMac
                     else if (s == "Night Shift") s = _calNightShift;
                     else if (s == "24 Hours") s = _cal24Hours;
                     list.Add(s + (cal.UniqueID == _projectCalendar ? " (" + _projCal + ")" : ""));
+                    _listedCalendars.Add(cal);
                     if (cal.UniqueID == _currentCalendar)
                     {
                         selIndex = index;
