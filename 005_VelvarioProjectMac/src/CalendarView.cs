@@ -151,13 +151,16 @@ namespace Velvario.ProjectMac
                 for (int i = 0; i < view.dayCells.Count; i++)
                 {
                     NSView dayCell = view.dayCells[i];
-                    // Shading is only ever added, never cleared, so a reused cell keeps its
-                    // colour; this holds up only while nonWorkingColumns is the same for every row
-                    // of the package.
+                    // Shading is set or cleared on every pass, so a reused cell never keeps the
+                    // colour of the week it showed before.
                     if (package.nonWorkingColumns.Contains(i))
                     {
                         dayCell.WantsLayer = true;
                         dayCell.Layer.BackgroundColor = NSColor.FromCalibratedRgba((nfloat)0.9372549f, (nfloat)0.9490196f, (nfloat)0.96862745f, 1).CGColor;
+                    }
+                    else if (dayCell.Layer != null)
+                    {
+                        dayCell.Layer.BackgroundColor = NSColor.Clear.CGColor;
                     }
                     (dayCell.Subviews[0] as NSTextField).StringValue = mondayDate.AddDays(i).ToString("MMM d");
                 }
