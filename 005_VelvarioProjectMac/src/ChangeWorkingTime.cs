@@ -364,9 +364,9 @@ namespace Velvario.ProjectMac
                 _changesUnsaved = false;
                 _shouldRecalculateProject = true;
             }
-            // Both Cancel and Don't save discard the edits to exceptions, work weeks and the base
-            // calendar. Only Save leaves _changesUnsaved false with the edits kept.
-            if (result == 1002 || result == 1001)
+            // Don't save discards the edits to exceptions, work weeks and the base calendar.
+            // Cancel keeps the edits and leaves _changesUnsaved true.
+            if (result == 1002)
             {
                 RestoreExceptionsAndRecalculate();
                 InitializeCellValuesForExceptions();
@@ -581,6 +581,7 @@ namespace Velvario.ProjectMac
                         RefreshCalendarList();
                         setAsProjectCalendarButton.Enabled = true;
                         CurrentCalendar = calendar;
+                        UpdateBaseCalendarInfo();
                         _selectedIndexInComboBox = calendarComboBox.items.IndexOf(CurrentCalendar.Name);
                         calendarComboBox.StringValue = CurrentCalendar.Name;
                         InitializeCellValuesForExceptions();
