@@ -596,6 +596,8 @@ namespace Velvario.ProjectMac
 			ChartDefinition.GroupName = m_ParentFile.Lang.ValueForKey(ChartDefinition.IsResource ? "kGroup_NoResource" : "kGroup_NoTask");
 			InitFilters();
 			InitGroups();
+			// The series name fields of the previous item type, which the rebuilt lists no longer offer.
+			ChartDefinition.Series.Clear();
 			InitFieldsCategoryList();
 			InitFieldsList();
 			// Outline levels are hidden for resource charts.
