@@ -23,16 +23,16 @@ namespace Velvario.ProjectMac
 
 
 		/// <summary>
-		/// Draws at the size of the dirty rect, not the view frame, so a partial redraw sizes the
-		/// chart to that region.
+		/// Draws at the size of the view bounds, not the dirty rect, so a partial redraw still sizes the
+		/// chart to the whole view.
 		/// </summary>
 		public override void DrawRect(CGRect dirtyRect)
 		{
 			base.DrawRect(dirtyRect);
             
             var graphics = new OSXGraphics(
-	                new CGRect(0, 0, dirtyRect.Width, dirtyRect.Height));
-			var rect = new AlveTra.Rectangle(0, 0, (int)dirtyRect.Width, (int)dirtyRect.Height);
+	                new CGRect(0, 0, Bounds.Width, Bounds.Height));
+			var rect = new AlveTra.Rectangle(0, 0, (int)Bounds.Width, (int)Bounds.Height);
             graphics.Clip = rect;
             
             graphics.VisibleClipBounds = rect;
