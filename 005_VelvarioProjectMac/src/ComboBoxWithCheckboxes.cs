@@ -138,7 +138,7 @@ namespace Velvario.ProjectMac
 					var fitsVertically = workScheduleManager.Height <= mainWindow.Frame.Height;
 					if (fitsHorizontally && fitsVertically)
 					{
-						var windowFrame = Window.Frame;
+						var windowFrame = mainWindow.ConvertRectFromScreen(Window.Frame);
 						// Row origin is taken to window, then screen, then main-window coordinates
 						// so the panel lines up with the hovered row.
 						var rowFrame = rowView.ConvertPointToView(rowView.Bounds.Location, null);
@@ -273,12 +273,12 @@ namespace Velvario.ProjectMac
 
 		private void InitalizeResourceAndList(Task currentTask, ValdeTra.Support.Collections.ArrayList allResources)
 		{
-			// Keys are resource names; a repeated name among the resources makes ToDictionary
-			// throw.
+			// Keys are resource names; a repeated name keeps its first resource and resources
+			// without a name are left out.
 			ResourcesDictionary = allResources.Count > 0 ?
-											allResources.ToDictionary(r => ((ValdeTra.Mpp.Resource)r).Name, r =>
+											allResources.Cast<ValdeTra.Mpp.Resource>().Where(r => r != null && r.Name != null).GroupBy(r => r.Name).ToDictionary(g => g.Key, g =>
 						{
-							var resource = r as ValdeTra.Mpp.Resource;
+							var resource = g.First();
 							return new ResourceInfo
 							{
 								Resource = resource,
@@ -669,6 +669,8 @@ namespace Velvario.ProjectMac
 			{
 				// Selecting a row toggles its checkbox; the reload redraws the checkboxes from
 				// items.
+				if (combo.listView.SelectedRow < 0)
+					return;
 				combo.items[combo.items.Keys[(int)combo.listView.SelectedRow]] = !combo.items.Values[(int)combo.listView.SelectedRow];
 				if (rowActivated != null)
 				{

@@ -541,10 +541,10 @@ namespace Velvario.ProjectMac
 #region Setup
 		
 		private void InitalizeResourceAndList () {
-			// Keys are resource names, so each name in m_AllResources must be unique and non-null,
-			// because ToDictionary throws otherwise.
+			// Keys are resource names; a repeated name keeps its first resource and resources
+			// without a name are left out.
 			m_ResourcesDictionary = m_AllResources.Count > 0 ?
-				m_AllResources.ToDictionary(r => ((ValdeTra.Mpp.Resource)r).Name, r => r as ValdeTra.Mpp.Resource) :
+				m_AllResources.Cast<ValdeTra.Mpp.Resource>().Where(r => r != null && r.Name != null).GroupBy(r => r.Name).ToDictionary(g => g.Key, g => g.First()) :
 				new Dictionary<string, ValdeTra.Mpp.Resource>();
 
 			if (UPSHelper.Instance.IsLoggedIn() && UPSHelper.Instance.SubscriptionResponse != null && UPSHelper.Instance.SubscriptionResponse.TeamMembers != null) {

@@ -317,6 +317,8 @@ namespace AppKit
 
 		public CGRect ConvertRectToScreen (CGRect aRect) => new CGRect (ConvertPointToScreen (aRect.Location), aRect.Size);
 
+		public CGRect ConvertRectFromScreen (CGRect aRect) => new CGRect (ConvertPointFromScreen (aRect.Location), aRect.Size);
+
 		public void LayoutIfNeeded ()
 		{
 		}
