@@ -108,8 +108,8 @@ namespace Velvario.ProjectMac
 			calendarComboBox.items = calendarStrings;
 			((NSTextField)calendarComboBox).BackgroundColor = NSColor.White;
 
-			// With no base calendars the combo and name stay empty, and the OK path falls to the
-			// indexed branch.
+			// With no base calendars the combo and name stay empty, and the OK path makes a new
+			// base calendar, there being none to copy.
 			if (baseCalendars != null && baseCalendars.Count > 0)
 			{
 				calendarComboBox.StringValue = baseCalendars[0].ToString();
@@ -161,7 +161,7 @@ namespace Velvario.ProjectMac
 					return;
 				}
 
-				if (CreateNewBaseCalendarIsSelected)
+				if (CreateNewBaseCalendarIsSelected || baseCalendars.Count == 0)
 				{
 					newCalendar = _mppFile.AddBaseCalendar(newCalendarName);
 				}
