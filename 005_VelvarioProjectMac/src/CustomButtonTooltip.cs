@@ -4,6 +4,7 @@ using CoreGraphics;
 using Foundation;
 using ValdeTra.Mpp;
 using System.Collections.Generic;
+using System.Globalization;
 using SolroTro.Funks;
 using ValdeTra.src.support.Tracking;
 using ValdeTra.src.util;
@@ -63,7 +64,7 @@ namespace Velvario.ProjectMac
             {
                 Editable = false,
                 Selectable = false,
-                Font = NSFont.BoldSystemFontOfSize(nfloat.Parse("11.5")),
+                Font = NSFont.BoldSystemFontOfSize(nfloat.Parse("11.5", CultureInfo.InvariantCulture)),
                 Alignment = NSTextAlignment.Left
             };
             
@@ -71,7 +72,7 @@ namespace Velvario.ProjectMac
             {
                 Editable = false,
                 Selectable = false,
-                Font = NSFont.SystemFontOfSize(nfloat.Parse("11.2")),
+                Font = NSFont.SystemFontOfSize(nfloat.Parse("11.2", CultureInfo.InvariantCulture)),
                 Alignment = NSTextAlignment.Left,
                 UsesSingleLineMode = false,
                 LineBreakMode = NSLineBreakMode.ByWordWrapping,
@@ -86,7 +87,7 @@ namespace Velvario.ProjectMac
                 Alignment = NSTextAlignment.Left,
                 ContentTintColor = NSColor.FromRgb(0, 102, 178), // Blue color like a hyperlink
                 BezelStyle = NSBezelStyle.RegularSquare,
-                Font = NSFont.BoldSystemFontOfSize(nfloat.Parse("11.3"))
+                Font = NSFont.BoldSystemFontOfSize(nfloat.Parse("11.3", CultureInfo.InvariantCulture))
             };
             _learnMoreButton.Activated += LearnMoreButtonActivated;
             
@@ -114,7 +115,7 @@ namespace Velvario.ProjectMac
             _tooltipView.WantsLayer = true;
             _tooltipView.Layer.BorderColor = NSColor.LightGray.CGColor;
             _tooltipView.Layer.CornerRadius = nfloat.Parse("5");
-            _tooltipView.Layer.BorderWidth = nfloat.Parse("0.8");
+            _tooltipView.Layer.BorderWidth = nfloat.Parse("0.8", CultureInfo.InvariantCulture);
             _tooltipView.Layer.BackgroundColor = backgroundTooltipColor;
             
             
