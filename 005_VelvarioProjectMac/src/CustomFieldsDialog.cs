@@ -229,6 +229,8 @@ namespace Velvario.ProjectMac
 
 		void ButtonRenameFieldClick (object sender, EventArgs e)
 		{
+			if (fieldsListView.SelectedRow < 0)
+				return;
 			int field = Global.app.mFile.Column_Titles.GetFieldIDByTitle(taskRadioButton.State == NSCellStateValue.On ? ClassType.Task : ClassType.Resource, GetNameCustomField() + (fieldsListView.SelectedRow + 1));
             RenameFieldDialog renameField = new RenameFieldDialog(modifiedCustomFields,
 				                                          listViewFieldItems [(int)fieldsListView.SelectedRow],
@@ -271,6 +273,8 @@ namespace Velvario.ProjectMac
 
 		void ButtonDeleteClick (object sender, EventArgs e)
 		{
+			if (fieldsListView.SelectedRow < 0)
+				return;
 			int field = Global.app.mFile.Column_Titles.GetFieldIDByTitle(taskRadioButton.State == NSCellStateValue.On ? ClassType.Task : ClassType.Resource, GetNameCustomField() + (fieldsListView.SelectedRow + 1));
 			bool find = false;
 
