@@ -421,9 +421,8 @@ namespace Velvario.ProjectMac
 			// takes whatever the list does not use.
 			var treeHeight = (int)(setFiledsLabel.Frame.Y - fieldsListView.EnclosingScrollView.Frame.Y - 10);
 			fieldsListView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(listFrame.Location, new CoreGraphics.CGSize(listFrame.Width, tempHeight));
-			// The tree starts 7 points past the list's previous frame, measured before the list
-			// was resized.
-			treeView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(treeFrame.X, listFrame.Y + listFrame.Height + 7, treeFrame.Width, treeHeight - tempHeight);
+			// The tree starts 7 points past the list's new frame.
+			treeView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(treeFrame.X, listFrame.Y + tempHeight + 7, treeFrame.Width, treeHeight - tempHeight);
 		}
 
 		public void ChangeTreeAndListViewsFrameAndLocation(bool ischecked)
@@ -445,12 +444,12 @@ namespace Velvario.ProjectMac
 			}
 			else
 			{
-				fieldsListView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(listFrame.Location.X, listFrame.Location.Y,
-						width, listFrame.Height - _rowHeight);
-				// The tree reclaims a row only when the list is now under the cap. While 8 or more
-				// fields remain, the list was already at 160 and the tree never shrank for them.
+				// The list gives up and the tree reclaims a row only when the list is now under the
+				// cap. While 8 or more fields remain, the list stays at 160 and the tree never shrank for them.
 				if (_rowHeight * _fields.Count < _listViewMaxHeight)
 				{
+					fieldsListView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(listFrame.Location.X, listFrame.Location.Y,
+						width, listFrame.Height - _rowHeight);
 					treeView.EnclosingScrollView.Frame = new CoreGraphics.CGRect(treeFrame.Location.X, treeFrame.Location.Y - _rowHeight,
 					width, treeFrame.Height + _rowHeight);
 				}
