@@ -112,15 +112,14 @@ namespace Velvario.ProjectMac
         }
 
         /// <summary>
-        /// Unchecks the field after it has been removed from the selected list elsewhere. Only the
-        /// top-level Nodes are searched, so a field nested under a heading is not found and stays
-        /// checked.
+        /// Unchecks the field after it has been removed from the selected list elsewhere. The
+        /// whole tree is searched, so a field nested under a heading is found as well.
         /// </summary>
         public void UpdateNodeStateOnListDeleteItem(int id)
         {
             try
             {
-                var node = Nodes.Find(n => n.AssociatedFieldId == id);
+                var node = FindNodeById(Nodes, id);
                 if (node != null)
                 {
                     node.Checked = false;
@@ -129,6 +128,19 @@ namespace Velvario.ProjectMac
                     _controller.Tree.ReloadData();
                 }
             } catch { }
+        }
+
+        private CustomFieldsTreeViewNode FindNodeById(IEnumerable<CustomFieldsTreeViewNode> nodes, int id)
+        {
+            foreach (var n in nodes)
+            {
+                if (n.AssociatedFieldId == id)
+                    return n;
+                var found = FindNodeById(n.Nodes, id);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         /// <summary>
