@@ -37,7 +37,7 @@ namespace Velvario.ProjectMac {
 
                 checkbox.SetButtonType(NSButtonType.Switch);
                 // The tag records the row at creation time only; a recycled view keeps its old
-                // tag, so toggle handling depends on ReloadData keeping rows stable.
+                // tag, so toggle handling looks up the row from the view instead.
                 checkbox.Tag = outlineView.RowForItem(item);
                 view.AddSubview(checkbox);
                 // The handler is attached once per created view, so recycled views never get a
@@ -79,14 +79,14 @@ namespace Velvario.ProjectMac {
         }
 
         /// <summary>
-        /// Maps the clicked checkbox back to its node through the row stored in the tag, then
+        /// Maps the clicked checkbox back to its node through the row currently holding its view, then
         /// reloads so every cell reflects the new state.
         /// </summary>
         private void CheckBoxActivated(object sender, System.EventArgs e) {
             var button = sender as NSButton;
-            var model = treeView.ItemAtRow(button.Tag) as CustomFieldsTreeViewNode;
+            var model = treeView.ItemAtRow(treeView.RowForView(button)) as CustomFieldsTreeViewNode;
 
-            // A tag pointing past the current rows gives no node, and the click is ignored.
+            // A view not found in the current rows gives no node, and the click is ignored.
             if (model == null) {
                 return;
             }

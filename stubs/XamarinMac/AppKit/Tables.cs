@@ -542,7 +542,15 @@ namespace AppKit
 			return new NSRange (first, Math.Max (0, last - first));
 		}
 
-		public virtual nint RowForView (NSView view) => -1;
+		// The row of the cell whose view is the view or holds it; -1 for a view in no cell.
+		public virtual nint RowForView (NSView view)
+		{
+			for (var v = view; v != null; v = v.Superview)
+				foreach (var cell in cellViews)
+					if (cell.Value == v)
+						return cell.Key.Row;
+			return -1;
+		}
 
 		public virtual nint ColumnForView (NSView view) => -1;
 
