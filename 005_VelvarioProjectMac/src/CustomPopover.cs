@@ -75,7 +75,7 @@ namespace Velvario.ProjectMac
             
             foreach (var popover in GetAllInstancesForDocument(doc))
             {
-                popover.Close();
+                popover.ClosePopover();
             }
             
         }
@@ -100,12 +100,18 @@ namespace Velvario.ProjectMac
         
         public void Dispose()
         {
-            if (_parentDocument != null && _documentButtonInstances.TryGetValue(_parentDocument, out var list))
+            base.Dispose();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && _parentDocument != null && _documentButtonInstances.TryGetValue(_parentDocument, out var list))
             {
                 list.RemoveAll(weakRef => !weakRef.TryGetTarget(out var button) || button == this);
                 if (list.Count == 0)
                     _documentButtonInstances.Remove(_parentDocument);
             }
+            base.Dispose(disposing);
         }
 
 
