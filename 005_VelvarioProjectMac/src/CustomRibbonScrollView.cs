@@ -102,7 +102,8 @@ namespace Velvario.ProjectMac
             var visibleRect = this.VisibleRect();
 
             // The last scroll offset, e.g. a 1200-wide frame with 800 visible gives endX 400.
-            var endX = Frame.Width - visibleRect.Width;
+            var currentTab = Document.GetCurrentCustomRibbonTab();
+            var endX = (currentTab != null ? currentTab.Frame.Width : Frame.Width) - visibleRect.Width;
 
             var shouldMove2 = currentPoint < endX;
 
@@ -128,8 +129,7 @@ namespace Velvario.ProjectMac
                 if (holder != null)
                 {
                     var currentPoint = this.ContentView.Bounds.Location;
-                    // The range comes from the current tab's width, not from this view's frame as
-                    // in CanScrollContent.
+                    // The range comes from the current tab's width, as in CanScrollContent.
                     var frameWidth = holder.Frame.Width;
 
                     var viewPortWidth = VisibleRect().Width;
