@@ -68,6 +68,7 @@ namespace Velvario.ProjectMac
         {
             if (document != null && document.CustomButtonTooltip != null)
             {
+                HoveringButton = false;
                 document.CustomButtonTooltip.ExitTimer = NSTimer.CreateScheduledTimer(0.150, _ =>
                 {
                     if(document.CustomButtonTooltip.TooltipView.MouseIn) return;
