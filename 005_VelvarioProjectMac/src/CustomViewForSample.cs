@@ -66,6 +66,8 @@ namespace Velvario.ProjectMac
                 cell.Font = MacUtils.getFont(TextStyle.FontName, (int)TextStyle.FontSize, TextStyle.Bold, TextStyle.Italic, false);
 
                 NSStringAttributes strikethroughAttributes = new NSStringAttributes();
+                strikethroughAttributes.Font = cell.Font;
+                strikethroughAttributes.ForegroundColor = cell.TextColor;
                 if (TextStyle.Underline)
                 {
                     strikethroughAttributes.SetUnderlineStyle(NSUnderlineStyle.Single, NSUnderlinePattern.Solid, false);
