@@ -31,7 +31,7 @@ namespace Velvario.ProjectMac.CustomViews.CollaborationControls
 		/// SetTrackingArea.
 		/// </summary>
 		private Font _fontForDotsMeasures = new Font(NSFont.LabelFontOfSize(13).FontName, (float)NSFont.LabelFontOfSize(13).PointSize);
-		private Font _fontForOtherMeasures = new Font(NSFont.LabelFontOfSize(14).FontName, (float)NSFont.LabelFontOfSize(14).PointSize);
+		private Font _fontForOtherMeasures = new Font(NSFont.LabelFontOfSize(17).FontName, (float)NSFont.LabelFontOfSize(17).PointSize);
 
 		public List<NameAndColor> NameAndColors { get; set; } = new List<NameAndColor>();
 
@@ -201,7 +201,7 @@ namespace Velvario.ProjectMac.CustomViews.CollaborationControls
 				{
 					// A name is added only if the current text plus the name and separator still
 					// measures narrower than the label.
-					if (AlveTra.PseudoDrawing.Measurement.Graphics.MeasureString (_onlineUsersLabel.AttributedStringValue.Value + nameAndColor.Name + ", ", _onlineUsersLabel.CustomFont).Width < _onlineUsersLabel.Frame.Width)
+					if (!isOverflow && AlveTra.PseudoDrawing.Measurement.Graphics.MeasureString (_onlineUsersLabel.AttributedStringValue.Value + nameAndColor.Name + ", ", _onlineUsersLabel.CustomFont).Width < _onlineUsersLabel.Frame.Width)
 					{
 						// The loading placeholder is tinted in its text colour rather than
 						// highlighted like a real user.
