@@ -523,9 +523,11 @@ namespace Velvario.ProjectMac.CustomViews.ColumnTooltips {
         }
 
         private bool IsMouseInsideTooltip() {
-            // NSEvent.CurrentMouseLocation is in screen coordinates, while converting from a null
-            // view expects window coordinates.
-            var locationInTooltip = ConvertPointFromView(NSEvent.CurrentMouseLocation, null);
+            // NSEvent.CurrentMouseLocation is in screen coordinates, so it is first converted to
+            // window coordinates, which converting from a null view expects.
+            var mouseLocation = NSEvent.CurrentMouseLocation;
+            var locationInWindow = Window != null ? Window.ConvertPointFromScreen(mouseLocation) : mouseLocation;
+            var locationInTooltip = ConvertPointFromView(locationInWindow, null);
 
             return Bounds.Contains(locationInTooltip);
         }
