@@ -203,9 +203,11 @@ namespace Velvario.ProjectMac.CustomViews.CustomControls
 			AddTrackingArea(ntTall);
 
 			// Sets the hover state at once from the current pointer position, since a rebuilt area
-			// sends no entered event for a pointer already inside. Needs the view to be in a
-			// window. The point is in window coordinates while Bounds is in view coordinates.
-			var point = Window.MouseLocationOutsideOfEventStream;
+			// sends no entered event for a pointer already inside. Skipped when the view is not
+			// in a window. The point is converted from window coordinates to view coordinates.
+			if (Window == null)
+				return;
+			var point = ConvertPointFromView(Window.MouseLocationOutsideOfEventStream, null);
 			if (Bounds.Contains(point))
 				MouseEntered(null);
 			else
