@@ -129,6 +129,21 @@ namespace Velvario.ProjectMac.CustomViews {
             webview.LoadHtmlString("", new NSUrl(forceCloseErix));
         }
 
+        private static bool IsTrustedErixOrigin(WKSecurityOrigin origin)
+        {
+            if (origin == null)
+                return false;
+
+            foreach (var allowed in new[] { ErixHelper.ErixAIAppChatUrl, ErixHelper.ErixAIAppChatUrlBeta, ErixHelper.ErixAIAppChatLocalUrl })
+            {
+                if (Uri.TryCreate(allowed, UriKind.Absolute, out var allowedUri) &&
+                    string.Equals(allowedUri.Scheme, origin.Protocol, StringComparison.OrdinalIgnoreCase) &&
+                    string.Equals(allowedUri.Host, origin.Host, StringComparison.OrdinalIgnoreCase))
+                    return true;
+            }
+            return false;
+        }
+
         public void DidReceiveMessage(WKUserContentController userContentController, WKScriptMessage message)
         {
             try
@@ -139,6 +154,9 @@ namespace Velvario.ProjectMac.CustomViews {
                     string id = errorPayload["callbackId"] as NSString;
                     if(action == ErixHelper.Erix3CallToolActioName)
                     {
+                        if (!IsTrustedErixOrigin(message.FrameInfo?.SecurityOrigin))
+                            return;
+
                         string toolName = errorPayload["toolName"] as NSString;
                         NSDictionary toolArgs = errorPayload["toolArgs"] as NSDictionary;
 

@@ -69,6 +69,9 @@ namespace WebKit
 			Name = name;
 			Body = body;
 			WebView = webView;
+			Uri url = webView?.Url;
+			if (url != null && url.IsAbsoluteUri)
+				FrameInfo.SecurityOrigin = new WKSecurityOrigin { Protocol = url.Scheme, Host = url.Host, Port = url.IsDefaultPort ? 0 : url.Port };
 		}
 
 		public string Name { get; }
@@ -154,6 +157,16 @@ namespace WebKit
 	{
 		public bool MainFrame { get; set; } = true;
 		public NSUrlRequest Request { get; set; }
+		public WKSecurityOrigin SecurityOrigin { get; set; }
+	}
+
+	// The scheme, host and port of the page a frame shows (port 0: the scheme's default).
+	[Register ("WKSecurityOrigin", true)]
+	public class WKSecurityOrigin : NSObject
+	{
+		public string Protocol { get; set; }
+		public string Host { get; set; }
+		public nint Port { get; set; }
 	}
 
 	[Register ("WKNavigationAction", true)]
