@@ -876,6 +876,10 @@ namespace Velvario.ProjectMac.CustomViews.FontController
 			{
 				if (_document.IsCurrentTimelineScreen())
 				{
+					if (textStyleComboBox.SelectedIndex < 0)
+					{
+						return;
+					}
 					_document.TimelineScreen?.Controller.OnTextStyleUpdated(textStyleComboBox.items.ElementAt((int)textStyleComboBox.SelectedIndex));
 					HTrack.TrackEvent(HTrack.Events.HPM_TM_Font_Controller);
 				}
@@ -895,6 +899,10 @@ namespace Velvario.ProjectMac.CustomViews.FontController
 						return;
 					}
 					
+					if (textStyleComboBox.SelectedIndex < 0)
+					{
+						return;
+					}
 					Global.app.activeView?.UpdateTextStyle(TextStyleFields.TextStyleName, textStyleComboBox.items.ElementAt((int)textStyleComboBox.SelectedIndex));
                 }
 			};
@@ -911,12 +919,16 @@ namespace Velvario.ProjectMac.CustomViews.FontController
 				_subprojectsSizeAlertWasShown = false;
 			};
 
-			// Both branches index items with SelectedIndex. A dismissal with nothing selected (−1)
-			// makes ElementAt throw.
+			// Both branches index items with SelectedIndex, so a dismissal with nothing selected (−1)
+			// changes nothing.
 			textSizeComboBox.WillDismiss += (sender, e) =>
 			{
 				if (_document.IsCurrentTimelineScreen())
 				{
+					if (textSizeComboBox.SelectedIndex < 0)
+					{
+						return;
+					}
 					// On the timeline, the picked index becomes the new restore point for the
 					// EditingEnded handler above.
 					oldTextSize = textSizeComboBox.SelectedIndex;
@@ -938,36 +950,51 @@ namespace Velvario.ProjectMac.CustomViews.FontController
 						return;
 					}
 
+					if (textSizeComboBox.SelectedIndex < 0)
+					{
+						return;
+					}
 					Global.app.activeView?.UpdateTextStyle(TextStyleFields.TextStyleSize, float.Parse(textSizeComboBox.items.ElementAt((int)textSizeComboBox.SelectedIndex)));
 					
                 }
 			};
 
-			// The timeline branch has no try/catch. Text that is not a number, or a size outside
-			// 4–127, throws out of this handler with no alert. The other branch catches the same
-			// failures and shows a message.
+			// Both branches catch text that is not a number, or a size outside 4–127, and show a
+			// message.
 			textSizeComboBox.EditingEnded += (sender, e) =>
 			{
 				if (_document.IsCurrentTimelineScreen())
 				{
-					// Reselecting the index saved when editing began puts back a list entry before
-					// StringValue is read on the next line. That means the parsed value comes from
-					// the restored selection, not from what was typed.
-					textSizeComboBox.SelectItem(oldTextSize);
-					var size = float.Parse(textSizeComboBox.StringValue);
-					//Hack out slider animation bug
-					size = (float)Math.Round((double)size, 1);
-					
-					// Sizes are accepted only in the range 4–127 inclusive.
-					if (size < 4 || size > 127)
+					// The index saved when editing began is reselected only when the typed size is
+					// refused, so the parsed value is what was typed.
+					try
 					{
-						throw new Exception();
+						var size = float.Parse(textSizeComboBox.StringValue);
+						//Hack out slider animation bug
+						size = (float)Math.Round((double)size, 1);
+
+						// Sizes are accepted only in the range 4–127 inclusive.
+						if (size < 4 || size > 127)
+						{
+							throw new Exception();
+						}
+						else
+						{
+							textSizeComboBox.StringValue = size.ToString();
+							_document.TimelineScreen?.Controller.OnTextSizeUpdated(textSizeComboBox.StringValue);
+							HTrack.TrackEvent(HTrack.Events.HPM_TM_Font_Controller);
+						}
 					}
-					else
+					catch
 					{
-						textSizeComboBox.StringValue = size.ToString();
-						_document.TimelineScreen?.Controller.OnTextSizeUpdated(textSizeComboBox.StringValue);
-						HTrack.TrackEvent(HTrack.Events.HPM_TM_Font_Controller);
+						NSAlert alert = new NSAlert()
+						{
+							AlertStyle = NSAlertStyle.Informational, MessageText = "", 
+							InformativeText = AppDelegate.lang.ValueForKey("kTextStyles_InvalidSize_Msg")
+						};
+						alert.AddButton(AppDelegate.lang.ValueForKey("kFRMCustomAutoFilter_Ok"));
+						alert.RunModal();
+						textSizeComboBox.SelectItem(oldTextSize);
 					}
 				}
 				else
