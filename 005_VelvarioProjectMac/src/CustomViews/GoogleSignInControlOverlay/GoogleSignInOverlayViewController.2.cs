@@ -195,11 +195,12 @@ namespace Velvario.ProjectMac.CustomViews.GoogleSignInControlOverlay {
             // base64url or come from the caller as they are.
             NSUrl authUrl = new NSUrl($"{AUTHORIZATION_ENDPOINT}?response_type=code&scope={scopes}&redirect_uri={Uri.EscapeDataString (redirectUri)}&client_id={_clientId}&state={state}&code_challenge={codeChallenge}&code_challenge_method={"S256"}");
 
-            // The completion handler does nothing. The code comes back through the HTTP redirect
-            // to the listener, not through the callback scheme.
+            // The completion handler only reports a closed or failed session. The code comes back
+            // through the HTTP redirect to the listener, not through the callback scheme.
+            var sessionEnded = new TaskCompletionSource<bool>();
             _authSession = new ASWebAuthenticationSession(authUrl,
                                                           callbackUrlScheme,
-                                                          (callbackUrl, error) => { /* this method will not be called because this example uses a listener */ });
+                                                          (callbackUrl, error) => { if (error != null) { sessionEnded.TrySetResult(true); } });
 
             // A non-ephemeral session shares the browser's cookies, so an existing Google sign-in
             // can be reused.
@@ -210,9 +211,20 @@ namespace Velvario.ProjectMac.CustomViews.GoogleSignInControlOverlay {
 
             _authSession.Start();
 
-            // This waits for the first request on the port, with no timeout. Whatever request
-            // arrives first is treated as the answer.
-            var context = await _httpListener.GetContextAsync();
+            // This waits for the first request on the port, or until the session is closed or
+            // fails. Whatever request arrives first is treated as the answer.
+            var contextTask = _httpListener.GetContextAsync();
+            if (await Task.WhenAny(contextTask, sessionEnded.Task) != contextTask)
+            {
+                if (_httpListener != null)
+                {
+                    _httpListener.Close();
+                    _httpListener = null;
+                }
+                contextTask.ContinueWith(t => { var ignored = t.Exception; });
+                return null;
+            }
+            var context = await contextTask;
 
             // The callback runs before any checks, so it also runs when the answer is an error or
             // a mismatch.
