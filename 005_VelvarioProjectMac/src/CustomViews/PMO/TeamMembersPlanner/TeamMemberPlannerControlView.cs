@@ -214,6 +214,19 @@ namespace Velvario.ProjectMac.CustomViews.PMO.TeamMembersPlanner
 			Scrolled?.Invoke(this, new ScrollWheelEventArgs(theEvent));
 		}
 
+		public override void SetFrameSize(CGSize newSize)
+		{
+			base.SetFrameSize(newSize);
+
+			if (PlannerControl == null)
+			{
+				return;
+			}
+
+			PlannerControl.Size = new Size((int)Bounds.Width, (int)Bounds.Height);
+			PlannerControl.Invalidate(true);
+		}
+
 		public override void ViewDidEndLiveResize()
 		{
 			base.ViewDidEndLiveResize();
