@@ -33,7 +33,8 @@ namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
                     AutoresizingMask = NSViewResizingMask.WidthSizable
                 };
 				checkBox.SetButtonType(NSButtonType.Switch);
-                // The row index is stored in Tag so the click handler can look the node up again.
+                // The row index is stored in Tag when the cell is made; the click handler looks
+                // the node up by the checkbox's current row instead.
                 checkBox.Tag = outlineView.RowForItem(item);
 
                 cellView.AddSubview(checkBox);
@@ -76,7 +77,7 @@ namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
                     }
                     else
                     {
-                        button.State = NSCellStateValue.Off;
+                        button.State = node.Checked ? NSCellStateValue.On : NSCellStateValue.Off;
                     }
                 }
                 else
@@ -96,12 +97,12 @@ namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
         }
 
         /// <summary>
-        /// Finds the node by the row in Tag, saves the check state and redraws.
+        /// Finds the node by the checkbox's current row, saves the check state and redraws.
         /// </summary>
         private void CheckBox_Activated(object sender, System.EventArgs e)
         {
             var button = sender as NSButton;
-            var itemToReload = m_PredecessorsPickerEditCtrl.TreeView.ItemAtRow(button.Tag) as TaskNode;
+            var itemToReload = m_PredecessorsPickerEditCtrl.TreeView.ItemAtRow(m_PredecessorsPickerEditCtrl.TreeView.RowForView(button)) as TaskNode;
             if (itemToReload == null)
             {
                 return;
