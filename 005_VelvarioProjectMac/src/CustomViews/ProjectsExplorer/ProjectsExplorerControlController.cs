@@ -112,7 +112,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             );
             signOutButton.Alignment = NSTextAlignment.Center;
 
-            searchField.Changed += (sender, e) => SearchField_TextChanged(sender, e);
+            searchField.Changed += SearchField_TextChanged;
             openSaveButton.Activated += (sender, e) => OpenSaveButton_Click(sender, e);
             closeButton.Activated += (sender, e) => CloseButton_Click(sender, e);
             signOutButton.Activated += (sender, e) => SignOut_Click(sender, e);
@@ -252,7 +252,10 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                         }
                         ((ProjectsExplorerDataSource)tableView.DataSource).UpdateContents(RetrieveFoldersAndFiles(folderId));
                     } catch (Exception) {
-                        ReenableActionsAfterLoading();
+                        BeginInvokeOnMainThread(() => {
+                            ToggleContentVisibility(true);
+                            ReenableActionsAfterLoading();
+                        });
                         return;
                     }
                     BeginInvokeOnMainThread(() => ListFoldersAndProjects(firstTime, preserveSort));
@@ -421,6 +424,8 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                         if (searchFragment == searchField.StringValue) {
                             RefreshUiRowsForSearch(indexList);
                             Tracking.Track_ProjectsExplorerSearch(searchFragment);
+                        } else {
+                            Search(searchField.StringValue);
                         }
                     });
                 });
@@ -1460,8 +1465,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
         }
 
         /// <summary>
-        /// Both flags are read and written only on the main thread, except the early return in
-        /// DisplayNewContentsAndSetStates, which re-enables through the same method.
+        /// Both flags are read and written only on the main thread.
         /// </summary>
         private bool searchPending = false, isInLoading = false;
 
