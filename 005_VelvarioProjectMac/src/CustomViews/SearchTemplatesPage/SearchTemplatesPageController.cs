@@ -100,11 +100,18 @@ namespace Velvario.ProjectMac.CustomViews.SearchTemplatesPage
 
         private async Task Search(string text)
         {
-            // A null result would throw on Count; nothing here catches search failures, so an
-            // exception leaves the spinner visible.
-            var result = await OnlineTemplatesClient.Search(new SearchRequestModel() { Query = text });
+            // A failed search or a null result is treated as no results so the spinner is hidden.
+            List<SearchResponseModel> result = null;
+            try
+            {
+                result = await OnlineTemplatesClient.Search(new SearchRequestModel() { Query = text });
+            }
+            catch (Exception)
+            {
+                result = null;
+            }
 
-            if (result.Count > 0)
+            if (result != null && result.Count > 0)
             {
                 // The grid is made visible before it is filled so ScrollToTop in ArrangeViews
                 // works on a shown view.
