@@ -105,9 +105,9 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker
 			errorMsg = null;
 			if (Task != null && !string.IsNullOrEmpty(StringValue))
 			{
-				if (pickerType == PickerType.Predecessors && StringValue == Task.Predecessors.ToString())
+				if (pickerType == PickerType.Predecessors && StringValue == Task.Predecessors?.ToString())
 					return true;
-				if (pickerType == PickerType.Successors && StringValue == Task.Successors.ToString())
+				if (pickerType == PickerType.Successors && StringValue == Task.Successors?.ToString())
 					return true;
 			}
 			MPPPredecessorExceptionType exceptionType = GetExceptionIfExists();
