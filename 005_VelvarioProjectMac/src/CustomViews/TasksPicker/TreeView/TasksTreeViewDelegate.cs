@@ -15,6 +15,7 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 		public const string Id = "PredecessorsView";
 		private readonly TasksPickerEditControl m_tasksPickerEditCtrl;
 		private PickerType pickerType;
+		private readonly System.Collections.Generic.HashSet<TaskNode> m_linkedSeeded = new System.Collections.Generic.HashSet<TaskNode>();
 
 		public TasksTreeViewDelegate(TasksPickerEditControl combo, PickerType type)
 		{ 
@@ -35,8 +36,8 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 				var button = new NSButton(new CoreGraphics.CGRect(0, 0, 400, 20));
 				button.AutoresizingMask = NSViewResizingMask.WidthSizable;
 				button.SetButtonType(NSButtonType.Switch);
-				// Row is stored in Tag so the click handler can find the node; it is written only
-				// when the cell is first made.
+				// Row is stored in Tag when the cell is first made; the click handler finds the node
+				// from the button's current row instead.
 				button.Tag = outlineView.RowForItem(item);
 				view.AddSubview(button);
 
@@ -58,7 +59,7 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 			//// Resizing.
 			view.AutoresizingMask = NSViewResizingMask.WidthSizable;
 
-			// Tasks already linked stay enabled and checked, so existing links can always be
+			// Tasks already linked stay enabled and start checked, so existing links can always be
 			// unticked.
 			bool isEnabled = false;
 			if (pickerType == PickerType.Predecessors)
@@ -66,7 +67,8 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 				if (AlreadyContainsPredecessor(node.Task.UniqueID))
 				{
 					isEnabled = true;
-					node.Checked = true;
+					if (m_linkedSeeded.Add(node))
+						node.Checked = true;
 					if (view.Subviews[1] is NSTextField field)
 						field.Editable = true;
 				}
@@ -80,7 +82,8 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 				if (AlreadyContainsSuccessor(node.Task.UniqueID))
 				{
 					isEnabled = true;
-					node.Checked = true;
+					if (m_linkedSeeded.Add(node))
+						node.Checked = true;
 					if (view.Subviews[1] is NSTextField field)
 						field.Editable = true;
 				}
@@ -109,7 +112,7 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 						m_tasksPickerEditCtrl.CheckedTask = null;
 					}
 					else
-						box.State = NSCellStateValue.Off;
+						box.State = node.Checked ? NSCellStateValue.On : NSCellStateValue.Off;
 				}
 				else 
 				{
@@ -153,7 +156,7 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 		private void CheckBox_Activated(object sender, EventArgs e)
 		{
 			var button = sender as NSButton;
-			var node = m_tasksPickerEditCtrl.TreeView.ItemAtRow(button.Tag) as TaskNode;
+			var node = m_tasksPickerEditCtrl.TreeView.ItemAtRow(m_tasksPickerEditCtrl.TreeView.RowForView(button)) as TaskNode;
 			if (node == null)
 				return;
 			node.Checked = button.State == NSCellStateValue.On;
