@@ -294,8 +294,11 @@ namespace Velvario.ProjectMac.Dialogs.AdvancedProperties
         private string GetType(string fileName)
         {
             // Remove(0,1) drops the leading dot, so "plan.mpp" gives "MPP File"; a name with no
-            // extension gives an empty string here, and Remove then throws.
-            return Path.GetExtension(fileName).Remove(0,1).ToUpperInvariant() + " File";
+            // extension gives an empty string here and shows the localized unknown text instead.
+            string extension = Path.GetExtension(fileName);
+            if (string.IsNullOrEmpty(extension))
+                return _unknownText;
+            return extension.Remove(0,1).ToUpperInvariant() + " File";
         }
 
         [Outlet]
