@@ -199,7 +199,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             var unitsValidator = new UnitsValidator(mFile.Lang);
 
             // Runs after each committed cell edit. The value may be rewritten below before it is
-            // stored, and then the row cost is recomputed.
+            // stored, and then, unless the name was edited, the row cost is recomputed.
             grid.editingEnded = (row, column, newValue) =>
             {
                 if (column == (int)GridColumns.ResourceName)
@@ -301,7 +301,10 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     }
                 }
                 grid.SetValueForCell(row, column, newValue);
-                UpdateCost(grid.gridContent[row]);
+                if (column != (int)GridColumns.ResourceName)
+                {
+                    UpdateCost(grid.gridContent[row]);
+                }
                 grid.ReloadData();
             };
         }
