@@ -135,6 +135,9 @@ namespace Velvario.ProjectMac.Dialogs.Collaborative
 		/// </summary>
 		[Export ("windowWillClose:")]
 		public void WindowWillClose (NSNotification notification){
+			_timer?.Stop();
+			_timer?.Dispose();
+			_timer = null;
 			NSApplication.SharedApplication.StopModal ();
 		}
 
