@@ -473,10 +473,10 @@ namespace Velvario.ProjectMac.Dialogs
                     item.Value1.FilterType = (filter1 as AutoFilter.FilterType).GetType();
 
                 object value1 = null;
-                // An index of 0 is skipped along with -1, so the first value in the list is never
-                // taken as a selected object; it then goes through the typed-text branch below and
-                // is parsed from the combo box text.
-                if (this.comboBoxFilterValue1.SelectedIndex > 0)
+                // Any selected list entry, including the first, is taken as the selected object;
+                // with nothing selected (-1) the value goes through the typed-text branch below
+                // and is parsed from the combo box text.
+                if (this.comboBoxFilterValue1.SelectedIndex >= 0)
                     value1 = this.comboBoxFilterValue1.ItemsObjects[(int)this.comboBoxFilterValue1.SelectedIndex];
                 if (value1 != null)
                 {
@@ -622,7 +622,7 @@ namespace Velvario.ProjectMac.Dialogs
                     item.Value2.FilterType = (filter2 as AutoFilter.FilterType).GetType();
 
                 object value2 = null;
-                if (this.comboBoxFilterValue2.SelectedIndex > 0)
+                if (this.comboBoxFilterValue2.SelectedIndex >= 0)
                     value2 = this.comboBoxFilterValue2.ItemsObjects[(int)this.comboBoxFilterValue2.SelectedIndex];
                 if (value2 != null)
                 {
