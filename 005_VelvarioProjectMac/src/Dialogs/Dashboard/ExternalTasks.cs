@@ -242,7 +242,7 @@ namespace Velvario.ProjectMac.Dialogs.Dashboard
                             {
                                 // A link counts as already tracked when its placeholder points at
                                 // the same external file and unique ID.
-                                if (externalLink.LocalTask.ExternalProjectPath.Equals(mFile.ProjectPath) && mTask.UniqueID == externalLink.LocalTask.ExternalTask_UID)
+                                if (string.Equals(externalLink.LocalTask.ExternalProjectPath, mFile.ProjectPath) && mTask.UniqueID == externalLink.LocalTask.ExternalTask_UID)
                                 {
                                     alreadyTracked = true;
                                     break;
