@@ -62,9 +62,12 @@ namespace Velvario.ProjectMac.Dialogs.Dashboard
                 m_failure = true;
                 return;
             }
+            WebClient webClient = null;
+            Stream strResponse = null;
             try
             {
-                Stream strResponse = new WebClient().OpenRead(uri);
+                webClient = new WebClient();
+                strResponse = webClient.OpenRead(uri);
 
                 int bufferSize = 2048;
                 int bytesRead = 0;
@@ -102,6 +105,13 @@ namespace Velvario.ProjectMac.Dialogs.Dashboard
             {
                 m_failure = true;
                 return;
+            }
+            finally
+            {
+                if (strResponse != null)
+                    strResponse.Close();
+                if (webClient != null)
+                    webClient.Dispose();
             }
             m_SuccesfulDownload = true;
         }
