@@ -250,10 +250,14 @@ namespace Velvario.ProjectMac.Dialogs
                 }
             }
             comboBoxFields.items = sortedStringItems;
-            // With no fields the combo text is left as it was.
+            // With no fields the combo text is cleared.
             if (fieldsStringList.Count != 0)
             {
                 comboBoxFields.StringValue = string.Join(",", fieldsStringList);
+            }
+            else
+            {
+                comboBoxFields.StringValue = string.Empty;
             }
         }
 
