@@ -98,7 +98,8 @@ namespace Velvario.ProjectMac.Dialogs.EnterpriseReports
         {
             if (_dialog == null)
             {
-                // Without a dialog this returns without calling completionHandler.
+                // Without a dialog this calls completionHandler and returns.
+                completionHandler();
                 return;
             }
 
