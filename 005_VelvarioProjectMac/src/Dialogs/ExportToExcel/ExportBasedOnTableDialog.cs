@@ -106,6 +106,8 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 
 		Table GetSelectedTable()
 		{
+			if (tablesList.SelectedRow < 0)
+				return null;
 			var tableName = (tablesList.DataSource as TablesDataSource).tables[(int)tablesList.SelectedRow];
 			// Matches on both the name and on ResourceFlag being the opposite of _isForTasks. This
 			// keeps a task table and a resource table with the same name apart. It returns null
