@@ -188,7 +188,7 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 
 						// Answering No here clears the option both in the checkbox and in the
 						// model, but the user is still let through either way.
-						if (_currentControl is ExportToExcelOptionsControlController && _exportToExcelModel.ShouldExportIncludeAssignmentRows)
+						if (!ret && _currentControl is ExportToExcelOptionsControlController && _exportToExcelModel.ShouldExportIncludeAssignmentRows)
 						{
 								NSAlert alert = new NSAlert()
 								{
