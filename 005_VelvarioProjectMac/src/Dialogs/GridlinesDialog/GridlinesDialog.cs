@@ -181,6 +181,8 @@ namespace Velvario.ProjectMac.Dialogs.GridlinesDialog
 		{
 			listView.SelectionDidChange += (sender, e) => {
 				var sr = (int)listView.SelectedRow;
+				if (sr < 0)
+					return;
 				// Only Gantt rows (0), sheet rows (5) and sheet columns (6) offer an interval
 				// line; the other rows have their interval controls disabled.
 				bool isSpecial = sr == 0 || sr == 5 || sr == 6;
