@@ -109,7 +109,7 @@ namespace Velvario.ProjectMac.Dialogs
 			{
 				// A custom date is saved only when it differs from the placeholder day. Otherwise
 				// MinValue clears it, which marks the date as unset.
-				if (isCustomDate && currentDate.Date != NADate.Date)
+				if (isCustomDate && customDatePicker.DateTime.Date != NADate.Date)
 				{
 					mFile.ProjectHeader.AgileCustomDate = customDatePicker.DateTime;
 				}
