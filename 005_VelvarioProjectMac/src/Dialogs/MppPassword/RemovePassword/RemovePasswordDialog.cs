@@ -124,7 +124,8 @@ namespace Velvario.ProjectMac.Dialogs.MppPassword.RemovePassword
             while (m_Running && runResult == (int)NSRunResponse.Continues)
             {
                 runResult = (int)NSApplication.SharedApplication.RunModalSession(m_Session);
-                NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                if (m_Running && runResult == (int)NSRunResponse.Continues)
+                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
             }
 
             NSApplication.SharedApplication.EndModalSession(m_Session);

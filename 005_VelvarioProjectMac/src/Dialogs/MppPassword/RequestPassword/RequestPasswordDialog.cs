@@ -146,7 +146,8 @@ namespace Velvario.ProjectMac.Dialogs.MppPassword.RequestPassword
             while (m_Running && runResult == (int)NSRunResponse.Continues)
             {
                 runResult = (int)AppKit.NSApplication.SharedApplication.RunModalSession(m_Session);
-                NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
+                if (m_Running && runResult == (int)NSRunResponse.Continues)
+                    NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);
             }
 
             NSApplication.SharedApplication.EndModalSession(m_Session);
