@@ -594,7 +594,7 @@ namespace Velvario.ProjectMac.Dialogs.Onboarding
         {
             try
             {
-                var resultToken = message.Payload["result"] ?? message.Payload;
+                var resultToken = (message.Payload as JObject)?["result"] ?? message.Payload;
                 if (resultToken == null || resultToken.Type == JTokenType.Null)
                 {
                     return false;
