@@ -807,9 +807,9 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			m_VPlannerScroller.Activated += (sender, e) =>
 				{
 					// The knob fraction is scaled back to pixels; e.g. 0.5 with m_MaxVScroll 120
-					// gives an offset of 60.
+					// gives an offset of -60.
 					float d = m_VPlannerScroller.FloatValue * m_MaxVScroll;
-					teamMemberPlannerControlView.PlannerControl.VScrollOffsetY = (int)d;
+					teamMemberPlannerControlView.PlannerControl.VScrollOffsetY = -(int)d;
 					
 					teamMemberPlannerControlView.PlannerControl.Invalidate();
 				};
@@ -914,7 +914,7 @@ namespace Velvario.ProjectMac.Dialogs.PMO.TeamMemberPlanner
 			m_VPlannerScroller.FloatValue -= (float)(deltaY / m_MaxVScroll);
 			var newValue = (int)(m_VPlannerScroller.FloatValue * m_MaxVScroll);
 			
-			if(oldValue != newValue)
+			if(oldValue != -newValue)
 			{
 				teamMemberPlannerControlView.PlannerControl.VScrollOffsetY = -newValue;
 				
