@@ -552,8 +552,8 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
 
             selectedDatesGrid.CanDelete = false;
             
-            // Each committed edit appends the parsed date to DateList and redraws the grid from
-            // the list.
+            // Each committed edit replaces the date of an existing row, or appends it for a new
+            // row, and redraws the grid from the list.
             selectedDatesGrid.editingEnded = (row, column, newValue) =>
             {
                 var parsedDate = ParseEnteredDate(newValue);
@@ -563,7 +563,14 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
                     _model.DateList = new ArrayList();
                 }
                 
-                _model.DateList.Add(parsedDate);
+                if ((int) row >= 0 && (int) row < _model.DateList.Count)
+                {
+                    _model.DateList[(int) row] = parsedDate;
+                }
+                else
+                {
+                    _model.DateList.Add(parsedDate);
+                }
                 InitializeCellValuesForGrid();
             };
 
