@@ -851,7 +851,8 @@ namespace Velvario.ProjectMac.Dialogs
 		private decimal GetRightMaxCostValue(string value)
 		{
 			decimal maxCost;
-			return decimal.TryParse(value.Replace(Currency, ""), out maxCost) ? maxCost : -1m;
+			var costText = value.Replace(Currency, "");
+			return decimal.TryParse(costText, System.Globalization.NumberStyles.Currency, FileCurrencyFormat, out maxCost) || decimal.TryParse(costText, out maxCost) ? maxCost : -1m;
 		}
 
 		/// <summary>
