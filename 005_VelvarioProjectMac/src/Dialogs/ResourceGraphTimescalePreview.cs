@@ -20,10 +20,10 @@ namespace Velvario.ProjectMac.Dialogs
         {
             base.DrawRect(dirtyRect);
 
-            OSXGraphics graphics = new OSXGraphics(new CGRect(0, 0, dirtyRect.Width, dirtyRect.Height));
-            // The clip height uses dirtyRect.Width, and the header is then drawn at that clip's
+            OSXGraphics graphics = new OSXGraphics(new CGRect(0, 0, Bounds.Width, Bounds.Height));
+            // The clip is the view's bounds, and the header is then drawn at that clip's
             // height.
-            var clip = new AlveTra.Rectangle(0, 0, (int)dirtyRect.Width, (int)dirtyRect.Width);
+            var clip = new AlveTra.Rectangle(0, 0, (int)Bounds.Width, (int)Bounds.Height);
 
 
             graphics.Clip = clip;
