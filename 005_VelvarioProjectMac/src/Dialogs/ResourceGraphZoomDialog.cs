@@ -69,14 +69,13 @@ namespace Velvario.ProjectMac.Dialogs
         public int viewSize;
 
         /// <summary>
-        /// The currentLevel setter runs here and rewrites the unit immediately, before the dialog
-        /// is shown.
+        /// Only the stored level is set here. The unit is not rewritten until OK is pressed.
         /// </summary>
         public ResourceGraphZoomDialog(Unit unit, int viewSize, double currentLevel) : base("ResourceGraphZoomDialog")
         {
             this.unit = unit;
             this.viewSize = viewSize;
-            this.currentLevel = currentLevel;
+            m_CurrentLevel = currentLevel;
         }
 
         public ResourceGraphZoomDialog(NativeHandle handle) : base(handle)

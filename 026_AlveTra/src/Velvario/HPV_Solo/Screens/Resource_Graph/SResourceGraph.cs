@@ -289,8 +289,10 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
             {
                 this.resGraph.zoom.viewSize = this.controlRight.panel.ClientSize.Width;
                 Double? newZoom = ShowZoomDialog?.Invoke(resGraph.unit, resGraph.zoom.viewSize, resGraph.zoom.currentLevel);
-                // newZoom is null when no dialog handler is set, and then .Value throws.
-                this.resGraph.zoom.currentLevel = newZoom.Value;
+                // newZoom is null when no dialog handler is set, and then .Value throws. An
+                // unchanged level (Cancel) leaves the unit as the graph has it.
+                if (newZoom.Value != this.resGraph.zoom.currentLevel)
+                    this.resGraph.zoom.currentLevel = newZoom.Value;
                 this.resGraph.hScroll = -2;
                 this.resGraph.unit.hDate = new DateTime(mppFile.EarliestStart.Ticks);
                 this.resGraph.unit.ChangeDate(this.resGraph.hScroll);
