@@ -17,6 +17,7 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
     {
         private MPPFile _mppfile;
         private List<FieldGroupModel> _allowModel;
+        private List<Action> _permissionUndo = new List<Action>();
         private nint session;
         private bool running;
 
@@ -153,11 +154,14 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
             {
                 var fieldGroup = dataSource.FieldGroups[(int)fieldsTableView.SelectedRow];
 
-                var dialog = new PermissionsDialogController(fieldGroup.AccessDataModel.TeamMemberEmails, false, fieldGroup.GroupName, fieldGroup.EditOnlyAssignedTask, fieldGroup.Type);
-                // The callback edits the group object in place, so the change lands in _allowModel
-                // but still needs OK to reach the file.
+                var dialog = new PermissionsDialogController(fieldGroup.AccessDataModel.TeamMemberEmails.ToList(), false, fieldGroup.GroupName, fieldGroup.EditOnlyAssignedTask, fieldGroup.Type);
+                // The callback edits the group object in place; closing without OK restores the
+                // earlier values.
                 dialog.OkButtonActivated = (List<string> teamMemberEmails, bool onlyAssignedCheck) =>
                     {
+                        var oldEmails = fieldGroup.AccessDataModel.TeamMemberEmails;
+                        var oldOnlyAssigned = fieldGroup.EditOnlyAssignedTask;
+                        _permissionUndo.Add(() => { fieldGroup.AccessDataModel.TeamMemberEmails = oldEmails; fieldGroup.EditOnlyAssignedTask = oldOnlyAssigned; });
                         fieldGroup.AccessDataModel.TeamMemberEmails = teamMemberEmails;
                         fieldGroup.EditOnlyAssignedTask = onlyAssignedCheck;
                     };
@@ -234,6 +238,7 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
             // Assigns the edited working list back to the file; nothing is saved to the file
             // before this.
             _mppfile.RestrictionManager.AllowEditFieldGroups = _allowModel;
+            _permissionUndo.Clear();
             Close();
         }
 
@@ -269,6 +274,9 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         {
             // Clearing running is what lets ShowDialog leave its loop and end the modal session.
             running = false;
+            for (int i = _permissionUndo.Count - 1; i >= 0; i--)
+                _permissionUndo[i]();
+            _permissionUndo.Clear();
             NSApplication.SharedApplication.StopModal();
         }
     }
