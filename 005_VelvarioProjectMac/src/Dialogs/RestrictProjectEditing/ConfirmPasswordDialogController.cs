@@ -380,7 +380,7 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing
             emailsTableView.DataSource = dataSource;
             // The delegate reads the same data source to fill each row, so both must be replaced
             // together.
-            emailsTableView.Delegate = new EmailsTableDelegate(dataSource);
+            emailsTableView.Delegate = new EmailsTableDelegate(dataSource) { SelectionChanged = SetUIAccesibility };
 
             SetUIAccesibility();
         }
@@ -637,6 +637,11 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing
         /// </summary>
         private EmailsTableDataSource DataSource;
 
+        /// <summary>
+        /// Raised when the table selection changes
+        /// </summary>
+        public Action SelectionChanged;
+
         #region Constructor
         /// <summary>
         /// Constructor
@@ -673,6 +678,14 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing
             view.StringValue = DataSource.Emails[(int)row];
 
             return view;
+        }
+
+        /// <summary>
+        /// Selection of the table changed
+        /// </summary>
+        public override void SelectionDidChange(NSNotification notification)
+        {
+            SelectionChanged?.Invoke();
         }
         #endregion Public Methods
     }
