@@ -151,9 +151,9 @@ namespace Velvario.ProjectMac.Dialogs
 				var bookmarkData = url.CreateBookmarkData(NSUrlBookmarkCreationOptions.WithSecurityScope, new string[0], null, out error);
 
 				if (error == null) {
-					// The URL string is unescaped and has its trailing slash dropped so it can be
+					// The URL's file path has its trailing slash dropped so it can be
 					// compared with the stored FolderPath.
-					var folderPath = Uri.UnescapeDataString(url.ToString());
+					var folderPath = url.Path;
 					if (folderPath.EndsWith("/")) {
 						folderPath = folderPath.Remove(folderPath.Length - 1);
 					}
