@@ -194,10 +194,11 @@ namespace Velvario.ProjectMac.Dialogs.SaveMpp.SaveOptions
 				return;
 			}
 
-            // On a mismatch, the alert is shown and the dialog stays open with Result still Ok, so
+            // On a mismatch, the alert is shown and the dialog stays open with no result, so
             // the user can retry or cancel.
             if (confirmPasswordDialog.Password != Password)
 			{
+				Result = Results.NotSet;
 				new NSAlert()
 				{
 					MessageText = MyDocument.GetRibbonText("kProtectEditing_ConfirmationPasswordIncorrect"),
