@@ -94,19 +94,19 @@ namespace Velvario.ProjectMac
             //zoom to
 			labelZoomTo.StringValue = MyDocument.GetRibbonText("kFRMZoom_ZoomTo"); // Zoom to
             //1 week
-			radioButton1Week.StringValue = MyDocument.GetRibbonText("kFRMCalZoom_1week"); // 1 Week	
+			radioButton1Week.Title = MyDocument.GetRibbonText("kFRMCalZoom_1week"); // 1 Week	
             //2 weeks
-			radioButton2Weeks.StringValue = MyDocument.GetRibbonText("kFRMCalZoom_2week"); // 2 Weeks	
+			radioButton2Weeks.Title = MyDocument.GetRibbonText("kFRMCalZoom_2week"); // 2 Weeks	
             //4 weeks
-			radioButton4Weeks.StringValue = MyDocument.GetRibbonText("kFRMCalZoom_4week");// 4 Weeks	
+			radioButton4Weeks.Title = MyDocument.GetRibbonText("kFRMCalZoom_4week");// 4 Weeks	
             //6 weeks
-			radioButton6Weeks.StringValue = MyDocument.GetRibbonText("kFRMCalZoom_6week"); // 6 Weeks	
+			radioButton6Weeks.Title = MyDocument.GetRibbonText("kFRMCalZoom_6week"); // 6 Weeks	
             //custom
-            radioButtonCustom.StringValue = MyDocument.GetRibbonText("kFRMZoom_Custom");// Custom
+            radioButtonCustom.Title = MyDocument.GetRibbonText("kFRMZoom_Custom");// Custom
             //weeks
 			labelWeeks.StringValue = MyDocument.GetRibbonText("kFRMZoom_Custom_Weeks");// weeks
             //from
-			radioButtonFrom.StringValue = MyDocument.GetRibbonText("kFRMPageSetup_View_Dates_From"); // From
+			radioButtonFrom.Title = MyDocument.GetRibbonText("kFRMPageSetup_View_Dates_From"); // From
             //to
 			labelTo.StringValue = MyDocument.GetRibbonText("kFRMPageSetup_View_Dates_To"); // To
             //ok

@@ -68,7 +68,7 @@ namespace Velvario.ProjectMac
         private void SetValuesForLabels()
         {
             Window.Title = Global.lang.ValueForKey("kFile_ShareLink");
-            buttonCancel.StringValue = Global.lang.HPVDictionary["kCancel"].ToString();
+            buttonCancel.Title = Global.lang.HPVDictionary["kCancel"].ToString();
             desktopIcon.Image = MacUtils.loadImageFromBundle("Images/desktop.png");
             labelViewDesktop.StringValue = Global.lang.HPVDictionary["kShareLink_ViewOnDesktop"] + ":";
             labelDesktopLink.StringValue = _link;

@@ -73,7 +73,7 @@ namespace Velvario.ProjectMac.Dialogs {
 			headerSaveAndClose.StringValue = MyDocument.GetRibbonText ("kAutosaveAndClose_Title");
 
 			messageSaveAndClose.StringValue = MyDocument.GetRibbonText ("kAutosaveAndClose_MessagePt1") + _timePassed.ToString () + MyDocument.GetRibbonText ("kAutosaveAndClose_MessagePt2");
-			yesButton.StringValue = MyDocument.GetRibbonText ("kBool_yes");
+			yesButton.Title = MyDocument.GetRibbonText ("kBool_yes");
 		}
 		public override void WindowDidLoad () {
 			base.WindowDidLoad ();

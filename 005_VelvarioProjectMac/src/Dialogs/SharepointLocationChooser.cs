@@ -70,8 +70,8 @@ namespace Velvario.ProjectMac.Dialogs
 		{
 			Window.Title = AppDelegate.lang.HPVDictionary ["kSharePoint_ChooseLocationType"].ToString();
 			messageLabel.StringValue = AppDelegate.lang.HPVDictionary ["kSharePoint_WhatSignIn"].ToString();
-			sharePointTaskListButton.StringValue = AppDelegate.lang.HPVDictionary ["kSharePointTaskList"].ToString();
-			sharePointOnlineButton.StringValue = AppDelegate.lang.HPVDictionary ["kSharePoint_Site"].ToString();
+			sharePointTaskListButton.Title = AppDelegate.lang.HPVDictionary ["kSharePointTaskList"].ToString();
+			sharePointOnlineButton.Title = AppDelegate.lang.HPVDictionary ["kSharePoint_Site"].ToString();
 		}
 
 		void SharepointSiteButtonActivated(Object sender, EventArgs e)
