@@ -168,7 +168,7 @@ namespace Velvario.ProjectMac
 							{
 								this.InvokeOnMainThread(() =>
 								{
-									_googleSignInController.SetLoadingMessage();
+									_googleSignInController?.SetLoadingMessage();
 
 									NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
 									Window.MakeKeyAndOrderFront(this);
@@ -237,7 +237,7 @@ namespace Velvario.ProjectMac
 						{
 							this.InvokeOnMainThread(() =>
 							{
-								_dropboxSignInController.SetLoadingMessage();
+								_dropboxSignInController?.SetLoadingMessage();
 
 								NSApplication.SharedApplication.ActivateIgnoringOtherApps(true);
 								Window.MakeKeyAndOrderFront(this);

@@ -860,7 +860,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
                 {
                     var result = await _googleSignInController.GetAuthorizationResponseModelUsingASWebAuthSession("email", () =>
                     {
-                        InvokeOnMainThread(() => { _googleSignInController.SetLoadingMessage(); });
+                        InvokeOnMainThread(() => { _googleSignInController?.SetLoadingMessage(); });
                     });
                     if (result != null)
                     {

@@ -247,7 +247,7 @@ namespace Velvario.ProjectMac.Dialogs.TGF
 					.GetAuthorizationResponseModelUsingASWebAuthSession(
 						AuthorizationScope.email.ToString(),
 						() => InvokeOnMainThread(() => 
-							_googleSignInController.SetLoadingMessage()));
+							_googleSignInController?.SetLoadingMessage()));
 
 				if (authorizationTokensModel != null)
 				{
