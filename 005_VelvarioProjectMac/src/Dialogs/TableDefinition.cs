@@ -1111,6 +1111,10 @@ namespace Velvario.ProjectMac.Dialogs
                 m_Center = Global.lang.HPVDictionary["kFRMPageSetup_Header_Center"].ToString();
                 m_Right = Global.lang.HPVDictionary["kFRMPageSetup_Header_Right"].ToString();
 
+                alignModeList[0] = m_Left;
+                alignModeList[1] = m_Center;
+                alignModeList[2] = m_Right;
+
                 m_Yes = Global.lang.HPVDictionary["kBool_yes"].ToString();
                 m_No = Global.lang.HPVDictionary["kBool_no"].ToString();
 
