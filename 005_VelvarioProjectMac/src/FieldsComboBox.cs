@@ -186,7 +186,12 @@ namespace Velvario.ProjectMac
                 {
                     return;
                 }
-                combo.items[combo.items.Keys[(int)combo.listView.SelectedRow]] = !combo.items.Values[(int)combo.listView.SelectedRow];
+                var selectedRow = combo.listView.SelectedRow;
+                var toggle = new NSButton();
+                toggle.SetButtonType(NSButtonType.Switch);
+                toggle.State = combo.items.Values[(int)selectedRow] ? NSCellStateValue.Off : NSCellStateValue.On;
+                UpdateComboBox(toggle, selectedRow);
+                combo.items[combo.items.Keys[(int)selectedRow]] = toggle.State == NSCellStateValue.On;
                 rowActivated?.Invoke((int)combo.listView.SelectedRow);
                 combo.listView.ReloadData();
             }
@@ -200,9 +205,9 @@ namespace Velvario.ProjectMac
                     // still allowed as the fifth.
                     if (combo.CountCheckedItems() < 5)
                     {
-                        // This is a case-insensitive substring test, so "Start" is not added when
-                        // "Start Date" is already listed.
-                        if (!combo.StringValue.ToLowerInvariant().Contains(caption.ToLowerInvariant()))
+                        // This compares whole comma-separated entries, so "Start" is still added
+                        // when "Start Date" is already listed.
+                        if (!combo.StringValue.Split(',').Contains(caption))
                         {
                             // Adding "B" to "A" gives "A,B". A comma is added only when the text
                             // is not empty.
