@@ -115,6 +115,10 @@ namespace Velvario.ProjectMac
                 ((NSButton)View).LineBreakMode = NSLineBreakMode.TruncatingMiddle;
 
                 ((NSButton)View).Activated += delegate {
+                    if (!ReferenceEquals(value, base.RepresentedObject))
+                    {
+                        return;
+                    }
                     CloudItem cloudItem = ((NSCloudItem)value).cloudItem;
                     // Only files become the selection and enable Open; clicking a folder changes
                     // neither, though the list row is still selected.
