@@ -108,7 +108,7 @@ namespace Velvario.ProjectMac
 				if (filter.ShowInMenu && filter.Type == ClassType.Task && taskFilters.Count < 20) taskFilters.Add(filter.Name, filter);
 			}
 			int rows = taskFilters.Count / buttonsOnARow;
-			int height = (rows * buttonsOnARow == rows ? rows : rows + 1) * (buttonHeight + padding) + padding;
+			int height = (rows + 1) * (buttonHeight + padding) + padding;
 			int width = buttonsOnARow * (buttonWidth + padding) + padding;
 			// The frame must be set before the buttons are added, since AddButton positions them
 			// from Frame.Height.
@@ -121,12 +121,12 @@ namespace Velvario.ProjectMac
 				AddButton(column, row, taskFilters.Values[i]);
 			}
 			SetMoreFiltersButton(taskFilters);
-			RefreshButtonStates();
 			foreach (FilterButton button in Buttons)
 			{
 				SetFilterButtonAction(button, button.Filter.Name);
 				buttonsToFuncs[button] = MppPlusUtils.ToggleableFunctionalities.taskFilters;
 			}
+			RefreshButtonStates();
 		}
 
 		void SetFilterButtonAction(NSButton button, string filterName)
