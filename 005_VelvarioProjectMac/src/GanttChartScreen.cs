@@ -130,6 +130,7 @@ namespace Velvario.ProjectMac
                 customAlert.RunSheetModal(Window);
                 // On any failure to populate, the document is closed once the alert is dismissed.
                 NSDocumentController.SharedDocumentController.DocumentForWindow(Window).Close();
+                return;
             }
 
             if (firstPopulate)
