@@ -289,7 +289,7 @@ namespace Velvario.ProjectMac
                 if (tbRow.previewBar != null)
                 {
                     draggedStart(tbRow.task, CommonAppLogic.TimescaleViewModel.getDateForOfset(
-                        (float)tbRow.previewBar.Frame.Left,
+                        (float)tbRow.previewBar.Frame.Left + (tbRow.IsStartBullet ? 6 : 0),
                         tbRow.task.ParentFile, tbRow.task.ParentFile.ActiveViewData.Timescale));
                 }
             }
@@ -330,7 +330,7 @@ namespace Velvario.ProjectMac
                 // The percentage is the ratio of the percent overlay to the bar width, for example
                 // 30/120 gives 25. With no overlay, because of a zero-width drag or a drag that
                 // never moved, the value is 0.
-                draggedPercent(tbRow.task, tbRow.percentBar == null ? 0 : (int)((float)100 * (tbRow.percentBar.Frame.Width / tbRow.bar.Frame.Width)));
+                draggedPercent(tbRow.task, tbRow.percentBar == null ? 0 : (int)((float)100 * ((tbRow.percentBar.Frame.Width - 2) / tbRow.bar.Frame.Width)));
             }
             if (draggingLink && draggedLink != null)
             {
