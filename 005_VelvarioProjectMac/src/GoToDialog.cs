@@ -198,14 +198,14 @@ namespace Velvario.ProjectMac
 
         #region Get ID
         /// <summary>
-        /// A task counts as hidden if it is collapsed with no parent, or if any ancestor is
-        /// collapsed. This walks up the tree recursively, so each level of nesting adds one call.
+        /// A task counts as hidden if any ancestor is collapsed; a collapsed task with no parent
+        /// stays visible. This walks up the tree recursively, so each level of nesting adds one call.
         /// </summary>
         private bool isTaskHidden(Task mTask) {
             if (mTask == null )
                 return false;
             if (mTask.ParentTask == null)
-                return mTask.Collapsed;
+                return false;
             return mTask.ParentTask.Collapsed || isTaskHidden(mTask.ParentTask);
         }
       
