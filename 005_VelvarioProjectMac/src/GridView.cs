@@ -592,7 +592,7 @@ namespace Velvario.ProjectMac
             (NSDocumentController.SharedDocumentController.DocumentForWindow(Window) as MyDocument).DeleteAction?.Invoke();
         }
 
-        [Export("selectall:")]
+        [Export("selectAll:")]
         public void selectall(NSObject sender)
         {
             (NSDocumentController.SharedDocumentController.DocumentForWindow(Window) as MyDocument).SelectAllAction?.Invoke();
