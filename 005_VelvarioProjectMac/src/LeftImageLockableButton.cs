@@ -182,6 +182,10 @@ public static NSImage img = MacUtils.loadImageFromBundle("Images/lock.png");
         /// </summary>
         void VisibilityDidChange()
         {
+            if (_assignedTriangleButton != null)
+            {
+                _assignedTriangleButton.Hidden = Hidden;
+            }
             if (_pairButton == null || _pairButton.Hidden)
             {
                 return;
