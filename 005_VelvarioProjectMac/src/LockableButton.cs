@@ -155,7 +155,7 @@ namespace Velvario.ProjectMac
 			int newRow = (taskFilters.Count / buttonsOnARow);
 			// The height counts the lines needed for the filters plus the more filters button: 7
 			// filters give 1 full line, so 2 lines, which is 2 * 106 + 10 = 222 points.
-			int newHeight = ((newRow * buttonsOnARow == newRow) ? newRow : newRow + 1) * (buttonHeight + padding) + padding;
+			int newHeight = (newRow + 1) * (buttonHeight + padding) + padding;
 			// Five buttons of 160 points with 10 points of padding between and around: 5 * 170 +
 			// 10 = 860 points.
 			int newWidth = buttonsOnARow * (buttonWidth + padding) + padding;
@@ -167,15 +167,15 @@ namespace Velvario.ProjectMac
 				AddButton(row, col, taskFilters.Values[i]);
 			}
 
-			// RefreshButtonStates needs buttonsToFuncs for the filter buttons, which is filled
-			// only in the loop after this call.
 			SetMoreFiltersButton(taskFilters);
-			RefreshButtonStates();
 
 			foreach(FilterButton button in Buttons) {
 				SetFilterButtonAction(button, button.Filter.Name);
 				buttonsToFuncs[button] = MppPlusUtils.ToggleableFunctionalities.resourceFilters;
 			}
+			// RefreshButtonStates needs buttonsToFuncs for the filter buttons, which is filled
+			// in the loop before this call.
+			RefreshButtonStates();
 		}
 
 		void SetFilterButtonAction(NSButton button, string filterName) {
