@@ -1064,7 +1064,10 @@ namespace Velvario.ProjectMac
                 if (this.FirstResponder || this.IsPlaceHolderShown)
                 {
                     dropdown.BecomeFirstResponder();
-                    dropdown.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(dropdown.StringValue.Length), (IntPtr)0);
+                    if (dropdown.CurrentEditor != null)
+                    {
+                        dropdown.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(dropdown.StringValue.Length), (IntPtr)0);
+                    }
 
                 }
             }
@@ -1187,7 +1190,10 @@ namespace Velvario.ProjectMac
             {
                 combo.BecomeFirstResponder();
             }
-            combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            if (combo.CurrentEditor != null)
+            {
+                combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            }
             SetControlFontAndColor(combo);
         }
 
@@ -1228,7 +1234,10 @@ namespace Velvario.ProjectMac
             {
                 combo.BecomeFirstResponder();
             }
-            combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            if (combo.CurrentEditor != null)
+            {
+                combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            }
         }
 
         private void startComboBoxWithResourcesEditor()
@@ -1267,7 +1276,10 @@ namespace Velvario.ProjectMac
             {
                 combo.BecomeFirstResponder();
             }
-            combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            if (combo.CurrentEditor != null)
+            {
+                combo.CurrentEditor.SelectedRange = new Foundation.NSRange((IntPtr)(combo.StringValue.Length), (IntPtr)0);
+            }
             SetControlFontAndColor(combo);
         }
 
@@ -1630,7 +1642,7 @@ namespace Velvario.ProjectMac
                         ValdeTra.src.mpp.Agile.Sprint sprint = parentFile.Sprints[i];
                         availableSprint.Add(sprint.Title);
                     }
-                    string selectedTitle = availableSprint[currentSprintIndex];
+                    string selectedTitle = currentSprintIndex >= 0 && currentSprintIndex < availableSprint.Count ? availableSprint[currentSprintIndex] : null;
                     return availableSprint;
                 case ValdeTra.Mpp.MPPFieldType.MPPBoardColumn:
                     int currentColIndex = -1;
@@ -1649,7 +1661,7 @@ namespace Velvario.ProjectMac
                         ValdeTra.src.mpp.Agile.BoardColumn boardCol = parentFile.BoardColumns[i];
                         availableBoardColsTitles.Add(boardCol.Title);
                     }
-                    string selectedValue = availableBoardColsTitles[currentColIndex];
+                    string selectedValue = currentColIndex >= 0 && currentColIndex < availableBoardColsTitles.Count ? availableBoardColsTitles[currentColIndex] : null;
 
                     return availableBoardColsTitles;
                 case ValdeTra.Mpp.MPPFieldType.MPPOutlineCodeListType:
@@ -1660,7 +1672,7 @@ namespace Velvario.ProjectMac
                         var customField = (ValdeTra.Mpp.CustomField)parentFile.Task_Custom_Fields[fieldType];
                         genericCustomFieldId = 0x0B400000 | (fieldType & 0xFFFF);
                         if (!parentFile.Outline_Code.LookupTables.ContainsKey(genericCustomFieldId))
-                            return null;
+                            return new List<string>();
                         var riskOptions = new List<string>(parentFile.Outline_Code.LookupTables[genericCustomFieldId]
                             .Select(def => def.Value));
                         riskOptions.Insert(0, "");
