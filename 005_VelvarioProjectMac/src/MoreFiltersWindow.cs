@@ -98,7 +98,7 @@ namespace Velvario.ProjectMac
 				document.mppFile.ActiveViewData.ItemsType == ClassType.Task
 			);
 			// Row 0 is preselected so that SelectedRow is valid on Apply and Highlight. With no
-			// filters, SelectedRow is -1 and the indexing throws.
+			// filters, SelectedRow is -1 and both do nothing.
 			filtersTable.SelectRow(0, false);
 
             cancelButton.Activated += delegate
@@ -108,6 +108,8 @@ namespace Velvario.ProjectMac
 
             applyButton.Activated += delegate
             {
+                if (filtersTable.SelectedRow < 0)
+                    return;
                 // Close ends the modal loop through WindowWillClose before the filter switch runs.
                 Close();
 				document.ChangesWereMade = true;
@@ -118,6 +120,8 @@ namespace Velvario.ProjectMac
 
             highlightButton.Activated += delegate
             {
+                if (filtersTable.SelectedRow < 0)
+                    return;
                 Close();
 				document.ChangesWereMade = true;
 				document.SwitchToFilter((filtersTable.DataSource as FiltersDataSource).filters[(int)filtersTable.SelectedRow], true, false);

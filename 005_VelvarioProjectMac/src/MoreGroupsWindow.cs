@@ -89,6 +89,8 @@ namespace Velvario.ProjectMac
             // Closing first ends the modal loop before the document switches groups and refreshes.
             applyButton.Activated+= (sender, e) =>
             {
+                if (groupsList.SelectedRow < 0)
+                    return;
                 Close();
                 document.ChangesWereMade = true;
                 document.SwitchToGroup((groupsList.DataSource as GroupDataSource).groups[(int)groupsList.SelectedRow],true);
