@@ -96,6 +96,8 @@ namespace Velvario.ProjectMac
 
             applyButton.Activated+= (sender, e) =>
             {
+                if (tablesList.SelectedRow < 0)
+                    return;
                 Close();
                 document.ChangesWereMade = true;
                 document.SwitchToTable((tablesList.DataSource as TablesDataSource).tables[(int)tablesList.SelectedRow],true);
@@ -130,6 +132,8 @@ namespace Velvario.ProjectMac
             // ResourceFlag must match the view too.
             editTableButton.Activated += (sender, e) =>
             {
+                if (tablesList.SelectedRow < 0)
+                    return;
             	ValdeTra.Mpp.Table selectedTable = null;
                 string selectedItem = (tablesList.DataSource as TablesDataSource).tables[(int)tablesList.SelectedRow];
                 foreach(ValdeTra.Mpp.Table cTable in document.mppFile.Tables)
@@ -151,6 +155,8 @@ namespace Velvario.ProjectMac
             // as new rather than an edit.
             copyTableButton.Activated += (sender, e) =>
             {
+                if (tablesList.SelectedRow < 0)
+                    return;
             	ValdeTra.Mpp.Table copiedTable = null;
             	List<string> tables = (tablesList.DataSource as TablesDataSource).tables;
             	string selectedTable = tables[(int)tablesList.SelectedRow];
