@@ -109,9 +109,11 @@ namespace Velvario.ProjectMac {
                 }
             };
 
-            // Unlike the selection handler, this indexes Views directly, so it throws if the
-            // selected row has no matching key.
-            editViewBtn.Enabled = _file.Views [AppDelegate.GetCorrectInternalViewCalendarName(AllViews [(int)viewsList.SelectedRow], _file.Lang)].IsCustom;
+            // Like the selection handler, names with no entry or no selected row leave Edit
+            // disabled.
+            var initialRow = (int)viewsList.SelectedRow;
+            var initialViewName = initialRow >= 0 ? AppDelegate.GetCorrectInternalViewCalendarName(AllViews [initialRow], _file.Lang) : null;
+            editViewBtn.Enabled = initialViewName != null && _file.Views.ContainsKey (initialViewName) && _file.Views [initialViewName].IsCustom;
         }
 
         /// <summary>
