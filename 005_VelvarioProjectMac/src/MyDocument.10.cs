@@ -346,9 +346,10 @@ namespace Velvario.ProjectMac {
                         gridCell = grid.gridContent[focus.row][focus.col];
                 } else {
                     // When the focus is outside the content, the first selected cell is used. Its
-                    // row is range-checked only for columns other than 0.
+                    // row is range-checked first, and its column only for columns other than 0.
                     BitMatrix.Coord selectCell = grid.GetSelectedCells().FirstOrDefault();
                     if (selectCell == null) return;
+                    if (selectCell.row >= grid.gridContent.Count) return;
                     if (selectCell.col == 0)
                         gridCell = grid.gridContent[selectCell.row][selectCell.col + 1];
                     else {
@@ -364,15 +365,15 @@ namespace Velvario.ProjectMac {
                 List<Int32> selectedRows = grid.GetSelectedRows();
 
                 // With rows selected, the first text style stored for the active view on the
-                // cell's task takes priority over the cell's own style. The cell's mppItem is cast
-                // to Task without a check.
+                // cell's task takes priority over the cell's own style. When the cell's mppItem is
+                // not a Task, the cell's own style is used.
                 if (selectedRows == null || selectedRows.Count == 0) {
                     style = gridCell.textStyle;
                 } else if (selectedRows != null) {
-                    Task task = ((Task)gridCell.mppItem);
+                    Task task = gridCell.mppItem as Task;
                     style = gridCell.textStyle;
 
-                    if (task.Styles.Contains(mppFile.ActiveViewData.Name)) {
+                    if (task != null && task.Styles.Contains(mppFile.ActiveViewData.Name)) {
                         Format format = (Format)task.Styles[mppFile.ActiveViewData.Name];
                         if (format.HasTextStyles) {
                             foreach (var value in format.TextStyles.Values) {
