@@ -302,10 +302,9 @@ namespace Velvario.ProjectMac {
         [Action("columnSettingsMenuAction:")]
         void columnSettingsMenuAction(NSObject sender)
         {
-            // This cast is not type-checked, unlike in the best-fit and wrap actions. A current
-            // screen that is not an INewScreen throws an InvalidCastException here, before the
-            // null check on the grid runs.
-            AlveTra.GridControl.GridControl grid = ((INewScreen)CurrentScreen).GetGridControl();
+            // A current screen that is not an INewScreen gives no grid here, so the column
+            // definition is skipped by the null check on the grid.
+            AlveTra.GridControl.GridControl grid = (CurrentScreen as INewScreen)?.GetGridControl();
             if (grid != null)
             {
                 // Opens the column definition for the focused column's index in TColumns. The
@@ -348,13 +347,15 @@ namespace Velvario.ProjectMac {
         void wrapTextMenuAction(NSObject sender)
         {
             // Nothing happens unless the current screen is an INewScreen, so the menu item has no
-            // effect on other views. Unlike the best-fit action, the grid returned here is used
-            // without a null check, and FocusedCell and PColumn are assumed set.
+            // effect on other views. As in the best-fit action, nothing happens when no grid is
+            // returned, and FocusedCell and PColumn are assumed set.
             if (CurrentScreen is INewScreen)
             {
                 // The grid comes from the screen on every call rather than being kept, so the
                 // action follows whichever view is current when the menu is used.
                 AlveTra.GridControl.GridControl grid = ((INewScreen)CurrentScreen).GetGridControl();
+                if (grid == null)
+                    return;
                 // Flips wrapping for the whole focused column, not only the focused cell. The new
                 // value is read back on the next line to choose the icon, so the toggle must
                 // happen first.
