@@ -409,18 +409,18 @@ namespace Velvario.ProjectMac
 												}
 												var alert = new NSAlert();
 												alert.MessageText = CylaNex.Global.lang.ValueForKey("kCollaborate_ProjectIsBeingModifiedByOtherMembers");
-												// Both buttons call EndSheet, but the alert runs
-												// modally through RunModal. Only the OK handler sets
+												// Both buttons stop the modal loop that RunModal
+												// runs. Only the OK handler sets
 												// enterInTaskUpdate, and that flag is checked after
 												// the alert returns.
 												alert.AddButton("OK").Activated += (sender, e) =>
 												{
 													enterInTaskUpdate = true;
-													NSApplication.SharedApplication.EndSheet(alert.Window);
+													NSApplication.SharedApplication.StopModal();
 												};
 												alert.AddButton("Cancel").Activated += (sender, e) =>
 												{
-													NSApplication.SharedApplication.EndSheet(alert.Window);
+													NSApplication.SharedApplication.StopModal();
 												};
 												alert.RunModal();
 

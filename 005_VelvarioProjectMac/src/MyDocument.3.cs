@@ -102,11 +102,11 @@ namespace Velvario.ProjectMac
             {
                 NSAlert alert = new NSAlert();
                 alert.MessageText = $"You need a Standard Editor subscription in order to open Excel or CSV files.";
-                // The OK handler ends the sheet and then runs the rights check for the Excel
+                // The OK handler stops the modal loop and then runs the rights check for the Excel
                 // import feature. It does this before the queued Close further down runs.
                 alert.AddButton(GetRibbonText("kOK")).Activated += delegate (object sender, EventArgs e)
                 {
-                    NSApplication.SharedApplication.EndSheet(alert.Window);
+                    NSApplication.SharedApplication.StopModal();
                     CheckRightsForFunc(MppPlusUtils.ToggleableFunctionalities.importExcel);
                 };
                 alert.RunModal();
