@@ -454,7 +454,7 @@ namespace Velvario.ProjectMac
 
             // Manage is the only Scrum button marked IsRibbonFunctionality.
             scrumManageBtn.IsRibbonFunctionality = true;
-            scrumManageBtn.AssignedTriangleButton = scrumSprintDownTriangle;
+            scrumSprintBtn.AssignedTriangleButton = scrumSprintDownTriangle;
             scrumPlanningBtn.AssignedTriangleButton = scrumPlanningDownTriangle;
 
             // The Scrum tab and its scroll view share the title "Scrum". The scroll view is given
