@@ -217,9 +217,9 @@ namespace Velvario.ProjectMac
 			else
 				this.CurrentScreen.Populate(true);
 
-			// table is null when no table has that name and item type, so tracking a user request
-			// for an unknown name throws here.
-			if ((requestedByUser) && (!String.IsNullOrEmpty(table.EnglishName)))
+			// table is null when no table has that name and item type, so a user request for an
+			// unknown name is not tracked.
+			if ((requestedByUser) && (table != null) && (!String.IsNullOrEmpty(table.EnglishName)))
 				Tracking.Track_SwitchTable(table.EnglishName, table.ResourceFlag);
 			
             #region Launch animation for visible cells (CMP-1081)
