@@ -199,13 +199,15 @@ namespace Velvario.ProjectMac
                 saveDialog.DirectoryUrl = iCloudDriveUrl;
                 if (saveDialog.RunModal() == (nint)(int)NSModalResponse.OK && saveDialog.Url != null)
                 {
-                    // The error from WriteToUrl is not checked here, so the document state below
-                    // is updated even when the write fails.
+                    // The document state below is updated only when the write succeeds.
                     WriteToUrl(saveDialog.Url, printType, out NSError error);
-                    // Update the file information for the document, as would happen using the system save As panel. 
-                    FileUrl = saveDialog.Url;
-                    ChangesWereMade = false;
-                    mppFile.IsFromHPP = true;
+                    if (error == null)
+                    {
+                        // Update the file information for the document, as would happen using the system save As panel. 
+                        FileUrl = saveDialog.Url;
+                        ChangesWereMade = false;
+                        mppFile.IsFromHPP = true;
+                    }
                 }
             }
         }
@@ -317,7 +319,9 @@ namespace Velvario.ProjectMac
                 base.Close();
                 CheckInFiles();
             }
-            // These cleanups run even when the user kept the document open from the prompt above.
+            // These cleanups run only once the document has actually been closed.
+            if (NSDocumentController.SharedDocumentController.Documents.Contains(this))
+                return;
             NSColorPanel.SharedColorPanel?.Close();
             TeamWorkSchedule.Instance.OnProjectClosed(true);
             if (autoCloseTimer != null)
@@ -334,15 +338,17 @@ namespace Velvario.ProjectMac
             {
                 NSEvent.RemoveMonitor(_eventMonitor);
             }
+
+            subprojectsUpdaterCancellation?.Cancel();
         }
 
         private void DoSaveActions()
         {
-            ChangesWereMade = false;
             SaveWithSuccesFromCloud = false; //used to check if the file should be closed if it was local or we got a new event in the sse connection
             SaveDocument(this);
             if (SaveWithSuccesFromCloud)
             {
+                ChangesWereMade = false;
                 base.Close();
                 CheckInFiles();
             };
@@ -904,9 +910,12 @@ namespace Velvario.ProjectMac
             }
         }
 
+        private CancellationTokenSource subprojectsUpdaterCancellation;
+
         private void SetTimerTask()
         {
             // Any exception from one check is swallowed so that the periodic loop keeps running.
+            subprojectsUpdaterCancellation = new CancellationTokenSource();
             subprojectsUpdater = PeriodicAsync(async () =>
             {
                 try
@@ -916,7 +925,7 @@ namespace Velvario.ProjectMac
                 catch (Exception)
                 {
                 }
-            }, TimeSpan.FromSeconds(refreshSubprojectsIntervalInSeconds));
+            }, TimeSpan.FromSeconds(refreshSubprojectsIntervalInSeconds), subprojectsUpdaterCancellation.Token);
         }
 
         public void EndCurrentEditingGridCellIfNeed()
