@@ -33,11 +33,11 @@ namespace Velvario.ProjectMac
         /// <summary>
         /// Builds a selection matrix indexed by position in the full task list rather than by
         /// visible grid row, so a selection survives when the grid shows only a subset of tasks.
-        /// The matrix keeps the grid matrix's dimensions.
+        /// The matrix keeps the grid matrix's column count, with extra rows for tasks not shown in the grid.
         /// </summary>
         public static BitMatrix GetSelectionMatrixAssociateToAllItems(GridView gridView, ViewData viewData)
         {
-            BitMatrix newMatrix = new(gridView.selectionMatrix.RowsCount, gridView.selectionMatrix.ColumnsCount);
+            BitMatrix newMatrix = new(gridView.selectionMatrix.RowsCount + Max(0, viewData.AllTasks.Count - gridView.gridContent.Count), gridView.selectionMatrix.ColumnsCount);
 
             // optimize algorithm
             Dictionary<Task, int> rowCacheForTasks = [];
