@@ -792,7 +792,7 @@ namespace Velvario.ProjectMac
                         if (!wasAutoCloseClosedWithSucces)
                         {
                             autoCloseTimer.Start();
-                            autoCloseMonitor.LastUserInteraction = DateTime.Now;
+                            autoCloseMonitor.LastUserInteraction = DateTime.UtcNow;
                         }
                         AppDelegate.AutoSaveAndCloseDialogIsShown = false;
                     });
@@ -812,7 +812,7 @@ namespace Velvario.ProjectMac
                             if (!wasAutoCloseClosedWithSucces)
                             {
                                 autoCloseTimer.Start();
-                                autoCloseMonitor.LastUserInteraction = DateTime.Now;
+                                autoCloseMonitor.LastUserInteraction = DateTime.UtcNow;
                             }
                         });
                     });
