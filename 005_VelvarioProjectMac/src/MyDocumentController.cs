@@ -817,6 +817,9 @@ namespace Velvario.ProjectMac {
 			if (_nextDocumentWillBeNewFromExisting) {
 				_nextDocumentWillBeNewFromExisting = false;
 				var doc = base.MakeDocument(url, typeName, out outError) as MyDocument;
+				if (doc == null) {
+					return doc;
+				}
 				// Saved-notifications are suppressed while the file URL and location are
 				// rewritten, and turned back on afterwards.
 				doc.DoNotTriggerFileWasSaved = true;
@@ -890,7 +893,7 @@ namespace Velvario.ProjectMac {
 						NSAlert sAlert = new NSAlert();
 						// The project tab name may be percent-encoded, so it is decoded before
 						// being shown in the prompt.
-						string name = new NSString(doc.mppFile.ProjectHeader.ProjectTab).CreateStringByRemovingPercentEncoding().ToString();
+						string name = new NSString(doc.mppFile.ProjectHeader.ProjectTab).CreateStringByRemovingPercentEncoding()?.ToString() ?? doc.mppFile.ProjectHeader.ProjectTab;
 						sAlert.MessageText = string.Format(AppDelegate.lang.ValueForKey("kMac_ClosePreviousDoc"), name);
 						sAlert.AlertStyle = NSAlertStyle.Informational;
 						sAlert.AddButton(AppDelegate.lang.ValueForKey("kBool_yes"));
