@@ -859,7 +859,7 @@ namespace Velvario.ProjectMac
 					{
 						if (CurrentScreen is INewScreen)
 						{
-							Task task = ((INewScreen)CurrentScreen).GetGridControl().GetActiveTask();
+							Task task = ((INewScreen)CurrentScreen).GetGridControl()?.GetActiveTask();
 							if (task != null)
 							{
 								// A task slot with IsNull set has no bar to format, so an
