@@ -49,6 +49,7 @@ namespace Velvario.ProjectMac
 			}
 			linePaths = null;
 			nodesWithPredecessors = null;
+			verticalTranslateFix = 0;
 
 			//create node views for each node, save them in a dict with the model data
 			taskNodes = new List<NetworkDiagramNode>();
