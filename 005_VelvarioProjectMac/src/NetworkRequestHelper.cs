@@ -153,11 +153,11 @@ namespace Velvario.ProjectMac
             {
                 return NetworkFailureCategory.DnsFailure;
             }
-            if (lower.Contains("ssl")
+            if (!lower.Contains("connection reset") && (lower.Contains("ssl")
                 || lower.Contains("tls")
                 || lower.Contains("certificate")
                 || lower.Contains("secure connection")
-                || lower.Contains("handshake"))
+                || lower.Contains("handshake")))
             {
                 return NetworkFailureCategory.TlsFailure;
             }
