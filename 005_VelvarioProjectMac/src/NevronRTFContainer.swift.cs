@@ -231,7 +231,11 @@ namespace Velvario.ProjectMac
 						if (data[i + 3] != 0
 							&& R > 250 && G > 250 && B > 250)
 						{
-							data[i + 3] = (byte)(255 - ((R + G + B) / 3));
+							byte A = (byte)(255 - ((R + G + B) / 3));
+							data[i] = (byte)(R * A / 255);
+							data[i + 1] = (byte)(G * A / 255);
+							data[i + 2] = (byte)(B * A / 255);
+							data[i + 3] = A;
 						}
 					}
 					
