@@ -141,7 +141,7 @@ namespace Velvario.ProjectMac
 			newCalendarView.Initialize(SCalendar, Document, false);
 			newCalendarControl.Initialize(SCalendar, Document, false);
 
-			_vScroller.KnobProportion = (nfloat)(1f / (float)SCalendar.vScrollBar.Maximum);
+			_vScroller.KnobProportion = (nfloat)(SCalendar.vScrollBar.Maximum > 0 ? 1f / (float)SCalendar.vScrollBar.Maximum : 1f);
 
 			// Remove before adding so that calling Fill more than once never leaves the handler
 			// attached twice.
@@ -245,9 +245,9 @@ namespace Velvario.ProjectMac
 		private void RefreshRealScroll(object sender, EventArgs e)
 		{
 			// Knob size is one over Maximum; a Maximum of 4 gives a knob a quarter of the track. A
-			// Maximum of zero makes this division infinite.
-			_vScroller.KnobProportion = (nfloat)(1f / (float)SCalendar.vScrollBar.Maximum);
-			_vScroller.FloatValue = SCalendar.vScrollBar.Value / (float)SCalendar.vScrollBar.Maximum;
+			// Maximum of zero fills the track and keeps the value at the top.
+			_vScroller.KnobProportion = (nfloat)(SCalendar.vScrollBar.Maximum > 0 ? 1f / (float)SCalendar.vScrollBar.Maximum : 1f);
+			_vScroller.FloatValue = SCalendar.vScrollBar.Maximum > 0 ? SCalendar.vScrollBar.Value / (float)SCalendar.vScrollBar.Maximum : 0f;
 		}
 
 		public void VScrollerActivated(object sender, EventArgs e)
