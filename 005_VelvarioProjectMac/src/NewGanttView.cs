@@ -22,6 +22,7 @@ namespace Velvario.ProjectMac
         private bool forPrint;
         private MyDocument document;
         public bool MultipleInvalidate;
+        private bool dragEndedOutside;
         #endregion
 
         #region Constructors
@@ -160,6 +161,7 @@ namespace Velvario.ProjectMac
 		/// <param name="theEvent">Event args.</param>
 		public void MouseDownLogic(NSEvent theEvent)
 		{
+            dragEndedOutside = false;
             CGPoint nsLocation = ConvertPointFromView(theEvent.LocationInWindow, null);
             AlveTra.PseudoDrawing.Point location = LocationForPCL(nsLocation);
             if (!ValidateLocation(location))
@@ -185,11 +187,22 @@ namespace Velvario.ProjectMac
             AlveTra.PseudoDrawing.Point location = LocationForPCL(nsLocation);
             if (!ValidateLocation(location))
             {
-                // Dragging outside the view ends the drag by sending a mouse-up at the outside
+                // Dragging outside the view ends the drag by sending one mouse-up at the outside
                 // point.
-                ganttControl.MousePosition = location;
-                ganttControl.MouseButtons = AlveTra.PseudoInteractions.MouseButtons.Left;
-                ganttControl.panelTasks_MouseUp(this, new AlveTra.PseudoInteractions.MouseEventArgs(ganttControl.MouseButtons, (int)theEvent.ClickCount, (int)nsLocation.X, (int)(Bounds.Height - (int)nsLocation.Y), (int)theEvent.DeltaX));
+                if (!dragEndedOutside)
+                {
+                    dragEndedOutside = true;
+                    ganttControl.MousePosition = location;
+                    ganttControl.MouseButtons = AlveTra.PseudoInteractions.MouseButtons.Left;
+                    if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT && document != null)
+                    {
+                        if (document.ShowProjectIsProtectedWarning() || document.ShowCannotEditSubprojectTask())
+                        {
+                            ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
+                        }
+                    }
+                    ganttControl.panelTasks_MouseUp(this, new AlveTra.PseudoInteractions.MouseEventArgs(ganttControl.MouseButtons, (int)theEvent.ClickCount, (int)nsLocation.X, (int)(Bounds.Height - (int)nsLocation.Y), (int)theEvent.DeltaX));
+                }
                 NSCursor.ArrowCursor.Set();
                 return;
             }
