@@ -377,7 +377,7 @@ namespace Velvario.ProjectMac
             // cell. If it still does not fit in the window, nothing is shown.
             if (y < 0)
             {
-                y = topCellY + panelHeight;
+                y = (float)ConvertPointToView(new CGPoint(pointInGrid.X, topCellY + panelHeight), null).Y;
             }
             if (y + panelHeight > Window.Frame.Height)
             {
@@ -562,10 +562,10 @@ namespace Velvario.ProjectMac
 				ToolTip = text;
 			};
 			gridControl.ShowSubprojectRefreshPopover = (cell, x, y, columnIndex, rowIndex) => {
-				// The popover reopens only when both the column and the row differ from the last
+				// The popover reopens only when the column or the row differs from the last
 				// shown cell, so it does not flicker while hovering one cell.
 				// DoNotShowSubprojectRefreshPopover resets this to (-1,-1).
-				if(_oldPopoverCoordinates.X != columnIndex && _oldPopoverCoordinates.Y != rowIndex)
+				if(_oldPopoverCoordinates.X != columnIndex || _oldPopoverCoordinates.Y != rowIndex)
 				{
 					y = (int)Bounds.Height - y;
 					ShowPopover(cell, x, y);
