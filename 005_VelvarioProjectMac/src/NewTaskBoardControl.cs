@@ -82,7 +82,7 @@ namespace Velvario.ProjectMac
             // Scrolls the native scroller by a fraction of its 0..1 range. One Maximum/10 units of
             // deltaX is a full sweep. With Maximum 50, a deltaX of 5 moves FloatValue by 5/5 = 1.
             // Positive deltaX moves the board toward the start.
-            _hScroller.FloatValue -= (float)(deltaX / (STaskBoard.hScrollBar.Maximum / 10));
+            _hScroller.FloatValue -= (float)(deltaX / ((STaskBoard.hScrollBar.Maximum > 0 ? STaskBoard.hScrollBar.Maximum : 1) / 10f));
             // Converts the 0..1 scroller position back into board units. With Maximum 50 and
             // FloatValue 0.3, that gives 15. The cast truncates, so tiny wheel movements can land
             // on the old value and change nothing.
