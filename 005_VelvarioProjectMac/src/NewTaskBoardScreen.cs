@@ -45,8 +45,8 @@ namespace Velvario.ProjectMac
 			int oldVal = STaskBoard.vScrollBar.Value;
 			// Wheel delta is scaled against a tenth of the scroll range, so the step grows with
 			// content size. Example: Maximum 99 gives a divisor of 10, and a deltaY of 2 moves the
-			// knob by 0.2. Integer division makes the divisor zero when Maximum is below 9.
-			_vScroller.FloatValue -= (float)(deltaY / (nfloat)((STaskBoard.vScrollBar.Maximum + 1) / 10));
+			// knob by 0.2. The divisor is computed in floating point so small ranges keep a non-zero step.
+			_vScroller.FloatValue -= (float)(deltaY / (nfloat)((STaskBoard.vScrollBar.Maximum + 1) / 10f));
 			int newVal = (int)(_vScroller.FloatValue * STaskBoard.vScrollBar.Maximum);
 			// Only a change in the whole-number position is pushed to the board, so small wheel
 			// deltas pile up in the scroller until they cross a step.
