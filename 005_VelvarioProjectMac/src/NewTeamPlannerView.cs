@@ -344,10 +344,11 @@ namespace Velvario.ProjectMac
 
             if (DisableEvents)
             {
-                // Hover is not passed to the planner from here. MouseMoveLogic holds that path,
-                // but this handler never calls it.
+                // Hover is not passed to the planner while events are disabled.
                 return;
             }
+
+            MouseMoveLogic(theEvent);
         }
 
 		public void MouseUpLogic(NSEvent theEvent)
