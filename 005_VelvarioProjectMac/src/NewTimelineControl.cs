@@ -54,7 +54,7 @@ namespace Velvario.ProjectMac
             // moves the knob a fixed share of the range. With Maximum 50 the divisor is 5, and a
             // deltaX of 2 moves the knob back by 0.4 of the scroller range; AppKit clamps
             // FloatValue to 0..1.
-            _hScroller.FloatValue = _hScroller.FloatValue - (float)(deltaX / (STimeline.hScrollBar.Maximum / 10));
+            _hScroller.FloatValue = _hScroller.FloatValue - (float)(deltaX / ((STimeline.hScrollBar.Maximum > 0 ? STimeline.hScrollBar.Maximum : 1) / 10f));
             // Maps the 0..1 knob position back onto the logical scrollbar. With Maximum 50 and
             // FloatValue 0.3 this gives 15, truncated toward zero.
             int value = (int)(_hScroller.FloatValue * STimeline.hScrollBar.Maximum);
