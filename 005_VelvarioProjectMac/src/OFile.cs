@@ -336,9 +336,9 @@ namespace Velvario.ProjectMac
                     v.SetRel(MppFile);
                     v.ScreenReconstruct = true;
                 }
-                // A view already holding the new name in the open project is dropped so the add
+                // A view already holding the new name in this project is dropped so the add
                 // below cannot throw on a duplicate key.
-                if (IsLive && MppFile.Views.ContainsKey(sNewName))
+                if (MppFile.Views.ContainsKey(sNewName))
                 {
                     MppFile.Views.Remove(sNewName);
                 }
