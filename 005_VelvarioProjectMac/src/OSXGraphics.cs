@@ -132,7 +132,11 @@ namespace Velvario.ProjectMac
 		}
 		public override void DrawImage(Image img, int x, int y, Rectangle srcRect, GraphicsUnit srcUnit)
 		{
-			((OSXImage)img).Image.Draw(new CGRect(x, Bounds.Height - y - img.Height, img.Width, img.Height));
+			// AppKit clips the source to the image and scales it to the destination, so a source
+			// larger than the image (a cell's area) is clipped here first and drawn unscaled.
+			var src = new CGRect(srcRect.X, srcRect.Y, srcRect.Width, srcRect.Height);
+			src.Intersect(new CGRect(0, 0, img.Width, img.Height));
+			((OSXImage)img).Image.Draw(new CGRect(x, Bounds.Height - y - src.Height, src.Width, src.Height), new CGRect(src.X, img.Height - src.Y - src.Height, src.Width, src.Height), NSCompositingOperation.SourceOver, 1);
 		}
 
 		public override void DrawImage(Image img, float x, float y, RectangleF srcRect, GraphicsUnit srcUnit)
