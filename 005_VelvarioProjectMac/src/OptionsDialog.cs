@@ -510,17 +510,17 @@ namespace Velvario.ProjectMac
 
         /// <summary>
         /// Renames task cost custom fields only when no other custom field already holds the max
-        /// cost name, or when this dialog found one in the list (OldMaxCostCustomField &gt; 0). The
+        /// cost name, or when this dialog found one in the list (OldMaxCostCustomField &gt;= 0). The
         /// rename happens only for the deadline and max cost method (index 1). The previous field
         /// loses its name before the new field takes it.
         /// </summary>
         private void SetMaxCostFieldOnOkPress()
         {
-            if (!CheckTextAlreadyUsed() || OldMaxCostCustomField > 0)
+            if (!CheckTextAlreadyUsed() || OldMaxCostCustomField >= 0)
             {
                 if (taskStatusMethodComboBox.SelectedIndex == 1)
                 {
-                    if (OldMaxCostCustomField > 0)
+                    if (OldMaxCostCustomField >= 0)
                     {
                         // Field titles are TaskCostString plus a 1-based number. Example: combo
                         // index 2 maps to "TASK_COST3".
@@ -1327,10 +1327,16 @@ namespace Velvario.ProjectMac
                 bool previousErixAdShown = !AppDelegate.IsErixHidden;
 
                 NSUserDefaults.StandardUserDefaults.SetBool(recentlyUsedCheck.State == NSCellStateValue.On, "UseRecentlyUsedFileList");
-                NSUserDefaults.StandardUserDefaults.SetInt(int.Parse(recentlyUsedStepper.StringValue), "RecentlyFileNumber");
+                if (int.TryParse(recentlyUsedStepper.StringValue, out int recentFilesNumber))
+                {
+                    NSUserDefaults.StandardUserDefaults.SetInt(recentFilesNumber, "RecentlyFileNumber");
+                }
 
                 NSUserDefaults.StandardUserDefaults.SetBool(recentlyUsedFoldersCheck.State == NSCellStateValue.On, "UseRecentlyUsedFolderList");
-                NSUserDefaults.StandardUserDefaults.SetInt(int.Parse(recentlyUsedFoldersStepper.StringValue), "RecentlyFolderNumber");
+                if (int.TryParse(recentlyUsedFoldersStepper.StringValue, out int recentFoldersNumber))
+                {
+                    NSUserDefaults.StandardUserDefaults.SetInt(recentFoldersNumber, "RecentlyFolderNumber");
+                }
 
                 // The timeout is clamped to 5 to 120 again when saved. Example: 200 is stored as
                 // 120.
@@ -1595,12 +1601,12 @@ namespace Velvario.ProjectMac
                     document.RefreshEnableDisableButtons();
                     document.SwitchToView(_mppFile.Lang.ValueForKey("kRiskMngRiskView"), false, Tracking.SwitchViewTrigger.OPTIONS);
                 }
-                else if (enableRiskManagementCheck.State != NSCellStateValue.On && _mppFile.RiskManagement.Enabled)
+                else if (AppDelegate.HPPMode && enableRiskManagementCheck.State != NSCellStateValue.On && _mppFile.RiskManagement.Enabled)
                 {
                     _mppFile.RiskManagement.Disable();
                     document.SwitchToView(_mppFile.DefaultViewName, false, Tracking.SwitchViewTrigger.OPTIONS);
                 }
-                if (_mppFile.RiskManagement.Enabled)
+                if (AppDelegate.HPPMode && _mppFile.RiskManagement.Enabled)
                 {
                     // forceRiskViewUpdate is true only right after enabling, so a new setup always
                     // refreshes the risk view.
