@@ -542,9 +542,9 @@ namespace Velvario.ProjectMac
             foreach (Mpp.Filter item in oFile.Filters)
             {
                 // Keeps resource filters when the Resource radio is on and task filters otherwise.
-                // Comparing the two booleans with != selects the items whose type matches the
+                // Comparing the two booleans with == selects the items whose type matches the
                 // radio.
-                if ((item.Type == Mpp.ClassType.Resource) != (this.filtersResourceRadioButton.State == NSCellStateValue.On))
+                if ((item.Type == Mpp.ClassType.Resource) == (this.filtersResourceRadioButton.State == NSCellStateValue.On))
                 {
                     list.Add(item);
                 }
@@ -590,7 +590,7 @@ namespace Velvario.ProjectMac
             {
                 // The same matching as for filters: resource groups show when the Resource radio
                 // is on.
-                if ((item.Type == Mpp.ClassType.Resource) != (this.groupsResourceRadioButton.State == NSCellStateValue.On))
+                if ((item.Type == Mpp.ClassType.Resource) == (this.groupsResourceRadioButton.State == NSCellStateValue.On))
                 {
                     list.Add(item);
                 }
@@ -1037,52 +1037,62 @@ namespace Velvario.ProjectMac
 
         private void viewsAvailableInLeftComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetVItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), true);
+            this.FileLeft = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetVItems(this.FileLeft, true);
         }
 
         private void viewsAvailableInRIghtComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetVItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), false);
+            this.FileRight = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetVItems(this.FileRight, false);
         }
 
         private void tablesAvailableInLeftComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetTItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), true);
+            this.FileLeft = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetTItems(this.FileLeft, true);
         }
 
         private void tablesAvailableInRightCombobox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetTItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), false);
+            this.FileRight = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetTItems(this.FileRight, false);
         }
 
         private void filtersAvailableInLeftComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetFItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), true);
+            this.FileLeft = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetFItems(this.FileLeft, true);
         }
         
         private void filtersAvailableInRIghtComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetFItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), false);
+            this.FileRight = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetFItems(this.FileRight, false);
         }
         
         private void groupsAvailableInLeftComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetGItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), true);
+            this.FileLeft = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetGItems(this.FileLeft, true);
         }
         
         private void groupsAvailableInRightComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetGItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), false);
+            this.FileRight = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetGItems(this.FileRight, false);
         }
         
         private void calendarsAvailableInLeftComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetCItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), true);
+            this.FileLeft = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetCItems(this.FileLeft, true);
         }
         
         private void calendarsAvailableInRightComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.SetCItems((OFile) this.getFileFromCombobox((StrictComboBox) sender), false);
+            this.FileRight = (OFile) this.getFileFromCombobox((StrictComboBox) sender);
+            this.SetCItems(this.FileRight, false);
         }
         
         private void SetTableViews()
@@ -1335,11 +1345,13 @@ namespace Velvario.ProjectMac
             }
             if (tabPage == tabView.Item(tabTablesIndex))
             {
-                // When the Resource radio was on, the radio is switched back to Task. SetTables is
-                // called only when Task was already on.
+                // When the Resource radio was on, the radio is switched back to Task. The lists
+                // are then reloaded with SetTables.
                 if (this.tablesResourceRadioButton.State == NSCellStateValue.On)
                 {
                     this.tablesTaskRadioButton.State = NSCellStateValue.On;
+                    this.tablesResourceRadioButton.State = NSCellStateValue.Off;
+                    this.SetTables();
                 }
                 else
                 {
@@ -1351,6 +1363,8 @@ namespace Velvario.ProjectMac
                 if (this.filtersResourceRadioButton.State == NSCellStateValue.On)
                 {
                     this.filtersTaskRadioButton.State = NSCellStateValue.On;
+                    this.filtersResourceRadioButton.State = NSCellStateValue.Off;
+                    this.SetFilters();
                 }
                 else
                 {
@@ -2244,9 +2258,9 @@ namespace Velvario.ProjectMac
                             this.bClose = true;
                             this.SetReportsItems(selFileOther, (this.ActiveLeft ? false : true));
                             this.SetAppReports();
-                            // This overwrites the flag: it becomes true when the open file
-                            // received the report and false when the copy went to the other file.
-                            AlveTra.Global.app.changesWereMade = (selFileOther.MppFile == AlveTra.Global.app.mFile);
+                            // The flag becomes true when the open file received the report and
+                            // keeps its value when the copy went to the other file.
+                            AlveTra.Global.app.changesWereMade |= (selFileOther.MppFile == AlveTra.Global.app.mFile);
                             break;
                         case OrganizerCopyDialog.Result.rename:
                             ReportsRenameButton_Click(null, null);
