@@ -23,7 +23,9 @@ namespace Foundation
 		CannotFindHost = -1003,
 		CannotConnectToHost = -1004,
 		NetworkConnectionLost = -1005,
+		ResourceUnavailable = -1008,
 		NotConnectedToInternet = -1009,
+		FileDoesNotExist = -1100,
 		SecureConnectionFailed = -1200,
 	}
 

@@ -318,6 +318,8 @@ namespace Foundation
 			UserInfo = userInfo;
 		}
 
+		public static readonly NSString NSUrlErrorDomain = new NSString ("NSURLErrorDomain");
+
 		public string Domain { get; }
 		public nint Code { get; }
 		public NSDictionary UserInfo { get; }

@@ -44,9 +44,8 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
             {
                 if (stream == null)
                 {
-                    // A missing resource finishes the task with no response and no data, not with
-                    // an error.
-                    task.DidFinish();
+                    // A missing resource fails the task with a file-not-found error.
+                    task.DidFailWithError(new NSError(NSError.NSUrlErrorDomain, (nint)(long)NSUrlError.FileDoesNotExist));
                     return;
                 }
 
