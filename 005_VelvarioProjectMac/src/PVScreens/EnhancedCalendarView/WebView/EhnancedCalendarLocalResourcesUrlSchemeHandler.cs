@@ -39,7 +39,7 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView.WebView
         
         /// <summary>
         /// A missing resource makes GetLocalResourceStream return null, so NSData.FromStream fails;
-        /// the catch then finishes the task without sending a response or an error.
+        /// the catch then fails the task with an error.
         /// </summary>
         public void StartUrlSchemeTask(WKWebView webView, IWKUrlSchemeTask urlSchemeTask)
         {
@@ -56,7 +56,7 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView.WebView
             }
             catch (Exception)
             {
-                urlSchemeTask.DidFinish();
+                urlSchemeTask.DidFailWithError(new NSError(NSError.NSUrlErrorDomain, (nint)(long)NSUrlError.ResourceUnavailable));
             }
         }
 
