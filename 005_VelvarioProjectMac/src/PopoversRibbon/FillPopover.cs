@@ -74,12 +74,13 @@ namespace Velvario.ProjectMac.PopoversRibbon
 		#region Custom Actions
 
 		/// <summary>
-		/// Requires mppFile and its ActiveViewData to be loaded. Only the fill down button's
+		/// Requires mppFile and its ActiveViewData to be loaded. Both buttons'
 		/// Enabled state follows whether the active screen is editable.
 		/// </summary>
 		public void RefreshButtonStates()
 		{
 			fillDownButton.Enabled = MPPFile.IsScreenEditable(document.mppFile.ActiveViewData.ScreenType, false);
+			fillUpButton.Enabled = fillDownButton.Enabled;
 			bool mppPlus = AppDelegate.Instance.MppPlusSubscriptionValid(false);
 			// Both locks follow the fill down button's functionality, since both buttons share it;
 			// when it is OnStandardViewer the locks keep their previous value.
