@@ -155,10 +155,9 @@ namespace Velvario.ProjectMac.PopoversRibbon
             }
 
             int rowsCount = groups.Count / buttonsOnARow;
-            // rowsCount * buttonsOnARow == rowsCount holds only when rowsCount is 0, so the result
-            // is one extra line except when there are no groups at all; the extra line also holds
-            // the "more" button. With 7 groups: 2 lines, 2*106+10 = 222 points high.
-            int viewHeight = ((rowsCount * buttonsOnARow == rowsCount ? rowsCount : rowsCount + 1) ) * (buttonHeight + padding) + padding;
+            // One line more than the full lines of groups is always reserved; it holds the last
+            // groups and the "more" button. With 7 groups: 2 lines, 2*106+10 = 222 points high.
+            int viewHeight = (rowsCount + 1) * (buttonHeight + padding) + padding;
 			int viewWidth = buttonsOnARow * (buttonWidth + padding) + padding;
 			// Frame must be set before AddButton, which positions buttons from Frame.Height.
 			Frame = new CGRect(padding, padding, viewWidth, viewHeight);
