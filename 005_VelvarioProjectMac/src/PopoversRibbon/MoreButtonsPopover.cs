@@ -85,13 +85,15 @@ namespace Velvario.ProjectMac.PopoversRibbon
 				}
 
 				buttonsLocations.Add(popoverButton, _view.Frame.Location);
-				// The wrapper's own list is not rearranged here, since ArrangeButtons below only
-				// runs for controls added directly.
+				// The wrapped control sits at the top of the nested popover, and this list is
+				// rearranged as for controls added directly.
 				popoverButton.Popover.AddButton(_view, 0);
+				_view.Frame = new CGRect(new CGPoint(0, popoverButton.Popover.clipView.Frame.Height - _view.Frame.Height), _view.Frame.Size);
 
 				buttonList.Add(popoverButton);
 				clipView.AddSubview(popoverButton);
 
+				ArrangeButtons(padding);
 				return;
 			}
 
@@ -151,8 +153,7 @@ namespace Velvario.ProjectMac.PopoversRibbon
 
 			nfloat currY = clipView.Frame.Height - buttonHeight - padding;
 			// set button origins
-			buttonList.Reverse();
-			foreach (NSView view in buttonList)
+			foreach (NSView view in Enumerable.Reverse(buttonList))
 			{
 				view.Frame = new CGRect(new CGPoint(15, currY),
 									   view.Frame.Size);
