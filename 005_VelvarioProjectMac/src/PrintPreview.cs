@@ -29,7 +29,7 @@ namespace Velvario.ProjectMac
             // the image is drawn over it.
             WantsLayer = true;
             Layer.BackgroundColor = NSColor.White.CGColor;
-            Image.Draw(dirtyRect);
+            Image.Draw(Bounds);
         }
     }
 }
