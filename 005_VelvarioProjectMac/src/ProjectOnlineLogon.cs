@@ -76,7 +76,7 @@ namespace Velvario.ProjectMac
 	    private void OkButtonActivated(object sender, EventArgs e)
 	    {
 	        string url = urlTextField.StringValue.TrimEnd('/', ' ');
-            if(url == "" || url == "https://")
+            if(url == "" || url == "https:")
             {
                 ErrorHandler.ShowMessage("The url entered \"" + url + "\" is invalid", NSAlertStyle.Informational);
                 return;
