@@ -509,7 +509,7 @@ namespace Velvario.ProjectMac
                         child.AppendChild(Content_child);
 
                         Content_child = doc.CreateNode(XmlNodeType.Element, "Cost", "");
-                        Content_child.InnerText = overBudgetTask.Deadline.ToString();
+                        Content_child.InnerText = overBudgetTask.Cost.ToString();
                         child.AppendChild(Content_child);
 
                         Content_child = doc.CreateNode(XmlNodeType.Element, "Max_Cost", "");
