@@ -94,13 +94,13 @@ namespace QuasaZo
 
 			try
 			{
-				// Just constructing DirectoryInfo for each path is the check: if any path throws,
+				// Listing the contents of each path is the check: if any path throws,
 				// system fonts are turned off.
 				var folderPaths = new[] { "/System/Library/Fonts", "/System/Library/Fonts/Supplemental", "/Library/Fonts", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) };
 
 				foreach(var folderPath in folderPaths)
 				{
-					new DirectoryInfo(folderPath);
+					new DirectoryInfo(folderPath).GetFileSystemInfos();
 				} 
 			}
 			catch (Exception)
