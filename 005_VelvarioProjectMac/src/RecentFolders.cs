@@ -129,9 +129,12 @@ namespace Velvario.ProjectMac
                     {
                         d365.IsDefaultLocation = true;
                     }
-                    // This can add null when the name check finds Drive 365 but the cloud check
+                    // Nothing is added when the name check finds Drive 365 but the cloud check
                     // does not.
-                    recentFolderItem.Add(d365);
+                    if (d365 != null)
+                    {
+                        recentFolderItem.Add(d365);
+                    }
                 }
 
                 if (!AreAnyLocalRecentFolders(recentFolders))
