@@ -686,6 +686,10 @@ namespace Velvario.ProjectMac
 							// first year can produce a date earlier than the start date, and it is
 							// still added.
 							date = new DateTime(date.Year, _recurringInfo.YearlyBoxDate.Month, _recurringInfo.YearlyBoxDate.Day);
+							if (DateTime.Compare(date.Date, endDate.Date) > 0)
+							{
+								break;
+							}
 							if (!calendar.isWorkingDate(date))
 							{
 								skippedDays++;
