@@ -365,7 +365,7 @@ namespace Velvario.ProjectMac.ReportDesigner
 
         public void Redo()
         {
-            MyDocument.CurrentDocument?.UndoAction?.Invoke();
+            MyDocument.CurrentDocument?.RedoAction?.Invoke();
         }
 
         public void SaveQat()
