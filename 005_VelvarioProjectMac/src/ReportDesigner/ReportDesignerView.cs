@@ -50,8 +50,8 @@ namespace Velvario.ProjectMac.ReportDesigner
             // The frame is read at construction time, so a view created with a zero frame starts
             // with a zero-sized web view and relies on the autoresizing mask to grow.
             WebView = new ReportDesignerWebView(new CGRect(0, 0, Frame.Width, Frame.Height), webViewConfiguration);
-            WebView.AutoresizingMask = NSViewResizingMask.MinXMargin | NSViewResizingMask.WidthSizable | NSViewResizingMask.MaxXMargin
-                | NSViewResizingMask.MinYMargin | NSViewResizingMask.HeightSizable | NSViewResizingMask.MaxYMargin;
+            WebView.AutoresizingMask = NSViewResizingMask.WidthSizable
+                | NSViewResizingMask.HeightSizable;
             AddSubview(WebView);
         }
 

@@ -170,8 +170,8 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
                     new CGRect(0, 0, Bounds.Width, Bounds.Height),
                     AiStatusReportWebViewManager.CreateConfiguration(this)
                 );
-                _webView.AutoresizingMask = NSViewResizingMask.MinXMargin | NSViewResizingMask.WidthSizable | NSViewResizingMask.MaxXMargin
-                    | NSViewResizingMask.MinYMargin | NSViewResizingMask.HeightSizable | NSViewResizingMask.MaxYMargin;
+                _webView.AutoresizingMask = NSViewResizingMask.WidthSizable
+                    | NSViewResizingMask.HeightSizable;
                 AddSubview(_webView);
             }
             // Hidden on every call, not only on creation, so a refresh also hides stale content
