@@ -51,7 +51,7 @@ namespace Velvario.ProjectMac.ReportDesigner.WebView
                 var stream = GetLocalResourceStream(GetLocalResourcePath(uri));
                 var mimeType = GetMimeTypeByExtension(GetExtensionFromUri(uri.LastPathComponent));
                 // A missing resource yields a null stream, which throws here and falls into the
-                // catch, so the task finishes with no response or data.
+                // catch, so the task fails with an error.
                 var data = NSData.FromStream(stream);
                 var response = new NSUrlResponse(uri, mimeType, (nint) data.Length, null);
 
@@ -61,7 +61,7 @@ namespace Velvario.ProjectMac.ReportDesigner.WebView
             }
             catch (System.Exception)
             {
-                urlSchemeTask.DidFinish();
+                urlSchemeTask.DidFailWithError(new NSError(NSError.NSUrlErrorDomain, (nint)(long)NSUrlError.ResourceUnavailable));
             }
         }
 
