@@ -210,10 +210,10 @@ namespace Velvario.ProjectMac
                 return;
 
             var point = scrollView.ContentView.Bounds.Location;
-            // Scroll limit here comes from the tab's width, not the scroll view's frame as in
-            // AdjustArrowButtonsVisibility, so the two must cover the same width for the right
+            // Scroll limit here comes from the scroll view's frame, as in
+            // AdjustArrowButtonsVisibility, so the two cover the same width for the right
             // arrow to hide at the end.
-            var maxRightScroll = currentTab.Frame.Width - scrollView.VisibleRect().Width;
+            var maxRightScroll = scrollView.Frame.Width - scrollView.VisibleRect().Width;
             // Scrolls 100 points right, clamped to the limit: X 250 with limit 300 becomes 300.
             var newX = (nfloat) Math.Min (maxRightScroll, point.X + 100);
             scrollView.ContentView.ScrollToPoint (new CoreGraphics.CGPoint (newX, 0));
@@ -262,9 +262,9 @@ namespace Velvario.ProjectMac
             
             // We handle in this method only the subviews on root level
             var subViews = scrollView.ContentView.Subviews[0].Subviews;
-            // The last subview is never visited, so it is never the current item and never counted
-            // as last visible.
-            for (int i = 0; i < subViews.Length - 1; i++)
+            // Every subview is visited, the last one included, so it can be counted as last
+            // visible.
+            for (int i = 0; i < subViews.Length; i++)
             {
                 var currentSubview = subViews[i];
                 if (currentSubview.Hidden == false)
