@@ -290,6 +290,7 @@ namespace Velvario.ProjectMac
 			if (!UPSHelper.Instance.IsLoggedIn())
 			{
 				leftLabel.Hidden = dropDownButton.Hidden = accountIconButton.Hidden = true;
+				return;
 			}
 
 			if (showAccount)
