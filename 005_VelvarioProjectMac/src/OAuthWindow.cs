@@ -312,7 +312,7 @@ namespace Velvario.ProjectMac
 				// SetCookie is not rejected.
 				NSHttpCookieStorage.SharedStorage.AcceptPolicy = NSHttpCookieAcceptPolicy.Always;
 				NSHttpCookieStorage.SharedStorage.SetCookie (cookie);
-				for (int i = 0; i < NSHttpCookieStorage.SharedStorage.Cookies.Length; i++) {
+				for (int i = NSHttpCookieStorage.SharedStorage.Cookies.Length - 1; i >= 0; i--) {
 					// Previous UPSEmail, UPSToken and session cookies are removed. OnRedirectToUrl
 					// treats the presence of both UPS cookies as a completed sign-in, so leftovers
 					// would end the dialog at once.

@@ -93,7 +93,7 @@ namespace Velvario.ProjectMac
 			NSHttpCookieStorage.SharedStorage.SetCookie(applicationCookie);
 
 			//delete cookies
-			for (int i = 0; i < NSHttpCookieStorage.SharedStorage.Cookies.Length; i++)
+			for (int i = NSHttpCookieStorage.SharedStorage.Cookies.Length - 1; i >= 0; i--)
 			{
 				if (NSHttpCookieStorage.SharedStorage.Cookies[i].Name == "UPSEmail" ||
 						NSHttpCookieStorage.SharedStorage.Cookies[i].Name == "UPSToken" ||
