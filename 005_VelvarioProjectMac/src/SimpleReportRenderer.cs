@@ -361,7 +361,7 @@ namespace Velvario.ProjectMac
 						// underscore.
 						colName = colName.Replace("(", "_").Replace(")", "_");
 					}
-					cellNode = doc.CreateNode(XmlNodeType.Element, colName, "");
+					cellNode = doc.CreateNode(XmlNodeType.Element, XmlConvert.EncodeLocalName(colName), "");
 					colName = cell.Text;
 
 
