@@ -168,10 +168,10 @@ namespace Velvario.ProjectMac
 		    {
 		        Close();
                 // An empty combo is stored as 65535, the value refillForm reads as "no criterion".
-                // The indexer throws if the text is not one of the offered keys.
-                document.mppFile.ActiveViewData.Sort_Criteria_1 = criteria1Combo.StringValue != "" ? fields[criteria1Combo.StringValue] : 65535;
-                document.mppFile.ActiveViewData.Sort_Criteria_2 = criteria2Combo.StringValue != "" ? fields[criteria2Combo.StringValue] : 65535;
-                document.mppFile.ActiveViewData.Sort_Criteria_3 = criteria3Combo.StringValue != "" ? fields[criteria3Combo.StringValue] : 65535;
+                // Text that is not one of the offered keys keeps the current criterion.
+                document.mppFile.ActiveViewData.Sort_Criteria_1 = CriteriaIndex(fields, criteria1Combo.StringValue, document.mppFile.ActiveViewData.Sort_Criteria_1);
+                document.mppFile.ActiveViewData.Sort_Criteria_2 = CriteriaIndex(fields, criteria2Combo.StringValue, document.mppFile.ActiveViewData.Sort_Criteria_2);
+                document.mppFile.ActiveViewData.Sort_Criteria_3 = CriteriaIndex(fields, criteria3Combo.StringValue, document.mppFile.ActiveViewData.Sort_Criteria_3);
 
                 // Cell 0 of each radio matrix is the ascending choice, and cell 1 is descending.
                 document.mppFile.ActiveViewData.Sort_Criteria_1_Ascending = ascending1Radio.Cells[0].State == NSCellStateValue.On;
@@ -194,6 +194,13 @@ namespace Velvario.ProjectMac
                 (document.embeddedView.Subviews[0] as AbstractPVScreen).FillScreen();
             };
         }
+
+		private static int CriteriaIndex (SortedList<string, int> fields, string text, int current) {
+			if (text == "")
+				return 65535;
+			int index;
+			return fields.TryGetValue (text, out index) ? index : current;
+		}
 
 		/// <summary>
 		/// Loads the active view's saved sort into the form. The value 65535 means an empty slot
