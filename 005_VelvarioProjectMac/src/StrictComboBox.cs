@@ -304,6 +304,7 @@ namespace Velvario.ProjectMac
 
                 // After this, prevValue of the sender is set to the resulting text, so the next
                 // invalid entry reverts to this point.
+                ((StrictComboBoxDataSource)this.DataSource).LastSelecetedIndex = (int)this.SelectedIndex;
                 var lastSelectedValue = ((StrictComboBoxDataSource)this.DataSource).GetLastSelectedValue();
                 if (!string.IsNullOrEmpty(lastSelectedValue))
                 {
@@ -402,7 +403,7 @@ namespace Velvario.ProjectMac
             // Location - 1 drops the character just typed before the caret, and the key from the
             // event is appended in lower case instead. Example: typing "pr" with the item
             // "Project" fills in "Project" and selects the range (2, 5), which is "oject".
-            if (char.IsLetter(theEvent.Characters, 0) | isSpace)
+            if ((!string.IsNullOrEmpty(theEvent.Characters) && char.IsLetter(theEvent.Characters, 0)) | isSpace)
             {
                 // Find out which part of the text is already typed.
                 var typedText = (int)this.CurrentEditor.SelectedRange.Location > 0 ? this.CurrentEditor.Value.Substring(0, (int)this.CurrentEditor.SelectedRange.Location - 1) : "";
