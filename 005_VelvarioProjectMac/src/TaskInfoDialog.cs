@@ -1491,7 +1491,7 @@ namespace Velvario.ProjectMac
         }
 
         /// <summary>
-        /// Removes a row by shifting the first three columns of each later row up one, then
+        /// Removes a row by shifting all four columns of each later row up one, then
         /// dropping the last row. The selection moves to column 0 of the same row.
         /// </summary>
         void DeleteTaskPredecessorIfDeleteIDOrNameValue(int row)
@@ -1502,7 +1502,7 @@ namespace Velvario.ProjectMac
                 //shifting every other up 
                 for (int j = row; j < predecessorsGrid.gridContent.Count - 1; j++)
                 {
-                    for (int k = 0; k < 3; k++)
+                    for (int k = 0; k < 4; k++)
                     {
                         predecessorsGrid.SetValueForCell(j, k, predecessorsGrid.gridContent[j + 1][k].text, _textStyle);
                     }
