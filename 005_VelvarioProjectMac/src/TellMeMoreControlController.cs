@@ -257,8 +257,8 @@ namespace Velvario.ProjectMac
             // when the trial-expired bar is showing, since the content layout may have shifted.
             if (!_initialisedTellMeView || _tellMeCustomView == null || _tellMeCustomView.Superview == null || _trialBarVisible)
             {
-                // Document is dereferenced here without a null check, unlike the lines above.
-                var tellMeView = Document.GetTellmeMorePopover().ContentViewController.View as TellMePopoverView;
+                // Without a document there is no popover to build, so the view stays null.
+                var tellMeView = Document?.GetTellmeMorePopover()?.ContentViewController?.View as TellMePopoverView;
 
                 if (tellMeView != null)
                 {
@@ -271,15 +271,11 @@ namespace Velvario.ProjectMac
 
                     _searchTextField.TablewView = _tablewView;
 
-                    _searchTextField.SearchFieldChanged += (string value) =>
-                    {
-                        SearchBarTextChanged(value);
-                    };
+                    _searchTextField.SearchFieldChanged -= SearchBarTextChanged;
+                    _searchTextField.SearchFieldChanged += SearchBarTextChanged;
 
-                    _searchTextField.SearchFieldEditingEnded += (bool executeAction) =>
-                    {
-                        SearchBarEditingEnded(executeAction);
-                    };
+                    _searchTextField.SearchFieldEditingEnded -= SearchBarEditingEnded;
+                    _searchTextField.SearchFieldEditingEnded += SearchBarEditingEnded;
 
                     // On the first build, the view from the document popover becomes the hosted
                     // view.
