@@ -87,6 +87,7 @@ namespace Velvario.ProjectMac
 			{
 				StringValue = "";
 			}
+			SearchFieldChanged?.Invoke(StringValue);
 		}
 
 		public void CopyText()
@@ -129,7 +130,8 @@ namespace Velvario.ProjectMac
 					CopyText();
 					// Cut does not go through the field editor, so SearchFieldChanged is raised by
 					// hand to refilter the list.
-					StringValue = "";
+					var cutRange = CurrentEditor?.SelectedRange ?? new NSRange(0, 0);
+					StringValue = StringValue.Remove((int)cutRange.Location, (int)cutRange.Length);
 					SearchFieldChanged?.Invoke(StringValue);
 					return true;
 				}
