@@ -102,7 +102,7 @@ namespace Velvario.ProjectMac
 			{
 				if (!AppDelegate.IsVenturaOrHigher)
 				{
-					popover.Show(ConvertRectToView(Frame, PopupContainer), PopupContainer, NSRectEdge.MinYEdge);
+					popover.Show(ConvertRectToView(Bounds, PopupContainer), PopupContainer, NSRectEdge.MinYEdge);
 				}
 				else
 				{
@@ -113,7 +113,7 @@ namespace Velvario.ProjectMac
 					_didEndEditingWorkForVentura = false;
 					if (!popover.Shown)
 					{
-						popover.Show(ConvertRectToView(Frame, PopupContainer), PopupContainer, NSRectEdge.MinYEdge);
+						popover.Show(ConvertRectToView(Bounds, PopupContainer), PopupContainer, NSRectEdge.MinYEdge);
 					}
 					_didEndEditingWorkForVentura = true;
 				}
