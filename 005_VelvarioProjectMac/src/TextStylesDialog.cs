@@ -284,6 +284,7 @@ namespace Velvario.ProjectMac
                 {
                     // The current picker values are committed first, so an edit to the selected
                     // single style is not lost before saving.
+                    controller.View.GetTextStyleFromDialog();
                     SetCurrentStyle();
                     SaveStyles();
 
