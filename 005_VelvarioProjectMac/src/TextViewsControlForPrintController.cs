@@ -253,11 +253,15 @@ namespace Velvario.ProjectMac
                 _commonNevronContainer.WidgetHost.RemoveFromSuperview();
                 leftTabItem.View.AddSubview(_commonNevronContainer.WidgetHost);
 
-                // When the slot is null the editor keeps its current contents, which means the
-                // previous tab's text can stay visible here.
+                // When the slot is null the editor is emptied, so the previous tab's text does
+                // not stay visible here.
                 if (_leftCenterRightContainer.LeftRtf != null)
                 {
                     _commonNevronContainer.SetRTF(_leftCenterRightContainer.LeftRtf);
+                }
+                else
+                {
+                    ClearEditorContent();
                 }
             }
             else if (tabView.Selected == centerTabItem) 
@@ -269,6 +273,10 @@ namespace Velvario.ProjectMac
                 {
                     _commonNevronContainer.SetRTF(_leftCenterRightContainer.CenterRtf);
                 }
+                else
+                {
+                    ClearEditorContent();
+                }
             }
 			else 
 			{
@@ -279,11 +287,20 @@ namespace Velvario.ProjectMac
                 {
                     _commonNevronContainer.SetRTF(_leftCenterRightContainer.RightRtf);
                 }
+                else
+                {
+                    ClearEditorContent();
+                }
 			}
             // Each call adds another Changed handler and never removes the earlier ones, so a
             // single edit may raise DocumentContentWasCalled several times.
             AddChangeEvent();
             SetCorrectAlignmentsToTextViews();
+        }
+
+        void ClearEditorContent()
+        {
+            _commonNevronContainer.SetRTF(null);
         }
 
         void AddChangeEvent()
