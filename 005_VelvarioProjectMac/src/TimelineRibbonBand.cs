@@ -186,6 +186,7 @@ namespace Velvario.ProjectMac
 	
 			// A new font controller is created and added as a subview every time SetImages runs.
 			// AwakeFromNib and Setup both call it.
+			fontControler?.View.RemoveFromSuperview();
 			fontControler = new FontViewController(document);
 			fontStylesController.AddSubview(fontControler.View);
 			fontControler.SetIsDublicateFlag(true);
