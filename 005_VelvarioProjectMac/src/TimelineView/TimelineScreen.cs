@@ -323,7 +323,7 @@ namespace Velvario.ProjectMac.TimelineView {
 
         /// <summary>
         /// Throws under the same conditions as GetTimelineDefinition. The definition is then stored
-        /// on the active view, not on the timeline view that was looked up.
+        /// on the timeline view that was looked up.
         /// </summary>
         public void SetTimelineDefinition(TimelineDefinition timelineDefinition) {
             var mppFile = GetProjectFile();
@@ -341,7 +341,7 @@ namespace Velvario.ProjectMac.TimelineView {
                 throw new NullReferenceException("timelineView");
             }
 
-            mppFile.ActiveViewData.SetTimelineDefinition(timelineDefinition);
+            timelineView.SetTimelineDefinition(timelineDefinition);
         }
 
         /// <summary>
