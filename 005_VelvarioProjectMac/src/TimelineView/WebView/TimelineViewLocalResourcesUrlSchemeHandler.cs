@@ -40,7 +40,7 @@ namespace Velvario.ProjectMac.TimelineView.WebView {
             try {
                 var url = urlSchemeTask.Request.Url;
                 // If the resource is not found, the stream is null and reading it throws. The
-                // catch then finishes the task, which leaves the page with no data for that URL.
+                // catch then fails the task, so the page sees an error for that URL.
                 var resourceStream = GetLocalResourceStream(GetLocalResourcePath(url));
                 var mimeType = GetMimeTypeByExtension(GetExtensionFromUri(url.LastPathComponent));
                 var stream = NSData.FromStream(resourceStream);
@@ -52,7 +52,7 @@ namespace Velvario.ProjectMac.TimelineView.WebView {
                 urlSchemeTask.DidReceiveData(stream);
                 urlSchemeTask.DidFinish();
             } catch (Exception) {
-                urlSchemeTask.DidFinish();
+                urlSchemeTask.DidFailWithError(new NSError(NSError.NSUrlErrorDomain, (nint)(long)NSUrlError.FileDoesNotExist));
             }
         }
 
