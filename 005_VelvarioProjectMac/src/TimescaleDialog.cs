@@ -346,14 +346,35 @@ namespace Velvario.ProjectMac
         private void SetTimescaleCalendar()
         {
             _timescaleClone.CalendarIndex = (int)calendarNonWorkingDropdown.IndexOfSelectedItem;
-            // The dropdown index is used directly as an index into _calendars.
-            var calendar = (MPXCalendar)_calendars[_timescaleClone.CalendarIndex];
+            // The dropdown index is mapped to the matching named calendar in _calendars.
+            var calendar = GetNamedCalendar(_timescaleClone.CalendarIndex);
             _timescaleClone.CalendarName = calendar.Name;
             _timescaleClone.Calendar = calendar.UniqueID;
             RefreshPreview();
             // This runs after the clone records the calendar's UniqueID, so the ID written by
             // CopyCalendar does not affect the stored reference.
-            CopyCalendar((MPXCalendar)_calendars[_timescaleClone.CalendarIndex]);
+            CopyCalendar(calendar);
+        }
+
+        ///<summary>
+        ///Gets the named calendar shown at the given dropdown index
+        ///</summary>
+        ///<param name="dropdownIndex">Dropdown index</param>
+        private MPXCalendar GetNamedCalendar(int dropdownIndex)
+        {
+            var cont = 0;
+            foreach (MPXCalendar calendar in _calendars)
+            {
+                if (calendar.Name is object)
+                {
+                    if (cont == dropdownIndex)
+                    {
+                        return calendar;
+                    }
+                    cont++;
+                }
+            }
+            return null;
         }
 
         ///<summary>
