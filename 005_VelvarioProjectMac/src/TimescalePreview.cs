@@ -33,10 +33,10 @@ namespace Velvario.ProjectMac
 		{
 			base.DrawRect(dirtyRect);
 
-			// Drawing uses a surface the size of the dirty rectangle, starting at the origin, so
-			// the panel is laid out to the dirty area instead of the full bounds.
-			OSXGraphics g = new OSXGraphics(new CoreGraphics.CGRect(0, 0, dirtyRect.Width, dirtyRect.Height));
-			Rectangle visibleClipBounds = new Rectangle {X = 0, Y = 0, Width = (int)(dirtyRect.Width), Height = (int)(dirtyRect.Height)};
+			// Drawing uses a surface the size of the view bounds, starting at the origin, so
+			// the panel is laid out to the full bounds.
+			OSXGraphics g = new OSXGraphics(new CoreGraphics.CGRect(0, 0, Bounds.Width, Bounds.Height));
+			Rectangle visibleClipBounds = new Rectangle {X = 0, Y = 0, Width = (int)(Bounds.Width), Height = (int)(Bounds.Height)};
 			g.Clip = visibleClipBounds;
 			g.VisibleClipBounds = visibleClipBounds;
 			g.ClipBounds = visibleClipBounds;
