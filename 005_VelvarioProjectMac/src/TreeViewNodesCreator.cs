@@ -563,7 +563,7 @@ namespace Velvario.ProjectMac
                  minChildOutlineLevel = childTaskList.Cast<Task>().Select(child => child.OutlineLevel).Min();
             }
 
-            foreach (Task child in task.ChildTasks.Cast<Task>().OrderBy(t => t.Name))
+            foreach (Task child in childTaskList.Cast<Task>().OrderBy(t => t.Name))
             {
                 // For a loaded subproject, only its top-level tasks are added here. Deeper ones
                 // are reached through recursion.
