@@ -319,12 +319,17 @@ namespace Velvario.ProjectMac.Unify.Divisions
             {
                 // Clicking a row toggles its tick; the reload then redraws the checkboxes to
                 // match.
+                if (combo.listView.SelectedRow < 0)
+                {
+                    return;
+                }
                 combo.items[combo.items.Keys[(int)combo.listView.SelectedRow]] = !combo.items.Values[(int)combo.listView.SelectedRow];
                 if(rowActivated != null)
                 {
                     rowActivated((int)combo.listView.SelectedRow);
                 }
                 combo.listView.ReloadData();
+                combo.listView.DeselectAll(null);
             }
         }
     }
