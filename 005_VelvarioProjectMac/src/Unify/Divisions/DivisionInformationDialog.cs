@@ -240,7 +240,7 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 
 			foreach (string email in emails)
 			{
-				if (email.Equals(newEmail))
+				if (string.Equals(email, newEmail))
 				{
 					return true;
 				}
