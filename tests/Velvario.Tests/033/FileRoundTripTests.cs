@@ -145,6 +145,25 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void LargeProjectSavedWithAPasswordOpensWithIt()
+        {
+            MPPFile.MppEncryption = new MppEncryption();
+            var f = EngineProject.Build();
+            var note = new string('n', 60000);
+            for (int i = 0; i < 20; i++)
+                EngineProject.Add(f, "Step " + i, "1d").SetField(Column.TASK_NOTES, note + i);
+            f.PasswordProtection = "s3cret";
+            var ms = new MemoryStream();
+            Assert.True(System.Threading.Tasks.Task.Run(() => f.Save(ms, "MPP")).Wait(TimeSpan.FromMinutes(3)));
+
+            var pass = new MPPPassword(new MemoryStream(ms.ToArray()));
+            Assert.True(pass.IsCorrect("s3cret"));
+            var g = new MPPFile(pass.Decrypt(), "large.mpp", EngineProject.Lang, false, null);
+            AssertSameProject(g);
+            Assert.NotNull(EngineProject.Task(g, "Step 19"));
+        }
+
+        [Fact]
         public void LinkLagAndTypeSurviveSaveAndReopen()
         {
             var f = EngineProject.Build();
