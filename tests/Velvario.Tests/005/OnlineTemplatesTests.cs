@@ -21,6 +21,7 @@ namespace Velvario.Tests.App005
 		class Input : StringReader
 		{
 			public string Opened;
+			public bool NoResults;
 
 			public Input(params string[] lines) : base(string.Join("\n", lines) + "\nquit\n") { }
 
@@ -32,7 +33,9 @@ namespace Velvario.Tests.App005
 				if (line == "opened")
 					SpinWait.SpinUntil(() => (Opened = OnMainThread(() => NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>()
 						.Select(d => d.fileLocation).FirstOrDefault(l => l?.isTemplate == true)?.FullPath)) != null, TimeSpan.FromSeconds(30));
-				return line == "results" || line == "opened" ? base.ReadLine() : line;
+				if (line == "no results")
+					NoResults = SpinWait.SpinUntil(() => OnMainThread(() => NSApplication.SharedApplication.Windows.SelectMany(w => NoResultsTexts(w.ContentView)).Any()), TimeSpan.FromSeconds(30));
+				return line == "results" || line == "opened" || line == "no results" ? base.ReadLine() : line;
 			}
 
 			static T OnMainThread<T>(Func<T> value)
@@ -41,6 +44,11 @@ namespace Velvario.Tests.App005
 				NSApplication.SharedApplication.InvokeOnMainThread(() => result = value());
 				return result;
 			}
+
+			static IEnumerable<NSTextField> NoResultsTexts(NSView view) =>
+				view == null || view.Hidden ? Enumerable.Empty<NSTextField>()
+				: view is NSTextField text && text.AttributedStringValue?.Value?.StartsWith("We couldn't find any templates") == true ? new[] { text }
+				: view.Subviews.SelectMany(NoResultsTexts);
 
 			static IEnumerable<TemplateBox> Boxes(NSView view) =>
 				view is TemplateBox box ? new[] { box } : view?.Subviews.SelectMany(Boxes) ?? Enumerable.Empty<TemplateBox>();
@@ -71,6 +79,23 @@ namespace Velvario.Tests.App005
 			Assert.Equal(Services.Url + "/onlinetemplates/templates/Commercial%20Construction.mpp", input.Opened);
 			var tasks = EngineProject.Reopen(File.ReadAllBytes(saved), saved).AllTasks.Cast<Task>();
 			Assert.DoesNotContain(tasks, t => t.Name == "Design");
+		}
+
+		/// <summary>
+		/// File tab > New: a search while the online templates service cannot be reached ends in the
+		/// "no templates found" page, not in a spinner that never stops.
+		/// </summary>
+		[Fact]
+		public void ASearchWithTheTemplatesServiceUnreachableShowsNoResults()
+		{
+			var f = EngineProject.Create(new DateTime(2026, 12, 14));
+			EngineProject.Add(f, "Design", "3d");
+			var path = EngineProject.Save(f, "templates-offline");
+
+			var input = new Input("MyDocument.ribbonBar@20,-18", "BackStageView.menu[1]", "BackStageView.newSearchTextField=construction", "no results");
+			TheApplication.Main(input, path);
+
+			Assert.True(input.NoResults);
 		}
 	}
 }
