@@ -138,6 +138,17 @@ namespace Velvario.Tests.App005
             Assert.True(sprints.Last().Finish.Date >= new DateTime(2027, 3, 1));
         }
 
+        /// <summary>Custom date chosen for the sprints but no date picked: OK saves no custom date.</summary>
+        [Fact]
+        public void SprintsThroughACustomDateLeftUnpickedSaveNoCustomDate()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            Run(f, "MyDocument.agileButton", "AgileMethodology.scrumRadioBtn", "AgileMethodology.okBtn", "MyDocument.scrumManageBtn",
+                "ManageSprintsDialog.sprintThroughCombo=Custom date", "ManageSprintsDialog.okBtn", "AppDelegate.saveMenuItem", "quit");
+            Assert.False(EngineProject.Reopen(File.ReadAllBytes(Path), Path).ProjectHeader.IsAgileFinishDateCustom);
+        }
+
         [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
