@@ -149,6 +149,19 @@ namespace Velvario.Tests.App005
             Assert.False(EngineProject.Reopen(File.ReadAllBytes(Path), Path).ProjectHeader.IsAgileFinishDateCustom);
         }
 
+        /// <summary>A date typed over a selected date of the progress lines replaces it.</summary>
+        [Fact]
+        public void ADateTypedOverASelectedProgressLineDateReplacesIt()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            ValdeTra.Support.Collections.ArrayList dates = null;
+            Run(f, "MyDocument.progressLinesButton", "ProgressLinesDialog.displaySelectedCheckBox=on",
+                "ProgressLinesDialog.selectedDatesGrid[0,0]=12/15/2026", "ProgressLinesDialog.selectedDatesGrid[0,0]=12/16/2026",
+                "ProgressLinesDialog.okButton", (Action)(() => dates = Document.mppFile.ActiveViewData.ProgressLines.ProgressLinesDateList.List), "quit");
+            Assert.Equal(new[] { new DateTime(2026, 12, 16) }, dates.Cast<DateTime>().Select(d => d.Date).ToArray());
+        }
+
         [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
