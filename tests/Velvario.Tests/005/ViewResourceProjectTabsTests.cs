@@ -277,6 +277,29 @@ namespace Velvario.Tests.App005
             Assert.True(EngineProject.Reopen(File.ReadAllBytes(Path), Path).RestrictionManager.AreAnyRestriction);
         }
 
+        /// <summary>An email selected in the permissions of Protect Editing is removed: the project is protected without it.</summary>
+        [Fact]
+        public void AnEmailRemovedFromTheProtectEditingPermissionsIsNotSaved()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            f.RestrictionManager.ProjectAccessData.TeamMemberEmails.Add("ann@example.test");
+            try
+            {
+                RunOnBusinessPlan(f, (Action)(() => AppDelegate.Instance.SetLicense()), "MyDocument.protectPlanButton", "ProtectPlanPopover.protectEditingButton",
+                    "ProtectEditingDialogController.permissionsButton", "PermissionsDialogController.emailsTableView[0]", "PermissionsDialogController.removeButton",
+                    "PermissionsDialogController.okButton", "ProtectEditingDialogController.passwordInput=pw", "ProtectEditingDialogController.okButton",
+                    "ConfirmPasswordDialogController.passwordInput=pw", "ConfirmPasswordDialogController.okButton", "quit");
+            }
+            finally
+            {
+                AppDelegate.Instance?.SetLicense();
+            }
+            var saved = EngineProject.Reopen(File.ReadAllBytes(Path), Path).RestrictionManager;
+            Assert.True(saved.AreAnyRestriction);
+            Assert.Empty(saved.ProjectAccessData.TeamMemberEmails);
+        }
+
         [Fact]
         public void RiskIsEnabledFromTheRibbon()
         {
