@@ -63,6 +63,30 @@ namespace Velvario.Tests.App005
             Assert.True(EngineProject.Task(f, "Bravo").Summary.Bool);
         }
 
+        /// <summary>
+        /// Go To 0 with the project summary task shown and its subtasks hidden: the summary's own row is found, no
+        /// warning shows.
+        /// </summary>
+        [Fact]
+        public void GoToFindsTheCollapsedProjectSummary()
+        {
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            MPPFile f;
+            try
+            {
+                f = Run("MyDocument.projectSummaryTaskCheckbox=on", At(19, 0), "MyDocument.outlineButton", "OutlinePopoverVelvario.hideSubtasksButton",
+                    "MyDocument.goToButton", "GoToDialog.idTextField=0", "GoToDialog.okButton");
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            Assert.True(f.AllTasks.Cast<Task>().Single(t => t.UniqueID == 0).Collapsed);
+            Assert.DoesNotContain(AppDelegate.lang.ValueForKey("kFRMGoTo_Message4").Replace("\\n", "\n"), error.ToString());
+        }
+
         [Fact]
         public void PasteInsertsTheCopiedRowAtTheSelectedCell()
         {
