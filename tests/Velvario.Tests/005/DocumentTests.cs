@@ -78,6 +78,17 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Design", "Build" }, Names(Reopen(existing)));
         }
 
+        /// <summary>New from Existing on a file that is no project tells so in an alert, and the application goes on to quit.</summary>
+        [Fact]
+        public void NewFromExistingOnAFileThatIsNoProjectTellsSo()
+        {
+            string bad = Temp("bad");
+            File.WriteAllText(bad, "This is no project file.");
+            Run("AppDelegate.newFromExistingMenuItem\n" + bad + "\nquit\n");
+
+            Assert.Empty(NSDocumentController.SharedDocumentController.Documents);
+        }
+
         /// <summary>
         /// A Project 2010+ file with a password asks for it when it opens; given the right one it opens,
         /// and saved again (Save in the prompt of quit) it keeps the password.
