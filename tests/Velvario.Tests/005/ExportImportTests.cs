@@ -221,6 +221,30 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Project Status exported as XML for CostProject's Build under the deadline and max cost status method,
+        /// its max cost (Cost1) $1,000: the over-budget task's Cost is its cost, $5,760.
+        /// </summary>
+        [Fact]
+        public void ProjectStatusXmlGivesTheOverBudgetTasksCost()
+        {
+            string xml = Temp(".xml");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "48");
+            var build = EngineProject.Add(f, "Build", "15d");
+            build.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            f.ProjectTaskStatusMethod.SetTaskStatusMethod(new ValdeTra.src.support.TaskStatusMethod.TaskStatusMethodModel
+                { TaskStatusMethodType = ValdeTra.src.support.TaskStatusMethod.ProjectTaskStatusMethod.DEADLINE_MAX_COST, MaxCostFieldId = 1, StatusTableId = -1 });
+            MPPFields.SetTaskPropertyValue(f.ProjectTaskStatusMethod.MaxCostCustomFieldId, build, new MPPCost(f, 1000m));
+            Run(EngineProject.Save(f, "r18"), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[5]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=XML", "ChooseReportExportType.okButton", xml));
+
+            var task = System.Xml.Linq.XDocument.Load(xml).Descendants("OverBudget_Tasks").Single().Element("Task");
+            Assert.Equal("Build", task.Element("Name").Value);
+            Assert.Equal("$5,760.00", task.Element("Cost").Value);
+        }
+
+        /// <summary>
         /// Cash Flow exported as CSV: its weeks end with the one that holds the finish, Sunday 12/27/2026.
         /// </summary>
         [Fact]
