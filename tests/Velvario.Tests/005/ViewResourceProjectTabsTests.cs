@@ -259,6 +259,25 @@ namespace Velvario.Tests.App005
             Assert.Equal(40m, bob.StandardRate.Cost);
         }
 
+        /// <summary>
+        /// Project Information under the deadline and max cost status method, costs shown as "1,000.00 $": a
+        /// deadline typed in is kept on OK, the max cost the field shows being read back as a valid amount.
+        /// </summary>
+        [Fact]
+        public void ProjectInformationKeepsADeadlineWithTheCostSymbolAfterASpace()
+        {
+            var f = EngineProject.Build();
+            f.CurrencySettings.SymbolPosition = 3;
+            f.UpdateCurrencyFormat();
+            f.ProjectTaskStatusMethod.SetTaskStatusMethod(new ValdeTra.src.support.TaskStatusMethod.TaskStatusMethodModel
+                { TaskStatusMethodType = ValdeTra.src.support.TaskStatusMethod.ProjectTaskStatusMethod.DEADLINE_MAX_COST, MaxCostFieldId = 1, StatusTableId = -1 });
+            RunOnBusinessPlan(f, "MyDocument.projectInfoButton", "ProjectInfoWindow.deadlineDate=1/29/2027", "ProjectInfoWindow.okButton",
+                "AppDelegate.saveMenuItem", "quit");
+
+            var project = EngineProject.Reopen(File.ReadAllBytes(Path), Path).getTaskByUniqueID(0);
+            Assert.Equal(new DateTime(2027, 1, 29), project.Deadline.Date.Date);
+        }
+
         [Fact]
         public void ProtectEditingFromTheRibbonIsSaved()
         {
