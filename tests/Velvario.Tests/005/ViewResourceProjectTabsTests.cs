@@ -87,6 +87,25 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "C", "A", "B" }, rows);
         }
 
+        /// <summary>
+        /// Text1 renamed Budget and the tasks sorted by it in Sort By; Sort By opened again (showing the field's plain
+        /// title) and Sort pressed keeps that sort.
+        /// </summary>
+        [Fact]
+        public void SortByACustomNamedFieldSortsAgain()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            foreach (var (name, text) in new[] { ("A", "2"), ("B", "3"), ("C", "1") })
+                EngineProject.Add(f, name, "1d").SetField(Column.TASK_TEXT1, text);
+            string[] rows = null;
+            var run = System.Threading.Tasks.Task.Run(() => Run(f, "MyDocument.customFieldsButton", "CustomFieldsDialog.fieldsListView[0]",
+                "CustomFieldsDialog.renameButton", "RenameFieldDialog.newNameTextField=Budget", "RenameFieldDialog.okButton", "CustomFieldsDialog.okButton",
+                "MyDocumentController.sortMenuItem", "SortByWindow.criteria1Combo=Text1 (Budget)", "SortByWindow.sortButton",
+                "MyDocumentController.sortMenuItem", "SortByWindow.sortButton", (Action)(() => rows = Rows()), "quit"));
+            Assert.True(run.Wait(TimeSpan.FromMinutes(2)), "the second sort never ended");
+            Assert.Equal(new[] { "C", "A", "B" }, rows);
+        }
+
         [Fact]
         public void CompareProjectsShowsTheComparedRows()
         {
