@@ -959,43 +959,54 @@ namespace Velvario.ProjectMac.CustomViews.FontController
                 }
 			};
 
-			// Both branches catch text that is not a number, or a size outside 4–127, and show a
-			// message.
+			// Text that is not a number, or a size outside 4–127, shows a message and puts the size
+			// picked before back; a valid size, rounded, is applied.
+			void ApplyTypedTextSize(Action<float> apply)
+			{
+				try
+				{
+					var size = float.Parse(textSizeComboBox.StringValue);
+					//Hack out slider animation bug
+					size = (float)Math.Round((double)size, 1);
+					
+					// Sizes are accepted only in the range 4–127 inclusive.
+					if(size < 4 || size > 127)
+					{
+						throw new Exception();
+					}
+					else
+					{
+						textSizeComboBox.StringValue = size.ToString();
+						apply(size);
+					}
+				}
+				catch
+				{
+					NSAlert alert = new NSAlert()
+					{
+						AlertStyle = NSAlertStyle.Informational, MessageText = "", 
+						InformativeText = AppDelegate.lang.ValueForKey("kTextStyles_InvalidSize_Msg")
+					};
+					// change the window title
+					alert.Window.Title = "Project Plan 365";
+					alert.AddButton(AppDelegate.lang.ValueForKey("kFRMCustomAutoFilter_Ok"));
+					alert.RunModal();
+					textSizeComboBox.SelectItem((nint)oldTextSize);										
+				}
+			}
+
+			// Both branches apply the typed size through ApplyTypedTextSize.
 			textSizeComboBox.EditingEnded += (sender, e) =>
 			{
 				if (_document.IsCurrentTimelineScreen())
 				{
 					// The index saved when editing began is reselected only when the typed size is
 					// refused, so the parsed value is what was typed.
-					try
+					ApplyTypedTextSize(size =>
 					{
-						var size = float.Parse(textSizeComboBox.StringValue);
-						//Hack out slider animation bug
-						size = (float)Math.Round((double)size, 1);
-
-						// Sizes are accepted only in the range 4–127 inclusive.
-						if (size < 4 || size > 127)
-						{
-							throw new Exception();
-						}
-						else
-						{
-							textSizeComboBox.StringValue = size.ToString();
-							_document.TimelineScreen?.Controller.OnTextSizeUpdated(textSizeComboBox.StringValue);
-							HTrack.TrackEvent(HTrack.Events.HPM_TM_Font_Controller);
-						}
-					}
-					catch
-					{
-						NSAlert alert = new NSAlert()
-						{
-							AlertStyle = NSAlertStyle.Informational, MessageText = "", 
-							InformativeText = AppDelegate.lang.ValueForKey("kTextStyles_InvalidSize_Msg")
-						};
-						alert.AddButton(AppDelegate.lang.ValueForKey("kFRMCustomAutoFilter_Ok"));
-						alert.RunModal();
-						textSizeComboBox.SelectItem(oldTextSize);
-					}
+						_document.TimelineScreen?.Controller.OnTextSizeUpdated(textSizeComboBox.StringValue);
+						HTrack.TrackEvent(HTrack.Events.HPM_TM_Font_Controller);
+					});
 				}
 				else
 				{
@@ -1020,35 +1031,7 @@ namespace Velvario.ProjectMac.CustomViews.FontController
 						return;
 					}
 
-					try
-					{
-						var size = float.Parse(textSizeComboBox.StringValue);
-						//Hack out slider animation bug
-						size = (float)Math.Round((double)size, 1);
-						
-						if(size < 4 || size > 127)
-						{
-							throw new Exception();
-						}
-						else
-						{
-							textSizeComboBox.StringValue = size.ToString();
-							Global.app.activeView?.UpdateTextStyle(TextStyleFields.TextStyleSize, size);							
-						}
-					}
-					catch
-					{
-						NSAlert alert = new NSAlert()
-						{
-							AlertStyle = NSAlertStyle.Informational, MessageText = "", 
-							InformativeText = AppDelegate.lang.ValueForKey("kTextStyles_InvalidSize_Msg")
-						};
-						// change the window title
-						alert.Window.Title = "Project Plan 365";
-						alert.AddButton(AppDelegate.lang.ValueForKey("kFRMCustomAutoFilter_Ok"));
-						alert.RunModal();
-						textSizeComboBox.SelectItem((nint)oldTextSize);										
-					}
+					ApplyTypedTextSize(size => Global.app.activeView?.UpdateTextStyle(TextStyleFields.TextStyleSize, size));
 				}
 			};			
 		}
