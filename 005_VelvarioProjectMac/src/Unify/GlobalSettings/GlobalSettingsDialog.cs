@@ -1076,10 +1076,11 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
             if (!reportsSelected || file == null)
                 return null;
 
-            // This index is used against FileReportsAll, the unfiltered list.
+            // This index is used against the list the file reports table is currently bound to.
             var targetItemIndex = (int) fileReportsTableView.SelectedRow;
-            if (targetItemIndex >= 0 && targetItemIndex < FileReportsAll.Count)
-                return FileReportsAll[targetItemIndex];
+            var boundReports = (fileReportsTableView.DataSource as OrganizerDataSource)?.DataSource ?? FileReportsAll;
+            if (targetItemIndex >= 0 && targetItemIndex < boundReports.Count)
+                return boundReports[targetItemIndex];
             return null;
         }
 
