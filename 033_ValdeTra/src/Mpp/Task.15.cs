@@ -281,7 +281,7 @@ namespace ValdeTra.Mpp
         private bool SetFieldResourceNames(string value)
         {
             List<KeyValuePair<Resource, decimal>> wanted = new List<KeyValuePair<Resource, decimal>>();
-            foreach (string part in value.Split(new[] { ';', ',' }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string part in Regex.Split(value, @"[;,](?![^\[\]]*\])"))
             {
                 string name = part.Trim();
                 decimal units = -1.0M;
