@@ -87,6 +87,9 @@ namespace Velvario.ProjectMac.Unify.Team
         /// </summary>
         void RadioPassword_Activated(object sender, EventArgs e)
         {
+            if (radioLink.State == NSCellStateValue.Off)
+                return;
+
             radioLink.State = NSCellStateValue.Off;
 
             float verticalAdjust = 90 + (sendValue ? 60 : 0);
