@@ -111,19 +111,31 @@ namespace Velvario.ProjectMac.Unify.Team
             if (!MacUtils.isInternetAvailable(true))
             {
 
-                var alert = new NSAlert()
+                BeginInvokeOnMainThread(() =>
                 {
-                    MessageText = "You need internet connection for this option"
-                };
-                alert.RunModal();
+                    var alert = new NSAlert()
+                    {
+                        MessageText = "You need internet connection for this option"
+                    };
+                    alert.RunModal();
+                });
                 return;
             }
 
             ToggleContentVisibility(true);
 
-            await LoadTeamData();
-
-            ToggleContentVisibility(false);
+            try
+            {
+                await LoadTeamData();
+            }
+            catch (Exception ex)
+            {
+                BeginInvokeOnMainThread(() => ErrorHandler.ShowMessage(ex.Message, NSAlertStyle.Warning));
+            }
+            finally
+            {
+                ToggleContentVisibility(false);
+            }
         }
 
 
