@@ -87,8 +87,8 @@ namespace VelvaRa
 
         public void GetDataSetFromCsvFile()
         {
-            // The file path always opens as ASCII here, whatever CsvCurrentEncoding holds.
-            StreamReader reader = new StreamReader(_fileName, Encoding.ASCII);
+            // The file path opens with the encoding held in CsvCurrentEncoding.
+            StreamReader reader = new StreamReader(_fileName, CsvCurrentEncoding);
             GetDataSetFromCsvFile(reader);
             reader.Dispose();
         }
@@ -97,7 +97,7 @@ namespace VelvaRa
             // Rewinds so every parse starts at the first byte; the reader is left undisposed so
             // the memory stream stays open for later parses.
             _csvFileStream.Seek(0, SeekOrigin.Begin);
-            StreamReader reader = new StreamReader(_csvFileStream);
+            StreamReader reader = new StreamReader(_csvFileStream, CsvCurrentEncoding);
 
             GetDataSetFromCsvFile(reader);
         }
