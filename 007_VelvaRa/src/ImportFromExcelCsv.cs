@@ -899,7 +899,7 @@ namespace VelvaRa
                     {
                         object newValue = GetCorectValueForField(taskField, row[sortedCellIndex].Value, taskTable);
                         var isAutoScheduled = newTask.TaskMode.TaskMode == MPPTaskModeEnum.AUTO_SCHEDULED;
-                        var valueForField = newTask.UniqueID == 1144 ? "143" : newValue.ToString();
+                        var valueForField = newValue.ToString();
                         newTask.SetField(PredecessorsField, valueForField, isAutoScheduled, false);
                     }
                 }

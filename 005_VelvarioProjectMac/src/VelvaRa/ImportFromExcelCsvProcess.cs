@@ -321,7 +321,7 @@ namespace VelvaRa
                     {
                         object value = GetCorectValueForField(fieldType, row[columnToSet].Value, taskTable);
                         bool isTaskAutomatic = task.TaskMode.TaskMode == MPPTaskModeEnum.Automatic;
-                        var outlineValue = task.UniqueID == 1144 ? "143" : value.ToString();
+                        var outlineValue = value.ToString();
                         task.SetField(fieldType,
                             outlineValue,
                             isTaskAutomatic,
