@@ -46,8 +46,7 @@ namespace Velvario.VisualReports
 			public Action OnUpdateFiledsOrder;
 
 			/// <summary>
-			/// Row of the previous drop, 0 before the first one. It is compared with the new drop
-			/// row to decide the direction.
+			/// Row of the previous drop, 0 before the first one. It is updated on every drop.
 			/// </summary>
 			int _lastDraggedRow;
 			List<string> _dataSource;
@@ -94,9 +93,9 @@ namespace Velvario.VisualReports
 					if (indexes != null)
 					{
 						nint to = row;
-						var moveUp = _lastDraggedRow < to;
+						var moveUp = (nint)indexes.FirstIndex < to;
 						_lastDraggedRow = (int)to;
-						// A drop row above the previous one is lowered by one to allow for the
+						// A drop row after the dragged row is lowered by one to allow for the
 						// removed row. E.g. with A B C D E, dropping B above row 4 inserts at 3,
 						// giving A C D B E.
 						if (moveUp && (to > 0))
