@@ -123,7 +123,7 @@ namespace Velvario.ProjectMac
 			eventArgs.Graphics.Clear (Color.White);
 			// Page numbers from the print operation start at 1, while the report indexes its pages
 			// from 0, so page 1 draws report page 0.
-			_report.PrintPage(eventArgs, (int)NSPrintOperation.CurrentOperation.CurrentPage - 1);
+			_report.PrintPage(eventArgs, NSPrintOperation.CurrentOperation != null ? (int)NSPrintOperation.CurrentOperation.CurrentPage - 1 : 0);
 		}
 		private void  SetPaperSizes()
 		{
