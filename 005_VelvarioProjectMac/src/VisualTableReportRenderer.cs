@@ -140,6 +140,10 @@ namespace Velvario.ProjectMac
                     (NSPrintOperation.CurrentOperation.PrintPanel.AccessoryControllers()[0] as ViewAccessoryController).ChangeSettingToRefreshPreview();
                 }
             }
+            if (NSPrintOperation.CurrentOperation == null)
+            {
+                return;
+            }
             // The graphics object keeps state from the previous page, so it is wiped to white
             // before every page; without this, earlier page content would show through.
             eventArgs.Graphics.Clear(Color.White);   // Necessary to clear since graphics object is stateful.
