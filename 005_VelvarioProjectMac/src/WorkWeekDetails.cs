@@ -110,7 +110,15 @@ namespace Velvario.ProjectMac
             		// they are validated and saved before the selected index moves to the new row.
             		if(_validationsPending ==true) 
 					{
-            			ValidateAndSetWorkingTimes();
+            			if (!ValidateAndSetWorkingTimes())
+            			{
+            				// Keep the previous day selected so its unsaved edits stay in the grid.
+            				daysOfWeekGrid.selectionMatrix.Set(select.row, select.col, false);
+            				daysOfWeekGrid.selectionMatrix.Set(_selectedIndexOfDayOfWeekGrid, 0, true);
+            				daysOfWeekGrid.SelectionFocus = new BitMatrix.Coord (_selectedIndexOfDayOfWeekGrid, 0);
+            				daysOfWeekGrid.ReloadData();
+            				return;
+            			}
             		}
 
 					_selectedIndexOfDayOfWeekGrid = select.row;
