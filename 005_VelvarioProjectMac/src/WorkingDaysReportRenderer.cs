@@ -274,13 +274,13 @@ namespace Velvario.ProjectMac
 					{
 					   var fromDate = _report.mFile.OptionsViewDate.GetDefaultDate (item.FromDate,_report.mFile);
                        // Date text becomes an element name, so spaces and slashes become
-                       // underscores and colons become hyphens. A string such as "5/3/2024 8:00"
-                       // becomes "5_3_2024_8-00". A name that starts with a digit is rejected by
-                       // CreateNode.
-                       fromDate = fromDate.Replace (" ", "_").Replace ("/", "_").Replace (":", "-");
+                       // underscores and colons become hyphens, and a leading digit, which
+                       // CreateNode rejects, is escaped. A string such as "5/3/2024 8:00" becomes
+                       // "_x0035__3_2024_8-00".
+                       fromDate = XmlConvert.EncodeLocalName (fromDate.Replace (" ", "_").Replace ("/", "_").Replace (":", "-"));
 
 					   var toDate = _report.mFile.OptionsViewDate.GetDefaultDate (item.ToDate,_report.mFile);
-                       toDate = toDate.Replace (" ", "_").Replace ("/", "_").Replace (":", "-");
+                       toDate = XmlConvert.EncodeLocalName (toDate.Replace (" ", "_").Replace ("/", "_").Replace (":", "-"));
 					
 					   // A single-day exception uses one date as its name; a range joins both
 					   // dates with "_-_".
