@@ -562,7 +562,8 @@ namespace Velvario.ProjectMac
 
 			// Ordering makes row indexes match m_OrderedResourceNames, which IsTeamMember,
 			// GetResourceNameAtIndex and SelectResource rely on.
-			m_OrderedResourceNames = m_ResourcesDictionary.Keys.OrderBy(resourceName => resourceName).ToList();
+			m_OrderedResourceNames.Clear();
+			m_OrderedResourceNames.AddRange(m_ResourcesDictionary.Keys.OrderBy(resourceName => resourceName));
 			DataSource = new ComboBoxDataSource (m_OrderedResourceNames);
 		}
 
