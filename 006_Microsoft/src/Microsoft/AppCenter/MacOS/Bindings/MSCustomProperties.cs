@@ -25,7 +25,7 @@ namespace Microsoft.AppCenter.MacOS.Bindings
 
 		const string selSetString_ForKey_ = "setString:forKey:";
 		static readonly IntPtr selSetString_ForKey_Handle = Selector.GetHandle ("setString:forKey:");
-		public override nint ClassHandle { get { return class_ptr; } }
+		public override IntPtr ClassHandle { get { return class_ptr; } }
 
 		[EditorBrowsable (EditorBrowsableState.Advanced)]
 		[Export ("init")]
