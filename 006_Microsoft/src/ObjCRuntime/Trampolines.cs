@@ -22,9 +22,9 @@ namespace ObjCRuntime
 				var descriptor = (BlockLiteral *) block;
 				var del = (global::Microsoft.AppCenter.MacOS.Bindings.MSLogHandler) (descriptor->Target);
 				if (del != null) {
-					// The provider arrives as a native function pointer and is wrapped as a
-					// managed delegate, and the level is widened through ulong into the enum.
-					del ((global::Microsoft.AppCenter.MacOS.Bindings.MSLogMessageProvider) Marshal.GetDelegateForFunctionPointer (arg0, typeof (global::Microsoft.AppCenter.MacOS.Bindings.MSLogMessageProvider)), (global::Microsoft.AppCenter.MacOS.Bindings.MSLogLevel) (ulong) arg1, arg2, arg3, arg4);
+					// The provider arrives as a native block and is wrapped as a managed
+					// delegate, and the level is widened through ulong into the enum.
+					del (new NIDMSLogMessageProvider ((BlockLiteral *) arg0).Invoke, (global::Microsoft.AppCenter.MacOS.Bindings.MSLogLevel) (ulong) arg1, arg2, arg3, arg4);
 				}
 			}
 
@@ -93,7 +93,7 @@ namespace ObjCRuntime
 				ObjCRuntime.Runtime.ReleaseBlockOnMainThread (blockPtr);
 			}
 
-			string Invoke ()
+			internal string Invoke ()
 			{
 				return NSString.FromHandle (invoker (blockPtr));
 			}
