@@ -18,14 +18,14 @@ namespace VelvaRa
         }
 
         /// <summary>
-        /// The "Windows (ANSI)" choice maps to Encoding.ASCII, so bytes above 127 decode as '?'
-        /// rather than as a code page character.
+        /// The "Windows (ANSI)" choice maps to the Windows code page 1252, so bytes above 127
+        /// decode as its characters.
         /// </summary>
         public static CsvEncoding WindowsAnsi
         {
             get
             {
-                return new CsvEncoding("Windows (ANSI)", Encoding.ASCII);
+                return new CsvEncoding("Windows (ANSI)", CodePagesEncodingProvider.Instance.GetEncoding(1252));
             }
         }
 

@@ -82,9 +82,9 @@ namespace VelvaRa
         {
             get
             {
-                // The "Windows (ANSI)" choice maps to Encoding.ASCII, so bytes above 127 are not
-                // read as their ANSI characters.
-                return new CsvEncoding("Windows (ANSI)", Encoding.ASCII);
+                // The "Windows (ANSI)" choice maps to the Windows code page 1252, so bytes above
+                // 127 are read as their ANSI characters.
+                return new CsvEncoding("Windows (ANSI)", CodePagesEncodingProvider.Instance.GetEncoding(1252));
             }
         }
         public static CsvEncoding Unicode
