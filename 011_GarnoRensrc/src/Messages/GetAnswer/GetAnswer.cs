@@ -86,10 +86,8 @@ namespace GarnoRen.src.Messages.GetAnswer
                 if (string.IsNullOrEmpty(text))
                     return false;
 
-                // Regex.Match returns only the first placeholder and its Captures holds just that
-                // one, so later placeholders are not checked here.
-                Match match = Regex.Match(text, @"###[^#]+###", RegexOptions.None, TimeSpan.FromSeconds(10));
-                if (match.Success)
+                // Every placeholder in the template is checked against the registered names.
+                foreach (Match match in Regex.Matches(text, @"###[^#]+###", RegexOptions.None, TimeSpan.FromSeconds(10)))
                 {
                     foreach (Capture capture in match.Captures)
                     {
