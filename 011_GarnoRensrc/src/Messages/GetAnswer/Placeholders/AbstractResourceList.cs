@@ -63,9 +63,10 @@ namespace GarnoRen.src.Messages.GetAnswer.Placeholders
                     Items = formattedResources,
                     Index = 0,
                 }, Formatting.None, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
-                // The JSON goes into a single-quoted JS string; a quote or backslash in the JSON
-                // would break that literal.
-                stringBuilder.Append($"<script>var {jsIdName} = JSON.parse('{jsScript}'); </script>");
+                // The JSON goes into a single-quoted JS string, so its backslashes and quotes are
+                // escaped for that literal.
+                string jsLiteral = jsScript.Replace("\\", "\\\\").Replace("'", "\\'");
+                stringBuilder.Append($"<script>var {jsIdName} = JSON.parse('{jsLiteral}'); </script>");
 
                 // The next prompt appears only past five items; the onload image runs a script
                 // hiding every earlier prompt but the last.

@@ -76,7 +76,8 @@ namespace GarnoRen.src.Messages.GetAnswer.Placeholders
                     Items = formattedTasks,
                     Index = 0,
                 }, Formatting.None, new JsonSerializerSettings { StringEscapeHandling = StringEscapeHandling.EscapeNonAscii });
-                stringBuilder.Append($"<script>var {jsIdName} = JSON.parse('{jsScript}'); </script>");
+                string jsLiteral = jsScript.Replace("\\", "\\\\").Replace("'", "\\'");
+                stringBuilder.Append($"<script>var {jsIdName} = JSON.parse('{jsLiteral}'); </script>");
 
                 if (tasks.Length > 5)
                 {
