@@ -138,7 +138,7 @@ namespace Velvario.Graph.Mpp.Models
                 Work = mppTask.Work.Span(),
                 Progress = (int)mppTask.PercentComplete,
                 WorkStartedDate = mppTask.ActualStart,
-                WorkFinishedDate = mppTask.Finish,
+                WorkFinishedDate = mppTask.ActualFinish,
                 Deadline = mppTask.Deadline,
                 DeadlineString = mppTask.Deadline.ToString(),
                 ResourceAssignments = mppTask.ResourceAssignments
