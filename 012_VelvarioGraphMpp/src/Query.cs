@@ -370,7 +370,7 @@ namespace Velvario.Graph.Mpp
 							.Where(t => t != null
 								&& !t.Summary
 								&& !t.IsNull
-								&& t.Start.Date >= weekResult.Begin
+								&& t.Finish.Date >= weekResult.Begin
 								&& t.Start.Date <= weekResult.End
 								&& t.ResourceAssignments != null
 								&& t.ResourceAssignments.Any(ra =>
@@ -571,6 +571,9 @@ namespace Velvario.Graph.Mpp
 
 			// Max throws on an empty sequence. The query is re-run for the Where, so every
 			// resource is converted twice.
+			if (!projectResources.Any())
+				return new List<ResourceModel>().AsQueryable();
+
 			var maxCost = projectResources.Max(r => r.StandardRate);
 
 			return projectResources.Where(r => r.StandardRate == maxCost ).AsQueryable();
@@ -590,8 +593,10 @@ namespace Velvario.Graph.Mpp
 				.Select(task => TaskModel.FromMpp(mpp, task))
 				.Where(t => !t.IsSummary && !t.IsMilestone); // Exclude summary tasks and milestones
 
-			// Max throws when no task passes the filter; GetProjectBudgetEmailFields calls this
-			// inside its try.
+			// Max throws when no task passes the filter, so that case returns no task.
+			if (!projectTasks.Any())
+				return new List<TaskModel>().AsQueryable();
+
 			var maxCost = projectTasks.Max(t => t.Cost);
 
 			return projectTasks.Where(t => !t.IsSummary && !t.IsMilestone && t.Cost == maxCost).AsQueryable();
@@ -608,6 +613,9 @@ namespace Velvario.Graph.Mpp
 				.Cast<Task>()
 				.Select(task => TaskModel.FromMpp(mpp, task))
 				.Where(t => !t.IsSummary && !t.IsMilestone); // Exclude summary tasks and milestones
+
+			if (!projectTasks.Any())
+				return new List<TaskModel>().AsQueryable();
 
 			var maxBaselineCost = projectTasks.Max(t => t.BaselineCost);
 
@@ -686,11 +694,10 @@ namespace Velvario.Graph.Mpp
 
 						for (DateTime date = taskStart; date <= taskEnd; date = date.AddDays(1))
 						{
-							// Days outside the project's start and finish are skipped. The bounds
-							// keep their time of day while the loop date is at midnight, so the
-							// first project day is included only if the project starts exactly at
-							// midnight.
-							if (date < projectStart || date > projectEnd) continue;
+							// Days outside the project's start and finish are skipped. The start
+							// bound is compared by date, so the first project day is included
+							// whatever the project's start time.
+							if (date < projectStart.Date || date > projectEnd) continue;
 
 							// Skip non-working days
 							if (!IsWorkingDay(resource, date))
