@@ -57,7 +57,9 @@ public class QueryableStringInvariantContainsHandler : QueryableStringOperationH
                     _containsMethod,
                     Expression.Constant(str.ToLower()));
                 
-            return invariant;
+            return Expression.AndAlso(
+                Expression.NotEqual(instance, Expression.Constant(null, instance.Type)),
+                invariant);
         }
         // Thrown when the parsed value is not a string, including a null filter value.
         throw new InvalidOperationException();
