@@ -290,6 +290,7 @@ namespace Velvario.GlobalTemplate.Standard
                         ToTime3 = ex.ToTime3,
                         IsWorking = ex.IsWorking,
                         MonthDay = new DateTime(1, 1, ex.MonthDay),
+                        MonthWeek = (MPXCalendarException.MonthWeekType)ex.MonthWeek,
                         WeekDay = (DayOfWeek)ex.MonthWeekDay,
                         YearDate = ex.YearDate,
                         WeekDays = (MPXCalendarException.RecurrenceDays)ex.WeekDays,
@@ -346,7 +347,8 @@ namespace Velvario.GlobalTemplate.Standard
             if (options.TaskStatusMethodIndex == 1)
             {
                 var idMaxCustomField = GetMaxCostCustomFieldID(options.MaxCostFieldId);
-                ((CustomField)file.Task_Custom_Fields[idMaxCustomField]).Name = file.Lang.ValueForKey("kMax_Cost").ToString();
+                if (idMaxCustomField != -1)
+                    ((CustomField)file.Task_Custom_Fields[idMaxCustomField]).Name = file.Lang.ValueForKey("kMax_Cost").ToString();
                 file.SetColumnsTitle();
             }
         }
