@@ -87,12 +87,13 @@ namespace Velvario.EnhancedCalendarView.Web
                                                                     _projectFile.ProjectHeader.ShowProjectSummaryTask);
 
             // Each stored selected resource is marked in the freshly extracted resource list. If a
-            // stored Id is no longer in that list, FirstOrDefault returns null and setting
-            // Selected throws.
+            // stored Id is no longer in that list, FirstOrDefault returns null and that entry is
+            // skipped.
             foreach (var res in _projectFile.EnhancedCalendarDefinition.SelectedResources)
             {
                 var selectableResource = EnhancedCalendarData.Resources.FirstOrDefault(r => r.Resource.Id == res.Id);
-                selectableResource.Selected = true;
+                if (selectableResource != null)
+                    selectableResource.Selected = true;
             }
 
             var lang = _applicationDriver.GetGlobalLanguage();    
