@@ -59,5 +59,14 @@ namespace CylaNex.Core
         public override Int64 Seek(Int64 offset, SeekOrigin origin) => _WrappedStream.Seek(offset, origin);
         public override void SetLength(Int64 value) => _WrappedStream.SetLength(value);
         public override void Write(Byte[] buffer, Int32 offset, Int32 count) => _WrappedStream.Write(buffer, offset, count);
+
+        protected override void Dispose(Boolean disposing)
+        {
+            if (disposing)
+            {
+                _WrappedStream.Dispose();
+            }
+            base.Dispose(disposing);
+        }
     }
 }
