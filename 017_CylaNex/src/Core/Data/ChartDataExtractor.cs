@@ -447,11 +447,11 @@ namespace CylaNex.Core.Data
                 {
                     var data = timePoints.Select(tp => {
                                                    var timephasedField = (TaskTimephasedFields)field;
-                                                   var start = tp.Date;
+                                                   var start = tp;
                                                    // Each bucket runs from the time point to Count
                                                    // units later. Example: Weeks with Count 2 covers
                                                    // two weeks per point.
-                                                   var finish = GanttUnit.AddUnit(tp.Date, units, chartDef.Timescale.Count);
+                                                   var finish = GanttUnit.AddUnit(tp, units, chartDef.Timescale.Count);
                                                    var value = task.GetTimephasedFloatValue(timephasedField, start, finish);
 
                                                    return value;
