@@ -687,11 +687,10 @@ namespace CylaNex.ReportDesigner
             ValdeTra.Mpp.MPPFile projectFile = _ApplicationDriver.GetProjectFile();
 
             ReportDesignerConfig reportConfig = new ReportDesignerConfig(projectFile);
-            // Page size sent to the web app is always the portrait width and height of
-            // ExportPaperSize; landscape orientation is only applied through
-            // SetPageSettingsCommand in OnExportPaperSizeChanged.
-            reportConfig.PageWidth = ExportPaperSize.Width;
-            reportConfig.PageHeight = ExportPaperSize.Height;
+            // Page size sent to the web app follows ExportPaperSize, with width and height
+            // swapped when ExportPaperIsLandscape is set.
+            reportConfig.PageWidth = ExportPaperIsLandscape ? ExportPaperSize.Height : ExportPaperSize.Width;
+            reportConfig.PageHeight = ExportPaperIsLandscape ? ExportPaperSize.Width : ExportPaperSize.Height;
             reportConfig.IsEditable = true;
 
             InitializeReportDesignerCommand.SetArguments(Report.Definition, Report.Data, reportConfig)
