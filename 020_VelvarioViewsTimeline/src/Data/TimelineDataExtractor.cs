@@ -1106,7 +1106,7 @@ namespace Velvario.Views.Timeline.src.Data
                         // The search runs on the list as it was before this call, so RowIndex and
                         // FormatId come from the first saved entry for the ID, whether it was
                         // shown or hidden.
-                        var existingTaskBar = ctrl.TimelineDefinition.Tasks.Find(et => task.TaskUniqueID == et.TaskUniqueID);
+                        var existingTaskBar = ctrl.TimelineDefinition.Tasks?.Find(et => task.TaskUniqueID == et.TaskUniqueID);
                         if (existingTaskBar != null)
                         {
                             task.RowIndex = existingTaskBar.RowIndex;
@@ -1178,7 +1178,7 @@ namespace Velvario.Views.Timeline.src.Data
                             milestonesNotOnTimeline.Remove(milestoneDefinition);
                         }
 
-                        var existingMilestone = ctrl.TimelineDefinition.Milestones.Find(m => m.TaskUniqueID == milestone.TaskUniqueID);
+                        var existingMilestone = ctrl.TimelineDefinition.Milestones?.Find(m => m.TaskUniqueID == milestone.TaskUniqueID);
                         if (existingMilestone != null)
                         {
                             milestone.X = existingMilestone.X;
