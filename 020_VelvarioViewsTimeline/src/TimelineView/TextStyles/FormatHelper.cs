@@ -992,9 +992,10 @@ namespace Velvario.Views.Timeline.TimelineView.TextStyles
             {
                 hexColor = hexColor.TrimStart('#');
 
-                // Parses "#RRGGBB" as written, so red ends up in the high byte. For example
-                // "#FF0012" gives 0xFF0012. That is the reverse byte order from HexStringToInt and
+                // Swaps the byte pairs of "#RRGGBB", so red ends up in the low byte. For example
+                // "#FF0012" gives 0x1200FF. That is the same byte order as HexStringToInt and
                 // RgbToInt.
+                hexColor = hexColor.Substring(4, 2) + hexColor.Substring(2, 2) + hexColor.Substring(0, 2);
                 return int.Parse(hexColor, System.Globalization.NumberStyles.HexNumber);
             }
             catch (Exception)
