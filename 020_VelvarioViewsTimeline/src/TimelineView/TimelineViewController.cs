@@ -678,7 +678,12 @@ namespace Velvario.Views.Timeline.TimelineView
                     this.TimelineDefinition.Callouts.Add(newCalloutInfo);
 
                     // A callout needs a matching task bar entry, so one is created from the
-                    // callout when missing. This assumes Tasks is not null.
+                    // callout when missing. A missing task bar list is created first.
+                    if (this.TimelineDefinition.Tasks == null)
+                    {
+                        this.TimelineDefinition.Tasks = new List<TaskBarDefinition>();
+                    }
+
                     bool check = this.TimelineDefinition.Tasks.Any(t => t.TaskUniqueID == newCalloutInfo.TaskUniqueID);
                     if (!check)
                     {
