@@ -1,5 +1,6 @@
 using Velvario.WebViewCommunication.Communication;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Velvario.WebViewCommunication.Commands
 {
@@ -9,12 +10,16 @@ namespace Velvario.WebViewCommunication.Commands
         public object Result { get; set; }
 
         /// <summary>
-        /// This is a direct cast with no conversion: after Json.NET deserialization, Result holds a
-        /// JSON token or primitive, so casting to another type throws InvalidCastException.
+        /// After Json.NET deserialization, Result holds a JSON token or primitive, so values that
+        /// are not already of the requested type are converted through Json.NET.
         /// </summary>
         public T GetResultAs<T>()
         {
-            return (T)Result;
+            if (Result == null)
+                return default(T);
+            if (Result is T)
+                return (T)Result;
+            return JToken.FromObject(Result).ToObject<T>();
         }
 
         public CommandCallResult()
