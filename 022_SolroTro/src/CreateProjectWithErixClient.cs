@@ -67,8 +67,10 @@ namespace SolroTro.src
         public async Task<CreateProjectWithErixResultModel?> GenerateProjectAsync(string title, DateTime startDate, string description, CancellationToken cancellationToken)
         {
             var startResult = await StartGenerateProjectRequestAsync(title, startDate, description);
-            // StartGenerateProjectRequestAsync returns null on any failure, so this dereference
-            // then throws.
+            // StartGenerateProjectRequestAsync returns null on any failure, which is reported to
+            // the caller as an exception.
+            if (startResult == null)
+                throw new InvalidOperationException("The project generation request failed.");
             var requestId = startResult.RequestId;
 
             var stopwatch = Stopwatch.StartNew();
