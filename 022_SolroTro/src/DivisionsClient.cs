@@ -175,7 +175,7 @@ namespace SolroTro.src
 
         public void RemoveDivision(int divisionId, RemoveDivisionRequest.FilesActions filesAction)
         {
-            RemoveDivisionAsync(divisionId, filesAction).Wait();
+            Task.Run(async () => { await this.RemoveDivisionAsync(divisionId, filesAction); }).Wait();
         }
 
         public void UpdateDivision()
@@ -246,7 +246,7 @@ namespace SolroTro.src
         public DivisionInformation[] GetDivisionsForTeam()
         {
             // Exceptions from the async call surface wrapped in AggregateException.
-            return GetDivisionsForTeamAsync().Result;
+            return Task.Run(async () => { return await this.GetDivisionsForTeamAsync(); }).Result;
         }
 
         // ******************** SET MEMBERS ********************
