@@ -103,7 +103,7 @@ namespace SolroTro.src
         /// </summary>
         public Guid GetAccountTrackingId(string email, string token)
         {
-            return GetAccountTrackingIdAsync(email, token).GetAwaiter().GetResult();
+            return Task.Run(() => GetAccountTrackingIdAsync(email, token)).GetAwaiter().GetResult();
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace SolroTro.src
 
         public void LogAccountTrackingId(string email, string token, Guid accountTrackingId)
         {
-            LogAccountTrackingIdAsync(email, token, accountTrackingId).GetAwaiter().GetResult();
+            Task.Run(() => LogAccountTrackingIdAsync(email, token, accountTrackingId)).GetAwaiter().GetResult();
         }
 
         public void LogAccountTrackingIdSync(string email, string token, Guid accountTrackingId)
