@@ -293,9 +293,8 @@ namespace Velvario.CommonAppLogic
             float dynWidthStep = 0;
             long unit_length = addBS.Ticks - set.Ticks;
 
-            // unit_length / unit_all_length is a long division, so the ratio is truncated. When
-            // the line unit is shorter than the tier step, the result is 0.
-            dynWidthStep = all * (unit_length / unit_all_length) / scaleTier.Count;
+            // unit_length / unit_all_length is taken in floats, so a fractional ratio is kept.
+            dynWidthStep = all * ((float)unit_length / unit_all_length) / scaleTier.Count;
             // if strange or inconsistent timescale specifications fail to compute the increment (such as seminonths per month or quaterdays per year), we revert to trivial division
             if (dynWidthStep == 0)
             {
@@ -311,9 +310,9 @@ namespace Velvario.CommonAppLogic
             set = CommonAppLogic.Useful.Utils.AddUnit(set, scaleTier.Units, scaleTier.Count);
 
 
-            // This division is also on longs before the float multiply, so only whole tier steps
-            // count toward the first offset.
-            float offset1 = (set.Ticks - ganttStart.Ticks) / ganttUnitLength * unitSize;
+            // This division is taken in floats, so a partial tier step counts toward the first
+            // offset.
+            float offset1 = (float)(set.Ticks - ganttStart.Ticks) / ganttUnitLength * unitSize;
             float offset = (float)offset1;
 
 
