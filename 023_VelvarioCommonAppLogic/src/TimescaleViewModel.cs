@@ -179,10 +179,10 @@ namespace Velvario.CommonAppLogic
                 float step = 0;
                 DateTime endTime1 = Utils.AddUnit(start, timescale.TopTier.Units, timescale.TopTier.Count);
                 long topUnitSize = endTime1.Ticks - start.Ticks;
-                // Integer tick division drops fractions, so a tier shorter than one cell gives 0
-                // and is recomputed in floating point. For example, a top-tier week over day cells
+                // Tick division is done in floating point, so a tier that is not a whole number
+                // of cells keeps its fraction. For example, a top-tier week over day cells
                 // gives 7 times unitSize.
-                step = (topUnitSize / listUnitSize) * unitSize;
+                step = (float)topUnitSize / (float)listUnitSize * unitSize;
                 if (step == 0)
                     step = (float)topUnitSize / (float)listUnitSize * unitSize;
 
@@ -191,8 +191,8 @@ namespace Velvario.CommonAppLogic
                 start = Utils.SetStartCount(startDate, timescale.TopTier.Units, timescale.MiddleYearStartMonth, timescale.WeekStart, timescale.TopTier.Count);
                 start = Utils.AddUnit(start, timescale.TopTier.Units, timescale.TopTier.Count);
 
-                // This division is integer, so the gap is counted in whole cells only.
-                float offset = (start.Ticks - startDate.Ticks) / listUnitSize * unitSize;
+                // This division is in floating point, so a partial cell is kept in the gap.
+                float offset = (float)(start.Ticks - startDate.Ticks) / (float)listUnitSize * unitSize;
 
                 viewModel.topTierOffset = offset;
                 viewModel.topTierCells = new List<string>();
@@ -215,14 +215,14 @@ namespace Velvario.CommonAppLogic
                 float step = 0;
                 DateTime endTime1 = Utils.AddUnit(start, timescale.MiddleTier.Units, timescale.MiddleTier.Count);
                 long middleUnitSize = endTime1.Ticks - start.Ticks;
-                step = (middleUnitSize / listUnitSize) * unitSize;
+                step = (float)middleUnitSize / (float)listUnitSize * unitSize;
                 if (step == 0)
                     step = (float)middleUnitSize / (float)listUnitSize * unitSize;
 
                 start = Utils.SetStartCount(startDate, timescale.MiddleTier.Units, timescale.MiddleYearStartMonth, timescale.WeekStart, timescale.MiddleTier.Count);
                 start = Utils.AddUnit(start, timescale.MiddleTier.Units, timescale.MiddleTier.Count);
 
-                float offset = (start.Ticks - startDate.Ticks) / listUnitSize * unitSize;
+                float offset = (float)(start.Ticks - startDate.Ticks) / (float)listUnitSize * unitSize;
                 viewModel.middleTierOffset = offset;
                 viewModel.middleTierCells = new List<string>();
                 viewModel.middleStep = step;
