@@ -592,8 +592,8 @@ namespace Velvario.CommonAppLogic.Useful
             SetTime000(ref date);
             date = date.AddHours(23.0);
             date = date.AddMinutes(59.0);
-            // Adding 60 seconds after 23:59 lands on midnight of the next day, not 23:59:59.
-            date = date.AddSeconds(60.0);
+            // Adding 59 seconds after 23:59 gives 23:59:59 of the same day.
+            date = date.AddSeconds(59.0);
         }
 
         //Used to correct the Start property on a Task based on the Timescale of the view
