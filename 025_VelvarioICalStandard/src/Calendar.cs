@@ -2,6 +2,7 @@ using Velvario.ICal.Standard.DataModel;
 using Velvario.ICal.Standard.Serialization;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 
 namespace Velvario.ICal.Standard
@@ -34,8 +35,8 @@ namespace Velvario.ICal.Standard
             {
                 Summary = name,
                 Description = description,
-                DTStart = startDate.ToString("yyyyMMdd'T'HHmmss"),
-                DTEnd = finishDate.ToString("yyyyMMdd'T'HHmmss"),
+                DTStart = startDate.ToString(startDate.Kind == DateTimeKind.Utc ? "yyyyMMdd'T'HHmmss'Z'" : "yyyyMMdd'T'HHmmss", CultureInfo.InvariantCulture),
+                DTEnd = finishDate.ToString(finishDate.Kind == DateTimeKind.Utc ? "yyyyMMdd'T'HHmmss'Z'" : "yyyyMMdd'T'HHmmss", CultureInfo.InvariantCulture),
                 Transp = "TRANSPARENT"
             };
             // TimeSpan.MinValue is the sentinel for "no reminder", because the parameter has no
