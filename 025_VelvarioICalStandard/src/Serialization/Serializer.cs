@@ -55,7 +55,18 @@ namespace Velvario.ICal.Standard.Serialization
                 ? "X-WR-CAL" + name.Substring(1).ToUpperInvariant()
                 : name.ToUpperInvariant();
 
-            writer.WriteLine(condName + ":" + value);
+            writer.WriteLine(condName + ":" + EscapeText(value));
+        }
+
+        private static string EscapeText(string value)
+        {
+            return value
+                .Replace("\\", "\\\\")
+                .Replace(";", "\\;")
+                .Replace(",", "\\,")
+                .Replace("\r\n", "\\n")
+                .Replace("\n", "\\n")
+                .Replace("\r", "\\n");
         }
     }
 }

@@ -29,9 +29,9 @@ namespace ValdeTra.Mpp
                 if (includeResources && task.ResourceNames != null && task.ResourceNames.ToString() != "")
                     description.Add(task.ResourceNames.ToString());
 
-                // Line breaks inside a value are written as the two characters \n.
+                // The serializer writes line breaks inside a value as the two characters \n.
                 calendar.AddEvent(includeName ? task.Name : Project, task.Start.Date, task.Finish.Date, reminder,
-                    string.Join("\n", description).Replace("\r\n", "\n").Replace("\n", "\\n"));
+                    string.Join("\n", description));
             }
             return calendar.Serialize();
         }
