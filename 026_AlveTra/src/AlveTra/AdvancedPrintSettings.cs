@@ -189,9 +189,9 @@ namespace AlveTra
             }
 
             this.ViewName = this.ViewData.Name;
-            // This local hides the PrinterClone field, so the margins and orientation set on it
-            // below stay in this method.
-            PrinterSettings PrinterClone = new PrinterSettings();
+            // This local hides the PrinterClone field and refers to PrinterSettings, so the margins
+            // and orientation set on it below reach the printer settings.
+            PrinterSettings PrinterClone = this.PrinterSettings ?? (this.PrinterSettings = new PrinterSettings());
 
             Printer.Margin = new Margins(60, 60, 60, 60);
             PrinterClone.DefaultPageSettings.Margins = new Margins(60, 60, 60, 60);
