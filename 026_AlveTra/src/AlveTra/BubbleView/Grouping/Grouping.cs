@@ -46,8 +46,8 @@ namespace AlveTra.BubbleView.Grouping
                 foreach (var group in Groups)
                 {
                     // Lazy query: it is re-evaluated on each enumeration below, and group tasks
-                    // added to ret are also tested against the predicate.
-                    var matchedTasks = ret.Where(task => group.Match(task));
+                    // added to ret are skipped.
+                    var matchedTasks = ret.Where(task => !task.IsGroup && group.Match(task));
 
                     // Sentinels detect an empty group; dates are truncated to midnight.
                     DateTime start = DateTime.MaxValue, finish = DateTime.MinValue;
