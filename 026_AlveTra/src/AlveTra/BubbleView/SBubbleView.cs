@@ -494,10 +494,13 @@ namespace AlveTra.BubbleView
             }
             else
             {
-                // The subtask is moved after the parent's last child, or after the parent itself
-                // if it has no children yet. The outline level is then set to one below the
-                // parent. ChildTasks.Last() throws if a summary has no children.
+                // The subtask is moved after the parent's last visible descendant (a collapsed
+                // summary stands for its hidden subtasks), or after the parent itself if it has no
+                // children yet. The outline level is then set to one below the parent.
+                // ChildTasks.Last() throws if a summary has no children.
                 lastSubTask = parentTask.ChildTasks.Last();
+                while (lastSubTask.Summary.Bool && !lastSubTask.Collapsed && lastSubTask.ChildTasks.Any())
+                    lastSubTask = lastSubTask.ChildTasks.Last();
             }
 
             // The source index uses the task reference, while the destination is found by
@@ -520,6 +523,25 @@ namespace AlveTra.BubbleView
         public void UnlinkBubble(int taskUniqueId)
         {
             var subTask = m_MppFile.getTaskByUniqueID(taskUniqueId);
+
+            // move it after the last task of its top level branch, so following siblings keep their parent
+            Task topTask = subTask;
+            while (topTask.ParentTask != null && topTask.ParentTask.UniqueID != 0)
+                topTask = topTask.ParentTask;
+            Task lastTask = topTask;
+            while (lastTask.Summary.Bool && !lastTask.Collapsed && lastTask.ChildTasks.Any())
+                lastTask = lastTask.ChildTasks.Last();
+            Task t = lastTask;
+            while (t != null && t != subTask)
+                t = t.ParentTask;
+            if (t == null)
+            {
+                var visibleTasks = ViewData.GetVisibleTasks();
+                int originalIndex = visibleTasks.IndexOf(subTask);
+                IList<int> visibleTasksIds = visibleTasks.Select(x => x.UniqueID).ToList();
+                int destIndex = visibleTasksIds.IndexOf(lastTask.UniqueID);
+                ViewData.MoveTask(originalIndex, destIndex);
+            }
 
             // promote it in outline structure in order to put it in rango 1
             subTask.SetField(Column.TASK_OUTLINE_LEVEL, "1");
