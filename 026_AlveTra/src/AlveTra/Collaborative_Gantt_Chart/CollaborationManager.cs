@@ -322,9 +322,9 @@ namespace AlveTra.Collaborative_Gantt_Chart
             _timerCheckTimeStamp.Elapsed = () => Task.Run(() =>
             {
                 // The check only fires once the inactivity delay has passed. A request within the
-                // last 10 seconds keeps the session open, and the timer keeps ticking each second.
+                // inactivity period keeps the session open, and the timer keeps ticking each second.
                 // With the default 300 the first check is at 300 s.
-                if ((DateTime.Now - _timeStampLastRequest).TotalSeconds < 10) return;
+                if ((DateTime.Now - _timeStampLastRequest).TotalSeconds < SecondsForInactivity) return;
                 _timerCheckTimeStamp.Stop();
                 ShowDialogForAutoCloseSession();
             });
