@@ -165,7 +165,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
                                 // changes. With 10 rows before, 12 after and empty index 3, it
                                 // lands on empty index 1; with 13 rows after and empty index 0,
                                 // index is -3, so focus goes to TRows[10].
-                                int index = preview - sfdg + rowIndex;
+                                int index = Math.Min(preview - sfdg + rowIndex, gridControl.TRowsEmpty.Count - 1);
                                 if (index >= 0)
                                     gridControl.FocusedCell = gridControl.TRowsEmpty[index].Cells[columnIndex];
                                 else {
@@ -224,7 +224,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
 
             foreach (var row in this.gridControl.TRows)
             {
-                if (((Task) row.Tag).UniqueID == uid)
+                if ((row.Tag as Task)?.UniqueID == uid)
                 {
                     // The old column index is used only when that column still shows the same
                     // field; otherwise the first column with the field is taken.
@@ -355,7 +355,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
             {
                 foreach (var row in gridControl.TRows)
                 {
-                    if (((Task) row.Tag).UniqueID == focusCellModel.TaskUniqueId)
+                    if ((row.Tag as Task)?.UniqueID == focusCellModel.TaskUniqueId)
                     {
                         foreach (var cell in row.Cells)
                         {
@@ -389,7 +389,7 @@ namespace AlveTra.Collaborative_Gantt_Chart
             {
                 foreach (var row in gridControl.TRows)
                 {
-                    if (((Task) row.Tag).UniqueID == focusCellModel.TaskUniqueId)
+                    if ((row.Tag as Task)?.UniqueID == focusCellModel.TaskUniqueId)
                     {
                         return row;
                     }
