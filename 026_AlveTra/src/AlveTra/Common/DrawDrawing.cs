@@ -153,8 +153,8 @@ namespace AlveTra.Common
                     {
                         case 0: //NorthWest
                             PointArray[0].X = TopLeftOffset.X;
-                            // This shift does not apply zoom, while the box size does.
-                            PointArray[0].Y = TopLeftOffset.Y - (int)(drawing.SizeHeight);
+                            // This shift applies zoom, as the box size does.
+                            PointArray[0].Y = TopLeftOffset.Y - (int)(drawing.SizeHeight * Zoom.Y / 100);
                             g.FillPie(UseBrush, new RectangleF(PointArray[0].X, PointArray[0].Y, PointArray[1].X, PointArray[1].Y), 90, 90);
                             if (drawing.Line_Line > 0)
                                 g.DrawArc(UsePen, new RectangleF(PointArray[0].X, PointArray[0].Y, PointArray[1].X, PointArray[1].Y), 90, 90);
@@ -169,7 +169,7 @@ namespace AlveTra.Common
                             break;
 
                         case 2: //SouthEast
-                            PointArray[0].X = TopLeftOffset.X - (int)(drawing.SizeWidth);
+                            PointArray[0].X = TopLeftOffset.X - (int)(drawing.SizeWidth * Zoom.X / 100);
                             PointArray[0].Y = TopLeftOffset.Y;
                             g.FillPie(UseBrush, new RectangleF(PointArray[0].X, PointArray[0].Y, PointArray[1].X, PointArray[1].Y), 270, 90);
                             if (drawing.Line_Line > 0)
@@ -177,8 +177,8 @@ namespace AlveTra.Common
                             break;
 
                         case 3: //NorthEast
-                            PointArray[0].X = TopLeftOffset.X - (int)(drawing.SizeWidth);
-                            PointArray[0].Y = TopLeftOffset.Y - (int)(drawing.SizeHeight);
+                            PointArray[0].X = TopLeftOffset.X - (int)(drawing.SizeWidth * Zoom.X / 100);
+                            PointArray[0].Y = TopLeftOffset.Y - (int)(drawing.SizeHeight * Zoom.Y / 100);
                             g.FillPie(UseBrush, new RectangleF(PointArray[0].X, PointArray[0].Y, PointArray[1].X, PointArray[1].Y), 0, 90);
                             if (drawing.Line_Line > 0)
                                 g.DrawArc(UsePen, new RectangleF(PointArray[0].X, PointArray[0].Y, PointArray[1].X, PointArray[1].Y), 0, 90);
