@@ -455,7 +455,7 @@ namespace AlveTra.Common
                 double lX = metricStart * mWidth;
                 // This rounds up to the next whole unit: with mUnitSize 10, lX 23 gives 30, and lX
                 // 20 stays 20.
-                x = (float)((((float)(lX / mUnitSize)) + ((int)(lX / mUnitSize) == lX / mUnitSize ? 0 : 1)) * mUnitSize);
+                x = (float)((((int)(lX / mUnitSize)) + ((int)(lX / mUnitSize) == lX / mUnitSize ? 0 : 1)) * mUnitSize);
             }
             else
             {
