@@ -146,7 +146,7 @@ namespace AlveTra.Gantt_Chart
             int PosY, realValue;
 
             PosY = 0;
-            realValue = index;
+            realValue = 0;
             int curIndex = -1;
 
             // Accumulates the height of each visible row until y is reached or the visible height
@@ -159,7 +159,7 @@ namespace AlveTra.Gantt_Chart
                     continue;
                 }
                 curIndex++;
-                if (realValue < index)
+                if (mCollapsed[realValue].Index < index)
                 {
                     realValue++;
                     continue;
@@ -1776,10 +1776,9 @@ namespace AlveTra.Gantt_Chart
                     foreach (MPPRelation tt in A.UniqueIDSuccessors)
                     {
                         Task B = tt.RelTask;
-                        // Each relation keeps its own path across passes. Segments are added to it
-                        // in every pass.
-                        if (tt.RelRegion == null)
-                            tt.RelRegion = ScreenGantt.CreateGraphicsPath();
+                        // Each relation gets a fresh path in every pass. Segments of this pass are
+                        // added to it.
+                        tt.RelRegion = ScreenGantt.CreateGraphicsPath();
 
                         // Both ends need link colours for this view. Tasks without them get no
                         // links.
