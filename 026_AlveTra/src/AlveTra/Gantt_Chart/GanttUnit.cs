@@ -292,15 +292,15 @@ namespace AlveTra.Gantt_Chart
 
                 case UnitsTypes.Quarters:
                     result = new DateTime(mDate.Year, 1, 1, 0, 0, 0);
-                    // Yields the last month of the quarter, not the month after it. Example:
-                    // February gives 1 Jan + 2 months = 1 Mar. This differs from Months and Years,
+                    // Yields the month after the quarter. Example:
+                    // February gives 1 Jan + 3 months = 1 Apr. This matches Months and Years,
                     // which return the next start.
-                    result = result.AddMonths(((mDate.Month - 1) / 3 + 1) * 3 - 1);
+                    result = result.AddMonths(((mDate.Month - 1) / 3 + 1) * 3);
                     break;
 
                 case UnitsTypes.Half_Years:
                     result = new DateTime(mDate.Year, 1, 1, 0, 0, 0);
-                    result = result.AddMonths(((mDate.Month - 1) / 6 + 1) * 6 - 1);
+                    result = result.AddMonths(((mDate.Month - 1) / 6 + 1) * 6);
                     break;
 
                 case UnitsTypes.Years:
