@@ -541,7 +541,7 @@ namespace AlveTra.GridControl
                 if (row == after_row + 1) return;
 
                 //prohibit moving rows at top if project summary is shown
-                if (after_row == -1 && mFile.ProjectHeader.ShowProjectSummaryTask && row == 0)
+                if (after_row == -1 && mFile.ProjectHeader.ShowProjectSummaryTask)
                     return;
 
                 // Grid positions are turned into view task indexes, because hidden or empty rows
