@@ -39,6 +39,10 @@ namespace AlveTra.GridControl
                 // draws erases the previous line.
                 if (pos != newPos)
                 {
+                    if (pos != -1)
+                        ControlPaint.DrawReversibleLine(
+                            PointToScreen(new Point(pos, TColumns.Height)),
+                            PointToScreen(new Point(pos, Height)), SystemColors.Window);
                     pos = newPos;
                     ControlPaint.DrawReversibleLine(
                         PointToScreen(new Point(pos, TColumns.Height)),
