@@ -113,7 +113,12 @@ namespace AlveTra.GridControl
                         mFile.UserActivityHistory.AddExpandTaskActivity(((Task)Row.Tag).UniqueID);
                 }
                 if (Row.Tag != null && Row.Tag is Resource)
-                    ((Resource)Row.Tag).CollapsedInResourceUsage = false;
+                {
+                    if (((Resource)Row.Tag).IsGroup)
+                        ((Resource)Row.Tag).Collapsed = false;
+                    else
+                        ((Resource)Row.Tag).CollapsedInResourceUsage = false;
+                }
                 
                 vScrollBar_Value_Real = mVScrollBar_Value_Real;
                 Invalidate(true);
