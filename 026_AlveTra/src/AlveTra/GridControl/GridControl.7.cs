@@ -584,7 +584,7 @@ namespace AlveTra.GridControl
                             else
                             {
                                 i++;
-                                g = 0;
+                                g = i < PrintData.PageColumn ? ti : 0;
                             }
                         }
                         if (i == PrintData.PageColumn)
