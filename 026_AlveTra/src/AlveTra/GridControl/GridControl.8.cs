@@ -92,9 +92,9 @@ namespace AlveTra.GridControl
                     // only update the focused task
                     if (FocusedCell == null)
                         return;
-                    // The focused row's tag is cast directly, so a non-task tag throws here, while
-                    // a null tag ends the method.
-                    ValdeTra.Mpp.Task focTask = (ValdeTra.Mpp.Task)(FocusedCell.PRow.Tag);
+                    // The focused row's tag is taken as a task, so a non-task or null tag ends the
+                    // method.
+                    ValdeTra.Mpp.Task focTask = FocusedCell.PRow.Tag as ValdeTra.Mpp.Task;
                     if (focTask == null)
                         return;
                     if (mFile.ProjectHeader.ShowProjectSummaryTask && (focTask == mFile.ProjectTask || mFile.ProjectTask == null))
@@ -513,9 +513,9 @@ namespace AlveTra.GridControl
                 aR = false;
             }
 
-            // The same padding is done for the empty filler rows so their cells line up with the
-            // rows.
-            aR = true;
+            // When there are no task rows, the same padding is done for the empty filler rows so
+            // their cells line up with the rows.
+            aR = TRows.Count == 0;
             foreach (TRow row in TRowsEmpty.GetList())
             {
                 TCell cell = new TCell(col, row);
@@ -937,7 +937,7 @@ namespace AlveTra.GridControl
                     i = 0;
                     foreach (TRow row in TRows)
                     {
-                        if (row.Tag.Equals(mRow.Tag))
+                        if (row.Tag != null && row.Tag.Equals(mRow.Tag))
                         {
                             break;
                         }
@@ -1109,7 +1109,7 @@ namespace AlveTra.GridControl
                 if (Global.app.mFile.AutoFilterActive)
                 {
                     newCol.RightButton.FieldType = newCol.FieldType;
-                    FocusedCell.PColumn.RightButton.Dispose();
+                    (FocusedCell != null ? FocusedCell.PColumn : newCol).RightButton.Dispose();
                 }
                 ColumnAutoFilter newAutoFilter = new ColumnAutoFilter(mFile, AutoFilterListItemGenericTag.GenericInformationTypes.All,
                     newCol.FieldType, mView.ItemsType, mView.ScreenType);
