@@ -503,8 +503,8 @@ namespace AlveTra.GridControl
                             {
                                 // Single Empty Row
                                 y = GetEmptyRowAt(e.Y);
-                                // The empty row index is not checked against -1 here.
-                                if (!TRowsEmpty[y].Selected)
+                                // The empty row index is checked against -1 here.
+                                if (y != -1 && !TRowsEmpty[y].Selected)
                                     SelectRow(TRowsEmpty[y], true);
                             }
 
@@ -532,7 +532,7 @@ namespace AlveTra.GridControl
                                 // Single Empty Row
                                 y = GetEmptyRowAt(e.Y);
                                 int x = GetColumnAt(e.X);
-                                if (x != -1)
+                                if (x != -1 && y != -1)
                                 {
                                     Highlight = -1;
                                     if (!TRowsEmpty[y].Cells[x].Selected)
