@@ -1207,7 +1207,7 @@ namespace AlveTra.GridControl
         /// <param name="InvalidateScreenControl">whether the screen control is invalidated after the row height changed</param>
         public void EnlargeTheRowToFitLargeFonts(bool InvalidateScreenControl)
         {
-            if (PRow.ParentGrid.ScreenControlParent.CanResizeRowsInGrid == true)
+            if (PRow.ParentGrid.ScreenControlParent?.CanResizeRowsInGrid == true)
             {
                 if (!string.IsNullOrEmpty(Text))
                 {
@@ -2929,8 +2929,8 @@ namespace AlveTra.GridControl
                         {
                             ValdeTra.Mpp.Resource rsrc = (ValdeTra.Mpp.Resource)Current;
 
-                            Text = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
                             bool modified = rsrc.SetField(PColumn.FieldType, newText, null, false);
+                            Text = PRow.GetText(PColumn.FieldType, PColumn.Fixed);
                             Global.app.changesWereMade = modified;
 
                             if (PColumn.FieldType == Column.RESOURCE_NAME & modified)
@@ -3078,15 +3078,13 @@ namespace AlveTra.GridControl
 
         public void Dispose()
         {
-            // The cell disposes its images and font. The image lists include shared icon images,
-            // so they are disposed too.
+            // The cell clears its image list and disposes its font. The image lists hold shared
+            // icon images, so they are not disposed, and neither is the shared fallback font.
             if (this.Images != null)
             {
-                foreach (Image img in Images)
-                    img.Dispose();
                 Images.Clear();
             }
-            if (mFont != null)
+            if (mFont != null && mFont != FontArial)
                 mFont.Dispose();
         }
 
