@@ -98,7 +98,11 @@ namespace AlveTra.GridControl
                     // CellGroup is cleared first, so OldCellGroup.Add sees no current group and
                     // moves nothing out of this set while it is being iterated.
                     cell.CellGroup = null;
-                    if (keepOldCellGroup) cell.OldCellGroup.Add(cell);
+                    if (keepOldCellGroup)
+                    {
+                        cell.OldCellGroup.Add(cell);
+                        _selectedCells.Remove(cell);
+                    }
                 }
             }
 
