@@ -477,6 +477,7 @@ namespace AlveTra.GridControl
             else
             {
                 if (RightButton != null) RightButton.Dispose();
+                RightButton = null;
             }
         }
 
@@ -491,7 +492,7 @@ namespace AlveTra.GridControl
         {
             Cells.Clear();
 
-            if (imageList != null)
+            if (imageList != null && imageList != ColumnImages)
             {
                 imageList.Dispose();
             }
