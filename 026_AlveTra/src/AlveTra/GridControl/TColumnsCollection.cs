@@ -110,7 +110,9 @@ namespace AlveTra.GridControl {
                 // The removal goes through this class's Remove. The index of afterColumn is read
                 // after that removal, so the moved column lands directly ahead of afterColumn.
                 this.Remove(mColumn);
-                this.Insert(this.IndexOf(afterColumn), mColumn);
+                int index = this.IndexOf(afterColumn);
+                mTable.Columns.Insert(index, mColumn.GetColumnBase());
+                this.Insert(index, mColumn);
             }
         }
 
