@@ -206,9 +206,9 @@ namespace AlveTra
                     {
                         float rowHeight = g.Height * Zoom.Y / 100f; //single row height
 
-                        // A single visible row taller than the page leaves the band empty without
-                        // advancing i, so the outer while loop would not progress.
-                        if (dy + rowHeight <= PageSize.Height)
+                        // A single visible row taller than the page is placed alone in its band,
+                        // so i still advances and the outer while loop progresses.
+                        if (dy + rowHeight <= PageSize.Height || indexes.Count == 0)
                         {
                             dy += rowHeight;
                             di = i;
@@ -438,7 +438,7 @@ namespace AlveTra
                     // Restores the page height taken for the legend and appends one legend page.
                     PageInfoGridTimescale LastPrintPageInfo = new PageInfoGridTimescale();
                     LastPrintPageInfo.PageIndex = PagesInfo.Count;
-                    LastPrintPageInfo.ColumnIndex = LastPrintPageInfo.PageIndex%NumberOfColumns;
+                    LastPrintPageInfo.ColumnIndex = NumberOfColumns == 0 ? 0 : LastPrintPageInfo.PageIndex%NumberOfColumns;
                     LastPrintPageInfo.Zoom = Zoom;
                     LastPrintPageInfo.IncludesLegend = true;
 
@@ -448,7 +448,7 @@ namespace AlveTra
                 case LegendType.LegendOnNewPage_Timescale_Only_Or_GridTimescaleGap:
                     LastPrintPageInfo = new PageInfoGridTimescale();
                     LastPrintPageInfo.PageIndex = PagesInfo.Count;
-                    LastPrintPageInfo.ColumnIndex = LastPrintPageInfo.PageIndex%NumberOfColumns;
+                    LastPrintPageInfo.ColumnIndex = NumberOfColumns == 0 ? 0 : LastPrintPageInfo.PageIndex%NumberOfColumns;
                     LastPrintPageInfo.Zoom = Zoom;
                     LastPrintPageInfo.IncludesLegend = true;
 
@@ -710,6 +710,8 @@ namespace AlveTra
                 }
                 else
                 {
+                    if (middleZomm == lowestZoom)
+                        return lowestZoom;
                     return SearchBestY(middleZomm, biggestZoom, fitToHeigt,
                                               gridControl, pageSize);
                 }
