@@ -120,8 +120,8 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 var teamMemberItem = teamMembers[i];
 
                 // Lowercased so the time-off lookup matches regardless of e-mail casing; a null
-                // address throws here.
-                var email = teamMemberItem.Resource.EmailAddress.ToLower();
+                // address is treated as empty.
+                var email = (teamMemberItem.Resource.EmailAddress ?? string.Empty).ToLower();
                 var memberCalendar = teamMemberItem.Resource.ResourceCalendar;
 
                 var collapsedUsage = teamMemberItem.Resource.CollapsedInResourceUsage;
