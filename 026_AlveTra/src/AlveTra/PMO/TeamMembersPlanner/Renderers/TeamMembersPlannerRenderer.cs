@@ -82,6 +82,10 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 g.DrawLine(penBottomTierGridLine, x, 0, x, height);
 
 
+                while (middleUnit < sd)
+                    middleUnit = GanttUnit.AddUnit(middleUnit, view.Timescale.MiddleTier.Units,
+                        view.Timescale.MiddleTier.Count);
+
                 if (sd == middleUnit)
                 {
                     g.DrawLine(penMiddleTierGridLine, x, 0, x, height);
@@ -92,6 +96,9 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 // middleUnitEnd only advances after a match; without a match middleUnit is set to
                 // the old end and later units can still hit it.
                 middleUnit = middleUnitEnd;
+
+                while (topUnit < sd)
+                    topUnit = GanttUnit.AddUnit(topUnit, view.Timescale.TopTier.Units, view.Timescale.TopTier.Count);
 
                 if (sd == topUnit)
                 {
@@ -429,7 +436,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
 
         /// <summary>
         /// Same as DrawAssignment but with a blue border and, when editable, a resize handle; here
-        /// missing task info is not guarded.
+        /// missing task info draws only the grey bar.
         /// </summary>
         public static void DrawAssignment_Selected(
             PseudoDrawing.Graphics g, ViewData view, TeamMembersPlannerControl planner,
@@ -449,6 +456,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
 
             var assignmentInfo = assignment.ResourceAssignment.Tag as Velvario.TeamScheduling.API.Models.AssignmentInfo; 
             var taskInfo = Velvario.TeamScheduling.TeamWorkSchedule.Instance.GetTaskById(assignmentInfo.TeamTaskId);
+            if (taskInfo == null) return;
             var projectInfo = Velvario.TeamScheduling.TeamWorkSchedule.Instance.GetProjectById(taskInfo.TeamProjectId);
 
             if (taskInfo.PercentComplete > 0)
