@@ -301,7 +301,8 @@ namespace AlveTra.PMO.TeamMembersPlanner
 
 			// Turns the distance in dates into scroll positions. ScrollToHorizontal then applies
 			// the same range checks.
-			int unitDiff = GanttUnit.UnitsDif(CurrentDate, newDate, unitType);
+			int unitCount = this.View.Timescale.ShowBottomTier ? this.View.Timescale.BottomTier.Count : this.View.Timescale.MiddleTier.Count;
+			int unitDiff = GanttUnit.UnitsDif(CurrentDate, newDate, unitType) / unitCount;
 
 			ScrollToHorizontal(HScrollBar.Value + unitDiff);
 		}
@@ -610,12 +611,12 @@ namespace AlveTra.PMO.TeamMembersPlanner
 					break;
 			}
 
-			// Copies the selected item's drawing bounds to the assignment in Items[0] that has the
+			// Copies the selected item's drawing bounds to the assignment in Items that has the
 			// same Id and TeamTaskId.
 			if (SelectedAssignment != null)
 			{
 				AssignmentInfo selectedInfo = SelectedAssignment.ResourceAssignment.Tag as AssignmentInfo;
-				AssignmentItem matchingItem = Items[0].Assignments
+				AssignmentItem matchingItem = Items.SelectMany(member => member.Assignments)
 					.FirstOrDefault(item =>
 					{
 						AssignmentInfo info = item.ResourceAssignment.Tag as AssignmentInfo;
@@ -625,7 +626,10 @@ namespace AlveTra.PMO.TeamMembersPlanner
 							selectedInfo.TeamTaskId == info.TeamTaskId
 						);
 					});
-				matchingItem.DrawingInfo = SelectedAssignment.DrawingInfo.Clone();
+				if (matchingItem != null)
+				{
+					matchingItem.DrawingInfo = SelectedAssignment.DrawingInfo.Clone();
+				}
 			}
 
 			// Clearing the guide makes later mouse moves act as hover instead of drag.
