@@ -31,9 +31,13 @@ namespace AlveTra.PMO.WorkScheduleCalendar.Renderers
                 brush = new SolidBrush(WorkScheduleCalendarControl.Color_DayStatus_Overallocated);
 
             graphics.FillRectangle(brush, 1, 1, WorkScheduleCalendarControl.CalendarGrid_CellWidth, WorkScheduleCalendarControl.CalendarGrid_CellHeight);
-            graphics.DrawString(dayCell.DayDateTime.Day.ToString(),
-                        new Font(Global.GetUiFontName(), (float)11),
-                        Brushes.Black, 1f, 1f, 25f, 25f, new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center });
+            if (brush != Brushes.White)
+                brush.Dispose();
+            using (var font = new Font(Global.GetUiFontName(), (float)11))
+            using (var format = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center })
+                graphics.DrawString(dayCell.DayDateTime.Day.ToString(),
+                        font,
+                        Brushes.Black, 1f, 1f, 25f, 25f, format);
         }
 
         public static void DrawHighlightHoveredDayCell(Graphics graphics, DayCell dayCell)
