@@ -781,7 +781,7 @@ namespace AlveTra.Screens
                                             TCell currentCell = column.Cells[row];
                                             if (!currentCell.PRow.Visible) { }
                                             else
-                                            if (dy2 + currentCell.PRow.Height <= pageMargin.Height)
+                                            if (dy2 + currentCell.PRow.Height * gridControl.ZoomY / 100 <= pageMargin.Height)
                                             {
                                                 if (row_start == -1)
                                                 {

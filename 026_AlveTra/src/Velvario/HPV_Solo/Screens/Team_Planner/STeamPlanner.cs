@@ -1302,7 +1302,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                                             i++;
                                             continue;
                                         }
-                                        else if (y + cell.PRow.Height <= printRectangle.Height)
+                                        else if (y + cell.PRow.Height * this.gridControl.ZoomY / 100 <= printRectangle.Height)
                                         {
                                             // The first drawn row fixes the visible index where
                                             // the gantt part starts.
