@@ -789,7 +789,9 @@ namespace AlveTra.Screens
             if (!Global.app.mFile.IsFieldCorrect(View.ItemsType, FindTasks_status.FieldType, fieldText))
                 return -1;
 
-            if (View.ItemsType == ClassType.Tasks)
+            if (item is ResourceAssignment)
+                ((ResourceAssignment)item).SetField(View.ItemsType, FindTasks_status.FieldType, fieldText);
+            else if (View.ItemsType == ClassType.Tasks)
                 ((Task)item).SetField(FindTasks_status.FieldType, fieldText, true, false, null, false, false);
             else
                 ((Resource)item).SetField(FindTasks_status.FieldType, fieldText, null, false);
@@ -856,6 +858,8 @@ namespace AlveTra.Screens
             foreach (TRow row in rowsToReplace)
             {
                 object item = row.Tag;
+                if (row.Tag2 != null && useTag2)
+                    item = row.Tag2;
                 string fieldText = string.Empty;
                 if (item is Task)
                     fieldText = ((Task)item).GetTaskFieldText(FindTasks_status.FieldType, Global.app.OptionsViewDate.Default, Global.lang);
@@ -867,7 +871,9 @@ namespace AlveTra.Screens
                 if (fieldText != string.Empty)
                     fieldText = ReplaceValue(fieldText);
 
-                if (View.ItemsType == ClassType.Tasks)
+                if (item is ResourceAssignment)
+                    ((ResourceAssignment)item).SetField(View.ItemsType, FindTasks_status.FieldType, fieldText);
+                else if (View.ItemsType == ClassType.Tasks)
                     ((Task)item).SetField(FindTasks_status.FieldType, fieldText, true, false, null, false, false);
                 else
                     ((Resource)item).SetField(FindTasks_status.FieldType, fieldText, null, false);
