@@ -43,7 +43,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
             // InitializeComponent must run first because it fills Columns with the blank header
             // followed by the seven weekdays.
             for (int i = 0; i < 7; i++)
-            columns[i] = Columns[i];
+            columns[i] = Columns[i + 1];
             SetLanguage(false);
         }
         void InitializeComponent()
