@@ -525,7 +525,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
         public void DrawWeekTasks(Graphics g, DateTime date, float RowHeight, float ColumnWidth, PointF start, bool printing)
         {
             SolidBrush back;
-            if (Global.app.upperView.View.BarStyles != null && Global.app.upperView.View.BarStyles.Count > 0)
+            if (Global.app.upperView.View.BarStyles != null && Global.app.upperView.View.BarStyles.Count > 5)
             {
                 // Highlight color is taken from bar style index 5, which needs at least 6 styles
                 // in the list.
