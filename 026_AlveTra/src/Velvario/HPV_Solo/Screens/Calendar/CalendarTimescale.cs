@@ -65,6 +65,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 						// Position of the current calendar within the named calendars only; it
 						// stays 0 when there is no match.
 						num = num2;
+						SelectedCalendar = num;
 					}
 					num2++;
 				}
