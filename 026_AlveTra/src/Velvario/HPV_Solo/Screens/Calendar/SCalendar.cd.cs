@@ -436,11 +436,11 @@ namespace Velvario.HPV_Solo.Screens.Calendar
       // starts on Sunday.
       mDate = calendarTable != null && calendarTable.MPPCalendar != null ? mDate.AddDays(calendarTable.MPPCalendar.ShiftedDayOfWeek(mDate) * -1) : mDate.AddDays(-1 * (int)mDate.DayOfWeek);
 
-      // Subtracting Day gives the last day of the previous month, and adding a month gives the
-      // last day of PrintDate's month; for 15 March this yields 28 or 29 February, then 28 or 29
-      // March, not 31 March, so AddMonths clamps it.
-      DateTime mEndDate = PrintDate.AddDays(-1 * PrintDate.Day);
-      mEndDate = mEndDate.AddMonths(1);
+      // Steps back to the first of PrintDate's month, adds a month and goes back a day, giving
+      // the last day of PrintDate's month; for 15 March this yields 1 March, then 1 April, then
+      // 31 March.
+      DateTime mEndDate = PrintDate.AddDays(-1 * PrintDate.Day + 1);
+      mEndDate = mEndDate.AddMonths(1).AddDays(-1);
       DateTime mStart = mDate;
       PointF mOffset = new PointF(Start.X + mIndent + 1, Start.Y + 22 + mTitleShift + 1);
       mDow = 7;
