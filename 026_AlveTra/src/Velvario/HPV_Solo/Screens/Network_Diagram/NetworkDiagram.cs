@@ -1929,11 +1929,11 @@ namespace Velvario.HPV_Solo.Screens.Network_Diagram
                     // allRelations.
                     if (relationship == null) return; // kann eigentlich nie passieren, macht aber in der Praxis Probleme :-(
 
-                    if (relationship.RelRegion == null) relationship.RelRegion = ScreenGantt.CreateGraphicsPath();
+                    relationship.RelRegion = ScreenGantt.CreateGraphicsPath();
 
                     //------- draw Connection
                     GraphicsPath theRegion = (GraphicsPath)relationship.RelRegion;
-                    // The path accumulates segments on every draw.
+                    // A fresh path on every draw holds only the current positions.
                     theRegion.AddLine(p1, pl1);
                     theRegion.AddLine(pl1, pl2);
                     theRegion.AddLine(pl2, pl3);
