@@ -58,7 +58,7 @@ namespace Velvario.HPV_Solo.Screens.Print
         {
             using (Bitmap b = new Bitmap(1, 1))
             {
-                using (Graphics g = AlveTra.PseudoDrawing.Measurement.Graphics)
+                using (Graphics g = AlveTra.PseudoDrawing.Measurement.Graphics.FromImage(b))
                 {
                     PagesInfo.Clear();
 
