@@ -110,9 +110,9 @@ namespace Velvario.HPV_Solo.Screens.Print
 
                         PPEA = new PrintPageEventArgs(g, MarginBounds, MarginBounds, PS, LegendType.Nothing);
 
-                        // Stops after NumberOfPages pages. With zero pages the condition never
-                        // matches, so the loop keeps running.
-                        PPEA.HasMorePages = (PageIndex == NumberOfPages - 1) ? false : true;
+                        // Stops after NumberOfPages pages. With zero pages it stops after the
+                        // first page.
+                        PPEA.HasMorePages = (PageIndex >= NumberOfPages - 1) ? false : true;
                         PageIndex++;
                         // Fills the pages row by row: after the last column it moves to column 0
                         // of the next row.
