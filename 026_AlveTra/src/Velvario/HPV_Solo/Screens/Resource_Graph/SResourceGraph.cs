@@ -233,6 +233,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
             this.resGraph.hScroll = -2;
             // ChangeDate takes an offset in steps; from the reset date this moves the visible
             // start two steps back.
+            this.resGraph.unit.hDate = new DateTime(mppFile.EarliestStart.Ticks);
             this.resGraph.unit.ChangeDate(this.resGraph.hScroll);
             this.hScrollBarRight.Minimum = -5;
             this.hScrollBarRight.Maximum = 100;
@@ -265,6 +266,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
             // because old scroll positions count steps of the previous zoom level.
             this.resGraph.unit.hDate = new DateTime(mppFile.EarliestStart.Ticks);
             this.resGraph.unit.ChangeDate(this.resGraph.hScroll);
+            this.hScrollBarRight.Value = Math.Min(Math.Max(resGraph.hScroll, this.hScrollBarRight.Minimum), this.hScrollBarRight.Maximum);
             this.resGraph.Generate(this.controlRight.panel.ClientSize.Width, this.controlRight.panel.ClientSize.Height, false);
             this.hScrollBarRight.Maximum = this.resGraph.GetHSteps(this.controlRight.panel.ClientSize.Width) + this.hScrollBarRight.LargeChange - 1;
             this.controlRight.Invalidate(true);
@@ -277,6 +279,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
             this.resGraph.hScroll = -2;
             this.resGraph.unit.hDate = new DateTime(mppFile.EarliestStart.Ticks);
             this.resGraph.unit.ChangeDate(this.resGraph.hScroll);
+            this.hScrollBarRight.Value = Math.Min(Math.Max(resGraph.hScroll, this.hScrollBarRight.Minimum), this.hScrollBarRight.Maximum);
             this.resGraph.Generate(this.controlRight.panel.ClientSize.Width, this.controlRight.panel.ClientSize.Height, false);
             this.hScrollBarRight.Maximum = this.resGraph.GetHSteps(this.controlRight.panel.ClientSize.Width) + this.hScrollBarRight.LargeChange - 1;
             this.controlRight.Invalidate(true);
@@ -679,8 +682,8 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
             {
                 if (mResource.ID == mID)
                 {
-                    // Not clamped to the top of the range, so an index beyond Maximum throws.
-                    hScrollBarLeft.Value = Math.Max(hScrollBarLeft.Minimum, iTimelineIndex);
+                    // Clamped to the reachable range, so an index beyond Maximum does not throw.
+                    hScrollBarLeft.Value = Math.Max(hScrollBarLeft.Minimum, Math.Min(iTimelineIndex, hScrollBarLeft.Maximum - hScrollBarLeft.LargeChange + 1));
                     resGraph.hScrollLeft = hScrollBarLeft.Value;
                     resGraph.Generate(this.controlRight.panel.Width, this.controlRight.panel.Height, true);
                     LeftScrollWasChanged?.Invoke(hScrollBarLeft.Value);
