@@ -530,7 +530,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Sheet
                     // The as-cast yields null for a row that is not a Resource, and reading ID on
                     // it would throw. The loop keeps going after a match, so the last visible row
                     // with that ID is the one left selected.
-                    if (r.ID == mID)
+                    if (r != null && r.ID == mID)
                     {
                         gridControl.KeyControl = false;
                         gridControl.SelectRow(item, true);
