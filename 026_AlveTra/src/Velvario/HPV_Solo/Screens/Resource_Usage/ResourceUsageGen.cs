@@ -646,7 +646,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
                             foreach (Task tuTask_t in tasks)
                                 if (!tuTask_t.IsNull && !tuTask_t.Summary.Bool)
                                 {
-                                    bool unAssign = tuTask_t.ResourceAssignments.Count > 0;
+                                    bool unAssign = true;
                                     if (unAssign)
                                     {
                                         unAssign = true;
@@ -852,10 +852,10 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
 				index = FindVisibleIndex(index);
                 if (index + count > RUInfoCol.Count) count = RUInfoCol.Count - index;
                 int yOffset = 2 * 17;
-				// The base offset comes from the row before the unmapped index, so restacking
+				// The base offset comes from the row before the mapped index, so restacking
 				// starts two steps (34 pixels) below it.
-				if (orgIndex > 0)
-					yOffset = RUInfoCol[orgIndex - 1].YOffset;
+				if (index > 0)
+					yOffset = RUInfoCol[index - 1].YOffset;
                 for (int i = index + 1; i < index + count; i++)
                 {
                     RUInfoCol[i].isVisible = false;
@@ -886,10 +886,9 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
             {
                 int countOrg = count;
                 index = FindVisibleIndex(index);
-                if (index + count > RUInfoCol.Count) count = RUInfoCol.Count - index;
-                // This range includes index + count, so after clamping count to the remaining rows
-                // the last step reads one past the end and the catch ends the method before
-                // offsets and counts are adjusted.
+                if (index + count >= RUInfoCol.Count) countOrg = count = RUInfoCol.Count - index - 1;
+                // This range includes index + count, so count is clamped to the rows that follow
+                // index.
                 for (int i = index + 1; i <= index + count; i++)
                 {
                     RUInfoCol[i].levelCollapsed++;
@@ -928,7 +927,7 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
             {
                 int countOrg = count;
                 index = FindVisibleIndex(index);
-                if (index + count > RUInfoCol.Count) count = RUInfoCol.Count - index;
+                if (index + count >= RUInfoCol.Count) countOrg = count = RUInfoCol.Count - index - 1;
                 for (int i = index + 1; i < index + count + 1; i++)
                 {
                     RUInfoCol[i].levelCollapsed--;
@@ -1067,10 +1066,11 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
             panelHeader.mDraw.SetDate(Date);
             SetHorizontal();
             panelHeader.Height = mTimescale.Height;
+            int usageBottom = panelUsage.Top + panelUsage.Height;
             panelUsage.Top = mTimescale.Height;
-            // The usage panel shrinks by the header height because its top moves down by the same
-            // amount.
-            panelUsage.Height = panelUsage.Height - mTimescale.Height;
+            // The usage panel keeps its bottom edge, so its height changes by the amount its top
+            // moves.
+            panelUsage.Height = usageBottom - mTimescale.Height;
             panelHeader.Invalidate(true);
             panelUsage.Invalidate(true);
             ScrollHTo(scrollVal);
