@@ -715,10 +715,11 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
                     if(row.Visible)
                         {
                         object mChild = row.Tag;
+                        if (row.Tag2 != null) mChild = row.Tag2;
                         if (FindTasks_DoesThisTaskMatches(mChild, View.ItemsType))
                             {
                             // Unselect any selected entities
-                            current.TRows[FindTasks_status.Index].Selected = false;
+                            if (FindTasks_status.Index < current.TRows.Count) current.TRows[FindTasks_status.Index].Selected = false;
                             row.Selected = true;
                             current.FocusedCell = row.Cells[1];
                             vScrollBar.Value = Math.Max(vScrollBar.Minimum, current.GetRowVisibleIndex(i) - 1);
@@ -1155,9 +1156,8 @@ mppFile.ProjectHeader.FinishDate, mppFile.DatePattern, null, resUsage.mTimescale
                             Invalidate(true);
                             }
                         }
+                    ++indx;
                     }
-
-                ++indx;
                 }
             }
 
@@ -1166,7 +1166,7 @@ mppFile.ProjectHeader.FinishDate, mppFile.DatePattern, null, resUsage.mTimescale
             // The date becomes a count of bottom-tier columns from the project's earliest start,
             // clamped to the bar's range, and is then scrolled to like a drag, so a split window
             // follows as well.
-            hScrollBar_Scroll(hScrollBar, new ScrollEventArgs(ScrollEventType.ThumbPosition, Math.Max(hScrollBar.Minimum, Math.Min(hScrollBar.Maximum, GanttUnit.UnitsDifCount(mppFile.EarliestStart, mDate, resUsage.mTimescale.BottomTier.Units, resUsage.mTimescale.BottomTier.Count)))));
+            hScrollBar_Scroll(hScrollBar, new ScrollEventArgs(ScrollEventType.ThumbPosition, Math.Max(hScrollBar.Minimum, Math.Min(hScrollBar.Maximum - hScrollBar.LargeChange + 1, GanttUnit.UnitsDifCount(mppFile.EarliestStart, mDate, resUsage.mTimescale.BottomTier.Units, resUsage.mTimescale.BottomTier.Count)))));
             }
         }
     }

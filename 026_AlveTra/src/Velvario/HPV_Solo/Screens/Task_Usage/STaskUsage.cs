@@ -1226,8 +1226,8 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
                         }
 
                     }
+                    i++;
                 }
-                i++;
             }
         }
 
@@ -1245,7 +1245,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
                 c = DateTime.Compare(fin, mDate);
                 if (c < 0)  ScrollHTo(hScrollBarTaskUsage.Maximum - hScrollBarTaskUsage.LargeChange + 1); 
                 else hScrollBarTaskUsage_Scroll(hScrollBarTaskUsage, new ScrollEventArgs(ScrollEventType.ThumbPosition,
-                       Math.Max(hScrollBarTaskUsage.Minimum, Math.Min(hScrollBarTaskUsage.Maximum, Gantt_Chart.GanttUnit.UnitsDifCount(mppFile.EarliestStart, mDate, taskUsage.mTimescale.BottomTier.Units, taskUsage.mTimescale.BottomTier.Count)))));
+                       Math.Max(hScrollBarTaskUsage.Minimum, Math.Min(hScrollBarTaskUsage.Maximum - hScrollBarTaskUsage.LargeChange + 1, Gantt_Chart.GanttUnit.UnitsDifCount(mppFile.EarliestStart, mDate, taskUsage.mTimescale.BottomTier.Units, taskUsage.mTimescale.BottomTier.Count)))));
             }
         }
 
