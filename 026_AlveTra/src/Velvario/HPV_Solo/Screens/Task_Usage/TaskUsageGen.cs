@@ -734,7 +734,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
 					if ( TUInfoCol[i].levelCollapsed > 1 )
 					{
 						originalCount--;
-						TUInfoCol[i].isVisible = true;
+						TUInfoCol[i].isVisible = false;
 					}
 					else
 					{
@@ -965,8 +965,8 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
 			Cache = new TUCachedColumns( mFile, Screen );
 
 			panelHeader.Height = mTimescale.Height;
+			panelUsage.Height = panelUsage.Height + panelUsage.Top - mTimescale.Height;
 			panelUsage.Top = mTimescale.Height;
-			panelUsage.Height = panelUsage.Height - mTimescale.Height;
 
 			panelHeader.Invalidate( true );
 			panelUsage.Invalidate( true );
