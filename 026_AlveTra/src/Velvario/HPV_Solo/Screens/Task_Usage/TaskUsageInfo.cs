@@ -235,8 +235,8 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
 
         public virtual object SyncRoot
         {
-            // The locked wrapper locks on this array object, but Clear and any growth replace it.
-            get{return this.m_array;}
+            // The locked wrapper locks on this list object, which stays the same for its lifetime.
+            get{return this;}
         }
 
         // IList
@@ -277,9 +277,10 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
         /// </summary>
         public virtual Object Clone()
         {
-            TaskUsageInfoCollection NewColl = new TaskUsageInfoCollection(this.m_count);
-            System.Array.Copy(this.m_array, 0, NewColl.m_array, 0, this.m_count);
-            NewColl.m_count = m_count;
+            int count = this.Count;
+            TaskUsageInfoCollection NewColl = new TaskUsageInfoCollection(count);
+            this.CopyTo(NewColl.m_array, 0);
+            NewColl.m_count = count;
             NewColl.m_version = m_version;
             return NewColl;
         }
@@ -405,7 +406,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
             // grows.
             if (m_count + x.Count >= m_array.Length)
                 EnsureCapacity(m_count + x.Count);
-            System.Array.Copy(x.m_array, 0, m_array, m_count, x.Count);
+            x.CopyTo(m_array, m_count);
             m_count += x.Count;
             m_version++;
             return m_count;
@@ -464,7 +465,9 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
         {
             // Unlike the typed CopyTo, this one does no length check of its own and leaves that to
             // Array.Copy.
-            System.Array.Copy(this.m_array, 0, array, start, m_count);
+            TaskUsageInfo[] items = new TaskUsageInfo[this.Count];
+            this.CopyTo(items, 0);
+            System.Array.Copy(items, 0, array, start, items.Length);
         }
 
         object System.Collections.IList.this[int i]
