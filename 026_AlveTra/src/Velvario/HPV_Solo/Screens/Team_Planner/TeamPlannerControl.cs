@@ -336,9 +336,12 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                 OnShowTaskInfoDialog?.Invoke(ra.Task);
             }
 
-            gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
-            m_SelectedResourceAssignment = null;
-            gantt.FirstTask = new Rectangle();
+            if (gantt != null)
+            {
+                gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
+                m_SelectedResourceAssignment = null;
+                gantt.FirstTask = new Rectangle();
+            }
         }
 
         /// <summary>
@@ -616,6 +619,9 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
         /// </summary>
         public void panelTasks_MouseUp(object sender, EventArgs e)
         {
+            if (gantt == null)
+                return;
+
             switch (gantt.Action)
             {
                 case Gantt.BarAction.MOVE:
@@ -655,7 +661,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
 
                                 // Rollups are recalculated before the screen is filled again, so
                                 // the bars are drawn from the new dates.
-                                m_SelectedResourceAssignment.Resource.CalculateRollups(true);
+                                m_SelectedResourceAssignment.Resource?.CalculateRollups(true);
 
                                 Screen.Fill(Global.app.mFile, Screen.View.Name);
                             }
@@ -781,6 +787,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                 bool lockX = false;
               
                 //snap
+                if (m_SelectedResourceAssignment.Resource != null)
                 foreach (ResourceAssignment ra2 in m_SelectedResourceAssignment.Resource.ResourceAssignments)
                 {
                     
