@@ -1049,7 +1049,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
             if (unitCount == 0 && type == UnitsTypes.DAY)
             {
                 double totalHours = finishDate.Subtract(startDate).TotalHours;
-                minuteScale = (int)(1.0 / totalHours);
+                minuteScale = Math.Max(1, (int)(1.0 / totalHours));
                 isMinute = true;
                 unitCount = 1;
             }
@@ -1644,6 +1644,7 @@ namespace Velvario.HPV_Solo.Sources.Screens.Timeline
             // The task is removed by looking up its ID in the file, then the screen is refilled so
             // rows and milestones are rebuilt.
             AllTasks.Remove(mFile.GetTaskById(TipTask.ID));
+            shouldRecalcultateRows = true;
             Fill(mFile, (string)View.Name);
         }
         public override void TaskInformation()
