@@ -40,7 +40,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
 
 		/// <summary>
 		/// Rebalances on zero ids, a next-available id below the id itself, or any task within
-		/// Threshold of the first task's id.
+		/// Threshold of the previous task's id.
 		/// </summary>
 		public override void CheckForBalance(List<Task> columnTasks)
 		{
@@ -60,7 +60,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
 			{
 				var task = columnTasks[index];
 				if (task.BoardStatusColumnOrderingId == 0.0 || task.NextAvailableBoardStatusColumnOrderingId == 0.0 || task.BoardStatusColumnOrderingId > task.NextAvailableBoardStatusColumnOrderingId ||
-				    Math.Abs(firstTaskOrderingId - task.BoardStatusColumnOrderingId) <= Threshold)
+				    Math.Abs(columnTasks[index - 1].BoardStatusColumnOrderingId - task.BoardStatusColumnOrderingId) <= Threshold)
 				{
 					BalanceOrderingIds(columnTasks);
 					return;
