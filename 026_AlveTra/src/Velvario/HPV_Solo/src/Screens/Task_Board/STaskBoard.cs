@@ -1244,7 +1244,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             {
                 // The drop is only applied if the placeholder left its starting column or row; a
                 // drag back to the start changes nothing.
-                if (this.placeholderTask.Moved)
+                if (this.placeholderTask.Moved && this.placeholderTask.InitialColumnIndex != -1)
                 {
                     MoveTaskTo(this.selectedTask!, this.placeholderTask.ColumnIndex, this.placeholderTask.RowIndex, this.placeholderTask.InitialColumnIndex);
                 }
@@ -1873,14 +1873,9 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
 
                 if (retVal == 0)
                 {
-                    if (t1.ScheduledStart == null)
-                    {
-                        retVal = t1.Start.Date.CompareTo(t2.Start.Date);
-                    }
-                    else
-                    {
-                        retVal = t1.ScheduledStart.Date.CompareTo(t2.ScheduledStart!.Date);
-                    }
+                    var d1 = t1.ScheduledStart == null ? t1.Start.Date : t1.ScheduledStart.Date;
+                    var d2 = t2.ScheduledStart == null ? t2.Start.Date : t2.ScheduledStart.Date;
+                    retVal = d1.CompareTo(d2);
 
                     if (retVal == 0)
                     {
