@@ -58,7 +58,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
 			{
 				var task = columnTasks[index];
 				if (task.SprintColumnOrderingId == 0.0 || task.NextAvailableSprintColumnOrderingId == 0.0 || task.SprintColumnOrderingId > task.NextAvailableSprintColumnOrderingId
-					|| Math.Abs(firstTaskOrderingId - task.SprintColumnOrderingId) <= Threshold)
+					|| Math.Abs(columnTasks[index - 1].SprintColumnOrderingId - task.SprintColumnOrderingId) <= Threshold)
 				{
 					BalanceOrderingIds(columnTasks);
 					return;
