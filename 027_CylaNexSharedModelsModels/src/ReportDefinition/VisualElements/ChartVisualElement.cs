@@ -226,10 +226,10 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.VisualElements
         /// multiplies by 23 and adds the next component, so changing the order of steps changes
         /// every stored hash. Null components contribute 0.
         /// </summary>
-        public int GetDataDefinitionHashCode()
+        public override int GetDataDefinitionHashCode()
         {
-            // Not an override of the base method; it hides it. A call through a
-            // ReportVisualElement reference gets only the data source hash.
+            // Overrides the base method, so a call through a ReportVisualElement
+            // reference also gets the chart's data definition hash.
             int componentHash;
             // calibrate the hash code
             int hash = (17 * 23) + base.GetDataDefinitionHashCode();

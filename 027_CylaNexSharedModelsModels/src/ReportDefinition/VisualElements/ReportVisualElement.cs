@@ -170,9 +170,9 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.VisualElements
 
         /// <summary>
         /// Covers only the DataSource. With no data source the result is 17*23 = 391. Subclasses
-        /// with their own hash method hide this one rather than override it.
+        /// with their own hash method override this one.
         /// </summary>
-        public int GetDataDefinitionHashCode()
+        public virtual int GetDataDefinitionHashCode()
         {
             // The full type name is needed because the DataSource property has the same name as
             // the DataSource class.
