@@ -236,11 +236,11 @@ namespace CylaNex.SharedModels.Models.ReportDefinition.VisualElements
         }
 
         /// <summary>
-        /// Hides the base method instead of overriding it. Only data properties go into the hash;
+        /// Overrides the base method. Only data properties go into the hash;
         /// layout, ColumnWidths, HeaderBackgroundColor and CustomCellsFormat are left out.
         /// ShowHeader is included, so toggling headers changes the hash.
         /// </summary>
-        public int GetDataDefinitionHashCode()
+        public override int GetDataDefinitionHashCode()
         {
             int componentHash;
             // calibrate the hash code
