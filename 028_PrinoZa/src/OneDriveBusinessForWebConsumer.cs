@@ -36,10 +36,10 @@ namespace PrinoZa
             {
                 HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(config.tokenUri);
                 webRequest.Method = "POST";
-                string parameters = "client_id=" + config.appKey +
-                                        "&redirect_uri=" + redirectUri +
-                                        "&client_secret=" + config.appSecret +
-                                        "&code=" + accessCode +
+                string parameters = "client_id=" + Uri.EscapeDataString(config.appKey) +
+                                        "&redirect_uri=" + Uri.EscapeDataString(redirectUri) +
+                                        "&client_secret=" + Uri.EscapeDataString(config.appSecret) +
+                                        "&code=" + Uri.EscapeDataString(accessCode) +
                                         "&grant_type=authorization_code" +
                                         "&resource=https://api.office.com/discovery/";
 
@@ -85,12 +85,12 @@ namespace PrinoZa
                 // access token is kept for file calls.
                 webRequest = (HttpWebRequest)WebRequest.Create(config.tokenUri);
                 webRequest.Method = "POST";
-                parameters = "client_id=" + config.appKey +
-                                        "&redirect_uri=" + redirectUri +
-                                        "&client_secret=" + config.appSecret +
-                                        "&refresh_token=" + tempRefresh +
+                parameters = "client_id=" + Uri.EscapeDataString(config.appKey) +
+                                        "&redirect_uri=" + Uri.EscapeDataString(redirectUri) +
+                                        "&client_secret=" + Uri.EscapeDataString(config.appSecret) +
+                                        "&refresh_token=" + Uri.EscapeDataString(tempRefresh) +
                                         "&grant_type=refresh_token" +
-                                        "&resource=" + _serviceResourceId;
+                                        "&resource=" + Uri.EscapeDataString(_serviceResourceId);
                                         
 
                 byteArray = Encoding.UTF8.GetBytes(parameters);
@@ -124,39 +124,44 @@ namespace PrinoZa
         {
             List<CloudItem> fileNames = new List<CloudItem>();
 
-            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + folderId + "/children");
-            webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
-            webRequest.Method = "GET";
-
-            WebResponse response = webRequest.GetResponse();
-            JObject jObject = JObject.Parse(new StreamReader(response.GetResponseStream()).ReadToEnd());
+            string nextLink = _serviceEndpointUri + "drive/items/" + folderId + "/children";
             int folderInsert = 0;
-            // Folders are inserted at the front in the order received and files appended after
-            // them, so all folders precede all files in the result.
-            foreach (JObject file in jObject["value"])
+            while (nextLink != null)
             {
-                CloudItem tempCI = parseMetadataJObject(file);
-                if (tempCI.isFolder)
+                HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(nextLink);
+                webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
+                webRequest.Method = "GET";
+
+                WebResponse response = webRequest.GetResponse();
+                JObject jObject = JObject.Parse(new StreamReader(response.GetResponseStream()).ReadToEnd());
+                // Folders are inserted at the front in the order received and files appended after
+                // them, so all folders precede all files in the result.
+                foreach (JObject file in jObject["value"])
                 {
-                    fileNames.Insert(folderInsert, tempCI);
-                    folderInsert++;
-                }
-                else
-                {
-                    // A file is kept if its lowercased name ends with any of the extensions, also
-                    // lowercased; an empty extension list keeps no files, while folders are always
-                    // kept.
-                    foreach (string s in fileExtensions.Select(e => e.ToLower()))
+                    CloudItem tempCI = parseMetadataJObject(file);
+                    if (tempCI.isFolder)
                     {
-                        if (tempCI.Name.ToLower().EndsWith(s))
+                        fileNames.Insert(folderInsert, tempCI);
+                        folderInsert++;
+                    }
+                    else
+                    {
+                        // A file is kept if its lowercased name ends with any of the extensions, also
+                        // lowercased; an empty extension list keeps no files, while folders are always
+                        // kept.
+                        foreach (string s in fileExtensions.Select(e => e.ToLower()))
                         {
-                            fileNames.Add(tempCI);
-                            break;
+                            if (tempCI.Name.ToLower().EndsWith(s))
+                            {
+                                fileNames.Add(tempCI);
+                                break;
+                            }
                         }
                     }
                 }
+                webRequest.Abort();
+                nextLink = jObject["@odata.nextLink"] == null ? null : jObject["@odata.nextLink"].ToString();
             }
-            webRequest.Abort();
 
             return fileNames;
         }
@@ -172,7 +177,12 @@ namespace PrinoZa
                 try
                 {
                     //check to see if the token doesn't have to be refreshed by some online call
+                    userData = null;
                     userData = this.GetUser();
+                    if (userData == null)
+                    {
+                        return false;
+                    }
                 }
                 catch (Exception)
                 {
@@ -426,7 +436,7 @@ namespace PrinoZa
                 // remainder is still escaped here.
                 urlParam = urlParam.Substring(name.Length + 3);
 
-                return new CloudItem { cloudConsumer = "OneDrive", Id = urlParam };
+                return new CloudItem { cloudConsumer = name, Id = Uri.UnescapeDataString(urlParam) };
             }
         }
 
@@ -505,7 +515,7 @@ namespace PrinoZa
                 folderId = getRootFolderId();
             }
             // create web request from the generated URL - used when creating a new cloud item to save to the file system
-            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + folderId + ":/" + fileName + ":/content");
+            HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(_serviceEndpointUri + "drive/items/" + folderId + ":/" + Uri.EscapeDataString(fileName) + ":/content");
             webRequest.Headers["Authorization"] = "Bearer " + token.access_token;
             webRequest.Method = "PUT";
             webRequest.Headers["Overwrite"] = "T";
