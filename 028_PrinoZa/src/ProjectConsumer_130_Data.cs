@@ -496,8 +496,8 @@ namespace PrinoZa
 			param.Append(@"""><Parameter Type=""");
 			param.Append(type);
 			param.Append(@""">");
-			// The value is appended as it stands, with no XML escaping.
-			param.Append(value);
+			// The value is appended as XML-escaped text.
+			param.Append(System.Security.SecurityElement.Escape(value?.ToString()));
 			param.Append(@"</Parameter></SetProperty>");
 			return id + 1;
 		}
