@@ -251,9 +251,8 @@ namespace ValdeTra
                 {
                     MPPUtility.setDouble(data, 0, (double)work);
                     MPPUtility.setInt(data, 8, duration);
-                    // Offset 12 receives the item type, not dataType, so a round trip may change
-                    // dataType.
-                    MPPUtility.setInt(data, 12, (int)type);
+                    // Offset 12 receives dataType.
+                    MPPUtility.setInt(data, 12, dataType);
                 }
                 else
                 {
