@@ -59,7 +59,7 @@ namespace ValdeTra
 
         /// <summary>
         /// Shrinking subtracts cells in the dropped columns from the count but keeps their maps,
-        /// and clears the dropped rows in every column.
+        /// and clears the dropped rows in the remaining columns.
         /// </summary>
         public void SetSize(int rows, int columns)
         {
@@ -76,7 +76,7 @@ namespace ValdeTra
             if(rows<this.rows)
             {
                 for(int i=rows;i<this.rows; i++)
-                    foreach(int col in new List<int>(columnsMaps.Keys))
+                    foreach(int col in columnsMaps.Keys.Where(c => c < columns).ToList())
                     {
                         // Clearing goes through Set so the count stays correct and columns that
                         // become empty are removed.
@@ -199,10 +199,9 @@ namespace ValdeTra
          
         public bool GetRowSelectedState(int row)
         {
-            // With no selected columns this returns true, and it only checks columns that have a
-            // map.
-            foreach(var col in columnsMaps.Values)
-                  if(!col.ContainsKey(row))
+            // Checks every column in the current bounds.
+            for (int c = 0; c < columns; c++)
+                  if(!Get(row, c))
                         return false;
             return true;
         }
@@ -259,9 +258,8 @@ namespace ValdeTra
         public List<int> GetSelectedRows()
         {
             var selectedRows = new List<int>();
-            // Returns null unless every column has a map. The columns are then assumed to be keyed
-            // 0 to columns − 1.
-            if (columnsMaps.Count < columns)
+            // Returns null unless every column keyed 0 to columns − 1 has a map.
+            if (columnsMaps.Count < columns || Enumerable.Range(0, columns).Any(c => !columnsMaps.ContainsKey(c)))
                 return null;
 
             // Intersects the selected row sets of all columns; the rows that remain are selected
