@@ -91,6 +91,18 @@ namespace ValdeTra.src.mpp.Agile
             }
         }
 
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + Index;
+                hash = hash * 31 + UniqueId;
+                hash = hash * 31 + (Title == null ? 0 : Title.GetHashCode());
+                return hash;
+            }
+        }
+
         public override string ToString()
         {
             return Title;
