@@ -84,10 +84,12 @@ namespace ValdeTra.Mpp
                 }
 
                 temp_res = elem.Calendar.GetIntersectionForWork(_start, _finish, elem.Start, elem.Finish).Duration;
+                double weight = 1;
                 // For contoured work the overlap is scaled by peak units: 8 hours at peak 0.5
                 // gives 4. An infinite peak leaves it unscaled.
                 if (ParentAssignment.WorkContour != null && ParentAssignment.WorkContour.WorkContour == MPPWorkContourEnum.CONTOURED && !double.IsInfinity(elem.Peak))
                 {
+                    weight = elem.Peak;
                     temp_res *= elem.Peak;
                 }
 
@@ -101,11 +103,14 @@ namespace ValdeTra.Mpp
                     foreach (var split in task.m_splits)
                     {
                         // Split offsets are measured from the task start on this period's
-                        // calendar. The part of each split inside the range is weighted by Peak.
+                        // calendar. The part of each split inside both the range and this period is
+                        // weighted as the period's work was.
                         var splitFrom = elem.Calendar.getDate((System.DateTime)elem.ParentAssignment.Task.Start, split.fromStart);
                         var splitTo = elem.Calendar.getDate((System.DateTime)elem.ParentAssignment.Task.Start, split.toFinish);
+                        var rangeFrom = _start > elem.Start ? _start : elem.Start;
+                        var rangeTo = _finish < elem.Finish ? _finish : elem.Finish;
 
-                        res -= (elem.Calendar.GetIntersectionForWork(_start, _finish, splitFrom, splitTo).Duration) * elem.Peak;
+                        res -= (elem.Calendar.GetIntersectionForWork(rangeFrom, rangeTo, splitFrom, splitTo).Duration) * weight;
                     }
                 }
 
@@ -141,8 +146,9 @@ namespace ValdeTra.Mpp
 
                     // Splits that begin after Stop lie outside the actual span.
                     if (splitFrom > stopDate) continue;
+                    if (splitTo > stopDate) splitTo = stopDate;
 
-                    duration -= ParentAssignment.Calendar.GetIntersectionForWork(_start, _finish, splitFrom, splitTo).Duration;
+                    duration -= ParentAssignment.Calendar.GetIntersectionForWork(_start, _finish, splitFrom, splitTo).Duration * (double)ParentAssignment.AssignmentPeakUnits;
                 }
 
             }
