@@ -92,21 +92,24 @@ namespace ValdeTra.Mpp
 		}
 
 		/// <summary>
-		/// Static cache shared by every file, field type and record kind, indexed by preset number.
-		/// Each slot is built once from whichever file, field and kind first asks for it, so its
-		/// label language, field type and date bounds all come from that first call. Later calls
-		/// get the same instance, even after the day or week has changed.
+		/// Static slots indexed by preset number. Each slot is rebuilt on every call from the file,
+		/// field and kind passed in, so its label language, field type and date bounds match that
+		/// call and the current day.
 		/// </summary>
 		private static AutoFilterListItemValueTag[] AutoFilterListAllSpecificList = new AutoFilterListItemValueTag[100];
 
 		/// <summary>
-		/// Returns the cached preset for Index, building it on first use. mFile supplies localized
+		/// Returns the preset for Index, built afresh for this call. mFile supplies localized
 		/// labels and the date, duration, percent and cost values.
 		/// </summary>
 		public static AutoFilterListItemValueTag AutoFilterListSpecific(MPPFile mFile, int Index, int mFiledType, ClassType mClassType)
 		{
 			//  Specific Dates
 			AutoFilterListItemValueTag output = null;
+			if (Index >= 0 && Index < AutoFilterListAllSpecificList.Length)
+			{
+				AutoFilterListAllSpecificList[Index] = null;
+			}
 
 			switch (Index)
 			{
@@ -242,8 +245,8 @@ namespace ValdeTra.Mpp
 			   case 22:
 					if (AutoFilterListAllSpecificList[Index] == null)
 					{    // Greater than zero cost
-						// The label is built from the formatted zero cost of the first file that
-						// asks, so the currency symbol and format come from that file.
+						// The label is built from the formatted zero cost of the file passed in,
+						// so the currency symbol and format come from that file.
 						AutoFilterListAllSpecificList[Index] = new AutoFilterListItemValueTag(mFiledType, mClassType, "> " + new MPPCost(mFile, 0).ToString(), AutoFilter.FilterType.FilterTypesEnum.IS_GREATER_THAN, new MPPCost(mFile, 0), AutoFilter.AndOrEnum.DEFAULT, AutoFilter.FilterType.FilterTypesEnum.NONE, null);
 					}
 					break;
