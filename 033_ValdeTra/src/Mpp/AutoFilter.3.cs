@@ -1106,7 +1106,7 @@ namespace ValdeTra.Mpp
                                     else if (Value1.ToString().Length == 0)
                                         ret = (Value as MPPRelationList).ToString(RelationTypeEnum.UNIQUEID).Length == Value1.ToString().Length;
                                     else
-                                        ret = Value.ToString().IndexOf(Value1.ToString(), StringComparison.OrdinalIgnoreCase) == -1;
+                                        ret = (Value as MPPRelationList).ToString(RelationTypeEnum.UNIQUEID).IndexOf(Value1.ToString(), StringComparison.OrdinalIgnoreCase) == -1;
                                     break;
                                 case 449:
                                 case 450:
@@ -1120,7 +1120,7 @@ namespace ValdeTra.Mpp
                                     else if (Value1.ToString().Length == 0)
                                         ret = (Value as MPPRelationList).ToString(RelationTypeEnum.WBS).Length == Value1.ToString().Length;
                                     else
-                                        ret = Value.ToString().IndexOf(Value1.ToString(), StringComparison.OrdinalIgnoreCase) == -1;
+                                        ret = (Value as MPPRelationList).ToString(RelationTypeEnum.WBS).IndexOf(Value1.ToString(), StringComparison.OrdinalIgnoreCase) == -1;
                                     break;
                             }
                             break;
