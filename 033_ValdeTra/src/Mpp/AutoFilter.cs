@@ -73,8 +73,8 @@ namespace ValdeTra.Mpp
 
         public void Add(Object Value)
         {
-            Index = ((Math.Min(Index++, Values.Count-1)));
             Values[Index] = Value;			
+            Index = ((Math.Min(Index + 1, Values.Count-1)));
         }
 
         /* Checks wether the newly entered value is reasonable
