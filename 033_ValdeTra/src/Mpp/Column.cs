@@ -7108,8 +7108,6 @@ namespace ValdeTra.Mpp
                 case TASK_PRELEVELED_FINISH:
                 // TASK_DEADLINE is also counted as a finish date.
                 case TASK_DEADLINE:
-                // TASK_FINISH_SLACK is listed alongside the finish dates.
-                case TASK_FINISH_SLACK:
                 case TASK_BASELINE1_FINISH:
                 case TASK_BASELINE2_FINISH:
                 case TASK_BASELINE3_FINISH:
