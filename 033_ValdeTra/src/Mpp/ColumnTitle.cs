@@ -56,6 +56,10 @@ namespace ValdeTra.Mpp
             // column tables.
             IsExtra = ((ID & 0x8000) == 0x8000);
             IsNull = false;
+            Name = null;
+            HasCustom = false;
+            CustomName = null;
+            DisplayName = "";
 
             if (IsResource)
             {
