@@ -1522,7 +1522,7 @@ namespace ValdeTra.Mpp
             if (_title.IndexOf(" ( ") > 0 && _title.IndexOf(" )") > 0)
             {
                 // truncate teh rest - it is usefull only for Text for keeping the numbers consistent 
-                _title = _title.Split(" ( ".ToCharArray())[0];
+                _title = _title.Split(new string[] { " ( " }, StringSplitOptions.None)[0];
             }
 
             // Any ClassType other than TASK is looked up in the resource table.
