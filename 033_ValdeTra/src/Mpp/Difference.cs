@@ -210,7 +210,7 @@ namespace ValdeTra.Mpp
         /// <summary>
         /// Sets the task dates and then moves its successors and child tasks, calling itself on
         /// each. It returns false without changing anything if the task's constraint or any
-        /// predecessor finishing after the new start would be broken. Refusals lower in the chain
+        /// finish-to-start predecessor finishing after the new start would be broken. Refusals lower in the chain
         /// are ignored.
         /// </summary>
         private Boolean ChangeTaskDate(Task task, MPPDate newStartDate, MPPDate newFinishDate)
@@ -247,11 +247,11 @@ namespace ValdeTra.Mpp
                     break;
                 default: isAccepted = true; break;
             }
-            //проверяем, что после сдвига окончание любой из предшествующих задач
+            //проверяем, что после сдвига окончание любой из предшествующих задач со связью окончание-начало
             //не будет позже, чем дата начала текущей задачи
             foreach (MPPRelation rel in task.Predecessors)
             {
-                if (rel.RelTask.Finish.Date > newStartDate.Date)
+                if (rel.Type == RelationEnum.FINISH_START && rel.RelTask.Finish.Date > newStartDate.Date)
                     isAccepted = false;
             }
 
