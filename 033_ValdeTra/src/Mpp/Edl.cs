@@ -73,17 +73,15 @@ namespace ValdeTra.Mpp
             // could have new items in it
             byte[] old_ids = GetKey(VISIBLE_ITEMS);
 
-            // New ids go first, four bytes each, and the old id block is kept after them, so the
-            // key grows by four bytes per visible row on every update.
-            byte[] new_ids = new byte[old_ids.Length + (visible_items.Count * 4)];
+            // New ids replace the old id block, four bytes each, so the key holds only the
+            // current visible rows.
+            byte[] new_ids = new byte[visible_items.Count * 4];
             int pos = 0;
             foreach (int id in visible_items)
             {
                 MPPUtility.setInt(new_ids, pos, id);
                 pos += 4;
             }
-            // need to add in the rest of the data after the new items
-            System.Buffer.BlockCopy(old_ids, 0, new_ids, pos, old_ids.Length);
             SetKey(VISIBLE_ITEMS, new_ids);
 
             // now rewrite the entire new structure
