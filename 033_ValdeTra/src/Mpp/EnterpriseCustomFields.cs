@@ -220,15 +220,20 @@ namespace ValdeTra.Mpp
                 case CustomField.FieldType.Date:
                 case CustomField.FieldType.Finish:
                 case CustomField.FieldType.Start:
-                    // The cast expects a DateTime, so a "NA" string from the export side would
-                    // throw here.
-                    objValue = new MPPDate(file, (DateTime)value);
+                    // Strings from the export side are parsed; "NA" or an unparsable value becomes
+                    // DateTime.MinValue.
+                    DateTime dateValue = DateTime.MinValue;
+                    if (value is DateTime)
+                        dateValue = (DateTime)value;
+                    else
+                        DateTime.TryParseExact((string)value, "MM/dd/yyyy hh:mm tt", System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out dateValue);
+                    objValue = new MPPDate(file, dateValue);
                     break;
                 case CustomField.FieldType.Duration:
                     objValue = new MPPDuration(file, (string)value);
                     break;
                 case CustomField.FieldType.Flag:
-                    objValue = new MPPBool(file, (bool)value);
+                    objValue = new MPPBool(file, value is bool ? (bool)value : bool.Parse((string)value));
                     break;
                 case CustomField.FieldType.Number:
                     decimal numberValue = 0;
