@@ -157,14 +157,15 @@ namespace ValdeTra.Mpp
             externalTask = sourceFile.getTaskByID(localTask.ExternalTask_ID);
             if (externalTask != null )
             {
-                 // This always takes Finish, even for a successor link, where the constructor
-                 // would take Start.
-                 date = externalTask.Finish;
+                 // This takes Start for a successor link and Finish otherwise, as the constructor
+                 // does.
+                 date = type == LinkType.Successor ? externalTask.Start : externalTask.Finish;
                  completed = externalTask.PercentComplete;
             }
             // The list is replaced, not cleared, so an earlier reference to Differences keeps the
             // old entries.
             differences = new ArrayList();
+            hasVisibleDifferences = false;
             FindDifferences();
         }
 
