@@ -244,7 +244,7 @@ namespace ValdeTra.Mpp
 								if (tmp_value == null) return tmp_pass;
 								// Costs are stored in hundredths, so a stored 12345 compares as
 								// 123.45.
-								if (tmp_value.GetType().Name == "MPPCost")
+								if (tmpfv.DataType == FilterValue.DataTypes.COST)
 									tmp_value = ((double)tmp_value) / 100;
 								break;
 							case FilterValue.ValueTypes.FIELD:
