@@ -45,7 +45,7 @@ namespace ValdeTra.Mpp
                 offset = -1 - MPPUtility.getInt(buffer, buffer.Length - 4);
                 if (offset != -1)
                 {
-                    if (!offsets.Contains(offset))
+                    if (!offsets.Contains(offset - 12))
                         offsets.Add(offset - 12, i);
                 }
             }
@@ -254,7 +254,7 @@ namespace ValdeTra.Mpp
                 }
 
                 nextIndex1 = index;
-                if (!Convert.ToBoolean(doneList.Add(nextIndex1)))
+                if (doneList.Contains(nextIndex1) || doneList.Add(nextIndex1) < 0)
                 {
                     // Reached the End.
                     index = size;
@@ -293,7 +293,7 @@ namespace ValdeTra.Mpp
                     }
 
                     nextIndex1 = index;
-                    if (!Convert.ToBoolean(doneList.Add(nextIndex1)))
+                    if (doneList.Contains(nextIndex1) || doneList.Add(nextIndex1) < 0)
                     {
                         // Reached the End.
                         index = size;
