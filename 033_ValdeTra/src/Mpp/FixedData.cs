@@ -94,7 +94,7 @@ namespace ValdeTra.Mpp
             for (int i = this.m_array.Length - 1; i > 0; i--)
             {
                 j = i - 1;
-                while (!(i < 0))
+                while (!(j < 0))
                 {
                     if (this.m_offset[j] == this.m_offset[i])
                     {
@@ -105,7 +105,7 @@ namespace ValdeTra.Mpp
                         break;
                     }
 
-                    i--;
+                    j--;
                 }
             }
         }
