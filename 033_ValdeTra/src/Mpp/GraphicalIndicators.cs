@@ -162,7 +162,7 @@ namespace ValdeTra.Mpp
                         // pattern. Only non-string values go through Normalize and Compare.
                         if (mField is System.String)
                         {
-                            res = WildMatch((System.String)mTargetValue, (System.String)mField, "");
+                            res = mTargetValue != null && WildMatch((System.String)mTargetValue, (System.String)mField, "");
                         }
                         else
                         {
@@ -204,7 +204,7 @@ namespace ValdeTra.Mpp
 
                         if (mField is System.String)
                         {
-                            res = !WildMatch((System.String)mTargetValue, (System.String)mField, "");
+                            res = mTargetValue == null || !WildMatch((System.String)mTargetValue, (System.String)mField, "");
                         }
                         else
                         {
@@ -387,9 +387,9 @@ namespace ValdeTra.Mpp
                         }
 
                         Normalize(ref mField, ref mTargetValue);
-                        // The match is ordinal and case-sensitive. A null target value throws
-                        // NullReferenceException here.
-                        res = mField.ToString().IndexOf(mTargetValue.ToString()) != -1;
+                        // The match is ordinal and case-sensitive. A null target value never
+                        // matches.
+                        res = mTargetValue != null && mField.ToString().IndexOf(mTargetValue.ToString()) != -1;
                     }
                     break;
 
@@ -424,7 +424,7 @@ namespace ValdeTra.Mpp
                         }
 
                         Normalize(ref mField, ref mTargetValue);
-                        res = mField.ToString() == mTargetValue.ToString();
+                        res = mTargetValue != null && mField.ToString() == mTargetValue.ToString();
                     }
                     break;
 
@@ -459,7 +459,7 @@ namespace ValdeTra.Mpp
                         }
 
                         Normalize(ref mField, ref mTargetValue);
-                        res = mField.ToString().IndexOf(mTargetValue.ToString()) == -1;
+                        res = mTargetValue != null && mField.ToString().IndexOf(mTargetValue.ToString()) == -1;
                     }
                     break;
 
@@ -613,7 +613,7 @@ namespace ValdeTra.Mpp
 		/// </summary>
 		private void  Normalize(ref System.Object _field, ref System.Object _value)
 		{
-			if (_field is MPPDate)
+			if (_field is MPPDate && _value != null)
 			{
                 DateTime _date = ((MPPDate)_field).Date;
                 _field = new DateTime(_date.Year, _date.Month, _date.Day);
