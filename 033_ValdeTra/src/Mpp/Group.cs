@@ -40,7 +40,7 @@ namespace ValdeTra.Mpp
             // Percent
             GroupOnPctEachValue = 40,
             GroupOnPctInterval = 41,
-            GroupOnPct1_99 = 2,
+            GroupOnPct1_99 = 42,
             GroupOnPct1_50 = 43,
             GroupOnPct1_25 = 44,
             GroupOnPct1_10 = 45,
@@ -469,9 +469,9 @@ namespace ValdeTra.Mpp
                                             LParent = pGroup;
                                     }
 
-                                    // The outline level counts from the detail task's own depth,
+                                    // The outline level counts from the summary task's own depth,
                                     // offset by the level this pass starts at.
-                                    LParent = Insert(mFile, NewList, mGroupBy.FieldName, "", MList, T.OutlineLevel + OutlineLevel - 1, LParent, ViewName, mGroupBy);
+                                    LParent = Insert(mFile, NewList, mGroupBy.FieldName, "", MList, T1.OutlineLevel + OutlineLevel - 1, LParent, ViewName, mGroupBy);
                                     // Later summaries that share this parent look up their group
                                     // row here.
                                     ParentList[T1.UniqueID] = LParent;
@@ -664,9 +664,10 @@ namespace ValdeTra.Mpp
                                     Key = T.GetTaskFieldText(mGroupBy.FieldName, T.ParentFile.OptionsViewDate.Default, T.ParentFile.Lang);
 
                                     // A boolean value puts a "0"/"1" in front of the sort key, so
-                                    // false sorts before true. SortPrefix is never reset, so once
-                                    // it is set, later keys get an empty prefix in front, and the
-                                    // strip below removes the first character of every key.
+                                    // false sorts before true. SortPrefix is never reset, so a
+                                    // "No Value" key added after it gets the last prefix and one
+                                    // added before it gets none; the strip below removes the prefix
+                                    // only from keys that carry one.
                                     if (tObj is MPPBool)
                                         SortPrefix = Convert.ToByte(((MPPBool)tObj).Bool).ToString();
                                     else if (tObj is MPPDuration)
@@ -688,9 +689,10 @@ namespace ValdeTra.Mpp
                             {
                                 for (int c = 0; c < NewMappedList.Count; c++)
                                 {
-                                    // Removes the one-character sort prefix, so the keys match
-                                    // MappedResAssignment again.
-                                    NewMappedList[c] = ((string)NewMappedList[c]).Remove(0, 1);
+                                    // Removes the one-character sort prefix from prefixed keys, so
+                                    // the keys match MappedResAssignment again.
+                                    if (!MappedResAssignment.Contains(NewMappedList[c]))
+                                        NewMappedList[c] = ((string)NewMappedList[c]).Remove(0, 1);
                                 }
                             }
 
