@@ -169,12 +169,12 @@ namespace ValdeTra.Mpp
                 itemId = key.uid / KeyStep;
                 key.id = key.uid % KeyStep;
 
-                // Item slots are filled in uid order, so an item with no keys does not get its own
-                // slot.
+                // Item slots are chosen by the item number in the uid, so an item with no keys keeps
+                // its own empty slot.
                 if (itemId != lastId)
                 {
                     lastId = itemId;
-                    i++;
+                    i = itemId;
                 }
 
                 Items[i].Add(key);
