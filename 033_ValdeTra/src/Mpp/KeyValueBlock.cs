@@ -125,10 +125,18 @@ namespace ValdeTra.Mpp
             // Throws KeyNotFoundException when id was not present in the parsed data.
             Key k = map[id];
 
-            int delta = new_value.Length - k.value.Length;
+            // Values are stored padded to even length; the size field keeps the unpadded length.
+            byte[] padded = new_value;
+            if ((new_value.Length % 2) == 1)
+            {
+                padded = new byte[new_value.Length + 1];
+                Buffer.BlockCopy(new_value, 0, padded, 0, new_value.Length);
+            }
 
-            k.size = k.size + delta;
-            k.value = new_value;
+            int delta = padded.Length - k.value.Length;
+
+            k.size = new_value.Length;
+            k.value = padded;
 
             // The header size follows the same delta, so the rebuilt buffer fits the new value
             // exactly.
