@@ -117,8 +117,12 @@ namespace ValdeTra.Mpp
         public void ApplyLeveling()
         {
             // Result items hold changes relative to the stored delays, not absolute delays.
+            // A task without a delay object gets a zero one first, so every result is applied.
             foreach (KeyValuePair<Task, TimeSpan> t in this.Result.GetItems())
+            {
+                if (t.Key.LevelingDelay == null) t.Key.ClearLevelingDelay();
                 t.Key.LevelingDelay.Change(t.Value);
+            }
         }
 
         public void Process()
@@ -132,8 +136,10 @@ namespace ValdeTra.Mpp
             for (int i = 0; i < taskCount; i++)
             {
                 // This can return null when no remaining task has all predecessors processed;
-                // ProcessTask then receives null.
+                // the loop then stops.
                 Task currentTask = GetNextTask();
+                if (currentTask == null)
+                    break;
                 TimeSpan newDelay = ProcessTask(currentTask);
                 // The stored delay is subtracted so the result holds only the change. For example,
                 // a stored 1 day and a new 3 days give 2 days.
