@@ -154,6 +154,7 @@ namespace ValdeTra.Mpp
 					else
 					{
 						// MPP12 File
+						if (data.Length < MINIMUM_EXPECTED_TASK_SIZE) Array.Resize(ref data, MINIMUM_EXPECTED_TASK_SIZE);
 						mpxjTask.ActualCost = new MPPCost(mFile, MPPUtility.getDouble(data, 216));
 						// Duration values are a length read at one offset plus a unit code read at
 						// offset 64; FinishSlack, FreeSlack, StartSlack and RemainingDuration
@@ -338,10 +339,10 @@ namespace ValdeTra.Mpp
 						mpxjTask.EarnedValueMethod = new MPPEarnedValueMethod(mFile, MPPEarnedValueMethodEnum.PERCENT_COMPLETE);
 						mpxjTask.EffortDriven = new MPPBool(mFile, (metaData[11] & ASSIGNMENT_FINISH) != 0);
 						mpxjTask.ExternalTask_ID = varData.getInt(uniqueID, TASK_EXTERNAL_ID);
-						// The external UID is taken from the low 8 bits, and the external project
+						// The external UID is taken from the low 22 bits, and the external project
 						// number from bits 22 and up, minus 1. A stored 0x00C00005 gives UID 5 and
 						// project 3 - 1 = 2.
-						mpxjTask.ExternalTask_UID = varData.getInt(uniqueID, TASK_EXTERNAL_UID) & 0xff;
+						mpxjTask.ExternalTask_UID = varData.getInt(uniqueID, TASK_EXTERNAL_UID) & 0x3FFFFF;
 						mpxjTask.ExternalProject_ID = (varData.getInt(uniqueID, TASK_EXTERNAL_UID) >> 22) - 1;
 						// Only project numbers above 0 mark the task as external; a stored value
 						// with nothing at bit 22 or above gives -1.

@@ -824,9 +824,9 @@ namespace ValdeTra.Mpp
 
 			//-------------------------------------------------------------
 			// ExternalTask_UID - Var[229]
-			// Only provide the lowest order byte. This is the UID of the task file within the host file.
+			// Only the low 22 bits, below the project number. This is the UID of the task within its own file.
 			//
-			task.ExternalTask_UID = TaskVarData.getInt(uniqueID, TASK_EXTERNAL_UID) & 0xff;
+			task.ExternalTask_UID = TaskVarData.getInt(uniqueID, TASK_EXTERNAL_UID) & 0x3FFFFF;
 
 			//-------------------------------------------------------------
 			// ExternalProject_ID - Var[229] >> 22
