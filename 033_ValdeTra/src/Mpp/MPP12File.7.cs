@@ -218,7 +218,8 @@ namespace ValdeTra.Mpp
 
                         memData = (byte[])sortedmap[0x22400007];
 
-                        viewTableData.Sort.KeepOutlineStructure = (MPPUtility.getByte(memData, 26) == 1);
+                        if (memData.Length > 26)
+                            viewTableData.Sort.KeepOutlineStructure = (MPPUtility.getByte(memData, 26) == 1);
                         viewTableData.HighlightFilter = Convert.ToBoolean(memData[7]);
                         if (memData.Length > 24)
                         {
@@ -912,6 +913,7 @@ namespace ValdeTra.Mpp
                                     c4 = MPPUtility.getShort(memData, (lenTextAssign * k + 28));
                                     p = MPPUtility.getShort(memData, (lenTextAssign * k + DURATION_CONFIRMED_MASK));
 
+                                    if (viewTableData.BarStyles != null)
                                     foreach (BarStyleGanttChart barStyle in viewTableData.BarStyles)
                                     {
                                         if (barStyle.Bar_Type == barType)
