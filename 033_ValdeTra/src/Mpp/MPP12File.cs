@@ -179,7 +179,7 @@ namespace ValdeTra.Mpp
 			 fixedDataBlock = taskFixedData.getByteArrayValue(offsetValue);
 			 fixedData = taskFixedMeta.getByteArrayValue(offsetValue);
 
-			 if (fixedDataBlock.Length < MINIMUM_EXPECTED_TASK_SIZE && fixedDataBlock.Length < 8)
+			 if (fixedDataBlock.Length < MINIMUM_EXPECTED_TASK_SIZE || fixedDataBlock.Length < 8)
 			 {
 				continue;
 			 }
@@ -248,10 +248,18 @@ namespace ValdeTra.Mpp
 
 			 if (autoAdd)
 			 {
+				if (data.Length < 16)
+				{
+				   continue;
+				}
 				uniqueCalendar = MPPUtility.getLong(data, 8);
 			 }
 			 else
 			 {
+				if (metaData2 == null || metaData2.Length < 24)
+				{
+				   continue;
+				}
 				uniqueCalendar = MPPUtility.getLong(metaData2, 16);
 			 }
 
