@@ -937,13 +937,14 @@ namespace ValdeTra.Mpp
                                     bottomTextAlignment = SwitchScheduled(bottomTextAlignment);
                                     textPosition2 = SwitchScheduled(textPosition2);
 
+                                    if (showView.BarStyles != null)
                                     foreach (BarStyleGanttChart barStyle in showView.BarStyles)
                                     {
                                         if (barStyle.Bar_Type == barType)
                                         {
-                                            if (bottomTextAlignment != 65535)
+                                            if (bottomTextAlignment != 65535 && barStyle.Style_Row >= 0 && barStyle.Style_Row < showView.TextBottom.Length)
                                                 showView.TextBottom[barStyle.Style_Row] = 1;
-                                            if (topTextAlignment != 65535)
+                                            if (topTextAlignment != 65535 && barStyle.Style_Row >= 0 && barStyle.Style_Row < showView.TextTop.Length)
                                                 showView.TextTop[barStyle.Style_Row] = 1;
                                         }
                                     }
@@ -1726,6 +1727,8 @@ namespace ValdeTra.Mpp
                         {
                             Debug.WriteLine("*** tlViewDataXml is empty.");
                         }
+                        else
+                        {
                         XmlSerializer xmlSerializer = new XmlSerializer(typeof(TimelineViewData));
                         using (StringReader sr = new StringReader(tlViewDataXml))
                         {
@@ -1754,6 +1757,7 @@ namespace ValdeTra.Mpp
                                 src.support.Tracking.Tracking.TrackError(ex, data2);
                                 throw;                              
                             }
+                        }
                         }
                     }
                 }
