@@ -930,7 +930,7 @@ namespace ValdeTra.Mpp
                 resource.Flag8 = new MPPBool(file, (metaData[29] & DURATION_CONFIRMED_MASK) != 0);
                 resource.Flag9 = new MPPBool(file, (metaData[29] & 0x40) != 0);
                 resource.Flag10 = new MPPBool(file, (metaData[28] & DURATION_CONFIRMED_MASK) != 0);
-                resource.Flag11 = new MPPBool(file, (metaData[29] & DURATION_CONFIRMED_MASK) != 0);
+                resource.Flag11 = new MPPBool(file, (metaData[29] & 0x80) != 0);
                 resource.Flag12 = new MPPBool(file, (metaData[30] & 0x01) != 0);
                 resource.Flag13 = new MPPBool(file, (metaData[30] & 0x02) != 0);
                 resource.Flag14 = new MPPBool(file, (metaData[30] & 0x04) != 0);
