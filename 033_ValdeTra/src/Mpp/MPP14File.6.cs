@@ -112,9 +112,13 @@ namespace ValdeTra.Mpp
 						continue;
 					}
 				}
+				if (array == null)
+				{
+					continue;
+				}
 				// From here on array is known to be non-null. Every path that reaches this line
-				// either had a full-size record or passed the meta check above, though a full-size
-				// record with no meta block still reaches the array[0] read.
+				// either had a full-size record or passed the meta check above, and any record
+				// with no meta block has been skipped.
 				task = mFile.addTask();
 				// The GUID takes 16 bytes, so a shorter or missing second fixed block leaves the
 				// task's GUID unset rather than reading past the end.
