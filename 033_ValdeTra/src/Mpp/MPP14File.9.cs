@@ -70,10 +70,13 @@ namespace ValdeTra.Mpp
 
                         // A block that ends where the previous one ended has zero length. Skipping
                         // it also keeps the division by (finish - start) below from ever dividing
-                        // by zero. The offset is not advanced here, so the same block is read
-                        // again on the next pass.
+                        // by zero. The offset is advanced before skipping, so the next pass reads
+                        // the next block.
                         if (finish == start)
+                        {
+                            blockstart += ASSIGNMENT_RESUME_DATE;
                             continue;
+                        }
 
                         minTmp = (int)(MPPUtility.getDouble(dataPast, blockstart) / 1000.0);
 
@@ -136,7 +139,7 @@ namespace ValdeTra.Mpp
                     assign.Task.Splits.Add(assign.stopDate);
                     assign.Task.Splits.Add(assign.resumeDate);
 
-                    assign.addSplit(assign.stopDate, assign.stopDate);
+                    assign.addSplit(assign.stopDate, assign.resumeDate);
                 }
             }
 
@@ -191,7 +194,7 @@ namespace ValdeTra.Mpp
                             break;
 
                         finish = MPPUtility.getInt(dataRemaining, blockstart + 24) / 80;
-                        // Unlike the past loop, the offset is advanced before skipping a
+                        // As in the past loop, the offset is advanced before skipping a
                         // zero-length block here.
                         if (finish == start)
                         {
