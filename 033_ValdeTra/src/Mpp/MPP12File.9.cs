@@ -164,7 +164,7 @@ namespace ValdeTra.Mpp
         {
             if (data != null)
             {
-                Regex regex = new Regex("((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -212,7 +212,7 @@ namespace ValdeTra.Mpp
         {
             if (data != null)
             {
-                Regex regex = new Regex("((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -554,7 +554,7 @@ namespace ValdeTra.Mpp
             {
                 foreach (ResourceAssignment item in file.AllResourceAssignments)
                 {
-                    if (item.Task != null && item.Task.IsNull && item.Resource != null && (!(item.dataPast != null || item.dataRemaining != null) || !item.Resource.IsWork()))
+                    if (item.Task != null && !item.Task.IsNull && item.Resource != null && (!(item.dataPast != null || item.dataRemaining != null) || !item.Resource.IsWork()))
                     {
 
                         mFile.ProjectHeader.StartDate = mFile.getTaskByUniqueID(0).Start.Date;
@@ -651,14 +651,14 @@ namespace ValdeTra.Mpp
                 {
                     assign.Task.Splits.Add(assign.stopDate);
                     assign.Task.Splits.Add(assign.resumeDate);
-                    assign.addSplit(assign.stopDate, assign.stopDate);
+                    assign.addSplit(assign.stopDate, assign.resumeDate);
                 }
             }
 
             if (data == null || data.Length < 2)
-                return;
-
-            itemCount = MPPUtility.getShort(data, 0);
+                itemCount = -1;
+            else
+                itemCount = MPPUtility.getShort(data, 0);
 
             if (itemCount == 0)
             {

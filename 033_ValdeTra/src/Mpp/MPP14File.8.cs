@@ -343,7 +343,7 @@ namespace ValdeTra.Mpp
                 // URI parsing based on the RFC 2396 grammar
                 // Including all the unreserved characters
 
-                Regex urlMATCHER = new Regex("((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -441,7 +441,7 @@ namespace ValdeTra.Mpp
                 // URI parsing based on the RFC 2396 grammar
                 // Including all the unreserved characters
 
-                Regex urlMATCHER = new Regex("((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -527,7 +527,7 @@ namespace ValdeTra.Mpp
                 // URI parsing based on the RFC 2396 grammar
                 // Including all the unreserved characters
 
-                Regex urlMATCHER = new Regex("((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 

@@ -52,7 +52,7 @@ namespace ValdeTra.Mpp
         {
             if (data != null)
             {
-                Regex regex = new Regex("((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -118,7 +118,7 @@ namespace ValdeTra.Mpp
             if (data != null)
             {
                 // The resource pattern accepts two schemes that the task pattern does not.
-                Regex regex = new Regex("((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
+                Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
                 int offset = ASSIGNMENT_START;
 
@@ -468,7 +468,7 @@ namespace ValdeTra.Mpp
             {
                 foreach (ResourceAssignment item in file.AllResourceAssignments)
                 {
-                    if (item.Task != null && item.Task.IsNull && item.Resource != null && (!(item.dataPast != null || item.dataRemaining != null) || !item.Resource.IsWork()))
+                    if (item.Task != null && !item.Task.IsNull && item.Resource != null && (!(item.dataPast != null || item.dataRemaining != null) || !item.Resource.IsWork()))
                     {
 
                         // Task 0 is the project summary task, and its dates become the header
@@ -594,14 +594,14 @@ namespace ValdeTra.Mpp
                 {
                     assign.Task.Splits.Add(assign.stopDate);
                     assign.Task.Splits.Add(assign.resumeDate);
-                    assign.addSplit(assign.stopDate, assign.stopDate);
+                    assign.addSplit(assign.stopDate, assign.resumeDate);
                 }
             }
 
             if (data == null || data.Length < 2)
-                return;
-
-            itemCount = MPPUtility.getShort(data, 0);
+                itemCount = -1;
+            else
+                itemCount = MPPUtility.getShort(data, 0);
 
             // A zero count means one implicit item whose finish is at 24 and whose total is at 16,
             // both measured from zero.
