@@ -727,6 +727,7 @@ namespace ValdeTra.Mpp
 										int style_BottomAlign = MPPUtility.getShort(meta, dataPos * entry+28);
 										int style_RightAlign = MPPUtility.getShort(meta, dataPos * entry+DURATION_CONFIRMED_MASK);
 
+										if (v.BarStyles != null)
 										foreach (BarStyleGanttChart barstyle in v.BarStyles)
 										{
 											if (barstyle.Bar_Type == lineType)
