@@ -429,7 +429,7 @@ namespace ValdeTra.Mpp
 							}
 						}
 						task.ExternalTask_ID = varMeta.getInt(uniqueID, TASK_EXTERNAL_ID);
-						task.ExternalTask_UID = varMeta.getInt(uniqueID, TASK_EXTERNAL_UID) & 0xFF;
+						task.ExternalTask_UID = varMeta.getInt(uniqueID, TASK_EXTERNAL_UID) & 0x3FFFFF;
 						task.ExternalProject_ID = ((varMeta.getInt(uniqueID, TASK_EXTERNAL_UID) >> 22) - 1);
 						
 						bool isExternal = task.ExternalProject_ID > 0;
