@@ -37,11 +37,10 @@ namespace ValdeTra.Mpp
         public MPPCost(MPPFile _file, string _cost)
         {
             m_file = _file;
-            // The file's currency symbol is removed first, because the parse style below does not
-            // allow a currency symbol. An empty symbol leaves the text as it is.
+            // The file's currency symbol is removed first. An empty symbol leaves the text as it is.
             string c = String.IsNullOrEmpty(m_file.CurrencyFormat.CurrencySymbol) ? _cost : _cost.Replace(m_file.CurrencyFormat.CurrencySymbol, "");
             // Convert the string to a double first, 
-            m_cost = (decimal)Double.Parse(c, NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands | NumberStyles.AllowLeadingSign, CultureInfo.CurrentCulture);
+            m_cost = (decimal)Double.Parse(c, NumberStyles.Currency, m_file.CurrencyFormat);
         }
 
         private void Init(MPPFile _file, decimal _cost)
