@@ -274,31 +274,31 @@ namespace ValdeTra.Mpp
                 case TimeUnitsEnum.MINUTES:
                 case TimeUnitsEnum.ELAPSED_MINUTES:
                     {
-                        dur = (double)m_duration * mppminutesperunit;
+                        dur = (double)Duration * mppminutesperunit;
                         break;
                     }
                 case TimeUnitsEnum.HOURS:
                 case TimeUnitsEnum.ELAPSED_HOURS:
                     {
-                        dur = (double)m_duration * mpphoursperunit;
+                        dur = (double)Duration * mpphoursperunit;
                         break;
                     }
                 case TimeUnitsEnum.DAYS:
                 case TimeUnitsEnum.ELAPSED_DAYS:
                     {
-                        dur = (double)m_duration * mppdaysperunit;
+                        dur = (double)Duration * mppdaysperunit;
                         break;
                     }
                 case TimeUnitsEnum.WEEKS:
                 case TimeUnitsEnum.ELAPSED_WEEKS:
                     {
-                        dur = (double)m_duration * mppweeksperunit;
+                        dur = (double)Duration * mppweeksperunit;
                         break;
                     }
                 case TimeUnitsEnum.MONTHS:
                 case TimeUnitsEnum.ELAPSED_MONTHS:
                     {
-                        dur = (double)m_duration * mppmonthsperunit;
+                        dur = (double)Duration * mppmonthsperunit;
                         break;
                     }
             }
@@ -345,20 +345,20 @@ namespace ValdeTra.Mpp
             decimal dur;
             string result = "";
             // "PT" builds a duration text in hours, minutes and seconds. Seconds are always 0.
-            // Only HOURS and DAYS fill it in, so other default units give "PT0H0M0S". For example,
+            // Only HOURS and DAYS fill it in, so other units give "PT0H0M0S". For example,
             // 1.5 days at 8 hours per day gives "PT12H0M0S".
             if (XMLString == "PT")
             {
-                switch (m_file.Options.Schedule.DurationTypeUnits)
+                switch (m_type)
                 {
                     case TimeUnitsEnum.HOURS:
-                        hours = (int)m_duration;
+                        hours = (int)Duration;
                         // The fractional hours become whole minutes, truncated toward zero. 2.75
                         // hours gives 2 hours and 45 minutes.
-                        min = (int)((m_duration - hours) * 60);
+                        min = (int)((Duration - hours) * 60);
                         break;
                     case TimeUnitsEnum.DAYS:
-                        dur = m_duration * Convert.ToDecimal(m_file.DefaultSettings.DefaultHoursInDay);
+                        dur = Duration * Convert.ToDecimal(m_file.DefaultSettings.DefaultHoursInDay);
                         hours = (int)dur;
                         min = (int)((dur - hours) * 60);
                         break;
@@ -367,13 +367,13 @@ namespace ValdeTra.Mpp
             }
             else if (XMLString == "VAR")
             {
-                switch (m_file.Options.Schedule.WorkTypeUnits)
+                switch (m_type)
                 {
                     case TimeUnitsEnum.HOURS:
-                        dur = m_duration * 60;
+                        dur = Duration * 60;
                         break;
                     case TimeUnitsEnum.DAYS:
-                        dur = Convert.ToDecimal(m_file.DefaultSettings.DefaultHoursInDay) * 60;
+                        dur = Duration * Convert.ToDecimal(m_file.DefaultSettings.DefaultHoursInDay) * 60;
                         break;
                     default:
                         dur = 0;
@@ -485,11 +485,11 @@ namespace ValdeTra.Mpp
         public static MPPDurationVariance operator -(MPPDurationVariance _mppdur1,
                                                                                     MPPDurationVariance _mppdur2)
         {
-            // The difference is truncated toward zero to an int and passed through the raw-value
-            // constructor. That constructor reads it as stored units and applies the unit mask to
-            // the type.
+            // The difference is turned into stored units, truncated toward zero to an int and
+            // passed through the raw-value constructor. That constructor reads it as stored units
+            // and applies the unit mask to the type.
             return new MPPDurationVariance((MPPFile)_mppdur1.ParentFile,
-                                                                    (int)(_mppdur1.Duration - _mppdur2.Duration),
+                                                                    (int)((_mppdur1.Span() - _mppdur2.Span()).Ticks * 10 / TimeSpan.TicksPerMinute),
                                                                     (int)_mppdur1.Type);
         }
 
