@@ -61,6 +61,8 @@ namespace ValdeTra.Mpp
                 : this(_file, _mppcost)
         {
             HasUnits = HasTimeUnits;
+            if (!HasUnits)
+                m_type = TimeUnitsEnum.HOURS;
             m_rate = GetRate(m_cost);
         }
 
