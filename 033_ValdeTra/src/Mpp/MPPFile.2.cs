@@ -355,6 +355,8 @@ namespace ValdeTra.Mpp
         {
             RaiseLoadProgressChanged(30);
 
+            if (mSPFile == null) return;
+
             if (mSPFile != null)
             {
                 if (SubProjects.ContainsKey(_SPInfo))
