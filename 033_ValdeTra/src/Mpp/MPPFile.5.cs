@@ -825,11 +825,12 @@ namespace ValdeTra.Mpp
 
             m_resourceID--; // Begin == -1
             res.ClearFields();
+            int deletedID = res.ID;
             // Every remaining resource at or above the deleted ID moves down by one. UniqueID is
             // then set equal to ID, for each merged resource and for its children.
             foreach (Resource other in GetAllResources())
             {
-                if (other.ID >= res.ID)
+                if (other.ID >= deletedID)
                 {
                     other.ID--;
                 }
