@@ -127,7 +127,7 @@ namespace ValdeTra.Mpp
                         memoryStream.Seek(0L, SeekOrigin.Begin);
                     }
                     else
-                        this.CheckExportedMppStream(memoryStream, (format == "MPP") ? this.PasswordProtection : null);
+                        this.CheckExportedMppStream(memoryStream, string.Equals(format, "MPP", System.StringComparison.OrdinalIgnoreCase) ? this.PasswordProtection : null);
 
                     memoryStream.CopyTo(stream);
                     stream.Flush();
@@ -689,6 +689,8 @@ namespace ValdeTra.Mpp
 
                     index2 = index5;
                     MPPUtility.SetBytes(numArray, index2, item, num11, num5);
+                    num11 += num5;
+                    index2 += num5;
                 }
                 else
                 {
