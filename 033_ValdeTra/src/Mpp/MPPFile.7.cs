@@ -539,8 +539,8 @@ namespace ValdeTra.Mpp
             MPPUtility.setInt(data, offset + 8, type);
             for (int i = 0; i < value.Length; i++)
             {
-                // ConvertToUtf32 throws on a lone surrogate. Each code unit is stored as 16 bits.
-                int val = Char.ConvertToUtf32(value, i);
+                // Each UTF-16 code unit, surrogates included, is stored as 16 bits.
+                int val = value[i];
                 MPPUtility.setShort(data, offset + 12 + i * 2, (Int16)val);
             }
             MPPUtility.setShort(data, offset + 12 + lenth - 2, 0);
