@@ -63,10 +63,9 @@ namespace ValdeTra.Mpp
                 this.IsFrom2016 = localCompObj.ApplicationName == "Microsoft.Project 16.0";
                 // A 16.0 file is also treated as 2013, so code that checks IsFrom2013 covers both.
                 this.IsFrom2013 |= this.IsFrom2016;
-                // This is an ordinal string comparison of the build, not a numeric one. For
-                // example, "16,0,8" is greater than "16,0,7", but "16,0,10" is less, because '1'
-                // sorts before '7'.
-                this.IsFrom2017 = this.IsFrom2016 && String.Compare(localFileProps.BuildModified, "16,0,7") == 1;
+                // The build is compared part by part as numbers. For example, "16,0,7766,2060" and
+                // "16,0,10827,20138" are both from build 7000 on, "16,0,4266,1001" is not.
+                this.IsFrom2017 = this.IsFrom2016 && CompareBuild(localFileProps.BuildModified, new[] { 16, 0, 7000 }) > 0;
                 this.ApplicationName = GetApplicationName(this.FormatVersion);
 
 
@@ -1042,6 +1041,24 @@ namespace ValdeTra.Mpp
             {
                 SetMetricsForTask(t);
             }
+        }
+
+        private static int CompareBuild(string build, int[] reference)
+        {
+            if (build == null)
+                return -1;
+            var parts = build.Split(',');
+            for (int i = 0; i < reference.Length; i++)
+            {
+                int v;
+                if (i >= parts.Length)
+                    return -1;
+                if (!int.TryParse(parts[i].Trim(), out v))
+                    return String.Compare(build, string.Join(",", reference));
+                if (v != reference[i])
+                    return v.CompareTo(reference[i]);
+            }
+            return parts.Length > reference.Length ? 1 : 0;
         }
     }
 }
