@@ -746,9 +746,10 @@ namespace ValdeTra.Mpp
                     {
                         var s1 = (MPPStatus)o1;
                         var s2 = (MPPStatus)o2;
-                        // This gives 0 only when both status types match and 1 otherwise, whatever
-                        // the order. It tells equal from unequal but does not sort.
-                        iRetVal = (s1.StatusType == s2.StatusType && s1.BudgetStatusType == s2.BudgetStatusType) ? 0 : 1;
+                        // Statuses are ordered by status type, then by budget status type.
+                        iRetVal = Comparer.Default.Compare(s1.StatusType, s2.StatusType);
+                        if (iRetVal == 0)
+                            iRetVal = Comparer.Default.Compare(s1.BudgetStatusType, s2.BudgetStatusType);
                     }
                     else
                         iRetVal = MPPTypes.Compare(o1, o2);
