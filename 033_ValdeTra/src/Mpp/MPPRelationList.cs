@@ -269,6 +269,8 @@ namespace ValdeTra.Mpp
             // and lag count as a match.
             if (m_list.Count == 0 && mValue == null)
                 return true;
+            if (mValue == null)
+                return false;
             foreach (MPPRelation item in m_list)
             {
                 if (String.Compare(item.ToString(mRelType), mValue.ToString(mRelType), StringComparison.OrdinalIgnoreCase) == 0)
