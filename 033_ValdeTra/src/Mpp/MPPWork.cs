@@ -363,6 +363,10 @@ namespace ValdeTra.Mpp
                 case TimeUnitsEnum.ELAPSED_MONTHS:
                     res = _mppvalue * WORK_MONTHS;
                     break;
+                case TimeUnitsEnum.YEARS:
+                case TimeUnitsEnum.ELAPSED_YEARS:
+                    res = _mppvalue * WORK_MONTHS * 12;
+                    break;
             }
             return Math.Round((double)res);
         }
