@@ -199,9 +199,8 @@ namespace ValdeTra.Mpp {
             this.m_FromTime3 = DateTime.MinValue;
             this.m_ToTime3 = DateTime.MinValue;
             this.m_Interval3 = (0);
-            // Total is fixed at 8 rather than summed; each table entry above gives 3+4, 4+4 or 4+4
-            // hours, so a new entry with another sum must also change this.
-            this.m_IntervalTotal = (8);
+            // Total is the sum of the two intervals above.
+            this.m_IntervalTotal = (this.m_Interval1 + this.m_Interval2);
         }
 
         public void SetDefaultIntervals() {
@@ -274,24 +273,24 @@ namespace ValdeTra.Mpp {
         public void SetInterval(DateTime _FromTime, long _Ticks, IntervalType _Type) {
             switch (_Type) {
                 case IntervalType.Interval_1: {
-                    // Start keeps only its time of day; the end below is start plus _Ticks on the
-                    // full date, not reduced to a time of day.
+                    // Start keeps only its time of day; the end below is that time of day plus
+                    // _Ticks.
                     this.m_FromTime1 = new DateTime(_FromTime.Ticks - new DateTime(_FromTime.Year, _FromTime.Month, _FromTime.Day).Ticks);
                     this.m_Interval1 = (_Ticks / 36000000000.0);
-                    this.m_ToTime1 = new DateTime(_FromTime.Ticks + _Ticks);
+                    this.m_ToTime1 = new DateTime(this.m_FromTime1.Ticks + _Ticks);
 
                     break;
                 }
                 case IntervalType.Interval_2: {
                     // A second interval that begins exactly where the first ends extends the first
                     // instead, leaving interval 2 unchanged.
-                    if (_FromTime == this.m_ToTime1) {
+                    if (new DateTime(_FromTime.Ticks - new DateTime(_FromTime.Year, _FromTime.Month, _FromTime.Day).Ticks) == this.m_ToTime1) {
                         this.m_ToTime1 = new DateTime(this.m_ToTime1.Ticks + _Ticks);
                         this.m_Interval1 = this.m_Interval1 + (_Ticks / 36000000000.0);
                     } else {
                         this.m_FromTime2 = new DateTime(_FromTime.Ticks - new DateTime(_FromTime.Year, _FromTime.Month, _FromTime.Day).Ticks);
                         this.m_Interval2 = (_Ticks / 36000000000.0);
-                        this.m_ToTime2 = new DateTime(_FromTime.Ticks + _Ticks);
+                        this.m_ToTime2 = new DateTime(this.m_FromTime2.Ticks + _Ticks);
                     }
 
                     break;
@@ -299,14 +298,14 @@ namespace ValdeTra.Mpp {
                 case IntervalType.Interval_3: {
                     this.m_FromTime3 = new DateTime(_FromTime.Ticks - new DateTime(_FromTime.Year, _FromTime.Month, _FromTime.Day).Ticks);
                     this.m_Interval3 = (_Ticks / 36000000000.0);
-                    this.m_ToTime3 = new DateTime(_FromTime.Ticks + _Ticks);
+                    this.m_ToTime3 = new DateTime(this.m_FromTime3.Ticks + _Ticks);
 
                     break;
                 }
                 default: {
                     this.m_FromTime1 = new DateTime(_FromTime.Ticks - new DateTime(_FromTime.Year, _FromTime.Month, _FromTime.Day).Ticks);
                     this.m_Interval1 = (_Ticks / 36000000000.0);
-                    this.m_ToTime1 = new DateTime(_FromTime.Ticks + _Ticks);
+                    this.m_ToTime1 = new DateTime(this.m_FromTime1.Ticks + _Ticks);
                     break;
                 }
             }
