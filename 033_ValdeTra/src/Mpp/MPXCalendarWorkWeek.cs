@@ -40,14 +40,16 @@ namespace ValdeTra.Mpp {
         }
 
         /// <summary>
-        /// Uses the arrays as given, without copying; tick bounds stay zero here, since fields are
-        /// set directly and not through FromDate/ToDate.
+        /// Uses the arrays as given, without copying; tick bounds are set here directly, since
+        /// fields are not set through FromDate/ToDate.
         /// </summary>
         public MPXCalendarWorkWeek(int[] days, MPXCalendarHours[] hours, DateTime start = default(DateTime),DateTime finish = default(DateTime), String name = "[Default]") {
             m_Days = days;
             m_Hours = hours;
             m_FromDate = start;
             m_ToDate = finish;
+            m_StartTicks = start.Date.Ticks;
+            m_FinishTicks = finish.Date.Ticks + TimeSpan.TicksPerDay - 1;
             this.m_Name = name;
         }
 
@@ -90,9 +92,9 @@ namespace ValdeTra.Mpp {
         public virtual DateTime ToDate {
             get { return m_ToDate; }
             set {
-                // Time of day is dropped; a date later on the last day falls outside contains().
+                // Time of day is dropped; contains() covers the whole last day.
                 m_ToDate = value.Date;
-                m_FinishTicks = m_ToDate.Ticks;
+                m_FinishTicks = m_ToDate.Ticks + TimeSpan.TicksPerDay - 1;
             }
         }
 
@@ -146,14 +148,14 @@ namespace ValdeTra.Mpp {
             return m_Calendar.Name;
         }
         public MPXCalendarWorkWeek Clone() {
-            // The hours array is a new array holding the same hour objects, and the days array is
-            // shared, so changing either in the copy changes the source too.
+            // The hours array is a new array holding the same hour objects, so changing an hour
+            // object in the copy changes the source too; the days array is copied.
             MPXCalendarWorkWeek res = new MPXCalendarWorkWeek(m_File, m_Calendar, false) {
                 FromDate = new DateTime(FromDate.Ticks),
                 ToDate = new DateTime(ToDate.Ticks),
                 Name = Name,
                 m_Hours = (MPXCalendarHours[])m_Hours.Clone(),
-                m_Days = this.m_Days
+                m_Days = (int[])this.m_Days.Clone()
             };
             return res;
         }
