@@ -52,14 +52,14 @@ namespace ValdeTra.Mpp
 			int pos = rate.IndexOf('/');
 			if (pos == - 1)
 			{
-				// Double.Parse expects a plain number in the current culture. A currency symbol or
+				// Double.Parse expects a plain number in the invariant culture. A currency symbol or
 				// an empty amount throws FormatException.
-				m_amount = System.Double.Parse(rate);
+				m_amount = System.Double.Parse(rate, System.Globalization.NumberFormatInfo.InvariantInfo);
 				m_time = TimeUnits.HOUR;
 			}
 			else
 			{
-				m_amount = System.Double.Parse(rate.Substring(0, (pos) - (0)));
+				m_amount = System.Double.Parse(rate.Substring(0, (pos) - (0)), System.Globalization.NumberFormatInfo.InvariantInfo);
 				m_time = TimeUnit.parse(mFile, rate.Substring(pos + 1));
 			}
 		}
