@@ -33,7 +33,7 @@ namespace ValdeTra.Mpp
                     continue; /* Summary Task */
 
                 Task otherTask = null;
-                file.getTaskByUniqueID (t.UniqueID);
+                otherTask = file.getTaskByUniqueID (t.UniqueID);
 
                 // Pairing goes by creation time in ticks, not by ID, so a task keeps its partner
                 // even after it has been renumbered or moved in either project. When several tasks
