@@ -1047,7 +1047,7 @@ namespace ValdeTra.Mpp {
 
             dSep = MPPDatePattern.GetDateSeparator(CultureInfo.CurrentCulture.DateTimeFormat);
 
-            if (!Patterns.Contains(mID)) mID = Default;
+            if (!Patterns.Contains(mID)) mID = (UserFormat == true && Default == 0) ? 1 : Default;
 
             // Years 1 and 9999 are excluded, so DateTime.MinValue and DateTime.MaxValue used as
             // "no date" display as the not-available label.
@@ -1095,7 +1095,7 @@ namespace ValdeTra.Mpp {
 
                     string strDay;
                     if (mFile != null) {
-                        strDay = (((int)cal.GetDayOfWeek(mDate) + mFile.ProjectHeader.WeekStartDay) % 7 + 1).ToString();
+                        strDay = (((int)cal.GetDayOfWeek(mDate) - mFile.ProjectHeader.WeekStartDay + 7) % 7 + 1).ToString();
                     } else {
                         strDay = (((int)cal.GetDayOfWeek(mDate)) % 7 + 1).ToString();
                     }
