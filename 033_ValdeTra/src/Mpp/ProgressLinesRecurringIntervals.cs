@@ -475,13 +475,13 @@ namespace ValdeTra.Mpp
 							if (IntervalWeekly.Sun && begin.DayOfWeek == DayOfWeek.Sunday && iEvery == (int)IntervalWeekly.Every)
 								date.Add(begin);
 
+							begin = begin.AddDays(1);
+
 							// Each time the starting weekday comes round again (but not on the
 							// first day), it jumps ahead (Every-1) whole weeks. With EVERY_OTHER,
 							// one week in two is skipped.
 							if (begin.DayOfWeek == beginAt.DayOfWeek && DateTime.Compare(begin.Date, beginAt.Date) != 0)
 								begin = begin.AddDays((((int)IntervalWeekly.Every - 1) * 7));
-
-							begin = begin.AddDays(1);
 						}
 						break;
 
@@ -523,11 +523,9 @@ namespace ValdeTra.Mpp
 											case RecurringMonthly.WhenEnum.FOURTH:
 												int iWhen = 0;
 
-												// The month skip is applied before scanning starts.
-												// So with Every above 1, the first month scanned is
-												// not the starting month.
-												begin = begin.AddMonths((int)IntervalMonthly.Every - 1);
-												begin = begin.AddDays((DateTime.DaysInMonth(begin.Year, begin.Month) - begin.Day));
+												// Scanning starts on the 1st of the starting month, so
+												// its occurrence counts when it is not before the start.
+												begin = begin.AddDays(1 - begin.Day);
 												while (DateTime.Compare(begin, end) < 0)
 												{
 													// Counts matching weekdays since the last hit. When
@@ -537,7 +535,8 @@ namespace ValdeTra.Mpp
 														iWhen++;
 													if (iWhen == (int)IntervalMonthly.When)
 													{
-														date.Add(begin);
+														if (DateTime.Compare(begin, beginAt) >= 0)
+															date.Add(begin);
 														iWhen = 0;
 
 														begin = begin.AddMonths((int)IntervalMonthly.Every - 1);
