@@ -568,9 +568,9 @@ namespace ValdeTra.Mpp
                         using (var stream = new MemoryStream(files[0x2F40000A]))
                         using (var zip = new ZipArchive(stream, ZipArchiveMode.Read, false))
                         {
-                            // Matches an entry whose full name ends in dr.xml after a backslash
-                            // separator.
-                            var reportCodeEntry = zip.Entries.FirstOrDefault(e => e.FullName.EndsWith("\\dr.xml"));
+                            // Matches an entry whose full name ends in dr.xml after a forward
+                            // slash or, in files saved before, a backslash separator.
+                            var reportCodeEntry = zip.Entries.FirstOrDefault(e => e.FullName.EndsWith("/dr.xml") || e.FullName.EndsWith("\\dr.xml"));
                             if (reportCodeEntry == null)
                             {
                                 continue;

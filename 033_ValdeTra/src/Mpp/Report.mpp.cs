@@ -267,10 +267,10 @@ namespace ValdeTra.src.mpp
                     SetReportXml(drawingDr);
 
                     AddToZip(zip, @"[Content_Types].xml", contentTypes, @"<?xml version=""1.0"" encoding=""utf-8"" ?>");
-                    AddToZip(zip, @"_rels\.rels", XML__RELS);
-                    AddToZip(zip, @"drawing\_rels\dr.xml.rels", XML_DRAWING_RELS);
-                    AddToZip(zip, @"drawing\dr.xml", drawingDr, @"<?xml version=""1.0"" encoding=""UTF-8"" standalone=""yes""?>");
-                    AddToZip(zip, @"theme\theme1.xml", MPPFile.LoadXmlFromResource("Drawing.theme.theme1.xml"), @"<?xml version=""1.0"" encoding=""utf-8"" ?>");
+                    AddToZip(zip, @"_rels/.rels", XML__RELS);
+                    AddToZip(zip, @"drawing/_rels/dr.xml.rels", XML_DRAWING_RELS);
+                    AddToZip(zip, @"drawing/dr.xml", drawingDr, @"<?xml version=""1.0"" encoding=""UTF-8"" standalone=""yes""?>");
+                    AddToZip(zip, @"theme/theme1.xml", MPPFile.LoadXmlFromResource("Drawing.theme.theme1.xml"), @"<?xml version=""1.0"" encoding=""utf-8"" ?>");
                 }
 
                 ms.Flush();
