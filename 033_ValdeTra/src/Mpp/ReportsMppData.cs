@@ -8,6 +8,7 @@ using ValdeTra.support.Compressor;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using static CylaNex.SharedModels.Models.ReportDefinition.ReportDefinition;
 
 
@@ -40,13 +41,31 @@ namespace ValdeTra.src.mpp
 
 
                 string s = StringCompressor.DecompressString(rawData);
-                result = JsonConvert.DeserializeObject<ReportsMppData>(s, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.Auto });
+                result = JsonConvert.DeserializeObject<ReportsMppData>(s, new JsonSerializerSettings() { TypeNameHandling = TypeNameHandling.Auto, SerializationBinder = new ReportsBinder() });
 
                 return result;
             }
             catch (Exception) { }
 
             return null;
+        }
+
+        private sealed class ReportsBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type type = base.BindToType(assemblyName, typeName);
+                if (!IsAllowed(type))
+                    throw new JsonSerializationException("Type not allowed: " + typeName);
+                return type;
+            }
+
+            private static bool IsAllowed(Type type)
+            {
+                if (type.Assembly != typeof(ReportDefinition).Assembly && type.Assembly != typeof(ReportsMppData).Assembly)
+                    return false;
+                return !type.IsGenericType || type.GetGenericArguments().All(IsAllowed);
+            }
         }
 
         internal Stream ToCompressedStream()
