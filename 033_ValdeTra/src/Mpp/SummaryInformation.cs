@@ -350,7 +350,7 @@ namespace ValdeTra.Mpp
 			int converted;
 			for (int i = 0; i < value.Length; i++)
 			{ // only the low byte of each char is written
-				converted = char.ConvertToUtf32(value, i);
+				converted = value[i];
 				textArray[i * size] = (byte)converted;
 			}
 			return textArray;
