@@ -208,7 +208,7 @@ namespace ValdeTra.Mpp
 						m_columns.Add(new Column(this, 205, 6, 1, 1, null, true, false));
 						// Unlike the Risk Table, this layout puts the -1 column before the name
 						// column and gives it a localized title.
-						m_columns.Add(new Column(this, -1, 10, 1, 1, lang.ValueForKey("kRiskMngRisk"), true, false));
+						m_columns.Add(new Column(this, -1, 10, 1, 1, lang != null ? lang.ValueForKey("kRiskMngRisk") : null, true, false));
 						m_columns.Add(new Column(this, 14, 24, 1, 1, mFieldName, true, false));
 						m_columns.Add(new Column(this, 29, 9, 2, 3, null, true, false));
 						m_columns.Add(new Column(this, 35, 12, 2, 3, null, true, false));
