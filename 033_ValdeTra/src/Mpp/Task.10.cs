@@ -84,6 +84,9 @@ namespace ValdeTra.Mpp
             }
             else
             {
+                if (m_Status == null)
+                    m_Status = new MPPStatus(m_parentfile);
+
                 if (IsNull)
                 {
                     m_Status.StatusType = MPPStatusTypeEnum.NONE;
