@@ -854,7 +854,7 @@ result=ParentFile.ParentTask;}
 else result=m_parent;return result;}
 }public Task SummarySubprojectTask
 {get
-{var result=this;if(SubPrjInfo.subFile!=null)
+{var result=this;if(SubPrjInfo!=null&&SubPrjInfo.subFile!=null)
 result=SubPrjInfo.subFile.ProjectTask;return result;}
 }public MPPFile VisibleParentFile
 {get
