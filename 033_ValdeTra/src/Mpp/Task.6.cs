@@ -709,11 +709,13 @@ namespace ValdeTra.Mpp
                 case 42:
                     mFinish = (mTask.ActualFinish.Date - mTask.EarliestStart).TotalDays;
                     break;
-                // Unlike the start case, this uses ActualDuration.Duration in whatever units it is
-                // stored in, not the span between the actual dates.
+                // Unlike the start case, this uses ActualDuration converted to days, not the span
+                // between the actual dates.
                 case 32:
                     mFinish = (mTask.ActualStart.Date - mTask.EarliestStart).TotalDays;
-                    mFinish += ((double)mTask.ActualDuration.Duration) * (double)mTask.PercentComplete.Percent / 100d;
+                    MPPDuration ad = new MPPDuration(mTask.ParentFile, mTask.ActualDuration);
+                    ad.ChangeUnits(TimeUnitsEnum.DAYS);
+                    mFinish += ((double)ad.Duration) * (double)mTask.PercentComplete.Percent / 100d;
                     break;
                 case 21:
                     // Free slack is copied and converted to days before being cut to an int, so
