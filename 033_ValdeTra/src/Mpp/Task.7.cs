@@ -142,9 +142,9 @@ namespace ValdeTra.Mpp
                 MPPDate mStart = ProgressLineStart.Start(mView.ProgressLines.ProgressLinesRelationTo.Value);
                 MPPDuration mDuration = ProgressLineStart.Duration(mView.ProgressLines.ProgressLinesRelationTo.Value);
                 DateTime mTaskStart = new DateTime(mStart.Date.Year, mStart.Date.Month, mStart.Date.Day, 00, 00, 00);
-                // A date on day 31 yields 0 here without adding a day; days 30 and lower go on to
-                // the next-day step below.
-                if(mDate.Day + 1 > 31) return 0;
+                // The last representable date yields 0 here, as it has no next day; other dates
+                // go on to the next-day step below.
+                if(mDate.Date == DateTime.MaxValue.Date) return 0;
                 DateTime mCurrent = mDate.Date.AddDays(1);
                 // Counts whole days from the task's start midnight up to the day after mDate, so
                 // mDate itself counts as elapsed. Example: start on the 1st, mDate the 3rd gives 3
@@ -341,7 +341,7 @@ namespace ValdeTra.Mpp
 							{
 								foreach (BarStyleGanttChartEx mLoop2 in mFormat.BarStyles)
 								{
-									if (mLoop2 == null) throw new Exception("mLoop is null");
+									if (mLoop2 == null) continue;
 									if (mLoop2.Bar_Type == mLoop.Bar_Type)
 									{
 										mCustom = mLoop2;

@@ -37,7 +37,7 @@ namespace AlveTra.Common
 						{
 							if (barStyle == null)
 							{
-								throw new Exception("mLoop is null");
+								continue;
 							}
 							if (barStyle.Bar_Type == item.Bar_Type)
 							{
