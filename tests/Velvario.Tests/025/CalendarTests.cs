@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using ValdeTra.Mpp;
 using Velvario.ICal.Standard;
 using Xunit;
 
@@ -28,6 +30,26 @@ namespace Velvario.Tests.ICal025
             Assert.Equal(new[] { "SUMMARY:Design", "DTSTART:20240305T090000", "DTEND:20240307T173000", "BEGIN:VALARM", "TRIGGER:-PT15M", "ACTION:DISPLAY", "END:VALARM", "TRANSP:TRANSPARENT" }, design);
             var build = lines.SkipWhile(l => l != "SUMMARY:Build").TakeWhile(l => l != "END:VEVENT").ToList();
             Assert.Equal(new[] { "SUMMARY:Build", "DTSTART:20240308T080000", "DTEND:20240312T160000", "TRANSP:TRANSPARENT" }, build);
+        }
+
+        [Fact]
+        public void ExportedTaskNotesAndResourcesAreOneEscapedDescription()
+        {
+            var f = EngineProject.Create(new DateTime(2024, 3, 4));
+            EngineProject.AddResource(f, "Ann");
+            EngineProject.AddResource(f, "Bob");
+            var design = EngineProject.Add(f, "Design", "3d");
+            design.SetField(Column.TASK_RESOURCE_NAMES, "Ann,Bob");
+            design.SetField(Column.TASK_NOTES, f.GetNotesRTF("Book the room"));
+            var bytes = new MemoryStream();
+            f.Save(bytes, "MPP");
+            var reopened = EngineProject.Reopen(bytes.ToArray(), "Plan.mpp");
+
+            string[] lines;
+            using (var reader = new StreamReader(reopened.GetCalendarStream(new List<Task> { EngineProject.Task(reopened, "Design") }, TimeSpan.MinValue, true, true, true, true)))
+                lines = reader.ReadToEnd().Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Contains(@"DESCRIPTION:Book the room\nAnn\,Bob", lines);
         }
     }
 }
