@@ -110,5 +110,30 @@ namespace Velvario.Tests.EnhancedCalendar014
             var filtered = (await webView.Command("FilterByResourceCommand"))["args"][0];
             Assert.Equal(new[] { design.ID }, filtered.Select(id => (int)id));
         }
+
+        [Fact]
+        public async System.Threading.Tasks.Task CalendarOpensAgainAfterTheFilteredResourceIsUnassigned()
+        {
+            var file = EngineProject.Create();
+            var design = EngineProject.Add(file, "Design", "1d");
+            var ann = EngineProject.AddResource(file, "Ann");
+            design.SetField(Column.TASK_RESOURCE_NAMES, "Ann");
+
+            var webView = new PageWebView();
+            new EnhancedCalendarViewController(new Driver(file), webView);
+            webView.ReceiveFromPage("{\"type\":\"CommandCall\",\"id\":\"EnhancedCalendarHtmlLoaded\"}");
+            await webView.Command("InitializeEnhancedCalendarCommand");
+            webView.ReceiveFromPage("{\"type\":\"CommandCall\",\"id\":\"FilterByResource\",\"args\":[\"" + ann.ID + "\"]}");
+            await webView.Command("FilterByResourceCommand");
+
+            design.SetField(Column.TASK_RESOURCE_NAMES, "");
+
+            var reopened = new PageWebView();
+            new EnhancedCalendarViewController(new Driver(file), reopened);
+            reopened.ReceiveFromPage("{\"type\":\"CommandCall\",\"id\":\"EnhancedCalendarHtmlLoaded\"}");
+            var data = (await reopened.Command("InitializeEnhancedCalendarCommand"))["args"][1];
+            Assert.Equal(design.ID, (int)data["Tasks"].Single()["UniqueId"]);
+            Assert.Empty(data["Resources"]);
+        }
     }
 }
