@@ -130,5 +130,21 @@ namespace Velvario.Tests.App005
 
             Assert.Equal("Cost", SavedView("Task Usage").TableName);
         }
+
+        /// <summary>
+        /// Task Usage on a timescale of quarters under years runs to the end of the quarter the project ends in,
+        /// not to the start of that quarter's last month (1 December, before the tasks' days).
+        /// </summary>
+        [Fact]
+        public void TaskUsageInQuartersReachesTheEndOfTheProjectsQuarter()
+        {
+            DateTime finish = default;
+            Run(Project(), "MyDocument.viewTaskUsageButton", "MyDocumentController.timescaleMenuItem",
+                "TimescaleDialog.middleUnitsDropdown=Years", "TimescaleDialog.bottomUnitsDropdown=Quarters", "TimescaleDialog.okButton",
+                (Action)(() => finish = ((NewTaskUsageScreen)NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single().CurrentScreen).STaskUsage.taskUsage.mFinish),
+                "quit");
+
+            Assert.Equal(new DateTime(2027, 1, 1), finish);
+        }
     }
 }
