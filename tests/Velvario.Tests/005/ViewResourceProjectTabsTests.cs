@@ -352,5 +352,21 @@ namespace Velvario.Tests.App005
             Assert.Equal("Risk View", view.EnglishName);
             Assert.Equal(view.mFile.RiskManagement.RiskFieldId, ((Group.GroupBy)view.Group.Rows[0]).FieldName);
         }
+
+        /// <summary>
+        /// On the Resource Sheet grouped by Resource Type, the group row collapsed and expanded again with its
+        /// outline symbol (x = 83 in its Name cell) stays expanded when a resource is inserted.
+        /// </summary>
+        [Fact]
+        public void AResourceGroupExpandedAgainStaysExpandedWhenTheSheetRefreshes()
+        {
+            bool expanded = false;
+            Run(EngineProject.Build(), "MyDocument.viewResourceSheetButton", "MyDocument.groupButton", "MyDocument.groupPopover/Resource Type",
+                "NewResourceSheetScreen.gridControl@83,45", "NewResourceSheetScreen.gridControl@83,45",
+                "NewResourceSheetScreen.gridControl@20,67", "AppDelegate.insertMenuItem",
+                (Action)(() => expanded = ((INewScreen)Document.CurrentScreen).GetGridControl().TRows.Cast<AlveTra.GridControl.TRow>()
+                    .Single(r => (r.Tag as Resource)?.Name == "Type: Work").Expanded), "quit");
+            Assert.True(expanded);
+        }
     }
 }
