@@ -120,6 +120,30 @@ namespace Velvario.Tests.App005
             Assert.IsType<EnhancedCalendarScreen>(shown);
         }
 
+        /// <summary>
+        /// Replace in Task Usage on the assignment row Find stops at (Bob under A): the application
+        /// stays open and saves the project.
+        /// </summary>
+        [Fact]
+        public void ReplaceOnAnAssignmentRowOfTaskUsageKeepsTheApplicationOpen()
+        {
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            try
+            {
+                Run(EngineProject.Build(), "MyDocument.viewTaskUsageButton", "MyDocumentController.replaceMenuItem",
+                    "FindTaskWindow.findWhatTextField=Bob", "FindTaskWindow.replaceWithTextField=Rob", "FindTaskWindow.replaceButton",
+                    "FindTaskWindow.closeButton", "AppDelegate.saveMenuItem", "quit");
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            Assert.DoesNotContain("An error has occurred", error.ToString());
+            Assert.Equal(EngineProject.Lang.ValueForKey("kView_Task_Usage"), Saved().DefaultViewName);
+        }
+
         [Fact]
         public void ATableAppliedInTaskUsageIsSaved()
         {
