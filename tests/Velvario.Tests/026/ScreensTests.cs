@@ -5,6 +5,7 @@ using AlveTra.Gantt_Chart;
 using AlveTra.GridControl;
 using AlveTra.PseudoDrawing;
 using AlveTra.Screens;
+using Velvario.HPV_Solo.Screens.Calendar;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
 using Velvario.HPV_Solo.Screens.Resource_Usage;
 using Velvario.HPV_Solo.Screens.Team_Planner;
@@ -177,6 +178,41 @@ namespace Velvario.Tests
                 tp.Fill(f, EngineProject.Lang.ValueForKey("kView_Team_Planner"));
                 Assert.Equal(new[] { "Bob" }, tp.gridControl.TRows.Cast<TRow>().Select(r => Name(r.Tag)));
                 Assert.Equal(new[] { "B" }, tp.teamPlannerControlUnassigned.AllResources.Cast<object>().Select(Name));
+            }
+            finally { Global.app.SwitchFill = false; }
+        }
+
+        /// <summary>
+        /// Printing the calendar (as NewCalendarScreen fills it and the print view drives it as
+        /// IPrintable) of a project whose one task falls on Monday 30 March 2026 prints March down
+        /// to its last week, 29 to 31 March, with the task in it.
+        /// </summary>
+        [Fact]
+        public void CalendarPrintShowsTheMonthsLastDaysWithTheirTasks()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 3, 30));
+            EngineProject.Add(f, "Launch", "1d");
+            RecordingGraphics.SetUp();
+            Global.app.SwitchFill = true;
+            try
+            {
+                string name = EngineProject.Lang.ValueForKey("kView_Calendar");
+                f.ActiveViewData = f.Views[name];
+                var s = new SCalendar();
+                RecordingGraphics.Show(f, s);
+                s.View = f.ActiveViewData;
+                s.View.MinRowHeight = 22;
+                s.Fill(f, name);
+                s.PageSettings = new AdvancedPrintSettings(SettingType.View, s.View.ScreenType, s.View) { PrinterSettings = new PrinterSettings() };
+                IPrintable doc = s;
+                var area = PrintEngine.GetUsefulAreaOfThePage(doc.PageSettings);
+                doc.PrintStart(area);
+                var g = new RecordingGraphics(850, 1100);
+                doc.PrintPage(new PrintPageEventArgs(g, area, doc.PageSettings.Bounds, doc.PageSettings), 0);
+                doc.PrintEnd();
+
+                Assert.True(g.Drew("30") && g.Drew("31"));
+                Assert.Contains(g.Strings, t => t.Text.StartsWith("Launch"));
             }
             finally { Global.app.SwitchFill = false; }
         }
