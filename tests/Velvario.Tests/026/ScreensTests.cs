@@ -9,6 +9,7 @@ using Velvario.HPV_Solo.Screens.Calendar;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
 using Velvario.HPV_Solo.Screens.Resource_Usage;
 using Velvario.HPV_Solo.Screens.Team_Planner;
+using Velvario.HPV_Solo.src.Screens.Task_Board;
 using ValdeTra.Mpp;
 using Xunit;
 
@@ -215,6 +216,39 @@ namespace Velvario.Tests
                 Assert.Contains(g.Strings, t => t.Text.StartsWith("Launch"));
             }
             finally { Global.app.SwitchFill = false; }
+        }
+
+        /// <summary>
+        /// On the task board (as NewTaskBoardScreen fills it and NewTaskBoardControl passes the
+        /// mouse on), a card picked up and let go over the column headings, where no drop place is
+        /// shown, stays in its column.
+        /// </summary>
+        [Fact]
+        public void TaskBoardCardLetGoOverTheHeadingsStaysInItsColumn()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            f.AgileMethodology = MPPFile.AgileMethodologies.Kanban;
+            var a = EngineProject.Add(f, "A", "3d");
+            var column = a.BoardStatus;
+            RecordingGraphics.SetUp();
+            f.ActiveViewData = f.Views["TaskBoard"];
+            var s = new STaskBoard(f.ActiveViewData);
+            RecordingGraphics.Show(f, s);
+            s.Size = new Size(800, 600);
+            s.View = f.ActiveViewData;
+            s.View.MinRowHeight = 22;
+            s.Fill(f, "TaskBoard");
+            var g = new RecordingGraphics(800, 600);
+            s.OnPaint(new PaintEventArgs(g, new Rectangle(0, 0, 800, 600)));
+
+            var card = g.Strings.First(t => t.Text == "A");
+            var down = new Point((int)card.X + 2, (int)card.Y + 2);
+            var heading = new Point(down.X, 40);
+            s.OnMouseDown(new AlveTra.PseudoInteractions.MouseEventArgs(AlveTra.PseudoInteractions.MouseButtons.Left, 1, down.X, down.Y, 0), down);
+            s.OnMouseMove(new AlveTra.PseudoInteractions.MouseEventArgs(AlveTra.PseudoInteractions.MouseButtons.Left, 1, heading.X, heading.Y, 0), heading);
+            s.OnMouseUp(new AlveTra.PseudoInteractions.MouseEventArgs(AlveTra.PseudoInteractions.MouseButtons.Left, 1, heading.X, heading.Y, 0), heading);
+
+            Assert.Same(column, a.BoardStatus);
         }
     }
 }
