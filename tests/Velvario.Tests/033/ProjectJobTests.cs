@@ -82,6 +82,23 @@ namespace Velvario.Tests.Engine033
         }
 
         [Fact]
+        public void GroupingByOutlineNumberIndentsEachSummaryRowByItsOwnLevel()
+        {
+            var f = EngineProject.Create(Monday);
+            var v = f.ActiveViewData;
+            EngineProject.Add(f, "S", "1d");
+            var c = EngineProject.Add(f, "C", "1d");
+            var d = EngineProject.Add(f, "D", "1d");
+            v.IndentTasks(new System.Collections.Generic.List<Task> { c, d });
+            v.IndentTasks(new System.Collections.Generic.List<Task> { d });
+            var group = new Group { Name = "By Outline Number", Type = ClassType.TASK, ShowSummaryTasks = true, Rows = new ValdeTra.Support.Collections.ArrayList() };
+            group.Rows.Add(new Group.GroupBy { FieldName = Column.TASK_OUTLINE_NUMBER, Order = true, Interval = new Group.GroupInterval { GroupOn = Group.GroupOn.GroupOnEachValue, Interval = 0, StartAt = 0 } });
+
+            var grouped = group.GroupList(new ValdeTra.Support.Collections.ArrayList(f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0).ToList()), f, v.Name);
+            Assert.Equal(new[] { "1 S@1", "1.1 C@2", "D@3" }, grouped.Cast<Task>().Select(t => t.Name + "@" + t.OutlineLevel));
+        }
+
+        [Fact]
         public void CompareTwoProjects()
         {
             var f = EngineProject.Create(Monday);
