@@ -54,6 +54,15 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(Monday, c.Start.Date);
         }
 
+        /// <summary>A negative fixed cost typed as the sheet shows it, in brackets, is kept.</summary>
+        [Fact]
+        public void ANegativeFixedCostTypedAsTheSheetShowsItIsKept()
+        {
+            var a = EngineProject.Add(EngineProject.Create(Monday), "A", "1d");
+            a.SetField(Column.TASK_FIXED_COST, "($50.00)");
+            Assert.Equal(-50m, a.FixedCost.Cost);
+        }
+
         /// <summary>
         /// The 2000-2007 readers leave a task's Active unset, which counts as active: a task typed in
         /// under such a parent (the project's summary) is active too.
