@@ -197,6 +197,21 @@ namespace Velvario.Tests.App005
             Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(saved, "C").Start);
         }
 
+        /// <summary>Level Resource with every resource checked levels them, as Level All does.</summary>
+        [Fact]
+        public void LevelResourcesDelaysTheCheckedResourcesTask()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var a = EngineProject.Add(f, "A", "3d");
+            var c = EngineProject.Add(f, "C", "4d");
+            EngineProject.AddResource(f, "Bob");
+            a.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            c.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            RunOnBusinessPlan(f, "MyDocument.teamLevelResourceButton", "LevelResourcesDialog.selectAllButton", "LevelResourcesDialog.okButton", "LevelingResultsDialog.okButton", "quit");
+
+            Assert.Equal(new DateTime(2026, 12, 17, 8, 0, 0), EngineProject.Task(EngineProject.Reopen(File.ReadAllBytes(Path), Path), "C").Start);
+        }
+
         /// <summary>MS Project XML opened: its resources are the merged ones leveling reads, as an .mpp's are.</summary>
         [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTaskOfAnOpenedXml()
