@@ -191,5 +191,18 @@ namespace Velvario.Tests.Engine033
             var unknown = Assert.Throws<Exception>(() => EngineProject.Build().Save(new MemoryStream(), "DOC"));
             Assert.Equal("The generated file is empty.", unknown.Message);
         }
+
+        /// <summary>A project whose comments hold an emoji saves as .mpp and opens again.</summary>
+        [Fact]
+        public void CommentsWithAnEmojiSaveAndOpenAgain()
+        {
+            var f = EngineProject.Build();
+            f.ProjectHeader.Comments = "Launch \U0001F680";
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+            var g = EngineProject.Reopen(ms.ToArray(), "emoji.mpp");
+            AssertSameProject(g);
+            Assert.StartsWith("Launch ", g.ProjectHeader.Comments);
+        }
     }
 }
