@@ -96,5 +96,16 @@ namespace Velvario.Tests.Engine033
             Assert.True(x.Summary.Bool);
             Assert.Equal("Bob", x.ResourceAssignments.Cast<ResourceAssignment>().Single().Resource.Name);
         }
+
+        /// <summary>Work typed in years is that many working months of work, and the task lasts them.</summary>
+        [Fact]
+        public void WorkTypedInYearsKeepsItsAmount()
+        {
+            var f = EngineProject.Build();
+            var a = EngineProject.Task(f, "A");
+            a.SetField(Column.TASK_WORK, "1yr");
+            Assert.Equal(12 * 20 * 8.0, a.Work.Span().TotalHours);
+            Assert.Equal("240 days", a.Duration.ToString());
+        }
     }
 }
