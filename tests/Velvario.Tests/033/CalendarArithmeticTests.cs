@@ -56,5 +56,25 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(3 * Day, cal.getTimeSpan(D(4, 8), D(7, 17)));
             Assert.Equal((D(4, 8), D(7, 17)), (t.Start.Date, t.Finish.Date));
         }
+
+        /// <summary>
+        /// A calendar made as a copy of another (Create New Calendar, Make a copy of): a day of its work week made
+        /// non-working leaves the original's work week as it was.
+        /// </summary>
+        [Fact]
+        public void ACopiedCalendarsWorkWeekChangesAlone()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var standard = f.GetProjectCalendar();
+            var week = standard.addCalendarWorkWeek();
+            week.Name = "March";
+            week.FromDate = new DateTime(2024, 3, 1);
+            week.ToDate = new DateTime(2024, 3, 31);
+            var copy = f.AddCopyOfBaseCalendar(standard, "Copy");
+
+            copy.WorkWeeks[0].SetNonWorkingDay(2);
+            Assert.Equal(0, copy.WorkWeeks[0].GetWorkingDay(2));
+            Assert.Equal(1, standard.WorkWeeks[0].GetWorkingDay(2));
+        }
     }
 }
