@@ -181,6 +181,21 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { new DateTime(2026, 12, 16) }, dates.Cast<DateTime>().Select(d => d.Date).ToArray());
         }
 
+        /// <summary>Progress lines every other week on Monday from the project start: one line each second Monday.</summary>
+        [Fact]
+        public void ProgressLinesEveryOtherWeekFallOnEachSecondMonday()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "30d");
+            f.ProjectHeader.StatusDate = new DateTime(2027, 1, 25);
+            ValdeTra.Support.Collections.ArrayList dates = null;
+            Run(f, "MyDocument.progressLinesButton", "ProgressLinesDialog.displayProgressLinesCheckBox=on", "ProgressLinesDialog.weeklyRadioButton",
+                "ProgressLinesDialog.everyWeeklyComboBox=Every other", "ProgressLinesDialog.mondayCheckBox=on", "ProgressLinesDialog.okButton",
+                (Action)(() => dates = Document.mppFile.ActiveViewData.ProgressLines.ProgressLinesRecurringInterval.Date), "quit");
+            Assert.Equal(new[] { new DateTime(2026, 12, 14), new DateTime(2026, 12, 28), new DateTime(2027, 1, 11) },
+                dates.Cast<DateTime>().ToArray());
+        }
+
         [Fact]
         public void LevelAllDelaysTheOverallocatedResourcesTask()
         {
