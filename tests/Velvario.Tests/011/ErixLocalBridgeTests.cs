@@ -41,5 +41,26 @@ namespace Velvario.Tests.ErixLocalBridge011
             Assert.DoesNotContain("Build", answer);
             Assert.DoesNotContain("Kickoff", answer);
         }
+
+        /// <summary>The answer Erix's question gets, its template filled from the project.</summary>
+        static string Answer(MPPFile project, string template)
+        {
+            ErixLocalBridge.Setup(new LocalApp(project));
+            var message = new JObject { ["Name"] = "GetAnswer", ["Id"] = "q1", ["Answer"] = template };
+            var result = ErixLocalBridge.HandleMessageFromErix(
+                "https://erix.example/chat" + ErixLocalBridge.LocalBridgeUrlPrefix + Uri.EscapeDataString(message.ToString()));
+            return Uri.UnescapeDataString((string)JObject.Parse(result.ToJson())["Answer"]);
+        }
+
+        [Fact]
+        public void QuestionWithAnUnknownSecondPlaceholderAsksForTheLatestVersion()
+        {
+            var project = EngineProject.Create(new DateTime(2025, 3, 3));
+            EngineProject.Add(project, "Design", "3d");
+
+            var answer = Answer(project, "<p>Late:</p>###LATE_TASKS_LIST### ###NEWER_THAN_THIS_APP###");
+
+            Assert.Contains("This question requires the latest version of our application.", answer);
+        }
     }
 }
