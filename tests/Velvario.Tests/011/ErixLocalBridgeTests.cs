@@ -62,5 +62,19 @@ namespace Velvario.Tests.ErixLocalBridge011
 
             Assert.Contains("This question requires the latest version of our application.", answer);
         }
+
+        [Fact]
+        public void ResourceListKeepsANameWithABackslashForItsNextPage()
+        {
+            var project = EngineProject.Create(new DateTime(2025, 3, 3));
+            EngineProject.AddResource(project, @"ACME\Ann");
+
+            var answer = Answer(project, "###ALL_RESOURCES_LIST###");
+
+            // the text between the quotes is a JavaScript string; what the page's JSON.parse reads from it
+            var literal = System.Text.RegularExpressions.Regex.Match(answer, @"JSON\.parse\('(.*)'\)").Groups[1].Value;
+            var list = JObject.Parse(System.Text.RegularExpressions.Regex.Unescape(literal));
+            Assert.Equal(@"ACME\Ann", (string)list["Items"][0]);
+        }
     }
 }
