@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using ValdeTra.Mpp;
@@ -35,6 +36,25 @@ namespace Velvario.Tests.Graph012
                 ((List<object>)all["items"]).Cast<Dictionary<string, object>>().Select(t => (string)t["name"]));
             var found = ((List<object>)((Dictionary<string, object>)result.Data["found"])["items"]).Cast<Dictionary<string, object>>().Single();
             Assert.Equal("Build", found["name"]);
+        }
+
+        static IReadOnlyDictionary<string, object> Query(MPPFile project, string query)
+        {
+            var result = new MppGraph(new FileProvider(project)).ExecuteQuery(query);
+            Assert.False(result.HasErrors, string.Join("; ", result.Errors ?? new List<string>()));
+            return result.Data;
+        }
+
+        static IEnumerable<Dictionary<string, object>> Items(object segment) =>
+            ((List<object>)((Dictionary<string, object>)segment)["items"]).Cast<Dictionary<string, object>>();
+
+        [Fact]
+        public void BudgetEmailOfABlankProjectGivesItsCostFields()
+        {
+            var data = Query(EngineProject.Create(), "{ projectBudgetEmailFields { fieldName value } }");
+
+            var fields = ((List<object>)data["projectBudgetEmailFields"]).Cast<Dictionary<string, object>>();
+            Assert.Contains("**Cost**", fields.Select(f => (string)f["fieldName"]));
         }
     }
 }
