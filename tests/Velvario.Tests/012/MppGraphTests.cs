@@ -56,5 +56,17 @@ namespace Velvario.Tests.Graph012
             var fields = ((List<object>)data["projectBudgetEmailFields"]).Cast<Dictionary<string, object>>();
             Assert.Contains("**Cost**", fields.Select(f => (string)f["fieldName"]));
         }
+
+        [Fact]
+        public void TaskGoingOnIntoTheSecondWeekIsAmongTheResourcesTasksThatWeek()
+        {
+            var project = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.AddResource(project, "Bob");
+            EngineProject.Add(project, "Build", "8d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+
+            var data = Query(project, "{ tasksResourceIsWorkingOn(resourceName: \"Bob\", weekNumber: \"2\") { items { name } } }");
+
+            Assert.Equal(new[] { "Build" }, Items(data["tasksResourceIsWorkingOn"]).Select(t => (string)t["name"]));
+        }
     }
 }
