@@ -68,5 +68,16 @@ namespace Velvario.Tests.Graph012
 
             Assert.Equal(new[] { "Build" }, Items(data["tasksResourceIsWorkingOn"]).Select(t => (string)t["name"]));
         }
+
+        [Fact]
+        public void UnfinishedTaskHasNoWorkFinishedDate()
+        {
+            var project = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(project, "Design", "3d");
+
+            var task = Items(Query(project, "{ tasks { items { finishDate workFinishedDate } } }")["tasks"]).Single();
+
+            Assert.NotEqual(task["finishDate"], task["workFinishedDate"]);
+        }
     }
 }
