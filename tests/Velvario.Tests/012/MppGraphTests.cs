@@ -79,5 +79,16 @@ namespace Velvario.Tests.Graph012
 
             Assert.NotEqual(task["finishDate"], task["workFinishedDate"]);
         }
+
+        [Fact]
+        public void ContainsFilterSkipsAResourceWithoutAnEmail()
+        {
+            var project = EngineProject.Create();
+            EngineProject.AddResource(project, "Bob");
+
+            var data = Query(project, "{ resources(where: { email: { contains: \"example\" } }) { items { name } } }");
+
+            Assert.Empty(Items(data["resources"]));
+        }
     }
 }
