@@ -66,6 +66,26 @@ namespace Velvario.Tests.ImportFromExcelCsv007
         }
 
         [Fact]
+        public void WindowsAnsiCsvKeepsItsAccentedLetters()
+        {
+            var project = EngineProject.Create();
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            File.WriteAllBytes(path, Encoding.GetEncoding(1252).GetBytes(Title(project, Column.TASK_NAME) + "\r\nCafé design\r\n"));
+            try
+            {
+                var importer = new ImportFromExcelCsv(path);
+
+                MapAndImport(importer, project);
+
+                Assert.Equal(new[] { "Café design" }, TaskNames(project));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
             var project = EngineProject.Create();
