@@ -245,6 +245,25 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Working Days exported as XML, the Standard calendar holding a holiday on 12/16/2026: the holiday is written.
+        /// </summary>
+        [Fact]
+        public void WorkingDaysXmlListsTheCalendarsHoliday()
+        {
+            string xml = Temp(".xml");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "Design", "2d");
+            var holiday = f.GetProjectCalendar().addCalendarException(-1);
+            holiday.Name = "Holiday";
+            holiday.FromDate = holiday.ToDate = new DateTime(2026, 12, 16);
+            Run(EngineProject.Save(f, "r18"), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[4]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=XML", "ChooseReportExportType.okButton", xml));
+
+            Assert.Equal("Nonworking", System.Xml.Linq.XDocument.Load(xml).Descendants("Exception_calendar").Single().Elements().Single().Value);
+        }
+
+        /// <summary>
         /// Cash Flow exported as CSV: its weeks end with the one that holds the finish, Sunday 12/27/2026.
         /// </summary>
         [Fact]
