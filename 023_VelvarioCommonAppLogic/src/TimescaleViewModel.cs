@@ -183,8 +183,6 @@ namespace Velvario.CommonAppLogic
                 // of cells keeps its fraction. For example, a top-tier week over day cells
                 // gives 7 times unitSize.
                 step = (float)topUnitSize / (float)listUnitSize * unitSize;
-                if (step == 0)
-                    step = (float)topUnitSize / (float)listUnitSize * unitSize;
 
                 // The first label starts at the first tier boundary after the chart start. The
                 // offset is the gap before it, which may be a partial cell.
@@ -216,8 +214,6 @@ namespace Velvario.CommonAppLogic
                 DateTime endTime1 = Utils.AddUnit(start, timescale.MiddleTier.Units, timescale.MiddleTier.Count);
                 long middleUnitSize = endTime1.Ticks - start.Ticks;
                 step = (float)middleUnitSize / (float)listUnitSize * unitSize;
-                if (step == 0)
-                    step = (float)middleUnitSize / (float)listUnitSize * unitSize;
 
                 start = Utils.SetStartCount(startDate, timescale.MiddleTier.Units, timescale.MiddleYearStartMonth, timescale.WeekStart, timescale.MiddleTier.Count);
                 start = Utils.AddUnit(start, timescale.MiddleTier.Units, timescale.MiddleTier.Count);
