@@ -484,7 +484,6 @@ namespace AlveTra.BubbleView
         {
             var subTask = m_MppFile.getTaskByUniqueID(subtaskUniqueId);
             var parentTask = m_MppFile.getTaskByUniqueID(parentTaskUniqueId);
-            var visibleTasks = ViewData.GetVisibleTasks();
 
             Task lastSubTask = null;
 
@@ -498,19 +497,11 @@ namespace AlveTra.BubbleView
                 // summary stands for its hidden subtasks), or after the parent itself if it has no
                 // children yet. The outline level is then set to one below the parent.
                 // ChildTasks.Last() throws if a summary has no children.
-                lastSubTask = parentTask.ChildTasks.Last();
-                while (lastSubTask.Summary.Bool && !lastSubTask.Collapsed && lastSubTask.ChildTasks.Any())
-                    lastSubTask = lastSubTask.ChildTasks.Last();
+                lastSubTask = LastShownTaskOfBranch(parentTask.ChildTasks.Last());
             }
 
-            // The source index uses the task reference, while the destination is found by
-            // UniqueID. Both are indices into the same visible list, taken before the move.
-            int originalIndex = visibleTasks.IndexOf(subTask);
-            IList<int> visibleTasksIds = visibleTasks.Select(t => t.UniqueID).ToList();
-            int destIndex = visibleTasksIds.IndexOf(lastSubTask.UniqueID);
-
             // move in order to make it a subtask
-            ViewData.MoveTask(originalIndex, destIndex);
+            MoveTaskAfter(subTask, lastSubTask);
 
             // then promote to a rango compatible with parent task
             subTask.SetField(Column.TASK_OUTLINE_LEVEL, (parentTask.OutlineLevel + 1).ToString());
@@ -518,6 +509,30 @@ namespace AlveTra.BubbleView
 
             // Always returns false, whatever the outcome.
             return false;
+        }
+
+        /// <summary>
+        /// The last task shown in the branch of the given task; a collapsed summary stands for its
+        /// hidden subtasks.
+        /// </summary>
+        private static Task LastShownTaskOfBranch(Task task)
+        {
+            while (task.Summary.Bool && !task.Collapsed && task.ChildTasks.Any())
+                task = task.ChildTasks.Last();
+            return task;
+        }
+
+        /// <summary>
+        /// The source index uses the task reference, while the destination is found by UniqueID.
+        /// Both are indices into the same visible list, taken before the move.
+        /// </summary>
+        private void MoveTaskAfter(Task task, Task lastTask)
+        {
+            var visibleTasks = ViewData.GetVisibleTasks();
+            int originalIndex = visibleTasks.IndexOf(task);
+            IList<int> visibleTasksIds = visibleTasks.Select(t => t.UniqueID).ToList();
+            int destIndex = visibleTasksIds.IndexOf(lastTask.UniqueID);
+            ViewData.MoveTask(originalIndex, destIndex);
         }
 
         public void UnlinkBubble(int taskUniqueId)
@@ -528,20 +543,12 @@ namespace AlveTra.BubbleView
             Task topTask = subTask;
             while (topTask.ParentTask != null && topTask.ParentTask.UniqueID != 0)
                 topTask = topTask.ParentTask;
-            Task lastTask = topTask;
-            while (lastTask.Summary.Bool && !lastTask.Collapsed && lastTask.ChildTasks.Any())
-                lastTask = lastTask.ChildTasks.Last();
+            Task lastTask = LastShownTaskOfBranch(topTask);
             Task t = lastTask;
             while (t != null && t != subTask)
                 t = t.ParentTask;
             if (t == null)
-            {
-                var visibleTasks = ViewData.GetVisibleTasks();
-                int originalIndex = visibleTasks.IndexOf(subTask);
-                IList<int> visibleTasksIds = visibleTasks.Select(x => x.UniqueID).ToList();
-                int destIndex = visibleTasksIds.IndexOf(lastTask.UniqueID);
-                ViewData.MoveTask(originalIndex, destIndex);
-            }
+                MoveTaskAfter(subTask, lastTask);
 
             // promote it in outline structure in order to put it in rango 1
             subTask.SetField(Column.TASK_OUTLINE_LEVEL, "1");
