@@ -153,9 +153,9 @@ namespace Velvario.ProjectMac
                 checkBoxButton.Activated += (object sender, EventArgs e) =>
                 {
                     // UpdateComboBox must run first. It counts checked items before this row is
-                    // marked, and it may reset the checkbox, whose state the next line then
-                    // stores.
-                    UpdateComboBox(checkBoxButton, row);
+                    // marked, and it may refuse the check, which resets the checkbox whose state
+                    // the next line then stores.
+                    checkBoxButton.State = UpdateComboBox(checkBoxButton.State == NSCellStateValue.On, row) ? NSCellStateValue.On : NSCellStateValue.Off;
                     combo.items[combo.items.Keys[(int)row]] = checkBoxButton.State == NSCellStateValue.On;
 
                     rowActivated?.Invoke((int)row);
@@ -187,19 +187,19 @@ namespace Velvario.ProjectMac
                     return;
                 }
                 var selectedRow = combo.listView.SelectedRow;
-                var toggle = new NSButton();
-                toggle.SetButtonType(NSButtonType.Switch);
-                toggle.State = combo.items.Values[(int)selectedRow] ? NSCellStateValue.Off : NSCellStateValue.On;
-                UpdateComboBox(toggle, selectedRow);
-                combo.items[combo.items.Keys[(int)selectedRow]] = toggle.State == NSCellStateValue.On;
+                combo.items[combo.items.Keys[(int)selectedRow]] = UpdateComboBox(!combo.items.Values[(int)selectedRow], selectedRow);
                 rowActivated?.Invoke((int)combo.listView.SelectedRow);
                 combo.listView.ReloadData();
             }
-            void UpdateComboBox(NSButton checkBoxButton, nint row)
+            /// <summary>
+            /// Adds or removes the row's caption and returns whether the row ends up checked: a
+            /// sixth check is refused.
+            /// </summary>
+            bool UpdateComboBox(bool check, nint row)
             {
                 var caption = combo.items.Keys[(int)row];
 
-                if (checkBoxButton.State == NSCellStateValue.On)
+                if (check)
                 {
                     // The current row is not counted yet, so with four others checked this one is
                     // still allowed as the fifth.
@@ -218,7 +218,7 @@ namespace Velvario.ProjectMac
                     else
                     {
                         combo.items[combo.items.Keys[(int)row]] = false;
-                        checkBoxButton.State = NSCellStateValue.Off;
+                        check = false;
                         var alert = new NSAlert
                         {
                             AlertStyle = NSAlertStyle.Warning,
@@ -236,6 +236,7 @@ namespace Velvario.ProjectMac
                         combo.StringValue = RemoveSubstring(combo.StringValue, caption);
                     }
                 }
+                return check;
             }
 
             /// <summary>
