@@ -754,7 +754,7 @@ namespace ValdeTra.Mpp
                     ParentTask = null;
                 }
                 // Assignments are dropped from the file and their resources, whose totals are
-                // recomputed, but the task's own list is not cleared here.
+                // recomputed, and the task's own list is cleared after the loop.
                 foreach (ResourceAssignment assn in ResourceAssignments)
                 {
                     m_parentfile.AllResourceAssignments.Remove(assn);
@@ -765,6 +765,7 @@ namespace ValdeTra.Mpp
                         assn.Resource.SetStartFinish();
                     }
                 }
+                ResourceAssignments.Clear();
 
                 m_Name = null;
                 // Fields are reset without extendedFields, so start, finish and duration are not
