@@ -146,7 +146,7 @@ namespace ValdeTra.Mpp
                 return;
 
             // Listeners run before the stacks change, so CanUndo and CanRedo still show the
-            // earlier state here.
+            // earlier state here; notifyStateChanged fires again once the action is pushed.
             notifyActionRegistered?.Invoke(null, null);
             notifyStateChanged?.Invoke();
 
@@ -166,7 +166,6 @@ namespace ValdeTra.Mpp
                     if (formerEditAction is BulkUndoEditAction)
                     {
                         bulkControl = formerEditAction as BulkUndoEditAction;
-                        bulkControl.RegisterUndoEditAction(undoEditAction);
                     }
                     else
                     {
@@ -186,6 +185,7 @@ namespace ValdeTra.Mpp
             }
 
             m_UndoStack.Push(undoEditAction);
+            notifyStateChanged?.Invoke();
         }
 
         /// <summary>
@@ -256,6 +256,7 @@ namespace ValdeTra.Mpp
                 }
 
                 m_UndoStack.Push(undoEditAction);
+                notifyStateChanged?.Invoke();
             }
         }
 
