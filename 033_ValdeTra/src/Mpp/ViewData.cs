@@ -1494,7 +1494,8 @@ namespace ValdeTra.Mpp
                 }
                 TextStyle.colorRGB = true;
                 TextStyle.FontName = font;
-                TextStyle.FontSize = float.Parse(styleSize);
+                if (styleSize != string.Empty)
+                    TextStyle.FontSize = float.Parse(styleSize);
 
                 #endregion
             }
@@ -2781,7 +2782,7 @@ namespace ValdeTra.Mpp
             Task above = AboveTask(afterRow + 1, visible);
             // A collapsed summary target is resolved to the last task of its subtree, so the moved
             // rows land after the hidden children.
-            Task to = ((afterTask.Summary.Bool && afterTask.Collapsed) ? GetSubTasks(afterTask, true).ToList().Last() : afterTask);
+            Task to = ((afterTask.Summary.Bool && afterTask.Collapsed) ? GetSubTasks(afterTask, mFile.AllTasks.Cast<Task>().ToList(), true).Last() : afterTask);
 
             if (from.UniqueID == 0) return; // can't work with summary task
 
@@ -2853,7 +2854,7 @@ namespace ValdeTra.Mpp
             // A collapsed summary is copied with its whole subtree, since its children are not
             // selectable rows.
             if (task.Summary.Bool && task.Collapsed)
-                tasks = GetSubTasks(task, true);
+                tasks = GetSubTasks(task, true).OrderBy(t => mFile.AllTasks.IndexOf(t)).ToList();
             else
                 tasks.Add(task);
             mFile.PasteTasks.AddRange(tasks);
@@ -2870,7 +2871,7 @@ namespace ValdeTra.Mpp
                 // Child tasks are recursively copied in the GetSubTasks method. Adding them individually causes
                 // duplicates and exceptions later.
                 if (task.Summary.Bool && task.Collapsed)
-                    tasks.AddRange(GetSubTasks(task, true));
+                    tasks.AddRange(GetSubTasks(task, true).OrderBy(t => mFile.AllTasks.IndexOf(t)));
                 else
                     tasks.Add(task);
             }
@@ -3543,6 +3544,7 @@ namespace ValdeTra.Mpp
             }
             catch (SelectionException)
             {
+                return;
             }
             ArrayList items = ConvertIndexToItems(rows);
             if (ItemsType == ClassType.TASK)

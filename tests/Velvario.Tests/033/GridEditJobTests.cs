@@ -60,5 +60,30 @@ namespace Velvario.Tests.Engine033
             DeleteManager.DeteleForSelection(v, Rows(v, c));
             Assert.Equal(new[] { "B", "A" }, Names(f));
         }
+
+        /// <summary>
+        /// A collapsed summary copied as GridControl copies a row in HPP mode pastes with its subtree
+        /// in outline order: a subtask's own subtask stays under it.
+        /// </summary>
+        [Fact]
+        public void CopiedCollapsedSummaryPastesItsSubtreeInOutlineOrder()
+        {
+            var f = EngineProject.Create(new DateTime(2024, 3, 4, 8, 0, 0));
+            var v = f.ActiveViewData;
+            var s = EngineProject.Add(f, "S", "1d");
+            var a = EngineProject.Add(f, "A", "1d");
+            var a1 = EngineProject.Add(f, "A1", "1d");
+            var b = EngineProject.Add(f, "B", "1d");
+            Assert.True(v.IndentTasks(new List<Task> { a, a1, b }));
+            Assert.True(v.IndentTasks(new List<Task> { a1 }));
+            s.Collapsed = true;
+
+            v.CopyTask(v.GetVisibleTasks().IndexOf(s));
+            v.PasteTask(v.GetVisibleTasks().Count);
+            var pasted = f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Skip(4).ToList();
+            Assert.Equal(new[] { "S", "A", "A1", "B" }, pasted.Select(t => t.Name));
+            Assert.Equal("A", pasted[2].ParentTask.Name);
+            Assert.Equal("S", pasted[3].ParentTask.Name);
+        }
     }
 }

@@ -107,5 +107,28 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(12 * 20 * 8.0, a.Work.Span().TotalHours);
             Assert.Equal("240 days", a.Duration.ToString());
         }
+
+        /// <summary>
+        /// A task dragged below a collapsed summary whose first subtask has subtasks of its own lands
+        /// after the whole hidden subtree, not inside it.
+        /// </summary>
+        [Fact]
+        public void TaskMovedBelowACollapsedSummaryLandsAfterItsSubtree()
+        {
+            var f = EngineProject.Create(Monday);
+            var view = f.ActiveViewData;
+            EngineProject.Add(f, "X", "1d");
+            var s = EngineProject.Add(f, "S", "1d");
+            var a = EngineProject.Add(f, "A", "1d");
+            var a1 = EngineProject.Add(f, "A1", "1d");
+            var b = EngineProject.Add(f, "B", "1d");
+            Assert.True(view.IndentTasks(new List<Task> { a, a1, b }));
+            Assert.True(view.IndentTasks(new List<Task> { a1 }));
+            s.Collapsed = true;
+            var visible = view.GetVisibleTasks();
+            view.MoveTask(visible.FindIndex(t => t.Name == "X"), visible.FindIndex(t => t.Name == "S"));
+            Assert.Equal(new[] { "S", "A", "A1", "B", "X" }, f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name));
+            Assert.Equal(1, EngineProject.Task(f, "X").OutlineLevel);
+        }
     }
 }
