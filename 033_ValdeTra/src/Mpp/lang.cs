@@ -729,7 +729,7 @@ namespace ValdeTra.Mpp
                 string key = string.IsNullOrEmpty(table.EnglishName) ? Lang.GetTableEnglishName(table.Name) : table.EnglishName;
 
                 if (InternationalizedTableMap.ContainsKey(key))
-                    tableDisplayName = HPVDictionary[InternationalizedTableMap[key]];
+                    HPVDictionary.TryGetValue(InternationalizedTableMap[key], out tableDisplayName);
 
                 // Falls back to the table's own name for user tables or unmapped names.
                 if (string.IsNullOrEmpty(tableDisplayName))
@@ -752,7 +752,7 @@ namespace ValdeTra.Mpp
             // name.
             if (!string.IsNullOrEmpty(table.EnglishName))
             {
-                if (InternationalizedTableMap.ContainsKey(table.EnglishName))
+                if (InternationalizedTableMap.ContainsKey(table.EnglishName) && InternationalizedTableNames.ContainsKey(table.EnglishName))
                     defaultTableName = InternationalizedTableNames[table.EnglishName][3];
             }
             else
@@ -786,8 +786,8 @@ namespace ValdeTra.Mpp
             string returnValue = "";
             if (LangDev.ContainsKey(key))
             {
-                // Throws KeyNotFoundException if the mapped key is absent from the loaded file.
-                string langValue = HPVDictionary[LangDev[key]];
+                // A mapped key absent from the loaded file leaves the empty result.
+                HPVDictionary.TryGetValue(LangDev[key], out string langValue);
                 if (langValue != null)
                     returnValue = langValue;
             }
