@@ -430,9 +430,9 @@ internal class POISupportClass
         /// <returns>A String representing the current format string</returns>
         private string GetCurrentFormatString()
         {
-            // For General and Number, the format string already ends with the culture's
-            // decimal-digit count. FormatDouble and FormatLong then append maxFractionDigits after
-            // it, so with 2 culture digits and 3 max digits the result is "n23".
+            // For General and Number, the format string is "n" with no digit count. FormatDouble
+            // and FormatLong then append maxFractionDigits after it, so with 3 max digits the
+            // result is "n3".
             string formatString = "n";
 
             switch (numberFormatType)
@@ -443,11 +443,11 @@ internal class POISupportClass
                     break;
                 //"N" is Number number format. 
                 case (int)formatTypes.General:
-                    formatString = "n" + numberFormat.NumberDecimalDigits.ToString();
+                    formatString = "n";
                     break;
                 //"N" is Number number format.
                 case (int)formatTypes.Number:
-                    formatString = "n" + numberFormat.NumberDecimalDigits.ToString();
+                    formatString = "n";
                     break;
                 //"p" is Percent number format.
                 case (int)formatTypes.Percent:
