@@ -106,9 +106,10 @@ namespace ValdeTra.schedule
                         task["ParentID"].Type != JTokenType.Null &&
                         task["ParentID"]["Id"] != null)
                         {
+                        var parentItem = taskList.First(item => (int) item["ID"] == (int) task["ParentID"]["Id"]);
                         int parentUniqueId = (HasTaskUid)
-                               ? (int) taskList[(int) task["ParentID"]["Id"] - 1]["TaskUID"]
-                               : (int) taskList[(int) task["ParentID"]["Id"] - 1]["ID"];
+                               ? (int) parentItem["TaskUID"]
+                               : (int) parentItem["ID"];
 
                         Task parentTask = _mFile.getTaskByUniqueID(parentUniqueId);
                         if (parentTask.ID < i)
@@ -236,9 +237,10 @@ namespace ValdeTra.schedule
                                     predSeq += ",";
                                     }
 
+                                var predItem = taskList.First(item => (int) item["ID"] == (int) t);
                                 var predecessorTask = (HasTaskUid)
-                                    ? taskList[(int) t - 1]["TaskUID"]
-                                    : taskList[(int) t - 1]["ID"];
+                                    ? predItem["TaskUID"]
+                                    : predItem["ID"];
 
                                 predSeq += predecessorTask.ToString();
                                 }
@@ -354,6 +356,7 @@ namespace ValdeTra.schedule
                 }
             catch
                 {
+                throw;
                 }
 
             return tasksJson;
