@@ -168,8 +168,9 @@ namespace ValdeTra.src.schedule.percentSummaryTask
                     if (child.UniqueID == actualDurationForTaskUid.Key)
                     {
                         // Dividing by a zero MppValue yields NaN or infinity here; the 100 cap
-                        // handles infinity only.
+                        // handles infinity and NaN is treated as 0.
                         var tempPercent = actualDurationForTaskUid.Value / child.Duration.MppValue * 100;
+                        if (double.IsNaN(tempPercent)) tempPercent = 0;
                         if (tempPercent > 100) tempPercent = 100;
                         child.SetPercent(new MPPPercent(_parentFile, tempPercent));
                         break;
