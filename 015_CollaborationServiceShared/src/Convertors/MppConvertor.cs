@@ -344,8 +344,7 @@ namespace CollaborationService.Shared.Convertors
                 {
                     object mppObject = SharedMPPFieldUtils.GetMPPObject(_file, fieldTypeAndValue.Value, fieldTypeAndValue.FieldType, true);
                     // Date fields are rebuilt by parsing the string form of the converted object.
-                    // This throws if GetMPPObject returned null for a date.
-                    if (GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType.MPPDate)
+                    if (mppObject != null && GetFieldType.Task(fieldTypeAndValue.FieldType) == MPPFieldType.MPPDate)
                     {
                         mppObject = new MPPDate(_file, DateTime.Parse(mppObject.ToString()));
                     }

@@ -85,5 +85,22 @@ namespace Velvario.Tests.Engine033
             Assert.Equal("A", pasted[2].ParentTask.Name);
             Assert.Equal("S", pasted[3].ParentTask.Name);
         }
+
+        /// <summary>A paste refused for want of a selected cell leaves undo recording: the next edit undoes on its own.</summary>
+        [Fact]
+        public void PasteWithNoSelectedCellLeavesUndoRecording()
+        {
+            var f = EngineProject.Create(new DateTime(2024, 3, 4, 8, 0, 0));
+            AnalysisJobTests.GiveEntryTable(f);
+            var v = f.ActiveViewData;
+            var a = EngineProject.Add(f, "A", "3d");
+
+            var copied = CopyPasteManager.ClipboardDataForSelection(v, Cells(v, new[] { a }, Column.TASK_NAME));
+            Assert.Throws<SelectionException>(() => CopyPasteManager.Paste(copied, v, Cells(v, new Task[0], Column.TASK_NAME)));
+            a.SetField(Column.TASK_NAME, "B");
+            a.SetField(Column.TASK_NAME, "C");
+            f.undoManager.Undo();
+            Assert.Equal(new[] { "B" }, Names(f));
+        }
     }
 }

@@ -431,31 +431,37 @@ namespace ValdeTra.support.CopyPasteCutDelete
         public static void Paste(ClipboardData clipboardData, ViewData viewData, BitMatrix bitMatrix, Dictionary<string, Dictionary<int, object>> sharedObjectsDictionary = null)
         {
 
+            // Paste must have a selection: the top-left selected cell decides where pasting
+            // starts.
+            if (bitMatrix.GetSelectedCells() == null || bitMatrix.GetSelectedCells().Count == 0 )
+                throw new SelectionException("At least one cell need to be selected");
+
             // The undo action is registered before recording is paused, so every change made while
             // pasting belongs to one undoable step.
             viewData.mFile.ImportIsRunning = true;
             viewData.mFile.undoManager.RegisterAction(ValdeTra.Mpp.UndoRedo.ActionType.Row, null, ClassType.NONE, 65535, null);
 
             viewData.mFile.undoManager.IsRegisteringPaused = true;
-            viewData.mFile.UseAlertPreviousResult = true;
-            // The cached hidden-row count is reset for each paste. It is computed lazily, once,
-            // the first time a row has to be inserted.
-            _numHiddenRows = -1;
-            // Paste must have a selection: the top-left selected cell decides where pasting
-            // starts.
-            if (bitMatrix.GetSelectedCells() == null || bitMatrix.GetSelectedCells().Count == 0 )
-                throw new SelectionException("At least one cell need to be selected");
-            if (Utils.IsScreenTask(viewData))
+            try
             {
-                PasteTasks(clipboardData, viewData, bitMatrix, sharedObjectsDictionary);
+                viewData.mFile.UseAlertPreviousResult = true;
+                // The cached hidden-row count is reset for each paste. It is computed lazily, once,
+                // the first time a row has to be inserted.
+                _numHiddenRows = -1;
+                if (Utils.IsScreenTask(viewData))
+                {
+                    PasteTasks(clipboardData, viewData, bitMatrix, sharedObjectsDictionary);
+                }
+                if (Utils.IsScreenResource(viewData))
+                {
+                    PasteResources(clipboardData, viewData, bitMatrix);
+                }
             }
-            if (Utils.IsScreenResource(viewData))
+            finally
             {
-                PasteResources(clipboardData, viewData, bitMatrix);
+                viewData.mFile.undoManager.IsRegisteringPaused = false;
+                viewData.mFile.ImportIsRunning = false;
             }
-
-            viewData.mFile.undoManager.IsRegisteringPaused = false;
-            viewData.mFile.ImportIsRunning = false;
         }
 
         private static void PasteTasks(ClipboardData clipboardData, ViewData viewData, BitMatrix bitMatrix, Dictionary<string, Dictionary<int, object>> sharedObjectsDictionary = null)
@@ -560,7 +566,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                 {
                     object result = SharedMPPFieldUtils.GetMPPObject(file, item.Value, item.FieldType, false);
                     // Date fields are rebuilt from the text form of the converted value.
-                    if (Mpp.GetFieldType.Resource(item.FieldType) == MPPFieldType.MPPDate)
+                    if (result != null && Mpp.GetFieldType.Resource(item.FieldType) == MPPFieldType.MPPDate)
                     {
                         result = new MPPDate(file, DateTime.Parse(result.ToString()));
                     }
@@ -729,7 +735,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                 {
                     object result = SharedMPPFieldUtils.GetMPPObject(file, item.Value, item.FieldType, true);
                     //Task adjustments
-                    if (Mpp.GetFieldType.Task(item.FieldType) == MPPFieldType.MPPDate)
+                    if (result != null && Mpp.GetFieldType.Task(item.FieldType) == MPPFieldType.MPPDate)
                     {
                         result = new MPPDate(file, DateTime.Parse(result.ToString()));
                     }
@@ -892,11 +898,14 @@ namespace ValdeTra.support.CopyPasteCutDelete
                             errorPastePredecessorsTaskIDs.Add(clipboardTasks.Tasks[index].newTask.ID);
                         }
                     }
-                    // The index and builder advance and reset outside the try, so they stay
-                    // aligned with the task list even when a `continue` or an exception cuts the
-                    // loop short.
-                    index++;
-                    sBld.Clear();
+                    finally
+                    {
+                        // The index and builder advance and reset in the finally block, so they stay
+                        // aligned with the task list even when a `continue` or an exception cuts the
+                        // loop short.
+                        index++;
+                        sBld.Clear();
+                    }
                 }
 
                 ShowPastePredecessorsAlertIfNeed(errorPastePredecessorsTaskIDs, file);
