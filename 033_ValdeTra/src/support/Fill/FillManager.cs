@@ -9,6 +9,7 @@ namespace ValdeTra.support.Fill
         public static void FillForSelection(Mpp.ViewData viewData, System.Collections.Generic.List<object> entitiesToFillFrom, System.Collections.Generic.List<object> entitiesToFill, System.Collections.Generic.List<int> selectedFields, FillType type, Guid? bulkFillGuid = null, bool canCalculateProject = true)
         {
             if (viewData == null || entitiesToFillFrom == null || entitiesToFill == null || selectedFields == null) return;
+            if (entitiesToFillFrom.Count == 0) return;
 
             var mppFile = viewData.mFile;
 
