@@ -131,7 +131,8 @@ namespace ValdeTra.support.RestrictProjectEditing
         {
             var task = _mppFile.getTaskByUniqueID(taskUniqueId);
             if (task == null) return false;
-            return task.ResourceAssignments.Cast<Mpp.ResourceAssignment>().Any(ra => ra.Resource?.EmailAddress.ToLowerInvariant() == email.ToLowerInvariant());
+            if (email == null) return false;
+            return task.ResourceAssignments.Cast<Mpp.ResourceAssignment>().Any(ra => ra.Resource?.EmailAddress?.ToLowerInvariant() == email.ToLowerInvariant());
         }
 
         public AccessType GetAccessTypeForTaskField(string email, int fieldId, int taskUniqueId)
