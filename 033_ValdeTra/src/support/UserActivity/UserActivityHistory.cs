@@ -403,6 +403,10 @@ namespace ValdeTra.support.UserActivity
                         element.Remove();
                 }
             }
+            else if (!HasKnownTypes(token, false))
+            {
+                token = new JArray();
+            }
             // Remaining per-item errors are marked handled, so a malformed value is skipped rather
             // than failing the whole load.
             var entriesList = token.ToObject<List<UserActivityEntry>>(JsonSerializer.Create(new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, Error = (sender, args) => { args.ErrorContext.Handled = true; } }));
