@@ -193,15 +193,15 @@ namespace ValdeTra.support.Validators
             string number = "";
 
             var i = 0;
-            // i advances only past non-number characters; a matched character is always removed
-            // from position 0, even when i > 0. For example "3d4" gives number "34" with "d" as
+            // i advances only past non-number characters; a matched character is removed from
+            // position i. For example "3d4" gives number "34" with "d" as
             // the unit text.
             while (i < input.Length)
             {
                 if (Char.IsDigit(input[i]) || input[i].Equals('.') || input[i].Equals(','))
                 {
                     number = number + input[i];
-                    input = input.Remove(0, 1);
+                    input = input.Remove(i, 1);
                 }
                 else
                 {

@@ -29,7 +29,7 @@ namespace ValdeTra.support.Validators
                 if (char.IsDigit(input[i]) || input[i].Equals('.') || input[i].Equals(',') || input[i].Equals('-'))
                 {
                     number = number + input[i];
-                    input = input.Remove(0, 1);
+                    input = input.Remove(i, 1);
                 }
                 else
                 {
