@@ -70,7 +70,7 @@ namespace CylaNex
                         // "...". This changes the report items themselves, so running Compute
                         // again shortens them further.
                         if (CodepointsFitted < item.name.Length && !string.IsNullOrEmpty(item.name) && item.name.Length > 4) {
-                            item.name = item.name.Substring(0, CodepointsFitted - 4) + "...";
+                            item.name = item.name.Substring(0, Math.Max(0, CodepointsFitted - 4)) + "...";
                             Task = Graph.MeasureString(item.name, SReport.fReportFont).Width;
                         }
                         if (Task > Width) {
