@@ -170,7 +170,7 @@ namespace CylaNex
             // to a fixed height.
             if (min == max)
             {
-                max = 10 * NumberOfValuesOnY;
+                max = Math.Max(min, 0) + 10 * NumberOfValuesOnY;
             }
 
             // The longer of min and max as text sets the Y label column width, which is clamped
@@ -199,7 +199,7 @@ namespace CylaNex
             float stepY = Ceiling((max - min) / NumberOfValuesOnY, suitableMultiple);
             max = Ceiling(max, (int)Math.Ceiling(stepY));
             int maxInt = (int)max;
-            int minInt = (int)min;
+            int minInt = (int)Math.Floor(min);
             var intervals = new List<float>();
             // min is always included, but the first loop value is added only when it lies more
             // than one step above zero.
