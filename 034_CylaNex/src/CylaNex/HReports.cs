@@ -224,7 +224,7 @@ namespace CylaNex
 		public ReportBase GetReport(ReportsStandardEnum _ReportType)
 		{
 			ReportBase reportBase = null;
-			((object)ReportsKeys[_ReportType]).ToString();
+			((object)ReportsKeys[_ReportType])?.ToString();
 			if (reportBase == null)
 			{
 				switch (_ReportType)
