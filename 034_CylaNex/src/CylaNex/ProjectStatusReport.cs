@@ -737,8 +737,8 @@ namespace CylaNex
                     Dictionary<int, string[]> columns = ColumnsDistributionDependingOnPagePaperSize(task, true);
 
                     bool isIndexZero = (i == 0);
-                    int marginBottomIncrease = iosPlatform ? 1 : 3;
-                    // Pages hold numRows plus 3 (plus 1 on iOS) row slots, matching the extra
+                    int marginBottomIncrease = iosPlatform ? 6 : 3;
+                    // Pages hold numRows plus 3 (plus 6 on iOS) row slots, matching the extra
                     // slots used when row indexes are turned into positions.
                     int marginBottom = numRows + marginBottomIncrease;
                     // A task that would run past the last usable row starts a new page, and the
@@ -791,9 +791,7 @@ namespace CylaNex
                         Dictionary<int, string[]> columns = ColumnsDistributionDependingOnPagePaperSize(task, false);
 
                         bool isIndexZero = (i == 0);
-                        // Always adds 3, even on iOS, unlike the late-task list which adds 1
-                        // there, so the two lists can break pages at different rows on iOS.
-                        int marginBottomIncrease = 3;
+                        int marginBottomIncrease = iosPlatform ? 6 : 3;
                         int marginBottom = numRows + marginBottomIncrease;
                         bool needNewHeader = relativeIndex % marginBottom + howManyRowsTaskOccupies > numRows;
 
@@ -1328,8 +1326,9 @@ namespace CylaNex
             var width = (int)AvailablePageSize.Width;
             // The line is drawn 3 units under the row top (no offset on iOS); a 0 from
             // ComputeYCord means the row is not on this page.
-            var yCord = ComputeYCord(g, indexInPage, pageNum, false, false, false, multiLineTaskName) + (iosPlatform ? 0 : 3);
+            var yCord = ComputeYCord(g, indexInPage, pageNum, false, false, false, multiLineTaskName);
             if (yCord == 0) return;
+            yCord += iosPlatform ? 0 : 3;
             if (multiLineTaskName) yCord -= 4;
             if (resourceFlag)
             {
