@@ -10,8 +10,8 @@ namespace CylaNex
     using System.Linq;
 
     /// <summary>
-    /// One printable grid cell, drawn as text or as a row of status icons; fonts and images it
-    /// holds are disposed with it.
+    /// One printable grid cell, drawn as text or as a row of status icons; its own font is
+    /// disposed with it, the shared fallback font and indicator images are not.
     /// </summary>
     public class RCell : IDisposable
     {
@@ -412,6 +412,7 @@ namespace CylaNex
                 // yZoom is 100.
                 if (!g.ClipBounds.IntersectsWith(rect))
                 {
+                    mFont = oldFont;
                     return;
                 }
 
@@ -477,13 +478,9 @@ namespace CylaNex
         {
             if (this.Images != null)
             {
-                foreach (AlveTra.PseudoDrawing.Image image in this.Images)
-                {
-                    image.Dispose();
-                }
                 this.Images.Clear();
             }
-            if (this.mFont != null)
+            if (this.mFont != null && !ReferenceEquals(this.mFont, FontArial))
             {
                 this.mFont.Dispose();
             }
