@@ -95,7 +95,7 @@ namespace CylaNex
 		public bool Selected
 		{
 			get => _Selected;
-			set => _Selected = false;
+			set => _Selected = value;
 		}
 
 		public int BestFit = 0;
@@ -277,8 +277,6 @@ namespace CylaNex
 		public void Dispose()
 		{
 			Cells.Clear();
-			if (imageList != null)
-				imageList.Dispose();
 			if (mFont != null)
 				mFont.Dispose();
 		}
