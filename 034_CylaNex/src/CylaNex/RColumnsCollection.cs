@@ -69,19 +69,19 @@ namespace CylaNex
 				Add(new RColumn(ParentGrid, col, first));
 				first = false;
 			}
-			this[0].Fixed = true;
+			if (Count > 0)
+				this[0].Fixed = true;
 		}
 
 		/// <summary>
 		/// The column is placed at the index afterColumn has once the column is removed, which puts
-		/// it just before afterColumn. Remove also drops it from the plan table, and Insert does
-		/// not add it back.
+		/// it just before afterColumn. The plan table keeps the column.
 		/// </summary>
 		public void Move(RColumn mColumn, RColumn afterColumn)
 		{
 			if (mColumn != afterColumn)
 			{
-				Remove(mColumn);
+				base.Remove(mColumn);
 				Insert(IndexOf(afterColumn), mColumn);
 			}
 		}
@@ -93,13 +93,14 @@ namespace CylaNex
 		}
 
 		/// <summary>
-		/// The grid and plan table are indexed alike, so the same index is removed from both to
-		/// keep them in step.
+		/// The column at the index is removed from the grid and its base column from the plan
+		/// table, to keep them in step.
 		/// </summary>
 		public new void RemoveAt(int index)
 		{
+			RColumn col = this[index];
 			base.RemoveAt(index);
-			mTable.Columns.RemoveAt(index);
+			mTable.Columns.Remove(col.GetColumnBase());
 		}
 
 		public ArrayList GetListClone()
