@@ -140,9 +140,9 @@ namespace CylaNex
                             }
                             else
                             {
-                                // This line runs view.Filter.Passes on every item, so it needs
-                                // view.Filter to be non-null whenever FilterSummaryTasks is set.
-                                if(VTR.Definition.FilterSummaryTasks)
+                                // This line runs view.Filter.Passes on every item, so it is
+                                // skipped when no filter matched the definition's filter name.
+                                if(VTR.Definition.FilterSummaryTasks && view.Filter != null)
                                 {
                                     Items = new ArrayList(Items.Where(t => view.Filter.Passes(t)).ToList());
                                 }
@@ -256,7 +256,7 @@ namespace CylaNex
                             }
                             else
                             {
-                                if (SR.Definition.FilterSummaryTasks)
+                                if (SR.Definition.FilterSummaryTasks && view.Filter != null)
                                 {
                                     Items = new ArrayList(Items.Where(t => view.Filter.Passes(t)).ToList());
                                 }
@@ -1084,6 +1084,7 @@ namespace CylaNex
                             NextX = TColumns[0].Width;
                             Row.DrawExtraInfo(g, NextX, MyTop);
                         }
+                        MyTop += StartY;
 
                     }
                     RowIndex++;
@@ -1289,9 +1290,8 @@ namespace CylaNex
             Pages.X = 1;
             foreach (RColumn Col in TColumns)
             {
-                // The width is divided by 10 here, where every other zoom in this control divides
-                // by 100.
-                float mTColumns = Col.Width * ZoomX /10.0f;
+                // The width is divided by 100, as every other zoom in this control does.
+                float mTColumns = Col.Width * ZoomX /100.0f;
                 if (Total + mTColumns <= PageSize.Width)
                     Total += mTColumns;
                 else
