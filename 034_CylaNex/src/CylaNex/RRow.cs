@@ -141,7 +141,7 @@ namespace CylaNex {
                         // This offset is computed from y again rather than added to the schedules'
                         // starting position, so it includes the relation tables' height and the
                         // schedules' height.
-                        ty += Math.Max(_RepPredecessors.Height, _RepSuccessors.Height) + _RepSchedules.Height;
+                        ty = y + Math.Max(_RepPredecessors.Height, _RepSuccessors.Height) + _RepSchedules.Height;
                         g.DrawString(Global.lang.HPVDictionary["kReports_Simple_Notes"].ToString(), new Font("Arial", 7, FontStyle.Italic), Brushes.Black, x, ty);
                         // The notes heading uses the predecessor list's line height, which is the
                         // measured font height plus 2.
