@@ -251,7 +251,7 @@ namespace CylaNex
             // The base name without the extension is worked out here but is not used further down.
             String fn = FileName.Substring(0, FileName.LastIndexOf("."));
             Bitmap page = new Bitmap((int)ip.PageSettings.Bounds.Width, (int)ip.PageSettings.Bounds.Height);
-            Graphics g = Measurement.Graphics;
+            Graphics g = Measurement.Graphics.FromImage(page);
 
             RectangleF rectContentArea = PrintEngine.GetUsefulAreaOfThePage(ip.PageSettings);
 
