@@ -292,7 +292,7 @@ namespace CylaNex
 
         public String CEscape(String _input)
         {
-            return "\"" + _input + "\"";
+            return "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"";
         }
 
         public override void Export(String FileName, Stream stream)

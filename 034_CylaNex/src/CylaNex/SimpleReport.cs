@@ -566,11 +566,11 @@ namespace CylaNex
 
         /// <summary>
         /// Wraps the value in double quotes so separators inside it stay in one field; quotes
-        /// already in the value are written unchanged.
+        /// already in the value are doubled.
         /// </summary>
         public string CEscape(string _input)
         {
-	        return "\"" + _input + "\"";
+	        return "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"";
         }
 
         public override bool CanExportXML 

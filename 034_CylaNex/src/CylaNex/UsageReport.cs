@@ -461,7 +461,7 @@ namespace CylaNex
 
 		public string CEscape(string _input)
 		{
-			return "\"" + _input + "\"";
+			return "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"";
 		}
 
 		public override bool CanExportXML { get { return false; } }

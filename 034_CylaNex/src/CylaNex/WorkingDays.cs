@@ -264,11 +264,11 @@ namespace CylaNex
         }
 
         /// <summary>
-        /// Wraps the text in double quotes; inner quotes are not doubled.
+        /// Wraps the text in double quotes; inner quotes are doubled.
         /// </summary>
         public string CEscape(string _input)
         {
-            return "\"" + _input + "\"";
+            return "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"";
         }
 
         public override bool CanExportXML => true;

@@ -144,12 +144,12 @@ namespace PrileFen
         }
 
         /// <summary>
-        /// Wraps the value in quotes but does not double any quote inside it, so an embedded quote
-        /// still splits the CSV field.
+        /// Wraps the value in quotes and doubles any quote inside it, so an embedded quote stays
+        /// in the CSV field.
         /// </summary>
         public String CEscape (String _input)
         {
-            return ( "\"" +_input+ "\"");
+            return ( "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"");
         }
 
         /// <summary>

@@ -47,6 +47,18 @@ namespace Velvario.Tests.Reports
         }
 
         [Fact]
+        public void TaskReportExportsANameWithQuotesInOneCsvField()
+        {
+            var f = ReportPages.Project();
+            EngineProject.Task(f, "A").SetField(Column.TASK_NAME, "Lay 6\" pipe, north");
+            var stream = new MemoryStream();
+            ReportPages.Reports(f).GetReport(ReportsStandardEnum.Task).Export("Task.csv", stream);
+            var sep = CultureInfo.CurrentCulture.TextInfo.ListSeparator;
+            Assert.StartsWith(string.Join(sep, "\"1\"", "\"\"", "\"Lay 6\"\" pipe, north\"", "\"3 days\""),
+                Encoding.UTF8.GetString(stream.ToArray()).Split('\n')[4]);
+        }
+
+        [Fact]
         public void CriticalTasksReportWhoseGroupTheFileLacksDrawsItsChartUngrouped()
         {
             var f = ReportPages.Project();
