@@ -239,6 +239,7 @@ namespace CylaNex
 						// row.
 						while (RowHeight + r.Height + r.ExtraInfoHeight >= PageHeight)
 						{
+							float ExtraBefore = r.ExtraInfoHeight;
 							RRow r1 = new RRow (r.ParentGrid, r.Tag, grid.TColumns.GetList (), r.Parent, r.Tag2);
 							while (r._RepPredecessors.Count > 0 && (RowHeight + r1.Height + r1.ExtraInfoHeight < PageHeight - RowHeight))
 							{
@@ -263,6 +264,9 @@ namespace CylaNex
 								r1.ExtraInfoHeight += (int)fRowHeight;
 								r.ExtraInfoHeight -= (int)fRowHeight;
 							}
+
+							if (r.ExtraInfoHeight == ExtraBefore)
+								break;
 
 							grid.TRows.InsertAt (i, r1);
 							

@@ -340,6 +340,18 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Top Level Tasks, which prints task notes, printed for a task whose note of a hundred lines is taller
+        /// than a page: the report prints.
+        /// </summary>
+        [Fact]
+        public void TopLevelTasksPrintsANoteTallerThanAPage()
+        {
+            var f = EngineProject.Create(DateTime.Today.AddDays(7));
+            EngineProject.Add(f, "Survey", "2d").SetField(Column.TASK_NOTES, string.Join("\n", Enumerable.Range(1, 100).Select(i => "Point " + i)));
+            Assert.DoesNotContain("An error has occurred", PrintReport(EngineProject.Save(f, "r18"), "overviewMenuItem", 1));
+        }
+
+        /// <summary>
         /// Report > New Report > Table, named Costs, for a signed-in user: the project holds the report,
         /// shown in the report designer.
         /// </summary>
