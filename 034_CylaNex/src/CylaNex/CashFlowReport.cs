@@ -298,6 +298,8 @@ namespace CylaNex
         public override void Export(String FileName, Stream stream)
         {
             base.Export(FileName, stream);
+            Items = new ArrayList();
+            HItems = new ArrayList();
             ProcessFile();
         }
 

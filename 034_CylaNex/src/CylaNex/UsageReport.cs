@@ -390,6 +390,8 @@ namespace CylaNex
 		public override void Export(string FileName, System.IO.Stream stream)
 		{
 			base.Export(FileName, stream);
+			Items = new ArrayList();
+			HItems = new ArrayList();
 			ProcessFile(this.ReportClassType == ClassType.TASK);
 		}
 
