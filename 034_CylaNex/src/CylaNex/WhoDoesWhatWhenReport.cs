@@ -516,7 +516,7 @@ namespace CylaNex
 					yearIndex--;
 				} // end if
 
-				if ( yearIndex > 0 )
+				if ( yearIndex >= 0 )
 				{
 					var sTempDate    = shortDatePattern.Substring( yearIndex, lastYIndex - yearIndex + 1 );
 					shortDatePattern = shortDatePattern.Replace( sTempDate, "" );
