@@ -409,7 +409,7 @@ namespace CylaNex
             {
                 FillCalendars(baseCalendars[fieldCounter]);
 
-                if ((int)page.GridRowsIndexes[0] <= TotalRowsCounter || fieldCounter == mFile.Calendars.Count)
+                if ((int)page.GridRowsIndexes[0] < TotalRowsCounter + mBaseCalendar.Count + mExceptions.Count + 4 + 2 || fieldCounter == mFile.Calendars.Count)
                     break;
                 // Each calendar takes its 7 weekday rows, its exception rows and 6 more rows. For
                 // example, 3 exceptions gives 7 + 3 + 6 = 16 rows.
@@ -461,10 +461,10 @@ namespace CylaNex
 
             //Exceptions
 
-            int exceptionsStartRow = (int)page.GridRowsIndexes[0] <= TotalRowsCounter ? 0 : (int)page.GridRowsIndexes[0] - TotalRowsCounter - 16;
+            int exceptionsStartRow = (int)page.GridRowsIndexes[0] <= TotalRowsCounter ? 0 : Math.Max(0, (int)page.GridRowsIndexes[0] - TotalRowsCounter - 16);
             // The end row is the page's last grid row made relative to the current calendar, with
-            // fixed offsets for its heading rows.
-            int exceptionsEndRow = page.LastRowIndex - TotalRowsCounter - 13 + 1;
+            // fixed offsets for its heading rows, and no more than the number of exceptions.
+            int exceptionsEndRow = Math.Min(page.LastRowIndex - TotalRowsCounter - 13 + 1, mExceptions.Count);
             for (int dayCounter = exceptionsStartRow; dayCounter < exceptionsEndRow; dayCounter++)
             {
                 MPXCalendarException exception = (MPXCalendarException)mExceptions[dayCounter];

@@ -127,6 +127,22 @@ namespace Velvario.Tests.Reports
             Assert.Equal(new[] { "12/14", "12/15", "12/16", "12/17", "12/18", "Bob", "8 hrs", "8 hrs", "8 hrs", "A", "8 hrs", "8 hrs", "8 hrs" }, texts);
         }
 
+        /// <summary>Working Days for a calendar with more exceptions than a page holds: the next page goes on with them.</summary>
+        [Fact]
+        public void WorkingDaysPrintsTheLastExceptionOfACalendarLongerThanAPage()
+        {
+            var f = ReportPages.Project();
+            MPXCalendarException exception = null;
+            for (int i = 0; i < 150; i++)
+            {
+                exception = f.GetProjectCalendar().addCalendarException();
+                exception.FromDate = new System.DateTime(2027, 1, 4).AddDays(i);
+                exception.ToDate = exception.FromDate.AddDays(1).AddMilliseconds(-1);
+            }
+            var texts = ReportPages.Print(ReportPages.Reports(f).GetReport(ReportsStandardEnum.WorkingDays));
+            Assert.Contains(f.OptionsViewDate.GetDefaultDate(exception.FromDate, f).Replace('\u202f', ' ').Trim(), texts);
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {
