@@ -157,8 +157,9 @@ namespace PrileFen
                         Double durationInRowsOfAssignment = 0;
                         for (DateTime i = start; i < next; i = i.AddDays(1))
                         {
-                            if (i >= task.Start && i <= task.Finish)
-                                durationInRowsOfAssignment += task.GetCalendar().GetHoursTillDayEnd(i);
+                            DateTime from = (i.Date == task.Start.Date && task.Start > i) ? task.Start : i;
+                            if (from >= task.Start && from <= task.Finish)
+                                durationInRowsOfAssignment += task.GetCalendar().GetHoursTillDayEnd(from);
                         }
                         // A task that both starts and finishes in this week takes its whole
                         // material cost here, so nothing is lost to proration.
