@@ -63,6 +63,8 @@ namespace PrileFen
 
             // The phone value is set after the calculations and before any page is drawn. DrawPage
             // lowers it by 0.2 for each page it draws.
+            _pageIndex = 0;
+            _padding = 29F;
             if (iOSDevice == iOSDevice.Phone)
             {
                 _padding = 32;
@@ -88,8 +90,8 @@ namespace PrileFen
             int itemStart = _pagesInfo[pageNumber].GridRowsIndexes[0];
             int itemFinish = _pagesInfo[pageNumber].GridRowsIndexes[1];
 
-            // _pageIndex is an instance field that is never reset. The first table gets a 20px top
-            // margin and later ones get the shrinking _padding.
+            // _pageIndex is reset on each call. The first table gets a 20px top margin and later
+            // ones get the shrinking _padding.
             if (_pageIndex == 0)
             {
                 sb.Append("<table style = 'margin-left: 5px; margin-top: 20px; border-collapse:collapse; table-layout:fixed; min-width: "
@@ -247,16 +249,20 @@ namespace PrileFen
         /// <summary>
         /// The column count is the width left after TaskWidth, divided by 100px cells. Rows are
         /// counted in device row heights after a 45px header allowance. For example, 300px of
-        /// height on a pad holds 16 rows, since 45 + 15 * 16.9 is about 298.5. _rowsOnPage keeps
-        /// growing across calls.
+        /// height on a pad holds 16 rows, since 45 + 15 * 16.9 is about 298.5. _rowsOnPage is
+        /// recounted on each call.
         /// </summary>
         private void MakeCalculations(MPPSize pageContentSizeInPixels)
         {
             int cellWidth = 100;
             
-            // If the width is smaller than TaskWidth + 100, this gives zero and SetPages would
-            // divide by zero.
+            // If the width is smaller than TaskWidth + 100, this gives zero, so at least one
+            // column is kept for SetPages.
             _columnsOnPage = (int)((pageContentSizeInPixels.Width - this.TaskWidth) / cellWidth);
+            if (_columnsOnPage < 1)
+            {
+                _columnsOnPage = 1;
+            }
 
             float height = 16.9F;
             if (iOSDevice == iOSDevice.Phone)
@@ -265,6 +271,7 @@ namespace PrileFen
             }
             
             float counter = 45;
+            _rowsOnPage = 0;
 
             while (counter < pageContentSizeInPixels.Height)
             {
@@ -278,6 +285,7 @@ namespace PrileFen
 
             // One row of each page is held for the timescale header.
             int rowsOnHTMLPage = _rowsOnPage - 1;
+            _pagesInfo.Clear();
 
             // Ceiling division. Pages are laid out row-band first, then across the columns in each
             // band.
