@@ -621,9 +621,9 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			}
 			if (isGroup)
 			{
-				// Throws if a tick lands on an index past the last group, because the dictionary
-				// indexer does not accept a missing key.
-				return groupLabels[intValue];
+				// A tick on an index past the last group gets no label.
+				string groupLabel;
+				return groupLabels.TryGetValue(intValue, out groupLabel) ? groupLabel : string.Empty;
 			}
 			else
 			{
@@ -646,7 +646,8 @@ namespace PrileFen.Reports.NewVisualReports.VisualElements
 			}
 			if (isGroup)
 			{
-				return groupLabels[intValue];
+				string groupLabel;
+				return groupLabels.TryGetValue(intValue, out groupLabel) ? groupLabel : string.Empty;
 			}
 			else
 			{
