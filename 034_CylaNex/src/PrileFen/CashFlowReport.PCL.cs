@@ -318,11 +318,11 @@ namespace PrileFen
         #region "Export to CSV"
         /// <summary>
         /// Wraps the text in double quotes so that separators inside names or formatted numbers
-        /// stay in one field. Embedded quotes are left unchanged.
+        /// stay in one field. Embedded quotes are doubled.
         /// </summary>
         public String CEscape(String _input)
         {
-            return "\"" + (_input) + "\"";
+            return "\"" + (_input ?? "").Replace("\"", "\"\"") + "\"";
         }
         public override Boolean CanExportCSV
         {

@@ -68,6 +68,16 @@ namespace Velvario.Tests.Reports
         }
 
         [Fact]
+        public void CriticalTasksReportExportsAQuoteInATaskNameDoubled()
+        {
+            var f = ReportPages.Project();
+            EngineProject.Task(f, "A").SetField(Column.TASK_NAME, "6\" pipe");
+            var stream = new MemoryStream();
+            ReportPages.Reports(f).GetReport(ReportsStandardEnum.CriticalTasks).Export("Critical.csv", stream);
+            Assert.Contains("\"6\"\" pipe\"", Encoding.UTF8.GetString(stream.ToArray()));
+        }
+
+        [Fact]
         public void UnstartedTasksReportTakesItsFilterFromTheGlobalTemplate()
         {
             var f = ReportPages.Project();

@@ -938,11 +938,11 @@ namespace PrileFen.Reports.NewVisualReports
         }
 
         /// <summary>
-        /// The input is wrapped in double quotes. Quotes inside the text are not doubled.
+        /// The input is wrapped in double quotes. Quotes inside the text are doubled.
         /// </summary>
         public string CEscape(string _input)
         {
-            return '\"' + _input + '\"';
+            return '\"' + (_input ?? "").Replace("\"", "\"\"") + '\"';
         }
 
         public override bool CanExportXML
