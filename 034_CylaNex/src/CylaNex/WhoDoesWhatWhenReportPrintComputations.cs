@@ -90,11 +90,11 @@ namespace CylaNex
 					pi.ColumnIndex = j + 1;
 					pi.GridColumnsIndexes = new ArrayList ();
 					pi.GridColumnsIndexes.Add (d);
-					// Each page's end date is the next page's start date, so that day appears on
-					// both; the last page is cut at the finish date.
+					// Each page's end date is the next page's start date, which the page leaves
+					// out; the last page is cut at the day after the finish date.
 					d = d.AddDays (ColumnsPerPage);
 					if (d > SReport.FinishDate)
-						pi.GridColumnsIndexes.Add (SReport.FinishDate);
+						pi.GridColumnsIndexes.Add (SReport.StartDate.AddDays ((SReport.FinishDate - SReport.StartDate).Days + 1));
 					else
 						pi.GridColumnsIndexes.Add (d);
 					pi.GridRowsIndexes = new ArrayList ();

@@ -691,6 +691,7 @@ namespace PrileFen
             _columnsOnPage = (int)((pageContentSizeInPixels.Width - TaskWidth) / widthOfColumnOnGrid);
             // Counts how many 14.2-pixel rows fit below a 25-pixel header; e.g. a height of 100
             // gives 6 rows.
+            _rowsOnPage = 0;
             while (headerHeight < pageContentSizeInPixels.Height)
             {
                 headerHeight += taskHeight;
@@ -704,6 +705,7 @@ namespace PrileFen
             // e.g. 31 days at 10 columns gives 4.
             int pagesCountOnOneRow = (((this.FinishDate - this.StartDate).Days + 1) / _columnsOnPage) + ((((this.FinishDate - this.StartDate).Days + 1) % _columnsOnPage == 0) ? 0 : 1);
             int pagesCountOnOneColumn;
+            _pagesInfo.Clear();
 
             // One row per page goes to the header, so each page holds _rowsOnPage - 1 items and
             // the count is rounded up; a value of 1 for _rowsOnPage would divide by zero.
@@ -721,12 +723,12 @@ namespace PrileFen
                     temp.GridColumnsIndexes.Add(startDateIndex);
 
                     // Column ranges are half-open, so the next page starts on the day this one
-                    // excludes; the last page is clamped to FinishDate.
+                    // excludes; the last page is clamped to the day after FinishDate.
                     startDateIndex = startDateIndex.AddDays(_columnsOnPage);
 
                     if (startDateIndex > this.FinishDate)
                     {
-                        temp.GridColumnsIndexes.Add(this.FinishDate);
+                        temp.GridColumnsIndexes.Add(this.StartDate.AddDays((this.FinishDate - this.StartDate).Days + 1));
                     }
                     else
                     {
