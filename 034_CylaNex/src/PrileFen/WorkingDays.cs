@@ -367,9 +367,9 @@ namespace PrileFen
                     }
                     if (curr_ex.IsWorking)
                     {
-                        // No separator is added after the date, so the times follow it directly,
-                        // unlike the nonworking text that begins with spaces.
-                        Time += curr_ex.FromTime1.ToString("t") + " - " + curr_ex.ToTime1.ToString("t") + ", " + curr_ex.FromTime2.ToString("t") + " - " + curr_ex.ToTime2.ToString("t");
+                        // Spaces separate the date from the times, as they do before the
+                        // nonworking text.
+                        Time += "    " + curr_ex.FromTime1.ToString("t") + " - " + curr_ex.ToTime1.ToString("t") + ", " + curr_ex.FromTime2.ToString("t") + " - " + curr_ex.ToTime2.ToString("t");
                     }
                     else
                     {
