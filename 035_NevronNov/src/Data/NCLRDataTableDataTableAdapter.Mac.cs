@@ -403,6 +403,9 @@ namespace Nevron.Nov.Data
 
 			// IndexOf returns -1 for a row that is not in the Rows collection.
 			int rowIndex = m_DataTable.Rows.IndexOf(e.Row);
+			if (rowIndex == -1)
+				return;
+
 			int fieldIndex = e.Column.Ordinal;
 			OnValueChanged(rowIndex, fieldIndex);
 		}
