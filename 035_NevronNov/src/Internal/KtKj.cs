@@ -5,6 +5,7 @@ using AppKit;
 using Nevron.Nov.DataStructures;
 using Nevron.Nov.Presentation;
 using Nevron.Nov.UI;
+using System.Threading;
 
 namespace Nevron.Nov.Internal
 {
@@ -102,6 +103,8 @@ namespace Nevron.Nov.Internal
 			if (ErrorImage == null)
 			{
 				ErrorImage = TryCreateItem(NResources.Image_ImageService_Error_png.ImageSource);
+				if (ErrorImage != null)
+					ErrorImage.IsPermanent = true;
 			}
 
 			// Log the error and return the placeholder value.
@@ -211,7 +214,7 @@ namespace Nevron.Nov.Internal
 			if (IsPermanent)
 				return;
 
-			ReferenceCount++;
+			Interlocked.Increment(ref ReferenceCount);
 		}
 
 		/// <summary>
@@ -225,11 +228,11 @@ namespace Nevron.Nov.Internal
 
 			// The native image is released at zero or below. After that Image is null, so later
 			// users must not draw it.
-			ReferenceCount--;
-			if (ReferenceCount <= 0 && Image != null)
+			if (Interlocked.Decrement(ref ReferenceCount) <= 0)
 			{
-				Image.Dispose();
-				Image = null;
+				var image = Interlocked.Exchange(ref Image, null);
+				if (image != null)
+					image.Dispose();
 			}
 		}
 
