@@ -54,9 +54,13 @@ namespace Nevron.Nov.Internal
 			RegisterForDraggedTypes(SlKj.WnKj());
 			// Registered drag types are refreshed whenever SlKj raises YnKj, so formats added
 			// later are accepted too.
+			WeakReference<MacPeerView> weakView = new WeakReference<MacPeerView>(this);
 			SlKj.YnKj += delegate
 			{
-				RegisterForDraggedTypes(SlKj.WnKj());
+				if (weakView.TryGetTarget(out MacPeerView view))
+				{
+					view.RegisterForDraggedTypes(SlKj.WnKj());
+				}
 			};
 		}
 
@@ -596,8 +600,8 @@ namespace Nevron.Nov.Internal
         internal AxKj GetPaintCache(double resolution)
         {
             // With the cache disabled, an existing cache is dropped. The later checks are then
-            // skipped only while a cache object still exists.
-            if (!NApplication.vMhb && PaintCache != null)
+            // always skipped.
+            if (!NApplication.vMhb)
             {
                 PaintCache = null;
                 return null;
