@@ -96,11 +96,11 @@ namespace Nevron.Nov.Internal
 				return false;
 			}
 
-			// The window is made key before the view asks to become first responder. The return
+			// The window is made key before it makes the view its first responder. The return
 			// value is read back from Of, so it shows whether focus actually arrived, not whether
 			// it was requested.
 			View.Window.MakeKeyWindow();
-			View.BecomeFirstResponder();
+			View.Window.MakeFirstResponder(View);
 			return Of();
 		}
 
