@@ -265,8 +265,16 @@ namespace Nevron.Nov.Internal
 
 		public override bool OpenFile(NSApplication sender, string filename)
 		{
-			// The file is only remembered here and is not opened at this point.
+			// The file is remembered and loaded in the first main window; without one it is only remembered.
 			m_InitialFile = filename;
+			foreach (NSWindow window in NSApplication.SharedApplication.Windows)
+			{
+				if (window is INOfficeMainWindow)
+				{
+					OnDocumentWindowCreated(window, filename);
+					return true;
+				}
+			}
 			return true;
 		}
 
