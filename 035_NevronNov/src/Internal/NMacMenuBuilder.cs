@@ -85,11 +85,13 @@ abstract class NMacMenuBuilder : NCommandBuilder
                 else
                 {
                     // BuildMenu(NMenuPopupHost) pushes the new submenu and the matching Pop below
-                    // closes it. If the text is empty nothing is pushed, but Pop still runs, so
-                    // the stack loses a menu that belongs to an outer level.
-                    BuildMenu(menuItem);
-                    BuildMenu(menuItem.Items);
-                    m_NSMenuStack.Pop();
+                    // closes it. If the text is empty nothing is pushed, so the children and the
+                    // Pop are skipped.
+                    if (BuildMenu(menuItem) != null)
+                    {
+                        BuildMenu(menuItem.Items);
+                        m_NSMenuStack.Pop();
+                    }
                 }
             }
             else if (node is NMenuSeparator)
@@ -103,9 +105,11 @@ abstract class NMacMenuBuilder : NCommandBuilder
                 {
                     // Drop-downs follow the same push, recurse, pop pattern as menu items with
                     // children. Node types not handled here are skipped.
-                    BuildMenu(dropDown);
-                    BuildMenu(dropDown.Items);
-                    m_NSMenuStack.Pop();
+                    if (BuildMenu(dropDown) != null)
+                    {
+                        BuildMenu(dropDown.Items);
+                        m_NSMenuStack.Pop();
+                    }
                 }
             }
         }
