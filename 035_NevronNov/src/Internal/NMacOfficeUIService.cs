@@ -123,7 +123,7 @@ namespace Nevron.Nov.Internal
 		{
 			NSPrintOperation printOperation = NSPrintOperation.CurrentOperation;
 			var printInfo = printOperation.PrintInfo;
-			int pageIndex = (int)printOperation.CurrentPage;
+			int pageIndex = (int)printOperation.CurrentPage - 1;
 		
 			NDocumentPrintJob job = m_Documents.m_Documents[pageIndex];
 			// DIP sizes become points by multiplying by 3/4, so 816 DIPs gives 612 pt.
