@@ -31,7 +31,7 @@ namespace Nevron.Nov.Internal
 		{
 			if (m_DragDropSource.QUO(ENQueryDragActionReason.MouseButtonState) == ENDragAction.Cancel)
 			{
-				var charEvt = new string(new[] { '5' });
+				var charEvt = new string(new[] { '\u001b' });
 				var escapeKeyEvt = NSEvent.KeyEvent(NSEventType.KeyDown, CGPoint.Empty, 0, 0, 0, null, charEvt, charEvt, false, 53);
 				NSApplication.SharedApplication.PostEvent(escapeKeyEvt, true);
 			}
