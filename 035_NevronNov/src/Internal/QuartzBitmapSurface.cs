@@ -129,10 +129,9 @@ namespace Nevron.Nov.Internal
 			{
 				#region Create CGImage
 
-				using (CGDataProvider pProvider = new CGDataProvider(
-								   (System.IntPtr)m_hBuffer, 
-									m_nStride * bWfE,
-									false))
+				byte[] imageData = new byte[m_nStride * bWfE];
+				Marshal.Copy(m_hBuffer, imageData, 0, imageData.Length);
+				using (CGDataProvider pProvider = new CGDataProvider(imageData))
 				{
 					m_Image = new CGImage(
 						AWfE,

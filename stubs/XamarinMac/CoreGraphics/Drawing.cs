@@ -417,6 +417,11 @@ namespace CoreGraphics
 			Size = size;
 		}
 
+		public CGDataProvider (byte [] buffer)
+		{
+			Size = buffer.Length;
+		}
+
 		public int Size { get; }
 
 		public void Dispose ()
