@@ -56,9 +56,9 @@ namespace Nevron.Nov.Internal
 						{
 							sAQb.pA(CdKj);
 						}
-						catch (Exception)
+						catch (Exception ex)
 						{
-							sAQb.pA(CdKj);
+							NTrace.WriteException("Threaded graphics command failed", ex);
 						}
 						if (sAQb == vxpb.xxpb)
 						{
