@@ -213,7 +213,7 @@ namespace Nevron.Nov.Mac
 		}
         private void UpdateMenuItem(NMenuItem item)
 		{
-			((NMacMenuItem)item.SystemMenu.AppKitMenuItem).UpdateFromMenuItem();
+			(item.SystemMenu.AppKitMenuItem as NMacMenuItem)?.UpdateFromMenuItem();
 		}
 
 		/// <summary>
@@ -239,7 +239,7 @@ namespace Nevron.Nov.Mac
                 }
 
                 if (!itemExists)
-                    GetOrCreateSystemMenu(childItem);
+                    submenu.AddItem(GetOrCreateSystemMenu(childItem).AppKitMenuItem);
             }
         }
 
