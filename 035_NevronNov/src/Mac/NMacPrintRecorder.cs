@@ -44,12 +44,17 @@ namespace Nevron.Nov.Mac
 			try
 			{
 				bool hasMorePages = true;
-				// The loop ends only when a page reports no more pages or cancels printing; if
-				// page settings stay cancelled the loop never advances and never ends.
+				// The loop ends when a page reports no more pages or cancels printing, or when
+				// the page settings query cancels printing.
 				while (hasMorePages)
 				{
 					cancel = OnQueryPageSettings(ref paperSize, ref orientation);
-					if (!cancel)
+					if (cancel)
+					{
+						OnEndPrint();
+						return false;
+					}
+					else
 					{
 						if (RecordPage(paperSize, orientation, out hasMorePages))
 						{
@@ -136,14 +141,14 @@ namespace Nevron.Nov.Mac
 			pageBoundsInDips.X = 0;
 			pageBoundsInDips.Y = 0;
 
-			// Portrait swaps width and height, so portrait bounds use the paper height as width.
+			// Landscape swaps width and height, so landscape bounds use the paper height as width.
 			switch (orientation)
 			{
-				case ENPageOrientation.Portrait:
+				case ENPageOrientation.Landscape:
 					pageBoundsInDips.Width = paperSize.HeightInDIPs;
 					pageBoundsInDips.Height = paperSize.WidthInDIPs;
 					break;
-				case ENPageOrientation.Landscape:
+				case ENPageOrientation.Portrait:
 					pageBoundsInDips.Width = paperSize.WidthInDIPs;
 					pageBoundsInDips.Height = paperSize.HeightInDIPs;
 					break;
@@ -152,7 +157,7 @@ namespace Nevron.Nov.Mac
 			}
 
 			NCGGraphics2D graphic2D = new NCGGraphics2D();
-			NPrintPageEventArgs args = new NPrintPageEventArgs(graphic2D, NRectangle.IIOb);
+			NPrintPageEventArgs args = new NPrintPageEventArgs(graphic2D, pageBoundsInDips);
 
 			m_Document.OnPrintPage(args);
 
