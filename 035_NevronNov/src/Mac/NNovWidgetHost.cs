@@ -77,6 +77,7 @@ namespace Nevron.Nov.Mac
             NChildWindow window = NApplication.CreateChildWindow<NChildWindow>();
             window.SetHost(this);
             window.Content = widget;
+            m_Window = window;
         }
         #endregion
 
