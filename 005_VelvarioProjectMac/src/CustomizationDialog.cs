@@ -128,7 +128,7 @@ namespace Velvario.ProjectMac
 
         private void HelpButtonClick(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(SolroTro.Funks.ExternalFunkLinkBuilder.GetLink(Context_Sensitive_Help_Tags.CustomizeDashboardWidget)) { UseShellExecute = true });
+            MacUtils.OpenUrl(SolroTro.Funks.ExternalFunkLinkBuilder.GetLink(Context_Sensitive_Help_Tags.CustomizeDashboardWidget));
         }
 
         private void OkButtonClick(object sender, EventArgs e)

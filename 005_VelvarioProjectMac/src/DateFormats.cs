@@ -159,7 +159,7 @@ namespace Velvario.ProjectMac
 
         private void HelpButtonClick(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(SolroTro.Funks.ExternalFunkLinkBuilder.GetLink(146)) { UseShellExecute = true });
+            MacUtils.OpenUrl(SolroTro.Funks.ExternalFunkLinkBuilder.GetLink(146));
         }
 
         public Action OkButtonActivated;

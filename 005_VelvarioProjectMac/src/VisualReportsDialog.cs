@@ -209,7 +209,7 @@ namespace Velvario.ProjectMac {
         }
 
         private void HelpButtonClick(object sender, EventArgs e) {
-            Process.Start(new ProcessStartInfo(ExternalFunkLinkBuilder.GetLink(397)) { UseShellExecute = true });
+            MacUtils.OpenUrl(ExternalFunkLinkBuilder.GetLink(397));
         }
 
         /// <summary>

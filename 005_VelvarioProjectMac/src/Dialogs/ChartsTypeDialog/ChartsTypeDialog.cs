@@ -123,7 +123,7 @@ namespace Velvario.ProjectMac.Dialogs.ChartsTypeDialog
 
         private void ClickHelpButton(object sender, EventArgs e)
         {
-            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ExternalFunkLinkBuilder.GetLink(397)) { UseShellExecute = true });
+            MacUtils.OpenUrl(ExternalFunkLinkBuilder.GetLink(397));
         }
 
         /// <summary>
