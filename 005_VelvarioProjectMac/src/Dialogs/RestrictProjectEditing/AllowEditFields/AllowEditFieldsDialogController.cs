@@ -17,7 +17,6 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
     {
         private MPPFile _mppfile;
         private List<FieldGroupModel> _allowModel;
-        private List<Action> _permissionUndo = new List<Action>();
         private nint session;
         private bool running;
 
@@ -155,15 +154,19 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
                 var fieldGroup = dataSource.FieldGroups[(int)fieldsTableView.SelectedRow];
 
                 var dialog = new PermissionsDialogController(fieldGroup.AccessDataModel.TeamMemberEmails.ToList(), false, fieldGroup.GroupName, fieldGroup.EditOnlyAssignedTask, fieldGroup.Type);
-                // The callback edits the group object in place; closing without OK restores the
-                // earlier values.
+                // The callback puts an edited copy of the group in the working list, so the file's
+                // group object is left alone until OK.
+                int row = (int)fieldsTableView.SelectedRow;
                 dialog.OkButtonActivated = (List<string> teamMemberEmails, bool onlyAssignedCheck) =>
                     {
-                        var oldEmails = fieldGroup.AccessDataModel.TeamMemberEmails;
-                        var oldOnlyAssigned = fieldGroup.EditOnlyAssignedTask;
-                        _permissionUndo.Add(() => { fieldGroup.AccessDataModel.TeamMemberEmails = oldEmails; fieldGroup.EditOnlyAssignedTask = oldOnlyAssigned; });
-                        fieldGroup.AccessDataModel.TeamMemberEmails = teamMemberEmails;
-                        fieldGroup.EditOnlyAssignedTask = onlyAssignedCheck;
+                        dataSource.FieldGroups[row] = new FieldGroupModel
+                        {
+                            GroupName = fieldGroup.GroupName,
+                            Type = fieldGroup.Type,
+                            FieldList = fieldGroup.FieldList,
+                            AccessDataModel = new AccessDataModel { Password = fieldGroup.AccessDataModel.Password, TeamMemberEmails = teamMemberEmails },
+                            EditOnlyAssignedTask = onlyAssignedCheck
+                        };
                     };
                 dialog.ShowDialog();
             }
@@ -238,7 +241,6 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
             // Assigns the edited working list back to the file; nothing is saved to the file
             // before this.
             _mppfile.RestrictionManager.AllowEditFieldGroups = _allowModel;
-            _permissionUndo.Clear();
             Close();
         }
 
@@ -274,9 +276,6 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         {
             // Clearing running is what lets ShowDialog leave its loop and end the modal session.
             running = false;
-            for (int i = _permissionUndo.Count - 1; i >= 0; i--)
-                _permissionUndo[i]();
-            _permissionUndo.Clear();
             NSApplication.SharedApplication.StopModal();
         }
     }
