@@ -36,9 +36,6 @@ namespace Velvario.ProjectMac {
                 };
 
                 checkbox.SetButtonType(NSButtonType.Switch);
-                // The tag records the row at creation time only; a recycled view keeps its old
-                // tag, so toggle handling looks up the row from the view instead.
-                checkbox.Tag = outlineView.RowForItem(item);
                 view.AddSubview(checkbox);
                 // The handler is attached once per created view, so recycled views never get a
                 // second subscription.

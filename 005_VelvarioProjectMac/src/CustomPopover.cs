@@ -98,11 +98,6 @@ namespace Velvario.ProjectMac
             }
         }
         
-        public void Dispose()
-        {
-            base.Dispose();
-        }
-
         protected override void Dispose(bool disposing)
         {
             if (disposing && _parentDocument != null && _documentButtonInstances.TryGetValue(_parentDocument, out var list))

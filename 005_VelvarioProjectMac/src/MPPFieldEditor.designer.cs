@@ -1642,7 +1642,6 @@ namespace Velvario.ProjectMac
                         ValdeTra.src.mpp.Agile.Sprint sprint = parentFile.Sprints[i];
                         availableSprint.Add(sprint.Title);
                     }
-                    string selectedTitle = currentSprintIndex >= 0 && currentSprintIndex < availableSprint.Count ? availableSprint[currentSprintIndex] : null;
                     return availableSprint;
                 case ValdeTra.Mpp.MPPFieldType.MPPBoardColumn:
                     int currentColIndex = -1;
@@ -1661,7 +1660,6 @@ namespace Velvario.ProjectMac
                         ValdeTra.src.mpp.Agile.BoardColumn boardCol = parentFile.BoardColumns[i];
                         availableBoardColsTitles.Add(boardCol.Title);
                     }
-                    string selectedValue = currentColIndex >= 0 && currentColIndex < availableBoardColsTitles.Count ? availableBoardColsTitles[currentColIndex] : null;
 
                     return availableBoardColsTitles;
                 case ValdeTra.Mpp.MPPFieldType.MPPOutlineCodeListType:

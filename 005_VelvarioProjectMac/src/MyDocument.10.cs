@@ -353,7 +353,6 @@ namespace Velvario.ProjectMac {
                     if (selectCell.col == 0)
                         gridCell = grid.gridContent[selectCell.row][selectCell.col + 1];
                     else {
-                        if (selectCell.row >= grid.gridContent.Count) return;
                         if (selectCell.col >= grid.gridContent[selectCell.row].Count) return;
                         gridCell = grid.gridContent[selectCell.row][selectCell.col];
                     }

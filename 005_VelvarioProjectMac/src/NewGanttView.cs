@@ -133,15 +133,7 @@ namespace Velvario.ProjectMac
             }
             ganttControl.MousePosition = location;
             ganttControl.MouseButtons = AlveTra.PseudoInteractions.MouseButtons.Left;
-			// Any bar edit in progress is cancelled if the project is protected or the task
-			// belongs to a subproject. Each warning call is also what shows its message.
-			if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT && document != null)
-			{
-				if (document.ShowProjectIsProtectedWarning() || document.ShowCannotEditSubprojectTask())
-				{
-					ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
-				}
-			}
+			CancelBarActionIfNotEditable();
 
 			// A second click becomes a double-click in place of a mouse-up.
 			if (theEvent.ClickCount == 2)
@@ -153,6 +145,21 @@ namespace Velvario.ProjectMac
                 ganttControl.panelTasks_MouseUp(this, new AlveTra.PseudoInteractions.MouseEventArgs(ganttControl.MouseButtons, (int)theEvent.ClickCount, (int)nsLocation.X, (int)(Bounds.Height - (int)nsLocation.Y), (int)theEvent.DeltaX));
 			}
             Velvario.ProjectMac.NSCustomCursors.RefreshCursor(ganttControl.Cursor);
+		}
+
+		/// <summary>
+		/// Any bar edit in progress is cancelled if the project is protected or the task
+		/// belongs to a subproject. Each warning call is also what shows its message.
+		/// </summary>
+		private void CancelBarActionIfNotEditable()
+		{
+			if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT && document != null)
+			{
+				if (document.ShowProjectIsProtectedWarning() || document.ShowCannotEditSubprojectTask())
+				{
+					ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
+				}
+			}
 		}
 
 		/// <summary>
@@ -194,13 +201,7 @@ namespace Velvario.ProjectMac
                     dragEndedOutside = true;
                     ganttControl.MousePosition = location;
                     ganttControl.MouseButtons = AlveTra.PseudoInteractions.MouseButtons.Left;
-                    if (ganttControl?.gantt?.Action != AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT && document != null)
-                    {
-                        if (document.ShowProjectIsProtectedWarning() || document.ShowCannotEditSubprojectTask())
-                        {
-                            ganttControl.gantt.Action = AlveTra.Gantt_Chart.Gantt.BarAction.DEFAULT;
-                        }
-                    }
+                    CancelBarActionIfNotEditable();
                     ganttControl.panelTasks_MouseUp(this, new AlveTra.PseudoInteractions.MouseEventArgs(ganttControl.MouseButtons, (int)theEvent.ClickCount, (int)nsLocation.X, (int)(Bounds.Height - (int)nsLocation.Y), (int)theEvent.DeltaX));
                 }
                 NSCursor.ArrowCursor.Set();

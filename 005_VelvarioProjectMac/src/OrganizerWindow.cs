@@ -1351,12 +1351,8 @@ namespace Velvario.ProjectMac
                 {
                     this.tablesTaskRadioButton.State = NSCellStateValue.On;
                     this.tablesResourceRadioButton.State = NSCellStateValue.Off;
-                    this.SetTables();
                 }
-                else
-                {
-                    this.SetTables();
-                }
+                this.SetTables();
             }
             if (tabPage == tabView.Item(tabFiltersIntex))
             {
@@ -1364,12 +1360,8 @@ namespace Velvario.ProjectMac
                 {
                     this.filtersTaskRadioButton.State = NSCellStateValue.On;
                     this.filtersResourceRadioButton.State = NSCellStateValue.Off;
-                    this.SetFilters();
                 }
-                else
-                {
-                    this.SetFilters();
-                }
+                this.SetFilters();
             }
             if (tabPage == tabView.Item(tabCalendarsIndex))
             {

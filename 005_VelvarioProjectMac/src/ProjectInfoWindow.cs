@@ -404,8 +404,8 @@ namespace Velvario.ProjectMac
                     else{
                         try{
                             // The currency symbol and surrounding spaces are stripped and the rest
-                            // is parsed with the file's currency format. Only a decimal point and thousands separators are
-                            // allowed, so a leading minus sign or other stray text throws and
+                            // is parsed with the file's currency format. Only a currency symbol, a decimal point and
+                            // thousands separators are allowed, so a leading minus sign or other stray text throws and
                             // lands in the alert below. For example, "$1,250.50" becomes 1250.50.
                             decimal newMaxCostValue = (decimal)double.Parse(vl.Replace(Currency, "").Trim(), NumberStyles.AllowCurrencySymbol | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands, fileCurrencyFormat);
                             if (newMaxCostValue != myMaxCost.Cost){

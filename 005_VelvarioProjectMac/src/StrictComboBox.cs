@@ -133,12 +133,6 @@ namespace Velvario.ProjectMac
             /// <returns>The object value for the combobox item at a given index.</returns>
             public override NSObject ObjectValueForItem(NSComboBox comboBox, nint index)
             {
-                // Every item the combo box asks for overwrites this index, and
-                // GetLastSelectedValue reads it afterwards.
-                this.LastSelecetedIndex = this.items.Count > index && index > 0
-                    ? (int)index
-                    : -1;
-
                 return new NSString(this.items[(int)index].ToString() ?? "");
             }
 

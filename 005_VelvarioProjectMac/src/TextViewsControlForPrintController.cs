@@ -253,54 +253,28 @@ namespace Velvario.ProjectMac
                 _commonNevronContainer.WidgetHost.RemoveFromSuperview();
                 leftTabItem.View.AddSubview(_commonNevronContainer.WidgetHost);
 
-                // When the slot is null the editor is emptied, so the previous tab's text does
+                // SetRTF loads the empty text for a null slot, so the previous tab's text does
                 // not stay visible here.
-                if (_leftCenterRightContainer.LeftRtf != null)
-                {
-                    _commonNevronContainer.SetRTF(_leftCenterRightContainer.LeftRtf);
-                }
-                else
-                {
-                    ClearEditorContent();
-                }
+                _commonNevronContainer.SetRTF(_leftCenterRightContainer.LeftRtf);
             }
             else if (tabView.Selected == centerTabItem) 
             {
                 _commonNevronContainer.WidgetHost.RemoveFromSuperview();
                 centerTabItem.View.AddSubview(_commonNevronContainer.WidgetHost);
 
-                if (_leftCenterRightContainer.CenterRtf != null)
-                {
-                    _commonNevronContainer.SetRTF(_leftCenterRightContainer.CenterRtf);
-                }
-                else
-                {
-                    ClearEditorContent();
-                }
+                _commonNevronContainer.SetRTF(_leftCenterRightContainer.CenterRtf);
             }
 			else 
 			{
                 _commonNevronContainer.WidgetHost.RemoveFromSuperview();
                 rightTabItem.View.AddSubview(_commonNevronContainer.WidgetHost);
 
-                if (_leftCenterRightContainer.RightRtf != null)
-                {
-                    _commonNevronContainer.SetRTF(_leftCenterRightContainer.RightRtf);
-                }
-                else
-                {
-                    ClearEditorContent();
-                }
+                _commonNevronContainer.SetRTF(_leftCenterRightContainer.RightRtf);
 			}
             // Each call adds another Changed handler and never removes the earlier ones, so a
             // single edit may raise DocumentContentWasCalled several times.
             AddChangeEvent();
             SetCorrectAlignmentsToTextViews();
-        }
-
-        void ClearEditorContent()
-        {
-            _commonNevronContainer.SetRTF(null);
         }
 
         void AddChangeEvent()

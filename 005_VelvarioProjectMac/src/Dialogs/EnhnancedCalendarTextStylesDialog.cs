@@ -251,14 +251,7 @@ namespace Velvario.ProjectMac.Dialogs
             }
             comboBoxFields.items = sortedStringItems;
             // With no fields the combo text is cleared.
-            if (fieldsStringList.Count != 0)
-            {
-                comboBoxFields.StringValue = string.Join(",", fieldsStringList);
-            }
-            else
-            {
-                comboBoxFields.StringValue = string.Empty;
-            }
+            comboBoxFields.StringValue = string.Join(",", fieldsStringList);
         }
 
         private List<string> fields;

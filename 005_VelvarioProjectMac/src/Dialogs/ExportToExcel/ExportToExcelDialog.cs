@@ -199,15 +199,10 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
 
 								nint button = alert.RunModal();
 
-								if (button == (nint)NSAlertButtonReturn.First)
-								{
-										ret = false;
-								}
-								else
+								if (button != (nint)NSAlertButtonReturn.First)
 								{
 										_exportOptionsControl.UncheckIncludeAssignmentRows();
 										_exportToExcelModel.ShouldExportIncludeAssignmentRows = false;
-										ret = false;
 								}
 						}
 

@@ -45,10 +45,6 @@ namespace Velvario.VisualReports
 		{
 			public Action OnUpdateFiledsOrder;
 
-			/// <summary>
-			/// Row of the previous drop, 0 before the first one. It is updated on every drop.
-			/// </summary>
-			int _lastDraggedRow;
 			List<string> _dataSource;
 			public List<string> DataSource
 			{
@@ -94,7 +90,6 @@ namespace Velvario.VisualReports
 					{
 						nint to = row;
 						var moveUp = (nint)indexes.FirstIndex < to;
-						_lastDraggedRow = (int)to;
 						// A drop row after the dragged row is lowered by one to allow for the
 						// removed row. E.g. with A B C D E, dropping B above row 4 inserts at 3,
 						// giving A C D B E.

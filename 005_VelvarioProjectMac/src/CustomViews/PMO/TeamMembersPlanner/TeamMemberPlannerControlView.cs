@@ -231,8 +231,8 @@ namespace Velvario.ProjectMac.CustomViews.PMO.TeamMembersPlanner
 		{
 			base.ViewDidEndLiveResize();
 
-			// The tracking area is rebuilt with the new bounds after a live resize, and the
-			// planner resized to match.
+			// The tracking area is rebuilt with the new bounds after a live resize; SetFrameSize
+			// has already resized the planner.
 			if (m_TrackingArea != null)
 			{
 				RemoveTrackingArea(m_TrackingArea);
@@ -240,9 +240,6 @@ namespace Velvario.ProjectMac.CustomViews.PMO.TeamMembersPlanner
 
 			m_TrackingArea = new NSTrackingArea(Bounds, NSTrackingAreaOptions.MouseMoved | NSTrackingAreaOptions.InVisibleRect | NSTrackingAreaOptions.ActiveAlways | NSTrackingAreaOptions.CursorUpdate | NSTrackingAreaOptions.MouseEnteredAndExited, this, null);
 			AddTrackingArea(m_TrackingArea);
-
-			PlannerControl.Size = new Size((int)Bounds.Width, (int)Bounds.Height);
-			PlannerControl.Invalidate(true);
 		}
 
 		/// <summary>

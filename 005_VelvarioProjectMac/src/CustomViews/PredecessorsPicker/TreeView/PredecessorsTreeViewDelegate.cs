@@ -21,8 +21,6 @@ namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
         {
             var node = item as TaskNode;
 
-            // Reused cells keep the Tag set when first made, so it can hold a stale row after
-            // scrolling or expansion changes.
             var cellView = (NSTableCellView)outlineView.MakeView(Id, this);
             if (cellView == null)
             {
@@ -33,9 +31,6 @@ namespace Velvario.ProjectMac.CustomViews.PredecessorsPicker.TreeView
                     AutoresizingMask = NSViewResizingMask.WidthSizable
                 };
 				checkBox.SetButtonType(NSButtonType.Switch);
-                // The row index is stored in Tag when the cell is made; the click handler looks
-                // the node up by the checkbox's current row instead.
-                checkBox.Tag = outlineView.RowForItem(item);
 
                 cellView.AddSubview(checkBox);
 

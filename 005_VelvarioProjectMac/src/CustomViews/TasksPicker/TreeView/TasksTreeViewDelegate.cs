@@ -15,7 +15,6 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 		public const string Id = "PredecessorsView";
 		private readonly TasksPickerEditControl m_tasksPickerEditCtrl;
 		private PickerType pickerType;
-		private readonly System.Collections.Generic.HashSet<TaskNode> m_linkedSeeded = new System.Collections.Generic.HashSet<TaskNode>();
 
 		public TasksTreeViewDelegate(TasksPickerEditControl combo, PickerType type)
 		{ 
@@ -36,9 +35,6 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 				var button = new NSButton(new CoreGraphics.CGRect(0, 0, 400, 20));
 				button.AutoresizingMask = NSViewResizingMask.WidthSizable;
 				button.SetButtonType(NSButtonType.Switch);
-				// Row is stored in Tag when the cell is first made; the click handler finds the node
-				// from the button's current row instead.
-				button.Tag = outlineView.RowForItem(item);
 				view.AddSubview(button);
 
 				//// Creating label.
@@ -59,16 +55,14 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 			//// Resizing.
 			view.AutoresizingMask = NSViewResizingMask.WidthSizable;
 
-			// Tasks already linked stay enabled and start checked, so existing links can always be
-			// unticked.
+			// Tasks already linked stay enabled (TaskNode starts them checked), so existing links can
+			// always be unticked.
 			bool isEnabled = false;
 			if (pickerType == PickerType.Predecessors)
 			{
 				if (AlreadyContainsPredecessor(node.Task.UniqueID))
 				{
 					isEnabled = true;
-					if (m_linkedSeeded.Add(node))
-						node.Checked = true;
 					if (view.Subviews[1] is NSTextField field)
 						field.Editable = true;
 				}
@@ -82,8 +76,6 @@ namespace Velvario.ProjectMac.CustomViews.TasksPicker.TreeView
 				if (AlreadyContainsSuccessor(node.Task.UniqueID))
 				{
 					isEnabled = true;
-					if (m_linkedSeeded.Add(node))
-						node.Checked = true;
 					if (view.Subviews[1] is NSTextField field)
 						field.Editable = true;
 				}
