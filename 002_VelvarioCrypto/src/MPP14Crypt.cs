@@ -233,8 +233,7 @@ namespace Velvario.Crypto
                 Array.Copy(pEncryptedByte
                     , (i * pageSize), tempBuffer, 0, _pageSize);
 
-                Array.Copy(BitConverter.GetBytes(i), 1, pIndexByte, 1, Math.Min(3, pIndexByte.Length - 1));
-                Array.Copy(Decrypt(tempBuffer, pIndexByte, (byte)i)
+                Array.Copy(Decrypt(tempBuffer, pIndexByte, i)
                     , 0, retVal, (i * pageSize), _pageSize);
                 i++;
             }
@@ -242,10 +241,10 @@ namespace Velvario.Crypto
             return retVal;
         }
 
-        private byte[] Decrypt(byte[] pEncryptedByte, byte[] pIndexByte, byte segment)
+        private byte[] Decrypt(byte[] pEncryptedByte, byte[] pIndexByte, int segment)
         {
             int outputCount = 0;
-            pIndexByte[0] = segment;
+            Array.Copy(BitConverter.GetBytes(segment), 0, pIndexByte, 0, Math.Min(4, pIndexByte.Length));
 
             var encryptedKeyValueBlockKeyMerged = GenerateEncryptionKey(mHashAlgorithm, mReferenceHash, ctEncryptedKeyValueBlockKey, EncryptedKeyKeyBits >> 3);
             var mEncryptedKeyValue4 = DecryptUsingSymmetricKeyAlgorithm(mSymmetricAlgorithm, encryptedKeyValueBlockKeyMerged, EncryptedKeySaltValueBytes, EncryptedKeyEncryptedKeyValueBytes, out outputCount);
@@ -321,16 +320,15 @@ namespace Velvario.Crypto
                 _pageSize = (_pageSize > pageSize) ? pageSize : _pageSize;
 
                 Array.Copy(plainData, (i * pageSize), tmpBuffer, 0, _pageSize);
-                Array.Copy(BitConverter.GetBytes(i), 1, pIndexByte, 1, Math.Min(3, pIndexByte.Length - 1));
-                Array.Copy(Encrypt(tmpBuffer, pIndexByte, (byte)i), 0, retVal, (i * pageSize), _pageSize);
+                Array.Copy(Encrypt(tmpBuffer, pIndexByte, i), 0, retVal, (i * pageSize), _pageSize);
                 i++;
             }
             return retVal;
         }
 
-        private byte[] Encrypt(byte[] plainData, byte[] pIndexByte, byte segment)
+        private byte[] Encrypt(byte[] plainData, byte[] pIndexByte, int segment)
         {
-            pIndexByte[0] = segment;
+            Array.Copy(BitConverter.GetBytes(segment), 0, pIndexByte, 0, Math.Min(4, pIndexByte.Length));
             
             var encryptedKeyValueBlockKeyMerged = GenerateEncryptionKey(mHashAlgorithm, mReferenceHash, ctEncryptedKeyValueBlockKey, EncryptedKeyKeyBits >> 3);
             var _encryptedKeyValue4 = DecryptUsingSymmetricKeyAlgorithm(mSymmetricAlgorithm, encryptedKeyValueBlockKeyMerged, EncryptedKeySaltValueBytes, EncryptedKeyEncryptedKeyValueBytes, out int outputCount);
