@@ -259,7 +259,7 @@ namespace ValdeTra
         {
             var selectedRows = new List<int>();
             // Returns null unless every column keyed 0 to columns − 1 has a map.
-            if (columnsMaps.Count < columns || Enumerable.Range(0, columns).Any(c => !columnsMaps.ContainsKey(c)))
+            if (Enumerable.Range(0, columns).Any(c => !columnsMaps.ContainsKey(c)))
                 return null;
 
             // Intersects the selected row sets of all columns; the rows that remain are selected

@@ -92,13 +92,6 @@ namespace ValdeTra.Mpp
 		}
 
 		/// <summary>
-		/// Static slots indexed by preset number. Each slot is rebuilt on every call from the file,
-		/// field and kind passed in, so its label language, field type and date bounds match that
-		/// call and the current day.
-		/// </summary>
-		private static AutoFilterListItemValueTag[] AutoFilterListAllSpecificList = new AutoFilterListItemValueTag[100];
-
-		/// <summary>
 		/// Returns the preset for Index, built afresh for this call. mFile supplies localized
 		/// labels and the date, duration, percent and cost values.
 		/// </summary>
@@ -106,10 +99,9 @@ namespace ValdeTra.Mpp
 		{
 			//  Specific Dates
 			AutoFilterListItemValueTag output = null;
-			if (Index >= 0 && Index < AutoFilterListAllSpecificList.Length)
-			{
-				AutoFilterListAllSpecificList[Index] = null;
-			}
+			// Slots indexed by preset number, built afresh from the file, field and kind passed in,
+			// so the label language, field type and date bounds match this call and the current day.
+			AutoFilterListItemValueTag[] AutoFilterListAllSpecificList = new AutoFilterListItemValueTag[100];
 
 			switch (Index)
 			{

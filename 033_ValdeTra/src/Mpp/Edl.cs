@@ -70,9 +70,6 @@ namespace ValdeTra.Mpp
 
             UpdateVisbleItems();
 
-            // could have new items in it
-            byte[] old_ids = GetKey(VISIBLE_ITEMS);
-
             // New ids replace the old id block, four bytes each, so the key holds only the
             // current visible rows.
             byte[] new_ids = new byte[visible_items.Count * 4];

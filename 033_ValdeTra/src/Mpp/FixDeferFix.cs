@@ -242,7 +242,7 @@ namespace ValdeTra.Mpp
             int headerSize;
             int fillSize;
             ArrayList toDoList = new ArrayList();
-            ArrayList doneList = new ArrayList();
+            System.Collections.Generic.HashSet<int> doneList = new System.Collections.Generic.HashSet<int>();
             while (index < size || toDoList.Count != 0)
             {
                 int nextIndex1, bufferIndex;
@@ -254,7 +254,7 @@ namespace ValdeTra.Mpp
                 }
 
                 nextIndex1 = index;
-                if (doneList.Contains(nextIndex1) || doneList.Add(nextIndex1) < 0)
+                if (!Convert.ToBoolean(doneList.Add(nextIndex1)))
                 {
                     // Reached the End.
                     index = size;
@@ -293,7 +293,7 @@ namespace ValdeTra.Mpp
                     }
 
                     nextIndex1 = index;
-                    if (doneList.Contains(nextIndex1) || doneList.Add(nextIndex1) < 0)
+                    if (!Convert.ToBoolean(doneList.Add(nextIndex1)))
                     {
                         // Reached the End.
                         index = size;

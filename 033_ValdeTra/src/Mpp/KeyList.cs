@@ -157,9 +157,6 @@ namespace ValdeTra.Mpp
                 Items[i] = new List<Key>();
 
             int itemId;
-            int lastId;
-
-            i = itemId = lastId = 0;
 
             foreach (Key key in Keys.Values)
             {
@@ -171,13 +168,7 @@ namespace ValdeTra.Mpp
 
                 // Item slots are chosen by the item number in the uid, so an item with no keys keeps
                 // its own empty slot.
-                if (itemId != lastId)
-                {
-                    lastId = itemId;
-                    i = itemId;
-                }
-
-                Items[i].Add(key);
+                Items[itemId].Add(key);
             }
         }
 

@@ -179,7 +179,7 @@ namespace ValdeTra.Mpp
 			 fixedDataBlock = taskFixedData.getByteArrayValue(offsetValue);
 			 fixedData = taskFixedMeta.getByteArrayValue(offsetValue);
 
-			 if (fixedDataBlock.Length < MINIMUM_EXPECTED_TASK_SIZE || fixedDataBlock.Length < 8)
+			 if (fixedDataBlock.Length < MINIMUM_EXPECTED_TASK_SIZE)
 			 {
 				continue;
 			 }

@@ -99,26 +99,23 @@ namespace ValdeTra.Mpp
 				// A record shorter than MINIMUM_EXPECTED_TASK_SIZE is still accepted in two cases:
 				// it is at least 8 bytes and its meta flag marks it as a null task, or it is at
 				// least 174 bytes. Anything shorter than 8 bytes is always dropped.
+				// A missing meta block means the null flag cannot be read, so the entry is
+				// skipped here rather than failing when IsNull is set from array[0] below.
+				if (array == null)
+				{
+					continue;
+				}
 				if (array2.Length < MINIMUM_EXPECTED_TASK_SIZE)
 				{
 					if (array2.Length < 8)
 					{
 						continue;
 					}
-					// A missing meta block means the null flag cannot be read, so the entry is
-					// skipped here rather than failing when IsNull is set from array[0] below.
-					if (array == null || (array[0] != FLAGS.NULL && array2.Length < 174))
+					if (array[0] != FLAGS.NULL && array2.Length < 174)
 					{
 						continue;
 					}
 				}
-				if (array == null)
-				{
-					continue;
-				}
-				// From here on array is known to be non-null. Every path that reaches this line
-				// either had a full-size record or passed the meta check above, and any record
-				// with no meta block has been skipped.
 				task = mFile.addTask();
 				// The GUID takes 16 bytes, so a shorter or missing second fixed block leaves the
 				// task's GUID unset rather than reading past the end.

@@ -357,16 +357,13 @@ namespace ValdeTra.Mpp
 
             if (mSPFile == null) return;
 
-            if (mSPFile != null)
+            if (SubProjects.ContainsKey(_SPInfo))
             {
-                if (SubProjects.ContainsKey(_SPInfo))
-                {
-                    SubProjects[_SPInfo] = mSPFile;
-                }
-                else
-                {
-                    SubProjects.Add(_SPInfo, mSPFile);
-                }
+                SubProjects[_SPInfo] = mSPFile;
+            }
+            else
+            {
+                SubProjects.Add(_SPInfo, mSPFile);
             }
 
             // The offset starts at nSP_DelayStart on first use and is advanced by nSP_DelayInc at

@@ -15,6 +15,9 @@ namespace ValdeTra.Mpp
         /// </summary>
         internal void SetStatus()
         {
+            if (m_Status == null)
+                m_Status = new MPPStatus(m_parentfile);
+
             if (!m_parentfile.ProjectTaskStatusMethod.IsDeadlineAndMaxCostAsTaskMethod)
             {
                 // If no status date is set, today is used, so the default rule reads the clock on
@@ -22,9 +25,6 @@ namespace ValdeTra.Mpp
                 DateTime statusDate = m_parentfile.ProjectHeader.StatusDate.Date;
                 if (statusDate == DateTime.MinValue)
                     statusDate = DateTime.Today;
-
-                if (m_Status == null)
-                    m_Status = new MPPStatus(m_parentfile);
 
                 // Null tasks get NONE for both statuses. The schedule rules below are then
                 // skipped.
@@ -84,9 +84,6 @@ namespace ValdeTra.Mpp
             }
             else
             {
-                if (m_Status == null)
-                    m_Status = new MPPStatus(m_parentfile);
-
                 if (IsNull)
                 {
                     m_Status.StatusType = MPPStatusTypeEnum.NONE;

@@ -2782,11 +2782,12 @@ namespace ValdeTra.Mpp
             Task above = AboveTask(afterRow + 1, visible);
             // A collapsed summary target is resolved to the last task of its subtree, so the moved
             // rows land after the hidden children.
-            Task to = ((afterTask.Summary.Bool && afterTask.Collapsed) ? GetSubTasks(afterTask, mFile.AllTasks.Cast<Task>().ToList(), true).Last() : afterTask);
+            List<Task> allTasks = mFile.AllTasks.Cast<Task>().ToList();
+            Task to = ((afterTask.Summary.Bool && afterTask.Collapsed) ? GetSubTasks(afterTask, allTasks, true).Last() : afterTask);
 
             if (from.UniqueID == 0) return; // can't work with summary task
 
-            visible = GetSubTasks(from, mFile.AllTasks.Cast<Task>().ToList(), true);
+            visible = GetSubTasks(from, allTasks, true);
             if (visible.Contains(afterTask)) return;
             mFile.UserActivityHistory.MoveTaskActivity(from.UniqueID, afterTask.UniqueID);
 
