@@ -189,14 +189,12 @@ namespace AlveTra
             }
 
             this.ViewName = this.ViewData.Name;
-            // This local hides the PrinterClone field and refers to PrinterSettings, so the margins
-            // and orientation set on it below reach the printer settings.
-            PrinterSettings PrinterClone = this.PrinterSettings ?? (this.PrinterSettings = new PrinterSettings());
+            // The margins and orientation below are set on the printer settings themselves.
+            if (this.PrinterSettings == null)
+                this.PrinterSettings = new PrinterSettings();
+            SetMargins(new Margins(60, 60, 60, 60));
 
-            Printer.Margin = new Margins(60, 60, 60, 60);
-            PrinterClone.DefaultPageSettings.Margins = new Margins(60, 60, 60, 60);
-
-            PrinterClone.DefaultPageSettings.Landscape = ViewData.IsLandscape;
+            this.PrinterSettings.DefaultPageSettings.Landscape = ViewData.IsLandscape;
             this.AdjustTo = ViewData.AdjustTo;
             Scaling = ViewData.IsScaledToAdjust ? ScalingType.Adjust : ScalingType.Fit;
             FitTo = new Size(ViewData.FitToXPagesWide, ViewData.FitByYTall);

@@ -224,7 +224,6 @@ namespace CylaNex
 		public ReportBase GetReport(ReportsStandardEnum _ReportType)
 		{
 			ReportBase reportBase = null;
-			((object)ReportsKeys[_ReportType])?.ToString();
 			if (reportBase == null)
 			{
 				switch (_ReportType)

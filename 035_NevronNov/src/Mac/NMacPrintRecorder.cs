@@ -49,18 +49,10 @@ namespace Nevron.Nov.Mac
 				while (hasMorePages)
 				{
 					cancel = OnQueryPageSettings(ref paperSize, ref orientation);
-					if (cancel)
+					if (cancel || RecordPage(paperSize, orientation, out hasMorePages))
 					{
 						OnEndPrint();
 						return false;
-					}
-					else
-					{
-						if (RecordPage(paperSize, orientation, out hasMorePages))
-						{
-							OnEndPrint();
-							return false;
-						}
 					}
 				}
 			}

@@ -852,14 +852,11 @@ namespace AlveTra.Screens
                 if (!Global.app.mFile.IsFieldCorrect(View.ItemsType, FindTasks_status.FieldType, fieldText))
                     return -1;
 
-                rowsToReplace.Add(row);
+                rowsToReplace.Add(item);
             }
 
-            foreach (TRow row in rowsToReplace)
+            foreach (object item in rowsToReplace)
             {
-                object item = row.Tag;
-                if (row.Tag2 != null && useTag2)
-                    item = row.Tag2;
                 string fieldText = string.Empty;
                 if (item is Task)
                     fieldText = ((Task)item).GetTaskFieldText(FindTasks_status.FieldType, Global.app.OptionsViewDate.Default, Global.lang);

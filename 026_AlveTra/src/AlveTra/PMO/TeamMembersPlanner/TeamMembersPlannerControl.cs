@@ -302,7 +302,7 @@ namespace AlveTra.PMO.TeamMembersPlanner
 			// Turns the distance in dates into scroll positions. ScrollToHorizontal then applies
 			// the same range checks.
 			int unitCount = this.View.Timescale.ShowBottomTier ? this.View.Timescale.BottomTier.Count : this.View.Timescale.MiddleTier.Count;
-			int unitDiff = GanttUnit.UnitsDif(CurrentDate, newDate, unitType) / unitCount;
+			int unitDiff = GanttUnit.UnitsDifCount(CurrentDate, newDate, unitType, unitCount);
 
 			ScrollToHorizontal(HScrollBar.Value + unitDiff);
 		}

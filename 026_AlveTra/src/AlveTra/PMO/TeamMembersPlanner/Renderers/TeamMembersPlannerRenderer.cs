@@ -61,16 +61,12 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 view.Timescale.MiddleYearStartMonth,
                 view.Timescale.WeekStart,
                 view.Timescale.TopTier.Count);
-            DateTime topUnitEnd = GanttUnit.AddUnit(topUnit, view.Timescale.TopTier.Units, view.Timescale.TopTier.Count);
 
             DateTime middleUnit = GanttUnit.SetStartCount(view.mFile.EarliestStart,
                 view.Timescale.MiddleTier.Units,
                 view.Timescale.MiddleYearStartMonth,
                 view.Timescale.WeekStart,
                 view.Timescale.MiddleTier.Count);
-
-            DateTime middleUnitEnd =
-                GanttUnit.AddUnit(middleUnit, view.Timescale.MiddleTier.Units, view.Timescale.MiddleTier.Count);
 
             var sd = startDate;
             for (int i = 0; i < unitsCount; i++)
@@ -89,13 +85,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 if (sd == middleUnit)
                 {
                     g.DrawLine(penMiddleTierGridLine, x, 0, x, height);
-                    middleUnitEnd = GanttUnit.AddUnit(middleUnit, view.Timescale.MiddleTier.Units,
-                        view.Timescale.MiddleTier.Count);
                 }
-
-                // middleUnitEnd only advances after a match; without a match middleUnit is set to
-                // the old end and later units can still hit it.
-                middleUnit = middleUnitEnd;
 
                 while (topUnit < sd)
                     topUnit = GanttUnit.AddUnit(topUnit, view.Timescale.TopTier.Units, view.Timescale.TopTier.Count);
@@ -103,10 +93,7 @@ namespace AlveTra.PMO.TeamMembersPlanner.Renderers
                 if (sd == topUnit)
                 {
                     g.DrawLine(penTopTierGridLine, x, 0, x, height);
-                    topUnitEnd = GanttUnit.AddUnit(topUnit, view.Timescale.TopTier.Units, view.Timescale.TopTier.Count);
                 }
-
-                topUnit = topUnitEnd;
 
                 sd = ed;
             }

@@ -20,7 +20,6 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 		public CalendarTimescale (ArrayList Calendars, int ProjectCalendar, int CurrentCalendar)
 		{
 			string m_Cal;
-			int num = 0;
 			int num2 = 0;
 			foreach (MPXCalendar calendar in Calendars)
 			{
@@ -64,8 +63,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 					{
 						// Position of the current calendar within the named calendars only; it
 						// stays 0 when there is no match.
-						num = num2;
-						SelectedCalendar = num;
+						SelectedCalendar = num2;
 					}
 					num2++;
 				}

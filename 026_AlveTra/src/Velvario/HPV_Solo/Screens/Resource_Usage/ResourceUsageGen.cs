@@ -848,7 +848,6 @@ namespace Velvario.HPV_Solo.Screens.Resource_Usage
         {
             try
             {
-                int orgIndex = index;
 				index = FindVisibleIndex(index);
                 if (index + count > RUInfoCol.Count) count = RUInfoCol.Count - index;
                 int yOffset = 2 * 17;

@@ -734,12 +734,8 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
 					if ( TUInfoCol[i].levelCollapsed > 1 )
 					{
 						originalCount--;
-						TUInfoCol[i].isVisible = false;
 					}
-					else
-					{
-						TUInfoCol[i].isVisible = false;
-					}
+					TUInfoCol[i].isVisible = false;
 				}
 
 				for ( i = index + count + 1; i < TUInfoCol.Count; i++ )
