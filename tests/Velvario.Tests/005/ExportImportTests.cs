@@ -296,21 +296,8 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>Prints a report of the Reports window, as its select button does without a licence: what went to standard error.</summary>
-        static string PrintReport(string project, string menuItem, int report)
-        {
-            var error = new StringWriter();
-            var standardError = Console.Error;
-            Console.SetError(error);
-            try
-            {
-                Run(project, new Input(null, "MyDocumentController." + menuItem, "ReportsWindow.listView[" + report + "]", "ReportsWindow.selectButton"));
-            }
-            finally
-            {
-                Console.SetError(standardError);
-            }
-            return error.ToString();
-        }
+        static string PrintReport(string project, string menuItem, int report) =>
+            TheApplication.StandardError(() => Run(project, new Input(null, "MyDocumentController." + menuItem, "ReportsWindow.listView[" + report + "]", "ReportsWindow.selectButton")));
 
         /// <summary>
         /// Project Status printed on Letter, portrait, for twenty late tasks (started in 2020, not done): the pages

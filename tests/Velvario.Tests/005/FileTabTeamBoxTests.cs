@@ -16,19 +16,10 @@ namespace Velvario.Tests.App005
         public void TheTeamBoxAsksASignedOutUserToSignIn()
         {
             string path = EngineProject.Save(EngineProject.Create(new DateTime(2026, 12, 14)), "team");
-            var error = new StringWriter();
-            var standardError = Console.Error;
-            Console.SetError(error);
-            try
-            {
-                TheApplication.Main(new StringReader("MyDocument.ribbonBar@20,-18\nBackStageView.menu[0]\nBackStageView.homeTeamBox\nTeamDialog.addNewMemberButton\nquit\n"), path);
-            }
-            finally
-            {
-                Console.SetError(standardError);
-            }
-            Assert.Contains("No control TeamDialog.addNewMemberButton", error.ToString());
-            Assert.DoesNotContain("An error has occurred", error.ToString());
+            string error = TheApplication.StandardError(() =>
+                TheApplication.Main(new StringReader("MyDocument.ribbonBar@20,-18\nBackStageView.menu[0]\nBackStageView.homeTeamBox\nTeamDialog.addNewMemberButton\nquit\n"), path));
+            Assert.Contains("No control TeamDialog.addNewMemberButton", error);
+            Assert.DoesNotContain("An error has occurred", error);
         }
     }
 }

@@ -70,21 +70,11 @@ namespace Velvario.Tests.App005
         [Fact]
         public void GoToFindsTheCollapsedProjectSummary()
         {
-            var error = new StringWriter();
-            var standardError = Console.Error;
-            Console.SetError(error);
-            MPPFile f;
-            try
-            {
-                f = Run("MyDocument.projectSummaryTaskCheckbox=on", At(19, 0), "MyDocument.outlineButton", "OutlinePopoverVelvario.hideSubtasksButton",
-                    "MyDocument.goToButton", "GoToDialog.idTextField=0", "GoToDialog.okButton");
-            }
-            finally
-            {
-                Console.SetError(standardError);
-            }
+            MPPFile f = null;
+            string error = TheApplication.StandardError(() => f = Run("MyDocument.projectSummaryTaskCheckbox=on", At(19, 0), "MyDocument.outlineButton",
+                "OutlinePopoverVelvario.hideSubtasksButton", "MyDocument.goToButton", "GoToDialog.idTextField=0", "GoToDialog.okButton"));
             Assert.True(f.AllTasks.Cast<Task>().Single(t => t.UniqueID == 0).Collapsed);
-            Assert.DoesNotContain(AppDelegate.lang.ValueForKey("kFRMGoTo_Message4").Replace("\\n", "\n"), error.ToString());
+            Assert.DoesNotContain(AppDelegate.lang.ValueForKey("kFRMGoTo_Message4").Replace("\\n", "\n"), error);
         }
 
         [Fact]

@@ -27,6 +27,23 @@ namespace Velvario.Tests.App005
             if (script.Failed != null) throw script.Failed;
         }
 
+        /// <summary>What the run given wrote to standard error.</summary>
+        public static string StandardError(Action run)
+        {
+            var error = new StringWriter();
+            var standardError = Console.Error;
+            Console.SetError(error);
+            try
+            {
+                run();
+            }
+            finally
+            {
+                Console.SetError(standardError);
+            }
+            return error.ToString();
+        }
+
         /// <summary>
         /// Standard input that types each line given; an action given between the lines runs on the main loop once
         /// the lines before it have run, and what it throws is kept for the test.

@@ -127,20 +127,10 @@ namespace Velvario.Tests.App005
         [Fact]
         public void ReplaceOnAnAssignmentRowOfTaskUsageKeepsTheApplicationOpen()
         {
-            var error = new StringWriter();
-            var standardError = Console.Error;
-            Console.SetError(error);
-            try
-            {
-                Run(EngineProject.Build(), "MyDocument.viewTaskUsageButton", "MyDocumentController.replaceMenuItem",
-                    "FindTaskWindow.findWhatTextField=Bob", "FindTaskWindow.replaceWithTextField=Rob", "FindTaskWindow.replaceButton",
-                    "FindTaskWindow.closeButton", "AppDelegate.saveMenuItem", "quit");
-            }
-            finally
-            {
-                Console.SetError(standardError);
-            }
-            Assert.DoesNotContain("An error has occurred", error.ToString());
+            string error = TheApplication.StandardError(() => Run(EngineProject.Build(), "MyDocument.viewTaskUsageButton", "MyDocumentController.replaceMenuItem",
+                "FindTaskWindow.findWhatTextField=Bob", "FindTaskWindow.replaceWithTextField=Rob", "FindTaskWindow.replaceButton",
+                "FindTaskWindow.closeButton", "AppDelegate.saveMenuItem", "quit"));
+            Assert.DoesNotContain("An error has occurred", error);
             Assert.Equal(EngineProject.Lang.ValueForKey("kView_Task_Usage"), Saved().DefaultViewName);
         }
 
