@@ -6,7 +6,7 @@ using AppKit;
 
 namespace Nevron.Nov.Internal
 {
-	internal class CYjj : CGjj
+	internal class CYjj : NativeResource
 	{
 		internal const int tYjj = 4;
 		internal const int UYjj = 8;
@@ -75,7 +75,7 @@ namespace Nevron.Nov.Internal
 			return new NRaster(aAKj, bAKj, NPixelFormat.PARGB32, array2);
 		}
 
-		protected override void db(bool IYjj)
+		protected override void Dispose(bool IYjj)
 		{
 			if (YYjj != null)
 			{

@@ -15,7 +15,7 @@ namespace Nevron.Nov.Internal
 	/// Image sources are represented by <see cref="CYjj"/> objects, which hold the image in a CoreGraphics native 
 	/// frame buffer.
 	/// </summary>
-	internal class NativeImageCache : CGjj
+	internal class NativeImageCache : NativeResource
 	{
 		internal ftx<object, NativeImageCacheItem> Cache;
 		internal NativeImageCacheItem ErrorImage;
@@ -62,7 +62,7 @@ namespace Nevron.Nov.Internal
 		/// Dispose all native items in our cache.
 		/// </summary>
 		/// <param name="disposing"></param>
-		protected override void db(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (Cache != null)
 			{
@@ -154,7 +154,7 @@ namespace Nevron.Nov.Internal
 	/// dispose the object <see cref="Image"/> in order to free up the native frame buffer under that <see cref="CYjj"/>.
 	/// </summary>
 	internal class NativeImageCacheItem :
-		CGjj,
+		NativeResource,
 		hKAb,
 		rQjd
 	{
@@ -239,7 +239,7 @@ namespace Nevron.Nov.Internal
 		/// <summary>
 		/// Dispose: Take care to release its native resources.
 		/// </summary>
-		protected override void db(bool disposing)
+		protected override void Dispose(bool disposing)
 		{
 			if (Image != null)
 			{
