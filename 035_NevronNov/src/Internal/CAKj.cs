@@ -61,7 +61,7 @@ namespace Nevron.Nov.Internal
 			{
 				NMatrix nMatrix = NMatrix.Identity;
 				nMatrix.Scale(rbKj, rbKj);
-				SbKj.ConcatCTM(thjj.Uhjj(ref nMatrix));
+				SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref nMatrix));
 			}
 			hCKj = KtKj.vtKj;
 		}
@@ -179,7 +179,7 @@ namespace Nevron.Nov.Internal
 
 			// The native path is created per call and disposed after both the fill and the stroke
 			// pass.
-			CGPath pGPath = thjj.YIjj(toPerform);
+			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
 			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath, fillRule);
 			if (tbKj != null)
 			{
@@ -201,7 +201,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			CGPath pGPath = thjj.YIjj(ref toPerform);
+			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
 			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath);
 			if (tbKj != null)
 			{
@@ -223,7 +223,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			CGPath pGPath = thjj.YIjj(ref toPerform);
+			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
 			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath);
 			if (tbKj != null)
 			{
@@ -247,7 +247,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			CGPath pGPath = thjj.YIjj(ref toPerform);
+			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
 			dCKj.rUKj((INGeometryObject)toPerform, true, pGPath);
 			if (vbKj != null)
 			{
@@ -275,7 +275,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			CGPath path = thjj.YIjj(toPerform);
+			CGPath path = NativeConvert.ToCGPath(toPerform);
 			dCKj.rUKj(toPerform, path, fillRule);
 			if (tbKj != null)
 			{
@@ -297,7 +297,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			CGPath pGPath = thjj.YIjj(toPerform);
+			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
 			dCKj.rUKj((INGeometryObject)toPerform, true, pGPath);
 			if (vbKj != null)
 			{
@@ -340,7 +340,7 @@ namespace Nevron.Nov.Internal
 					// Flips vertically about the image's middle row because the native image is
 					// drawn upside down relative to toolkit coordinates.
 					NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(0.0, toDraw.Y + toDraw.Height * 0.5));
-					SbKj.ConcatCTM(thjj.Uhjj(ref transform));
+					SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
 					SbKj.DrawImage(toDraw, GCKj.jhjj);
 
 					SbKj.RestoreState();
@@ -359,7 +359,7 @@ namespace Nevron.Nov.Internal
 			mat.Invert();
 			NMatrix mat2 = pTransformation;
 			NMatrix.QSnb(ref mat2, ref mat);
-			SbKj.ConcatCTM(thjj.Uhjj(ref mat2));
+			SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref mat2));
 			YbKj = pTransformation;
 		}
 
@@ -398,7 +398,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-            using (CGPath pGPath = thjj.YIjj(bbKj.GetPath()))
+            using (CGPath pGPath = NativeConvert.ToCGPath(bbKj.GetPath()))
             {
                 // An empty path is not clipped, since clipping to it would hide everything.
                 if (!pGPath.IsEmpty)
@@ -424,7 +424,7 @@ namespace Nevron.Nov.Internal
                 CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.AUKj.AAKj, (float)cursorNativeImage.AUKj.bAKj);
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
-                SbKj.ConcatCTM(thjj.Uhjj(ref transform));
+                SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
                 SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.YYjj);
                 SbKj.RestoreState();
             }
@@ -449,7 +449,7 @@ namespace Nevron.Nov.Internal
                 CGRect toDraw = new CGRect((float)destRect.X, (float)destRect.Y, (float)destRect.Width, (float)destRect.Height);
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
-                SbKj.ConcatCTM(thjj.Uhjj(ref transform));
+                SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
                 SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.YYjj);
                 SbKj.RestoreState();
             }
@@ -518,7 +518,7 @@ namespace Nevron.Nov.Internal
                 SbKj.SaveState();
                 Random r = new Random();
                 NColor randomColor = new NColor((byte)(r.Next(150) + 50), (byte)(r.Next(150) + 50), (byte)(r.Next(150) + 50), 100);
-                SbKj.SetFillColor(thjj.Yhjj(randomColor));
+                SbKj.SetFillColor(NativeConvert.ToCGColor(randomColor));
                 SbKj.FillRect(new CGRect((float)locX, (float)locY, (float)w, (float)h));
                 SbKj.RestoreState();
             }
@@ -527,7 +527,7 @@ namespace Nevron.Nov.Internal
             // since the restore at the start removed them.
             SbKj.RestoreState();
 			xbKj = true;
-			SbKj.ConcatCTM(thjj.Uhjj(ref aTCTM));
+			SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref aTCTM));
 
 			AbKj(oldClipRegion);
 

@@ -55,7 +55,7 @@ namespace Nevron.Nov.Internal
 
 		public CYjj(int width, int height)
 		{
-			YYjj = new CGImage(width, height, 8, 32, 4 * width, thjj.Ojjj, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
+			YYjj = new CGImage(width, height, 8, 32, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
 			AAKj = width;
 			bAKj = height;
 		}
@@ -64,7 +64,7 @@ namespace Nevron.Nov.Internal
 		{
 			int aAKj = AAKj;
 			int bAKj = this.bAKj;
-			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, aAKj, bAKj, 8, 4 * aAKj, thjj.Ojjj, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
+			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, aAKj, bAKj, 8, 4 * aAKj, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
 			cGBitmapContext.DrawImage(new CoreGraphics.CGRect(0f, 0f, aAKj, bAKj), YYjj);
 
 			// A 10×20 image yields 10*20*4 = 800 bytes.
@@ -164,7 +164,7 @@ namespace Nevron.Nov.Internal
 			try
 			{
 				using CGDataProvider pAe = new CGDataProvider(intPtr, num3, false);
-				return new CYjj(new CGImage(iUlb, num, 8, 32, num2, thjj.Ojjj, info, pAe, null, false, CGColorRenderingIntent.Default));
+				return new CYjj(new CGImage(iUlb, num, 8, 32, num2, NativeConvert.ColorSpace, info, pAe, null, false, CGColorRenderingIntent.Default));
 			}
 			finally
 			{

@@ -333,7 +333,7 @@ namespace Nevron.Nov.Internal
 				int THeight = height + (tileY ? height : 0);
 
 				// Create a native bitmap context
-				using (var cg = new CoreGraphics.CGBitmapContext(IntPtr.Zero, TWidth, THeight, 8, 4 * TWidth, thjj.Ojjj, CoreGraphics.CGImageAlphaInfo.PremultipliedLast))
+				using (var cg = new CoreGraphics.CGBitmapContext(IntPtr.Zero, TWidth, THeight, 8, 4 * TWidth, NativeConvert.ColorSpace, CoreGraphics.CGImageAlphaInfo.PremultipliedLast))
 				{
 					CoreGraphics.CGRect src = new CoreGraphics.CGRect(0, 0, width, height);
 
@@ -378,7 +378,7 @@ namespace Nevron.Nov.Internal
 
 						cg.SaveState();
 
-						cg.ConcatCTM(thjj.Uhjj(ref matrix));
+						cg.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
 						cg.DrawImage(src, source.Image.YYjj);
 
 						cg.RestoreState();

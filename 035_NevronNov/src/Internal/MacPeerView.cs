@@ -242,7 +242,7 @@ namespace Nevron.Nov.Internal
 				CGContext graphicsPort = NSGraphicsContext.CurrentContext.GraphicsPort;
 				if (ClipPath != null)
 				{
-					CGPath cGPath = thjj.YIjj(ClipPath);
+					CGPath cGPath = NativeConvert.ToCGPath(ClipPath);
 					graphicsPort.BeginPath();
 					graphicsPort.AddPath(cGPath);
 					// Even-odd clipping: regions inside an odd number of subpaths of ClipPath are

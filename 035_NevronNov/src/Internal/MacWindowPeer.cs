@@ -352,7 +352,7 @@ namespace Nevron.Nov.Internal
 		{
 			NDragEventData nDragEventData = CreateDragData(draggingInfo);
 			NDragDrop.vQO(HostedNovWindow, nDragEventData);
-			return thjj.Kjjj(nDragEventData.Effect);
+			return NativeConvert.ToNSDragOperation(nDragEventData.Effect);
 		}
 
 		internal override void OnDragLeave(AppKit.INSDraggingInfo draggingInfo)
@@ -444,7 +444,7 @@ namespace Nevron.Nov.Internal
 			try
 			{
 				ENKeyState state = (isPressed ? ENKeyState.Pressed : ENKeyState.Released);
-				return new NKeyEventData(thjj.fjjj(theEvent.KeyCode, theEvent.CharactersIgnoringModifiers), state);
+				return new NKeyEventData(NativeConvert.ToNKey(theEvent.KeyCode, theEvent.CharactersIgnoringModifiers), state);
 			}
 			catch (Exception ex)
 			{
@@ -458,7 +458,7 @@ namespace Nevron.Nov.Internal
 			// Drag data is always read from the shared drag pasteboard, not from draggingInfo. The
 			// allowed effect comes from the source operation mask.
 			NDataObject data = new NDataObject(new NMacClipboardDataObjectConsumer(AppKit.NSPasteboard.FromName((string)AppKit.NSPasteboard.NSDragPasteboardName)));
-			ENDragDropEffects effect = thjj.Mjjj(draggingInfo.DraggingSourceOperationMask);
+			ENDragDropEffects effect = NativeConvert.ToDragDropEffects(draggingInfo.DraggingSourceOperationMask);
 			NPoint screenLocation = KhKj.vIKj.hC();
 			return new NDragEventData(data, effect, ENDragDropEffects.None, screenLocation);
 		}

@@ -6,7 +6,7 @@ namespace Nevron.Nov.Internal
 {
 	/// <summary>
 	/// Bridges a toolkit drag source to AppKit. Allowed effects and the final operation are
-	/// translated by thjj.
+	/// translated by NativeConvert.
 	/// </summary>
 	internal class NativeDraggingSource : NSDraggingSource
 	{
@@ -20,7 +20,7 @@ namespace Nevron.Nov.Internal
 
 		public override NSDragOperation DraggingSourceOperationMaskForLocal(bool isLocal)
 		{
-			return thjj.Kjjj(m_DragDropSource.AllowedEffects);
+			return NativeConvert.ToNSDragOperation(m_DragDropSource.AllowedEffects);
 		}
 
 		/// <summary>
@@ -42,7 +42,7 @@ namespace Nevron.Nov.Internal
 		/// </summary>
 		public override void DraggedImageEndedAtOperation(NSImage image, CGPoint screenPoint, NSDragOperation operation)
 		{
-			m_DragDropSource.SUO(thjj.Mjjj(operation));
+			m_DragDropSource.SUO(NativeConvert.ToDragDropEffects(operation));
 		}
 	}
 }

@@ -139,7 +139,7 @@ namespace Nevron.Nov.Internal
 						8,
 						32,
 						m_nStride,
-						thjj.Ojjj,
+						NativeConvert.ColorSpace,
 						CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst,
 						pProvider,
 						null,

@@ -122,7 +122,7 @@ namespace Nevron.Nov.Internal
 																iWidth, iHeight,
 																8,
 																4 * iWidth,
-																thjj.Ojjj,
+																NativeConvert.ColorSpace,
 																CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
 				{
 					using (CAKj graphics = new CAKj(context, this.QYKj, true))
@@ -289,7 +289,7 @@ namespace Nevron.Nov.Internal
 						iCropWidth, iCropHeight,
 						8,
 						4 * iCropWidth,
-						thjj.Ojjj,
+						NativeConvert.ColorSpace,
 						CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
 			{
 				using (CoreGraphics.CGImage image = context.ToImage())
@@ -532,14 +532,14 @@ namespace Nevron.Nov.Internal
                 case ENBrushType.Solid:
                     {
                         NColor color = ((nppb)pBrush).vppb;
-                        pContext.SetFillColor(thjj.Yhjj(color));
+                        pContext.SetFillColor(NativeConvert.ToCGColor(color));
                         this.bb();
                         return;
                     }
                 case ENBrushType.LinearGradient:
                     {
                         Irpb pBrush2 = (Irpb)pBrush;
-                        using (CoreGraphics.CGGradient gradient = thjj.dIjj(pBrush2.Appb))
+                        using (CoreGraphics.CGGradient gradient = NativeConvert.ToCGGradient(pBrush2.Appb))
                         {
                             NPoint nstart = pBrush2.Gtpb;
                             NPoint nend = pBrush2.htpb;
@@ -551,7 +551,7 @@ namespace Nevron.Nov.Internal
                             pContext.SaveState();
 
                             this.WA();
-                            pContext.ConcatCTM(thjj.Uhjj(ref this.IWKj.UbKj));
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.IWKj.UbKj));
                             pContext.DrawLinearGradient(gradient, start, end, GradientDrawingOptions);
                             pContext.RestoreState();
                         }
@@ -560,7 +560,7 @@ namespace Nevron.Nov.Internal
                 case ENBrushType.RadialGradient:
                     {
                         pnpb pBrush2 = (pnpb)pBrush;
-                        using (CoreGraphics.CGGradient gradient = thjj.dIjj(pBrush2.Appb))
+                        using (CoreGraphics.CGGradient gradient = NativeConvert.ToCGGradient(pBrush2.Appb))
                         {
                             NPoint nCenter = pBrush2.lOpb;
                             NPoint nFrontierPoint = pBrush2.KOpb;
@@ -571,7 +571,7 @@ namespace Nevron.Nov.Internal
 
                             pContext.SaveState();
                             this.WA();
-                            pContext.ConcatCTM(thjj.Uhjj(ref this.IWKj.UbKj));
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.IWKj.UbKj));
                             pContext.DrawRadialGradient(gradient,
                                             center,
                                             0.0f,
@@ -616,7 +616,7 @@ namespace Nevron.Nov.Internal
                             // applies the brush transform.
                             NMatrix matrix = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
                             matrix.Multiply(this.IWKj.UbKj);
-                            pContext.ConcatCTM(thjj.Uhjj(ref matrix));
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
 
                             if (mode != ENTileMode.Stretch)
                                 pContext.DrawTiledImage(rectangle, texture.YYjj);
@@ -848,7 +848,7 @@ namespace Nevron.Nov.Internal
             // Builds the stroke outline with a tolerance of 0.25; the outline is then filled with
             // the pen brush using the Conjugate rule.
             path.dInb(iVisitor, this.IWKj.vbKj, 0.25, outlinedPath);
-            using (CoreGraphics.CGPath pathx = thjj.YIjj(outlinedPath))
+            using (CoreGraphics.CGPath pathx = NativeConvert.ToCGPath(outlinedPath))
             {
                 xppb solidBrush = this.IWKj.tbKj;
                 EUKj drawable = new EUKj(this.IWKj);
@@ -874,10 +874,10 @@ namespace Nevron.Nov.Internal
             CoreGraphics.CGContext context = this.IWKj.SbKj;
 
             nppb solidBrush = (nppb)pen.lMpb;
-            context.SetStrokeColor(thjj.Yhjj(solidBrush.vppb));
+            context.SetStrokeColor(NativeConvert.ToCGColor(solidBrush.vppb));
             context.SetLineWidth(pen.WMpb);
-            context.SetLineCap(thjj.hIjj(lineCap));
-            context.SetLineJoin(thjj.fIjj(pen.Anpb));
+            context.SetLineCap(NativeConvert.ToCGLineCap(lineCap));
+            context.SetLineJoin(NativeConvert.ToCGLineJoin(pen.Anpb));
             context.SetMiterLimit(pen.bnpb);
 
             NDashPattern dashPattern = pen.bMpb();
@@ -997,7 +997,7 @@ namespace Nevron.Nov.Internal
 
         protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
         {
-            path = thjj.YIjj(ref this.UvKj);
+            path = NativeConvert.ToCGPath(ref this.UvKj);
             fillRule = ENFillRule.Default;
             return true;
         }

@@ -9,9 +9,9 @@ namespace Nevron.Nov.Internal
 	/// The converter between toolkit and Quartz values under its short names; each member hands on to
 	/// <see cref="NConvertNov"/>.
 	/// </summary>
-	internal static class thjj
+	internal static class NativeConvert
 	{
-		internal static CGColorSpace Ojjj
+		internal static CGColorSpace ColorSpace
 		{
 			get
 			{
@@ -19,77 +19,77 @@ namespace Nevron.Nov.Internal
 			}
 		}
 
-		internal static CGAffineTransform Uhjj(ref NMatrix matrix)
+		internal static CGAffineTransform ToCGAffineTransform(ref NMatrix matrix)
 		{
 			return NConvertNov.ToCG(ref matrix);
 		}
 
-		internal static CGColor Yhjj(NColor color)
+		internal static CGColor ToCGColor(NColor color)
 		{
 			return NConvertNov.ToCG(color);
 		}
 
-		internal static CGGradient dIjj(ENGradient stops)
+		internal static CGGradient ToCGGradient(ENGradient stops)
 		{
 			return NConvertNov.ToCG(stops);
 		}
 
-		internal static CGLineJoin fIjj(ENLineJoin join)
+		internal static CGLineJoin ToCGLineJoin(ENLineJoin join)
 		{
 			return NConvertNov.ToCG(join);
 		}
 
-		internal static CGLineCap hIjj(ENLineCap cap)
+		internal static CGLineCap ToCGLineCap(ENLineCap cap)
 		{
 			return NConvertNov.ToCG(cap);
 		}
 
-		internal static CGPath YIjj(NGraphicsPath path)
+		internal static CGPath ToCGPath(NGraphicsPath path)
 		{
 			return NConvertNov.ToCG(path);
 		}
 
-		internal static CGPath YIjj(NPolyline polyline)
+		internal static CGPath ToCGPath(NPolyline polyline)
 		{
 			return NConvertNov.ToCG(polyline);
 		}
 
-		internal static CGPath YIjj(NPolygon polygon)
+		internal static CGPath ToCGPath(NPolygon polygon)
 		{
 			return NConvertNov.ToCG(polygon);
 		}
 
-		internal static CGPath YIjj(ref NTriangle triangle)
+		internal static CGPath ToCGPath(ref NTriangle triangle)
 		{
 			return NConvertNov.ToCG(ref triangle);
 		}
 
-		internal static CGPath YIjj(ref NQuadrangle quadrangle)
+		internal static CGPath ToCGPath(ref NQuadrangle quadrangle)
 		{
 			return NConvertNov.ToCG(ref quadrangle);
 		}
 
-		internal static CGPath YIjj(ref NRectangle rectangle)
+		internal static CGPath ToCGPath(ref NRectangle rectangle)
 		{
 			return NConvertNov.ToCG(ref rectangle);
 		}
 
-		internal static CGPath YIjj(ref NCubicBezier bezier)
+		internal static CGPath ToCGPath(ref NCubicBezier bezier)
 		{
 			return NConvertNov.ToCG(ref bezier);
 		}
 
-		internal static NSDragOperation Kjjj(ENDragDropEffects effects)
+		internal static NSDragOperation ToNSDragOperation(ENDragDropEffects effects)
 		{
 			return NConvertNov.ToNS(effects);
 		}
 
-		internal static ENDragDropEffects Mjjj(NSDragOperation operation)
+		internal static ENDragDropEffects ToDragDropEffects(NSDragOperation operation)
 		{
 			return NConvertNov.FromNS(operation);
 		}
 
-		internal static NKey fjjj(ushort keyCode, string characters)
+		internal static NKey ToNKey(ushort keyCode, string characters)
 		{
 			return NConvertNov.ConvertKeyFromNative(keyCode, characters);
 		}
