@@ -421,11 +421,11 @@ namespace Nevron.Nov.Internal
 
             try
             {
-                CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.AUKj.AAKj, (float)cursorNativeImage.AUKj.bAKj);
+                CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.AUKj.Width, (float)cursorNativeImage.AUKj.Height);
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
                 SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.YYjj);
+                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.Image);
                 SbKj.RestoreState();
             }
             finally
@@ -450,7 +450,7 @@ namespace Nevron.Nov.Internal
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
                 SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.YYjj);
+                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.Image);
                 SbKj.RestoreState();
             }
             finally

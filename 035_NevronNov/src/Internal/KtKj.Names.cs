@@ -29,7 +29,7 @@ namespace Nevron.Nov.Internal
 			m_Item = item;
 		}
 
-		internal CYjj AUKj
+		internal NativeImage AUKj
 		{
 			get
 			{

@@ -12,7 +12,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Native image cache for the Mac implementation.
 	/// 
-	/// Image sources are represented by <see cref="CYjj"/> objects, which hold the image in a CoreGraphics native 
+	/// Image sources are represented by <see cref="NativeImage"/> objects, which hold the image in a CoreGraphics native 
 	/// frame buffer.
 	/// </summary>
 	internal class NativeImageCache : NativeResource
@@ -119,19 +119,19 @@ namespace Nevron.Nov.Internal
 		/// </summary>
 		private NativeImageCacheItem TryCreateItem(NImageSource imageSource)
 		{
-			CYjj result = null;
+			NativeImage result = null;
 			NImageSourceData data = imageSource.GetFrameData();
 			try
 			{
 				if (data.EncodedData != null)
 				{
-					result = CYjj.jYjj(data.EncodedData, data.FrameIndex, ((NEncodedImageSource)imageSource).ImageFormat);
+					result = NativeImage.Decode(data.EncodedData, data.FrameIndex, ((NEncodedImageSource)imageSource).ImageFormat);
 					if (result != null)
 						return new NativeImageCacheItem(result);
 				}
 				else if (data.Raster != null)
 				{
-					result = CYjj.nYjj(data.Raster);
+					result = NativeImage.FromRaster(data.Raster);
 					if (result != null)
 						return new NativeImageCacheItem(result);
 				}
@@ -151,7 +151,7 @@ namespace Nevron.Nov.Internal
 	/// Native Cocoa image cache item.
 	/// 
 	/// Items created by <see cref="NativeImageCache"/> are reference counted. Only if the reference count reaches 0 we
-	/// dispose the object <see cref="Image"/> in order to free up the native frame buffer under that <see cref="CYjj"/>.
+	/// dispose the object <see cref="Image"/> in order to free up the native frame buffer under that <see cref="NativeImage"/>.
 	/// </summary>
 	internal class NativeImageCacheItem :
 		NativeResource,
@@ -159,10 +159,10 @@ namespace Nevron.Nov.Internal
 		rQjd
 	{
 		/// <summary>
-		/// <see cref="CYjj"/> holds our converted image raster in a CoreGraphics native frame buffer
+		/// <see cref="NativeImage"/> holds our converted image raster in a CoreGraphics native frame buffer
 		/// which we will use for rendering.
 		/// </summary>
-		internal CYjj Image;
+		internal NativeImage Image;
 		/// <summary>
 		/// The size of this cache item, computed from the dimensions of <see cref="Image"/>.
 		/// </summary>
@@ -177,11 +177,11 @@ namespace Nevron.Nov.Internal
 		/// </summary>
 		internal int ReferenceCount;
 
-		public NativeImageCacheItem(CYjj image)
+		public NativeImageCacheItem(NativeImage image)
 		{
 			Image = image;
 			// The product of the image's two dimensions. For example, 100 and 50 give 5000.
-			MemorySize = Image.AAKj * Image.bAKj;
+			MemorySize = Image.Width * Image.Height;
 			ReferenceCount = 0;
 		}
 
@@ -379,7 +379,7 @@ namespace Nevron.Nov.Internal
 						cg.SaveState();
 
 						cg.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
-						cg.DrawImage(src, source.Image.YYjj);
+						cg.DrawImage(src, source.Image.Image);
 
 						cg.RestoreState();
 					}

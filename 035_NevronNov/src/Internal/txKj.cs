@@ -604,12 +604,12 @@ namespace Nevron.Nov.Internal
 
                         try
                         {
-                            CYjj texture = nTexture.AUKj;
+                            NativeImage texture = nTexture.AUKj;
                             pContext.SaveState();
 
                             this.WA();
 
-                            CoreGraphics.CGRect rectangle = new CoreGraphics.CGRect(0, 0, texture.AAKj, texture.bAKj);
+                            CoreGraphics.CGRect rectangle = new CoreGraphics.CGRect(0, 0, texture.Width, texture.Height);
 
                             // Flips the texture vertically about its own centre, because
                             // CoreGraphics draws images bottom-up relative to this context, then
@@ -619,9 +619,9 @@ namespace Nevron.Nov.Internal
                             pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
 
                             if (mode != ENTileMode.Stretch)
-                                pContext.DrawTiledImage(rectangle, texture.YYjj);
+                                pContext.DrawTiledImage(rectangle, texture.Image);
                             else
-                                pContext.DrawImage(rectangle, texture.YYjj);
+                                pContext.DrawImage(rectangle, texture.Image);
 							
                             pContext.RestoreState();
                         }

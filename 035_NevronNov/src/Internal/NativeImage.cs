@@ -6,33 +6,33 @@ using AppKit;
 
 namespace Nevron.Nov.Internal
 {
-	internal class CYjj : NativeResource
+	internal class NativeImage : NativeResource
 	{
 		internal const int tYjj = 4;
-		internal const int UYjj = 8;
-		internal const int vYjj = 32;
+		internal const int BitsPerComponent = 8;
+		internal const int BitsPerPixel = 32;
 		internal const int WYjj = 4;
 		/// <summary>
 		/// 32-bit pixels, little-endian byte order with premultiplied alpha first; the stride is 4
 		/// bytes per pixel, so width 100 gives 400 bytes per row.
 		/// </summary>
-		internal const CGBitmapFlags xYjj = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst;
-		internal CGImage YYjj;
-		internal int AAKj;
-		internal int bAKj;
+		internal const CGBitmapFlags BitmapFlags = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst;
+		internal CGImage Image;
+		internal int Width;
+		internal int Height;
 
-		public CYjj(CGImage image)
+		public NativeImage(CGImage image)
 		{
 			if (image == null)
 			{
 				throw new ArgumentNullException("image");
 			}
-			YYjj = image;
-			AAKj = (int)image.Width;
-			bAKj = (int)image.Height;
+			Image = image;
+			Width = (int)image.Width;
+			Height = (int)image.Height;
 		}
 
-		public CYjj(MemoryStream stream)
+		public NativeImage(MemoryStream stream)
 		{
 			if (stream == null)
 			{
@@ -46,47 +46,47 @@ namespace Nevron.Nov.Internal
 			// Only the first representation is used; it is taken out of the image before that
 			// image is disposed.
 			NSImageRep nSImageRep = nSImage.Representations()[0];
-			YYjj = nSImageRep.CGImage;
+			Image = nSImageRep.CGImage;
 			nSImage.RemoveRepresentation(nSImageRep);
 			nSImageRep.Dispose();
-			AAKj = (int)YYjj.Width;
-			bAKj = (int)YYjj.Height;
+			Width = (int)Image.Width;
+			Height = (int)Image.Height;
 		}
 
-		public CYjj(int width, int height)
+		public NativeImage(int width, int height)
 		{
-			YYjj = new CGImage(width, height, 8, 32, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
-			AAKj = width;
-			bAKj = height;
+			Image = new CGImage(width, height, 8, 32, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
+			Width = width;
+			Height = height;
 		}
 
-		public NRaster hYjj()
+		public NRaster ToRaster()
 		{
-			int aAKj = AAKj;
-			int bAKj = this.bAKj;
-			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, aAKj, bAKj, 8, 4 * aAKj, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
-			cGBitmapContext.DrawImage(new CoreGraphics.CGRect(0f, 0f, aAKj, bAKj), YYjj);
+			int width = Width;
+			int height = Height;
+			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, width, height, 8, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
+			cGBitmapContext.DrawImage(new CoreGraphics.CGRect(0f, 0f, width, height), Image);
 
 			// A 10×20 image yields 10*20*4 = 800 bytes.
-			int num2 = aAKj * bAKj * 4;
+			int num2 = width * height * 4;
 			byte[] array2 = new byte[num2];
 			System.Runtime.InteropServices.Marshal.Copy(cGBitmapContext.Data, array2, 0, num2);
 
-			return new NRaster(aAKj, bAKj, NPixelFormat.PARGB32, array2);
+			return new NRaster(width, height, NPixelFormat.PARGB32, array2);
 		}
 
-		protected override void Dispose(bool IYjj)
+		protected override void Dispose(bool disposing)
 		{
-			if (YYjj != null)
+			if (Image != null)
 			{
-				YYjj.Dispose();
-				YYjj = null;
-				AAKj = 0;
-				bAKj = 0;
+				Image.Dispose();
+				Image = null;
+				Width = 0;
+				Height = 0;
 			}
 		}
 
-        internal static CYjj jYjj(byte[] data, int index, NImageFormat NImageFormat)
+        internal static NativeImage Decode(byte[] data, int index, NImageFormat NImageFormat)
         {
             if (NImageFormat == null)
                 return null;
@@ -94,51 +94,51 @@ namespace Nevron.Nov.Internal
             // Frames other than the first always go through the toolkit decoder.
             if (index != 0)
             {
-                return pYjj(data, index, NImageFormat);
+                return DecodeWithToolkit(data, index, NImageFormat);
             }
 
             switch (NImageFormat.DecoderPreference)
             {
                 case ENCodecPreference.NativeFirst:
                 {
-                    CYjj CYjj = null;
+                    NativeImage image = null;
                     try
                     {
-                        CYjj = pYjj(data, index, NImageFormat);
+                        image = DecodeWithToolkit(data, index, NImageFormat);
                     }
                     catch
                     {
                     }
 
-                    return CYjj ?? new CYjj(new MemoryStream(data, false));
+                    return image ?? new NativeImage(new MemoryStream(data, false));
                 }
                 case ENCodecPreference.NETFirst:
                     try
                     {
-                        return new CYjj(new MemoryStream(data, false));
+                        return new NativeImage(new MemoryStream(data, false));
                     }
                     catch
                     {
-                        return pYjj(data, index, NImageFormat);
+                        return DecodeWithToolkit(data, index, NImageFormat);
                     }
                 default:
-                    return pYjj(data, index, NImageFormat);
+                    return DecodeWithToolkit(data, index, NImageFormat);
             }
         }
 
-        internal static CYjj nYjj(NRaster OYjj)
+        internal static NativeImage FromRaster(NRaster raster)
 		{
 			// A raster with zero width or height gives null.
-			if (OYjj.rUlb == 0 || OYjj.SUlb == 0)
+			if (raster.rUlb == 0 || raster.SUlb == 0)
 			{
 				return null;
 			}
 
-			int iUlb = OYjj.rUlb;
-			int num = OYjj.SUlb;
-			int num2 = 4 * iUlb;
+			int width = raster.rUlb;
+			int num = raster.SUlb;
+			int num2 = 4 * width;
 			CGBitmapFlags info;
-			switch (OYjj.pUlb.Format)
+			switch (raster.pUlb.Format)
 			{
 				case ENPixelFormat.RGB24:
 					info = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.First;
@@ -152,10 +152,10 @@ namespace Nevron.Nov.Internal
 				// Other formats are converted to premultiplied 32-bit before wrapping.
 				default:
 					info = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst;
-					OYjj = OYjj.Convert(NPixelFormat.PARGB32, false);
+					raster = raster.Convert(NPixelFormat.PARGB32, false);
 					break;
 			}
-			byte[] array = OYjj.QUlb;
+			byte[] array = raster.QUlb;
 			int num3 = array.Length;
 			// The pixels are copied into unmanaged memory that is freed as soon as the image is
 			// created.
@@ -164,7 +164,7 @@ namespace Nevron.Nov.Internal
 			try
 			{
 				using CGDataProvider pAe = new CGDataProvider(intPtr, num3, false);
-				return new CYjj(new CGImage(iUlb, num, 8, 32, num2, NativeConvert.ColorSpace, info, pAe, null, false, CGColorRenderingIntent.Default));
+				return new NativeImage(new CGImage(width, num, 8, 32, num2, NativeConvert.ColorSpace, info, pAe, null, false, CGColorRenderingIntent.Default));
 			}
 			finally
 			{
@@ -172,14 +172,14 @@ namespace Nevron.Nov.Internal
 			}
 		}
 
-		private static CYjj pYjj(byte[] QYjj, int rYjj, NImageFormat SYjj)
+		private static NativeImage DecodeWithToolkit(byte[] data, int index, NImageFormat format)
 		{
-			NRaster nRaster = SYjj.CreateDecoder(QYjj).CreateFrameRaster(rYjj);
+			NRaster nRaster = format.CreateDecoder(data).CreateFrameRaster(index);
 			if (nRaster == null)
 			{
 				return null;
 			}
-			return nYjj(nRaster);
+			return FromRaster(nRaster);
 		}
 	}
 }
