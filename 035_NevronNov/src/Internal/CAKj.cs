@@ -28,7 +28,7 @@ namespace Nevron.Nov.Internal
 		internal NGraphicsPath fCKj;
 		internal KGjj GCKj;
 		internal KtKj hCKj;
-		internal Cxjj ICKj;
+		internal TextPaintMode ICKj;
 		internal int jCKj;
 		internal int KCKj = -1;
 		internal lxxb lCKj;
@@ -316,7 +316,7 @@ namespace Nevron.Nov.Internal
 
 			// Stroked text, and this text mode, are drawn as glyph outlines through the path
 			// routine; the shared path is recycled first so earlier outlines are not drawn again.
-			if (vbKj != null || ICKj == Cxjj.Exjj)
+			if (vbKj != null || ICKj == TextPaintMode.GlyphOutlines)
 			{
 				NGraphicsPath gp = fCKj;
 				fCKj.Recycle();
