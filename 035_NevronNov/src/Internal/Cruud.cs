@@ -40,7 +40,7 @@ namespace Nevron.Nov.Internal
 		{
 			// Only formats whose identifier starts with the Nevron prefix map to a toolkit data
 			// format. Platform types such as public.png give null here.
-			if (m_Kind != ppKj.SpKj)
+			if (m_Kind != ClipboardFormatKind.Nevron)
 			{
 				return null;
 			}
@@ -48,7 +48,7 @@ namespace Nevron.Nov.Internal
 			return NDataFormat.GetByName(m_Identifier);
 		}
 
-		ppKj m_Kind;
+		ClipboardFormatKind m_Kind;
 		ClipboardFormatConverters m_ConvertersFrom = new ClipboardFormatConverters();
 		ClipboardFormatConverters m_ConvertersTo = new ClipboardFormatConverters();
 
@@ -59,8 +59,8 @@ namespace Nevron.Nov.Internal
 			// The kind is fixed by the identifier prefix. Nevron formats get identity converters
 			// to and from themselves, so converting such a format to itself returns the same
 			// array.
-			m_Kind = identifier.StartsWith(NDataFormat.NevronFormatPrefix) ? ppKj.SpKj : ppKj.mpKj;
-			if (m_Kind == ppKj.SpKj)
+			m_Kind = identifier.StartsWith(NDataFormat.NevronFormatPrefix) ? ClipboardFormatKind.Nevron : ClipboardFormatKind.Native;
+			if (m_Kind == ClipboardFormatKind.Nevron)
 			{
 				m_ConvertersFrom.Add(this, Identity);
 				m_ConvertersTo.Add(this, Identity); 
