@@ -143,7 +143,7 @@ namespace Nevron.Nov.Internal
 
 		public void hf(Nevron.Nov.UI.NCursor cursor)
 		{
-			if (QdKj.vdKj(cursor, out var nativeCursor))
+			if (CursorConvert.GetMacCursor(cursor, out var nativeCursor))
 			{
 				View.CustomCursor = nativeCursor;
 			}

@@ -5,9 +5,9 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cursor conversion under its short name; it hands on to <see cref="NMacCursor"/>.
 	/// </summary>
-	internal static class QdKj
+	internal static class CursorConvert
 	{
-		internal static bool vdKj(NCursor cursor, out AppKit.NSCursor macCursor)
+		internal static bool GetMacCursor(NCursor cursor, out AppKit.NSCursor macCursor)
 		{
 			return NMacCursor.GetMacCursor(cursor, out macCursor);
 		}
