@@ -26,7 +26,7 @@ namespace Nevron.Nov.Internal
 		internal EUKj dCKj;
 		internal OWKj ECKj;
 		internal NGraphicsPath fCKj;
-		internal KGjj GCKj;
+		internal QuartzGlyphSurface GCKj;
 		internal KtKj hCKj;
 		internal TextPaintMode ICKj;
 		internal int jCKj;
@@ -53,7 +53,7 @@ namespace Nevron.Nov.Internal
 			dCKj = new EUKj(this);
 			ECKj = new OWKj(this);
 			fCKj = new NGraphicsPath();
-			GCKj = new KGjj(hAxb.hCxb(), pbKj);
+			GCKj = new QuartzGlyphSurface(hAxb.hCxb(), pbKj);
 
 			// With device scaling, later coordinates are in 96-per-inch units and the context
 			// scales them up, e.g. x=10 lands at native x=20 at 192.
@@ -341,12 +341,12 @@ namespace Nevron.Nov.Internal
 					// drawn upside down relative to toolkit coordinates.
 					NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(0.0, toDraw.Y + toDraw.Height * 0.5));
 					SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-					SbKj.DrawImage(toDraw, GCKj.jhjj);
+					SbKj.DrawImage(toDraw, GCKj.Image);
 
 					SbKj.RestoreState();
 				}
 
-				GCKj.nGjj();
+				GCKj.ReleaseImage();
 			}
 		}
 
