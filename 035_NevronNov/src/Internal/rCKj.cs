@@ -84,7 +84,7 @@ namespace Nevron.Nov.Internal
 			// The queue must exist before the worker starts.
 			YCKj = new NList<SAQb>();
 			base.Ad();
-			bdKj = Gxjj.hxjj(this);
+			bdKj = DrawingThread.Execute(this);
 		}
 
 		internal override void YC()

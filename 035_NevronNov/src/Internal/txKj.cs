@@ -42,7 +42,7 @@ namespace Nevron.Nov.Internal
 			}
 			else
 			{
-				Gxjj.jxjj(this);
+				DrawingThread.Enqueue(this);
 			}
 		}
         internal void bYKj(int offsetX, int offsetY, CoreGraphics.CGImage image)
@@ -416,19 +416,19 @@ namespace Nevron.Nov.Internal
         #region Overrides
 
         /// <summary>
-        /// The Gxjj call runs before the base handler here and after it in rA, so the two calls
+        /// The DrawingThread call runs before the base handler here and after it in rA, so the two calls
         /// wrap the base work.
         /// </summary>
         internal override void SA(bool flag, NWindow window)
 		{
-			Gxjj.lxjj(flag);
+			DrawingThread.EnterDrawingLock(flag);
 			base.SA(flag, window);
 		}
 
 		internal override void rA(bool flag, NWindow window)
 		{
 			base.rA(flag, window);
-			Gxjj.nxjj(flag);
+			DrawingThread.ExitDrawingLock(flag);
 		}
 
 		#endregion

@@ -6,24 +6,24 @@ namespace Nevron.Nov.Internal
 	/// The native drawing thread under its short names; each member hands on to
 	/// <see cref="NativeDrawingThread"/>.
 	/// </summary>
-	internal static class Gxjj
+	internal static class DrawingThread
 	{
-		internal static AutoResetEvent hxjj(rCKj item)
+		internal static AutoResetEvent Execute(rCKj item)
 		{
 			return NativeDrawingThread.Execute(item);
 		}
 
-		internal static void jxjj(txKj cacheItem)
+		internal static void Enqueue(txKj cacheItem)
 		{
 			NativeDrawingThread.Enqueue(cacheItem);
 		}
 
-		internal static void lxjj(bool skipLock)
+		internal static void EnterDrawingLock(bool skipLock)
 		{
 			NativeDrawingThread.EnterDrawingLock(skipLock);
 		}
 
-		internal static void nxjj(bool skipLock)
+		internal static void ExitDrawingLock(bool skipLock)
 		{
 			NativeDrawingThread.ExitDrawingLock(skipLock);
 		}
