@@ -285,7 +285,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			if (OSjj.xSjj == null)
+			if (MouseCapture.CapturedPeer == null)
 			{
 				Peer.OnMouseEntered(theEvent);
 			}
@@ -386,7 +386,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			if (OSjj.xSjj == null)
+			if (MouseCapture.CapturedPeer == null)
 			{
 				Peer.OnMouseExited(theEvent);
 			}
@@ -549,9 +549,9 @@ namespace Nevron.Nov.Internal
 		{
 			base.ViewDidMoveToWindow();
 			// A view removed from its window releases capture if its peer still holds it.
-			if (Window == null && OSjj.rSjj(Peer))
+			if (Window == null && MouseCapture.IsCapturedBy(Peer))
 			{
-				OSjj.tSjj(Peer);
+				MouseCapture.End(Peer);
 			}
 
 			RecreateTrackingArea();

@@ -112,8 +112,8 @@ namespace Nevron.Nov.Internal
 		public bool lf()
 		{
 			// Capture is global: this peer holds it only when it is the single peer stored in
-			// OSjj.xSjj.
-			return (object)this == OSjj.xSjj;
+			// MouseCapture.CapturedPeer.
+			return (object)this == MouseCapture.CapturedPeer;
 		}
 
 		/// <summary>
@@ -126,13 +126,13 @@ namespace Nevron.Nov.Internal
 				return false;
 			}
 
-			OSjj.pSjj(this);
+			MouseCapture.Start(this);
 			return true;
 		}
 
 		public bool jf()
 		{
-			OSjj.tSjj(this);
+			MouseCapture.End(this);
 			return true;
 		}
 
