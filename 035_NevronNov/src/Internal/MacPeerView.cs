@@ -101,7 +101,7 @@ namespace Nevron.Nov.Internal
 				return null;
 			}
 
-			double num = KhKj.SIKj.ConvertTo(NUnit.Pixel, Peer.HostedWindow.Resolution);
+			double num = MacUIService.ViewUnit.ConvertTo(NUnit.Pixel, Peer.HostedWindow.Resolution);
 			// Pixel size is rounded up, for example a width of 100.3 at scale 2 gives 201 pixels.
 			int num2 = (int)Math.Ceiling((double)bounds.Width * num);
 			int num3 = (int)Math.Ceiling((double)bounds.Height * num);

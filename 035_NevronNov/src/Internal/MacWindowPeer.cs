@@ -35,7 +35,7 @@ namespace Nevron.Nov.Internal
 		/// <summary>
 		/// Returns false and leaves bounds at default when the view is not in a window. Otherwise
 		/// the view rectangle goes from view to window to screen coordinates, and each corner
-		/// passes through KhKj.lhKj before the bounding box is taken.
+		/// passes through MacUIService.ToTopLeftOrigin before the bounding box is taken.
 		/// </summary>
 		public bool Qf(out Nevron.Nov.Graphics.NRectangle bounds)
 		{
@@ -64,7 +64,7 @@ namespace Nevron.Nov.Internal
 			// the top left.
 			for (int i = 0; i < corners.Length; i++)
 			{
-				corners[i] = KhKj.lhKj(corners[i]);
+				corners[i] = MacUIService.ToTopLeftOrigin(corners[i]);
 			}
 
 			bounds = NGeometry2D.GetBoundsRange(corners).ToNRectangle();
@@ -429,7 +429,7 @@ namespace Nevron.Nov.Internal
 		{
 			try
 			{
-				NPoint screenLocation = KhKj.vIKj.hC();
+				NPoint screenLocation = MacUIService.Instance.GetMouseLocation();
 				return new WAt(buttons, buttonState, clickCount, wheelDelta, screenLocation);
 			}
 			catch (Exception ex)
@@ -459,7 +459,7 @@ namespace Nevron.Nov.Internal
 			// allowed effect comes from the source operation mask.
 			NDataObject data = new NDataObject(new NMacClipboardDataObjectConsumer(AppKit.NSPasteboard.FromName((string)AppKit.NSPasteboard.NSDragPasteboardName)));
 			ENDragDropEffects effect = NativeConvert.ToDragDropEffects(draggingInfo.DraggingSourceOperationMask);
-			NPoint screenLocation = KhKj.vIKj.hC();
+			NPoint screenLocation = MacUIService.Instance.GetMouseLocation();
 			return new NDragEventData(data, effect, ENDragDropEffects.None, screenLocation);
 		}
 	}

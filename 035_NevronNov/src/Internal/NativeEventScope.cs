@@ -18,11 +18,11 @@ namespace Nevron.Nov.Internal
 			Receiver = receiver;
 			Event = nativeEvent;
 
-			KhKj.vIKj.tIKj = this;
+			MacUIService.Instance.CurrentEventScope = this;
 		}
 		public void Dispose()
 		{
-			KhKj.vIKj.tIKj = null;
+			MacUIService.Instance.CurrentEventScope = null;
 		}
 	}
 }

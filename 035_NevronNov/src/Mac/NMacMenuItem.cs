@@ -131,11 +131,11 @@ namespace Nevron.Nov.Mac
 		{
 			// Execution is wrapped in the paired ICM and GCM calls; an exception from the command
 			// skips GCM.
-			KhKj.vIKj.ICM();
+			MacUIService.Instance.ICM();
 
 			ExecuteCommand(NCommandAction.EmptyParameter);
 
-			KhKj.vIKj.GCM();
+			MacUIService.Instance.GCM();
 		}
 
 		#endregion

@@ -57,7 +57,7 @@ namespace Nevron.Nov.Mac
 
 			internal override Nevron.Nov.Internal.UAS Ah()
 			{
-				return Nevron.Nov.Internal.KhKj.vIKj;
+				return Nevron.Nov.Internal.MacUIService.Instance;
 			}
 
 			internal override Nevron.Nov.Graphics.NImageService YG()

@@ -8,9 +8,9 @@ namespace Nevron.Nov.Internal
 	/// gives the mouse position in screen coordinates that grow downwards from the top of the
 	/// primary screen.
 	/// </summary>
-	internal sealed class KhKj : UAS
+	internal sealed class MacUIService : UAS
 	{
-		private KhKj()
+		private MacUIService()
 		{
 		}
 
@@ -18,26 +18,26 @@ namespace Nevron.Nov.Internal
 		/// Converts a point in Cocoa screen coordinates, whose origin is the bottom-left corner of
 		/// the primary screen, to one whose origin is its top-left corner.
 		/// </summary>
-		internal static NPoint lhKj(NPoint point)
+		internal static NPoint ToTopLeftOrigin(NPoint point)
 		{
 			NSScreen screen = NSScreen.MainScreen;
 			double height = screen == null ? 0 : (double)screen.Frame.Height;
 			return new NPoint(point.X, height - point.Y);
 		}
 
-		internal NPoint hC()
+		internal NPoint GetMouseLocation()
 		{
 			CoreGraphics.CGPoint location = NSEvent.CurrentMouseLocation;
-			return lhKj(new NPoint(location.X, location.Y));
+			return ToTopLeftOrigin(new NPoint(location.X, location.Y));
 		}
 
-		internal NativeEventScope tIKj;
+		internal NativeEventScope CurrentEventScope;
 
 		/// <summary>
 		/// The unit of view sizes: Cocoa points are device independent pixels of the toolkit.
 		/// </summary>
-		internal static readonly NUnit SIKj = NUnit.DIP;
+		internal static readonly NUnit ViewUnit = NUnit.DIP;
 
-		internal static readonly KhKj vIKj = new KhKj();
+		internal static readonly MacUIService Instance = new MacUIService();
 	}
 }
