@@ -51,15 +51,15 @@ namespace Nevron.Nov.Internal
 			// The timer keeps repaints coming while invalidations keep arriving. The BeginInvoke
 			// in RequestRepaint also runs the first repaint without waiting for a tick.
 			RepaintTimer.Interval = 1;
-			RegisterForDraggedTypes(SlKj.WnKj());
-			// Registered drag types are refreshed whenever SlKj raises YnKj, so formats added
+			RegisterForDraggedTypes(ClipboardFormatHandle.GetIdentifiers());
+			// Registered drag types are refreshed whenever ClipboardFormatHandle raises FormatCreated, so formats added
 			// later are accepted too.
 			WeakReference<MacPeerView> weakView = new WeakReference<MacPeerView>(this);
-			SlKj.YnKj += delegate
+			ClipboardFormatHandle.FormatCreated += delegate
 			{
 				if (weakView.TryGetTarget(out MacPeerView view))
 				{
-					view.RegisterForDraggedTypes(SlKj.WnKj());
+					view.RegisterForDraggedTypes(ClipboardFormatHandle.GetIdentifiers());
 				}
 			};
 		}

@@ -59,23 +59,23 @@ namespace Nevron.Nov.Mac
 			if (!elementCache.TryGet(format, out data))
 			{
 				// find element for the data format
-				SlKj formatElement = SlKj.SnKj(format);
+				ClipboardFormatHandle formatElement = ClipboardFormatHandle.FromDataFormat(format);
 				if (formatElement == null)
 					return null;
 
 				// find one of the native elements that match the data format and has data
-				NList<SlKj> elementList = formatElement.dMKj();
+				NList<ClipboardFormatHandle> elementList = formatElement.GetSourceFormats();
 				// The first native element that yields bytes and survives conversion wins;
 				// elements with no data or a failed conversion fall through to the next one.
 				for (int i = 0; i < elementList.Count; i++)
 				{
-					SlKj element = elementList[i];
+					ClipboardFormatHandle element = elementList[i];
 
 					data = GetElementData(element);
 					if (data == null)
 						continue;
 
-					data = formatElement.WlKj(element, data);
+					data = formatElement.ConvertFrom(element, data);
 
 					if (data != null)
 						break;
@@ -107,15 +107,15 @@ namespace Nevron.Nov.Mac
 			foreach (string type in pasteTypes)
 			{
 				// find element for the pasteboard type
-				SlKj element = SlKj.UnKj(type);
+				ClipboardFormatHandle element = ClipboardFormatHandle.FromIdentifier(type);
 				if (element == null)
 					continue;
 
 				// find the native element that match the pasteboard type
-				NList<SlKj> elementList = element.EMKj();
+				NList<ClipboardFormatHandle> elementList = element.GetTargetFormats();
 				for (int i = 0; i < elementList.Count; i++)
 				{
-					NDataFormat dataFormat = elementList[i].SnKj();
+					NDataFormat dataFormat = elementList[i].GetDataFormat();
 					if (dataFormat == null)
 						continue;
 
@@ -126,7 +126,7 @@ namespace Nevron.Nov.Mac
 			return result;
 		}
 
-		private byte[] GetElementData(SlKj element)
+		private byte[] GetElementData(ClipboardFormatHandle element)
 		{
 			// Items are scanned in pasteboard order and the first item declaring the native type
 			// supplies the data; an item that declares it but returns no data is skipped.
@@ -138,7 +138,7 @@ namespace Nevron.Nov.Mac
 				string[] types = item.Types;
 				foreach (string type in types)
 				{
-					if (type == element.xnKj)
+					if (type == element.Identifier)
 					{
 						hasNativeFormat = true;
 						break;
@@ -147,7 +147,7 @@ namespace Nevron.Nov.Mac
 
 				if (hasNativeFormat)
 				{
-					using (NSData data = item.GetDataForType(element.xnKj))
+					using (NSData data = item.GetDataForType(element.Identifier))
 					{
 						if (data == null)
 							continue;
