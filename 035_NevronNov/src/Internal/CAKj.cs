@@ -27,7 +27,7 @@ namespace Nevron.Nov.Internal
 		internal OWKj ECKj;
 		internal NGraphicsPath fCKj;
 		internal QuartzGlyphSurface GCKj;
-		internal KtKj hCKj;
+		internal ImageCache hCKj;
 		internal TextPaintMode ICKj;
 		internal int jCKj;
 		internal int KCKj = -1;
@@ -63,7 +63,7 @@ namespace Nevron.Nov.Internal
 				nMatrix.Scale(rbKj, rbKj);
 				SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref nMatrix));
 			}
-			hCKj = KtKj.vtKj;
+			hCKj = ImageCache.Instance;
 		}
 
 		public void Dispose()
@@ -415,17 +415,17 @@ namespace Nevron.Nov.Internal
         {
             // Returns without drawing when the image source has no native image; the image is
             // released in the finally block even if drawing throws.
-            WtKj cursorNativeImage = hCKj.ltKj(ts);
+            CachedImage cursorNativeImage = hCKj.Acquire(ts);
             if (cursorNativeImage == null)
                 return;
 
             try
             {
-                CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.AUKj.Width, (float)cursorNativeImage.AUKj.Height);
+                CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.Image.Width, (float)cursorNativeImage.Image.Height);
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
                 SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.Image);
+                SbKj.DrawImage(toDraw, cursorNativeImage.Image.Image);
                 SbKj.RestoreState();
             }
             finally
@@ -440,7 +440,7 @@ namespace Nevron.Nov.Internal
             if (destRect.Width <= 0 || destRect.Height <= 0)
                 return;
 
-            WtKj cursorNativeImage = hCKj.ltKj(source);
+            CachedImage cursorNativeImage = hCKj.Acquire(source);
             if (cursorNativeImage == null)
                 return;
 
@@ -450,7 +450,7 @@ namespace Nevron.Nov.Internal
                 SbKj.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
                 SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.AUKj.Image);
+                SbKj.DrawImage(toDraw, cursorNativeImage.Image.Image);
                 SbKj.RestoreState();
             }
             finally

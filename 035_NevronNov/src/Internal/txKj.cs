@@ -598,13 +598,13 @@ namespace Nevron.Nov.Internal
                         }
 
 
-                        WtKj nTexture = this.IWKj.hCKj.ltKj(imageSource);
+                        CachedImage nTexture = this.IWKj.hCKj.Acquire(imageSource);
                         if (nTexture == null)
                             return;
 
                         try
                         {
-                            NativeImage texture = nTexture.AUKj;
+                            NativeImage texture = nTexture.Image;
                             pContext.SaveState();
 
                             this.WA();
@@ -631,7 +631,7 @@ namespace Nevron.Nov.Internal
                         }
                         finally
                         {
-                            // The texture from ltKj is released with Eb even when drawing throws.
+                            // The texture from Acquire is released with Eb even when drawing throws.
                             if (nTexture != null)
                                 nTexture.Eb();
                         }

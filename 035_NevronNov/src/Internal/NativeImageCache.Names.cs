@@ -5,31 +5,31 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// The native image cache under its short names; it hands on to <see cref="NativeImageCache"/>.
 	/// </summary>
-	internal sealed class KtKj
+	internal sealed class ImageCache
 	{
-		internal static readonly KtKj vtKj = new KtKj();
+		internal static readonly ImageCache Instance = new ImageCache();
 
-		internal WtKj ltKj(NImageSource imageSource)
+		internal CachedImage Acquire(NImageSource imageSource)
 		{
 			NativeImageCacheItem item = NativeImageCache.Instance.Acquire(imageSource);
 			if (item == null || item.Image == null)
 				return null;
 
-			return new WtKj(item);
+			return new CachedImage(item);
 		}
 	}
 
 	/// <summary>
 	/// An acquired <see cref="NativeImageCacheItem"/>; <see cref="Eb"/> releases it.
 	/// </summary>
-	internal sealed class WtKj
+	internal sealed class CachedImage
 	{
-		internal WtKj(NativeImageCacheItem item)
+		internal CachedImage(NativeImageCacheItem item)
 		{
 			m_Item = item;
 		}
 
-		internal NativeImage AUKj
+		internal NativeImage Image
 		{
 			get
 			{
