@@ -34,7 +34,7 @@ namespace Nevron.Nov.Internal
 			// Passes the scene clip and position so the visual is painted clipped to what is
 			// shown.
 			NRegion regionToClip = WYKj.GetDisplaySceneClip();
-			return ((plKj)WYKj.Graphics).QA(hCYb, new lxxb(xYKj, new CtMb(regionToClip)));
+			return ((ICacheItemPainter)WYKj.Graphics).PaintCacheItem(hCYb, new lxxb(xYKj, new CtMb(regionToClip)));
 		}
 
 		internal override void MA()

@@ -8,7 +8,7 @@ using Nevron.Nov.DataStructures;
 
 namespace Nevron.Nov.Internal
 {
-	internal class CAKj : NGraphics2D, IDisposable, plKj
+	internal class CAKj : NGraphics2D, IDisposable, ICacheItemPainter
 	{
 		internal double pbKj;
 		internal double QbKj;
@@ -463,7 +463,7 @@ namespace Nevron.Nov.Internal
         /// Paints a nested visual at the offset in the dispatch data; the previous data is pushed
         /// here and popped at the end, so calls can nest.
         /// </summary>
-        public bool QA(txKj YKKj, lxxb hbKj)
+        public bool PaintCacheItem(txKj YKKj, lxxb hbKj)
         {
             MCKj.Push(lCKj);
             lCKj = hbKj.Oxxb(lCKj);

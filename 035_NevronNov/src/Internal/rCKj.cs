@@ -7,7 +7,7 @@ using Nevron.Nov.DataStructures;
 
 namespace Nevron.Nov.Internal
 {
-	internal class rCKj : Erjb, plKj
+	internal class rCKj : Erjb, ICacheItemPainter
     {
 		private NList<SAQb> YCKj;
 		private readonly object AdKj = new object();
@@ -19,7 +19,7 @@ namespace Nevron.Nov.Internal
 			CdKj = new jdKj(target, nativeResolution);
 		}
 
-		public bool QA(txKj YKKj, lxxb vCKj)
+		public bool PaintCacheItem(txKj YKKj, lxxb vCKj)
 		{
 			xC(new ddKj(YKKj, vCKj));
 			return true;
@@ -118,7 +118,7 @@ namespace Nevron.Nov.Internal
 
 			public override void pA(Cfjb painter)
 			{
-				((plKj)(object)painter.YGjb).QA(hdKj, IdKj);
+				((ICacheItemPainter)(object)painter.YGjb).PaintCacheItem(hdKj, IdKj);
 			}
 		}
 

@@ -329,7 +329,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Data recorder for platform specific rendering
 	/// </summary>
-	internal class IxKj : xMjb, plKj
+	internal class IxKj : xMjb, ICacheItemPainter
 	{
 		#region Constructor
 
@@ -346,7 +346,7 @@ namespace Nevron.Nov.Internal
         /// Marks the nested cache item with vWxb and keeps it so lxKj can later call WWxb on each
         /// one; the nested item is replayed as a command.
         /// </summary>
-        public bool QA(txKj cacheItem, lxxb drawInfo)
+        public bool PaintCacheItem(txKj cacheItem, lxxb drawInfo)
 		{
 			cacheItem.vWxb();
 			this.cacheItems.Add(cacheItem);
@@ -399,8 +399,8 @@ namespace Nevron.Nov.Internal
 				// Cache items are forwarded to the target only when phjb is false.
 				if (!context.phjb)
 				{
-                    plKj target = (plKj)(object)context.YGjb;
-                    target.QA(this.cacheItem, this.drawInfo);
+                    ICacheItemPainter target = (ICacheItemPainter)(object)context.YGjb;
+                    target.PaintCacheItem(this.cacheItem, this.drawInfo);
 				}
 			}
 		}

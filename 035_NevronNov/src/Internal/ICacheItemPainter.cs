@@ -3,8 +3,8 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// A graphics that can paint a cached item where the paint cache places it.
 	/// </summary>
-	internal interface plKj
+	internal interface ICacheItemPainter
 	{
-		bool QA(txKj cacheItem, lxxb drawInfo);
+		bool PaintCacheItem(txKj cacheItem, lxxb drawInfo);
 	}
 }
