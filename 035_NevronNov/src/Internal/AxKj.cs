@@ -6,7 +6,7 @@ using Nevron.Nov.Graphics;
 
 namespace Nevron.Nov.Internal
 {
-	internal class AxKj : lvxb<YYKj, vYKj, txKj>
+	internal class AxKj : lvxb<YYKj, vYKj, MacPaintCacheItem>
 	{
 		public AxKj(NWindow bxKj, dxKj CxKj)
 			: base(bxKj, CxKj, NApplication.xnhb)
@@ -23,7 +23,7 @@ namespace Nevron.Nov.Internal
 			return new vYKj();
 		}
 	}
-	internal class vYKj : WbYb<YYKj, txKj>
+	internal class vYKj : WbYb<YYKj, MacPaintCacheItem>
 	{
         public vYKj()
         {
@@ -43,7 +43,7 @@ namespace Nevron.Nov.Internal
 			// Runs an extra step on this member only when it is set, after the base step.
 			if (OCYb != null)
 			{
-				OCYb.AYKj();
+				OCYb.EnqueueRasterization();
 			}
 		}
 	}

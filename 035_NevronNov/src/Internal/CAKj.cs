@@ -463,7 +463,7 @@ namespace Nevron.Nov.Internal
         /// Paints a nested visual at the offset in the dispatch data; the previous data is pushed
         /// here and popped at the end, so calls can nest.
         /// </summary>
-        public bool PaintCacheItem(txKj YKKj, lxxb hbKj)
+        public bool PaintCacheItem(MacPaintCacheItem YKKj, lxxb hbKj)
         {
             MCKj.Push(lCKj);
             lCKj = hbKj.Oxxb(lCKj);
@@ -478,8 +478,8 @@ namespace Nevron.Nov.Internal
 
             SbKj.SaveState();
             
-            IxKj visualRoot = YKKj.pYKj;
-            CGImage img = YKKj.SYKj;
+            IxKj visualRoot = YKKj.Recorder;
+            CGImage img = YKKj.Image;
 
             double locX = lCKj.Qxxb.X;
             double locY = lCKj.Qxxb.Y;
@@ -491,8 +491,8 @@ namespace Nevron.Nov.Internal
 
                 // Image offsets and sizes are in native pixels and are converted to 96-per-inch
                 // units.
-                locX += YKKj.tYKj * QbKj;
-                locY += YKKj.UYKj * QbKj;
+                locX += YKKj.OffsetX * QbKj;
+                locY += YKKj.OffsetY * QbKj;
                 w = img.Width * QbKj;
                 h = img.Height * QbKj;
 
@@ -502,13 +502,13 @@ namespace Nevron.Nov.Internal
             else if (visualRoot != null)
             {
                 visualRoot.YMjb(this, new NMatrix(locX, locY), lCKj.rxxb.EtMb());
-                w = YKKj.nYKj;
-                h = YKKj.OYKj;
+                w = YKKj.Width;
+                h = YKKj.Height;
             }
             else
             {
-                w = YKKj.nYKj;
-                h = YKKj.OYKj;
+                w = YKKj.Width;
+                h = YKKj.Height;
             }
 
             // Overlays a translucent random color on the painted area when this application flag

@@ -13,7 +13,7 @@ namespace Nevron.Nov.Internal
 			return NativeDrawingThread.Execute(item);
 		}
 
-		internal static void Enqueue(txKj cacheItem)
+		internal static void Enqueue(MacPaintCacheItem cacheItem)
 		{
 			NativeDrawingThread.Enqueue(cacheItem);
 		}

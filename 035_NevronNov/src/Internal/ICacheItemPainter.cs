@@ -5,6 +5,6 @@ namespace Nevron.Nov.Internal
 	/// </summary>
 	internal interface ICacheItemPainter
 	{
-		bool PaintCacheItem(txKj cacheItem, lxxb drawInfo);
+		bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb drawInfo);
 	}
 }

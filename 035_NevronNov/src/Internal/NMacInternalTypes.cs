@@ -30,7 +30,7 @@ namespace Nevron.Nov.Internal
 
     internal interface INMacEventHandler
     {
-        bool HandleEvent(txKj ev, lxxb context);
+        bool HandleEvent(MacPaintCacheItem ev, lxxb context);
     }
 
     /// <summary>

@@ -54,7 +54,7 @@ namespace Nevron.Nov.Internal
 		/// Take the item and push it onto the stack.
 		/// </summary>
 		/// <param name="cacheItem"></param>
-		internal static void Enqueue(txKj cacheItem)
+		internal static void Enqueue(MacPaintCacheItem cacheItem)
 		{
 			System.Threading.Monitor.Enter(s_QueueLock);
 
@@ -98,7 +98,7 @@ namespace Nevron.Nov.Internal
 				try
 				{
 					// Take an item from the Stacks if the stack is not empty.
-					txKj cacheItem = null;
+					MacPaintCacheItem cacheItem = null;
 					rCKj execItem = null;
 
 					System.Threading.Monitor.Enter(s_QueueLock);
@@ -139,7 +139,7 @@ namespace Nevron.Nov.Internal
 						System.Threading.Monitor.Enter(s_DrawingLock);
 						try
 						{
-							cacheItem.hYKj();
+							cacheItem.Rasterize();
 						}
 						catch (Exception exc)
 						{
@@ -181,7 +181,7 @@ namespace Nevron.Nov.Internal
 			}
 		}
 
-		private static NStack<txKj> s_CacheItems = new NStack<txKj>();
+		private static NStack<MacPaintCacheItem> s_CacheItems = new NStack<MacPaintCacheItem>();
 		private static object s_QueueLock = new object();
 		private static object s_DrawingLock = new object();
 		private static object s_SyncRoot = new object();

@@ -19,7 +19,7 @@ namespace Nevron.Nov.Internal
 			CdKj = new jdKj(target, nativeResolution);
 		}
 
-		public bool PaintCacheItem(txKj YKKj, lxxb vCKj)
+		public bool PaintCacheItem(MacPaintCacheItem YKKj, lxxb vCKj)
 		{
 			xC(new ddKj(YKKj, vCKj));
 			return true;
@@ -106,11 +106,11 @@ namespace Nevron.Nov.Internal
 		}
 		private class ddKj : SAQb
 		{
-			private txKj hdKj;
+			private MacPaintCacheItem hdKj;
 
 			private lxxb IdKj;
 
-			public ddKj(txKj visualRoot, lxxb dispatchData)
+			public ddKj(MacPaintCacheItem visualRoot, lxxb dispatchData)
 			{
 				hdKj = visualRoot;
 				IdKj = dispatchData;

@@ -11,33 +11,33 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache item for the MAC platform
 	/// </summary>
-	internal class txKj : SWxb
+	internal class MacPaintCacheItem : SWxb
 	{
-        internal IxKj pYKj;
-        internal double QYKj;
-        internal NSizeI rYKj;
+        internal IxKj Recorder;
+        internal double Resolution;
+        internal NSizeI Size;
 
-        internal CoreGraphics.CGImage SYKj;
-		internal int tYKj;
-		internal int UYKj;
+        internal CoreGraphics.CGImage Image;
+		internal int OffsetX;
+		internal int OffsetY;
 
-        internal txKj(SOxb bounds, NVisual visual, IxKj recorder, NSizeI size, double resolution)
+        internal MacPaintCacheItem(SOxb bounds, NVisual visual, IxKj recorder, NSizeI size, double resolution)
 			: base(bounds, visual)
 		{
-			pYKj = recorder;
-			rYKj = size;
-			QYKj = resolution;
+			Recorder = recorder;
+			Size = size;
+			Resolution = resolution;
 
 			this.Cxxb = size.Width * size.Height;
 		}
 
-        internal void AYKj()
+        internal void EnqueueRasterization()
 		{
 			// A recorder with no recorded commands would draw nothing, so the item is made empty
 			// at once instead of being queued for rasterization.
-			if (pYKj.fnjb.Count == 0)
+			if (Recorder.fnjb.Count == 0)
 			{
-				pYKj = null;
+				Recorder = null;
 				base.Axxb = 0;
 			}
 			else
@@ -45,7 +45,7 @@ namespace Nevron.Nov.Internal
 				DrawingThread.Enqueue(this);
 			}
 		}
-        internal void bYKj(int offsetX, int offsetY, CoreGraphics.CGImage image)
+        internal void SetImage(int offsetX, int offsetY, CoreGraphics.CGImage image)
 		{
 			// When dxxb is zero the item is no longer wanted, so the image is released here
 			// instead of being kept by an item that will not use it.
@@ -59,55 +59,55 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			this.SYKj = image;
+			this.Image = image;
 
 			// Once the image exists the recorded commands are no longer needed, so the recorder
 			// and the cache items it holds are released.
-			if (this.pYKj != null)
+			if (this.Recorder != null)
 			{
-				this.pYKj.lxKj();
-				this.pYKj = null;
+				this.Recorder.lxKj();
+				this.Recorder = null;
 			}
 
-			if (this.SYKj != null)
+			if (this.Image != null)
 			{
-				this.tYKj = offsetX;
-				this.UYKj = offsetY;
+				this.OffsetX = offsetX;
+				this.OffsetY = offsetY;
 				// Axxb holds the pixel count of the cropped image, which may be smaller than the
 				// Cxxb set from the full size.
-				base.Axxb = (int)this.SYKj.Width * (int)this.SYKj.Height;
+				base.Axxb = (int)this.Image.Width * (int)this.Image.Height;
 			}
 			else
 			{
 				base.Axxb = 0;
 			}
 		}
-        internal int nYKj
+        internal int Width
 		{
 			get
 			{
-				return rYKj.Width;
+				return Size.Width;
 			}
 		}
-        internal int OYKj
+        internal int Height
 		{
 			get
 			{
-				return rYKj.Height;
+				return Size.Height;
 			}
 		}
         /// <summary>
         /// Rasterizes the recorded commands into a bitmap of the item size, trims transparent
         /// borders and stores the result.
         /// </summary>
-        internal void hYKj()
+        internal void Rasterize()
 		{
 			if (base.dxxb == 0)
 			{
 				return;
 			}
 
-            IxKj recorder = this.pYKj;
+            IxKj recorder = this.Recorder;
 			if (recorder == null)
 			{
 				return;
@@ -115,8 +115,8 @@ namespace Nevron.Nov.Internal
 
 			try
 			{
-				int iWidth = this.rYKj.Width;
-				int iHeight = this.rYKj.Height;
+				int iWidth = this.Size.Width;
+				int iHeight = this.Size.Height;
 
 				using (CoreGraphics.CGBitmapContext context = new CoreGraphics.CGBitmapContext(IntPtr.Zero,
 																iWidth, iHeight,
@@ -125,7 +125,7 @@ namespace Nevron.Nov.Internal
 																NativeConvert.ColorSpace,
 																CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
 				{
-					using (CAKj graphics = new CAKj(context, this.QYKj, true))
+					using (CAKj graphics = new CAKj(context, this.Resolution, true))
 					{
 						graphics.Ad();
 						recorder.YMjb(graphics, NMatrix.Identity, null);
@@ -152,7 +152,7 @@ namespace Nevron.Nov.Internal
 					{
 						return;
 					}
-					this.bYKj(iCropX, iCropY, cropedImage);
+					this.SetImage(iCropX, iCropY, cropedImage);
 				}
 			}
 			catch (Exception ex)
@@ -310,16 +310,16 @@ namespace Nevron.Nov.Internal
 		/// </summary>
 		protected override void OA()
 		{
-			if (this.SYKj != null)
+			if (this.Image != null)
 			{
-				this.SYKj.Dispose();
-				this.SYKj = null;
+				this.Image.Dispose();
+				this.Image = null;
 			}
 
-			if (this.pYKj != null)
+			if (this.Recorder != null)
 			{
-				this.pYKj.lxKj();
-				this.pYKj = null;
+				this.Recorder.lxKj();
+				this.Recorder = null;
 			}
 
 			base.OA();
@@ -335,7 +335,7 @@ namespace Nevron.Nov.Internal
 
 		internal IxKj()
 		{
-            cacheItems = new NList<txKj>();
+            cacheItems = new NList<MacPaintCacheItem>();
 		}
 
 		#endregion
@@ -346,7 +346,7 @@ namespace Nevron.Nov.Internal
         /// Marks the nested cache item with vWxb and keeps it so lxKj can later call WWxb on each
         /// one; the nested item is replayed as a command.
         /// </summary>
-        public bool PaintCacheItem(txKj cacheItem, lxxb drawInfo)
+        public bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb drawInfo)
 		{
 			cacheItem.vWxb();
 			this.cacheItems.Add(cacheItem);
@@ -377,7 +377,7 @@ namespace Nevron.Nov.Internal
 
 		#region Fields
 
-		private NList<txKj>	cacheItems;
+		private NList<MacPaintCacheItem>	cacheItems;
 
 		#endregion
 
@@ -385,10 +385,10 @@ namespace Nevron.Nov.Internal
 
 		internal class nxKj : SAQb
 		{
-            private txKj cacheItem;
+            private MacPaintCacheItem cacheItem;
             private lxxb drawInfo; 
 
-            public nxKj(txKj cacheItem, lxxb drawInfo)
+            public nxKj(MacPaintCacheItem cacheItem, lxxb drawInfo)
 			{
 				this.cacheItem = cacheItem;
 				this.drawInfo = drawInfo;
@@ -411,7 +411,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache manager for the MAC platform
 	/// </summary>
-    internal class dxKj : bUxb<YYKj, vYKj, txKj>
+    internal class dxKj : bUxb<YYKj, vYKj, MacPaintCacheItem>
     {
         #region Overrides
 
@@ -437,7 +437,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache factory for the MAC platform
 	/// </summary>
-	internal class YYKj : Sxxb<txKj>
+	internal class YYKj : Sxxb<MacPaintCacheItem>
 	{
 		#region Create Cache Items
 
@@ -445,7 +445,7 @@ namespace Nevron.Nov.Internal
 		/// Records the visual into a new recorder and builds a cache item of the area size; any
 		/// failure is logged and gives null instead of an item.
 		/// </summary>
-		internal override txKj lA()
+		internal override MacPaintCacheItem lA()
 		{
 			try
 			{
@@ -457,7 +457,7 @@ namespace Nevron.Nov.Internal
                 NVisual pPaintVisual = this.MAYb;
                 IxKj pRecorder = recorder;
                 NRectangleI irectangle = base.GAYb;
-                return new txKj(bounds, pPaintVisual, pRecorder, irectangle.Size, this.pAYb.Resolution);
+                return new MacPaintCacheItem(bounds, pPaintVisual, pRecorder, irectangle.Size, this.pAYb.Resolution);
 			}
 			catch (Exception ex)
 			{
