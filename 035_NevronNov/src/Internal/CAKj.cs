@@ -478,7 +478,7 @@ namespace Nevron.Nov.Internal
 
             SbKj.SaveState();
             
-            IxKj visualRoot = YKKj.Recorder;
+            MacGraphicsRecorder visualRoot = YKKj.Recorder;
             CGImage img = YKKj.Image;
 
             double locX = lCKj.Qxxb.X;

@@ -4,7 +4,7 @@ namespace Nevron.Nov.Internal
 	/// Records what a page of a print document paints, to be replayed on the Quartz context of the
 	/// printer.
 	/// </summary>
-	internal class NCGGraphics2D : IxKj
+	internal class NCGGraphics2D : MacGraphicsRecorder
 	{
 	}
 }

@@ -13,7 +13,7 @@ namespace Nevron.Nov.Internal
 	/// </summary>
 	internal class MacPaintCacheItem : SWxb
 	{
-        internal IxKj Recorder;
+        internal MacGraphicsRecorder Recorder;
         internal double Resolution;
         internal NSizeI Size;
 
@@ -21,7 +21,7 @@ namespace Nevron.Nov.Internal
 		internal int OffsetX;
 		internal int OffsetY;
 
-        internal MacPaintCacheItem(SOxb bounds, NVisual visual, IxKj recorder, NSizeI size, double resolution)
+        internal MacPaintCacheItem(SOxb bounds, NVisual visual, MacGraphicsRecorder recorder, NSizeI size, double resolution)
 			: base(bounds, visual)
 		{
 			Recorder = recorder;
@@ -65,7 +65,7 @@ namespace Nevron.Nov.Internal
 			// and the cache items it holds are released.
 			if (this.Recorder != null)
 			{
-				this.Recorder.lxKj();
+				this.Recorder.ReleaseCacheItems();
 				this.Recorder = null;
 			}
 
@@ -107,7 +107,7 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-            IxKj recorder = this.Recorder;
+            MacGraphicsRecorder recorder = this.Recorder;
 			if (recorder == null)
 			{
 				return;
@@ -318,7 +318,7 @@ namespace Nevron.Nov.Internal
 
 			if (this.Recorder != null)
 			{
-				this.Recorder.lxKj();
+				this.Recorder.ReleaseCacheItems();
 				this.Recorder = null;
 			}
 
@@ -329,11 +329,11 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Data recorder for platform specific rendering
 	/// </summary>
-	internal class IxKj : xMjb, ICacheItemPainter
+	internal class MacGraphicsRecorder : xMjb, ICacheItemPainter
 	{
 		#region Constructor
 
-		internal IxKj()
+		internal MacGraphicsRecorder()
 		{
             cacheItems = new NList<MacPaintCacheItem>();
 		}
@@ -343,14 +343,14 @@ namespace Nevron.Nov.Internal
 		#region Public Methods
 
         /// <summary>
-        /// Marks the nested cache item with vWxb and keeps it so lxKj can later call WWxb on each
+        /// Marks the nested cache item with vWxb and keeps it so ReleaseCacheItems can later call WWxb on each
         /// one; the nested item is replayed as a command.
         /// </summary>
         public bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb drawInfo)
 		{
 			cacheItem.vWxb();
 			this.cacheItems.Add(cacheItem);
-			this.xC(new nxKj(cacheItem, drawInfo));
+			this.xC(new PaintCacheItemCommand(cacheItem, drawInfo));
 			return true;
 		}
 
@@ -361,7 +361,7 @@ namespace Nevron.Nov.Internal
 		/// <summary>
 		/// After this the list is null, so a second call does nothing.
 		/// </summary>
-		internal void lxKj()
+		internal void ReleaseCacheItems()
 		{
 			if (this.cacheItems != null)
 			{
@@ -381,14 +381,14 @@ namespace Nevron.Nov.Internal
 
 		#endregion
 
-		#region nxKj
+		#region PaintCacheItemCommand
 
-		internal class nxKj : SAQb
+		internal class PaintCacheItemCommand : SAQb
 		{
             private MacPaintCacheItem cacheItem;
             private lxxb drawInfo; 
 
-            public nxKj(MacPaintCacheItem cacheItem, lxxb drawInfo)
+            public PaintCacheItemCommand(MacPaintCacheItem cacheItem, lxxb drawInfo)
 			{
 				this.cacheItem = cacheItem;
 				this.drawInfo = drawInfo;
@@ -449,13 +449,13 @@ namespace Nevron.Nov.Internal
 		{
 			try
 			{
-                IxKj recorder = new IxKj();
+                MacGraphicsRecorder recorder = new MacGraphicsRecorder();
 				recorder.Ad();
                 SOxb bounds = base.tYxb(recorder);
 				recorder.YC();
                 
                 NVisual pPaintVisual = this.MAYb;
-                IxKj pRecorder = recorder;
+                MacGraphicsRecorder pRecorder = recorder;
                 NRectangleI irectangle = base.GAYb;
                 return new MacPaintCacheItem(bounds, pPaintVisual, pRecorder, irectangle.Size, this.pAYb.Resolution);
 			}
