@@ -6,16 +6,16 @@ using Nevron.Nov.Graphics;
 
 namespace Nevron.Nov.Internal
 {
-	internal class AxKj : lvxb<YYKj, vYKj, MacPaintCacheItem>
+	internal class AxKj : lvxb<MacPaintCacheItemFactory, vYKj, MacPaintCacheItem>
 	{
-		public AxKj(NWindow bxKj, dxKj CxKj)
+		public AxKj(NWindow bxKj, MacPaintCacheSettings CxKj)
 			: base(bxKj, CxKj, NApplication.xnhb)
 		{
 		}
 
-		internal override YYKj UA()
+		internal override MacPaintCacheItemFactory UA()
 		{
-			return new YYKj();
+			return new MacPaintCacheItemFactory();
 		}
 
 		internal override vYKj tA()
@@ -23,7 +23,7 @@ namespace Nevron.Nov.Internal
 			return new vYKj();
 		}
 	}
-	internal class vYKj : WbYb<YYKj, MacPaintCacheItem>
+	internal class vYKj : WbYb<MacPaintCacheItemFactory, MacPaintCacheItem>
 	{
         public vYKj()
         {

@@ -615,7 +615,7 @@ namespace Nevron.Nov.Internal
 
             if (PaintCache == null)
             {
-                PaintCache = new AxKj(Peer.HostedWindow, bUxb<YYKj, vYKj, MacPaintCacheItem>.xUxb<dxKj>(resolution));
+                PaintCache = new AxKj(Peer.HostedWindow, bUxb<MacPaintCacheItemFactory, vYKj, MacPaintCacheItem>.xUxb<MacPaintCacheSettings>(resolution));
             }
 
             return PaintCache;

@@ -411,7 +411,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache manager for the MAC platform
 	/// </summary>
-    internal class dxKj : bUxb<YYKj, vYKj, MacPaintCacheItem>
+    internal class MacPaintCacheSettings : bUxb<MacPaintCacheItemFactory, vYKj, MacPaintCacheItem>
     {
         #region Overrides
 
@@ -437,7 +437,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache factory for the MAC platform
 	/// </summary>
-	internal class YYKj : Sxxb<MacPaintCacheItem>
+	internal class MacPaintCacheItemFactory : Sxxb<MacPaintCacheItem>
 	{
 		#region Create Cache Items
 
