@@ -21,10 +21,10 @@ namespace Nevron.Nov.Internal
 		internal bool xbKj = true;
 		internal NMatrix YbKj;
 		internal NRegion ACKj;
-		internal OvKj bCKj;
-		internal hvKj CCKj;
-		internal EUKj dCKj;
-		internal OWKj ECKj;
+		internal QuartzRectangleDrawable bCKj;
+		internal QuartzEllipseDrawable CCKj;
+		internal QuartzPathDrawable dCKj;
+		internal QuartzLineSegmentDrawable ECKj;
 		internal NGraphicsPath fCKj;
 		internal QuartzGlyphSurface GCKj;
 		internal ImageCache hCKj;
@@ -48,10 +48,10 @@ namespace Nevron.Nov.Internal
 			rbKj = nativeResolution / 96.0;
 			YbKj = NMatrix.Identity;
 			ACKj = null;
-			bCKj = new OvKj(this);
-			CCKj = new hvKj(this);
-			dCKj = new EUKj(this);
-			ECKj = new OWKj(this);
+			bCKj = new QuartzRectangleDrawable(this);
+			CCKj = new QuartzEllipseDrawable(this);
+			dCKj = new QuartzPathDrawable(this);
+			ECKj = new QuartzLineSegmentDrawable(this);
 			fCKj = new NGraphicsPath();
 			GCKj = new QuartzGlyphSurface(hAxb.hCxb(), pbKj);
 
@@ -139,15 +139,15 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			bCKj.UvKj = toPerform;
+			bCKj.Rectangle = toPerform;
 			if (tbKj != null)
 			{
-				bCKj.MWKj();
+				bCKj.Fill();
 			}
 			
 			if (vbKj != null)
 			{
-				bCKj.xvKj();
+				bCKj.Stroke();
 			}
 		}
 
@@ -158,15 +158,15 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 			
-			CCKj.nvKj = toPerform;
+			CCKj.Rectangle = toPerform;
 			if (tbKj != null)
 			{
-				CCKj.MWKj();
+				CCKj.Fill();
 			}
 
 			if (vbKj != null)
 			{
-				CCKj.xvKj();
+				CCKj.Stroke();
 			}
 		}
 
@@ -180,15 +180,15 @@ namespace Nevron.Nov.Internal
 			// The native path is created per call and disposed after both the fill and the stroke
 			// pass.
 			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
-			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath, fillRule);
+			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath, fillRule);
 			if (tbKj != null)
 			{
-				dCKj.MWKj();
+				dCKj.Fill();
 			}
 
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -202,15 +202,15 @@ namespace Nevron.Nov.Internal
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath);
+			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath);
 			if (tbKj != null)
 			{
-				dCKj.MWKj();
+				dCKj.Fill();
 			}
 
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -224,15 +224,15 @@ namespace Nevron.Nov.Internal
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.rUKj((INGeometryObject)toPerform, false, pGPath);
+			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath);
 			if (tbKj != null)
 			{
-				dCKj.MWKj();
+				dCKj.Fill();
 			}
 			
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -248,10 +248,10 @@ namespace Nevron.Nov.Internal
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.rUKj((INGeometryObject)toPerform, true, pGPath);
+			dCKj.SetPath((INGeometryObject)toPerform, true, pGPath);
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -264,8 +264,8 @@ namespace Nevron.Nov.Internal
 				return;
 			}
 
-			ECKj.QWKj(ref toPerform);
-			ECKj.xvKj();
+			ECKj.SetLineSegment(ref toPerform);
+			ECKj.Stroke();
 		}
 
 		internal override void jd(NGraphicsPath toPerform, ENFillRule fillRule)
@@ -276,15 +276,15 @@ namespace Nevron.Nov.Internal
 			}
 
 			CGPath path = NativeConvert.ToCGPath(toPerform);
-			dCKj.rUKj(toPerform, path, fillRule);
+			dCKj.SetPath(toPerform, path, fillRule);
 			if (tbKj != null)
 			{
-				dCKj.MWKj();
+				dCKj.Fill();
 			}
 			
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			path.Dispose();
@@ -298,10 +298,10 @@ namespace Nevron.Nov.Internal
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
-			dCKj.rUKj((INGeometryObject)toPerform, true, pGPath);
+			dCKj.SetPath((INGeometryObject)toPerform, true, pGPath);
 			if (vbKj != null)
 			{
-				dCKj.xvKj();
+				dCKj.Stroke();
 			}
 
 			pGPath.Dispose();

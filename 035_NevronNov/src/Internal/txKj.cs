@@ -469,63 +469,63 @@ namespace Nevron.Nov.Internal
 		#endregion
 	}
 
-    internal sealed class hvKj : KWKj
+    internal sealed class QuartzEllipseDrawable : QuartzFilledDrawable
     {
-        internal NRectangle nvKj;
+        internal NRectangle Rectangle;
 
-        public hvKj(CAKj graphics)
+        public QuartzEllipseDrawable(CAKj graphics)
             : base(graphics)
         {
         }
 
-        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        protected override bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule fillRule)
         {
             path = new CoreGraphics.CGPath();
-            path.AddEllipseInRect(new CoreGraphics.CGRect(nvKj.X, nvKj.Y, nvKj.Width, nvKj.Height));
+            path.AddEllipseInRect(new CoreGraphics.CGRect(Rectangle.X, Rectangle.Y, Rectangle.Width, Rectangle.Height));
             fillRule = ENFillRule.Default;
             return true;
         }
 
-        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        protected override bool GetPath(hAxb visitor, out NGraphicsPath path)
         {
             path = visitor.SExb.lSx();
-            path.AddEllipse(new NEllipse(this.nvKj));
+            path.AddEllipse(new NEllipse(this.Rectangle));
             return true;
         }
 
-        protected override void bb()
+        protected override void FillNative()
         {
-            this.jWKj.FillEllipseInRect(new CoreGraphics.CGRect((float)this.nvKj.X, (float)this.nvKj.Y, (float)this.nvKj.Width, (float)this.nvKj.Height));
+            this.Context.FillEllipseInRect(new CoreGraphics.CGRect((float)this.Rectangle.X, (float)this.Rectangle.Y, (float)this.Rectangle.Width, (float)this.Rectangle.Height));
         }
 
-        protected override void xA()
+        protected override void StrokeNative()
         {
-            this.jWKj.StrokeEllipseInRect(new CoreGraphics.CGRect((float)this.nvKj.X, (float)this.nvKj.Y, (float)this.nvKj.Width, (float)this.nvKj.Height));
+            this.Context.StrokeEllipseInRect(new CoreGraphics.CGRect((float)this.Rectangle.X, (float)this.Rectangle.Y, (float)this.Rectangle.Width, (float)this.Rectangle.Height));
         }
 
-        protected override bool vA()
+        protected override bool HasOpenFigures()
         {
             return false;
         }
     }
 
-    internal abstract class KWKj : vvKj
+    internal abstract class QuartzFilledDrawable : QuartzDrawable
     {
         /// <summary>
         /// Lets gradients extend past their start and end points, so the whole clipped shape is
         /// covered and not only the span between the points.
         /// </summary>
         private const CoreGraphics.CGGradientDrawingOptions GradientDrawingOptions = CoreGraphics.CGGradientDrawingOptions.DrawsBeforeStartLocation | CoreGraphics.CGGradientDrawingOptions.DrawsAfterEndLocation;
-        protected abstract void bb();
-        internal KWKj(CAKj graphics)
+        protected abstract void FillNative();
+        internal QuartzFilledDrawable(CAKj graphics)
             : base(graphics)
         {
         }
 
-        internal void MWKj()
+        internal void Fill()
         {
-            xppb pBrush = this.IWKj.tbKj;
-            CoreGraphics.CGContext pContext = this.IWKj.SbKj;
+            xppb pBrush = this.Graphics.tbKj;
+            CoreGraphics.CGContext pContext = this.Graphics.SbKj;
 
             switch (pBrush.Epl)
             {
@@ -533,7 +533,7 @@ namespace Nevron.Nov.Internal
                     {
                         NColor color = ((nppb)pBrush).vppb;
                         pContext.SetFillColor(NativeConvert.ToCGColor(color));
-                        this.bb();
+                        this.FillNative();
                         return;
                     }
                 case ENBrushType.LinearGradient:
@@ -546,12 +546,12 @@ namespace Nevron.Nov.Internal
                             CoreGraphics.CGPoint start = new CoreGraphics.CGPoint((float)nstart.X, (float)nstart.Y);
                             CoreGraphics.CGPoint end = new CoreGraphics.CGPoint((float)nend.X, (float)nend.Y);
 
-                            // The clip from WA and the brush transform change the context state;
+                            // The clip from ClipToShape and the brush transform change the context state;
                             // saving and restoring keeps them from leaking into later drawing.
                             pContext.SaveState();
 
-                            this.WA();
-                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.IWKj.UbKj));
+                            this.ClipToShape();
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.UbKj));
                             pContext.DrawLinearGradient(gradient, start, end, GradientDrawingOptions);
                             pContext.RestoreState();
                         }
@@ -570,8 +570,8 @@ namespace Nevron.Nov.Internal
                             float radius = (float)pBrush2.IOpb;
 
                             pContext.SaveState();
-                            this.WA();
-                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.IWKj.UbKj));
+                            this.ClipToShape();
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.UbKj));
                             pContext.DrawRadialGradient(gradient,
                                             center,
                                             0.0f,
@@ -598,7 +598,7 @@ namespace Nevron.Nov.Internal
                         }
 
 
-                        CachedImage nTexture = this.IWKj.hCKj.Acquire(imageSource);
+                        CachedImage nTexture = this.Graphics.hCKj.Acquire(imageSource);
                         if (nTexture == null)
                             return;
 
@@ -607,7 +607,7 @@ namespace Nevron.Nov.Internal
                             NativeImage texture = nTexture.Image;
                             pContext.SaveState();
 
-                            this.WA();
+                            this.ClipToShape();
 
                             CoreGraphics.CGRect rectangle = new CoreGraphics.CGRect(0, 0, texture.Width, texture.Height);
 
@@ -615,7 +615,7 @@ namespace Nevron.Nov.Internal
                             // CoreGraphics draws images bottom-up relative to this context, then
                             // applies the brush transform.
                             NMatrix matrix = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
-                            matrix.Multiply(this.IWKj.UbKj);
+                            matrix.Multiply(this.Graphics.UbKj);
                             pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
 
                             if (mode != ENTileMode.Stretch)
@@ -646,19 +646,19 @@ namespace Nevron.Nov.Internal
     }
 
     // Draws the object on a quartz context
-    internal sealed class OWKj : vvKj
+    internal sealed class QuartzLineSegmentDrawable : QuartzDrawable
     {
         private NPoint startPoint;
         private NPoint endPoint;
         private CoreGraphics.CGPoint[] points;
         
-        internal OWKj(CAKj graphics)
+        internal QuartzLineSegmentDrawable(CAKj graphics)
             : base(graphics)
         {
             this.points = new CoreGraphics.CGPoint[2];
         }
 
-        internal void QWKj(ref NLineSegment lineSegment)
+        internal void SetLineSegment(ref NLineSegment lineSegment)
         {
             this.startPoint.X = lineSegment.StartX;
             this.startPoint.Y = lineSegment.StartY;
@@ -669,31 +669,31 @@ namespace Nevron.Nov.Internal
             this.points[1] = new CoreGraphics.CGPoint(lineSegment.EndX, lineSegment.EndY);
         }
 
-        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        protected override bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule fillRule)
         {
             throw new NotSupportedException();
         }
 
-        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        protected override bool GetPath(hAxb visitor, out NGraphicsPath path)
         {
             path = visitor.SExb.lSx();
             path.AddLineSegment(this.startPoint, this.endPoint);
             return true;
         }
 
-        protected override void xA()
+        protected override void StrokeNative()
         {
-            this.jWKj.StrokeLineSegments(this.points);
+            this.Context.StrokeLineSegments(this.points);
         }
 
-        protected override bool vA()
+        protected override bool HasOpenFigures()
         {
             return true;
         }
     }
 
     // Draws the object on a quartz context
-    internal sealed class EUKj : KWKj
+    internal sealed class QuartzPathDrawable : QuartzFilledDrawable
     {
         private NGraphicsPath graphicsPath;
         private bool? hasOpenFigures;
@@ -702,14 +702,14 @@ namespace Nevron.Nov.Internal
         private ENFillRule fillRule;
 		private int pathId;
 
-		internal EUKj(CAKj graphics)
+		internal QuartzPathDrawable(CAKj graphics)
             : base(graphics)
         {
         }
 
-        internal void rUKj(NGraphicsPath path, CoreGraphics.CGPath cgPath)
+        internal void SetPath(NGraphicsPath path, CoreGraphics.CGPath cgPath)
         {
-            this.pathId = this.IWKj.jCKj++;
+            this.pathId = this.Graphics.jCKj++;
             this.nativePath = cgPath;
             this.graphicsPath = path;
             this.geometry = null;
@@ -717,9 +717,9 @@ namespace Nevron.Nov.Internal
             this.fillRule = ENFillRule.Default;
         }
 
-        internal void rUKj(NGraphicsPath path, CoreGraphics.CGPath cgPath, ENFillRule rule)
+        internal void SetPath(NGraphicsPath path, CoreGraphics.CGPath cgPath, ENFillRule rule)
         {
-            this.pathId = this.IWKj.jCKj++;
+            this.pathId = this.Graphics.jCKj++;
             this.nativePath = cgPath;
             this.graphicsPath = path;
             this.geometry = null;
@@ -727,9 +727,9 @@ namespace Nevron.Nov.Internal
             this.fillRule = rule;
         }
 
-        internal void rUKj(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath)
+        internal void SetPath(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath)
         {
-            this.pathId = this.IWKj.jCKj++;
+            this.pathId = this.Graphics.jCKj++;
             this.nativePath = cgPath;
             this.graphicsPath = null;
             this.geometry = geometryObject;
@@ -737,9 +737,9 @@ namespace Nevron.Nov.Internal
             this.fillRule = ENFillRule.Default;
         }
 
-        internal void rUKj(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath, ENFillRule rule)
+        internal void SetPath(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath, ENFillRule rule)
         {
-            this.pathId = this.IWKj.jCKj++;
+            this.pathId = this.Graphics.jCKj++;
             this.nativePath = cgPath;
             this.graphicsPath = null;
             this.geometry = geometryObject;
@@ -747,14 +747,14 @@ namespace Nevron.Nov.Internal
             this.fillRule = rule;
         }
 
-        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule rule)
+        protected override bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule rule)
         {
             path = this.nativePath;
             rule = fillRule;
             return false;
         }
 
-        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        protected override bool GetPath(hAxb visitor, out NGraphicsPath path)
         {
             if (this.graphicsPath != null)
             {
@@ -769,34 +769,34 @@ namespace Nevron.Nov.Internal
             }
         }
 
-        protected override void bb()
+        protected override void FillNative()
         {
-            this.jWKj.BeginPath();
-            this.jWKj.AddPath(this.nativePath);
-            // KCKj records which path was last set on the context; WA sets it to -1 because the
+            this.Context.BeginPath();
+            this.Context.AddPath(this.nativePath);
+            // KCKj records which path was last set on the context; ClipToShape sets it to -1 because the
             // clip path replaces it.
-            this.IWKj.KCKj = this.pathId;
+            this.Graphics.KCKj = this.pathId;
 
             // ENFillRule.Default uses the even-odd rule; any other rule uses nonzero winding.
             if (fillRule == ENFillRule.Default)
-                this.jWKj.EOFillPath();
+                this.Context.EOFillPath();
             else
-                this.jWKj.FillPath();
+                this.Context.FillPath();
         }
 
-        protected override void xA()
+        protected override void StrokeNative()
         {
-            this.jWKj.BeginPath();
-            this.jWKj.AddPath(this.nativePath);
-            this.IWKj.KCKj = this.pathId;
-            this.jWKj.StrokePath();
+            this.Context.BeginPath();
+            this.Context.AddPath(this.nativePath);
+            this.Graphics.KCKj = this.pathId;
+            this.Context.StrokePath();
         }
 
         /// <summary>
         /// Computed once from the graphics path and cached; geometry overloads pass the value in,
         /// so graphicsPath is not read for them.
         /// </summary>
-        protected override bool vA()
+        protected override bool HasOpenFigures()
         {
             if (!this.hasOpenFigures.HasValue)
             {
@@ -807,59 +807,59 @@ namespace Nevron.Nov.Internal
     }
 
     // Draws an object
-    internal abstract class vvKj
+    internal abstract class QuartzDrawable
     {
-        internal CAKj IWKj;
-        internal CoreGraphics.CGContext jWKj;
-        protected abstract void xA();
-        protected abstract bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule);
-        protected abstract bool YA(hAxb visitor, out NGraphicsPath path);
-        protected abstract bool vA();
-        public vvKj(CAKj graphics)
+        internal CAKj Graphics;
+        internal CoreGraphics.CGContext Context;
+        protected abstract void StrokeNative();
+        protected abstract bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule fillRule);
+        protected abstract bool GetPath(hAxb visitor, out NGraphicsPath path);
+        protected abstract bool HasOpenFigures();
+        public QuartzDrawable(CAKj graphics)
         {
-            this.IWKj = graphics;
-            this.jWKj = graphics.SbKj;
+            this.Graphics = graphics;
+            this.Context = graphics.SbKj;
         }
 
         /// <summary>
         /// Strokes with the native pen when the pen allows it; otherwise the pen outline is built
         /// as a path and filled with the pen brush.
         /// </summary>
-        internal void xvKj()
+        internal void Stroke()
         {
-            bool closed = this.vA();
+            bool closed = this.HasOpenFigures();
             ENLineCap cap = ENLineCap.Flat;
             if (this.CanStrokeNatively(closed, out cap))
             {
                 // Pen settings are applied only when xbKj is set and the flag is cleared
                 // afterwards, so repeated strokes with one pen skip the setup.
-                if (this.IWKj.xbKj)
+                if (this.Graphics.xbKj)
                 {
                     this.ApplyPen( cap);
-                    this.IWKj.xbKj = false;
+                    this.Graphics.xbKj = false;
                 }
-                this.xA();
+                this.StrokeNative();
                 return;
             }
             hAxb iVisitor = hAxb.hCxb();
             NGraphicsPath path;
-            bool bCreated = this.YA(iVisitor, out path);
+            bool bCreated = this.GetPath(iVisitor, out path);
             NGraphicsPath outlinedPath = iVisitor.SExb.lSx();
             // Builds the stroke outline with a tolerance of 0.25; the outline is then filled with
             // the pen brush using the Conjugate rule.
-            path.dInb(iVisitor, this.IWKj.vbKj, 0.25, outlinedPath);
+            path.dInb(iVisitor, this.Graphics.vbKj, 0.25, outlinedPath);
             using (CoreGraphics.CGPath pathx = NativeConvert.ToCGPath(outlinedPath))
             {
-                xppb solidBrush = this.IWKj.tbKj;
-                EUKj drawable = new EUKj(this.IWKj);
+                xppb solidBrush = this.Graphics.tbKj;
+                QuartzPathDrawable drawable = new QuartzPathDrawable(this.Graphics);
                 // The current brush is swapped for the pen brush only while the outline is filled,
                 // then put back.
-                this.IWKj.tbKj = this.IWKj.vbKj.vMpb;
-                drawable.rUKj(outlinedPath, pathx, ENFillRule.Conjugate);
-                drawable.MWKj( );
-                this.IWKj.tbKj = solidBrush;
+                this.Graphics.tbKj = this.Graphics.vbKj.vMpb;
+                drawable.SetPath(outlinedPath, pathx, ENFillRule.Conjugate);
+                drawable.Fill( );
+                this.Graphics.tbKj = solidBrush;
             }
-            // Paths taken from the pool are returned; the source path is returned only when YA
+            // Paths taken from the pool are returned; the source path is returned only when GetPath
             // created it.
             iVisitor.SExb.MSx(outlinedPath);
             if (bCreated)
@@ -870,8 +870,8 @@ namespace Nevron.Nov.Internal
 
         private void ApplyPen( ENLineCap lineCap)
         {
-            vKpb pen = this.IWKj.vbKj;
-            CoreGraphics.CGContext context = this.IWKj.SbKj;
+            vKpb pen = this.Graphics.vbKj;
+            CoreGraphics.CGContext context = this.Graphics.SbKj;
 
             nppb solidBrush = (nppb)pen.lMpb;
             context.SetStrokeColor(NativeConvert.ToCGColor(solidBrush.vppb));
@@ -921,7 +921,7 @@ namespace Nevron.Nov.Internal
 
         private bool CanStrokeNatively(bool closed, out ENLineCap lineCap)
         {
-            vKpb pen = this.IWKj.vbKj;
+            vKpb pen = this.Graphics.vbKj;
             // Only a solid pen brush can be stroked natively; other brushes go through the filled
             // outline.
             if (!(pen.vMpb is nppb))
@@ -960,24 +960,24 @@ namespace Nevron.Nov.Internal
             return true;
         }
 
-        protected virtual void WA()
+        protected virtual void ClipToShape()
         {
             CoreGraphics.CGPath path;
             ENFillRule rule;
-            bool closePath = this.Ab(out path, out rule);
-            this.jWKj.BeginPath();
-            this.jWKj.AddPath(path);
-            this.IWKj.KCKj = -1;
+            bool closePath = this.GetNativePath(out path, out rule);
+            this.Context.BeginPath();
+            this.Context.AddPath(path);
+            this.Graphics.KCKj = -1;
             if (rule == ENFillRule.Default)
             {
-                this.jWKj.EOClip();
+                this.Context.EOClip();
             }
             else
             {
-                this.jWKj.Clip();
+                this.Context.Clip();
             }
 
-            // Ab returns true when it created a new path that must be disposed here; a path owned
+            // GetNativePath returns true when it created a new path that must be disposed here; a path owned
             // by the drawable is left alone.
             if (closePath)
             {
@@ -986,48 +986,48 @@ namespace Nevron.Nov.Internal
         }
     }
 
-    internal sealed class OvKj : KWKj
+    internal sealed class QuartzRectangleDrawable : QuartzFilledDrawable
     {
-        internal NRectangle UvKj;
+        internal NRectangle Rectangle;
 
-        public OvKj(CAKj graphics)
+        public QuartzRectangleDrawable(CAKj graphics)
             : base(graphics)
         {
         }
 
-        protected override bool Ab(out CoreGraphics.CGPath path, out ENFillRule fillRule)
+        protected override bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule fillRule)
         {
-            path = NativeConvert.ToCGPath(ref this.UvKj);
+            path = NativeConvert.ToCGPath(ref this.Rectangle);
             fillRule = ENFillRule.Default;
             return true;
         }
 
-        protected override bool YA(hAxb visitor, out NGraphicsPath path)
+        protected override bool GetPath(hAxb visitor, out NGraphicsPath path)
         {
             path = visitor.SExb.lSx();
-            path.AddRectangle(this.UvKj);
+            path.AddRectangle(this.Rectangle);
             return true;
         }
 
-        protected override void bb()
+        protected override void FillNative()
         {
-            this.jWKj.FillRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+            this.Context.FillRect(new CoreGraphics.CGRect((float)this.Rectangle.X, (float)this.Rectangle.Y, (float)this.Rectangle.Width, (float)this.Rectangle.Height));
         }
 
-        protected override void xA()
+        protected override void StrokeNative()
         {
-            this.jWKj.StrokeRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+            this.Context.StrokeRect(new CoreGraphics.CGRect((float)this.Rectangle.X, (float)this.Rectangle.Y, (float)this.Rectangle.Width, (float)this.Rectangle.Height));
         }
 
         /// <summary>
         /// A rectangle clip needs no path, so this skips building one.
         /// </summary>
-        protected override void WA()
+        protected override void ClipToShape()
         {
-            this.jWKj.ClipToRect(new CoreGraphics.CGRect((float)this.UvKj.X, (float)this.UvKj.Y, (float)this.UvKj.Width, (float)this.UvKj.Height));
+            this.Context.ClipToRect(new CoreGraphics.CGRect((float)this.Rectangle.X, (float)this.Rectangle.Y, (float)this.Rectangle.Width, (float)this.Rectangle.Height));
         }
 
-        protected override bool vA()
+        protected override bool HasOpenFigures()
         {
             return false;
         }
