@@ -26,7 +26,7 @@ namespace Nevron.Nov.Internal
 
 		private NSTrackingArea TrackingArea;
 
-		private AxKj PaintCache;
+		private MacPaintCache PaintCache;
 
 		private MacViewPeerBase Peer;
 
@@ -121,9 +121,9 @@ namespace Nevron.Nov.Internal
 			// everything instead of only the changed areas.
 			if (flag)
 			{
-				NWindow gE = Peer.HostedWindow;
-				NSize size = gE.Size;
-				gE.Invalidate(new NRectangle(0.0, 0.0, size.Width, size.Height));
+				NWindow window = Peer.HostedWindow;
+				NSize size = window.Size;
+				window.Invalidate(new NRectangle(0.0, 0.0, size.Width, size.Height));
 			}
 
 			return BackBuffer;
@@ -166,10 +166,10 @@ namespace Nevron.Nov.Internal
 
 				double resolution = Peer.HostedWindow.Resolution;
 				bool enableAsyncPainting = allowAsyncPainting && NApplication.EnableMultiThreadedPainting;
-				AxKj axKj = GetPaintCache(resolution);
+				MacPaintCache paintCache = GetPaintCache(resolution);
 				// The cache's begin and end calls are paired in a finally, so an exception still
 				// ends the pass.
-				axKj?.rvxb(enableAsyncPainting);
+				paintCache?.rvxb(enableAsyncPainting);
 				dpxb userData;
 				try
 				{
@@ -189,7 +189,7 @@ namespace Nevron.Nov.Internal
 					nGraphics2D.Ad();
 					try
 					{
-						userData = Peer.Paint(nGraphics2D, resolution, axKj);
+						userData = Peer.Paint(nGraphics2D, resolution, paintCache);
 					}
 					finally
 					{
@@ -198,7 +198,7 @@ namespace Nevron.Nov.Internal
 				}
 				finally
 				{
-					axKj?.tvxb(enableAsyncPainting);
+					paintCache?.tvxb(enableAsyncPainting);
 				}
 
 				if (userData != null)
@@ -597,7 +597,7 @@ namespace Nevron.Nov.Internal
             TrackingArea = null;
         }
 
-        internal AxKj GetPaintCache(double resolution)
+        internal MacPaintCache GetPaintCache(double resolution)
         {
             // With the cache disabled, an existing cache is dropped. The later checks are then
             // always skipped.
@@ -615,7 +615,7 @@ namespace Nevron.Nov.Internal
 
             if (PaintCache == null)
             {
-                PaintCache = new AxKj(Peer.HostedWindow, bUxb<MacPaintCacheItemFactory, vYKj, MacPaintCacheItem>.xUxb<MacPaintCacheSettings>(resolution));
+                PaintCache = new MacPaintCache(Peer.HostedWindow, bUxb<MacPaintCacheItemFactory, MacPaintCachePainter, MacPaintCacheItem>.xUxb<MacPaintCacheSettings>(resolution));
             }
 
             return PaintCache;

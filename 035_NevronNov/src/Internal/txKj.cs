@@ -411,7 +411,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Cache manager for the MAC platform
 	/// </summary>
-    internal class MacPaintCacheSettings : bUxb<MacPaintCacheItemFactory, vYKj, MacPaintCacheItem>
+    internal class MacPaintCacheSettings : bUxb<MacPaintCacheItemFactory, MacPaintCachePainter, MacPaintCacheItem>
     {
         #region Overrides
 
