@@ -125,7 +125,7 @@ namespace Nevron.Nov.Internal
 																NativeConvert.ColorSpace,
 																CoreGraphics.CGBitmapFlags.PremultipliedFirst | CoreGraphics.CGBitmapFlags.ByteOrder32Little))
 				{
-					using (CAKj graphics = new CAKj(context, this.Resolution, true))
+					using (QuartzGraphics graphics = new QuartzGraphics(context, this.Resolution, true))
 					{
 						graphics.Ad();
 						recorder.YMjb(graphics, NMatrix.Identity, null);
@@ -473,7 +473,7 @@ namespace Nevron.Nov.Internal
     {
         internal NRectangle Rectangle;
 
-        public QuartzEllipseDrawable(CAKj graphics)
+        public QuartzEllipseDrawable(QuartzGraphics graphics)
             : base(graphics)
         {
         }
@@ -517,15 +517,15 @@ namespace Nevron.Nov.Internal
         /// </summary>
         private const CoreGraphics.CGGradientDrawingOptions GradientDrawingOptions = CoreGraphics.CGGradientDrawingOptions.DrawsBeforeStartLocation | CoreGraphics.CGGradientDrawingOptions.DrawsAfterEndLocation;
         protected abstract void FillNative();
-        internal QuartzFilledDrawable(CAKj graphics)
+        internal QuartzFilledDrawable(QuartzGraphics graphics)
             : base(graphics)
         {
         }
 
         internal void Fill()
         {
-            xppb pBrush = this.Graphics.tbKj;
-            CoreGraphics.CGContext pContext = this.Graphics.SbKj;
+            xppb pBrush = this.Graphics.Brush;
+            CoreGraphics.CGContext pContext = this.Graphics.Context;
 
             switch (pBrush.Epl)
             {
@@ -551,7 +551,7 @@ namespace Nevron.Nov.Internal
                             pContext.SaveState();
 
                             this.ClipToShape();
-                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.UbKj));
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.BrushTransform));
                             pContext.DrawLinearGradient(gradient, start, end, GradientDrawingOptions);
                             pContext.RestoreState();
                         }
@@ -571,7 +571,7 @@ namespace Nevron.Nov.Internal
 
                             pContext.SaveState();
                             this.ClipToShape();
-                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.UbKj));
+                            pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref this.Graphics.BrushTransform));
                             pContext.DrawRadialGradient(gradient,
                                             center,
                                             0.0f,
@@ -598,7 +598,7 @@ namespace Nevron.Nov.Internal
                         }
 
 
-                        CachedImage nTexture = this.Graphics.hCKj.Acquire(imageSource);
+                        CachedImage nTexture = this.Graphics.ImageCache.Acquire(imageSource);
                         if (nTexture == null)
                             return;
 
@@ -615,7 +615,7 @@ namespace Nevron.Nov.Internal
                             // CoreGraphics draws images bottom-up relative to this context, then
                             // applies the brush transform.
                             NMatrix matrix = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(rectangle.X + rectangle.Width / 2, rectangle.Y + rectangle.Height / 2));
-                            matrix.Multiply(this.Graphics.UbKj);
+                            matrix.Multiply(this.Graphics.BrushTransform);
                             pContext.ConcatCTM(NativeConvert.ToCGAffineTransform(ref matrix));
 
                             if (mode != ENTileMode.Stretch)
@@ -652,7 +652,7 @@ namespace Nevron.Nov.Internal
         private NPoint endPoint;
         private CoreGraphics.CGPoint[] points;
         
-        internal QuartzLineSegmentDrawable(CAKj graphics)
+        internal QuartzLineSegmentDrawable(QuartzGraphics graphics)
             : base(graphics)
         {
             this.points = new CoreGraphics.CGPoint[2];
@@ -702,14 +702,14 @@ namespace Nevron.Nov.Internal
         private ENFillRule fillRule;
 		private int pathId;
 
-		internal QuartzPathDrawable(CAKj graphics)
+		internal QuartzPathDrawable(QuartzGraphics graphics)
             : base(graphics)
         {
         }
 
         internal void SetPath(NGraphicsPath path, CoreGraphics.CGPath cgPath)
         {
-            this.pathId = this.Graphics.jCKj++;
+            this.pathId = this.Graphics.NextPathId++;
             this.nativePath = cgPath;
             this.graphicsPath = path;
             this.geometry = null;
@@ -719,7 +719,7 @@ namespace Nevron.Nov.Internal
 
         internal void SetPath(NGraphicsPath path, CoreGraphics.CGPath cgPath, ENFillRule rule)
         {
-            this.pathId = this.Graphics.jCKj++;
+            this.pathId = this.Graphics.NextPathId++;
             this.nativePath = cgPath;
             this.graphicsPath = path;
             this.geometry = null;
@@ -729,7 +729,7 @@ namespace Nevron.Nov.Internal
 
         internal void SetPath(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath)
         {
-            this.pathId = this.Graphics.jCKj++;
+            this.pathId = this.Graphics.NextPathId++;
             this.nativePath = cgPath;
             this.graphicsPath = null;
             this.geometry = geometryObject;
@@ -739,7 +739,7 @@ namespace Nevron.Nov.Internal
 
         internal void SetPath(INGeometryObject geometryObject, bool isOpen, CoreGraphics.CGPath cgPath, ENFillRule rule)
         {
-            this.pathId = this.Graphics.jCKj++;
+            this.pathId = this.Graphics.NextPathId++;
             this.nativePath = cgPath;
             this.graphicsPath = null;
             this.geometry = geometryObject;
@@ -773,9 +773,9 @@ namespace Nevron.Nov.Internal
         {
             this.Context.BeginPath();
             this.Context.AddPath(this.nativePath);
-            // KCKj records which path was last set on the context; ClipToShape sets it to -1 because the
+            // LastPathId records which path was last set on the context; ClipToShape sets it to -1 because the
             // clip path replaces it.
-            this.Graphics.KCKj = this.pathId;
+            this.Graphics.LastPathId = this.pathId;
 
             // ENFillRule.Default uses the even-odd rule; any other rule uses nonzero winding.
             if (fillRule == ENFillRule.Default)
@@ -788,7 +788,7 @@ namespace Nevron.Nov.Internal
         {
             this.Context.BeginPath();
             this.Context.AddPath(this.nativePath);
-            this.Graphics.KCKj = this.pathId;
+            this.Graphics.LastPathId = this.pathId;
             this.Context.StrokePath();
         }
 
@@ -809,16 +809,16 @@ namespace Nevron.Nov.Internal
     // Draws an object
     internal abstract class QuartzDrawable
     {
-        internal CAKj Graphics;
+        internal QuartzGraphics Graphics;
         internal CoreGraphics.CGContext Context;
         protected abstract void StrokeNative();
         protected abstract bool GetNativePath(out CoreGraphics.CGPath path, out ENFillRule fillRule);
         protected abstract bool GetPath(hAxb visitor, out NGraphicsPath path);
         protected abstract bool HasOpenFigures();
-        public QuartzDrawable(CAKj graphics)
+        public QuartzDrawable(QuartzGraphics graphics)
         {
             this.Graphics = graphics;
-            this.Context = graphics.SbKj;
+            this.Context = graphics.Context;
         }
 
         /// <summary>
@@ -831,12 +831,12 @@ namespace Nevron.Nov.Internal
             ENLineCap cap = ENLineCap.Flat;
             if (this.CanStrokeNatively(closed, out cap))
             {
-                // Pen settings are applied only when xbKj is set and the flag is cleared
+                // Pen settings are applied only when PenChanged is set and the flag is cleared
                 // afterwards, so repeated strokes with one pen skip the setup.
-                if (this.Graphics.xbKj)
+                if (this.Graphics.PenChanged)
                 {
                     this.ApplyPen( cap);
-                    this.Graphics.xbKj = false;
+                    this.Graphics.PenChanged = false;
                 }
                 this.StrokeNative();
                 return;
@@ -847,17 +847,17 @@ namespace Nevron.Nov.Internal
             NGraphicsPath outlinedPath = iVisitor.SExb.lSx();
             // Builds the stroke outline with a tolerance of 0.25; the outline is then filled with
             // the pen brush using the Conjugate rule.
-            path.dInb(iVisitor, this.Graphics.vbKj, 0.25, outlinedPath);
+            path.dInb(iVisitor, this.Graphics.Pen, 0.25, outlinedPath);
             using (CoreGraphics.CGPath pathx = NativeConvert.ToCGPath(outlinedPath))
             {
-                xppb solidBrush = this.Graphics.tbKj;
+                xppb solidBrush = this.Graphics.Brush;
                 QuartzPathDrawable drawable = new QuartzPathDrawable(this.Graphics);
                 // The current brush is swapped for the pen brush only while the outline is filled,
                 // then put back.
-                this.Graphics.tbKj = this.Graphics.vbKj.vMpb;
+                this.Graphics.Brush = this.Graphics.Pen.vMpb;
                 drawable.SetPath(outlinedPath, pathx, ENFillRule.Conjugate);
                 drawable.Fill( );
-                this.Graphics.tbKj = solidBrush;
+                this.Graphics.Brush = solidBrush;
             }
             // Paths taken from the pool are returned; the source path is returned only when GetPath
             // created it.
@@ -870,8 +870,8 @@ namespace Nevron.Nov.Internal
 
         private void ApplyPen( ENLineCap lineCap)
         {
-            vKpb pen = this.Graphics.vbKj;
-            CoreGraphics.CGContext context = this.Graphics.SbKj;
+            vKpb pen = this.Graphics.Pen;
+            CoreGraphics.CGContext context = this.Graphics.Context;
 
             nppb solidBrush = (nppb)pen.lMpb;
             context.SetStrokeColor(NativeConvert.ToCGColor(solidBrush.vppb));
@@ -921,7 +921,7 @@ namespace Nevron.Nov.Internal
 
         private bool CanStrokeNatively(bool closed, out ENLineCap lineCap)
         {
-            vKpb pen = this.Graphics.vbKj;
+            vKpb pen = this.Graphics.Pen;
             // Only a solid pen brush can be stroked natively; other brushes go through the filled
             // outline.
             if (!(pen.vMpb is nppb))
@@ -967,7 +967,7 @@ namespace Nevron.Nov.Internal
             bool closePath = this.GetNativePath(out path, out rule);
             this.Context.BeginPath();
             this.Context.AddPath(path);
-            this.Graphics.KCKj = -1;
+            this.Graphics.LastPathId = -1;
             if (rule == ENFillRule.Default)
             {
                 this.Context.EOClip();
@@ -990,7 +990,7 @@ namespace Nevron.Nov.Internal
     {
         internal NRectangle Rectangle;
 
-        public QuartzRectangleDrawable(CAKj graphics)
+        public QuartzRectangleDrawable(QuartzGraphics graphics)
             : base(graphics)
         {
         }

@@ -181,7 +181,7 @@ namespace Nevron.Nov.Internal
 					}
 					else
 					{
-						nGraphics2D = new CAKj(nSGraphicsContext.GraphicsPort, resolution, true);
+						nGraphics2D = new QuartzGraphics(nSGraphicsContext.GraphicsPort, resolution, true);
 					}
 
 					// Ad and YC bracket the paint, and YC runs in a finally even when Paint

@@ -6,7 +6,7 @@ namespace Nevron.Nov.Internal
 	/// <summary>
 	/// Graphics over the Quartz context of a paint device, such as a printed page.
 	/// </summary>
-	internal class NPaintDeviceGraphics : CAKj
+	internal class NPaintDeviceGraphics : QuartzGraphics
 	{
 		internal NPaintDeviceGraphics(CGContext context, double nativeResolution, bool applyDeviceScaling)
 			: base(context, nativeResolution, applyDeviceScaling)

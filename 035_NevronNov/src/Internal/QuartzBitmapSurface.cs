@@ -93,7 +93,7 @@ namespace Nevron.Nov.Internal
 						colorSpace, 
 						CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
 
-					using (CAKj inputGraphics = new CAKj(m_Context, m_Resolution, true))
+					using (QuartzGraphics inputGraphics = new QuartzGraphics(m_Context, m_Resolution, true))
 					{
 						inputGraphics.Ad();
 						inputGraphics.Ud(pWfE);

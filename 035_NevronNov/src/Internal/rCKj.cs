@@ -19,9 +19,9 @@ namespace Nevron.Nov.Internal
 			CdKj = new jdKj(target, nativeResolution);
 		}
 
-		public bool PaintCacheItem(MacPaintCacheItem YKKj, lxxb vCKj)
+		public bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb placement)
 		{
-			xC(new ddKj(YKKj, vCKj));
+			xC(new ddKj(cacheItem, placement));
 			return true;
 		}
 
@@ -149,12 +149,12 @@ namespace Nevron.Nov.Internal
 			private void MdKj()
 			{
 				// The painter is created when the work starts and disposed when it ends.
-				YGjb = new CAKj(OdKj, pdKj, applyDeviceScaling: true);
+				YGjb = new QuartzGraphics(OdKj, pdKj, applyDeviceScaling: true);
 			}
 
 			private void ndKj()
 			{
-				((CAKj)(object)YGjb).Dispose();
+				((QuartzGraphics)(object)YGjb).Dispose();
 			}
 		}
 	}

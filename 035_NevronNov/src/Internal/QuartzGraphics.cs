@@ -8,31 +8,31 @@ using Nevron.Nov.DataStructures;
 
 namespace Nevron.Nov.Internal
 {
-	internal class CAKj : NGraphics2D, IDisposable, ICacheItemPainter
+	internal class QuartzGraphics : NGraphics2D, IDisposable, ICacheItemPainter
 	{
-		internal double pbKj;
-		internal double QbKj;
-		internal double rbKj;
-		internal CGContext SbKj;
-		internal xppb tbKj;
-		internal vKpb vbKj;
-		internal NMatrix UbKj = NMatrix.Identity;
-		internal NMatrix WbKj = NMatrix.Identity;
-		internal bool xbKj = true;
-		internal NMatrix YbKj;
-		internal NRegion ACKj;
-		internal QuartzRectangleDrawable bCKj;
-		internal QuartzEllipseDrawable CCKj;
-		internal QuartzPathDrawable dCKj;
-		internal QuartzLineSegmentDrawable ECKj;
-		internal NGraphicsPath fCKj;
-		internal QuartzGlyphSurface GCKj;
-		internal ImageCache hCKj;
-		internal TextPaintMode ICKj;
-		internal int jCKj;
-		internal int KCKj = -1;
-		internal lxxb lCKj;
-		internal NStack<lxxb> MCKj = new NStack<lxxb>();
+		internal double NativeResolution;
+		internal double FromNativeScale;
+		internal double ToNativeScale;
+		internal CGContext Context;
+		internal xppb Brush;
+		internal vKpb Pen;
+		internal NMatrix BrushTransform = NMatrix.Identity;
+		internal NMatrix PenTransform = NMatrix.Identity;
+		internal bool PenChanged = true;
+		internal NMatrix Transform;
+		internal NRegion ClipRegion;
+		internal QuartzRectangleDrawable RectangleDrawable;
+		internal QuartzEllipseDrawable EllipseDrawable;
+		internal QuartzPathDrawable PathDrawable;
+		internal QuartzLineSegmentDrawable LineSegmentDrawable;
+		internal NGraphicsPath GlyphPath;
+		internal QuartzGlyphSurface GlyphSurface;
+		internal ImageCache ImageCache;
+		internal TextPaintMode TextPaintMode;
+		internal int NextPathId;
+		internal int LastPathId = -1;
+		internal lxxb Placement;
+		internal NStack<lxxb> PlacementStack = new NStack<lxxb>();
         private bool nCKj;
         private bool OCKj;
 
@@ -40,30 +40,30 @@ namespace Nevron.Nov.Internal
         /// Native graphics context; nativeResolution is pixels per inch, so at 192 the 96-to-native
         /// factor is 2.0 and the inverse is 0.5.
         /// </summary>
-        internal CAKj(CGContext context, double nativeResolution, bool applyDeviceScaling)
+        internal QuartzGraphics(CGContext context, double nativeResolution, bool applyDeviceScaling)
 		{
-			SbKj = context;
-			pbKj = nativeResolution;
-			QbKj = 96.0 / nativeResolution;
-			rbKj = nativeResolution / 96.0;
-			YbKj = NMatrix.Identity;
-			ACKj = null;
-			bCKj = new QuartzRectangleDrawable(this);
-			CCKj = new QuartzEllipseDrawable(this);
-			dCKj = new QuartzPathDrawable(this);
-			ECKj = new QuartzLineSegmentDrawable(this);
-			fCKj = new NGraphicsPath();
-			GCKj = new QuartzGlyphSurface(hAxb.hCxb(), pbKj);
+			Context = context;
+			NativeResolution = nativeResolution;
+			FromNativeScale = 96.0 / nativeResolution;
+			ToNativeScale = nativeResolution / 96.0;
+			Transform = NMatrix.Identity;
+			ClipRegion = null;
+			RectangleDrawable = new QuartzRectangleDrawable(this);
+			EllipseDrawable = new QuartzEllipseDrawable(this);
+			PathDrawable = new QuartzPathDrawable(this);
+			LineSegmentDrawable = new QuartzLineSegmentDrawable(this);
+			GlyphPath = new NGraphicsPath();
+			GlyphSurface = new QuartzGlyphSurface(hAxb.hCxb(), NativeResolution);
 
 			// With device scaling, later coordinates are in 96-per-inch units and the context
 			// scales them up, e.g. x=10 lands at native x=20 at 192.
 			if (applyDeviceScaling)
 			{
 				NMatrix nMatrix = NMatrix.Identity;
-				nMatrix.Scale(rbKj, rbKj);
-				SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref nMatrix));
+				nMatrix.Scale(ToNativeScale, ToNativeScale);
+				Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref nMatrix));
 			}
-			hCKj = ImageCache.Instance;
+			ImageCache = ImageCache.Instance;
 		}
 
 		public void Dispose()
@@ -73,7 +73,7 @@ namespace Nevron.Nov.Internal
 			if (!OCKj || !nCKj)
 			{
 				OCKj = true;
-				nbKj(true);
+				ReleaseResources(true);
 				nCKj = true;
 				GC.SuppressFinalize(this);
 			}
@@ -81,28 +81,28 @@ namespace Nevron.Nov.Internal
 
 		internal override void Ad()
 		{
-			SbKj.SaveState();
+			Context.SaveState();
 		}
 
 		internal override void YC()
 		{
-			SbKj.RestoreState();
+			Context.RestoreState();
 		}
 
 		internal override void Ud(xppb textPen)
 		{
 			if (textPen == null)
 			{
-				tbKj = null;
+				Brush = null;
 			}
 			else
 			{
 				// A sealed pen cannot change, so it is kept as is; an unsealed one is deep-cloned
 				// so later edits by the caller do not affect drawing.
-				tbKj = ((NSealableObject)textPen).IsSealed ? textPen : (xppb)(object)((NSealableObject)textPen).DeepClone();
+				Brush = ((NSealableObject)textPen).IsSealed ? textPen : (xppb)(object)((NSealableObject)textPen).DeepClone();
 			}
 
-			UbKj = NMatrix.Identity;
+			BrushTransform = NMatrix.Identity;
 		}
 
 		internal override void td(vKpb linePen)
@@ -110,69 +110,69 @@ namespace Nevron.Nov.Internal
 			// A pen with zero or negative width counts as no pen, so stroke calls return early.
 			if (linePen == null || linePen.WMpb <= 0f)
 			{
-				vbKj = null;
+				Pen = null;
 			}
 			else
 			{
-				vbKj = ((NSealableObject)linePen).IsSealed ? linePen : new vKpb(linePen);
+				Pen = ((NSealableObject)linePen).IsSealed ? linePen : new vKpb(linePen);
 			}
 
-			xbKj = true;
-			WbKj = NMatrix.Identity;
+			PenChanged = true;
+			PenTransform = NMatrix.Identity;
 		}
 
 		internal override void Sd(ref NMatrix toTransform)
 		{
-			UbKj = toTransform;
+			BrushTransform = toTransform;
 		}
 
 		internal override void rd(ref NMatrix toTransform)
 		{
-			WbKj = toTransform;
+			PenTransform = toTransform;
 		}
 
 		internal override void Qd(ref NRectangle toPerform)
 		{
 			// With neither a fill nor a stroke set there is nothing to draw.
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 
-			bCKj.Rectangle = toPerform;
-			if (tbKj != null)
+			RectangleDrawable.Rectangle = toPerform;
+			if (Brush != null)
 			{
-				bCKj.Fill();
+				RectangleDrawable.Fill();
 			}
 			
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				bCKj.Stroke();
+				RectangleDrawable.Stroke();
 			}
 		}
 
 		internal override void pd(ref NRectangle toPerform)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 			
-			CCKj.Rectangle = toPerform;
-			if (tbKj != null)
+			EllipseDrawable.Rectangle = toPerform;
+			if (Brush != null)
 			{
-				CCKj.Fill();
+				EllipseDrawable.Fill();
 			}
 
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				CCKj.Stroke();
+				EllipseDrawable.Stroke();
 			}
 		}
 
 		internal override void Od(NPolygon toPerform, ENFillRule fillRule)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
@@ -180,15 +180,15 @@ namespace Nevron.Nov.Internal
 			// The native path is created per call and disposed after both the fill and the stroke
 			// pass.
 			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
-			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath, fillRule);
-			if (tbKj != null)
+			PathDrawable.SetPath((INGeometryObject)toPerform, false, pGPath, fillRule);
+			if (Brush != null)
 			{
-				dCKj.Fill();
+				PathDrawable.Fill();
 			}
 
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -196,21 +196,21 @@ namespace Nevron.Nov.Internal
 
 		internal override void nd(ref NTriangle toPerform)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath);
-			if (tbKj != null)
+			PathDrawable.SetPath((INGeometryObject)toPerform, false, pGPath);
+			if (Brush != null)
 			{
-				dCKj.Fill();
+				PathDrawable.Fill();
 			}
 
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -218,21 +218,21 @@ namespace Nevron.Nov.Internal
 
 		internal override void Md(ref NQuadrangle toPerform)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.SetPath((INGeometryObject)toPerform, false, pGPath);
-			if (tbKj != null)
+			PathDrawable.SetPath((INGeometryObject)toPerform, false, pGPath);
+			if (Brush != null)
 			{
-				dCKj.Fill();
+				PathDrawable.Fill();
 			}
 			
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -242,16 +242,16 @@ namespace Nevron.Nov.Internal
 		{
 			// Curves and polylines are open, so they are only stroked and a missing stroke pen
 			// skips them.
-			if (vbKj == null)
+			if (Pen == null)
 			{
 				return;
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(ref toPerform);
-			dCKj.SetPath((INGeometryObject)toPerform, true, pGPath);
-			if (vbKj != null)
+			PathDrawable.SetPath((INGeometryObject)toPerform, true, pGPath);
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -259,32 +259,32 @@ namespace Nevron.Nov.Internal
 
 		internal override void Kd(ref NLineSegment toPerform)
 		{
-			if (vbKj == null)
+			if (Pen == null)
 			{
 				return;
 			}
 
-			ECKj.SetLineSegment(ref toPerform);
-			ECKj.Stroke();
+			LineSegmentDrawable.SetLineSegment(ref toPerform);
+			LineSegmentDrawable.Stroke();
 		}
 
 		internal override void jd(NGraphicsPath toPerform, ENFillRule fillRule)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 
 			CGPath path = NativeConvert.ToCGPath(toPerform);
-			dCKj.SetPath(toPerform, path, fillRule);
-			if (tbKj != null)
+			PathDrawable.SetPath(toPerform, path, fillRule);
+			if (Brush != null)
 			{
-				dCKj.Fill();
+				PathDrawable.Fill();
 			}
 			
-			if (vbKj != null)
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			path.Dispose();
@@ -292,16 +292,16 @@ namespace Nevron.Nov.Internal
 
 		internal override void Id(NPolyline toPerform)
 		{
-			if (vbKj == null)
+			if (Pen == null)
 			{
 				return;
 			}
 
 			CGPath pGPath = NativeConvert.ToCGPath(toPerform);
-			dCKj.SetPath((INGeometryObject)toPerform, true, pGPath);
-			if (vbKj != null)
+			PathDrawable.SetPath((INGeometryObject)toPerform, true, pGPath);
+			if (Pen != null)
 			{
-				dCKj.Stroke();
+				PathDrawable.Stroke();
 			}
 
 			pGPath.Dispose();
@@ -309,44 +309,44 @@ namespace Nevron.Nov.Internal
 
 		internal override void hd(NGlyphRunRange gr, NPoint baseline)
 		{
-			if (tbKj == null && vbKj == null)
+			if (Brush == null && Pen == null)
 			{
 				return;
 			}
 
 			// Stroked text, and this text mode, are drawn as glyph outlines through the path
 			// routine; the shared path is recycled first so earlier outlines are not drawn again.
-			if (vbKj != null || ICKj == TextPaintMode.GlyphOutlines)
+			if (Pen != null || TextPaintMode == TextPaintMode.GlyphOutlines)
 			{
-				NGraphicsPath gp = fCKj;
-				fCKj.Recycle();
+				NGraphicsPath gp = GlyphPath;
+				GlyphPath.Recycle();
 				gr.nKOb(baseline, gp);
 				jd(gp, ENFillRule.Winding);
 				return;
 			}
 
-			if (tbKj != null)
+			if (Brush != null)
 			{
-				NMatrix tCTM = YbKj;
+				NMatrix tCTM = Transform;
 
 				NSize size;
 				// Draws the rasterized glyph image only when one was produced; the cleanup call
 				// after it runs either way.
-				if (GCKj.hUfE(gr, tbKj, ref UbKj, ref tCTM, ref baseline, out size))
+				if (GlyphSurface.hUfE(gr, Brush, ref BrushTransform, ref tCTM, ref baseline, out size))
 				{
 					CGRect toDraw = new CGRect((float)baseline.X, (float)baseline.Y, (float)size.Width, (float)size.Height);
-					SbKj.SaveState();
+					Context.SaveState();
 
 					// Flips vertically about the image's middle row because the native image is
 					// drawn upside down relative to toolkit coordinates.
 					NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(0.0, toDraw.Y + toDraw.Height * 0.5));
-					SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-					SbKj.DrawImage(toDraw, GCKj.Image);
+					Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
+					Context.DrawImage(toDraw, GlyphSurface.Image);
 
-					SbKj.RestoreState();
+					Context.RestoreState();
 				}
 
-				GCKj.ReleaseImage();
+				GlyphSurface.ReleaseImage();
 			}
 		}
 
@@ -355,12 +355,12 @@ namespace Nevron.Nov.Internal
 			// The context already holds the previous transform, so its inverse is combined with
 			// the new one to replace rather than stack it; the stored value must match what the
 			// context holds.
-			NMatrix mat = YbKj;
+			NMatrix mat = Transform;
 			mat.Invert();
 			NMatrix mat2 = pTransformation;
 			NMatrix.QSnb(ref mat2, ref mat);
-			SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref mat2));
-			YbKj = pTransformation;
+			Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref mat2));
+			Transform = pTransformation;
 		}
 
 		internal override void fd(NRegion pClipRegion)
@@ -372,41 +372,41 @@ namespace Nevron.Nov.Internal
 
 			// Restore then save drops the previous clip and transform, giving a fresh state; the
 			// transform is then reapplied from identity.
-			SbKj.RestoreState();
-			SbKj.SaveState();
+			Context.RestoreState();
+			Context.SaveState();
 
-			xbKj = true;
-			NMatrix tempDTM = YbKj;
-			YbKj = NMatrix.Identity;
+			PenChanged = true;
+			NMatrix tempDTM = Transform;
+			Transform = NMatrix.Identity;
 			Gd(ref tempDTM);
 
-			ACKj = pClipRegion.npMb();
-			AbKj(pClipRegion);
+			ClipRegion = pClipRegion.npMb();
+			ApplyClip(pClipRegion);
 		}
 
-		private void AbKj(NRegion bbKj)
+		private void ApplyClip(NRegion region)
 		{
-			if (bbKj == null)
+			if (region == null)
 				return;
 
 			// Rectangular regions use a simple rectangle clip; others go through an even-odd path
 			// clip.
-			if (bbKj.lpMb() == lbIb.BbIb)
+			if (region.lpMb() == lbIb.BbIb)
 			{
-				NRectangle bounds = bbKj.Bounds;
-				SbKj.ClipToRect(new CGRect((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
+				NRectangle bounds = region.Bounds;
+				Context.ClipToRect(new CGRect((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
 				return;
 			}
 
-            using (CGPath pGPath = NativeConvert.ToCGPath(bbKj.GetPath()))
+            using (CGPath pGPath = NativeConvert.ToCGPath(region.GetPath()))
             {
                 // An empty path is not clipped, since clipping to it would hide everything.
                 if (!pGPath.IsEmpty)
                 {
-                    SbKj.BeginPath();
-                    SbKj.AddPath(pGPath);
-                    SbKj.EOClip();
-                    KCKj = -1;
+                    Context.BeginPath();
+                    Context.AddPath(pGPath);
+                    Context.EOClip();
+                    LastPathId = -1;
                 }
             }
         }
@@ -415,18 +415,18 @@ namespace Nevron.Nov.Internal
         {
             // Returns without drawing when the image source has no native image; the image is
             // released in the finally block even if drawing throws.
-            CachedImage cursorNativeImage = hCKj.Acquire(ts);
+            CachedImage cursorNativeImage = ImageCache.Acquire(ts);
             if (cursorNativeImage == null)
                 return;
 
             try
             {
                 CGRect toDraw = new CGRect((float)hot.X, (float)hot.Y, (float)cursorNativeImage.Image.Width, (float)cursorNativeImage.Image.Height);
-                SbKj.SaveState();
+                Context.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
-                SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.Image.Image);
-                SbKj.RestoreState();
+                Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
+                Context.DrawImage(toDraw, cursorNativeImage.Image.Image);
+                Context.RestoreState();
             }
             finally
             {
@@ -440,18 +440,18 @@ namespace Nevron.Nov.Internal
             if (destRect.Width <= 0 || destRect.Height <= 0)
                 return;
 
-            CachedImage cursorNativeImage = hCKj.Acquire(source);
+            CachedImage cursorNativeImage = ImageCache.Acquire(source);
             if (cursorNativeImage == null)
                 return;
 
             try
             {
                 CGRect toDraw = new CGRect((float)destRect.X, (float)destRect.Y, (float)destRect.Width, (float)destRect.Height);
-                SbKj.SaveState();
+                Context.SaveState();
                 NMatrix transform = NMatrix.CreateScalingMatrix(1.0, -1.0, new NPoint(toDraw.X + toDraw.Width / 2, toDraw.Y + toDraw.Height / 2));
-                SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
-                SbKj.DrawImage(toDraw, cursorNativeImage.Image.Image);
-                SbKj.RestoreState();
+                Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref transform));
+                Context.DrawImage(toDraw, cursorNativeImage.Image.Image);
+                Context.RestoreState();
             }
             finally
             {
@@ -463,75 +463,75 @@ namespace Nevron.Nov.Internal
         /// Paints a nested visual at the offset in the dispatch data; the previous data is pushed
         /// here and popped at the end, so calls can nest.
         /// </summary>
-        public bool PaintCacheItem(MacPaintCacheItem YKKj, lxxb hbKj)
+        public bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb placement)
         {
-            MCKj.Push(lCKj);
-            lCKj = hbKj.Oxxb(lCKj);
+            PlacementStack.Push(Placement);
+            Placement = placement.Oxxb(Placement);
 
             // Resets the context to its saved base before painting, and saves again so the changes
             // made here can be undone.
-            SbKj.RestoreState();
-            SbKj.SaveState();
+            Context.RestoreState();
+            Context.SaveState();
 
-            NMatrix aTCTM = YbKj;
-            NRegion oldClipRegion = ACKj;
+            NMatrix aTCTM = Transform;
+            NRegion oldClipRegion = ClipRegion;
 
-            SbKj.SaveState();
+            Context.SaveState();
             
-            MacGraphicsRecorder visualRoot = YKKj.Recorder;
-            CGImage img = YKKj.Image;
+            MacGraphicsRecorder visualRoot = cacheItem.Recorder;
+            CGImage img = cacheItem.Image;
 
-            double locX = lCKj.Qxxb.X;
-            double locY = lCKj.Qxxb.Y;
+            double locX = Placement.Qxxb.X;
+            double locY = Placement.Qxxb.Y;
 
             double w, h;
             if (img != null)
             {
-                AbKj(lCKj.rxxb.EtMb());
+                ApplyClip(Placement.rxxb.EtMb());
 
                 // Image offsets and sizes are in native pixels and are converted to 96-per-inch
                 // units.
-                locX += YKKj.OffsetX * QbKj;
-                locY += YKKj.OffsetY * QbKj;
-                w = img.Width * QbKj;
-                h = img.Height * QbKj;
+                locX += cacheItem.OffsetX * FromNativeScale;
+                locY += cacheItem.OffsetY * FromNativeScale;
+                w = img.Width * FromNativeScale;
+                h = img.Height * FromNativeScale;
 
                 CGRect pdrc2 = new CGRect((float)locX, (float)locY, (float)w, (float)h);
-                SbKj.DrawImage(pdrc2, img);
+                Context.DrawImage(pdrc2, img);
             }
             else if (visualRoot != null)
             {
-                visualRoot.YMjb(this, new NMatrix(locX, locY), lCKj.rxxb.EtMb());
-                w = YKKj.Width;
-                h = YKKj.Height;
+                visualRoot.YMjb(this, new NMatrix(locX, locY), Placement.rxxb.EtMb());
+                w = cacheItem.Width;
+                h = cacheItem.Height;
             }
             else
             {
-                w = YKKj.Width;
-                h = YKKj.Height;
+                w = cacheItem.Width;
+                h = cacheItem.Height;
             }
 
             // Overlays a translucent random color on the painted area when this application flag
             // is set; each channel falls between 50 and 199.
             if (NApplication.lOhb)
             {
-                SbKj.SaveState();
+                Context.SaveState();
                 Random r = new Random();
                 NColor randomColor = new NColor((byte)(r.Next(150) + 50), (byte)(r.Next(150) + 50), (byte)(r.Next(150) + 50), 100);
-                SbKj.SetFillColor(NativeConvert.ToCGColor(randomColor));
-                SbKj.FillRect(new CGRect((float)locX, (float)locY, (float)w, (float)h));
-                SbKj.RestoreState();
+                Context.SetFillColor(NativeConvert.ToCGColor(randomColor));
+                Context.FillRect(new CGRect((float)locX, (float)locY, (float)w, (float)h));
+                Context.RestoreState();
             }
 
             // Undoes the inner save, then reapplies the stored transform and the earlier clip,
             // since the restore at the start removed them.
-            SbKj.RestoreState();
-			xbKj = true;
-			SbKj.ConcatCTM(NativeConvert.ToCGAffineTransform(ref aTCTM));
+            Context.RestoreState();
+			PenChanged = true;
+			Context.ConcatCTM(NativeConvert.ToCGAffineTransform(ref aTCTM));
 
-			AbKj(oldClipRegion);
+			ApplyClip(oldClipRegion);
 
-			lCKj = MCKj.Pop();
+			Placement = PlacementStack.Pop();
 
 			return true;
 		}
@@ -544,36 +544,36 @@ namespace Nevron.Nov.Internal
 		{
 			
 		}
-		private pCKj KbKj()
+		private GraphicsState SaveGraphicsState()
 		{
-			SbKj.SaveState();
-			pCKj result = new pCKj
+			Context.SaveState();
+			GraphicsState result = new GraphicsState
 			{
-				QCKj = YbKj
+				Transform = Transform
 			};
 
 			return result;
 		}
 
-		private void lbKj(pCKj MbKj)
+		private void RestoreGraphicsState(GraphicsState state)
 		{
-			SbKj.RestoreState();
-			YbKj = MbKj.QCKj;
-			xbKj = true;
+			Context.RestoreState();
+			Transform = state.Transform;
+			PenChanged = true;
 		}
 
-		private void nbKj(bool ObKj)
+		private void ReleaseResources(bool disposing)
 		{
-			if (GCKj != null)
+			if (GlyphSurface != null)
 			{
-				GCKj.Dispose();
-				GCKj = null;
+				GlyphSurface.Dispose();
+				GlyphSurface = null;
 			}
 		}
 
-        internal class pCKj
+        internal class GraphicsState
 		{
-			internal NMatrix QCKj;
+			internal NMatrix Transform;
 		}
 	}
 }
