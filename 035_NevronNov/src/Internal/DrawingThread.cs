@@ -8,7 +8,7 @@ namespace Nevron.Nov.Internal
 	/// </summary>
 	internal static class DrawingThread
 	{
-		internal static AutoResetEvent Execute(rCKj item)
+		internal static AutoResetEvent Execute(ThreadedQuartzGraphics item)
 		{
 			return NativeDrawingThread.Execute(item);
 		}

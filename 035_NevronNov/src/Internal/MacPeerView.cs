@@ -177,7 +177,7 @@ namespace Nevron.Nov.Internal
 					Nevron.Nov.Graphics.NGraphics2D nGraphics2D;
 					if (enableAsyncPainting)
 					{
-						nGraphics2D = new rCKj(nSGraphicsContext.GraphicsPort, resolution);
+						nGraphics2D = new ThreadedQuartzGraphics(nSGraphicsContext.GraphicsPort, resolution);
 					}
 					else
 					{

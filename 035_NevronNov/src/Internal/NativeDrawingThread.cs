@@ -29,7 +29,7 @@ namespace Nevron.Nov.Internal
 		/// Only one execute item is held. A second call before the thread takes the first replaces
 		/// it. The event is reset so that an earlier signal does not release the new waiter.
 		/// </summary>
-		internal static System.Threading.AutoResetEvent Execute(rCKj item)
+		internal static System.Threading.AutoResetEvent Execute(ThreadedQuartzGraphics item)
 		{
 			System.Threading.Monitor.Enter(s_QueueLock);
 
@@ -99,7 +99,7 @@ namespace Nevron.Nov.Internal
 				{
 					// Take an item from the Stacks if the stack is not empty.
 					MacPaintCacheItem cacheItem = null;
-					rCKj execItem = null;
+					ThreadedQuartzGraphics execItem = null;
 
 					System.Threading.Monitor.Enter(s_QueueLock);
 					s_IsSleeping = false;
@@ -122,7 +122,7 @@ namespace Nevron.Nov.Internal
 						System.Threading.Monitor.Enter(s_DrawingLock);
 						try
 						{
-							execItem.WCKj();
+							execItem.RunCommands();
 						}
 						catch (Exception exc)
 						{
@@ -185,7 +185,7 @@ namespace Nevron.Nov.Internal
 		private static object s_QueueLock = new object();
 		private static object s_DrawingLock = new object();
 		private static object s_SyncRoot = new object();
-		private static rCKj s_PendingExecution = null;
+		private static ThreadedQuartzGraphics s_PendingExecution = null;
 		private static object s_ExtraSyncRoot = new object();
 		private static System.Threading.AutoResetEvent s_WakeEvent;
 		private static System.Threading.AutoResetEvent s_ExecutedEvent;

@@ -7,21 +7,21 @@ using Nevron.Nov.DataStructures;
 
 namespace Nevron.Nov.Internal
 {
-	internal class rCKj : Erjb, ICacheItemPainter
+	internal class ThreadedQuartzGraphics : Erjb, ICacheItemPainter
     {
-		private NList<SAQb> YCKj;
-		private readonly object AdKj = new object();
-		private AutoResetEvent bdKj;
-		internal Cfjb CdKj;
+		private NList<SAQb> PendingCommands;
+		private readonly object QueueLock = new object();
+		private AutoResetEvent ExecutedEvent;
+		internal Cfjb PaintContext;
 
-		public rCKj(CGContext target, double nativeResolution)
+		public ThreadedQuartzGraphics(CGContext target, double nativeResolution)
 		{
-			CdKj = new jdKj(target, nativeResolution);
+			PaintContext = new QuartzPaintContext(target, nativeResolution);
 		}
 
 		public bool PaintCacheItem(MacPaintCacheItem cacheItem, lxxb placement)
 		{
-			xC(new ddKj(cacheItem, placement));
+			xC(new PaintCacheItemCommand(cacheItem, placement));
 			return true;
 		}
 
@@ -30,17 +30,17 @@ namespace Nevron.Nov.Internal
 		/// taken commands outside it. Stops when the list becomes null or the end marker command
 		/// runs.
 		/// </summary>
-		internal void WCKj()
+		internal void RunCommands()
 		{
 			NList<SAQb> nList = new NList<SAQb>(100);
 			try
 			{
 				while (true)
 				{
-					lock (AdKj)
+					lock (QueueLock)
 					{
-						NList<SAQb> nList2 = YCKj;
-						YCKj = nList;
+						NList<SAQb> nList2 = PendingCommands;
+						PendingCommands = nList;
 						nList = nList2;
 					}
 					if (nList == null)
@@ -54,7 +54,7 @@ namespace Nevron.Nov.Internal
 						SAQb sAQb = rvx[i];
 						try
 						{
-							sAQb.pA(CdKj);
+							sAQb.pA(PaintContext);
 						}
 						catch (Exception ex)
 						{
@@ -82,77 +82,77 @@ namespace Nevron.Nov.Internal
         internal override void Ad()
 		{
 			// The queue must exist before the worker starts.
-			YCKj = new NList<SAQb>();
+			PendingCommands = new NList<SAQb>();
 			base.Ad();
-			bdKj = DrawingThread.Execute(this);
+			ExecutedEvent = DrawingThread.Execute(this);
 		}
 
 		internal override void YC()
 		{
 			base.YC();
 			// Waits at most one second for the worker, then drops the queue so the loop exits.
-			bdKj.WaitOne(1000);
-			YCKj = null;
-			bdKj = null;
+			ExecutedEvent.WaitOne(1000);
+			PendingCommands = null;
+			ExecutedEvent = null;
 		}
 
 		internal override void xC(SAQb toExecute)
 		{
 			// Enqueues under the same lock the worker uses to swap lists.
-			lock (AdKj)
+			lock (QueueLock)
 			{
-				YCKj.Add(toExecute);
+				PendingCommands.Add(toExecute);
 			}
 		}
-		private class ddKj : SAQb
+		private class PaintCacheItemCommand : SAQb
 		{
-			private MacPaintCacheItem hdKj;
+			private MacPaintCacheItem cacheItem;
 
-			private lxxb IdKj;
+			private lxxb placement;
 
-			public ddKj(MacPaintCacheItem visualRoot, lxxb dispatchData)
+			public PaintCacheItemCommand(MacPaintCacheItem visualRoot, lxxb dispatchData)
 			{
-				hdKj = visualRoot;
-				IdKj = dispatchData;
+				cacheItem = visualRoot;
+				placement = dispatchData;
 			}
 
 			public override void pA(Cfjb painter)
 			{
-				((ICacheItemPainter)(object)painter.YGjb).PaintCacheItem(hdKj, IdKj);
+				((ICacheItemPainter)(object)painter.YGjb).PaintCacheItem(cacheItem, placement);
 			}
 		}
 
-		internal class jdKj : Cfjb
+		internal class QuartzPaintContext : Cfjb
 		{
-			private CGContext OdKj;
-			private double pdKj;
+			private CGContext Context;
+			private double NativeResolution;
 
-			internal jdKj(CGContext context, double nativeResolution)
+			internal QuartzPaintContext(CGContext context, double nativeResolution)
 				: base(null, NMatrix.Identity, null)
 			{
-				OdKj = context;
-				pdKj = nativeResolution;
+				Context = context;
+				NativeResolution = nativeResolution;
 			}
 
 			internal override void WC()
 			{
-				MdKj();
+				CreateGraphics();
 				base.WC();
 			}
 
 			internal override void vC()
 			{
 				base.vC();
-				ndKj();
+				DisposeGraphics();
 			}
 
-			private void MdKj()
+			private void CreateGraphics()
 			{
 				// The painter is created when the work starts and disposed when it ends.
-				YGjb = new QuartzGraphics(OdKj, pdKj, applyDeviceScaling: true);
+				YGjb = new QuartzGraphics(Context, NativeResolution, applyDeviceScaling: true);
 			}
 
-			private void ndKj()
+			private void DisposeGraphics()
 			{
 				((QuartzGraphics)(object)YGjb).Dispose();
 			}
