@@ -68,11 +68,11 @@ namespace Nevron.Nov.Internal
 			cGBitmapContext.DrawImage(new CoreGraphics.CGRect(0f, 0f, width, height), Image);
 
 			// A 10×20 image yields 10*20*4 = 800 bytes.
-			int num2 = width * height * 4;
-			byte[] array2 = new byte[num2];
-			System.Runtime.InteropServices.Marshal.Copy(cGBitmapContext.Data, array2, 0, num2);
+			int byteCount = width * height * 4;
+			byte[] pixels = new byte[byteCount];
+			System.Runtime.InteropServices.Marshal.Copy(cGBitmapContext.Data, pixels, 0, byteCount);
 
-			return new NRaster(width, height, NPixelFormat.PARGB32, array2);
+			return new NRaster(width, height, NPixelFormat.PARGB32, pixels);
 		}
 
 		protected override void Dispose(bool disposing)
@@ -135,8 +135,8 @@ namespace Nevron.Nov.Internal
 			}
 
 			int width = raster.rUlb;
-			int num = raster.SUlb;
-			int num2 = 4 * width;
+			int height = raster.SUlb;
+			int stride = 4 * width;
 			CGBitmapFlags info;
 			switch (raster.pUlb.Format)
 			{
@@ -155,16 +155,16 @@ namespace Nevron.Nov.Internal
 					raster = raster.Convert(NPixelFormat.PARGB32, false);
 					break;
 			}
-			byte[] array = raster.QUlb;
-			int num3 = array.Length;
+			byte[] pixels = raster.QUlb;
+			int length = pixels.Length;
 			// The pixels are copied into unmanaged memory that is freed as soon as the image is
 			// created.
-			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(num3);
-			System.Runtime.InteropServices.Marshal.Copy(array, 0, intPtr, num3);
+			IntPtr intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(length);
+			System.Runtime.InteropServices.Marshal.Copy(pixels, 0, intPtr, length);
 			try
 			{
-				using CGDataProvider pAe = new CGDataProvider(intPtr, num3, false);
-				return new NativeImage(new CGImage(width, num, 8, 32, num2, NativeConvert.ColorSpace, info, pAe, null, false, CGColorRenderingIntent.Default));
+				using CGDataProvider provider = new CGDataProvider(intPtr, length, false);
+				return new NativeImage(new CGImage(width, height, 8, 32, stride, NativeConvert.ColorSpace, info, provider, null, false, CGColorRenderingIntent.Default));
 			}
 			finally
 			{
