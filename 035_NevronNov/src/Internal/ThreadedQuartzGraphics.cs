@@ -51,16 +51,16 @@ namespace Nevron.Nov.Internal
 					SAQb[] rvx = nList.rvx;
 					for (int i = 0; i < tvx; i++)
 					{
-						SAQb sAQb = rvx[i];
+						SAQb command = rvx[i];
 						try
 						{
-							sAQb.pA(PaintContext);
+							command.pA(PaintContext);
 						}
 						catch (Exception ex)
 						{
 							NTrace.WriteException("Threaded graphics command failed", ex);
 						}
-						if (sAQb == vxpb.xxpb)
+						if (command == vxpb.xxpb)
 						{
 							return;
 						}
