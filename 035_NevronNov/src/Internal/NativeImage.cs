@@ -55,7 +55,7 @@ namespace Nevron.Nov.Internal
 
 		public NativeImage(int width, int height)
 		{
-			Image = new CGImage(width, height, 8, 32, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
+			Image = new CGImage(width, height, BitsPerComponent, BitsPerPixel, 4 * width, NativeConvert.ColorSpace, BitmapFlags, (CGDataProvider)null, null, false, CGColorRenderingIntent.Default);
 			Width = width;
 			Height = height;
 		}
@@ -64,7 +64,7 @@ namespace Nevron.Nov.Internal
 		{
 			int width = Width;
 			int height = Height;
-			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, width, height, 8, 4 * width, NativeConvert.ColorSpace, CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst);
+			using CGBitmapContext cGBitmapContext = new CGBitmapContext(IntPtr.Zero, width, height, BitsPerComponent, 4 * width, NativeConvert.ColorSpace, BitmapFlags);
 			cGBitmapContext.DrawImage(new CoreGraphics.CGRect(0f, 0f, width, height), Image);
 
 			// A 10×20 image yields 10*20*4 = 800 bytes.
@@ -144,14 +144,14 @@ namespace Nevron.Nov.Internal
 					info = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.First;
 					break;
 				case ENPixelFormat.ARGB32:
-					info = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst;
+					info = BitmapFlags;
 					break;
 				case ENPixelFormat.RGBA64:
 					info = CGBitmapFlags.ByteOrder32Big | CGBitmapFlags.Last;
 					break;
 				// Other formats are converted to premultiplied 32-bit before wrapping.
 				default:
-					info = CGBitmapFlags.ByteOrder32Little | CGBitmapFlags.PremultipliedFirst;
+					info = BitmapFlags;
 					raster = raster.Convert(NPixelFormat.PARGB32, false);
 					break;
 			}
@@ -164,7 +164,7 @@ namespace Nevron.Nov.Internal
 			try
 			{
 				using CGDataProvider provider = new CGDataProvider(intPtr, length, false);
-				return new NativeImage(new CGImage(width, height, 8, 32, stride, NativeConvert.ColorSpace, info, provider, null, false, CGColorRenderingIntent.Default));
+				return new NativeImage(new CGImage(width, height, BitsPerComponent, BitsPerPixel, stride, NativeConvert.ColorSpace, info, provider, null, false, CGColorRenderingIntent.Default));
 			}
 			finally
 			{
