@@ -54,57 +54,57 @@ namespace AlveTra.Common
 					{
 						continue;
 					}
-					string text = "";
-					string text2 = "";
-					string text3 = "";
-					string text4 = "";
+					string leftText = "";
+					string rightText = "";
+					string topText = "";
+					string bottomText = "";
 					// Index 8 holds the left-label font and 9 the right-label font; these two are
 					// the only text styles read here.
-					TextStyle def = textStyles[8];
-					TextStyle def2 = textStyles[12];
-					TextStyle def3 = textStyles[9];
-					TextStyle def4 = textStyles[10];
-					TextStyle def5 = textStyles[11];
+					TextStyle leftStyle = textStyles[8];
+					TextStyle insideStyle = textStyles[12];
+					TextStyle rightStyle = textStyles[9];
+					TextStyle topStyle = textStyles[10];
+					TextStyle bottomStyle = textStyles[11];
 					if (barStyleGanttChartEx != null)
 					{
-						text = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
-						text2 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
-						text3 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
-						text4 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
+						leftText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
+						rightText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
+						topText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
+						bottomText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
 					}
 					else
 					{
-						text = task.GetTaskFieldText(item.Bar_Left, mDatePattern, mLang);
-						text2 = task.GetTaskFieldText(item.Bar_Right, mDatePattern, mLang);
-						text3 = task.GetTaskFieldText(item.Bar_Top, mDatePattern, mLang);
-						text4 = task.GetTaskFieldText(item.Bar_Bottom, mDatePattern, mLang);
+						leftText = task.GetTaskFieldText(item.Bar_Left, mDatePattern, mLang);
+						rightText = task.GetTaskFieldText(item.Bar_Right, mDatePattern, mLang);
+						topText = task.GetTaskFieldText(item.Bar_Top, mDatePattern, mLang);
+						bottomText = task.GetTaskFieldText(item.Bar_Bottom, mDatePattern, mLang);
 					}
-					int num = 0;
-					if (text != "")
+					int labelWidth = 0;
+					if (leftText != "")
 					{
-						num = (int)g.MeasureString(text, ConvertMPP.Font(def.CellFont)).Width;
-						num += 15;
+						labelWidth = (int)g.MeasureString(leftText, ConvertMPP.Font(leftStyle.CellFont)).Width;
+						labelWidth += 15;
 					}
 					// Left label width plus a 15-unit gap is taken off the bar start, converted to
 					// units and widened by one more unit. Example: x = 200, label 85, unit 10
 					// gives (200 - 100) / 10 - 1 = 9.
-					int num2 = (int)((x - num) / mUnitSize) - 1;
-					if (num2 < result.Width)
+					int leftUnit = (int)((x - labelWidth) / mUnitSize) - 1;
+					if (leftUnit < result.Width)
 					{
-						result.Width = num2;
+						result.Width = leftUnit;
 					}
-					num = 0;
-					if (text2 != "")
+					labelWidth = 0;
+					if (rightText != "")
 					{
-						num = (int)g.MeasureString(text2, ConvertMPP.Font(def3.CellFont)).Width;
-						num += 10;
+						labelWidth = (int)g.MeasureString(rightText, ConvertMPP.Font(rightStyle.CellFont)).Width;
+						labelWidth += 10;
 					}
 					// Right label width plus a 10-unit gap is added to the bar end and rounded out
 					// by one unit, so the right-hand text is never clipped.
-					int num3 = (int)((y + (double)num) / mUnitSize) + 1;
-					if (num3 > result.Height)
+					int rightUnit = (int)((y + (double)labelWidth) / mUnitSize) + 1;
+					if (rightUnit > result.Height)
 					{
-						result.Height = num3;
+						result.Height = rightUnit;
 					}
 				}
 				break;
@@ -128,7 +128,7 @@ namespace AlveTra.Common
 					}
 					// Only styles whose bar starts at field 35 and ends at 35 or 36 mark the start
 					// point; any other style is skipped.
-					if (barStyle.Style_From != 35 || (barStyle.Style_To != 35 && barStyle.Style_To != 36))
+					if (barStyle.Style_From != Column.TASK_START || (barStyle.Style_To != Column.TASK_START && barStyle.Style_To != Column.TASK_FINISH))
 					{
 						continue;
 					}
@@ -138,19 +138,18 @@ namespace AlveTra.Common
 					{
 						continue;
 					}
-					double num = 0.0;
+					double startX = 0.0;
 					if (!task.Milestone.Bool)
 					{
-						double num2 = task.ProgressLineStart.MetricStart(mView.ProgressLines.ProgressLinesRelationTo.Value);
-						num = num2 * (double)mWidth;
+						startX = task.ProgressLineStart.MetricStart(mView.ProgressLines.ProgressLinesRelationTo.Value) * (double)mWidth;
 					}
 					if (mView.GLayout.RoundBars && mView.Timescale.BottomTier.Units >= TimescaleUnit.Day && task.Start.Date.Hour == mFile.DateTimeSettings.DefaultStartTimeAsDate.Hour && task.Start.Date.Minute == mFile.DateTimeSettings.DefaultStartTimeAsDate.Minute)
 					{
 						// Dividing by the unit size and multiplying back does not truncate,
-						// because the arithmetic is done in doubles, so num is unchanged.
-						num = num / (double)mUnitSize * (double)mUnitSize;
+						// because the arithmetic is done in doubles, so startX is unchanged.
+						startX = startX / (double)mUnitSize * (double)mUnitSize;
 					}
-					mOffsetRet.X = mOffset.X + (float)num;
+					mOffsetRet.X = mOffset.X + (float)startX;
 					// The point sits half a zoomed bar height below the row top, e.g. height 12 at
 					// 150% gives 12 * 150 / 100 / 2 = 9.
 					mOffsetRet.Y = mOffset.Y + mView.GLayout.BarHeight * (float)Zoom.Y / 100f / 2f;
@@ -303,9 +302,9 @@ namespace AlveTra.Common
 					// Bars drawn from the task start break at the task's splits, those from the
 					// baseline start at the baseline's.
 					double[] splits = null;
-					if (style.Style_From == 35)
+					if (style.Style_From == Column.TASK_START)
 						splits = task.Metrics.Splits;
-					else if (style.Style_From == 43 || style.Style_From == 1299)
+					else if (style.Style_From == Column.TASK_BASELINE_START || style.Style_From == Column.TASK_BASELINE_ESTIMATED_START)
 						splits = task.Metrics.BaselineSplits;
 					if (_3DEffect)
 					{
@@ -404,11 +403,11 @@ namespace AlveTra.Common
 					BarStyleGanttChartEx barStyleGanttChartEx = null;
 					if (format != null && format.HasBarStyles)
 					{
-						foreach (BarStyleGanttChartEx barStyle2 in format.BarStyles)
+						foreach (BarStyleGanttChartEx customStyle in format.BarStyles)
 						{
-							if (barStyle2.Bar_Type == barStyle.Bar_Type)
+							if (customStyle.Bar_Type == barStyle.Bar_Type)
 							{
-								barStyleGanttChartEx = barStyle2;
+								barStyleGanttChartEx = customStyle;
 								break;
 							}
 						}
@@ -422,46 +421,46 @@ namespace AlveTra.Common
 						{
 							continue;
 						}
-						string text = "";
-						string text2 = "";
-						string text3 = "";
-						string text4 = "";
-						TextStyle def = textStyles[8];
-						TextStyle def2 = textStyles[9];
-						TextStyle def3 = textStyles[10];
-						TextStyle def4 = textStyles[11];
+						string leftText = "";
+						string rightText = "";
+						string topText = "";
+						string bottomText = "";
+						TextStyle leftStyle = textStyles[8];
+						TextStyle rightStyle = textStyles[9];
+						TextStyle topStyle = textStyles[10];
+						TextStyle bottomStyle = textStyles[11];
 						if (barStyleGanttChartEx != null)
 						{
-							text = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
-							text2 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
-							text3 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
-							text4 = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
+							leftText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Left, mDatePattern, mLang);
+							rightText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Right, mDatePattern, mLang);
+							topText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Top, mDatePattern, mLang);
+							bottomText = task.GetTaskFieldText(barStyleGanttChartEx.Bar_Bottom, mDatePattern, mLang);
 						}
 						else
 						{
-							text = task.GetTaskFieldText(barStyle.Bar_Left, mDatePattern, mLang);
-							text2 = task.GetTaskFieldText(barStyle.Bar_Right, mDatePattern, mLang);
-							text3 = task.GetTaskFieldText(barStyle.Bar_Top, mDatePattern, mLang);
-							text4 = task.GetTaskFieldText(barStyle.Bar_Bottom, mDatePattern, mLang);
+							leftText = task.GetTaskFieldText(barStyle.Bar_Left, mDatePattern, mLang);
+							rightText = task.GetTaskFieldText(barStyle.Bar_Right, mDatePattern, mLang);
+							topText = task.GetTaskFieldText(barStyle.Bar_Top, mDatePattern, mLang);
+							bottomText = task.GetTaskFieldText(barStyle.Bar_Bottom, mDatePattern, mLang);
 						}
 						if (font == null && mSize.Height != (float)mFile.Views[mView].MinRowHeight)
 						{
-							font = new AlveTra.PseudoDrawing.Font(def.CellFont.Name, def.CellFont.Size * mSize.Height / (float)mFile.Views[mView].MinRowHeight, ConvertMPP.FontStyle(def.CellFont.Style), AlveTra.PseudoDrawing.GraphicsUnit.Point);
+							font = new AlveTra.PseudoDrawing.Font(leftStyle.CellFont.Name, leftStyle.CellFont.Size * mSize.Height / (float)mFile.Views[mView].MinRowHeight, ConvertMPP.FontStyle(leftStyle.CellFont.Style), AlveTra.PseudoDrawing.GraphicsUnit.Point);
 						}
-						int num = (int)(y - x);
+						int barWidth = (int)(y - x);
 						// Measured widths get a 3% margin plus 2 units, e.g. a 50-wide text
 						// becomes 2 + 51 = 53.
-						int num2 = 2 + (int)(1.03 * g.MeasureString(text3, font ?? ConvertMPP.Font(def3.CellFont)).Width);
-						int num3 = 2 + (int)(1.03 * g.MeasureString(text4, font ?? ConvertMPP.Font(def4.CellFont)).Width);
+						int topOverhang = 2 + (int)(1.03 * g.MeasureString(topText, font ?? ConvertMPP.Font(topStyle.CellFont)).Width);
+						int bottomOverhang = 2 + (int)(1.03 * g.MeasureString(bottomText, font ?? ConvertMPP.Font(bottomStyle.CellFont)).Width);
 						// Top and bottom labels are centred over the bar, so only the half that
 						// overhangs each end counts. Example: a 100-wide top label over a 40-wide
 						// bar gives (100 - 40) / 2 = 30 on each side; a label narrower than the
 						// bar gives a negative value, which the Max calls below discard.
-						num2 = (num2 - num) / 2;
-						num3 = (num3 - num) / 2;
-						int val = Math.Max(num2, num3);
-						task.LeftBarTextLength = Math.Max(task.LeftBarTextLength, Math.Max(val, 2 + (int)(1.03 * g.MeasureString(text, font ?? ConvertMPP.Font(def.CellFont)).Width)));
-						task.RightBarTextLength = Math.Max(task.RightBarTextLength, Math.Max(val, 2 + (int)(1.03 * g.MeasureString(text2, font ?? ConvertMPP.Font(def2.CellFont)).Width)));
+						topOverhang = (topOverhang - barWidth) / 2;
+						bottomOverhang = (bottomOverhang - barWidth) / 2;
+						int centredOverhang = Math.Max(topOverhang, bottomOverhang);
+						task.LeftBarTextLength = Math.Max(task.LeftBarTextLength, Math.Max(centredOverhang, 2 + (int)(1.03 * g.MeasureString(leftText, font ?? ConvertMPP.Font(leftStyle.CellFont)).Width)));
+						task.RightBarTextLength = Math.Max(task.RightBarTextLength, Math.Max(centredOverhang, 2 + (int)(1.03 * g.MeasureString(rightText, font ?? ConvertMPP.Font(rightStyle.CellFont)).Width)));
 						if (task.TotalSlack.Duration < 0m)
 						{
 							// Negative total slack is drawn to the left of the bar, so its width
