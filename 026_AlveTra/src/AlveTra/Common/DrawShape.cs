@@ -93,9 +93,9 @@ namespace AlveTra.Common
                             // boundaries. The first segment runs from mStart to the first split,
                             // clipped to mFinish. The start and end markers are drawn once, at the
                             // real task ends.
-                            float mStart1 = mStart;
-                            float mFinish1 = (int)(mSplits[0] * mStep) <= mFinish ? (int)(mSplits[0] * mStep) : mFinish;
-                            Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + mStart1, mOffset.Y, mFinish1 - mStart1, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
+                            float segmentStart = mStart;
+                            float segmentFinish = (int)(mSplits[0] * mStep) <= mFinish ? (int)(mSplits[0] * mStep) : mFinish;
+                            Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + segmentStart, mOffset.Y, segmentFinish - segmentStart, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
                             // Odd indexes mark where a segment resumes and the following even
                             // index marks where it stops again. A segment is skipped when its
                             // resume point is already at or beyond mFinish.
@@ -103,17 +103,17 @@ namespace AlveTra.Common
                             {
                                 if ((int)(mSplits[i] * mStep) < mFinish)
                                 {
-                                    mStart1 = (int)(mSplits[i] * mStep);
-                                    mFinish1 = (int)(mSplits[i + 1] * mStep) <= mFinish ? (int)(mSplits[i + 1] * mStep) : mFinish;
-                                    Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + mStart1, mOffset.Y, mFinish1 - mStart1, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
+                                    segmentStart = (int)(mSplits[i] * mStep);
+                                    segmentFinish = (int)(mSplits[i + 1] * mStep) <= mFinish ? (int)(mSplits[i + 1] * mStep) : mFinish;
+                                    Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + segmentStart, mOffset.Y, segmentFinish - segmentStart, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
                                 }
                             }
                             // The last split value opens the final segment, which runs to mFinish.
                             if ((int)(mSplits[mSplits.Length - 1] * mStep) < mFinish)
                             {
-                                mStart1 = (int)(mSplits[mSplits.Length - 1] * mStep);
-                                mFinish1 = mFinish;
-                                Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + mStart1, mOffset.Y, mFinish1 - mStart1, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
+                                segmentStart = (int)(mSplits[mSplits.Length - 1] * mStep);
+                                segmentFinish = mFinish;
+                                Middle(g,mMiddleShape, mMiddlePattern, mMiddleColor, mOffset.X + segmentStart, mOffset.Y, segmentFinish - segmentStart, mHeight, mStartShape == 7 || mStartShape == 8 || mStartShape == 22 || mStartShape == 24, mIsRGB, zoom);
                             }
                             Start(g, mStartShape, mStartType, mStartColor, mOffset.X + mStart, mOffset.Y, mHeight, mIsRGB, zoom);
                             End(g, mEndShape, mEndType, mEndColor, mOffset.X + mFinish, mOffset.Y, mHeight, mIsRGB, zoom);
@@ -670,8 +670,8 @@ namespace AlveTra.Common
                 float scalingFactor = (zoom.Y / 100f) < 1 ? (zoom.Y / 100f) : 1f;
 
                 float[] SE_Size = GetStartSize(mHeight);
-                float size1 = SE_Size[0];
-                float size2 = SE_Size[1];
+                float topInset = SE_Size[0];
+                float halfSize = SE_Size[1];
 
 
                 PseudoDrawing.PointF[] MyMap = null;
@@ -684,7 +684,7 @@ namespace AlveTra.Common
 
                 if (mSEType == SE_Type.Dashed) PFore.DashPattern = new float[] { 2, 2 };
 
-                MyMap = MAP_SE_21(mX, mY, size1, size2);
+                MyMap = MAP_SE_21(mX, mY, topInset, halfSize);
 
                 g.FillPolygon(FBrush, MyMap);
                 // It will not draw for 2D.
@@ -700,9 +700,9 @@ namespace AlveTra.Common
                 float scalingFactor = (zoom.Y / 100f) < 1 ? (zoom.Y / 100f) : 1f;
 
                 float[] SE_Size = GetStartSize(mHeight);
-                float size1 = SE_Size[0];
-                float size2 = SE_Size[1];
-                int size4 = (int)(size2 / 4);
+                float topInset = SE_Size[0];
+                float halfSize = SE_Size[1];
+                int boxSize = (int)(halfSize / 4);
 
                 PseudoDrawing.PointF[] MyMap = null;
                 SE_Type mSEType = (SE_Type)mType;
@@ -719,10 +719,10 @@ namespace AlveTra.Common
                     // When used as an end marker, the shape is shifted left by ten box units so it
                     // finishes at the bar end instead of starting there. For example, size 7 gives
                     // a box of 1, so the shift is 10.
-                    mX -= (size4 * 10);
+                    mX -= (boxSize * 10);
                 }
 
-                MyMap = MAP_SE_22(mX, mY, size1, size2);
+                MyMap = MAP_SE_22(mX, mY, topInset, halfSize);
 
                 g.FillPolygon(FBrush, MyMap);
                 // It will not draw for 2D.
@@ -735,13 +735,11 @@ namespace AlveTra.Common
             /// </summary>
             public static void DrawShape23(float mX, float mY, float mHeight, PseudoDrawing.Graphics g, int mColor, bool mColorRGB, bool isStart)
             {
-                // COLOR_NAVY is used here only for its value, 11, which sets the number of fading
-                // strips. It is not used as a colour.
-                int dotCount = COLOR_NAVY;
+                int dotCount = 11;
                 float[] SE_Size = GetStartSize(mHeight);
-                float size1 = SE_Size[0];
-                float size2 = SE_Size[1];
-                float boxSizeX = (int)size2 / 4;
+                float topInset = SE_Size[0];
+                float halfSize = SE_Size[1];
+                float boxSizeX = (int)halfSize / 4;
                 PseudoDrawing.Color startColor = GetColor(mColor, mColorRGB);
                 for (int dotNumber = 0; dotNumber < dotCount; dotNumber++)
                 {
@@ -750,7 +748,7 @@ namespace AlveTra.Common
                     int colorDensity = 255 - (int)((255f / dotCount) * dotNumber);
                     PseudoDrawing.Brush brush = new PseudoDrawing.SolidBrush(PseudoDrawing.Color.FromArgb(colorDensity, (int)startColor.R, (int)startColor.G, (int)startColor.B));
                     float startX = mX + dotNumber * boxSizeX;
-                    g.FillRectangle(brush, startX, mY + size1, boxSizeX, size2 * 2 + (int)(size2 / 4));
+                    g.FillRectangle(brush, startX, mY + topInset, boxSizeX, halfSize * 2 + (int)(halfSize / 4));
                 }
             }
 
@@ -760,13 +758,13 @@ namespace AlveTra.Common
             public static void DrawShape24(float mX, float mY, float mHeight, PseudoDrawing.Graphics g, int mColor, bool mColorRGB, bool isStart)
             {
                 float[] SE_Size = GetStartSize(mHeight);
-                float size1 = SE_Size[0];
-                float size2 = SE_Size[1];
+                float topInset = SE_Size[0];
+                float halfSize = SE_Size[1];
 
-                int dotCount = COLOR_NAVY;
+                int dotCount = 11;
                 // The strip width is the integer quarter of the marker size. Below size 4 it is 0,
                 // so nothing visible is drawn.
-                int boxSizeX = (int)size2 / 4;
+                int boxSizeX = (int)halfSize / 4;
                 PseudoDrawing.Color startColor = GetColor(mColor, mColorRGB);
 
                 if (!isStart)
@@ -780,7 +778,7 @@ namespace AlveTra.Common
                     PseudoDrawing.Brush brush = new PseudoDrawing.SolidBrush(PseudoDrawing.Color.FromArgb(colorDensity, (int)startColor.R, (int)startColor.G, (int)startColor.B));
                     // Strips are laid out right to left, so the solid end sits at the bar finish.
                     float startX = mX + (dotCount - dotNumber - 1) * boxSizeX;
-                    g.FillRectangle(brush, startX, mY + size1, boxSizeX, size2 * 2 + boxSizeX);
+                    g.FillRectangle(brush, startX, mY + topInset, boxSizeX, halfSize * 2 + boxSizeX);
                 }
             }
 
@@ -1486,7 +1484,7 @@ namespace AlveTra.Common
             /// measures it with the second text. The measurement uses no format, so it can differ
             /// from the centred drawing. text must not be null.
             /// </summary>
-            public static PseudoDrawing.SizeF MeasureMilestoneString(PseudoDrawing.Graphics g, string text, string text2, PseudoDrawing.Font font, PseudoDrawing.StringFormat format)
+            public static PseudoDrawing.SizeF MeasureMilestoneString(PseudoDrawing.Graphics g, string text, string secondText, PseudoDrawing.Font font, PseudoDrawing.StringFormat format)
             {
                 string tempText = "";
                 string[] words = text.Split(' ');
@@ -1510,7 +1508,7 @@ namespace AlveTra.Common
                     }
                 }
 
-                tempText += text2;
+                tempText += secondText;
 
                 return g.MeasureString(tempText, font);
             }
