@@ -19,53 +19,47 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 
 		public CalendarTimescale (ArrayList Calendars, int ProjectCalendar, int CurrentCalendar)
 		{
-			string m_Cal;
-			int num2 = 0;
+			string name;
+			int index = 0;
 			foreach (MPXCalendar calendar in Calendars)
 			{
 				// Unnamed calendars are skipped and do not count toward the index.
-				bool flag = (calendar.Name == null);
-				if (!flag)
+				if (calendar.Name != null)
 				{
-					m_Cal = calendar.Name.Trim();
-					bool flag2 = m_Cal == "None";
-					if (flag2)
+					name = calendar.Name.Trim();
+					if (name == "None")
 					{
-						m_Cal = this.m_Cal_None;
+						name = this.m_Cal_None;
 					}
 					else
 					{
-						bool flag3 = m_Cal == "Standard";
-						if (flag3)
+						if (name == "Standard")
 						{
-							m_Cal = this.m_Cal_Standard;
+							name = this.m_Cal_Standard;
 						}
 						else
 						{
-							bool flag4 = m_Cal == "Night Shift";
-							if (flag4)
+							if (name == "Night Shift")
 							{
-								m_Cal = this.m_Cal_NightShift;
+								name = this.m_Cal_NightShift;
 							}
 							else
 							{
-								bool flag5 = m_Cal == "24 Hours";
-								if (flag5)
+								if (name == "24 Hours")
 								{
-									m_Cal = this.m_Cal_24Hours;
+									name = this.m_Cal_24Hours;
 								}
 							}
 						}
 					}
-					calendars.Add((object)(m_Cal + ((calendar.UniqueID == ProjectCalendar) ? (" (" + this.m_ProjCal) + ")" : "")));
-					bool flag6 = calendar.UniqueID == CurrentCalendar;
-					if (flag6)
+					calendars.Add(name + ((calendar.UniqueID == ProjectCalendar) ? (" (" + this.m_ProjCal) + ")" : ""));
+					if (calendar.UniqueID == CurrentCalendar)
 					{
 						// Position of the current calendar within the named calendars only; it
 						// stays 0 when there is no match.
-						SelectedCalendar = num2;
+						SelectedCalendar = index;
 					}
-					num2++;
+					index++;
 				}
 			}
 		}
