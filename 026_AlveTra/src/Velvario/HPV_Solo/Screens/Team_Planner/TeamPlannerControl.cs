@@ -636,8 +636,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                         int diffX   = gantt.MouseLocation.X - gantt.MouseDownLocation.X;
                         float      newStartUnits = (float)diffX / gantt.Step;
                         Task       task    = m_SelectedResourceAssignment.Task;
-                        double     num     = Math.Round(newStartUnits);
-                        DateTime   newDateTime = task.Start.Date.AddDays(num);
+                        DateTime   newDateTime = task.Start.Date.AddDays(Math.Round(newStartUnits));
                         bool       isWorkInGivenDay = task.GetCalendar().isWorkingDate(newDateTime);
 
                         // Nothing is written if the rounded date is the same day or not a working
@@ -651,12 +650,12 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                                 // new date, so scheduling places them there.
                                 if (task.IsManual)
                                 {
-                                    task.SetField(35, newDateTime.ToString());
+                                    task.SetField(Column.TASK_START, newDateTime.ToString());
                                 }
                                 else
                                 {
-                                    task.SetField(18, newDateTime.ToString());
-                                    task.SetField(17, ConstraintTypeEnum.START_NO_EARLIER_THAN.ToString());
+                                    task.SetField(Column.TASK_CONSTRAINT_DATE, newDateTime.ToString());
+                                    task.SetField(Column.TASK_CONSTRAINT_TYPE, ConstraintTypeEnum.START_NO_EARLIER_THAN.ToString());
                                 }
 
                                 // Rollups are recalculated before the screen is filled again, so
@@ -788,13 +787,13 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
               
                 //snap
                 if (m_SelectedResourceAssignment.Resource != null)
-                foreach (ResourceAssignment ra2 in m_SelectedResourceAssignment.Resource.ResourceAssignments)
+                foreach (ResourceAssignment assignment in m_SelectedResourceAssignment.Resource.ResourceAssignments)
                 {
                     
-                    if (ra2 == m_SelectedResourceAssignment)
+                    if (assignment == m_SelectedResourceAssignment)
                     {
                         //if start of object is near the start of another object, it is better to snap.
-                        int newStart = ra2.DrawOffset.X + ra2.DrawStart;
+                        int newStart = assignment.DrawOffset.X + assignment.DrawStart;
                         if (Math.Abs(Math.Abs(newX) - Math.Abs(newStart)) <= SNAP)
                         {
                             lockX = true;
@@ -804,7 +803,7 @@ namespace Velvario.HPV_Solo.Screens.Team_Planner
                     else
                     {
                         //if start of object is near the finish of another object, it is better to snap.
-                        int newFinish = ra2.DrawOffset.X + ra2.DrawFinish;
+                        int newFinish = assignment.DrawOffset.X + assignment.DrawFinish;
                         const int JUST_MY_FINGER_FACTOR = 10;
                         if (Math.Abs(Math.Abs(newX) - Math.Abs(newFinish)) <= (SNAP + JUST_MY_FINGER_FACTOR))
                         {
