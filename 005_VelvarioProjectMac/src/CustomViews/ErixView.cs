@@ -28,8 +28,8 @@ namespace Velvario.ProjectMac.CustomViews {
         public ValdeTra.Mpp.MPPFile mppFile = null;
         
         CGRect frameRect;
-        NSTextField text1;
-        NSTextField text2;
+        NSTextField titleLabel;
+        NSTextField subtitleLabel;
         NSButton logo;
         public bool ErixWasUsed = false;
         string forceCloseErix = "forceErixToClose";
@@ -241,15 +241,15 @@ namespace Velvario.ProjectMac.CustomViews {
             SetFrameSize(new CGSize(350, frameRect.Height));
             AutoresizingMask = NSViewResizingMask.HeightSizable;
 
-            text1.StringValue = "✨ " + MyDocument.GetRibbonText("Erix_AI");
-            text1.SizeToFit();
+            titleLabel.StringValue = "✨ " + MyDocument.GetRibbonText("Erix_AI");
+            titleLabel.SizeToFit();
 
-            text1.SetFrameOrigin(new CGPoint((welcomeView.Frame.Width - text1.Frame.Width) / 2, welcomeView.Frame.Height - 45));
+            titleLabel.SetFrameOrigin(new CGPoint((welcomeView.Frame.Width - titleLabel.Frame.Width) / 2, welcomeView.Frame.Height - 45));
         
             
-            text2.StringValue = MyDocument.GetRibbonText("Erix_AI_YourAssistant");
-            text2.SizeToFit();
-            text2.SetFrameOrigin(new CGPoint((welcomeView.Frame.Width - text2.Frame.Width) / 2, welcomeView.Frame.Height - 70));
+            subtitleLabel.StringValue = MyDocument.GetRibbonText("Erix_AI_YourAssistant");
+            subtitleLabel.SizeToFit();
+            subtitleLabel.SetFrameOrigin(new CGPoint((welcomeView.Frame.Width - subtitleLabel.Frame.Width) / 2, welcomeView.Frame.Height - 70));
             logo.Hidden = true;
             
             webview.SetFrameOrigin(new CGPoint(0, 0));
@@ -269,35 +269,35 @@ namespace Velvario.ProjectMac.CustomViews {
             welcomeView.AutoresizingMask = NSViewResizingMask.MinYMargin;
             AddSubview(welcomeView);
   
-            text1 = new NSTextField {
+            titleLabel = new NSTextField {
                 StringValue = "HI, I'm Erix, ",
             };
-            text1.SetFrameOrigin(new CGPoint(155, welcomeView.Frame.Height - 45));
-            text1.TextColor = NSColor.White;
-            text1.Bezeled = false;
-            text1.BackgroundColor = NSColor.Clear;
-            text1.Editable = false;
-            text1.Font = NSFont.SystemFontOfSize(15);
-            text1.SizeToFit();
-            welcomeView.AddSubview(text1);
+            titleLabel.SetFrameOrigin(new CGPoint(155, welcomeView.Frame.Height - 45));
+            titleLabel.TextColor = NSColor.White;
+            titleLabel.Bezeled = false;
+            titleLabel.BackgroundColor = NSColor.Clear;
+            titleLabel.Editable = false;
+            titleLabel.Font = NSFont.SystemFontOfSize(15);
+            titleLabel.SizeToFit();
+            welcomeView.AddSubview(titleLabel);
 
 
-            text2 = new NSTextField {
+            subtitleLabel = new NSTextField {
                 StringValue = "Your Virtual Project Manager Assistant. ", 
             };
-            text2.SetFrameOrigin(new CGPoint(10, welcomeView.Frame.Height - 70));
-            text2.TextColor = NSColor.White;
-            text2.Bezeled = false;
-            text2.BackgroundColor = NSColor.Clear;
-            text2.Editable = false;
-            text2.SizeToFit();
-            welcomeView.AddSubview(text2);
+            subtitleLabel.SetFrameOrigin(new CGPoint(10, welcomeView.Frame.Height - 70));
+            subtitleLabel.TextColor = NSColor.White;
+            subtitleLabel.Bezeled = false;
+            subtitleLabel.BackgroundColor = NSColor.Clear;
+            subtitleLabel.Editable = false;
+            subtitleLabel.SizeToFit();
+            welcomeView.AddSubview(subtitleLabel);
 
             logo = new NSButton();
             logo.Image = MacUtils.loadImageFromBundle("Images/Erix.png");
             logo.ImagePosition = NSCellImagePosition.ImageOnly;
             logo.Bordered = false;
-            logo.SetFrameOrigin(new CGPoint(text2.Frame.Width + text2.Frame.X + 10, 25));
+            logo.SetFrameOrigin(new CGPoint(subtitleLabel.Frame.Width + subtitleLabel.Frame.X + 10, 25));
             logo.SetFrameSize(new CGSize(45, 45));
             welcomeView.AddSubview(logo);
 
