@@ -190,7 +190,7 @@ namespace Velvario.ProjectMac
             {
                 // Compares references, so it is true only when this instance wraps the exact
                 // object the application has open.
-                return (object)MppFile == (object)Global.app.mFile;
+                return MppFile == Global.app.mFile;
             }
         }
 
@@ -245,14 +245,14 @@ namespace Velvario.ProjectMac
             {
 
                 bool bit = true;
-                int num = 1;
+                int nextId = 1;
 
                 // next id after the highest one in use
-                foreach (ViewData view1 in MppFile.Views.Values)
+                foreach (ViewData existing in MppFile.Views.Values)
                 {
-                    if (num <= view1.ID)
+                    if (nextId <= existing.ID)
                     {
-                        num = view1.ID + 1;
+                        nextId = existing.ID + 1;
                     }
                 }
 
@@ -266,7 +266,7 @@ namespace Velvario.ProjectMac
 
                 if (bit)
                 {
-                    view.ID = num;
+                    view.ID = nextId;
                     // The clone is bound to this project and flagged to rebuild its screen before
                     // it is used.
                     view.SetRel(MppFile);
@@ -455,7 +455,6 @@ namespace Velvario.ProjectMac
             {
                 // Unlike views, every calendar added to a project gets ID 1; no free ID is
                 // searched for.
-                int num = 1;
                 MPXCalendar calendar = null;
                 foreach (MPXCalendar cal1 in MppFile.BaseCalendars)
                 {
@@ -469,7 +468,7 @@ namespace Velvario.ProjectMac
                 {
                     MppFile.BaseCalendars.Remove(calendar);
                 }
-                cal.ID = num;
+                cal.ID = 1;
                 MppFile.BaseCalendars.Add(cal);
             }
         }
@@ -490,9 +489,9 @@ namespace Velvario.ProjectMac
             {
                 // Checked before deleting, since the alert must fire when the deleted calendar was
                 // the project's calendar.
-                var flag = MppFile.ProjectHeader.Calendar.Equals(oCalendar.Name);
+                var wasProjectCalendar = MppFile.ProjectHeader.Calendar.Equals(oCalendar.Name);
                 MppFile.DeleteBaseCalendar(oCalendar);
-                if (flag)
+                if (wasProjectCalendar)
                 {
                     string msg = Global.lang.HPVDictionary["kFRMOrganizer_Calendar_InUse"].ToString();
                     var nsAlert = new NSAlert { MessageText = string.Format(msg, oCalendar.Name) };
@@ -540,18 +539,18 @@ namespace Velvario.ProjectMac
                     }
                     else
                     {
-                        bool flag2 = false;
+                        bool nameTaken = false;
                         foreach (MPXCalendar cal in LiveMpp.BaseCalendars)
                         {
                             if (cal.Name == sNewName)
                             {
-                                flag2 = true;
+                                nameTaken = true;
                                 break;
                             }
                         }
                         // A template calendar not yet in the project is added to it under its new
                         // name, unless that name is already taken there.
-                        if (!flag2) LiveMpp.BaseCalendars.Add(oCalendar);
+                        if (!nameTaken) LiveMpp.BaseCalendars.Add(oCalendar);
                     }
                 }
                 oCalendar.Name = sNewName;
@@ -622,7 +621,6 @@ namespace Velvario.ProjectMac
             }
             else
             {
-                int num = 1;
                 Filter filter1 = null;
                 foreach (Filter fil in MppFile.Filters)
                 {
@@ -637,7 +635,7 @@ namespace Velvario.ProjectMac
                     MppFile.Filters.Remove(filter1);
                 }
                 // Every filter added to a project gets ID 1.
-                filter.ID = num;
+                filter.ID = 1;
                 MppFile.Filters.Add(filter);
             }
         }
@@ -769,11 +767,11 @@ namespace Velvario.ProjectMac
             if (IsXml)
             {
                 Table table1 = null;
-                foreach (Table var in MPPFile.Global.Tables)
+                foreach (Table tbl in MPPFile.Global.Tables)
                 {
-                    if (var.Name == oTable.Name && var.ResourceFlag == oTable.ResourceFlag)
+                    if (tbl.Name == oTable.Name && tbl.ResourceFlag == oTable.ResourceFlag)
                     {
-                        table1 = var;
+                        table1 = tbl;
                         break;
                     }
                 }
@@ -787,13 +785,12 @@ namespace Velvario.ProjectMac
             }
             else
             {
-                int num = 1;
                 Table table1 = null;
-                foreach (Table var in MppFile.Tables)
+                foreach (Table tbl in MppFile.Tables)
                 {
-                    if (var.Name == oTable.Name && var.ResourceFlag == oTable.ResourceFlag)
+                    if (tbl.Name == oTable.Name && tbl.ResourceFlag == oTable.ResourceFlag)
                     {
-                        table1 = var;
+                        table1 = tbl;
                         break;
                     }
                 }
@@ -802,7 +799,7 @@ namespace Velvario.ProjectMac
                     MppFile.Tables.Remove(table1);
                 }
                 // Every table added to a project gets ID 1.
-                table.ID = num;
+                table.ID = 1;
                 MppFile.Tables.Add(table);
             }
         }
@@ -951,7 +948,6 @@ namespace Velvario.ProjectMac
             }
             else
             {
-                int num = 1;
                 Group group1 = null;
                 foreach (Group grp in MppFile.Groups)
                 {
@@ -966,7 +962,7 @@ namespace Velvario.ProjectMac
                     MppFile.Groups.Remove(group1);
                 }
                 // Every group added to a project gets ID 1.
-                group.ID = num;
+                group.ID = 1;
                 MppFile.Groups.Add(group);
             }
         }
@@ -1197,7 +1193,6 @@ namespace Velvario.ProjectMac
             }
             else
             {
-                int num = 1;
                 Report c = null;
                 foreach (Report report1 in MppFile.CustomReports)
                 {
@@ -1212,7 +1207,7 @@ namespace Velvario.ProjectMac
                     MppFile.CustomReports.Remove(c);
                 }
                 // Every report added to a project gets ID 1.
-                report.Id = num;
+                report.Id = 1;
                 MppFile.CustomReports.Add(report);
 
             }
