@@ -3063,19 +3063,19 @@ namespace Velvario.ProjectMac
 	    {
 		    public int Compare(object x, object y)
 		    {
-			    int num = 0;
-			    Mpp.Filter filter = (Mpp.Filter)x;
-                Mpp.Filter filter2 = (Mpp.Filter)y;
+			    int order = 0;
+			    Mpp.Filter first = (Mpp.Filter)x;
+                Mpp.Filter second = (Mpp.Filter)y;
 			    // Comparing y's flag with x's puts true first. For example, x with IsNoFilter true
 			    // against y with false gives false.CompareTo(true) = -1, so x sorts first.
-			    num = filter2.IsNoFilter.CompareTo(filter.IsNoFilter);
-				if (num == 0)
+			    order = second.IsNoFilter.CompareTo(first.IsNoFilter);
+				if (order == 0)
 				{
 					// Among equal flags, names are ordered by string.CompareTo, which is
 					// culture-sensitive.
-					num = filter.Name.CompareTo(filter2.Name);
+					order = first.Name.CompareTo(second.Name);
 				}
-				return num;
+				return order;
 		    }
 	    }
 		
@@ -3083,16 +3083,16 @@ namespace Velvario.ProjectMac
         {
             public int Compare(object x, object y)
             {
-                int num = 0;
-                Mpp.Group group = (Mpp.Group) x;
-                Mpp.Group group2 = (Mpp.Group) y;
+                int order = 0;
+                Mpp.Group first = (Mpp.Group) x;
+                Mpp.Group second = (Mpp.Group) y;
                 // The same reversed flag comparison keeps the no-group entry at the top.
-                num = group2.IsNoGroup.CompareTo(group.IsNoGroup);
-                if (num == 0)
+                order = second.IsNoGroup.CompareTo(first.IsNoGroup);
+                if (order == 0)
                 {
-                    num = group.Name.CompareTo(group2.Name);
+                    order = first.Name.CompareTo(second.Name);
                 }
-                return num;
+                return order;
             }
         }
 
