@@ -120,9 +120,7 @@ namespace Velvario.ProjectMac
                         {
                             case "Sprint":
                             case "MPPTextList":
-                                string strVal = "";
-                                strVal = textBox.StringValue;
-                                value.Value = strVal;
+                                value.Value = textBox.StringValue;
                                 break;
                             case "MPPBool":
                                 NSComboBox boolBox = (NSComboBox)textBox;
@@ -167,13 +165,13 @@ namespace Velvario.ProjectMac
                                 value.Value = textBox.StringValue;
                                 break;
                             default:
-                                int num = 0;
+                                int number = 0;
                                 try
                                 {
-                                    num = Convert.ToInt32(textBox.StringValue);
+                                    number = Convert.ToInt32(textBox.StringValue);
                                 }
                                 catch { }
-                                value.Value = num;
+                                value.Value = number;
                                 break;
                         }
                     }
