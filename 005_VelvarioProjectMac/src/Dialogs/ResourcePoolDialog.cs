@@ -258,9 +258,9 @@ namespace Velvario.ProjectMac.Dialogs {
 			_session = NSApplication.SharedApplication.BeginModalSession (Window);
 			// -1002 is the value this loop treats as "session still running"; any other return
 			// from RunModalSession ends it.
-			nint num = -1002;
-			while (_running && num == -1002) {
-				num = NSApplication.SharedApplication.RunModalSession (_session);
+			nint response = -1002;
+			while (_running && response == -1002) {
+				response = NSApplication.SharedApplication.RunModalSession (_session);
 				// Blocks until a run-loop event arrives, so the loop does not spin while idle.
 				NSRunLoop.Current.RunUntil (NSRunLoopMode.Default, NSDate.DistantFuture);
 			}
