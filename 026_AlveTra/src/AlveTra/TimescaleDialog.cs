@@ -29,7 +29,7 @@ namespace AlveTra
             {
                 // This value maps to mid grey (127, 127, 127) rather than going through the MPP
                 // conversion.
-                if (color == -16777216)
+                if (color == TextStyle.AUTOMATIC_COLOR_RGB)
                     return Color.FromArgb(127, 127, 127);
                 return AlveTra.Common.ConvertMPP.Color(MPPColors.GetColor(color, colorrgb));
             }

@@ -465,7 +465,7 @@ namespace AlveTra.Common
                 if (mColorRGB)
                 {
                     // In RGB mode, 0xFF000000 is a sentinel meaning "use the automatic colour".
-                    if (mColor == unchecked((int)0xFF000000)) return auto;
+                    if (mColor == Mpp.TextStyle.AUTOMATIC_COLOR_RGB) return auto;
                     else return GetColor(mColor, mColorRGB);
                 }
                 else
