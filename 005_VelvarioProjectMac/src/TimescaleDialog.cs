@@ -734,8 +734,8 @@ namespace Velvario.ProjectMac
                 // The start is recomputed the same way as in BottomUnitsValueChanged, because
                 // changing the count changes where the tick boundaries fall.
                 var startDate = GanttUnit.SetStartCount(_earliestStartDate, _timescaleClone.BottomTier.Units, _timescaleClone.BottomYearStartMonth, _timescaleClone.WeekStart, _timescaleClone.BottomTier.Count);
-                var num = GanttUnit.UnitsDifCount(startDate, _date, _timescaleClone.BottomTier.Units, _timescaleClone.BottomTier.Count);
-                startDate = GanttUnit.AddUnit(startDate, _timescaleClone.BottomTier.Units, _timescaleClone.BottomTier.Count * num);
+                var unitsCount = GanttUnit.UnitsDifCount(startDate, _date, _timescaleClone.BottomTier.Units, _timescaleClone.BottomTier.Count);
+                startDate = GanttUnit.AddUnit(startDate, _timescaleClone.BottomTier.Units, _timescaleClone.BottomTier.Count * unitsCount);
                 _previewHead.Panel.mDraw.SetDate(startDate);
                 _activePreviewBack.Panel.mDraw.SetDate(startDate);
                 RefreshPreview();
