@@ -298,11 +298,11 @@ namespace Velvario.ProjectMac
 
 				// NSTextMovement tells how editing ended; only for movement code 16 is invalid
 				// text allowed to stop OnDidEditing from being raised.
-				NSObject obj = notification.UserInfo["NSTextMovement"];
-				if (obj is NSNumber)
+				NSObject movement = notification.UserInfo["NSTextMovement"];
+				if (movement is NSNumber)
 				{
-					NSNumber num = (NSNumber)(object)obj;
-					if ((num.Int32Value == 16))
+					NSNumber movementCode = (NSNumber)movement;
+					if ((movementCode.Int32Value == 16))
 					{
 						var errorMsg = "";
 						if (!IsValid(out errorMsg))
