@@ -204,8 +204,8 @@ namespace CylaNex
             // min is always included, but the first loop value is added only when it lies more
             // than one step above zero.
             intervals.Add(minInt);
-            int num = (int)((maxInt - minInt) / stepY) + 1;
-            for (int i = 0; i < num; i++)
+            int stepCount = (int)((maxInt - minInt) / stepY) + 1;
+            for (int i = 0; i < stepCount; i++)
             {
                 float valueCurrent = min + i * stepY;
                 // avoid a -1 in the axis
