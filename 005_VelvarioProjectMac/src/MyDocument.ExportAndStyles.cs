@@ -94,7 +94,7 @@ namespace Velvario.ProjectMac
 			// session again.
 			if (!pvScreens.Keys.Contains("Collaborative Gantt Chart"))
 			{
-				ViewData coView = mppFile.Views[((object)AppDelegate.lang.HPVDictionary["kView_Gantt_Chart"]).ToString()];
+				ViewData coView = mppFile.Views[AppDelegate.lang.HPVDictionary["kView_Gantt_Chart"].ToString()];
 				pvScreens.Add("Collaborative Gantt Chart", collaborativeGanttChartScreen);
 				mppFile.Views["Collaborative Gantt Chart"] = coView;
 				screenControl = collaborativeGanttChartScreen.GetScreenControl();

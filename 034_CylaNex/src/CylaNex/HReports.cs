@@ -83,66 +83,66 @@ namespace CylaNex
 			// Each report gets one entry in both tables, name to type and type to name.
 			// Hashtable.Add throws on a duplicate key, so two dictionary entries that localize to
 			// the same text make the constructor fail.
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_BudgetReport"]).ToString(), ReportsStandardEnum.BudgetReport);
-			ReportsKeys.Add(ReportsStandardEnum.BudgetReport, ((object)Global.lang.HPVDictionary["kFRMRep_BudgetReport"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_CashFlow"]).ToString(), ReportsStandardEnum.CashFlow);
-			ReportsKeys.Add(ReportsStandardEnum.CashFlow, ((object)Global.lang.HPVDictionary["kFRMRep_CashFlow"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_CompletedTasks"]).ToString(), ReportsStandardEnum.CompletedTasks);
-			ReportsKeys.Add(ReportsStandardEnum.CompletedTasks, ((object)Global.lang.HPVDictionary["kFRMRep_CompletedTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_CriticalTasks"]).ToString(), ReportsStandardEnum.CriticalTasks);
-			ReportsKeys.Add(ReportsStandardEnum.CriticalTasks, ((object)Global.lang.HPVDictionary["kFRMRep_CriticalTasks"]).ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_BudgetReport"].ToString(), ReportsStandardEnum.BudgetReport);
+			ReportsKeys.Add(ReportsStandardEnum.BudgetReport, Global.lang.HPVDictionary["kFRMRep_BudgetReport"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CashFlow"].ToString(), ReportsStandardEnum.CashFlow);
+			ReportsKeys.Add(ReportsStandardEnum.CashFlow, Global.lang.HPVDictionary["kFRMRep_CashFlow"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString(), ReportsStandardEnum.CompletedTasks);
+			ReportsKeys.Add(ReportsStandardEnum.CompletedTasks, Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString(), ReportsStandardEnum.CriticalTasks);
+			ReportsKeys.Add(ReportsStandardEnum.CriticalTasks, Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString());
 			// This name is a fixed English string, not a localized lookup, and must stay equal to
 			// the Name set in Add_LateTasks_Report.
 			ReportsNames.Add("Late Tasks", ReportsStandardEnum.LateTasks);
 			ReportsKeys.Add(ReportsStandardEnum.LateTasks, "Late Tasks");
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_EarnedValue"]).ToString(), ReportsStandardEnum.EarnedValue);
-			ReportsKeys.Add(ReportsStandardEnum.EarnedValue, ((object)Global.lang.HPVDictionary["kFRMRep_EarnedValue"]).ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_EarnedValue"].ToString(), ReportsStandardEnum.EarnedValue);
+			ReportsKeys.Add(ReportsStandardEnum.EarnedValue, Global.lang.HPVDictionary["kFRMRep_EarnedValue"].ToString());
 			// The trailing space is part of the key and must match the Name given in
 			// Add_Milestones_Report, since both are compared as plain strings.
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_Milestones"]).ToString() + " ", ReportsStandardEnum.Milestones);
-			ReportsKeys.Add(ReportsStandardEnum.Milestones, ((object)Global.lang.HPVDictionary["kFRMRep_Milestones"]).ToString() + " ");
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"]).ToString(), ReportsStandardEnum.OverallocatedResource);
-			ReportsKeys.Add(ReportsStandardEnum.OverallocatedResource, ((object)Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"]).ToString(), ReportsStandardEnum.OverbudgetResources);
-			ReportsKeys.Add(ReportsStandardEnum.OverbudgetResources, ((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"]).ToString(), ReportsStandardEnum.OverbudgetTasks);
-			ReportsKeys.Add(ReportsStandardEnum.OverbudgetTasks, ((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_WorkingDays"]).ToString(), ReportsStandardEnum.WorkingDays);
-			ReportsKeys.Add(ReportsStandardEnum.WorkingDays, ((object)Global.lang.HPVDictionary["kFRMRep_WorkingDays"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ProjectSummary"]).ToString(), ReportsStandardEnum.ProjectSummary);
-			ReportsKeys.Add(ReportsStandardEnum.ProjectSummary, ((object)Global.lang.HPVDictionary["kFRMRep_ProjectSummary"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kProject_Status_Report"]).ToString(), ReportsStandardEnum.ProjectStatus);
-			ReportsKeys.Add(ReportsStandardEnum.ProjectStatus, ((object)Global.lang.HPVDictionary["kProject_Status_Report"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_Resource"]).ToString(), ReportsStandardEnum.Resource);
-			ReportsKeys.Add(ReportsStandardEnum.Resource, ((object)Global.lang.HPVDictionary["kFRMRep_Resource"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"]).ToString(), ReportsStandardEnum.ResourceMaterial);
-			ReportsKeys.Add(ReportsStandardEnum.ResourceMaterial, ((object)Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ResourceWork"]).ToString(), ReportsStandardEnum.ResourceWork);
-			ReportsKeys.Add(ReportsStandardEnum.ResourceWork, ((object)Global.lang.HPVDictionary["kFRMRep_ResourceWork"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ResourceUsage"]).ToString(), ReportsStandardEnum.ResourceUsage);
-			ReportsKeys.Add(ReportsStandardEnum.ResourceUsage, ((object)Global.lang.HPVDictionary["kFRMRep_ResourceUsage"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"]).ToString(), ReportsStandardEnum.ShouldHaveStartedTasks);
-			ReportsKeys.Add(ReportsStandardEnum.ShouldHaveStartedTasks, ((object)Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_SlippingTasks"]).ToString(), ReportsStandardEnum.SlippingTasks);
-			ReportsKeys.Add(ReportsStandardEnum.SlippingTasks, ((object)Global.lang.HPVDictionary["kFRMRep_SlippingTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_Task"]).ToString(), ReportsStandardEnum.Task);
-			ReportsKeys.Add(ReportsStandardEnum.Task, ((object)Global.lang.HPVDictionary["kFRMRep_Task"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_TaskUsage"]).ToString(), ReportsStandardEnum.TaskUsage);
-			ReportsKeys.Add(ReportsStandardEnum.TaskUsage, ((object)Global.lang.HPVDictionary["kFRMRep_TaskUsage"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_TasksInProgress"]).ToString(), ReportsStandardEnum.TasksInProgress);
-			ReportsKeys.Add(ReportsStandardEnum.TasksInProgress, ((object)Global.lang.HPVDictionary["kFRMRep_TasksInProgress"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"]).ToString(), ReportsStandardEnum.TasksStartingSoon);
-			ReportsKeys.Add(ReportsStandardEnum.TasksStartingSoon, ((object)Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_ToDoList"]).ToString(), ReportsStandardEnum.ToDoList);
-			ReportsKeys.Add(ReportsStandardEnum.ToDoList, ((object)Global.lang.HPVDictionary["kFRMRep_ToDoList"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"]).ToString(), ReportsStandardEnum.TopLevelTasks);
-			ReportsKeys.Add(ReportsStandardEnum.TopLevelTasks, ((object)Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"]).ToString(), ReportsStandardEnum.UnstartedTasks);
-			ReportsKeys.Add(ReportsStandardEnum.UnstartedTasks, ((object)Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"]).ToString(), ReportsStandardEnum.WhoDoesWhat);
-			ReportsKeys.Add(ReportsStandardEnum.WhoDoesWhat, ((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"]).ToString());
-			ReportsNames.Add(((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"]).ToString(), ReportsStandardEnum.WhoDoesWhatWhen);
-			ReportsKeys.Add(ReportsStandardEnum.WhoDoesWhatWhen, ((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"]).ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_Milestones"].ToString() + " ", ReportsStandardEnum.Milestones);
+			ReportsKeys.Add(ReportsStandardEnum.Milestones, Global.lang.HPVDictionary["kFRMRep_Milestones"].ToString() + " ");
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"].ToString(), ReportsStandardEnum.OverallocatedResource);
+			ReportsKeys.Add(ReportsStandardEnum.OverallocatedResource, Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"].ToString(), ReportsStandardEnum.OverbudgetResources);
+			ReportsKeys.Add(ReportsStandardEnum.OverbudgetResources, Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"].ToString(), ReportsStandardEnum.OverbudgetTasks);
+			ReportsKeys.Add(ReportsStandardEnum.OverbudgetTasks, Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_WorkingDays"].ToString(), ReportsStandardEnum.WorkingDays);
+			ReportsKeys.Add(ReportsStandardEnum.WorkingDays, Global.lang.HPVDictionary["kFRMRep_WorkingDays"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ProjectSummary"].ToString(), ReportsStandardEnum.ProjectSummary);
+			ReportsKeys.Add(ReportsStandardEnum.ProjectSummary, Global.lang.HPVDictionary["kFRMRep_ProjectSummary"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kProject_Status_Report"].ToString(), ReportsStandardEnum.ProjectStatus);
+			ReportsKeys.Add(ReportsStandardEnum.ProjectStatus, Global.lang.HPVDictionary["kProject_Status_Report"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_Resource"].ToString(), ReportsStandardEnum.Resource);
+			ReportsKeys.Add(ReportsStandardEnum.Resource, Global.lang.HPVDictionary["kFRMRep_Resource"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"].ToString(), ReportsStandardEnum.ResourceMaterial);
+			ReportsKeys.Add(ReportsStandardEnum.ResourceMaterial, Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ResourceWork"].ToString(), ReportsStandardEnum.ResourceWork);
+			ReportsKeys.Add(ReportsStandardEnum.ResourceWork, Global.lang.HPVDictionary["kFRMRep_ResourceWork"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ResourceUsage"].ToString(), ReportsStandardEnum.ResourceUsage);
+			ReportsKeys.Add(ReportsStandardEnum.ResourceUsage, Global.lang.HPVDictionary["kFRMRep_ResourceUsage"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"].ToString(), ReportsStandardEnum.ShouldHaveStartedTasks);
+			ReportsKeys.Add(ReportsStandardEnum.ShouldHaveStartedTasks, Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_SlippingTasks"].ToString(), ReportsStandardEnum.SlippingTasks);
+			ReportsKeys.Add(ReportsStandardEnum.SlippingTasks, Global.lang.HPVDictionary["kFRMRep_SlippingTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_Task"].ToString(), ReportsStandardEnum.Task);
+			ReportsKeys.Add(ReportsStandardEnum.Task, Global.lang.HPVDictionary["kFRMRep_Task"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_TaskUsage"].ToString(), ReportsStandardEnum.TaskUsage);
+			ReportsKeys.Add(ReportsStandardEnum.TaskUsage, Global.lang.HPVDictionary["kFRMRep_TaskUsage"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_TasksInProgress"].ToString(), ReportsStandardEnum.TasksInProgress);
+			ReportsKeys.Add(ReportsStandardEnum.TasksInProgress, Global.lang.HPVDictionary["kFRMRep_TasksInProgress"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"].ToString(), ReportsStandardEnum.TasksStartingSoon);
+			ReportsKeys.Add(ReportsStandardEnum.TasksStartingSoon, Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_ToDoList"].ToString(), ReportsStandardEnum.ToDoList);
+			ReportsKeys.Add(ReportsStandardEnum.ToDoList, Global.lang.HPVDictionary["kFRMRep_ToDoList"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"].ToString(), ReportsStandardEnum.TopLevelTasks);
+			ReportsKeys.Add(ReportsStandardEnum.TopLevelTasks, Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"].ToString(), ReportsStandardEnum.UnstartedTasks);
+			ReportsKeys.Add(ReportsStandardEnum.UnstartedTasks, Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"].ToString(), ReportsStandardEnum.WhoDoesWhat);
+			ReportsKeys.Add(ReportsStandardEnum.WhoDoesWhat, Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"].ToString());
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"].ToString(), ReportsStandardEnum.WhoDoesWhatWhen);
+			ReportsKeys.Add(ReportsStandardEnum.WhoDoesWhatWhen, Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"].ToString());
 			// The " (Risk)" suffix keeps these names apart from the plain reports built from the
 			// same dictionary keys, which would otherwise collide in ReportsNames.
 			ReportsNames.Add(Global.lang.ValueForKey("kFRMReports_Overview") + " (Risk)", ReportsStandardEnum.RiskOverview);
@@ -342,11 +342,11 @@ namespace CylaNex
 		public ReportBase Add_BudgetReport_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_BudgetReport"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_BudgetReport"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Cost"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Cost"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -383,7 +383,7 @@ namespace CylaNex
 		public ReportBase Add_TaskUsage_Report()
 		{
 			UsageReport.rpDefinition definition = default(UsageReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_TaskUsage"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_TaskUsage"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			UsageReport usageReport = new UsageReport(m_ParentFile, m_ReportsPrintSettings, definition);
 			m_ReportsList.Add(usageReport);
@@ -393,7 +393,7 @@ namespace CylaNex
 		public ReportBase Add_ResourceUsage_Report()
 		{
 			UsageReport.rpDefinition definition = default(UsageReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ResourceUsage"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ResourceUsage"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			UsageReport usageReport = new UsageReport(m_ParentFile, m_ReportsPrintSettings, definition, ClassType.Resource);
 			m_ReportsList.Add(usageReport);
@@ -564,11 +564,11 @@ namespace CylaNex
 		public ReportBase Add_EarnedValue_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_EarnedValue"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_EarnedValue"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Earned_Value"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Earned_Value"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -648,11 +648,11 @@ namespace CylaNex
 		public ReportBase Add_OverallocatedResources_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_OverallocatedResource"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Usage"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_OverallocatedResources"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Usage"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_OverallocatedResources"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -689,11 +689,11 @@ namespace CylaNex
 		public ReportBase Add_OverbudgetResources_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_OverbudgetResources"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Cost"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_CostOverbudget"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Cost"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_CostOverbudget"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -728,11 +728,11 @@ namespace CylaNex
 		public ReportBase Add_OverbudgetTasks_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_OverbudgetTasks"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Cost"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_CostOverbudget"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Cost"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_CostOverbudget"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -767,7 +767,7 @@ namespace CylaNex
 		public ReportBase Add_ProjectSummary_Report()
 		{
 			SummaryReport.rpDefinition definition = default(SummaryReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ProjectSummary"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ProjectSummary"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			definition.ArrFonts = new ArrayList();
 			Font item = new Font("Arial", 8f);
@@ -791,7 +791,7 @@ namespace CylaNex
 		public ReportBase Add_ProjectStatus_Report()
 		{
 			ProjectStatusReport.rpDefinition definition = default(ProjectStatusReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kProject_Status_Report"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kProject_Status_Report"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Subject;
 			definition.ArrFonts = new ArrayList();
 			Font item = new Font("Arial", 8f);
@@ -815,7 +815,7 @@ namespace CylaNex
 		public ReportBase Add_WorkingDays_Report()
 		{
 			WorkingDays.rpDefinition definition = default(WorkingDays.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_WorkingDays"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_WorkingDays"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			WorkingDays workingDays = new WorkingDays(m_ParentFile, m_ReportsPrintSettings, definition);
 			m_ReportsList.Add(workingDays);
@@ -825,11 +825,11 @@ namespace CylaNex
 		public ReportBase Add_Resource_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_Resource"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_Resource"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_AllResources"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_AllResources"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -863,11 +863,11 @@ namespace CylaNex
 		public ReportBase Add_ResourceMaterial_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ResourceMaterial"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry_Material_Resources"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesMaterial"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry_Material_Resources"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesMaterial"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -901,11 +901,11 @@ namespace CylaNex
 		public ReportBase Add_ResourceWork_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ResourceWork"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ResourceWork"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry_Work_Resources"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesWork"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry_Work_Resources"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesWork"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -939,11 +939,11 @@ namespace CylaNex
 		public ReportBase Add_ShouldHaveStartedTasks_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ShouldHaveStartedTasks"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Variance"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_ShouldStartBy"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Variance"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_ShouldStartBy"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = true;
 			definition.GrayBands = false;
@@ -977,11 +977,11 @@ namespace CylaNex
 		public ReportBase Add_SlippingTasks_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_SlippingTasks"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_SlippingTasks"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Variance"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_SlippingTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Variance"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_SlippingTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = true;
 			definition.GrayBands = false;
@@ -1015,11 +1015,11 @@ namespace CylaNex
 		public ReportBase Add_Task_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_Task"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_Task"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1053,13 +1053,13 @@ namespace CylaNex
 		public ReportBase Add_TasksInProgress_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_TasksInProgress"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_TasksInProgress"].ToString();
 			// Unlike most reports, this one covers one month per period instead of the entire
 			// project.
 			definition.Period = rpDurationEnum.rpdMonths;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_InProgressTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_InProgressTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1093,11 +1093,11 @@ namespace CylaNex
 		public ReportBase Add_TasksStartingSoon_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_TasksStartingSoon"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_DateRange"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_DateRange"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1131,12 +1131,12 @@ namespace CylaNex
 		public ReportBase Add_ToDoList_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_ToDoList"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_ToDoList"].ToString();
 			// Grouped by week.
 			definition.Period = rpDurationEnum.rpdWeeks;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_UsingResource"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_UsingResource"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1170,11 +1170,11 @@ namespace CylaNex
 		public ReportBase Add_TopLevelTasks_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_TopLevelTasks"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Summary"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_TopLevelTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Summary"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_TopLevelTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = true;
 			// The project summary task is shown together with the summary tasks, which this
@@ -1211,11 +1211,11 @@ namespace CylaNex
 		public ReportBase Add_UnstartedTasks_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_UnstartedTasks"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Entry"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_UnstartedTasks"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Entry"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_UnstartedTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1249,11 +1249,11 @@ namespace CylaNex
 		public ReportBase Add_WhoDoesWhat_Report()
 		{
 			SimpleReport.rpDefinition definition = default(SimpleReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_WhoDoesWhat"].ToString();
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
-			definition.Table = ((object)Global.lang.HPVDictionary["kTable_Usage"]).ToString();
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesWork"]).ToString();
+			definition.Table = Global.lang.HPVDictionary["kTable_Usage"].ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_ResourcesWork"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1289,7 +1289,7 @@ namespace CylaNex
 		public ReportBase Add_WhoDoesWhatWhen_Report()
 		{
 			WhoDoesWhatWhenReport.rpDefinition definition = default(WhoDoesWhatWhenReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_WhoDoesWhatWhen"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			WhoDoesWhatWhenReport whoDoesWhatWhenReport = new WhoDoesWhatWhenReport(m_ParentFile, m_ReportsPrintSettings, definition, ClassType.Resource);
 			m_ReportsList.Add(whoDoesWhatWhenReport);
@@ -1305,7 +1305,7 @@ namespace CylaNex
 			// A fixed table name, not localized, so a table with exactly this name must exist for
 			// the report to show its columns.
 			definition.Table = "Risk Report Table";
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"]).ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_AllTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1343,7 +1343,7 @@ namespace CylaNex
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
 			definition.Table = "Risk Report Table";
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_UnstartedTasks"]).ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_UnstartedTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1381,7 +1381,7 @@ namespace CylaNex
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
 			definition.Table = "Risk Report Table";
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_CompletedTasks"]).ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_CompletedTasks"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1419,7 +1419,7 @@ namespace CylaNex
 			definition.Period = rpDurationEnum.rpdEntireProject;
 			definition.Count = 1;
 			definition.Table = "Risk Report Table";
-			definition.Filter = ((object)Global.lang.HPVDictionary["kFRMFilter_Filters_ShouldStartBy"]).ToString();
+			definition.Filter = Global.lang.HPVDictionary["kFRMFilter_Filters_ShouldStartBy"].ToString();
 			definition.Highlight = false;
 			definition.ShowSummaryTasks = false;
 			definition.GrayBands = false;
@@ -1452,7 +1452,7 @@ namespace CylaNex
 		public ReportBase Add_CashFlow_Report()
 		{
 			CashFlowReport.rpDefinition definition = default(CashFlowReport.rpDefinition);
-			definition.Name = ((object)Global.lang.HPVDictionary["kFRMRep_CashFlow"]).ToString();
+			definition.Name = Global.lang.HPVDictionary["kFRMRep_CashFlow"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			CashFlowReport cashFlowReport = new CashFlowReport(m_ParentFile, m_ReportsPrintSettings, definition);
 			m_ReportsList.Add(cashFlowReport);
