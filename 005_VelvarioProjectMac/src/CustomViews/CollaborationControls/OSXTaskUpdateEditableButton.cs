@@ -97,7 +97,7 @@ namespace Velvario.ProjectMac.CustomViews.CollaborationControls
 				_button = new NSButton (rect);
 				_button.Activated += ButtonActivated;
 				_button.SetButtonType (NSButtonType.Switch);
-				((NewGridControl)(object)_gridControl.NativeGrid).AddSubview (_button);
+				((NewGridControl)_gridControl.NativeGrid).AddSubview (_button);
 			}
 
 			_button.Frame = rect;

@@ -70,7 +70,7 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 			bool found = false;
 
 			foreach (var division in _divisionsList) {
-				if ((object)division == (object)selectedDivision) {
+				if (division == selectedDivision) {
 					found = true;
 					break;
                 }

@@ -72,7 +72,7 @@ namespace Velvario.ProjectMac.Unify.Team
 
 					// Reference comparison: the reselected item must be the very same view model
 					// instance, so reselection is lost if the list was replaced in between.
-					if ((object)item == (object)row)
+					if (item == row)
 					{
 						found = true;
 						break;

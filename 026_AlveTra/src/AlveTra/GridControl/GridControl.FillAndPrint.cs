@@ -720,7 +720,7 @@ namespace AlveTra.GridControl
                 int rows = 0;
                 if (t.Styles.Contains(mView.Name))
                 {
-                    rows = ((Format)t.Styles[(object)mView.Name]).Rows;
+                    rows = ((Format)t.Styles[mView.Name]).Rows;
                 }
 
                 // A task's own row count is used when it is set. Otherwise the table's row height

@@ -47,7 +47,7 @@ namespace AlveTra.GridControl {
         public int Count => ((List<object>)_arrayList).Count;
 
         public ArrayList Clone() {
-            return (ArrayList)(object)_arrayList.Clone();
+            return (ArrayList)_arrayList.Clone();
         }
 
         /// <summary>

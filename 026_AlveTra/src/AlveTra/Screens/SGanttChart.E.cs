@@ -136,7 +136,7 @@ namespace AlveTra.Screens
             {
                 MPPFile file = View.mFile;
                 if (file.ProjectHeader.ShowProjectSummaryTask && gridControl.FocusedCell.PRow.Tag != null &&
-                    (gridControl.FocusedCell.PRow.Tag == (object)file.ProjectTask || file.ProjectTask == null))
+                    (gridControl.FocusedCell.PRow.Tag == file.ProjectTask || file.ProjectTask == null))
                 {
                 }
             }

@@ -843,8 +843,8 @@ namespace Velvario.HPV_Solo.Screens.Network_Diagram
                 }
 
                 // Handle task dependency dialog
-                int x = ((MouseEventArgs)(object)e).X;
-                int y = ((MouseEventArgs)(object)e).Y;
+                int x = ((MouseEventArgs)e).X;
+                int y = ((MouseEventArgs)e).Y;
                 float dM = 100;
                 int index = -1;
                 ArrayList aux = new ArrayList();

@@ -445,7 +445,7 @@ namespace Velvario.HPV_Solo.Screens.Task_Usage
             int max = (allowEqualEnd) ? (m_count) : (m_count-1);
             if (i < 0 || i > max)
                 throw new System.ArgumentOutOfRangeException
-                    ("Index was out of range.  Must be non-negative and less than the size of the collection.", (object)i, "Specified argument was out of the range of valid values.");
+                    ("Index was out of range.  Must be non-negative and less than the size of the collection.", i, "Specified argument was out of the range of valid values.");
         }
         private void EnsureCapacity(int min)
         {
