@@ -753,7 +753,7 @@ namespace Velvario.ProjectMac
                 {
                     // When the calendar's base calendar has changed, the owning resource's base
                     // calendar field is updated to match.
-                    resource.SetField(5, calendar.BaseCalendarName);
+                    resource.SetField(Column.RESOURCE_BASE_CALENDAR, calendar.BaseCalendarName);
                 }
             }
 

@@ -117,7 +117,7 @@ namespace Velvario.ProjectMac
                 if(percent > 100) {
                     percent = 100;
                 }
-                task.SetField(32, percent+"%");
+                task.SetField(Column.TASK_PERCENT_COMPLETE, percent+"%");
                 var document = NSDocumentController.SharedDocumentController.DocumentForWindow(Window) as MyDocument;
                 document?.SetDirty();
                 document.CurrentScreen.Populate();
@@ -133,7 +133,7 @@ namespace Velvario.ProjectMac
                     start = new DateTime(start.Year, start.Month, start.Day, mintime.Hour, mintime.Minute, 0);
                 }
 
-                task.SetField(1283, task.ParentFile.OptionsViewDate.GetDate(start, 8, task.ParentFile));
+                task.SetField(Column.TASK_SCHEDULED_START, task.ParentFile.OptionsViewDate.GetDate(start, 8, task.ParentFile));
 
                 var document = NSDocumentController.SharedDocumentController.DocumentForWindow(Window) as MyDocument;
                 document?.SetDirty();
@@ -144,7 +144,7 @@ namespace Velvario.ProjectMac
                 // A finish at or before the start sets the field to "0" instead of a finish date.
                 if (fin <= (DateTime)task.Start)
                 {
-                    task.SetField(29, "0");
+                    task.SetField(Column.TASK_DURATION, "0");
                 }
                 else
                 {
@@ -163,7 +163,7 @@ namespace Velvario.ProjectMac
                         fin = fin.AddHours(1);
 
                     }
-                    task.SetField(1284, task.ParentFile.OptionsViewDate.GetDate(fin, 8, task.ParentFile));
+                    task.SetField(Column.TASK_SCHEDULED_FINISH, task.ParentFile.OptionsViewDate.GetDate(fin, 8, task.ParentFile));
                 }
                 var document = NSDocumentController.SharedDocumentController.DocumentForWindow(Window) as MyDocument;
                 document?.SetDirty();

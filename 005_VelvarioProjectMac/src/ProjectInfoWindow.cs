@@ -438,7 +438,7 @@ namespace Velvario.ProjectMac
                 {
                     // The value is written through field id 437 as the editor's formatted string,
                     // not as a DateTime.
-                    _mainTask.SetField(437, deadlineDate.GetRightStringValue());
+                    _mainTask.SetField(Column.TASK_DEADLINE, deadlineDate.GetRightStringValue());
                     isEdited = true;
                 }
 

@@ -1115,9 +1115,9 @@ namespace Velvario.ProjectMac
 						string oldTitle = _task.Name;
 						if (oldTitle != _recurringInfo.Name)
 						{
-							_task.SetField(14, _recurringInfo.Name);
+							_task.SetField(Column.TASK_NAME, _recurringInfo.Name);
 						}
-						_task.SetField(402, _recurringInfo.CalendarName);
+						_task.SetField(Column.TASK_TASK_CALENDAR, _recurringInfo.CalendarName);
 
 						_task.RecurringTask = _recurringInfo;
 						int count = 0;
@@ -1128,11 +1128,11 @@ namespace Velvario.ProjectMac
 							// is passed on so that new occurrences continue the numbering.
 							if (task.Name.StartsWith(oldTitle))
 							{
-								task.SetField(14, _recurringInfo.Name + " " + ++count);
+								task.SetField(Column.TASK_NAME, _recurringInfo.Name + " " + ++count);
 							}
 							if (task.TaskCalendar == null || task.TaskCalendar.Name != _recurringInfo.CalendarName)
 							{
-								task.SetField(402, _recurringInfo.CalendarName);
+								task.SetField(Column.TASK_TASK_CALENDAR, _recurringInfo.CalendarName);
 							}
 						}
 						// New subtasks are inserted only when some children were deleted and a

@@ -144,14 +144,14 @@ namespace Velvario.ProjectMac
                 resource = new Resource(assignment.ParentFile, true);
 
             // Task Labels //
-            taskLabel1.StringValue = assignment.Task.GetTaskFieldText(14, assignment.ParentFile.OptionsViewDate.Default, AppDelegate.lang);
-            taskLabel2.StringValue = assignment.Task.GetTaskFieldText(14, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            taskLabel3.StringValue = assignment.Task.GetTaskFieldText(14, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            taskLabel1.StringValue = assignment.Task.GetTaskFieldText(Column.TASK_NAME, assignment.ParentFile.OptionsViewDate.Default, AppDelegate.lang);
+            taskLabel2.StringValue = assignment.Task.GetTaskFieldText(Column.TASK_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            taskLabel3.StringValue = assignment.Task.GetTaskFieldText(Column.TASK_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
             // Resource Labels //
-            resourceLabel1.StringValue = resource.GetResourceFieldText(1, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            resourceLabel2.StringValue = resource.GetResourceFieldText(1, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            resourceLabel3.StringValue = resource.GetResourceFieldText(1, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            resourceLabel1.StringValue = resource.GetResourceFieldText(Column.RESOURCE_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            resourceLabel2.StringValue = resource.GetResourceFieldText(Column.RESOURCE_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            resourceLabel3.StringValue = resource.GetResourceFieldText(Column.RESOURCE_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
             //Work
             workLabel1.StringValue = assignment.GetAssignmentFieldText(0, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);

@@ -157,7 +157,7 @@ namespace Velvario.ProjectMac
                 // Field 47 holds the predecessors as text, so the whole list is written back at
                 // once; a rejected list throws MPPPredecessorsException and leaves the task
                 // unchanged.
-                to.SetField(47, rl.ToString());
+                to.SetField(Column.TASK_PREDECESSORS, rl.ToString());
                 RelationWasChanged?.Invoke();
             }
             catch(MPPPredecessorsException ex) {
@@ -221,7 +221,7 @@ namespace Velvario.ProjectMac
                 }
 
                 try {
-                    to.SetField(47, rl.ToString());
+                    to.SetField(Column.TASK_PREDECESSORS, rl.ToString());
 		            RelationWasChanged?.Invoke();
                 }
                 catch(MPPPredecessorsException ex) 

@@ -690,10 +690,10 @@ namespace Velvario.ProjectMac
                             if (newResource.Name != teamMember.Name
                                 && !string.IsNullOrEmpty(teamMember.Name))
                             {
-                                newResource.SetField(1, teamMember.Name);
+                                newResource.SetField(Column.RESOURCE_NAME, teamMember.Name);
                             }
 
-                            newResource.SetField(35, teamMember.Email);
+                            newResource.SetField(Column.RESOURCE_EMAIL_ADDRESS, teamMember.Email);
                         }
                     }
                 }

@@ -69,12 +69,12 @@ namespace Velvario.CommonAppLogic
                     {
                         textStrings.Add(GetText("kFRMNetwork_Finish") + " " + task.Finish.ToShortDate());
 
-                        textStrings.Add((GetText("kFRMNetwork_Dur") + " " + task.GetTaskFieldText(29, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
+                        textStrings.Add((GetText("kFRMNetwork_Dur") + " " + task.GetTaskFieldText(Column.TASK_DURATION, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
 
 
                         // Summary tasks show completion in the last line; other tasks show
                         // resources.
-                        textStrings.Add(task.Summary ? (GetText("kFRMNetwork_Compl") + " " + task.GetTaskFieldText(32, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : (GetText("kFRMNetwork_Res") + " " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
+                        textStrings.Add(task.Summary ? (GetText("kFRMNetwork_Compl") + " " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : (GetText("kFRMNetwork_Res") + " " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
 
                     }
                 }
@@ -89,10 +89,10 @@ namespace Velvario.CommonAppLogic
                     {
                         textStrings.Add("Finish: " + task.Finish.ToShortDate());
 
-                        textStrings.Add("Dur: " + task.GetTaskFieldText(29, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang));
+                        textStrings.Add("Dur: " + task.GetTaskFieldText(Column.TASK_DURATION, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang));
 
 
-                        textStrings.Add(task.Summary ? ("Comp: " + task.GetTaskFieldText(32, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : ("Res: " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
+                        textStrings.Add(task.Summary ? ("Comp: " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : ("Res: " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
 
                     }
                 }

@@ -392,7 +392,7 @@ namespace Velvario.ProjectMac.Unify.Team
 
 			// The field is given a comma-separated list of names, each with an optional bracketed
 			// units value.
-			_task.SetField(49, assignedList);
+			_task.SetField(Column.TASK_RESOURCE_NAMES, assignedList);
 
 			if (OnResourcesAssigned != null) {
 				OnResourcesAssigned();

@@ -16,7 +16,7 @@ namespace AlveTra.GridControl
         {
             if (sender != null && !(Global.app?.InCollaboration ?? false) && !task.IsSubproject)
             {
-                task.SetField(28673, value.ToString(), false, false);
+                task.SetField(Column.TASK_COLLAPSED, value.ToString(), false, false);
             }
             else
             {

@@ -251,7 +251,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 
 					// Field 35 is written for start and field 36 for finish. Process rebuilds the
 					// calendar model afterwards so the new dates are drawn.
-					rTask.SetField(36, resizeDate.ToString(), true);
+					rTask.SetField(Column.TASK_FINISH, resizeDate.ToString(), true);
 
 					Process(Global.app.mFile);
 
@@ -293,7 +293,7 @@ namespace Velvario.HPV_Solo.Screens.Calendar
 						return;
 					}
 
-					task.SetField(35, date.ToString(), true);
+					task.SetField(Column.TASK_START, date.ToString(), true);
 
 					Process(Global.app.mFile);
 

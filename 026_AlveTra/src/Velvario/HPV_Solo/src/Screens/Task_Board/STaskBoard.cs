@@ -269,7 +269,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             // Acts only on the selected card.
             if (selectedTask == null) return;
 
-            selectedTask.SetField(32, "100%");
+            selectedTask.SetField(Column.TASK_PERCENT_COMPLETE, "100%");
 
             Global.app.changesWereMade = true;
             RefreshScreen(false);
@@ -478,7 +478,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             List<Task> allViewTasks = View.GetVisibleTasks();
 
             Task task = View.InsertTask(allViewTasks.Count, (Guid?)null);
-            task.SetField(14, taskName);
+            task.SetField(Column.TASK_NAME, taskName);
 
             // New tasks go into the board column and sprint with UniqueID 0, with ordering ids
             // reset to 0.
@@ -1778,7 +1778,7 @@ namespace Velvario.HPV_Solo.src.Screens.Task_Board
             // A destination column with a set percent complete also sets the task's percent
             // complete.
             if (task.BoardStatus!.PercentComplete.HasValue)
-                task.SetField(32, task.BoardStatus!.PercentComplete.ToString() + "%");
+                task.SetField(Column.TASK_PERCENT_COMPLETE, task.BoardStatus!.PercentComplete.ToString() + "%");
             allTasksDstColumn.Sort(this.taskBoardComparer);
 
             // When a search is active the filtered lists are separate objects and must be updated
