@@ -1341,7 +1341,7 @@ namespace Velvario.ProjectMac
                     foreach (BarStyleGanttChart bGT in task.ParentFile.ActiveViewData.BarStyles) {
                         // A baseline section is added only in the tracking Gantt screen, when some
                         // bar style has Style_From 43.
-                        if (bGT.Style_From == 43) {
+                        if (bGT.Style_From == Column.TASK_BASELINE_START) {
                             hasBTooltip = true;
                             break;
                         }
