@@ -24,81 +24,81 @@ namespace AlveTra
 				float LH;
 				// Line height follows the vertical zoom, e.g. zoom 150 gives 18 * 150 / 100 = 27.
 				LH = LineHeight * Zoom.Y / 100f;
-				var f1 = FontForLineHeight(g, LH);
-				var f2 = new Font(f1.Name, f1.Size, FontStyle.Bold);
+				var font = FontForLineHeight(g, LH);
+				var boldFont = new Font(font.Name, font.Size, FontStyle.Bold);
 
 				foreach (var t in Notes)
 				{
-					string s1 = "";
-					string s2 = "";
-					string s3 = "";
+					string noteText = "";
+					string name = "";
+					string id = "";
 					// Items of any other type still get a heading row, with empty ID and name.
 					if (t is Task)
 					{
 						Task ta = (Task)t;
-						s1 = MPPFile.RtfToText(ta.Notes);
-						s2 = ta.Name;
-						s3 = ta.VisibleID.ToString();
+						noteText = MPPFile.RtfToText(ta.Notes);
+						name = ta.Name;
+						id = ta.VisibleID.ToString();
 					}
 					else if (t is Resource)
 					{
 						Resource r = (Resource)t;
-						s1 = MPPFile.RtfToText(r.Notes);
-						s2 = r.Name;
-						s3 = r.ID.ToString();
+						noteText = MPPFile.RtfToText(r.Notes);
+						name = r.Name;
+						id = r.ID.ToString();
 
 					}
-					PI.Add(new StringLineNote() { Text1 = s3, Text2 = s2, Bold = true });
+					PI.Add(new StringLineNote() { Text1 = id, Text2 = name, Bold = true });
 
-					string[] A = s1.Split('\n');
-					foreach (string sA in A)
+					string[] noteLines = noteText.Split('\n');
+					foreach (string noteLine in noteLines)
 					{
 						// Text is drawn to the right of the ID column, so wrapping uses the page
 						// width minus IDColumnWidth.
-						if ((int)g.MeasureString(sA, f1).Width > PageSize.Width - IDColumnWidth)
+						if ((int)g.MeasureString(noteLine, font).Width > PageSize.Width - IDColumnWidth)
 						{
-							string[] B = sA.Split(' ');
-							string s5 = "";
+							string[] words = noteLine.Split(' ');
+							string line = "";
 							// With no spaces, the line is split by characters, using the first
 							// character's width for every character. With a width of 8 and 560
 							// usable, lines hold 70 characters.
-							if (B.Length <= 1)
+							if (words.Length <= 1)
 							{
-								int l = (int)g.MeasureString(sA[0].ToString(), f1).Width;
-								for (int n = 0; n < sA.Length; n++)
+								int charWidth = (int)g.MeasureString(noteLine[0].ToString(), font).Width;
+								for (int n = 0; n < noteLine.Length; n++)
 								{
-									if ((s5.Length + 1) * l > PageSize.Width - IDColumnWidth)
+									if ((line.Length + 1) * charWidth > PageSize.Width - IDColumnWidth)
 									{
-										PI.Add(new StringLineNote() { Text1 = "", Text2 = s5, Bold = false });
-										s5 = "";
+										PI.Add(new StringLineNote() { Text1 = "", Text2 = line, Bold = false });
+										line = "";
 									}
-									s5 = s5 + sA[n].ToString();
+									line = line + noteLine[n].ToString();
 								}
 							}
 							else
 							{
 								// When a word would overflow, the collected text is emitted and
 								// that word starts the next line.
-								foreach (string tt in B)
+								foreach (string word in words)
 								{
-									if ((int)g.MeasureString(s5 + tt, f1).Width > PageSize.Width - IDColumnWidth)
+									if ((int)g.MeasureString(line + word, font).Width > PageSize.Width - IDColumnWidth)
 									{
-										PI.Add(new StringLineNote() { Text1 = "", Text2 = s5, Bold = false });
-										s5 = tt;
+										PI.Add(new StringLineNote() { Text1 = "", Text2 = line, Bold = false });
+										line = word;
 									}
 									else
-										s5 = s5 + " " + tt;
+										line = line + " " + word;
 								}
 
 							}
 							// Emits the text left over after the last break.
-							if (s5 != "")
-								PI.Add(new StringLineNote() { Text1 = "", Text2 = s5, Bold = false });
+							if (line != "")
+								PI.Add(new StringLineNote() { Text1 = "", Text2 = line, Bold = false });
 
 						}
 						else
 						{
-							PI.Add(new StringLineNote() { Text1 = "", Text2 = sA, Bold = false });
+							PI.Add(new StringLineNote() { Text1 = "", Text2 = noteLine, Bold = false });
 						}
 					}
 				}
@@ -122,8 +122,8 @@ namespace AlveTra
 
 					}
 				}
-				f1.Dispose();
-				f2.Dispose();
+				font.Dispose();
+				boldFont.Dispose();
 			}
 		}
 
@@ -136,15 +136,15 @@ namespace AlveTra
 			float LH;
 			LH = LineHeight * Zoom.Y / 100f;
 			float y = e.MarginBounds.Top + Padding * Zoom.Y / 100f;
-			var f1 = FontForLineHeight(e.Graphics, LH);
-			var f2 = new Font(f1.Name, f1.Size, FontStyle.Bold);
+			var font = FontForLineHeight(e.Graphics, LH);
+			var boldFont = new Font(font.Name, font.Size, FontStyle.Bold);
 			foreach (StringLineNote SL in StringLineNotes)
 			{
 				if (SL.Text1 != "")
 				{
-					e.Graphics.DrawString(SL.Text1, f2, Brushes.Black, e.MarginBounds.Left, y);
+					e.Graphics.DrawString(SL.Text1, boldFont, Brushes.Black, e.MarginBounds.Left, y);
 				}
-				e.Graphics.DrawString(SL.Text2, SL.Bold ? f2 : f1, Brushes.Black, e.MarginBounds.Left + IDColumnWidth, y);
+				e.Graphics.DrawString(SL.Text2, SL.Bold ? boldFont : font, Brushes.Black, e.MarginBounds.Left + IDColumnWidth, y);
 				y += LH;
 			}
 
