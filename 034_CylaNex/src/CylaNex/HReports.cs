@@ -405,7 +405,7 @@ namespace CylaNex
 			// Id -1 marks a report built in code, not one read from the file's custom reports. The
 			// trailing space on Name must match the key used in ReportsNames, if one is
 			// registered.
-			src.mpp.Report item = new src.mpp.Report
+			src.mpp.Report report = new src.mpp.Report
 			{
 				ParentFile = m_ParentFile,
 				Id = -1,
@@ -426,7 +426,7 @@ namespace CylaNex
 				IsResourceReport = false,
 				ShowHierarchy = false
 			};
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Status",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -441,7 +441,7 @@ namespace CylaNex
 					}
 				}
 			});
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Work Burndown",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -455,14 +455,14 @@ namespace CylaNex
 					}
 				}
 			});
-			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, item);
+			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, report);
 			m_ReportsList.Add(visualTableReport);
 			return visualTableReport;
 		}
 
 		public ReportBase Add_CriticalTasks_Report()
 		{
-			src.mpp.Report item = new src.mpp.Report
+			src.mpp.Report report = new src.mpp.Report
 			{
 				ParentFile = m_ParentFile,
 				Id = -1,
@@ -483,7 +483,7 @@ namespace CylaNex
 				IsResourceReport = false,
 				ShowHierarchy = false
 			};
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Critical Tasks",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -498,7 +498,7 @@ namespace CylaNex
 					}
 				}
 			});
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Status",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -513,14 +513,14 @@ namespace CylaNex
 					}
 				}
 			});
-			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, item);
+			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, report);
 			m_ReportsList.Add(visualTableReport);
 			return visualTableReport;
 		}
 
 		public ReportBase Add_LateTasks_Report()
 		{
-			src.mpp.Report item = new src.mpp.Report
+			src.mpp.Report report = new src.mpp.Report
 			{
 				ParentFile = m_ParentFile,
 				Id = -1,
@@ -541,7 +541,7 @@ namespace CylaNex
 				IsResourceReport = false,
 				ShowHierarchy = false
 			};
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Status",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -556,7 +556,7 @@ namespace CylaNex
 					}
 				}
 			});
-			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, item);
+			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, report);
 			m_ReportsList.Add(visualTableReport);
 			return visualTableReport;
 		}
@@ -602,7 +602,7 @@ namespace CylaNex
 
 		public ReportBase Add_Milestones_Report()
 		{
-			src.mpp.Report item = new src.mpp.Report
+			src.mpp.Report report = new src.mpp.Report
 			{
 				ParentFile = m_ParentFile,
 				Id = -1,
@@ -620,7 +620,7 @@ namespace CylaNex
 				IsResourceReport = false,
 				ShowHierarchy = false
 			};
-			item.Charts.Add(new src.mpp.Report.ChartDefinition
+			report.Charts.Add(new src.mpp.Report.ChartDefinition
 			{
 				Title = "Tasks Burndown",
 				FilterName = Global.lang.ValueForKey("kFilter_Active_Tasks"),
@@ -640,7 +640,7 @@ namespace CylaNex
 					}
 				}
 			});
-			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, item);
+			VisualTableReport visualTableReport = new VisualTableReport(m_ParentFile, m_ReportsPrintSettings, report);
 			m_ReportsList.Add(visualTableReport);
 			return visualTableReport;
 		}
@@ -770,18 +770,13 @@ namespace CylaNex
 			definition.Name = Global.lang.HPVDictionary["kFRMRep_ProjectSummary"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Company;
 			definition.ArrFonts = new ArrayList();
-			Font item = new Font("Arial", 8f);
-			Font item2 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item3 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item4 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item5 = new Font("Arial", 8f, FontStyle.Regular);
 			definition.ArrFonts.AddRange(new Font[5]
 			{
-				item,
-				item2,
-				item3,
-				item4,
-				item5
+				new Font("Arial", 8f),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 8f, FontStyle.Regular)
 			});
 			SummaryReport summaryReport = new SummaryReport(m_ParentFile, m_ReportsPrintSettings, definition);
 			m_ReportsList.Add(summaryReport);
@@ -794,18 +789,13 @@ namespace CylaNex
 			definition.Name = Global.lang.HPVDictionary["kProject_Status_Report"].ToString();
 			definition.Company = m_ParentFile.ProjectHeader.Subject;
 			definition.ArrFonts = new ArrayList();
-			Font item = new Font("Arial", 8f);
-			Font item2 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item3 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item4 = new Font("Arial", 9f, FontStyle.Bold);
-			Font item5 = new Font("Arial", 8f, FontStyle.Regular);
 			definition.ArrFonts.AddRange(new Font[5]
 			{
-				item,
-				item2,
-				item3,
-				item4,
-				item5
+				new Font("Arial", 8f),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 9f, FontStyle.Bold),
+				new Font("Arial", 8f, FontStyle.Regular)
 			});
 			ProjectStatusReport projectStatusReport = new ProjectStatusReport(m_ParentFile, m_ReportsPrintSettings, definition);
 			m_ReportsList.Add(projectStatusReport);
@@ -1608,11 +1598,11 @@ namespace CylaNex
 					return null;
 				}
 				_ = visualTableReport.Definition.Filter;
-				foreach (ValdeTra.Mpp.Filter filter2 in mFile.Filters)
+				foreach (ValdeTra.Mpp.Filter filter in mFile.Filters)
 				{
-					if (filter2.Name == visualTableReport.Definition.Filter && filter2.Type == _Report.ReportClassType)
+					if (filter.Name == visualTableReport.Definition.Filter && filter.Type == _Report.ReportClassType)
 					{
-						return filter2;
+						return filter;
 					}
 				}
 			}
