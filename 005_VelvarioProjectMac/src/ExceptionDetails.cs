@@ -485,8 +485,8 @@ namespace Velvario.ProjectMac
 			{
 				if (workingTimesRadioButton.State == NSCellStateValue.On) //WorkingTimes:
 				{
-					DateTime[] t1 = new DateTime[3];
-					DateTime[] t2 = new DateTime[3];
+					DateTime[] starts = new DateTime[3];
+					DateTime[] finishes = new DateTime[3];
 
 					// collect all values, and check whether the intervals are valid
 					for (int i = 0; i < workingTimesGrid.gridContent.Count; i++)
@@ -509,10 +509,10 @@ namespace Velvario.ProjectMac
 							if (to.Date == to)
 								to = to.AddDays(1);
 
-							t1[i] = from;
-							t2[i] = to;
+							starts[i] = from;
+							finishes[i] = to;
 
-							if (DateTime.Compare(t1[i], t2[i]) >= 0)
+							if (DateTime.Compare(starts[i], finishes[i]) >= 0)
 							{
 								new NSAlert { MessageText = _warningStartEarlier }.RunSheetModal(Window);
 								return false;
@@ -529,16 +529,16 @@ namespace Velvario.ProjectMac
 									{
 										continue;
 									}
-									DateTime t3, t4;
+									DateTime otherFrom, otherTo;
 									// The other row is re-parsed without the midnight adjustment,
 									// so its end at 24:00 compares as the start of the same day.
-									if (!DateTime.TryParse(o[0].text, out t3) || !DateTime.TryParse(o[1].text, out t4))
+									if (!DateTime.TryParse(o[0].text, out otherFrom) || !DateTime.TryParse(o[1].text, out otherTo))
 										throw new Exception();
 
 									// Two intervals overlap when each starts no later than the
 									// other ends; touching ends count as overlap here, so
 									// 08:00–12:00 and 12:00–13:00 are rejected.
-									if (t1[i] <= t4 && t3 <= t2[i])
+									if (starts[i] <= otherTo && otherFrom <= finishes[i])
 									{
 										new NSAlert { MessageText = _warningStartIntervalLater }.RunSheetModal(Window);
 										return false;
@@ -564,12 +564,12 @@ namespace Velvario.ProjectMac
 						// Rows left empty keep DateTime.MinValue in both arrays and are skipped,
 						// so the stored interval numbers follow grid row positions, not the count
 						// of filled rows.
-						if (t1[i] == DateTime.MinValue || t2[i] == DateTime.MinValue)
+						if (starts[i] == DateTime.MinValue || finishes[i] == DateTime.MinValue)
 							continue;
 
 						// Grid row i maps to interval i + 1; the grid holds at most three rows,
 						// matching the three arrays.
-						_exception.SetInterval(t1[i], t2[i], (IntervalType)(i + 1));
+						_exception.SetInterval(starts[i], finishes[i], (IntervalType)(i + 1));
 						isWorking = true;
 					}
 
