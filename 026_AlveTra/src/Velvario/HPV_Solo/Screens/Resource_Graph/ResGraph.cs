@@ -305,55 +305,55 @@ namespace Velvario.HPV_Solo.Screens.Resource_Graph
 					switch (unit.bottomUnitsIndex)
 					{
 						case AlveTra.Units.Date:
-							int i1 = 0;
+							int dayRow = 0;
 							tVisRes.values[i] = 0;
-							while (itDate.Ticks > tVisRes.allVal[i1, 1] && i1 < tVisRes.allVal.Length / 2 - 1) i1++;
-							if (itDate.Ticks == tVisRes.allVal[i1, 1]) tVisRes.values[i] = tVisRes.allVal[i1, 0];
+							while (itDate.Ticks > tVisRes.allVal[dayRow, 1] && dayRow < tVisRes.allVal.Length / 2 - 1) dayRow++;
+							if (itDate.Ticks == tVisRes.allVal[dayRow, 1]) tVisRes.values[i] = tVisRes.allVal[dayRow, 0];
 							if (tVisRes.peak < tVisRes.values[i]) tVisRes.peak = tVisRes.values[i];
 							itDate = itDate.AddDays(1);
 							break;
 						case AlveTra.Units.Week:
-							int i2 = 0;
-							double x2 = 0;
+							int weekRow = 0;
+							double weekValue = 0;
 							tVisRes.values[i] = 0;
-							for (int j2 = 0; j2 < 7; j2++)
+							for (int day = 0; day < 7; day++)
 							{
-								while (itDate.Ticks > tVisRes.allVal[i2, 1] && i2 < tVisRes.allVal.Length / 2 - 1) i2++;
-								// When a day has no matching row, x2 keeps the previous day's
+								while (itDate.Ticks > tVisRes.allVal[weekRow, 1] && weekRow < tVisRes.allVal.Length / 2 - 1) weekRow++;
+								// When a day has no matching row, weekValue keeps the previous day's
 								// value inside the same column.
-								if (itDate.Ticks == tVisRes.allVal[i2, 1]) x2 = tVisRes.allVal[i2, 0];
-								if (tVisRes.values[i] < x2) tVisRes.values[i] = x2;
+								if (itDate.Ticks == tVisRes.allVal[weekRow, 1]) weekValue = tVisRes.allVal[weekRow, 0];
+								if (tVisRes.values[i] < weekValue) tVisRes.values[i] = weekValue;
 								itDate = itDate.AddDays(1);
 							}
 							if (tVisRes.peak < tVisRes.values[i]) tVisRes.peak = tVisRes.values[i];
 							break;
 						case AlveTra.Units.Month:
-							int i3 = 0;
-							double x3 = 0;
-							int m3 = itDate.Month;
+							int monthRow = 0;
+							double monthValue = 0;
+							int month = itDate.Month;
 							tVisRes.values[i] = 0;
 
 							// Walks day by day until the month changes, so columns follow calendar
 							// months whatever their length.
-							for (; itDate.Month == m3; itDate = itDate.AddDays(1))
+							for (; itDate.Month == month; itDate = itDate.AddDays(1))
 							{
-								while (itDate.Ticks > tVisRes.allVal[i3, 1] && i3 < tVisRes.allVal.Length / 2 - 1) i3++;
-								if (itDate.Ticks == tVisRes.allVal[i3, 1]) x3 = tVisRes.allVal[i3, 0];
-								if (tVisRes.values[i] < x3) tVisRes.values[i] = x3;
+								while (itDate.Ticks > tVisRes.allVal[monthRow, 1] && monthRow < tVisRes.allVal.Length / 2 - 1) monthRow++;
+								if (itDate.Ticks == tVisRes.allVal[monthRow, 1]) monthValue = tVisRes.allVal[monthRow, 0];
+								if (tVisRes.values[i] < monthValue) tVisRes.values[i] = monthValue;
 							}
 							if (tVisRes.peak < tVisRes.values[i]) tVisRes.peak = tVisRes.values[i];
 							break;
 						case AlveTra.Units.Year:
-							int i4 = 0;
-							double x4 = 0;
-							int m4 = itDate.Year;
+							int yearRow = 0;
+							double yearValue = 0;
+							int year = itDate.Year;
 							tVisRes.values[i] = 0;
 
-							for (; itDate.Year == m4; itDate = itDate.AddDays(1))
+							for (; itDate.Year == year; itDate = itDate.AddDays(1))
 							{
-								while (itDate.Ticks > tVisRes.allVal[i4, 1] && i4 < tVisRes.allVal.Length / 2 - 1) i4++;
-								if (itDate.Ticks == tVisRes.allVal[i4, 1]) x4 = tVisRes.allVal[i4, 0];
-								if (tVisRes.values[i] < x4) tVisRes.values[i] = x4;
+								while (itDate.Ticks > tVisRes.allVal[yearRow, 1] && yearRow < tVisRes.allVal.Length / 2 - 1) yearRow++;
+								if (itDate.Ticks == tVisRes.allVal[yearRow, 1]) yearValue = tVisRes.allVal[yearRow, 0];
+								if (tVisRes.values[i] < yearValue) tVisRes.values[i] = yearValue;
 							}
 							if (tVisRes.peak < tVisRes.values[i]) tVisRes.peak = tVisRes.values[i];
 							break;
