@@ -22,16 +22,15 @@ namespace ValdeTra.Mpp
 
                 byte[] destinationArray;
                 System.Guid guid;
-                int num;
 
                 if (defaultProps.m_map.ContainsKey(37753823))
                 {
                     this.mFile.HadAgile = true;
                     destinationArray = (byte[])defaultProps.m_map[37753823];
-                    num = MPPUtility.getShort(destinationArray, 0);
-                    if ((num == 0) || (num == 1))
+                    var agileMethodology = MPPUtility.getShort(destinationArray, 0);
+                    if ((agileMethodology == 0) || (agileMethodology == 1))
                     {
-                        this.mFile.AgileMethodology = (MPPFile.AgileMethodologies)num;
+                        this.mFile.AgileMethodology = (MPPFile.AgileMethodologies)agileMethodology;
                     }
                     else
                     {
@@ -60,25 +59,25 @@ namespace ValdeTra.Mpp
                 if (defaultProps.m_map.ContainsKey(Props.TASK_CUSTOM_FIELDS_NAMES))
                 {
                     var index = 0;
-                    var numArray3 = (byte[])defaultProps.m_map[Props.TASK_CUSTOM_FIELDS_NAMES];
-                    var unicodeString = "";
-                    var num10 = 0;
-                    while (index < numArray3.Length)
+                    var fieldNames = (byte[])defaultProps.m_map[Props.TASK_CUSTOM_FIELDS_NAMES];
+                    var fieldName = "";
+                    var nameNumber = 0;
+                    while (index < fieldNames.Length)
                     {
-                        unicodeString = MPPUtility.getUnicodeString(numArray3, index);
-                        index += (unicodeString.Length + 1) * 2;
-                        num10++;
-                        if ((unicodeString != null) && (unicodeString != ""))
+                        fieldName = MPPUtility.getUnicodeString(fieldNames, index);
+                        index += (fieldName.Length + 1) * 2;
+                        nameNumber++;
+                        if ((fieldName != null) && (fieldName != ""))
                         {
                             var id = -1;
-                            switch (num10)
+                            switch (nameNumber)
                             {
                                 case 119:
                                     id = 51;
                                     break;
 
                                 case 120:
-                                    id = ASSIGNMENT_UNITS;
+                                    id = 54;
                                     break;
 
                                 case 121:
@@ -110,7 +109,7 @@ namespace ValdeTra.Mpp
                                     break;
 
                                 case 128:
-                                    id = ASSIGNMENT_ACTUAL_WORK;
+                                    id = 70;
                                     break;
 
                                 case 129:
@@ -142,7 +141,7 @@ namespace ValdeTra.Mpp
                                     break;
 
                                 case 136:
-                                    id = ASSIGNMENT_WORK;
+                                    id = 62;
                                     break;
 
                                 case 137:
@@ -198,19 +197,19 @@ namespace ValdeTra.Mpp
                                     break;
 
                                 case 151:
-                                    id = ASSIGNMENT_TEXT1;
+                                    id = 88;
                                     break;
 
                                 case 152:
-                                    id = ASSIGNMENT_TEXT2;
+                                    id = 89;
                                     break;
 
                                 case 153:
-                                    id = ASSIGNMENT_TEXT3;
+                                    id = 90;
                                     break;
 
                                 case 154:
-                                    id = ASSIGNMENT_TEXT4;
+                                    id = 91;
                                     break;
 
                                 case 155:
@@ -590,13 +589,13 @@ namespace ValdeTra.Mpp
                                     break;
 
                                 case 288:
-                                    id = MINIMUM_EXPECTED_TASK_SIZE;
+                                    id = 264;
                                     break;
                             }
 
                             if (id != -1)
                             {
-                                ((CustomField)file.Task_Custom_Fields[id]).Name = unicodeString;
+                                ((CustomField)file.Task_Custom_Fields[id]).Name = fieldName;
                             }
                         }
                     }
@@ -605,543 +604,543 @@ namespace ValdeTra.Mpp
                 if (defaultProps.m_map.ContainsKey(Props.RESOURCE_CUSTOM_FIELDS_NAMES))
                 {
                     var index = 0;
-                    var numArray4 = (byte[])defaultProps.m_map[Props.RESOURCE_CUSTOM_FIELDS_NAMES];
-                    var str2 = "";
-                    var num13 = 0;
-                    while (index < numArray4.Length)
+                    var fieldNames = (byte[])defaultProps.m_map[Props.RESOURCE_CUSTOM_FIELDS_NAMES];
+                    var fieldName = "";
+                    var nameNumber = 0;
+                    while (index < fieldNames.Length)
                     {
-                        str2 = MPPUtility.getUnicodeString(numArray4, index);
-                        index += (str2.Length + 1) * 2;
-                        num13++;
-                        if ((str2 != null) && (str2 != ""))
+                        fieldName = MPPUtility.getUnicodeString(fieldNames, index);
+                        index += (fieldName.Length + 1) * 2;
+                        nameNumber++;
+                        if ((fieldName != null) && (fieldName != ""))
                         {
-                            var num14 = -1;
-                            switch (num13)
+                            var id = -1;
+                            switch (nameNumber)
                             {
                                 case 53:
-                                    num14 = 8;
+                                    id = 8;
                                     break;
 
                                 case 54:
-                                    num14 = 9;
+                                    id = 9;
                                     break;
 
                                 case 55:
-                                    num14 = 30;
+                                    id = 30;
                                     break;
 
                                 case 56:
-                                    num14 = 31;
+                                    id = 31;
                                     break;
 
                                 case 57:
-                                    num14 = DURATION_CONFIRMED_MASK;
+                                    id = 32;
                                     break;
 
                                 case 58:
-                                    num14 = 97;
+                                    id = 97;
                                     break;
 
                                 case 59:
-                                    num14 = 98;
+                                    id = 98;
                                     break;
 
                                 case 60:
-                                    num14 = 99;
+                                    id = 99;
                                     break;
 
                                 case 61:
-                                    num14 = 100;
+                                    id = 100;
                                     break;
 
                                 case 62:
-                                    num14 = 101;
+                                    id = 101;
                                     break;
 
                                 case 63:
-                                    num14 = 225;
+                                    id = 225;
                                     break;
 
                                 case 64:
-                                    num14 = 226;
+                                    id = 226;
                                     break;
 
                                 case 65:
-                                    num14 = 227;
+                                    id = 227;
                                     break;
 
                                 case 66:
-                                    num14 = 228;
+                                    id = 228;
                                     break;
 
                                 case 67:
-                                    num14 = 229;
+                                    id = 229;
                                     break;
 
                                 case 68:
-                                    num14 = 230;
+                                    id = 230;
                                     break;
 
                                 case 69:
-                                    num14 = 231;
+                                    id = 231;
                                     break;
 
                                 case 70:
-                                    num14 = 232;
+                                    id = 232;
                                     break;
 
                                 case 71:
-                                    num14 = 233;
+                                    id = 233;
                                     break;
 
                                 case 72:
-                                    num14 = 234;
+                                    id = 234;
                                     break;
 
                                 case 73:
-                                    num14 = 235;
+                                    id = 235;
                                     break;
 
                                 case 74:
-                                    num14 = 236;
+                                    id = 236;
                                     break;
 
                                 case 75:
-                                    num14 = 237;
+                                    id = 237;
                                     break;
 
                                 case 76:
-                                    num14 = 238;
+                                    id = 238;
                                     break;
 
                                 case 77:
-                                    num14 = 239;
+                                    id = 239;
                                     break;
 
                                 case 78:
-                                    num14 = 240;
+                                    id = 240;
                                     break;
 
                                 case 79:
-                                    num14 = 241;
+                                    id = 241;
                                     break;
 
                                 case 80:
-                                    num14 = 242;
+                                    id = 242;
                                     break;
 
                                 case 81:
-                                    num14 = 243;
+                                    id = 243;
                                     break;
 
                                 case 82:
-                                    num14 = 244;
+                                    id = 244;
                                     break;
 
                                 case 83:
-                                    num14 = ASSIGNMENT_COST;
+                                    id = 102;
                                     break;
 
                                 case 93:
-                                    num14 = 107;
+                                    id = 107;
                                     break;
 
                                 case 84:
-                                    num14 = 103;
+                                    id = 103;
                                     break;
 
                                 case 94:
-                                    num14 = 108;
+                                    id = 108;
                                     break;
 
                                 case 85:
-                                    num14 = 104;
+                                    id = 104;
                                     break;
 
                                 case 95:
-                                    num14 = 109;
+                                    id = 109;
                                     break;
 
                                 case 86:
-                                    num14 = 105;
+                                    id = 105;
                                     break;
 
                                 case 96:
-                                    num14 = ASSIGNMENT_ACTUAL_COST;
+                                    id = 110;
                                     break;
 
                                 case 87:
-                                    num14 = 106;
+                                    id = 106;
                                     break;
 
                                 case 97:
-                                    num14 = 111;
+                                    id = 111;
                                     break;
 
                                 case 88:
-                                    num14 = 220;
+                                    id = 220;
                                     break;
 
                                 case 98:
-                                    num14 = 190;
+                                    id = 190;
                                     break;
 
                                 case 89:
-                                    num14 = 221;
+                                    id = 221;
                                     break;
 
                                 case 99:
-                                    num14 = 191;
+                                    id = 191;
                                     break;
 
                                 case 90:
-                                    num14 = 222;
+                                    id = 222;
                                     break;
 
                                 case 100:
-                                    num14 = 192;
+                                    id = 192;
                                     break;
 
                                 case 91:
-                                    num14 = 223;
+                                    id = 223;
                                     break;
 
                                 case 101:
-                                    num14 = 193;
+                                    id = 193;
                                     break;
 
                                 case 92:
-                                    num14 = 224;
+                                    id = 224;
                                     break;
 
                                 case 102:
-                                    num14 = 194;
+                                    id = 194;
                                     break;
 
                                 case 103:
-                                    num14 = 112;
+                                    id = 112;
                                     break;
 
                                 case 104:
-                                    num14 = 113;
+                                    id = 113;
                                     break;
 
                                 case 105:
-                                    num14 = 114;
+                                    id = 114;
                                     break;
 
                                 case 106:
-                                    num14 = 115;
+                                    id = 115;
                                     break;
 
                                 case 107:
-                                    num14 = 116;
+                                    id = 116;
                                     break;
 
                                 case 108:
-                                    num14 = 205;
+                                    id = 205;
                                     break;
 
                                 case 109:
-                                    num14 = 206;
+                                    id = 206;
                                     break;
 
                                 case 110:
-                                    num14 = 207;
+                                    id = 207;
                                     break;
 
                                 case 111:
-                                    num14 = 208;
+                                    id = 208;
                                     break;
 
                                 case 112:
-                                    num14 = 209;
+                                    id = 209;
                                     break;
 
                                 case 113:
-                                    num14 = 210;
+                                    id = 210;
                                     break;
 
                                 case 114:
-                                    num14 = 211;
+                                    id = 211;
                                     break;
 
                                 case 115:
-                                    num14 = 212;
+                                    id = 212;
                                     break;
 
                                 case 116:
-                                    num14 = 213;
+                                    id = 213;
                                     break;
 
                                 case 117:
-                                    num14 = 214;
+                                    id = 214;
                                     break;
 
                                 case 118:
-                                    num14 = 215;
+                                    id = 215;
                                     break;
 
                                 case 119:
-                                    num14 = 216;
+                                    id = 216;
                                     break;
 
                                 case 120:
-                                    num14 = 217;
+                                    id = 217;
                                     break;
 
                                 case 121:
-                                    num14 = 218;
+                                    id = 218;
                                     break;
 
                                 case 122:
-                                    num14 = 219;
+                                    id = 219;
                                     break;
 
                                 case 123:
-                                    num14 = 117;
+                                    id = 117;
                                     break;
 
                                 case 124:
-                                    num14 = 118;
+                                    id = 118;
                                     break;
 
                                 case 125:
-                                    num14 = 119;
+                                    id = 119;
                                     break;
 
                                 case 126:
-                                    num14 = 183;
+                                    id = 183;
                                     break;
 
                                 case 127:
-                                    num14 = 184;
+                                    id = 184;
                                     break;
 
                                 case 128:
-                                    num14 = 185;
+                                    id = 185;
                                     break;
 
                                 case 129:
-                                    num14 = 186;
+                                    id = 186;
                                     break;
 
                                 case 130:
-                                    num14 = 187;
+                                    id = 187;
                                     break;
 
                                 case 131:
-                                    num14 = 188;
+                                    id = 188;
                                     break;
 
                                 case 132:
-                                    num14 = 189;
+                                    id = 189;
                                     break;
 
                                 case 146:
-                                    num14 = 173;
+                                    id = 173;
                                     break;
 
                                 case 147:
-                                    num14 = 174;
+                                    id = 174;
                                     break;
 
                                 case 148:
-                                    num14 = 175;
+                                    id = 175;
                                     break;
 
                                 case 149:
-                                    num14 = 176;
+                                    id = 176;
                                     break;
 
                                 case 150:
-                                    num14 = 177;
+                                    id = 177;
                                     break;
 
                                 case 151:
-                                    num14 = 178;
+                                    id = 178;
                                     break;
 
                                 case 152:
-                                    num14 = 179;
+                                    id = 179;
                                     break;
 
                                 case 153:
-                                    num14 = 180;
+                                    id = 180;
                                     break;
 
                                 case 154:
-                                    num14 = 181;
+                                    id = 181;
                                     break;
 
                                 case 155:
-                                    num14 = 182;
+                                    id = 182;
                                     break;
 
                                 case 156:
-                                    num14 = 278;
+                                    id = 278;
                                     break;
 
                                 case 157:
-                                    num14 = 280;
+                                    id = 280;
                                     break;
 
                                 case 158:
-                                    num14 = 282;
+                                    id = 282;
                                     break;
 
                                 case 159:
-                                    num14 = 284;
+                                    id = 284;
                                     break;
 
                                 case 160:
-                                    num14 = 286;
+                                    id = 286;
                                     break;
 
                                 case 161:
-                                    num14 = 288;
+                                    id = 288;
                                     break;
 
                                 case 162:
-                                    num14 = 290;
+                                    id = 290;
                                     break;
 
                                 case 163:
-                                    num14 = 292;
+                                    id = 292;
                                     break;
 
                                 case 164:
-                                    num14 = 294;
+                                    id = 294;
                                     break;
 
                                 case 165:
-                                    num14 = 296;
+                                    id = 296;
                                     break;
 
                                 case 166:
-                                    num14 = 127;
+                                    id = 127;
                                     break;
 
                                 case 167:
-                                    num14 = 128;
+                                    id = 128;
                                     break;
 
                                 case 168:
-                                    num14 = 129;
+                                    id = 129;
                                     break;
 
                                 case 169:
-                                    num14 = 130;
+                                    id = 130;
                                     break;
 
                                 case 170:
-                                    num14 = 131;
+                                    id = 131;
                                     break;
 
                                 case 171:
-                                    num14 = 132;
+                                    id = 132;
                                     break;
 
                                 case 172:
-                                    num14 = 133;
+                                    id = 133;
                                     break;
 
                                 case 173:
-                                    num14 = 134;
+                                    id = 134;
                                     break;
 
                                 case 174:
-                                    num14 = 135;
+                                    id = 135;
                                     break;
 
                                 case 175:
-                                    num14 = ASSIGNMENT_BASELINE_COST;
+                                    id = 126;
                                     break;
 
                                 case 176:
-                                    num14 = 195;
+                                    id = 195;
                                     break;
 
                                 case 177:
-                                    num14 = 196;
+                                    id = 196;
                                     break;
 
                                 case 178:
-                                    num14 = 197;
+                                    id = 197;
                                     break;
 
                                 case 179:
-                                    num14 = 198;
+                                    id = 198;
                                     break;
 
                                 case 180:
-                                    num14 = 199;
+                                    id = 199;
                                     break;
 
                                 case 181:
-                                    num14 = 200;
+                                    id = 200;
                                     break;
 
                                 case 182:
-                                    num14 = 201;
+                                    id = 201;
                                     break;
 
                                 case 183:
-                                    num14 = 202;
+                                    id = 202;
                                     break;
 
                                 case 184:
-                                    num14 = 203;
+                                    id = 203;
                                     break;
 
                                 case 185:
-                                    num14 = 204;
+                                    id = 204;
                                     break;
 
                                 case 208:
-                                    num14 = 123;
+                                    id = 123;
                                     break;
 
                                 case 209:
-                                    num14 = 124;
+                                    id = 124;
                                     break;
 
                                 case 210:
-                                    num14 = 125;
+                                    id = 125;
                                     break;
 
                                 case 211:
-                                    num14 = 166;
+                                    id = 166;
                                     break;
 
                                 case 212:
-                                    num14 = 167;
+                                    id = 167;
                                     break;
 
                                 case 213:
-                                    num14 = 168;
+                                    id = 168;
                                     break;
 
                                 case 214:
-                                    num14 = 169;
+                                    id = 169;
                                     break;
 
                                 case 215:
-                                    num14 = 170;
+                                    id = 170;
                                     break;
 
                                 case 216:
-                                    num14 = 171;
+                                    id = 171;
                                     break;
 
                                 case 217:
-                                    num14 = 172;
+                                    id = 172;
                                     break;
                             }
 
-                            if (num14 != -1)
+                            if (id != -1)
                             {
-                                ((CustomField)file.Resource_Custom_Fields[num14]).Name = str2;
+                                ((CustomField)file.Resource_Custom_Fields[id]).Name = fieldName;
                             }
                         }
                     }
@@ -1149,35 +1148,35 @@ namespace ValdeTra.Mpp
 
                 if (defaultProps.m_map.ContainsKey(Props.CUSTOM_FIELDS_PROPS))
                 {
-                    var num34 = 8;
+                    var entriesOffset = 8;
                     var tables = new SortedList();
-                    var numArray5 = (byte[])defaultProps.m_map[Props.CUSTOM_FIELDS_PROPS];
-                    var num35 = MPPUtility.getInt(numArray5, 0);
-                    var num36 = MPPUtility.getInt(numArray5, 4);
-                    if (num36 > 0)
+                    var propsData = (byte[])defaultProps.m_map[Props.CUSTOM_FIELDS_PROPS];
+                    var dataEnd = MPPUtility.getInt(propsData, 0);
+                    var entryCount = MPPUtility.getInt(propsData, 4);
+                    if (entryCount > 0)
                     {
-                        for (var i = 0; i < num36; i++)
+                        for (var i = 0; i < entryCount; i++)
                         {
-                            var num39 = MPPUtility.getInt(numArray5, num34 + (i * 8));
-                            var num40 = MPPUtility.getInt(numArray5, num34 + ((i * 8) + 4));
-                            tables.Add(num39, num40);
+                            var fieldKey = MPPUtility.getInt(propsData, entriesOffset + (i * 8));
+                            var blockOffset = MPPUtility.getInt(propsData, entriesOffset + ((i * 8) + 4));
+                            tables.Add(fieldKey, blockOffset);
                         }
 
-                        tables.Add(int.MaxValue, num35);
-                        for (var i = 0; i < num36; i++)
+                        tables.Add(int.MaxValue, dataEnd);
+                        for (var i = 0; i < entryCount; i++)
                         {
-                            var index = (int)tables.GetKey(i);
-                            var num39 = (int)tables[index];
-                            var num40 = (int)tables.GetByIndex(i + 1);
-                            var num41 = num40 - num39;
-                            if ((num39 < 0) || (num41 < 0) || ((long)num39 + num41 > numArray5.Length))
+                            var fieldKey = (int)tables.GetKey(i);
+                            var blockStart = (int)tables[fieldKey];
+                            var blockEnd = (int)tables.GetByIndex(i + 1);
+                            var blockLength = blockEnd - blockStart;
+                            if ((blockStart < 0) || (blockLength < 0) || ((long)blockStart + blockLength > propsData.Length))
                             {
-                                throw new ArgumentOutOfRangeException(nameof(num41));
+                                throw new ArgumentOutOfRangeException(nameof(blockLength));
                             }
 
-                            var fieldBlock = new byte[num41];
-                            Buffer.BlockCopy(numArray5, num39, fieldBlock, 0, num41);
-                            tables[index] = fieldBlock;
+                            var fieldBlock = new byte[blockLength];
+                            Buffer.BlockCopy(propsData, blockStart, fieldBlock, 0, blockLength);
+                            tables[fieldKey] = fieldBlock;
                         }
 
                         tables.Remove(int.MaxValue);
@@ -1191,108 +1190,108 @@ namespace ValdeTra.Mpp
                         }
 
                         var fieldId = (int)entry.Key & 0xffff;
-                        var flag3 = ((int)entry.Key & 0xc000000) == 0xc000000;
-                        var setResourceCF = (CustomField)(flag3 ? file.Resource_Custom_Fields[fieldId] : file.Task_Custom_Fields[fieldId]);
+                        var isResourceField = ((int)entry.Key & 0xc000000) == 0xc000000;
+                        var customField = (CustomField)(isResourceField ? file.Resource_Custom_Fields[fieldId] : file.Task_Custom_Fields[fieldId]);
                         var data = (byte[])entry.Value;
-                        var num4 = MPPUtility.getByte(data, 0);
+                        var attributeFlags = MPPUtility.getByte(data, 0);
                         var rollupParam = MPPUtility.getByte(data, 2);
-                        if ((num4 & 0x10) != 0)
+                        if ((attributeFlags & 0x10) != 0)
                         {
-                            setResourceCF.CustomAttribute = CustomField.CustomAttributes.Formula;
+                            customField.CustomAttribute = CustomField.CustomAttributes.Formula;
                         }
 
-                        if ((num4 & DURATION_CONFIRMED_MASK) != 0)
+                        if ((attributeFlags & 0x20) != 0)
                         {
-                            setResourceCF.CustomAttribute = CustomField.CustomAttributes.ValueList;
+                            customField.CustomAttribute = CustomField.CustomAttributes.ValueList;
                         }
 
-                        if ((num4 & 0x40) != 0)
+                        if ((attributeFlags & 0x40) != 0)
                         {
-                            setResourceCF.Calculation = CustomField.Calculations.Rollup;
+                            customField.Calculation = CustomField.Calculations.Rollup;
                         }
 
-                        if ((num4 & 0x80) != 0)
+                        if ((attributeFlags & 0x80) != 0)
                         {
-                            setResourceCF.Calculation = CustomField.Calculations.UseFormula;
+                            customField.Calculation = CustomField.Calculations.UseFormula;
                         }
 
-                        setResourceCF.Rollup = (CustomField.Rollups)rollupParam;
-                        if ((num4 & 2) != 0)
+                        customField.Rollup = (CustomField.Rollups)rollupParam;
+                        if ((attributeFlags & 2) != 0)
                         {
-                            setResourceCF.Value = CustomField.Values.GraphicalIndicators;
+                            customField.Value = CustomField.Values.GraphicalIndicators;
                         }
 
-                        if (setResourceCF.Value == CustomField.Values.GraphicalIndicators)
+                        if (customField.Value == CustomField.Values.GraphicalIndicators)
                         {
-                            setResourceCF.Indicators = new GraphicalIndicators(fieldId, flag3)
+                            customField.Indicators = new GraphicalIndicators(fieldId, isResourceField)
                             {
-                                ShowValues = (num4 & 1) != 0
+                                ShowValues = (attributeFlags & 1) != 0
                             };
                             for (var criteriaIndex = 0; criteriaIndex < 3; criteriaIndex++)
                             {
-                                var num8 = MPPUtility.getInt(data, (criteriaIndex * 4) + ASSIGNMENT_RESUME_DATE);
-                                var num42 = MPPUtility.getInt(data, ((criteriaIndex + 1) * 4) + ASSIGNMENT_RESUME_DATE);
-                                var rowSize = num42 - num8;
-                                if ((rowSize <= 0) || (num8 < 0) || ((long)num8 + rowSize > data.Length))
+                                var rowStart = MPPUtility.getInt(data, (criteriaIndex * 4) + 20);
+                                var rowEnd = MPPUtility.getInt(data, ((criteriaIndex + 1) * 4) + 20);
+                                var rowSize = rowEnd - rowStart;
+                                if ((rowSize <= 0) || (rowStart < 0) || ((long)rowStart + rowSize > data.Length))
                                 {
                                     continue;
                                 }
 
                                 var offset = 0;
-                                var critiriaDataArray = new byte[rowSize];
-                                Buffer.BlockCopy(data, num8, critiriaDataArray, 0, rowSize);
+                                var criteriaData = new byte[rowSize];
+                                Buffer.BlockCopy(data, rowStart, criteriaData, 0, rowSize);
                                 while (offset < rowSize)
                                 {
-                                    var list2 = (ArrayList)setResourceCF.Indicators.Criterias[criteriaIndex];
-                                    var item2 = new GraphicalIndicators.Row();
-                                    list2.Add(item2);
-                                    item2.ImageID = MPPUtility.getInt(critiriaDataArray, offset);
+                                    var criteriaRows = (ArrayList)customField.Indicators.Criterias[criteriaIndex];
+                                    var row = new GraphicalIndicators.Row();
+                                    criteriaRows.Add(row);
+                                    row.ImageID = MPPUtility.getInt(criteriaData, offset);
                                     offset += 4;
-                                    item2.Test = (GraphicalIndicators.TestTypes)MPPUtility.getInt(critiriaDataArray, offset);
+                                    row.Test = (GraphicalIndicators.TestTypes)MPPUtility.getInt(criteriaData, offset);
                                     offset += 4;
-                                    var valuesCount = GraphicalIndicators.GetValuesCount(item2.Test);
+                                    var valuesCount = GraphicalIndicators.GetValuesCount(row.Test);
                                     for (var i = 0; i < valuesCount; i++)
                                     {
-                                        var item3 = new GraphicalIndicators.Value();
-                                        item2.Values.Add(item3);
-                                        item3.ValueType = (GraphicalIndicators.Value.ValueTypes)MPPUtility.getInt(critiriaDataArray, offset);
+                                        var rowValue = new GraphicalIndicators.Value();
+                                        row.Values.Add(rowValue);
+                                        rowValue.ValueType = (GraphicalIndicators.Value.ValueTypes)MPPUtility.getInt(criteriaData, offset);
                                         offset += 4;
-                                        switch (item3.ValueType)
+                                        switch (rowValue.ValueType)
                                         {
                                             case GraphicalIndicators.Value.ValueTypes.FIELD:
-                                                item3.Data = MPPUtility.getShort(critiriaDataArray, offset);
+                                                rowValue.Data = MPPUtility.getShort(criteriaData, offset);
                                                 offset += 4;
                                                 break;
 
                                             case GraphicalIndicators.Value.ValueTypes.VALUE:
                                                 {
-                                                    var type = (GraphicalIndicators.Value.DataTypes)MPPUtility.getShort(critiriaDataArray, offset);
+                                                    var type = (GraphicalIndicators.Value.DataTypes)MPPUtility.getShort(criteriaData, offset);
                                                     offset += 2;
                                                     switch (type)
                                                     {
                                                         case GraphicalIndicators.Value.DataTypes.BOOL:
-                                                            item3.Data = MPPUtility.getByte(critiriaDataArray, offset);
+                                                            rowValue.Data = MPPUtility.getByte(criteriaData, offset);
                                                             offset += 2;
                                                             break;
 
                                                         case GraphicalIndicators.Value.DataTypes.DATE:
-                                                            item3.Data = MPPUtility.getDate(critiriaDataArray, offset + 2);
+                                                            rowValue.Data = MPPUtility.getDate(criteriaData, offset + 2);
                                                             offset += 4;
                                                             break;
 
                                                         case GraphicalIndicators.Value.DataTypes.DECIMAL:
-                                                            item3.Data = MPPUtility.getDouble(critiriaDataArray, offset);
+                                                            rowValue.Data = MPPUtility.getDouble(criteriaData, offset);
                                                             offset += 8;
                                                             break;
 
                                                         case GraphicalIndicators.Value.DataTypes.DURATION:
-                                                            item3.Data = MPPUtility.getInt(critiriaDataArray, offset);
+                                                            rowValue.Data = MPPUtility.getInt(criteriaData, offset);
                                                             offset += 6;
                                                             break;
 
                                                         case GraphicalIndicators.Value.DataTypes.STRING:
-                                                            item3.Data = MPPUtility.getUnicodeString(critiriaDataArray, offset);
-                                                            offset += (((string)item3.Data).Length + 1) * 2;
+                                                            rowValue.Data = MPPUtility.getUnicodeString(criteriaData, offset);
+                                                            offset += (((string)rowValue.Data).Length + 1) * 2;
                                                             break;
                                                     }
 
@@ -1326,7 +1325,7 @@ namespace ValdeTra.Mpp
                     var itemCount = MPPUtility.getInt(data, offset);
                     if (itemCount == -16777216)
                     {
-                        offset += ASSIGNMENT_RESUME_DATE;
+                        offset += 20;
                     }
 
                     offset += 4;
@@ -1341,8 +1340,8 @@ namespace ValdeTra.Mpp
                             Length = MPPUtility.getShort(data, offset + 2),
                             Separator = MPPUtility.getUnicodeString(data, offset + 4)
                         };
-                        file.Outline_Code.MaskTable.Add((object)loop, (object)code);
-                        offset += ASSIGNMENT_START;
+                        file.Outline_Code.MaskTable.Add(loop, code);
+                        offset += 12;
                     }
 
                     file.Outline_Code.MaskData = data;
@@ -1386,8 +1385,8 @@ namespace ValdeTra.Mpp
 
                 if (mFile.IsFromHPP)
                 {
-                    num = (file.ProjectHeader.DateLastUpdated.Hour * 60) + file.ProjectHeader.DateLastUpdated.Minute;
-                    this.mFile.ApplicationBuild = num.ToString();
+                    var minutesIntoDay = (file.ProjectHeader.DateLastUpdated.Hour * 60) + file.ProjectHeader.DateLastUpdated.Minute;
+                    this.mFile.ApplicationBuild = minutesIntoDay.ToString();
                     this.mFile.ApplicationName = "Project Plan 365";
 
                     var date = file.ProjectHeader.DateLastUpdated.Date;
@@ -1436,11 +1435,11 @@ namespace ValdeTra.Mpp
 
                 if (defaultProps.m_map.ContainsKey(Props.STANDARD_HOURS))
                 {
-                    var numArray8 = (byte[])defaultProps.m_map[Props.STANDARD_HOURS];
+                    var standardHours = (byte[])defaultProps.m_map[Props.STANDARD_HOURS];
                     try
                     {
                         var calendar = new MPXCalendar(file);
-                        this.processCalendarHours(numArray8, calendar, 0);
+                        this.processCalendarHours(standardHours, calendar, 0);
                         file.m_baseStandardCalendar = calendar;
                     }
                     catch
@@ -1476,8 +1475,8 @@ namespace ValdeTra.Mpp
                     var key = 37753749 + i;
                     if (defaultProps.m_map.ContainsKey(key))
                     {
-                        var numArray9 = (byte[])defaultProps.m_map[key];
-                        this.mFile.BaselineLastSaveDate[i] = MPPUtility.getTimestamp(numArray9);
+                        var lastSaveDate = (byte[])defaultProps.m_map[key];
+                        this.mFile.BaselineLastSaveDate[i] = MPPUtility.getTimestamp(lastSaveDate);
                     }
                 }
 
@@ -1503,7 +1502,7 @@ namespace ValdeTra.Mpp
                             var isEnterprise = (fieldTypeHeader & 32768) == 32768;
                             if (isEnterprise)
                             {
-                                file.Task_Enterprise_Extra_Fields.Add((object)actualFieldTypeHeader, (object)new CustomField
+                                file.Task_Enterprise_Extra_Fields.Add(actualFieldTypeHeader, new CustomField
                                 {
                                     Name = name
                                 });
@@ -1518,7 +1517,7 @@ namespace ValdeTra.Mpp
                                 }
                                 else
                                 {
-                                    file.Task_Enterprise_Fields.Add((object)actualFieldTypeHeader, (object)new CustomField
+                                    file.Task_Enterprise_Fields.Add(actualFieldTypeHeader, new CustomField
                                     {
                                         Name = name
                                     });
@@ -1531,52 +1530,52 @@ namespace ValdeTra.Mpp
                         index += 8;
                         for (var i = 0; i < count; i++)
                         {
-                            if ((index + ASSIGNMENT_TEXT1) > fieldData.Length)
+                            if ((index + 88) > fieldData.Length)
                             {
                                 break;
                             }
 
-                            var item2 = new OutlineCode.FieldProps
+                            var fieldProps = new OutlineCode.FieldProps
                             {
                                 fieldId = MPPUtility.getInt(fieldData, index),
                                 fieldType = MPPUtility.getInt(fieldData, index + 34),
-                                fieldGuid = MPPUtility.GetGUID(fieldData, index + ASSIGNMENT_BASELINE_START)
+                                fieldGuid = MPPUtility.GetGUID(fieldData, index + 36)
                             };
-                            var fieldId = item2.fieldId & 0xffff;
+                            var fieldId = fieldProps.fieldId & 0xffff;
                             if ((fieldId >= 416) && (fieldId <= 434))
                             {
-                                file.Outline_Code.tasksProps.Add(item2);
+                                file.Outline_Code.tasksProps.Add(fieldProps);
                             }
 
-                            index += ASSIGNMENT_TEXT1;
+                            index += 88;
                         }
                     }
                     else
                     {
-                        index = ASSIGNMENT_BASELINE_START;
+                        index = 36;
                         count = MPPUtility.getInt(fieldData, index);
                         index += 8;
                         for (var i = 0; i < count; i++)
                         {
-                            if ((index + ASSIGNMENT_TEXT1) > fieldData.Length)
+                            if ((index + 88) > fieldData.Length)
                             {
                                 break;
                             }
 
-                            var item3 = new OutlineCode.FieldProps
+                            var fieldProps = new OutlineCode.FieldProps
                             {
                                 fieldId = MPPUtility.getInt(fieldData, index),
                                 fieldType = MPPUtility.getInt(fieldData, index + 34),
-                                fieldGuid = MPPUtility.GetGUID(fieldData, index + ASSIGNMENT_BASELINE_START)
+                                fieldGuid = MPPUtility.GetGUID(fieldData, index + 36)
                             };
 
-                            var num3 = item3.fieldId & 0xffff;
-                            if ((num3 >= 416) && (num3 <= 434))
+                            var fieldId = fieldProps.fieldId & 0xffff;
+                            if ((fieldId >= 416) && (fieldId <= 434))
                             {
-                                file.Outline_Code.tasksProps.Add(item3);
+                                file.Outline_Code.tasksProps.Add(fieldProps);
                             }
 
-                            index += ASSIGNMENT_TEXT1;
+                            index += 88;
                         }
                     }
                 }
@@ -1592,59 +1591,59 @@ namespace ValdeTra.Mpp
                 {
                     var fieldData = (byte[])resourceProps.m_map[71303169];
                     var index = 8;
-                    var num2 = MPPUtility.getInt(fieldData, index);
+                    var count = MPPUtility.getInt(fieldData, index);
                     index += 4;
-                    if (num2 > 0)
+                    if (count > 0)
                     {
-                        for (var i = 0; i < num2; i++)
+                        for (var i = 0; i < count; i++)
                         {
-                            var num4 = MPPUtility.getInt(fieldData, index);
+                            var fieldTypeHeader = MPPUtility.getInt(fieldData, index);
                             index += 4;
-                            var num5 = MPPUtility.getInt(fieldData, index);
+                            var nameOffset = MPPUtility.getInt(fieldData, index);
                             index += 4;
-                            num5 += 4;
-                            var unicodeString = MPPUtility.getUnicodeString(fieldData, num5);
-                            var fieldId = num4 & 0xffff;
-                            var flag = (num4 & 0x8000) == 0x8000;
-                            if (flag || !file.Resource_Custom_Fields.ContainsKey(fieldId))
+                            nameOffset += 4;
+                            var name = MPPUtility.getUnicodeString(fieldData, nameOffset);
+                            var fieldId = fieldTypeHeader & 0xffff;
+                            var isEnterprise = (fieldTypeHeader & 0x8000) == 0x8000;
+                            if (isEnterprise || !file.Resource_Custom_Fields.ContainsKey(fieldId))
                             {
                                 var field = new CustomField();
-                                field.Name = unicodeString;
-                                file.Resource_Enterprise_Extra_Fields.Add((object)fieldId, (object)field);
+                                field.Name = name;
+                                file.Resource_Enterprise_Extra_Fields.Add(fieldId, field);
                             }
                             else
                             {
-                                ((CustomField)file.Resource_Custom_Fields[fieldId]).Name = unicodeString;
+                                ((CustomField)file.Resource_Custom_Fields[fieldId]).Name = name;
                             }
                         }
                     }
                     else
                     {
-                        index = ASSIGNMENT_BASELINE_START;
-                        num2 = MPPUtility.getInt(fieldData, index);
+                        index = 36;
+                        count = MPPUtility.getInt(fieldData, index);
                         index += 8;
-                        for (var i = 0; i < num2; i++)
+                        for (var i = 0; i < count; i++)
                         {
-                            if ((index + ASSIGNMENT_TEXT1) > fieldData.Length)
+                            if ((index + 88) > fieldData.Length)
                             {
                                 break;
                             }
 
-                            var item = new OutlineCode.FieldProps
+                            var fieldProps = new OutlineCode.FieldProps
                             {
                                 fieldId = MPPUtility.getInt(fieldData, index),
                                 fieldType = MPPUtility.getInt(fieldData, index + 34),
-                                fieldGuid = MPPUtility.GetGUID(fieldData, index + ASSIGNMENT_BASELINE_START),
+                                fieldGuid = MPPUtility.GetGUID(fieldData, index + 36),
                                 isResource = true
                             };
 
-                            var fieldId = item.fieldId & 0xffff;
+                            var fieldId = fieldProps.fieldId & 0xffff;
                             if ((fieldId >= 278) && (fieldId <= 296))
                             {
-                                file.Outline_Code.resourcesProps.Add(item);
+                                file.Outline_Code.resourcesProps.Add(fieldProps);
                             }
 
-                            index += ASSIGNMENT_TEXT1;
+                            index += 88;
                         }
                     }
                 }
