@@ -369,7 +369,7 @@ namespace ValdeTra.Mpp
 
         internal byte[] GetDocumentEntryData(DocumentEntry node)
         {
-            POIFSDocument doc = ((DocumentNode)(object)node).Document;
+            POIFSDocument doc = ((DocumentNode)node).Document;
             byte[] buffer = new byte[doc.Size];
             if (buffer.Length != 0) doc.read(buffer, 0);
             return buffer;
@@ -484,13 +484,13 @@ namespace ValdeTra.Mpp
             string tableName = block == 1 ? "   114" : "   214";
             string directory = directoryName;
             // Block 0 means the root, block 1 means "   114", and any other value means "   214".
-            DirectoryEntry node = block == 0 ? this.fs.Root : (DirectoryEntry)(object)this.fs.Root.getEntry(tableName);
+            DirectoryEntry node = block == 0 ? this.fs.Root : (DirectoryEntry)this.fs.Root.getEntry(tableName);
             if (parent != string.Empty)
             {
-                node = (DirectoryEntry)(object)node.getEntry(parent);
+                node = (DirectoryEntry)node.getEntry(parent);
             }
 
-            DirectoryEntry dir = (DirectoryEntry)(object)node.getEntry(directory);
+            DirectoryEntry dir = (DirectoryEntry)node.getEntry(directory);
             this.ClearPoifsDirectory(dir);
         }
 
@@ -586,124 +586,121 @@ namespace ValdeTra.Mpp
         /// </summary>
         internal void SetTasksOrResourceProps114(string directory, SortedList customFields)
         {
-            byte[] item = this.GetDocumentEntry(1, directory, "Props");
+            byte[] oldData = this.GetDocumentEntry(1, directory, "Props");
 
-            byte[] numArray = new byte[item.Length];
-
-            // num1 starts as the old length and becomes the new length. num2 is the 16-byte
-            // header, num4 is the 12-byte record header, num5 is the tail of the matching record
-            // that is kept, and num6 is the byte size of the names.
-            int num1 = item.Length;
-            int num2 = 16;
-            int num3 = num2;
-            int num4 = 12;
-            int num5 = 0;
-            SortedList sortedList = new SortedList();
-            int num6 = 0;
+            // newLength starts as the old length and becomes the new length. headerSize is the
+            // 16-byte header, recordHeaderSize is the 12-byte record header, keptTailSize is the
+            // tail of the matching record that is kept, and namesSize is the byte size of the names.
+            int newLength = oldData.Length;
+            int headerSize = 16;
+            int scanOffset = headerSize;
+            int recordHeaderSize = 12;
+            int keptTailSize = 0;
+            SortedList names = new SortedList();
+            int namesSize = 0;
 
             // The record count is a short at offset 12 of the header. Each record starts with its
             // body length, followed by its id.
-            int num7 = MPPUtility.getShort(item, 12);
-            for (int index1 = 0; index1 < num7; ++index1)
+            int recordCount = MPPUtility.getShort(oldData, 12);
+            for (int index1 = 0; index1 < recordCount; ++index1)
             {
-                int num8 = MPPUtility.getInt(item, num3);
-                int num9 = MPPUtility.getInt(item, num3 + 4);
-                num3 += num4;
+                int bodyLength = MPPUtility.getInt(oldData, scanOffset);
+                int recordId = MPPUtility.getInt(oldData, scanOffset + 4);
+                scanOffset += recordHeaderSize;
                 // Only records with this id are replaced by the custom-field name table. All other
                 // records are copied unchanged.
-                if (num9 == 71303169)
+                if (recordId == 71303169)
                 {
-                    num1 -= num8;
-                    num1 += 12;
-                    int num10 = num3 + 12;
-                    num5 = (num3 + num8) - num10;
-                    num1 += num5;
+                    newLength -= bodyLength;
+                    newLength += 12;
+                    int tailStart = scanOffset + 12;
+                    keptTailSize = (scanOffset + bodyLength) - tailStart;
+                    newLength += keptTailSize;
                     foreach (KeyValuePair<object, object> keyValuePair in customFields)
                     {
                         if (!string.IsNullOrEmpty(((CustomField)keyValuePair.Value).Name))
                         {
-                            sortedList.Add(keyValuePair.Key, ((CustomField)keyValuePair.Value).Name);
+                            names.Add(keyValuePair.Key, ((CustomField)keyValuePair.Value).Name);
                             // Each name is stored as UTF-16 with a terminator, so it takes (length
                             // + 1) * 2 bytes. For example, "Cost1" takes 12 bytes.
-                            num6 += (((CustomField)keyValuePair.Value).Name.Length + 1) * 2;
+                            namesSize += (((CustomField)keyValuePair.Value).Name.Length + 1) * 2;
                         }
                     }
 
-                    num1 += num6;
+                    newLength += namesSize;
                     // Each name also has an 8-byte index entry, made of a field key and an offset.
-                    num1 += sortedList.Count * 8;
+                    newLength += names.Count * 8;
                 }
 
-                num3 += num8;
+                scanOffset += bodyLength;
             }
 
-            numArray = new byte[num1];
+            byte[] newData = new byte[newLength];
 
-            int index2 = 0;
-            int num11 = 0;
-            MPPUtility.SetBytes(numArray, index2, item, num11, num2);
-            // Both leading ints of the header are grown by the same delta, num1 minus the old
+            int writeOffset = 0;
+            int readOffset = 0;
+            MPPUtility.SetBytes(newData, writeOffset, oldData, readOffset, headerSize);
+            // Both leading ints of the header are grown by the same delta, newLength minus the old
             // length.
-            MPPUtility.IntAdd(numArray, 0, num1 - item.Length);
-            MPPUtility.IntAdd(numArray, 4, num1 - item.Length);
-            num11 += num2;
-            index2 += num2;
-            for (int index1 = 0; index1 < num7; ++index1)
+            MPPUtility.IntAdd(newData, 0, newLength - oldData.Length);
+            MPPUtility.IntAdd(newData, 4, newLength - oldData.Length);
+            readOffset += headerSize;
+            writeOffset += headerSize;
+            for (int index1 = 0; index1 < recordCount; ++index1)
             {
-                int num8 = MPPUtility.getInt(item, num11);
-                int num9 = MPPUtility.getInt(item, num11 + 4);
-                if (num9 == 71303169)
+                int bodyLength = MPPUtility.getInt(oldData, readOffset);
+                int recordId = MPPUtility.getInt(oldData, readOffset + 4);
+                if (recordId == 71303169)
                 {
-                    MPPUtility.setInt(numArray, index2, 12 + (8 * sortedList.Count) + num6 + num5);
-                    num11 += 4;
-                    index2 += 4;
-                    MPPUtility.SetBytes(numArray, index2, item, num11, num4 - 4);
-                    num11 += num4 - 4;
-                    index2 += num4 - 4;
-                    MPPUtility.setInt(numArray, index2, 8 + (8 * sortedList.Count) + num6);
-                    index2 += 4;
-                    MPPUtility.setInt(numArray, index2, 8 + (8 * sortedList.Count) + num6);
-                    index2 += 4;
-                    num11 += 8;
-                    MPPUtility.setInt(numArray, index2, sortedList.Count);
-                    num11 += 4;
-                    index2 += 4;
-                    int index3 = index2;
-                    int index4 = 0;
-                    int num10 = 12 + (sortedList.Count * 8);
-                    int index5 = index2 + (sortedList.Count * 8);
-                    foreach (KeyValuePair<object, object> keyValuePair in sortedList)
+                    MPPUtility.setInt(newData, writeOffset, 12 + (8 * names.Count) + namesSize + keptTailSize);
+                    readOffset += 4;
+                    writeOffset += 4;
+                    MPPUtility.SetBytes(newData, writeOffset, oldData, readOffset, recordHeaderSize - 4);
+                    readOffset += recordHeaderSize - 4;
+                    writeOffset += recordHeaderSize - 4;
+                    MPPUtility.setInt(newData, writeOffset, 8 + (8 * names.Count) + namesSize);
+                    writeOffset += 4;
+                    MPPUtility.setInt(newData, writeOffset, 8 + (8 * names.Count) + namesSize);
+                    writeOffset += 4;
+                    readOffset += 8;
+                    MPPUtility.setInt(newData, writeOffset, names.Count);
+                    readOffset += 4;
+                    writeOffset += 4;
+                    int entryIndex = 0;
+                    int nameOffset = 12 + (names.Count * 8);
+                    int nameWriteOffset = writeOffset + (names.Count * 8);
+                    foreach (KeyValuePair<object, object> keyValuePair in names)
                     {
                         // The high 16 bits pick the task or resource field space, and the low 16
                         // bits hold the custom-field key.
-                        int num12 = ((directory.Equals("TBkndTask") ? 2880 : 3136) << 16) | ((int)keyValuePair.Key & 65535);
-                        MPPUtility.setInt(numArray, index2 + (index4 * 8), num12);
-                        MPPUtility.setInt(numArray, index2 + (index4 * 8) + 4, num10 - 4);
-                        MPPUtility.setUnicode(numArray, index5, (string)keyValuePair.Value);
+                        int fieldKey = ((directory.Equals("TBkndTask") ? 2880 : 3136) << 16) | ((int)keyValuePair.Key & 65535);
+                        MPPUtility.setInt(newData, writeOffset + (entryIndex * 8), fieldKey);
+                        MPPUtility.setInt(newData, writeOffset + (entryIndex * 8) + 4, nameOffset - 4);
+                        MPPUtility.setUnicode(newData, nameWriteOffset, (string)keyValuePair.Value);
                         // The offset and the write position advance by the UTF-16 size of the
                         // name, (length + 1) << 1.
-                        num10 += ((string)keyValuePair.Value).Length + 1 << 1;
-                        index5 += ((string)keyValuePair.Value).Length + 1 << 1;
-                        ++index4;
+                        nameOffset += ((string)keyValuePair.Value).Length + 1 << 1;
+                        nameWriteOffset += ((string)keyValuePair.Value).Length + 1 << 1;
+                        ++entryIndex;
                     }
 
-                    index2 = index5;
-                    MPPUtility.SetBytes(numArray, index2, item, num11, num5);
-                    num11 += num5;
-                    index2 += num5;
+                    writeOffset = nameWriteOffset;
+                    MPPUtility.SetBytes(newData, writeOffset, oldData, readOffset, keptTailSize);
+                    readOffset += keptTailSize;
+                    writeOffset += keptTailSize;
                 }
                 else
                 {
-                    MPPUtility.SetBytes(numArray, index2, item, num11, num4);
-                    num11 += num4;
-                    index2 += num4;
-                    MPPUtility.SetBytes(numArray, index2, item, num11, num8);
-                    num11 += num8;
-                    index2 += num8;
+                    MPPUtility.SetBytes(newData, writeOffset, oldData, readOffset, recordHeaderSize);
+                    readOffset += recordHeaderSize;
+                    writeOffset += recordHeaderSize;
+                    MPPUtility.SetBytes(newData, writeOffset, oldData, readOffset, bodyLength);
+                    readOffset += bodyLength;
+                    writeOffset += bodyLength;
                 }
             }
 
-            this.SetDocumentEntry(1, directory, "Props", numArray);
+            this.SetDocumentEntry(1, directory, "Props", newData);
         }
 
         internal void SetTasks114()
@@ -1038,7 +1035,7 @@ namespace ValdeTra.Mpp
             {
                 string username = GetSystemUsername.Invoke();
 
-                DocumentNode props14Node = (DocumentNode)(object)this.fs.Root.getEntry("Props14");
+                DocumentNode props14Node = (DocumentNode)this.fs.Root.getEntry("Props14");
                 POIFSDocument props14Document = props14Node.Document;
                 byte[] data = new byte[props14Document.Size];
 
@@ -1084,7 +1081,7 @@ namespace ValdeTra.Mpp
                 return;
             }
 
-            DocumentNode props14Node = (DocumentNode)(object)this.fs.Root.getEntry("Props14");
+            DocumentNode props14Node = (DocumentNode)this.fs.Root.getEntry("Props14");
             POIFSDocument props14Document = props14Node.Document;
             byte[] data = new byte[props14Document.Size];
 
