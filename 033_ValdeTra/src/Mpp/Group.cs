@@ -213,18 +213,18 @@ namespace ValdeTra.Mpp
 
                         NList.Clear();
 
-                        foreach (object obj in TList)
+                        foreach (object row in TList)
                         {
-                            if (obj is Task)
-                                ID = ((Task)obj).UniqueID;
-                            else if (obj is Resource)
-                                ID = ((Resource)obj).UniqueID;
+                            if (row is Task)
+                                ID = ((Task)row).UniqueID;
+                            else if (row is Resource)
+                                ID = ((Resource)row).UniqueID;
                             else
-                                ID = ((ResourceAssignment)obj).Task.UniqueID;
+                                ID = ((ResourceAssignment)row).Task.UniqueID;
 
                             if (ID >= 0)     // group contains only valid items
                             {
-                                NList.Add(obj);
+                                NList.Add(row);
                             }
                             else                                    // group contains an invalid item
                             {
@@ -238,9 +238,9 @@ namespace ValdeTra.Mpp
 
                                 // Group rows from the earlier pass are kept in place and become
                                 // the parent for the run of items that follows them.
-                                NewList.Add(obj);
+                                NewList.Add(row);
 
-                                LastRow = obj;
+                                LastRow = row;
                             }
                         }
 
@@ -266,37 +266,37 @@ namespace ValdeTra.Mpp
 
                 Hashtable newParents = new Hashtable();
 
-                foreach (object obj in NewList)
+                foreach (object row in NewList)
                 {
                     // Each task becomes an assignment under the most recent resource. Its view
                     // parent is looked up through newParents, which maps each already-seen task or
                     // resource to its new row, so the parent has to appear earlier in NewList than
                     // the child.
-                    if (obj is Task)
+                    if (row is Task)
                     {
-                        ResourceAssignment assignment = new ResourceAssignment(mFile, (Task)obj, lastResource);
+                        ResourceAssignment assignment = new ResourceAssignment(mFile, (Task)row, lastResource);
                         subList.Add(assignment);
                         grpList.Add(assignment);
                         lastAssignment = assignment;
-                        assignment.ParentItem.Add(ViewName, newParents[((Task)obj).ParentItem[ViewName]]);
+                        assignment.ParentItem.Add(ViewName, newParents[((Task)row).ParentItem[ViewName]]);
                         // Hashtable.Add throws if the same task or resource appears twice in
                         // NewList.
-                        newParents.Add(obj, assignment);
+                        newParents.Add(row, assignment);
                     }
 
 
-                    if (obj is Resource)
+                    if (row is Resource)
                     {
-                        lastResource = (Resource)obj;
+                        lastResource = (Resource)row;
                         subList.Clear();
-                        grpList.Add(obj);
-                        newParents.Add(obj, obj);
+                        grpList.Add(row);
+                        newParents.Add(row, row);
                     }
 
-                    if (obj is ResourceAssignment)
+                    if (row is ResourceAssignment)
                     {
-                        grpList.Add(obj);
-                        ResourceAssignment asgn = (ResourceAssignment)obj;
+                        grpList.Add(row);
+                        ResourceAssignment asgn = (ResourceAssignment)row;
                         asgn.ParentItem[ViewName] = lastAssignment;
 
                         // Every assignment built since the last resource row takes this
@@ -548,27 +548,27 @@ namespace ValdeTra.Mpp
                             {
                                 for (int r = c + 1; r < TArray.Length; r++)
                                 {
-                                    object obj1 = null;
-                                    object obj2 = null;
+                                    object earlierParents = null;
+                                    object laterParents = null;
 
                                     if (TArray[c].ParentItem[ViewName] is Hashtable)
                                     {
                                         if (SUMTable[TArray[c]] != null)
-                                            obj1 = ((Hashtable)TArray[c].ParentItem[ViewName])[SUMTable[TArray[c]]];
+                                            earlierParents = ((Hashtable)TArray[c].ParentItem[ViewName])[SUMTable[TArray[c]]];
                                     }
                                     else
-                                        obj1 = TArray[c].ParentItem;
+                                        earlierParents = TArray[c].ParentItem;
 
                                     if (TArray[r].ParentItem[ViewName] is Hashtable)
                                     {
                                         if (SUMTable[TArray[r]] != null)
-                                            obj2 = ((Hashtable)TArray[r].ParentItem[ViewName])[SUMTable[TArray[r]]];
+                                            laterParents = ((Hashtable)TArray[r].ParentItem[ViewName])[SUMTable[TArray[r]]];
                                     }
                                     else
-                                        obj2 = TArray[r].ParentItem;
+                                        laterParents = TArray[r].ParentItem;
 
-                                    bool test = !(obj1 == null) && !(obj2 == null) && obj1 is Hashtable && obj2 is Hashtable;
-                                    test = test && ((Hashtable)obj1)[ViewName] == ((Hashtable)obj2)[ViewName];
+                                    bool test = !(earlierParents == null) && !(laterParents == null) && earlierParents is Hashtable && laterParents is Hashtable;
+                                    test = test && ((Hashtable)earlierParents)[ViewName] == ((Hashtable)laterParents)[ViewName];
 
                                     if (test)
                                     {
@@ -854,12 +854,12 @@ namespace ValdeTra.Mpp
                             if (T.Summary.Bool)
                                 continue;
 
-                            object obj = MPPFields.GetTaskPropertyValue(mGroupBy.FieldName, T);
+                            object fieldValue = MPPFields.GetTaskPropertyValue(mGroupBy.FieldName, T);
 
-                            if (obj == null)
+                            if (fieldValue == null)
                                 continue;
 
-                            MPPTypes.GetValue(obj, ref Value, ref RText);
+                            MPPTypes.GetValue(fieldValue, ref Value, ref RText);
                             if (!Double.IsNaN(Value))
                             {
                                 // A zero interval would divide by zero on the next lines, so it is
@@ -1003,15 +1003,15 @@ namespace ValdeTra.Mpp
                             if (T.Summary.Bool)
                                 continue;
 
-                            object obj = MPPFields.GetTaskPropertyValue(mGroupBy.FieldName, T);
+                            object fieldValue = MPPFields.GetTaskPropertyValue(mGroupBy.FieldName, T);
 
                             // Buckets: exactly 0, below 100, and everything else (100 and over, or
                             // values that don't compare). Empty buckets get no group row.
-                            if (MPPTypes.Compare(obj, 0) == 0)
+                            if (MPPTypes.Compare(fieldValue, 0) == 0)
                             {
                                 P[0].Add(T);
                             }
-                            else if (MPPTypes.Compare(obj, 100) == -1)
+                            else if (MPPTypes.Compare(fieldValue, 100) == -1)
                             {
                                 P[1].Add(T);
                             }
@@ -1068,13 +1068,13 @@ namespace ValdeTra.Mpp
                             if (R.IsNull)
                                 continue;
 
-                            object obj = MPPFields.GetResourcePropertyValue(mGroupBy.FieldName, R);
+                            object fieldValue = MPPFields.GetResourcePropertyValue(mGroupBy.FieldName, R);
 
-                            if (MPPTypes.Compare(obj, 0) == 0)
+                            if (MPPTypes.Compare(fieldValue, 0) == 0)
                             {
                                 P[0].Add(R);
                             }
-                            else if (MPPTypes.Compare(obj, 100) == -1)
+                            else if (MPPTypes.Compare(fieldValue, 100) == -1)
                             {
                                 P[1].Add(R);
                             }
@@ -1258,17 +1258,17 @@ namespace ValdeTra.Mpp
                         // other fields stay as copied from the first member.
                         for (int i = 0; i < Column_Titles.RESOURCE_COLUMNS.Count; i++)
                         {
-                            object obj1 = MPPFields.GetResourcePropertyValue(i, T);
-                            object obj2 = MPPFields.GetResourcePropertyValue(i, R);
+                            object memberValue = MPPFields.GetResourcePropertyValue(i, T);
+                            object totalValue = MPPFields.GetResourcePropertyValue(i, R);
 
-                            if (obj1 is MPPWork && obj2 is MPPWork)
+                            if (memberValue is MPPWork && totalValue is MPPWork)
                             {
-                                MPPWork W = (MPPWork)obj2;
-                                W += (MPPWork)obj1;
-                                obj2 = W;
+                                MPPWork W = (MPPWork)totalValue;
+                                W += (MPPWork)memberValue;
+                                totalValue = W;
                             }
 
-                            MPPFields.SetResourcePropertyValue(i, R, obj2);
+                            MPPFields.SetResourcePropertyValue(i, R, totalValue);
                         }
                     }
                     else
@@ -1353,28 +1353,28 @@ namespace ValdeTra.Mpp
 
         for (int i = 0; i < Column_Titles.TASK_COLUMNS.Count; i++)
             {
-                object obj = MPPFields.GetTaskPropertyValue(i, groupTask);
-                if (obj == null) continue;
+                object totalValue = MPPFields.GetTaskPropertyValue(i, groupTask);
+                if (totalValue == null) continue;
                 foreach (Task subTask in subTasks)
                 {
-                    object obj2 = MPPFields.GetTaskPropertyValue(i, subTask);
-                    if (obj2 == null) continue;
-                    if (obj2 is MPPCost)
+                    object subTaskValue = MPPFields.GetTaskPropertyValue(i, subTask);
+                    if (subTaskValue == null) continue;
+                    if (subTaskValue is MPPCost)
                     {
                         // The running total starts from the group row's own value after
                         // InitFields, and each subtask's cost or work is added to it.
-                        MPPCost oc = (MPPCost)obj;
-                        oc += (MPPCost)obj2;
-                        obj=oc;
+                        MPPCost oc = (MPPCost)totalValue;
+                        oc += (MPPCost)subTaskValue;
+                        totalValue=oc;
                     }
-                    if (obj2 is MPPWork)
+                    if (subTaskValue is MPPWork)
                     {
-                        MPPWork ow = (MPPWork)obj;
-                        ow += (MPPWork)obj2;
-                        obj = ow;
+                        MPPWork ow = (MPPWork)totalValue;
+                        ow += (MPPWork)subTaskValue;
+                        totalValue = ow;
                     }
                 }
-                MPPFields.SetTaskPropertyValue(i, groupTask, obj);
+                MPPFields.SetTaskPropertyValue(i, groupTask, totalValue);
             }
 
 
