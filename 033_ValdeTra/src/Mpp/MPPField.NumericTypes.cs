@@ -254,21 +254,21 @@ namespace ValdeTra.Mpp
         {
             float hoursperday = m_file.DefaultSettings.DefaultHoursInDay;
             float hoursperweek = m_file.DefaultSettings.DefaultHoursInWeek;
-            float daysperweek = m_file.DefaultSettings.DefaultDaysPerMonth;
+            float dayspermonth = m_file.DefaultSettings.DefaultDaysPerMonth;
             //8, 40, 20
             decimal one = decimal.One;
-            decimal num1 = one / (decimal)60;
-            decimal num2 = (double)hoursperday > 0 ? (decimal)hoursperday * one : (decimal)8 * one;
-            decimal num3 = (double)hoursperweek > 0 ? (decimal)hoursperweek * one : (decimal)40 * one;
-            decimal num4 = (double)daysperweek > 0 ? (decimal)daysperweek * num2 : (decimal)20 * num2;
-            decimal num5 = (decimal)52 * num3;
-            decimal cost; cost = default(decimal);
+            decimal minuteInHours = one / (decimal)60;
+            decimal dayInHours = (double)hoursperday > 0 ? (decimal)hoursperday * one : (decimal)8 * one;
+            decimal weekInHours = (double)hoursperweek > 0 ? (decimal)hoursperweek * one : (decimal)40 * one;
+            decimal monthInHours = (double)dayspermonth > 0 ? (decimal)dayspermonth * dayInHours : (decimal)20 * dayInHours;
+            decimal yearInHours = (decimal)52 * weekInHours;
+            decimal cost = default(decimal);
             switch (m_type)
             {
                 case TimeUnitsEnum.MINUTES:
                 case TimeUnitsEnum.ELAPSED_MINUTES:
                     {
-                        cost = _mppvalue / num1;
+                        cost = _mppvalue / minuteInHours;
                         break;
                     }
                 case TimeUnitsEnum.HOURS:
@@ -281,25 +281,25 @@ namespace ValdeTra.Mpp
                 case TimeUnitsEnum.DAYS:
                 case TimeUnitsEnum.ELAPSED_DAYS:
                     {
-                        cost = _mppvalue / num2;
+                        cost = _mppvalue / dayInHours;
                         break;
                     }
                 case TimeUnitsEnum.WEEKS:
                 case TimeUnitsEnum.ELAPSED_WEEKS:
                     {
-                        cost = _mppvalue / num3;
+                        cost = _mppvalue / weekInHours;
                         break;
                     }
                 case TimeUnitsEnum.MONTHS:
                 case TimeUnitsEnum.ELAPSED_MONTHS:
                     {
-                        cost = _mppvalue / num4;
+                        cost = _mppvalue / monthInHours;
                         break;
                     }
                 case TimeUnitsEnum.YEARS:
                 case TimeUnitsEnum.ELAPSED_YEARS:
                     {
-                        cost = _mppvalue / num5;
+                        cost = _mppvalue / yearInHours;
                         break;
                     }
             }
@@ -314,18 +314,18 @@ namespace ValdeTra.Mpp
         {
             //8, 40, 20
             decimal one = Decimal.One;
-            decimal num1 = one / (decimal)60;
-            decimal num2 = m_file.DefaultSettings.DefaultHoursInDay > 0 ? (decimal)m_file.DefaultSettings.DefaultHoursInDay * one : (decimal)8 * one;
-            decimal num3 = m_file.DefaultSettings.DefaultHoursInWeek > 0 ? (decimal)m_file.DefaultSettings.DefaultHoursInWeek * one : (decimal)40 * one;
-            decimal num4 = m_file.DefaultSettings.DefaultDaysPerMonth > 0 ? (decimal)m_file.DefaultSettings.DefaultDaysPerMonth * num2 : (decimal)20 * num2;
-            decimal num5 = (decimal)52 * num3;
-            decimal rate; rate = default(decimal);
+            decimal minuteInHours = one / (decimal)60;
+            decimal dayInHours = m_file.DefaultSettings.DefaultHoursInDay > 0 ? (decimal)m_file.DefaultSettings.DefaultHoursInDay * one : (decimal)8 * one;
+            decimal weekInHours = m_file.DefaultSettings.DefaultHoursInWeek > 0 ? (decimal)m_file.DefaultSettings.DefaultHoursInWeek * one : (decimal)40 * one;
+            decimal monthInHours = m_file.DefaultSettings.DefaultDaysPerMonth > 0 ? (decimal)m_file.DefaultSettings.DefaultDaysPerMonth * dayInHours : (decimal)20 * dayInHours;
+            decimal yearInHours = (decimal)52 * weekInHours;
+            decimal rate = default(decimal);
             switch (m_type)
             {
                 case TimeUnitsEnum.MINUTES:
                 case TimeUnitsEnum.ELAPSED_MINUTES:
                     {
-                        rate = _mppvalue * num1;
+                        rate = _mppvalue * minuteInHours;
                         break;
                     }
                 case TimeUnitsEnum.HOURS:
@@ -338,25 +338,25 @@ namespace ValdeTra.Mpp
                 case TimeUnitsEnum.DAYS:
                 case TimeUnitsEnum.ELAPSED_DAYS:
                     {
-                        rate = _mppvalue * num2;
+                        rate = _mppvalue * dayInHours;
                         break;
                     }
                 case TimeUnitsEnum.WEEKS:
                 case TimeUnitsEnum.ELAPSED_WEEKS:
                     {
-                        rate = _mppvalue * num3;
+                        rate = _mppvalue * weekInHours;
                         break;
                     }
                 case TimeUnitsEnum.MONTHS:
                 case TimeUnitsEnum.ELAPSED_MONTHS:
                     {
-                        rate = _mppvalue * num4;
+                        rate = _mppvalue * monthInHours;
                         break;
                     }
                 case TimeUnitsEnum.YEARS:
                 case TimeUnitsEnum.ELAPSED_YEARS:
                     {
-                        rate = _mppvalue * num5;
+                        rate = _mppvalue * yearInHours;
                         break;
                     }
             }
