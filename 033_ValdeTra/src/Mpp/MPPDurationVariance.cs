@@ -148,55 +148,55 @@ namespace ValdeTra.Mpp
                 )
             {
                 decimal one = Decimal.One;
-                decimal num1 = (decimal)m_file.DefaultSettings.DefaultHoursInDay * one;
+                decimal hoursPerDay = (decimal)m_file.DefaultSettings.DefaultHoursInDay * one;
                 // This is minutes per day. With 8 hours per day it is 480, so 0.5 days becomes 240
                 // minutes.
-                decimal num2 = num1 * (decimal)60;
+                decimal minutesPerDay = hoursPerDay * (decimal)60;
                 // Days are turned into weeks by multiplying by hours-per-day over hours-per-week.
                 // With 8 and 40 this is 0.2, so 10 days becomes 2 weeks.
-                decimal num3 = num1 / (decimal)m_file.DefaultSettings.DefaultHoursInWeek;
+                decimal weeksPerDay = hoursPerDay / (decimal)m_file.DefaultSettings.DefaultHoursInWeek;
                 // This factor assumes 20 days per month, so 40 days becomes 2 months. It does not
                 // read DefaultDaysPerMonth the way MPPRate does.
                 decimal durationsPerMonth = one / 20;
                 // The calendar's interval between the two dates is divided by hours per day, so
-                // num4 is in days. For example, 16 calendar hours at 8 hours per day gives 2.
-                decimal num4 = (decimal)m_cal.GetIntervalDuration(m_date1.Date, m_date2.Date) / num1;
+                // it comes out in days. For example, 16 calendar hours at 8 hours per day gives 2.
+                decimal days = (decimal)m_cal.GetIntervalDuration(m_date1.Date, m_date2.Date) / hoursPerDay;
                 // When Date1 is earlier than Date2 the sign is flipped, so the result is Date1
                 // minus Date2. A later first date gives a positive variance and an earlier one
                 // gives a negative variance.
                 if (m_date1.Ticks < m_date2.Ticks)
-                    num4 = Decimal.Negate(num4);
-                decimal dur; dur = default(decimal);
+                    days = Decimal.Negate(days);
+                decimal dur = default(decimal);
                 switch (m_type)
                 {
                     case TimeUnitsEnum.MINUTES:
                     case TimeUnitsEnum.ELAPSED_MINUTES:
                         {
-                            dur = num4 * num2;
+                            dur = days * minutesPerDay;
                             break;
                         }
                     case TimeUnitsEnum.HOURS:
                     case TimeUnitsEnum.ELAPSED_HOURS:
                         {
-                            dur = num4 * num1;
+                            dur = days * hoursPerDay;
                             break;
                         }
                     case TimeUnitsEnum.DAYS:
                     case TimeUnitsEnum.ELAPSED_DAYS:
                         {
-                            dur = num4 * one;
+                            dur = days * one;
                             break;
                         }
                     case TimeUnitsEnum.WEEKS:
                     case TimeUnitsEnum.ELAPSED_WEEKS:
                         {
-                            dur = num4 * num3;
+                            dur = days * weeksPerDay;
                             break;
                         }
                     case TimeUnitsEnum.MONTHS:
                     case TimeUnitsEnum.ELAPSED_MONTHS:
                         {
-                            dur = num4 * durationsPerMonth;
+                            dur = days * durationsPerMonth;
                             break;
                         }
                 }
