@@ -24,15 +24,12 @@ namespace ValdeTra.Mpp
 			FixedMeta fixedMeta2 = mTaskFixed2Meta;
 			FixedData fixedData2 = mTaskFixed2Data;
 			SortedList sortedList = new SortedList();
-			int num3 = 0;
-			byte[] array = null;
-			byte[] array2 = null;
-			byte[] fixedData3 = null;
-			byte[] fixedData4 = null;
-			MPXCalendar mpxcalendar = null;
+			byte[] metaBlock = null;
+			byte[] fixedBlock = null;
+			byte[] meta2Block = null;
+			byte[] fixed2Block = null;
 			MPXCalendar projectCalendar = mFile.GetProjectCalendar();
 			Task task;
-			SortedList sortedList2 = new SortedList();
 			bool flag = false;
 			int[] tableData = new int[]
 			{
@@ -90,28 +87,27 @@ namespace ValdeTra.Mpp
 			foreach (MPP14File.TaskMap taskMap in mTaskMap)
 			{
 				int uuid = taskMap.uid;
-				int num6 = taskMap.offset;
-				num3 = taskMap.id;
-				array2 = fixedData.getByteArrayValue(num6);
-				fixedData4 = fixedData2.getByteArrayValue(num6);
-				array = fixedMeta.getByteArrayValue(num6);
-				fixedData3 = fixedMeta2.getByteArrayValue(num6);
+				int mapOffset = taskMap.offset;
+				fixedBlock = fixedData.getByteArrayValue(mapOffset);
+				fixed2Block = fixedData2.getByteArrayValue(mapOffset);
+				metaBlock = fixedMeta.getByteArrayValue(mapOffset);
+				meta2Block = fixedMeta2.getByteArrayValue(mapOffset);
 				// A record shorter than MINIMUM_EXPECTED_TASK_SIZE is still accepted in two cases:
 				// it is at least 8 bytes and its meta flag marks it as a null task, or it is at
 				// least 174 bytes. Anything shorter than 8 bytes is always dropped.
 				// A missing meta block means the null flag cannot be read, so the entry is
-				// skipped here rather than failing when IsNull is set from array[0] below.
-				if (array == null)
+				// skipped here rather than failing when IsNull is set from metaBlock[0] below.
+				if (metaBlock == null)
 				{
 					continue;
 				}
-				if (array2.Length < MINIMUM_EXPECTED_TASK_SIZE)
+				if (fixedBlock.Length < MINIMUM_EXPECTED_TASK_SIZE)
 				{
-					if (array2.Length < 8)
+					if (fixedBlock.Length < 8)
 					{
 						continue;
 					}
-					if (array[0] != FLAGS.NULL && array2.Length < 174)
+					if (metaBlock[0] != FLAGS.NULL && fixedBlock.Length < 174)
 					{
 						continue;
 					}
@@ -119,13 +115,13 @@ namespace ValdeTra.Mpp
 				task = mFile.addTask();
 				// The GUID takes 16 bytes, so a shorter or missing second fixed block leaves the
 				// task's GUID unset rather than reading past the end.
-				if (fixedData4 != null && fixedData4.Length >= 16)
+				if (fixed2Block != null && fixed2Block.Length >= 16)
 				{
-					task.GUID = MPPUtility.GetGUID(fixedData4, 0);
+					task.GUID = MPPUtility.GetGUID(fixed2Block, 0);
 				}
 				task.UniqueID = uuid;
-				task.ID = num3;
-				task.IsNull = (array[0] == FLAGS.NULL);
+				task.ID = taskMap.id;
+				task.IsNull = (metaBlock[0] == FLAGS.NULL);
 				// allTasks is keyed by unique ID, so two map entries with the same uid make Add
 				// throw. The same holds for TasksUniqueIDs and TasksIDs below, which are also
 				// keyed by ID.
@@ -168,7 +164,7 @@ namespace ValdeTra.Mpp
 					// processTask14 fills the core fields (dates, constraint, priority and so on)
 					// that SetStatus and the header-date logic further down depend on. It must run
 					// before them.
-					MPP14File.processTask14(mFile, task, array2, fixedData4, array, fixedData3, var2Data, uuid);
+					MPP14File.processTask14(mFile, task, fixedBlock, fixed2Block, metaBlock, meta2Block, var2Data, uuid);
 					task.SetStatus();
 					// Custom cost fields 1 to 10. The type keys are not contiguous: 106 to 108 for
 					// the first three, then 258 to 264.
@@ -516,7 +512,7 @@ namespace ValdeTra.Mpp
 					// The key is this task's uid and the value is its parent's uid. The links are
 					// resolved only after the loop, because a parent can appear later in the map
 					// than its child.
-					sortedList.Add(uuid, MPPUtility.getShort(array2, offset));
+					sortedList.Add(uuid, MPPUtility.getShort(fixedBlock, offset));
 					// Header widening runs only while IsFirst is set, and it is cleared at the
 					// first task that passes the inner check. So these header updates come from
 					// that first qualifying task alone, not from every task.
