@@ -845,8 +845,7 @@ public partial class Resource : ValdeTra.Support.Collections.ICloneable, IDispos
             byte[] oldData = ParentFile.GetDocumentEntry(1, parent, name);
             byte[] newData = (byte[])ParentFile.Items["Resource_" + name].Clone();
             // The value stored at 16 is the ID plus one, written as a double.
-            int num = m_ID + 1;
-            MPPUtility.setDouble(newData, 16, num);
+            MPPUtility.setDouble(newData, 16, m_ID + 1);
             // Work resources use their own calendar; all other types use the project calendar. The
             // calendar IDs are each written twice, at 0/8 and 24/32.
             MPXCalendar cal = IsWork() ? m_ResourceCalendar : m_file.GetProjectCalendar();
