@@ -19,14 +19,12 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                // The literal slot numbers match the constants: 0 message ID, 1 confirmed, 2
-                // response pending, 3 and 4 update dates, 5 schedule ID.
-                return (string)this.get(0);
+                return (string)this.get(MESSAGE_UNIQUE_ID);
             }
 
             set
             {
-                this.put(0, (object)value);
+                this.put(MESSAGE_UNIQUE_ID, value);
             }
         }
 
@@ -45,12 +43,12 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                return (int)this.get(1);
+                return (int)this.get(CONFIRMED);
             }
 
             set
             {
-                this.put(1, value);
+                this.put(CONFIRMED, value);
             }
         }
 
@@ -62,7 +60,7 @@ namespace ValdeTra.Mpp
 
             set
             {
-                this.put(1, value);
+                this.put(CONFIRMED, value);
             }
         }
 
@@ -74,7 +72,7 @@ namespace ValdeTra.Mpp
 
             set
             {
-                this.put(2, value);
+                this.put(RESPONSE_PENDING, value);
             }
         }
 
@@ -82,12 +80,12 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                return (int)this.get(2);
+                return (int)this.get(RESPONSE_PENDING);
             }
 
             set
             {
-                this.put(2, value);
+                this.put(RESPONSE_PENDING, value);
             }
         }
 
@@ -104,13 +102,13 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                return (System.DateTime)this.get(3);
+                return (System.DateTime)this.get(UPDATE_START);
             }
 
             set
             {
                 // Dates are stored through putDate rather than put.
-                this.putDate(3, value);
+                this.putDate(UPDATE_START, value);
             }
         }
 
@@ -118,12 +116,12 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                return (System.DateTime)this.get(4);
+                return (System.DateTime)this.get(UPDATE_FINISH);
             }
 
             set
             {
-                this.putDate(4, value);
+                this.putDate(UPDATE_FINISH, value);
             }
         }
 
@@ -131,12 +129,12 @@ namespace ValdeTra.Mpp
         {
             get
             {
-                return (string)this.get(5);
+                return (string)this.get(SCHEDULE_ID);
             }
 
             set
             {
-                this.put(5, (object)value);
+                this.put(SCHEDULE_ID, value);
             }
         }
 
@@ -148,12 +146,12 @@ namespace ValdeTra.Mpp
         {
 
             // Each field is copied from the record slot with the same index.
-            this.MessageUniqueID = record.getString((int)MESSAGE_UNIQUE_ID);
-            this.Confirmed = record.getInteger((int)CONFIRMED);
-            this.ResponsePending = record.getInteger((int)RESPONSE_PENDING);
-            this.UpdateStart = record.getDate((int)UPDATE_START);
-            this.UpdateFinish = record.getDate((int)UPDATE_FINISH);
-            this.ScheduleID = record.getString((int)SCHEDULE_ID);
+            this.MessageUniqueID = record.getString(MESSAGE_UNIQUE_ID);
+            this.Confirmed = record.getInteger(CONFIRMED);
+            this.ResponsePending = record.getInteger(RESPONSE_PENDING);
+            this.UpdateStart = record.getDate(UPDATE_START);
+            this.UpdateFinish = record.getDate(UPDATE_FINISH);
+            this.ScheduleID = record.getString(SCHEDULE_ID);
         }
 
         public override string ToString()
