@@ -333,7 +333,7 @@ namespace ValdeTra.Mpp
                 {
                 if (task.TaskCalendar != null)
                         cal = task.TaskCalendar;
-                        else if ((object)task.ResourceUniqueIDs != null && task.ResourceUniqueIDs != string.Empty)
+                        else if (task.ResourceUniqueIDs != null && task.ResourceUniqueIDs != string.Empty)
                         {
                             foreach (ResourceAssignment ra in task.ResourceAssignments)
                             {

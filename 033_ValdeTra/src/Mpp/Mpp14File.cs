@@ -484,8 +484,8 @@ namespace ValdeTra.Mpp
 
 					// Definitions are keyed by Item. The first definition for an Item is kept and
 					// later ones are ignored.
-					if (!mFile.Outline_Code.LookupTable.Contains((object)outlineDefinition.Item))
-						mFile.Outline_Code.LookupTable.Add((object)outlineDefinition.Item, outlineDefinition);
+					if (!mFile.Outline_Code.LookupTable.Contains(outlineDefinition.Item))
+						mFile.Outline_Code.LookupTable.Add(outlineDefinition.Item, outlineDefinition);
 				}
 
 			}

@@ -39,7 +39,7 @@ namespace ValdeTra.Mpp
         {
             // Drops every item whose assignment matches this one's, so both the start and finish
             // entries go, along with any other span of the same assignment.
-            m_IntervalItems = new List<ResourceIntervalItem>(m_IntervalItems.Where(x => (object)((TPD)x.Tag).ParentAssignment != (object)_tpd.ParentAssignment).ToList());
+            m_IntervalItems = new List<ResourceIntervalItem>(m_IntervalItems.Where(x => ((TPD)x.Tag).ParentAssignment != _tpd.ParentAssignment).ToList());
         }
 
         public void ClearAll()

@@ -707,7 +707,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                     ((Format)rowTask.Styles[rowTask.ParentFile.Lang.HPVDictionary["kView_Gantt_Chart"]]).TextStyles = (new ValdeTra.Support.Collections.Hashtable());
                     foreach (var item in clpTask.TextStyleExs)
                     {
-                        ((Format)rowTask.Styles[rowTask.ParentFile.Lang.HPVDictionary["kView_Gantt_Chart"]]).TextStyles[(object)item.Key] =
+                        ((Format)rowTask.Styles[rowTask.ParentFile.Lang.HPVDictionary["kView_Gantt_Chart"]]).TextStyles[item.Key] =
                         item.Value;
                     }
                     ((Format)rowTask.Styles[rowTask.ParentFile.Lang.HPVDictionary["kView_Gantt_Chart"]]).HasTextStyles = (clpTask.TextStyleExs.Count > 0);
