@@ -539,9 +539,9 @@ namespace ValdeTra.Mpp
                 {
                     // The standard test runs before ParentFile is assigned. Only calendars with a
                     // negative ID that pass it are marked standard.
-                    var flag = b.ID < 0 && b.IsStandard();
+                    var isStandard = b.ID < 0 && b.IsStandard();
                     b.ParentFile = this;
-                    if (flag) b.SetStandard();
+                    if (isStandard) b.SetStandard();
                 }
 
                 foreach (Task t in tasks)

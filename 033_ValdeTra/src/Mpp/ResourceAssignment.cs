@@ -459,11 +459,11 @@ namespace ValdeTra.Mpp
             get
             {
                 // This is true when any of the four hyperlink parts is set.
-                bool flag = (m_Hyperlink == null);
-                flag = flag && (m_HyperlinkAddress == null);
-                flag = flag && (m_HyperlinkHref == null);
-                flag = flag && (m_HyperlinkSubAddress == null);
-                return (!flag);
+                bool noHyperlinkPart = (m_Hyperlink == null);
+                noHyperlinkPart = noHyperlinkPart && (m_HyperlinkAddress == null);
+                noHyperlinkPart = noHyperlinkPart && (m_HyperlinkHref == null);
+                noHyperlinkPart = noHyperlinkPart && (m_HyperlinkSubAddress == null);
+                return (!noHyperlinkPart);
             }
         }
         public string Hyperlink
