@@ -161,8 +161,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                 // Rows are sorted, so the first out-of-range row ends the loop. Hidden tasks are
                 // left out, matching what is visible.
                 if (row >= viewData.AllTasks.Count) break;
-                object obj = viewData.AllTasks[row];
-                Task task = obj as Task;
+                Task task = viewData.AllTasks[row] as Task;
                 if (task == null || task.IsHidden) continue;
                 build.Append(trStart);
                 for (int i = 0; i < viewData.Table.Columns.Count; i++)
@@ -218,8 +217,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
                 // The row is opened before the type check, so a non-Resource entry still produces
                 // an empty row.
                 build.Append(trStart);
-                object obj = viewData.AllResources[row];
-                Resource resource = obj as Resource;
+                Resource resource = viewData.AllResources[row] as Resource;
                 if (resource != null)
                 {
                     for (int i = 0; i < viewData.Table.Columns.Count; i++)
@@ -346,8 +344,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
             foreach (int row in orderedRows)
             {
                 if (row >= viewData.AllTasks.Count) break;
-                object obj = viewData.AllTasks[row];
-                Task task = obj as Task;
+                Task task = viewData.AllTasks[row] as Task;
                 if (task == null || task.IsHidden) continue;
                 for (int i = 0; i < viewData.Table.Columns.Count; i++)
                 {
@@ -383,8 +380,7 @@ namespace ValdeTra.support.CopyPasteCutDelete
             foreach (int row in orderedRows)
             {
                 if (row >= viewData.AllResources.Count) break;
-                object obj = viewData.AllResources[row];
-                Resource resource = obj as Resource;
+                Resource resource = viewData.AllResources[row] as Resource;
                 if (resource != null)
                 {
                     for (int i = 0; i < viewData.Table.Columns.Count; i++)
@@ -1034,10 +1030,10 @@ namespace ValdeTra.support.CopyPasteCutDelete
                     // that object converts to is set in place of the cell text.
                     if (sharedObjectsDictionary != null && sharedObjectsDictionary.ContainsKey(cellValue) && sharedObjectsDictionary[cellValue].ContainsKey(fieldType))
                     {
-                        object obj = sharedObjectsDictionary[cellValue][fieldType];
-                        if (obj != null)
+                        object sharedObject = sharedObjectsDictionary[cellValue][fieldType];
+                        if (sharedObject != null)
                         {
-                            object result = SharedMPPFieldUtils.GetMPPObject(taskForThisLine.ParentFile, obj, fieldType, true);
+                            object result = SharedMPPFieldUtils.GetMPPObject(taskForThisLine.ParentFile, sharedObject, fieldType, true);
                             if (result != null) cellValue = result.ToString();
                         }
                     }
