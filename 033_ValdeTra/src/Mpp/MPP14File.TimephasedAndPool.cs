@@ -714,31 +714,30 @@ namespace ValdeTra.Mpp
 
                     int pos = 16;
                     // Items are length-prefixed. An odd length is rounded up to even and the
-                    // header size is added. For example, a length of 7 becomes 8 +
-                    // ASSIGNMENT_START. An item running past the buffer ends the scan.
-                    while (pos < (data.Length - ASSIGNMENT_START))
+                    // header size is added. For example, a length of 7 becomes 8 + 12. An item
+                    // running past the buffer ends the scan.
+                    while (pos < (data.Length - 12))
                     {
-                        int i1 = MPPUtility.getInt(data, pos);
-                        int i2 = MPPUtility.getInt(data, pos + 4);
-                        int i3 = MPPUtility.getInt(data, pos + 8);
+                        int itemLength = MPPUtility.getInt(data, pos);
+                        int itemKey = MPPUtility.getInt(data, pos + 4);
 
-                        if ((i1 % 2) == 1)
-                            i1++;
+                        if ((itemLength % 2) == 1)
+                            itemLength++;
 
-                        i1 += ASSIGNMENT_START;
+                        itemLength += 12;
 
-                        if ((pos + i1) > data.Length)
+                        if ((pos + itemLength) > data.Length)
                         {
                             break;
                         }
 
-                        newData = new byte[i1];
-                        System.Buffer.BlockCopy(data, pos, newData, 0, i1);
-                        pos += i1;
+                        newData = new byte[itemLength];
+                        System.Buffer.BlockCopy(data, pos, newData, 0, itemLength);
+                        pos += itemLength;
 
                         // This gets around a nondistinct-key problem.
-                        if (!itemlist.Contains(i2))
-                            itemlist.Add(i2, newData);
+                        if (!itemlist.Contains(itemKey))
+                            itemlist.Add(itemKey, newData);
                     }
 
                     if (itemlist.Contains(641728565))
@@ -747,14 +746,14 @@ namespace ValdeTra.Mpp
                         byte[] filter_data = (byte[])itemlist[641728565];
                         int data_size = MPPUtility.getInt(filter_data);
                         // The count of 4-byte entries comes after the header. For example,
-                        // data_size ASSIGNMENT_START + 12 gives 3 entries.
-                        int offset = (data_size - ASSIGNMENT_START) / 4;
+                        // data_size 12 + 12 gives 3 entries.
+                        int offset = (data_size - 12) / 4;
                         if ((data.Length < data_size) != true)
                         {
                             if (offset > 0)
                             {
                                 for (int i = 0; i < offset; i++)
-                                    file.DefaultVisibleItems.Add(MPPUtility.getInt(filter_data, ASSIGNMENT_START + i * 4));
+                                    file.DefaultVisibleItems.Add(MPPUtility.getInt(filter_data, 12 + i * 4));
                             }
                         }
                     }
@@ -762,7 +761,7 @@ namespace ValdeTra.Mpp
                     if (itemlist.Contains(641728536))
                     {
                         byte[] dv_data = (byte[])itemlist[641728536];
-                        defaultViewName = MPPUtility.RemoveAmp((MPPUtility.getUnicodeString(dv_data, ASSIGNMENT_START)));
+                        defaultViewName = MPPUtility.RemoveAmp((MPPUtility.getUnicodeString(dv_data, 12)));
 
                         // For an all-rows default view that is known to the file, no visible-item
                         // list is kept.
