@@ -359,24 +359,24 @@ namespace ValdeTra.Mpp
                         baseCalendar.UniqueID += 10000;
                 }
             }
-            int val2 = 1;
-            List<object> list2 = (from x in this.Calendars
+            int newUniqueID = 1;
+            List<object> calendarsByUniqueID = (from x in this.Calendars
                                   orderby ((MPXCalendar)x).UniqueID
                                   select x).ToList<object>();
-            foreach (MPXCalendar item2 in list2)
+            foreach (MPXCalendar calendar in calendarsByUniqueID)
             {
-                item2.UniqueID = val2;
-                val2++;
+                calendar.UniqueID = newUniqueID;
+                newUniqueID++;
             }
-            List<object> list4 = (from x in this.Calendars
+            List<object> renumberedCalendars = (from x in this.Calendars
                                   orderby ((MPXCalendar)x).UniqueID
                                   select x).ToList<object>();
-            foreach (MPXCalendar item4 in list4)
+            foreach (MPXCalendar calendar in renumberedCalendars)
             {
                 // Base references are updated only after every calendar has its final UniqueID, so
                 // they point at the renumbered IDs.
-                item4.UpdateBaseUID();
-                item4.SetData();
+                calendar.UpdateBaseUID();
+                calendar.SetData();
             }
         }
 
