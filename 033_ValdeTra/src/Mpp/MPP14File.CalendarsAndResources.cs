@@ -77,7 +77,7 @@ namespace ValdeTra.Mpp
         private void processCalendarData(MPPFile file, ValdeTra.poifs.filesystem.DirectoryEntry projectDir, SortedList resourceMap)
         {
             ValdeTra.poifs.filesystem.DirectoryEntry calDir = (ValdeTra.poifs.filesystem.DirectoryEntry)projectDir.getEntry("TBkndCal");
-            VarMeta outlineCodeVarMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)calDir.getEntry("VarMeta"))), ASSIGNMENT_START);
+            VarMeta outlineCodeVarMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)calDir.getEntry("VarMeta"))), 12);
             Var2Data outlineCodeVarData = new Var2Data(outlineCodeVarMeta, new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)calDir.getEntry("Var2Data"))));
             FixedMeta fixedMeta = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)calDir.getEntry("FixedMeta"))), 10);
             FixedData fixedData = new FixedData(fixedMeta, new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)calDir.getEntry("FixedData"))));
@@ -119,7 +119,7 @@ namespace ValdeTra.Mpp
                     continue;
                 }
 
-                if (data.Length < ASSIGNMENT_START)
+                if (data.Length < 12)
                 {
                     continue;
                 }
@@ -128,13 +128,13 @@ namespace ValdeTra.Mpp
 
                 // offset is always 0 here, so each field is read at its fixed position in the
                 // record.
-                baseCalendarID = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar1);
+                baseCalendarID = MPPUtility.getInt(data, offset * 12 + calendar1);
                 // A base calendar has no parent; records with a parent are left for the second
                 // pass, which needs every base calendar created first.
                 if (baseCalendarID <= 0)
                 {
-                    resourceID = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar2);
-                    id = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar3);
+                    resourceID = MPPUtility.getInt(data, offset * 12 + calendar2);
+                    id = MPPUtility.getInt(data, offset * 12 + calendar3);
                     // A positive third field marks a resource calendar, and a repeated id is
                     // skipped so each calendar is added once.
                     if (resourceID < 0 || id > 0 || calendarMap.ContainsKey(resourceID))
@@ -191,19 +191,19 @@ namespace ValdeTra.Mpp
                     continue;
                 }
 
-                if (data.Length < ASSIGNMENT_START)
+                if (data.Length < 12)
                 {
                     continue;
                 }
 
                 offset = 0;
 
-                baseCalendarID = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar1);
+                baseCalendarID = MPPUtility.getInt(data, offset * 12 + calendar1);
 
                 if (baseCalendarID > 0)
                 {
-                    resourceID = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar2);
-                    id = MPPUtility.getInt(data, offset * ASSIGNMENT_START + calendar3);
+                    resourceID = MPPUtility.getInt(data, offset * 12 + calendar2);
+                    id = MPPUtility.getInt(data, offset * 12 + calendar3);
                     // Resource calendars need a positive resource id; a resource already present
                     // in resourceMap keeps its first calendar.
                     if (resourceID < 0 || calendarMap.ContainsKey(resourceID) || id <= 0 || resourceMap.Contains(id))
@@ -342,7 +342,7 @@ namespace ValdeTra.Mpp
                 }
 
                 MPXCalendarException exception = cal.addCalendarException(-1);
-                id = MPPUtility.getInt(data, offset + ASSIGNMENT_TEXT1);
+                id = MPPUtility.getInt(data, offset + 88);
                 if (id > 0)
                 {
                     // Name lengths are padded to a 4-byte boundary before the next entry; adding 2
@@ -409,7 +409,7 @@ namespace ValdeTra.Mpp
                     exception.IsWorking = true;
                     // The exception entry places its interval fields 8 bytes later than a day
                     // block does, which is why each offset carries an extra + 8.
-                    DateTime startTime = MPPUtility.getTime(data, offset + ASSIGNMENT_START + 8);
+                    DateTime startTime = MPPUtility.getTime(data, offset + 12 + 8);
                     long duration = MPPUtility.getDuration(data, offset + 24 + 8);
                     exception.SetInterval(startTime, duration, IntervalType.Interval_1);
                     if (rangeData > 1)
@@ -517,7 +517,7 @@ namespace ValdeTra.Mpp
         private void processResourceData(MPPFile file, ValdeTra.poifs.filesystem.DirectoryEntry projectDir, Var2Data outlineCodeVarData, SortedList resourceCalendarMap)
         {
             ValdeTra.poifs.filesystem.DirectoryEntry resDir = (ValdeTra.poifs.filesystem.DirectoryEntry)projectDir.getEntry("TBkndRsc");
-            VarMeta outlineCodeVarMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)resDir.getEntry("VarMeta"))), ASSIGNMENT_START);
+            VarMeta outlineCodeVarMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)resDir.getEntry("VarMeta"))), 12);
             Var2Data varData = new Var2Data(outlineCodeVarMeta, new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)resDir.getEntry("Var2Data"))));
             FixedMeta fixedMeta = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)resDir.getEntry("FixedMeta"))), 37);
             FixedData fixedData = new FixedData(fixedMeta, new ValdeTra.poifs.filesystem.DocumentInputStream(((ValdeTra.poifs.filesystem.DocumentEntry)resDir.getEntry("FixedData"))));

@@ -42,7 +42,7 @@ namespace ValdeTra.Mpp
 
             FixedMeta fm = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("FixedMeta")), 10);
             FixedData fd = new FixedData(230, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("FixedData")));
-            VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("VarMeta")), ASSIGNMENT_START);
+            VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("VarMeta")), 12);
             Var2Data filterVarData = new Var2Data(varMeta, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("Var2Data")));
 
             for (int filterloop = 0; filterloop < fd.ItemCount; filterloop++)
@@ -56,8 +56,8 @@ namespace ValdeTra.Mpp
                 }
 
                 // Shorter records are skipped because the name scan reads from
-                // ASSIGNMENT_ACTUAL_COST onward.
-                if (data.Length < ASSIGNMENT_ACTUAL_COST) continue;
+                // 110 onward.
+                if (data.Length < 110) continue;
                 // Only records whose meta byte 8 has every bit of 23 (0x17) set are read.
                 // ShowInMenu below also needs bit 0x08, since 31 is 0x1F.
                 if ((metaData[8] & 23) != 23) continue;
@@ -76,18 +76,18 @@ namespace ValdeTra.Mpp
                 try
                 {
                     filter.EnglishName = "";
-                    int offset1 = MPPUtility.getInt2(data, ASSIGNMENT_ACTUAL_COST);
+                    int offset1 = MPPUtility.getInt2(data, 110);
                     int count = MPPUtility.getInt2(data, 0x72);
                     for (int i = 0; i < count; i++)
                     {
                         // Entries of 8 bytes follow the count, and entry i sits at 0x76 + 8 * i,
                         // so entry 2 is at 0x86. Its value at +4 is relative to
-                        // ASSIGNMENT_ACTUAL_COST. When several entries match, the last one wins.
+                        // 110. When several entries match, the last one wins.
                         int target = 0x76 + i * 8;
                         int type_field = MPPUtility.getInt2(data, target);
                         if (type_field == 541065225)
                         {
-                            int value = ASSIGNMENT_ACTUAL_COST + MPPUtility.getInt2(data, target + 4);
+                            int value = 110 + MPPUtility.getInt2(data, target + 4);
                             filter.EnglishName = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(data, value));
                         }
 
@@ -106,9 +106,9 @@ namespace ValdeTra.Mpp
                     filterTable.Add(filter.ID, filter);
                 }
             }
-            // Condition rows are 0x24 (36) bytes each, starting at ASSIGNMENT_RESUME_DATE, so row
+            // Condition rows are 0x24 (36) bytes each, starting at 20, so row
             // r starts at offset + 36 * r.
-            offset = ASSIGNMENT_RESUME_DATE;
+            offset = 20;
             length = 0x24;
             for (int filterloop = 0; filterloop < filterVarData.m_map.Count; filterloop++)
             {
@@ -271,7 +271,7 @@ namespace ValdeTra.Mpp
                                             // For TEXT and STRING, the subtype stored in the row
                                             // overrides DataType. Subtypes 4, 6, 7 and any
                                             // unlisted code leave Value unset.
-                                            int value_type = MPPUtility.getShort(data2, ASSIGNMENT_START);
+                                            int value_type = MPPUtility.getShort(data2, 12);
                                             switch (value_type)
                                             {
                                                 case 2:
@@ -388,7 +388,7 @@ namespace ValdeTra.Mpp
 
             FixedMeta fm = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("FixedMeta")), 10);
             FixedData fd = new FixedData(230, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("FixedData")));
-            VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("VarMeta")), ASSIGNMENT_START);
+            VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("VarMeta")), 12);
             Var2Data groupVarData = new Var2Data(varMeta, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)filterDir.getEntry("Var2Data")));
 
             for (int groupNameLoop = 0; groupNameLoop < fd.ItemCount; groupNameLoop++)
@@ -402,7 +402,7 @@ namespace ValdeTra.Mpp
                     continue;
                 }
 
-                if (data.Length < ASSIGNMENT_ACTUAL_COST) continue;
+                if (data.Length < 110) continue;
                 if ((metaData[8] & 23) != 23) continue;
 
                 group = new Group();
@@ -423,10 +423,10 @@ namespace ValdeTra.Mpp
                     groupTable.Add(group.ID, group);
                 }
             }
-            // Group-by entries start at ASSIGNMENT_START, one every ASSIGNMENT_RTF_NOTES_KEY
+            // Group-by entries start at 12, one every 71
             // bytes, so entry i begins at offset + i * length.
-            offset = ASSIGNMENT_START;
-            length = ASSIGNMENT_RTF_NOTES_KEY;
+            offset = 12;
+            length = 71;
             for (int groupNameLoop = 0; groupNameLoop < groupVarData.m_map.Count; groupNameLoop++)
             {
                 data = (byte[])groupVarData.m_map.GetByIndex(groupNameLoop);
@@ -725,12 +725,12 @@ namespace ValdeTra.Mpp
             int type_field;
             int settings;
             int columnsize = 115;
-            int columnstart = ASSIGNMENT_START;
+            int columnstart = 12;
             Column column;
             for (int loop = 0; loop < columnCount; loop++)
             {
-                // Columns are 115 bytes each from ASSIGNMENT_START, so column 2 starts at
-                // ASSIGNMENT_START + 230.
+                // Columns are 115 bytes each from 12, so column 2 starts at
+                // 12 + 230.
                 itemOffset = columnstart + columnsize * loop;
                 type_field = MPPUtility.getShort(data, itemOffset);
 

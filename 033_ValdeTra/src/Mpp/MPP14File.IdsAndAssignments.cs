@@ -226,7 +226,7 @@ namespace ValdeTra.Mpp
             }
 
             // The first short gives the number of split pairs; the pairs begin at byte 16, and
-            // each step advances by ASSIGNMENT_START bytes.
+            // each step advances by 12 bytes.
             int splitCount = MPPUtility.getShort(data, 0);
 
             int offset = 16;
@@ -242,7 +242,7 @@ namespace ValdeTra.Mpp
                     file.BaselineTaskSplits.Add(new MPXTaskSplit(taskId, split1, split2));
                 }
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
             }
         }
 
@@ -345,7 +345,7 @@ namespace ValdeTra.Mpp
 
                 Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
                 offset += 12;
 
@@ -443,7 +443,7 @@ namespace ValdeTra.Mpp
 
                 Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
                 offset += 12;
                 string fileName = MPPUtility.getUnicodeString(data, offset);
@@ -529,7 +529,7 @@ namespace ValdeTra.Mpp
 
                 Regex urlMATCHER = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
                 offset += 12;
 
@@ -669,10 +669,10 @@ namespace ValdeTra.Mpp
             DirectoryEntry assnDir = (DirectoryEntry)projectDir.getEntry("TBkndAssn");
             FixedMeta assnMeta = new FixedMeta(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("FixedMeta"))), 34);
 
-            int assnOffsetSize = ASSIGNMENT_ACTUAL_COST;
+            int assnOffsetSize = 110;
             FixedData assnFixedData = new FixedData(assnOffsetSize, (Stream)(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("FixedData")))));
 
-            int varMetaSize = ASSIGNMENT_START;
+            int varMetaSize = 12;
             VarMeta assnVarMeta = new VarMeta((Stream)(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("VarMeta")))), varMetaSize);
             Var2Data assnVarData = new Var2Data(assnVarMeta, (Stream)(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("Var2Data")))));
             processAssignmentData14(file, assnDir, assnVarMeta, assnVarData);

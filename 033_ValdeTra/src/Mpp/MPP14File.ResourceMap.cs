@@ -45,7 +45,7 @@ namespace ValdeTra.Mpp
             val = (long) (MPPUtility.getDouble2(data, 16) / 100.0);
             if (val > 0)
             {
-               from = MPPUtility.getAvailDate(data, DURATION_CONFIRMED_MASK);
+               from = MPPUtility.getAvailDate(data, 32);
                availability = new ResourceAvailability();
                list.Add(availability);
                availability.Units = val;
@@ -54,7 +54,7 @@ namespace ValdeTra.Mpp
 
             for (int period = 0; period < periods - 1; period++)
             {
-               int offset = (period * ASSIGNMENT_RESUME_DATE) + 0x20;
+               int offset = (period * 20) + 0x20;
                from = MPPUtility.getAvailDate(data, offset);
 
                val = (long) (MPPUtility.getDouble2(data, offset + 4) / 100.0);

@@ -75,10 +75,10 @@ namespace ValdeTra.Mpp
             // Named offset constants are used here as plain byte offsets into the resource record,
             // so changing one of those constants also moves the field read here.
             resource.AccrueAt = new MPPAccrueAt(file,
-                MPPUtility.getShort(data, file.IsFrom2013 && allow2013 ? 80 : ASSIGNMENT_START)
+                MPPUtility.getShort(data, file.IsFrom2013 && allow2013 ? 80 : 12)
             );
             resource.ActualCost = new MPPCost(file,
-                MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? DURATION_CONFIRMED_MASK : 132)
+                MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? 32 : 132)
             );
             // Fields that are not read from the file are set to empty values, such as the minimum
             // date, zero cost or a false flag, so that every property holds an object and none is
@@ -111,7 +111,7 @@ namespace ValdeTra.Mpp
             resource.AssignmentUnits = new MPPPercent(file, 0);
 
             resource.AvailableFrom = new MPPDate(file,
-                MPPUtility.getTimestamp(data, file.IsFrom2013 && allow2013 ? 158 : ASSIGNMENT_RESUME_DATE)
+                MPPUtility.getTimestamp(data, file.IsFrom2013 && allow2013 ? 158 : 20)
             );
 
             resource.AvailableTo = new MPPDate(file,
@@ -235,7 +235,7 @@ namespace ValdeTra.Mpp
             resource.Confirmed = new MPPBool(file, false); ;
 
             resource.Cost = new MPPCost(file,
-            MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? ASSIGNMENT_BASELINE_FINISH : 140)
+            MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? 40 : 140)
             );
 
             resource.CostPerUse = new MPPCost(file,
@@ -287,7 +287,7 @@ namespace ValdeTra.Mpp
             // The collapsed flag is only set for the 2013 layout; older files leave the property
             // unchanged.
             if (file.IsFrom2013 && allow2013)
-                resource.CollapsedInResourceUsage = MPPUtility.hasFlag(metaData, ASSIGNMENT_START, 0x01);
+                resource.CollapsedInResourceUsage = MPPUtility.hasFlag(metaData, 12, 0x01);
             resource.Date1 = new MPPDate(file, 
                 MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 173))
             );
@@ -866,7 +866,7 @@ namespace ValdeTra.Mpp
                 MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 109))
             );
             resource.Finish4 = new MPPDate(file,
-                MPPUtility.getTimestamp(rscVarData.getArray(resourceId, ASSIGNMENT_ACTUAL_COST))
+                MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 110))
             );
             resource.Finish5 = new MPPDate(file,
                 MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 111))
@@ -895,14 +895,14 @@ namespace ValdeTra.Mpp
                 // In the 2013 layout Flag1 and Flag10 come from byte 19, which is out of sequence
                 // with Flag2 to Flag9 read from the byte at the named offset.
                 resource.Flag1 = new MPPBool(file, (metaData[19] & 0x80) != 0);
-                resource.Flag2 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x01) != 0);
-                resource.Flag3 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x02) != 0);
-                resource.Flag4 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x04) != 0);
-                resource.Flag5 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x08) != 0);
-                resource.Flag6 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x10) != 0);
-                resource.Flag7 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & DURATION_CONFIRMED_MASK) != 0);
-                resource.Flag8 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x40) != 0);
-                resource.Flag9 = new MPPBool(file, (metaData[ASSIGNMENT_RESUME_DATE] & 0x80) != 0);
+                resource.Flag2 = new MPPBool(file, (metaData[20] & 0x01) != 0);
+                resource.Flag3 = new MPPBool(file, (metaData[20] & 0x02) != 0);
+                resource.Flag4 = new MPPBool(file, (metaData[20] & 0x04) != 0);
+                resource.Flag5 = new MPPBool(file, (metaData[20] & 0x08) != 0);
+                resource.Flag6 = new MPPBool(file, (metaData[20] & 0x10) != 0);
+                resource.Flag7 = new MPPBool(file, (metaData[20] & 0x20) != 0);
+                resource.Flag8 = new MPPBool(file, (metaData[20] & 0x40) != 0);
+                resource.Flag9 = new MPPBool(file, (metaData[20] & 0x80) != 0);
                 resource.Flag10 = new MPPBool(file, (metaData[19] & 0x40) != 0);
                 resource.Flag11 = new MPPBool(file, (metaData[24] & 0x80) != 0);
                 resource.Flag12 = new MPPBool(file, (metaData[25] & 0x01) != 0);
@@ -910,7 +910,7 @@ namespace ValdeTra.Mpp
                 resource.Flag14 = new MPPBool(file, (metaData[25] & 0x04) != 0);
                 resource.Flag15 = new MPPBool(file, (metaData[25] & 0x08) != 0);
                 resource.Flag16 = new MPPBool(file, (metaData[25] & 0x10) != 0);
-                resource.Flag17 = new MPPBool(file, (metaData[25] & DURATION_CONFIRMED_MASK) != 0);
+                resource.Flag17 = new MPPBool(file, (metaData[25] & 0x20) != 0);
                 resource.Flag18 = new MPPBool(file, (metaData[25] & 0x40) != 0);
                 resource.Flag19 = new MPPBool(file, (metaData[25] & 0x80) != 0);
                 resource.Flag20 = new MPPBool(file, (metaData[26] & 0x01) != 0);
@@ -927,16 +927,16 @@ namespace ValdeTra.Mpp
                 resource.Flag5 = new MPPBool(file, (metaData[29] & 0x04) != 0);
                 resource.Flag6 = new MPPBool(file, (metaData[29] & 0x08) != 0);
                 resource.Flag7 = new MPPBool(file, (metaData[29] & 0x10) != 0);
-                resource.Flag8 = new MPPBool(file, (metaData[29] & DURATION_CONFIRMED_MASK) != 0);
+                resource.Flag8 = new MPPBool(file, (metaData[29] & 0x20) != 0);
                 resource.Flag9 = new MPPBool(file, (metaData[29] & 0x40) != 0);
-                resource.Flag10 = new MPPBool(file, (metaData[28] & DURATION_CONFIRMED_MASK) != 0);
+                resource.Flag10 = new MPPBool(file, (metaData[28] & 0x20) != 0);
                 resource.Flag11 = new MPPBool(file, (metaData[29] & 0x80) != 0);
                 resource.Flag12 = new MPPBool(file, (metaData[30] & 0x01) != 0);
                 resource.Flag13 = new MPPBool(file, (metaData[30] & 0x02) != 0);
                 resource.Flag14 = new MPPBool(file, (metaData[30] & 0x04) != 0);
                 resource.Flag15 = new MPPBool(file, (metaData[30] & 0x08) != 0);
                 resource.Flag16 = new MPPBool(file, (metaData[30] & 0x10) != 0);
-                resource.Flag17 = new MPPBool(file, (metaData[30] & DURATION_CONFIRMED_MASK) != 0);
+                resource.Flag17 = new MPPBool(file, (metaData[30] & 0x20) != 0);
                 resource.Flag18 = new MPPBool(file, (metaData[30] & 0x40) != 0);
                 resource.Flag19 = new MPPBool(file, (metaData[30] & 0x80) != 0);
                 resource.Flag20 = new MPPBool(file, (metaData[31] & 0x01) != 0);
@@ -965,7 +965,7 @@ namespace ValdeTra.Mpp
                 new MPPPercent(file, MPPUtility.getDecimal2(data, file.IsFrom2013 && allow2013 ? 8 : 44) / 100);
             resource.Name = rscVarData.getUnicodeString(resourceId, 1);
             resource.Notes = rscVarData.getString(resourceId,
-                ASSIGNMENT_RESUME_DATE
+                20
             );
             resource.Number1 = new MPPNumber(file,
                 MPPUtility.getDouble2(rscVarData.getArray(resourceId, 112))
@@ -1071,7 +1071,7 @@ namespace ValdeTra.Mpp
             // The overtime rate is marked as work or not from the resource type, so it must stay
             // after the type, including the cost and material overrides above, has been decided.
             resource.OvertimeRate = new MPPRate(file,
-                (double)MPPUtility.getDecimal(data, file.IsFrom2013 && allow2013 ? 24 : ASSIGNMENT_BASELINE_START),
+                (double)MPPUtility.getDecimal(data, file.IsFrom2013 && allow2013 ? 24 : 36),
                 resource.IsWork()
             );
             resource.OvertimeWork = new MPPWork(file,
@@ -1103,7 +1103,7 @@ namespace ValdeTra.Mpp
                 );
             resource.RemainingOvertimeWork = new MPPWork(file, 0, resource);
             resource.RemainingWork = new MPPWork(file,
-                MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? ASSIGNMENT_TEXT3 : 92),
+                MPPUtility.getDouble(data, file.IsFrom2013 && allow2013 ? 90 : 92),
                 resource
             );
             resource.ResponsePending = new MPPBool(file, false);
@@ -1135,7 +1135,7 @@ namespace ValdeTra.Mpp
             );
             resource.Start = new MPPDate(file, DateTime.MinValue);
             resource.Start1 = new MPPDate(file,
-                MPPUtility.getTimestamp(rscVarData.getArray(resourceId, ASSIGNMENT_COST))
+                MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 102))
             );
             resource.Start2 = new MPPDate(file,
                 MPPUtility.getTimestamp(rscVarData.getArray(resourceId, 103))
@@ -1173,7 +1173,7 @@ namespace ValdeTra.Mpp
             resource.Text2 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 9));
             resource.Text3 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 30));
             resource.Text4 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 31));
-            resource.Text5 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, DURATION_CONFIRMED_MASK));
+            resource.Text5 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 32));
             resource.Text6 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 97));
             resource.Text7 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 98));
             resource.Text8 = MPPUtility.getUnicodeString(rscVarData.getArray(resourceId, 99));

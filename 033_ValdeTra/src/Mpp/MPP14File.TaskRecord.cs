@@ -18,7 +18,7 @@ namespace ValdeTra.Mpp
 			// older layout (second operand). Most are byte positions in data, metaData or
 			// meta2Data, but some are bit masks, so read each one by how it is used further down,
 			// not by its name. Changing a value for one layout must not touch the other operand.
-			int OFFSET_166 = isFrom2013 ? ASSIGNMENT_BASELINE_FINISH : 166;
+			int OFFSET_166 = isFrom2013 ? 40 : 166;
 			int OFFSET_48 = isFrom2013 ? 80 : 48;
 			int OFFSET_76 = isFrom2013 ? 124 : 76;
 			int OFFSET_72 = isFrom2013 ? 120 : 72;
@@ -28,7 +28,7 @@ namespace ValdeTra.Mpp
 			int OFFSET_56 = isFrom2013 ? 64 : 56;
 			// This is not a byte position. It is used as a bit mask for Flag5, Flag8, Flag15 and
 			// Flag16, and it is the same in both layouts.
-			int OFFSET_24 = DURATION_CONFIRMED_MASK;
+			int OFFSET_24 = 32;
 			int OFFSET_98 = isFrom2013 ? 128 : 98;
 			int OFFSET_122 = isFrom2013 ? 182 : 122;
 			int OFFSET_46 = isFrom2013 ? 164 : 46;
@@ -40,43 +40,43 @@ namespace ValdeTra.Mpp
 			// For the older layout Cost reads a double at a position named after an assignment
 			// constant. Only the number matters here; the constant's name says nothing about the
 			// task field.
-			int OFFSET_162 = isFrom2013 ? DURATION_CONFIRMED_MASK : ASSIGNMENT_HYPERLINK_DATA;
-			int OFFSET_112 = isFrom2013 ? 116 : ASSIGNMENT_ACTUAL_COST;
-			int OFFSET_108 = isFrom2013 ? 112 : ASSIGNMENT_START;
-			int OFFSET_168 = isFrom2013 ? 172 : ASSIGNMENT_BASELINE_FINISH;
-			int OFFSET_88 = isFrom2013 ? 92 : ASSIGNMENT_TEXT3;
+			int OFFSET_162 = isFrom2013 ? 32 : 150;
+			int OFFSET_112 = isFrom2013 ? 116 : 110;
+			int OFFSET_108 = isFrom2013 ? 112 : 12;
+			int OFFSET_168 = isFrom2013 ? 172 : 40;
+			int OFFSET_88 = isFrom2013 ? 92 : 90;
 			int OFFSET_90 = isFrom2013 ? 94 : 92;
-			int OFFSET_74 = isFrom2013 ? 78 : ASSIGNMENT_TEXT1;
+			int OFFSET_74 = isFrom2013 ? 78 : 88;
 			int OFFSET_170 = isFrom2013 ? 56 : 174;
-			int OFFSET_52 = isFrom2013 ? ASSIGNMENT_TEXT1 : 52;
+			int OFFSET_52 = isFrom2013 ? 88 : 52;
 			int OFFSET_138 = isFrom2013 ? 24 : 142;
-			int OFFSET_128 = isFrom2013 ? 132 : ASSIGNMENT_RESUME_DATE;
+			int OFFSET_128 = isFrom2013 ? 132 : 20;
 			int OFFSET_82 = isFrom2013 ? 84 : 42;
 			int OFFSET_68 = isFrom2013 ? 100 : 68;
 			int OFFSET_64 = isFrom2013 ? 96 : 64;
 			int OFFSET_16 = isFrom2013 ? 136 : 16;
 			int OFFSET_134b = isFrom2013 ? 140 : 94;
-			int OFFSET_162b = isFrom2013 ? 8 : ASSIGNMENT_BASELINE_COST;
+			int OFFSET_162b = isFrom2013 ? 8 : 126;
 			// Both operands are equal, so this position is the same in both layouts. It is kept as
 			// a variable only so it sits alongside the other offsets.
 			int OFFSET_12 = isFrom2013 ? 8 : 8;
 			// This is a bit mask used with meta2Data[OFFSET_12] for Active, not a position.
 			int OFFSET_66 = isFrom2013 ? 64 : 4;
-			int OFFSET_28 = isFrom2013 ? 15 : ASSIGNMENT_START;
+			int OFFSET_28 = isFrom2013 ? 15 : 12;
 			int OFFSET_34 = isFrom2013 ? 2 : 2;
 			int OFFSET_14 = isFrom2013 ? 9 : 8;
 			// This is the same in both layouts. It is a bit mask on metaData[OFFSET_14] for
 			// Critical.
 			int OFFSET_56b = isFrom2013 ? 64 : 64;
-			int OFFSET_30 = isFrom2013 ? ASSIGNMENT_START : 10;
+			int OFFSET_30 = isFrom2013 ? 12 : 10;
 			// This is the same in both layouts. It is the bit mask for HideBar.
 			int OFFSET_128b = isFrom2013 ? 128 : 128;
-			int OFFSET_99 = isFrom2013 ? ASSIGNMENT_START : 9;
+			int OFFSET_99 = isFrom2013 ? 12 : 9;
 			// This is a bit mask for Marked, applied to metaData[OFFSET_99]. Its bit differs
 			// between the layouts.
 			int OFFSET_2 = isFrom2013 ? 2 : 64;
 			int OFFSET_60b = isFrom2013 ? 10 : 8;
-			int OFFSET_34b = isFrom2013 ? 2 : DURATION_CONFIRMED_MASK;
+			int OFFSET_34b = isFrom2013 ? 2 : 32;
 			// This is the same byte in both layouts. It is the meta2Data byte that holds the
 			// task-mode bit.
 			int OFFSET_140 = isFrom2013 ? 8 : 8;
@@ -84,13 +84,13 @@ namespace ValdeTra.Mpp
 			// never be zero. Because it is one bit, (b & m) / m is always 0 or 1: 1 (manually
 			// scheduled) when the bit is set and 0 (auto scheduled) when it is clear.
 			int OFFSET_128c = isFrom2013 ? 128 : 8;
-			int OFFSET_30b = isFrom2013 ? ASSIGNMENT_START : 10;
+			int OFFSET_30b = isFrom2013 ? 12 : 10;
 			int OFFSET_48b = isFrom2013 ? 4 : 8;
 			int OFFSET_10 = isFrom2013 ? 17 : 10;
-			int OFFSET_2b = isFrom2013 ? DURATION_CONFIRMED_MASK : 2;
+			int OFFSET_2b = isFrom2013 ? 32 : 2;
 			// This is only read in the 2013 branch for LevelingDelay, together with OFFSET_164b,
 			// so it needs no older-layout value.
-			int OFFSET_158b = ASSIGNMENT_ACTUAL_WORK;
+			int OFFSET_158b = 70;
 			// This is the same position in both layouts. It is only used when isFrom2013 is true,
 			// as the unit short for LevelingDelay.
 			int OFFSET_164b = isFrom2013 ? 162 : 162;
@@ -1100,46 +1100,46 @@ namespace ValdeTra.Mpp
 				task.Flag2 = new MPPBool(mFile, (metaData[35] & 0x80) != 0);
 
 				//-------------------------------------------------------------
-				// Flag3 - MetaData[ASSIGNMENT_BASELINE_START] & 1
+				// Flag3 - MetaData[36] & 1
 				//--- OK
 				//
-				task.Flag3 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & 0x1) != 0);
+				task.Flag3 = new MPPBool(mFile, (metaData[36] & 0x1) != 0);
 
 				//-------------------------------------------------------------
-				// Flag4 - MetaData[ASSIGNMENT_BASELINE_START] & 2
+				// Flag4 - MetaData[36] & 2
 				//--- OK
 				//
-				task.Flag4 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & (byte)0x2) != 0);
+				task.Flag4 = new MPPBool(mFile, (metaData[36] & (byte)0x2) != 0);
 
 				//-------------------------------------------------------------
-				// Flag5 - MetaData[ASSIGNMENT_BASELINE_START] & 4
+				// Flag5 - MetaData[36] & 4
 				//
-				task.Flag5 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & (byte)0x4) != 0);
+				task.Flag5 = new MPPBool(mFile, (metaData[36] & (byte)0x4) != 0);
 
 				//-------------------------------------------------------------
-				// Flag6 - MetaData[ASSIGNMENT_BASELINE_START] & 8
+				// Flag6 - MetaData[36] & 8
 				//--- OK - WAS errant
-				task.Flag6 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & 0x08) != 0);
+				task.Flag6 = new MPPBool(mFile, (metaData[36] & 0x08) != 0);
 
 				//-------------------------------------------------------------
-				// Flag7 - MetaData[ASSIGNMENT_BASELINE_START] & 16
+				// Flag7 - MetaData[36] & 16
 				//--- OK - WAS errant
-				task.Flag7 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & 0x10) != 0);
+				task.Flag7 = new MPPBool(mFile, (metaData[36] & 0x10) != 0);
 
 				//-------------------------------------------------------------
-				// Flag8 - MetaData[ASSIGNMENT_BASELINE_START] & DURATION_CONFIRMED_MASK
+				// Flag8 - MetaData[36] & 32
 				//
-				task.Flag8 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & OFFSET_24) != 0);
+				task.Flag8 = new MPPBool(mFile, (metaData[36] & OFFSET_24) != 0);
 
 				//-------------------------------------------------------------
-				// Flag9 - MetaData[ASSIGNMENT_BASELINE_START] & 64
+				// Flag9 - MetaData[36] & 64
 				//
-				task.Flag9 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & (byte)0x40) != 0);
+				task.Flag9 = new MPPBool(mFile, (metaData[36] & (byte)0x40) != 0);
 
 				//-------------------------------------------------------------
-				// Flag10 - MetaData[ASSIGNMENT_BASELINE_START] & 128
+				// Flag10 - MetaData[36] & 128
 				//
-				task.Flag10 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_START] & (byte)0x80) != 0);
+				task.Flag10 = new MPPBool(mFile, (metaData[36] & (byte)0x80) != 0);
 
 				//-------------------------------------------------------------
 				// Flag11 - MetaData[37] & 1
@@ -1167,7 +1167,7 @@ namespace ValdeTra.Mpp
 				task.Flag15 = new MPPBool(mFile, (metaData[37] & 0x10) != 0);
 
 				//-------------------------------------------------------------
-				// Flag16 - MetaData[37] & DURATION_CONFIRMED_MASK
+				// Flag16 - MetaData[37] & 32
 				//
 				task.Flag16 = new MPPBool(mFile, (metaData[37] & OFFSET_24) != 0);
 
@@ -1806,7 +1806,7 @@ namespace ValdeTra.Mpp
 
 			//-------------------------------------------------------------
 			// Text2
-			task.Text2 = MPPUtility.getUnicodeString(TaskVarData.getArray(uniqueID, ASSIGNMENT_UNITS, mFile.Outline_Code.LookupTableValues));
+			task.Text2 = MPPUtility.getUnicodeString(TaskVarData.getArray(uniqueID, 54, mFile.Outline_Code.LookupTableValues));
 
 			//-------------------------------------------------------------
 			// Text3
@@ -1838,7 +1838,7 @@ namespace ValdeTra.Mpp
 
 			//-------------------------------------------------------------
 			// Text10
-			task.Text10 = MPPUtility.getUnicodeString(TaskVarData.getArray(uniqueID, ASSIGNMENT_ACTUAL_WORK, mFile.Outline_Code.LookupTableValues));
+			task.Text10 = MPPUtility.getUnicodeString(TaskVarData.getArray(uniqueID, 70, mFile.Outline_Code.LookupTableValues));
 
 			//-------------------------------------------------------------
 			// Text11

@@ -56,7 +56,7 @@ namespace ValdeTra.Mpp
                     if (dblVal > 0)
                         assign.AssignmentPeakUnits = (decimal)dblVal;
 
-                    blockstart = ASSIGNMENT_BASELINE_START;
+                    blockstart = 36;
                     for (int i = 0; i < size; ++i)
                     {
                         // Each past block needs 20 readable bytes from blockstart. A short buffer
@@ -74,7 +74,7 @@ namespace ValdeTra.Mpp
                         // the next block.
                         if (finish == start)
                         {
-                            blockstart += ASSIGNMENT_RESUME_DATE;
+                            blockstart += 20;
                             continue;
                         }
 
@@ -122,7 +122,7 @@ namespace ValdeTra.Mpp
                         // must be updated after the block is used, not before.
                         lastmin = minTmp;
                         start = finish;
-                        blockstart += ASSIGNMENT_RESUME_DATE;
+                        blockstart += 20;
                     }
                 }
             }
@@ -344,9 +344,9 @@ namespace ValdeTra.Mpp
                 resourceIds = new SortedSet<int>();
 
                 fm2 = new FixedMeta(new DocumentInputStream((DocumentEntry)projectDir.getEntry("FixedMeta")), 34);
-                fd2 = new FixedData(ASSIGNMENT_ACTUAL_COST, new DocumentInputStream((DocumentEntry)projectDir.getEntry("FixedData")));
+                fd2 = new FixedData(110, new DocumentInputStream((DocumentEntry)projectDir.getEntry("FixedData")));
 
-                vm2 = new VarMeta(new DocumentInputStream((DocumentEntry)projectDir.getEntry("VarMeta")), ASSIGNMENT_START);
+                vm2 = new VarMeta(new DocumentInputStream((DocumentEntry)projectDir.getEntry("VarMeta")), 12);
                 v2d2 = new Var2Data(vm2, new DocumentInputStream((DocumentEntry)projectDir.getEntry("Var2Data")));
 
                 count = fd2.ItemCount;
@@ -661,7 +661,7 @@ namespace ValdeTra.Mpp
 
                 dir = (DirectoryEntry)projectDir.getEntry("CEdl");
 
-                VarMeta varMeta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), ASSIGNMENT_START);
+                VarMeta varMeta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), 12);
                 Var2Data varData = new Var2Data(varMeta, new DocumentInputStream((DocumentEntry)dir.getEntry("Var2Data")));
 
                 int viewID = 0;

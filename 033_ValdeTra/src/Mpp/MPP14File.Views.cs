@@ -74,7 +74,7 @@ namespace ValdeTra.Mpp
                         continue;
                     }
                     viewData = new ViewData();
-                    viewData.Layout = (ViewData.LayoutType)MPPUtility.getByte(data, ASSIGNMENT_ACTUAL_COST);
+                    viewData.Layout = (ViewData.LayoutType)MPPUtility.getByte(data, 110);
                     viewData.ID = MPPUtility.getInt(data, 0);
                     viewData.Name = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(data, 4));
                     if (viewData.Name == string.Empty) continue;
@@ -132,17 +132,17 @@ namespace ValdeTra.Mpp
             //View Filed
             viewDir = (DirectoryEntry)projectDir.getEntry("CV_iew");
             FixedData viewFixedData = new FixedData(fixedMeta, new DocumentInputStream((DocumentEntry)viewDir.getEntry("FixedData")));
-            VarMeta viewVarMeta = new VarMeta(new DocumentInputStream((DocumentEntry)viewDir.getEntry("VarMeta")), ASSIGNMENT_START);
+            VarMeta viewVarMeta = new VarMeta(new DocumentInputStream((DocumentEntry)viewDir.getEntry("VarMeta")), 12);
             Var2Data viewVarData = new Var2Data(viewVarMeta, new DocumentInputStream((DocumentEntry)viewDir.getEntry("Var2Data")));
             inputStream = new DocumentInputStream((DocumentEntry)viewDir.getEntry("Var2Data"));
             data = new byte[inputStream.Length];
             inputStream.Read(data, 0, data.Length);
             if (data.Length > 64)
             {
-                file.ProjectHeader.IndentName = ((data[ASSIGNMENT_WORK] & 2) == 2);
-                file.ProjectHeader.ShowOutlineNumber = ((data[ASSIGNMENT_WORK] & 4) == 4);
-                file.ProjectHeader.ShowOutlineSymbol = ((data[ASSIGNMENT_WORK] & 8) == 8);
-                file.ProjectHeader.ShowSummaryTasks = ((data[ASSIGNMENT_WORK] & 1) == 1);
+                file.ProjectHeader.IndentName = ((data[62] & 2) == 2);
+                file.ProjectHeader.ShowOutlineNumber = ((data[62] & 4) == 4);
+                file.ProjectHeader.ShowOutlineSymbol = ((data[62] & 8) == 8);
+                file.ProjectHeader.ShowSummaryTasks = ((data[62] & 1) == 1);
             }
 
             ArrayList exploded_List = new ArrayList();
@@ -174,7 +174,7 @@ namespace ValdeTra.Mpp
 
                     SortedList items = new SortedList();
                     offset = 0x10;
-                    while (offset < data.Length - ASSIGNMENT_START)
+                    while (offset < data.Length - 12)
                     {
                         fimptMax = MPPUtility.getInt(data, offset);
                         ocsMax = MPPUtility.getInt(data, offset + 4);
@@ -183,7 +183,7 @@ namespace ValdeTra.Mpp
                         {
                             ++fimptMax;
                         }
-                        offset += ASSIGNMENT_START;
+                        offset += 12;
                         //Check Count
 
                         if (offset + fimptMax > data.Length || fimptMax < 0)
@@ -228,7 +228,7 @@ namespace ValdeTra.Mpp
                              */
                             int[] unknown = new int[] {
                             MPPUtility.getByte(tmpData, 25),
-                            MPPUtility.getByte(tmpData, DURATION_CONFIRMED_MASK),
+                            MPPUtility.getByte(tmpData, 32),
                             MPPUtility.getByte(tmpData, 33),		//33
                             MPPUtility.getByte(tmpData, 34)		//34
                         };
@@ -238,10 +238,10 @@ namespace ValdeTra.Mpp
                         if (tmpData.Length > 24)
                         {
                             showView.Sort_Criteria_1 = SwitchScheduled(MPPUtility.getShort(tmpData, 8));
-                            showView.Sort_Criteria_1_Ascending = MPPUtility.getByte(tmpData, ASSIGNMENT_START) == 1;
+                            showView.Sort_Criteria_1_Ascending = MPPUtility.getByte(tmpData, 12) == 1;
                             showView.Sort_Criteria_2 = SwitchScheduled(MPPUtility.getShort(tmpData, 14));
                             showView.Sort_Criteria_2_Ascending = MPPUtility.getByte(tmpData, 18) == 1;
-                            showView.Sort_Criteria_3 = SwitchScheduled(MPPUtility.getShort(tmpData, ASSIGNMENT_RESUME_DATE));
+                            showView.Sort_Criteria_3 = SwitchScheduled(MPPUtility.getShort(tmpData, 20));
                             showView.Sort_Criteria_3_Ascending = MPPUtility.getByte(tmpData, 24) == 1;
                         }
 
@@ -301,7 +301,7 @@ namespace ValdeTra.Mpp
                         showView.IsLandscape = (MPPUtility.getByte(data, 26) & 0x01) == 0;
                         showView.PaperSizeRawKind = MPPUtility.getShort(data, 964);
                         showView.BordersAroundEveryPage = (MPPUtility.getByte(data, 25) > 0);
-                        showView.PrintFirstXColumns = MPPUtility.getByte(data, DURATION_CONFIRMED_MASK);
+                        showView.PrintFirstXColumns = MPPUtility.getByte(data, 32);
                         showView.PrintAllSheetColumns = MPPUtility.getByte(data, 28) != 0;
                         showView.PrintFirstColumns = MPPUtility.getByte(data, 29) != 0;
                         showView.PrintBlankPages = MPPUtility.getByte(data, 30) != 0;
@@ -311,8 +311,8 @@ namespace ValdeTra.Mpp
                         {
                             case ScreenTypes.CALENDAR:
                                 showView.PrintMonthsPerPage = MPPUtility.getByte(data, 42);
-                                showView.PrintCalendarTitle = (MPPUtility.getByte(data, ASSIGNMENT_BASELINE_FINISH) & 64) == 64;
-                                showView.PrintAdditionalTasks = (MPPUtility.getByte(data, ASSIGNMENT_BASELINE_FINISH) & 128) == 128;
+                                showView.PrintCalendarTitle = (MPPUtility.getByte(data, 40) & 64) == 64;
+                                showView.PrintAdditionalTasks = (MPPUtility.getByte(data, 40) & 128) == 128;
                                 showView.PrintAdditionalType = (Enums.PrintEnums.AdditionalType)MPPUtility.getByte(data, 41);
 
                                 /// 	(1 Byte(s), Bit0      ): Bordered/Every Page
@@ -328,7 +328,7 @@ namespace ValdeTra.Mpp
                                 showView.AdjustTo = MPPUtility.getInt(data, 38);
                                 showView.IsScaledToAdjust = (MPPUtility.getByte(data, 27) & 0x01) == 0;
                                 showView.FitToXPagesWide = MPPUtility.getShort(data, 34);
-                                showView.FitByYTall = MPPUtility.getShort(data, ASSIGNMENT_BASELINE_START);
+                                showView.FitByYTall = MPPUtility.getShort(data, 36);
                                 break;
                         }
 
@@ -383,8 +383,8 @@ namespace ValdeTra.Mpp
                             offset += fimptMax - 4;
 
                             int valueCount = MPPUtility.getShort(filterByteArray, 14);
-                            barRowIndex = ASSIGNMENT_RESUME_DATE;
-                            fimptMax = ASSIGNMENT_BASELINE_START;
+                            barRowIndex = 20;
+                            fimptMax = 36;
 
                             for (barStyleCount = 0; barStyleCount < valueCount && barRowIndex + (barStyleCount + 1) * fimptMax <= filterByteArray.Length; ++barStyleCount)
                             {
@@ -576,20 +576,20 @@ namespace ValdeTra.Mpp
                         showView.ProgressLines.ProgressLinesRecurringInterval.Value = (ProgressLinesRecurringIntervals.RecurringValueEnum)MPPUtility.getByte(data, 6);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(data, 8);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Day = (ProgressLinesRecurringIntervals.RecurringDaily.RecurringDailyEnum)MPPUtility.getByte(data, 10);
-                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(data, ASSIGNMENT_START);
+                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(data, 12);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sun = (MPPUtility.getByte(data, 14) == 1);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Mon = (MPPUtility.getByte(data, 16) == 1);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Tue = (MPPUtility.getByte(data, 18) == 1);
-                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = (MPPUtility.getByte(data, ASSIGNMENT_RESUME_DATE) == 1);
+                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = (MPPUtility.getByte(data, 20) == 1);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Thu = (MPPUtility.getByte(data, 22) == 1);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Fri = (MPPUtility.getByte(data, 24) == 1);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sat = (MPPUtility.getByte(data, 26) == 1);
-                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(data, DURATION_CONFIRMED_MASK);
+                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(data, 32);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayEvery = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(data, 28);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(data, 30);
                         showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayValue = MPPUtility.getByte(data, 34);
-                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(data, ASSIGNMENT_BASELINE_START);
-                        if (MPPUtility.getByte(data, ASSIGNMENT_BASELINE_FINISH) == 1)
+                        showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(data, 36);
+                        if (MPPUtility.getByte(data, 40) == 1)
                             showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When = ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.FIRST;
                         else
                             showView.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When = ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.LAST;
@@ -598,12 +598,12 @@ namespace ValdeTra.Mpp
                         showView.ProgressLines.ProgressLinesRecurringInterval.BeginAt.DateCustom = MPPUtility.getDate(data, 46);
                         showView.ProgressLines.ProgressLinesDateList.Status = (MPPUtility.getByte(data, 48) == 1);
                         showView.ProgressLines.ProgressLinesRelationTo.Value = (ProgressLinesRelationTo.ValueEnum)MPPUtility.getByte(data, 52);
-                        for (int cs = 0; cs < MPPUtility.getByte(data, ASSIGNMENT_DATA_PAST_KEY); ++cs)
+                        for (int cs = 0; cs < MPPUtility.getByte(data, 50); ++cs)
                         {
                             if (showView.ProgressLines.ProgressLinesDateList.List == null) showView.ProgressLines.ProgressLinesDateList.List = new ArrayList();
                             showView.ProgressLines.ProgressLinesDateList.List.Add(MPPUtility.getDate(data, 144 + cs * 2));
                         }
-                        showView.ProgressLines.ProgressLinesType.Type = (ProgressLinesType.TypeEnum)MPPUtility.getByte(data, ASSIGNMENT_UNITS);
+                        showView.ProgressLines.ProgressLinesType.Type = (ProgressLinesType.TypeEnum)MPPUtility.getByte(data, 54);
                         int currentLineColor = MPPUtility.getInt(data, 92);
                         showView.ProgressLines.ProgressLinesLineStyle.LineColorCurrent = currentLineColor;
                         showView.ProgressLines.ProgressLinesLineStyle.LineTypeCurrent = (ProgressLinesLineStyle.LineDashStyleEnum)MPPUtility.getByte(data, 104);
@@ -615,7 +615,7 @@ namespace ValdeTra.Mpp
                          */
                         showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = MPPUtility.getByte(data, 117);
                         if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent > 22) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = 0;
-                        if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent > ASSIGNMENT_RESUME_DATE) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = 11;
+                        if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent > 20) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = 11;
 
                         int allLineColor = MPPUtility.getInt(data, 118);
                         showView.ProgressLines.ProgressLinesLineStyle.LineColorAllOther = allLineColor;
@@ -624,7 +624,7 @@ namespace ValdeTra.Mpp
                         showView.ProgressLines.ProgressLinesLineStyle.LinePointColorAllOther = allLinePoint;
                         showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = MPPUtility.getByte(data, 143);
                         if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther > 22) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = 0;
-                        if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther > ASSIGNMENT_RESUME_DATE) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = 11;
+                        if (showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther > 20) showView.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = 11;
 
                         showView.ProgressLines.ProgressLinesDateDisplay.Show = MPPUtility.getByte(data, 56) == 1;
                         showView.ProgressLines.ProgressLinesDateDisplay.Value = MPPUtility.getByte(data, 58);
@@ -679,39 +679,39 @@ namespace ValdeTra.Mpp
                         switch ((ScreenTypes)value)
                         {
                             case ScreenTypes.CALENDAR:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 18;
                                 offset = 26;
                                 break;
                             case ScreenTypes.GANTT_CHART:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 19;
                                 offset = 26;
                                 break;
 
                             case ScreenTypes.RESOURCE_SHEET:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 5;
                                 offset = 26;
                                 break;
                             case ScreenTypes.RESOURCE_USAGE:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 10;
                                 offset = 26;
                                 break;
 
                             case ScreenTypes.TASK_SHEET:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 11;
                                 offset = 26;
                                 break;
                             case ScreenTypes.TASK_USAGE:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 15;
                                 offset = 26;
                                 break;
                             case ScreenTypes.TEAM_PLANNER:
-                                explodedIdCount = DURATION_CONFIRMED_MASK;
+                                explodedIdCount = 32;
                                 fimptMax = 10;
                                 offset = 26;
                                 break;
@@ -812,7 +812,7 @@ namespace ValdeTra.Mpp
                                     break;
                                 }
                                 fimptMax = MPPUtility.getByte(data, offset);
-                                offset += ASSIGNMENT_START;
+                                offset += 12;
                                 // A view that holds no styles (the blank project an XML is read into) keeps the global's.
                                 if ((fimptMax > 0 || showView.BarStyles == null) && !(data.Length < offset + fimptMax * explodedIdCount))
                                 {
@@ -833,11 +833,11 @@ namespace ValdeTra.Mpp
                                         if (rightFromStyleColour < 0) rightFromStyleColour = (Int32)0;/* may be -1 */
                                         int timeScalePosition1 = MPPUtility.getShort(data, explodedIdCount * cu + offset + 41);
                                         int timeScalePosition2 = MPPUtility.getShort(data, explodedIdCount * cu + offset + 45);
-                                        long scheduleBarDate1 = MPPUtility.getLong(data, explodedIdCount * cu + offset + ASSIGNMENT_DATA_REMAINING_KEY);
+                                        long scheduleBarDate1 = MPPUtility.getLong(data, explodedIdCount * cu + offset + 49);
                                         long scheduleBarDate2 = MPPUtility.getLong(data, explodedIdCount * cu + offset + 57);
                                         int sizeType = MPPUtility.getByte(data, explodedIdCount * cu + offset + 65);
                                         int topTextPosition = MPPUtility.getShort(data, explodedIdCount * cu + offset + 67);
-                                        int bottomTextPosition = MPPUtility.getShort(data, explodedIdCount * cu + offset + ASSIGNMENT_RTF_NOTES_KEY);
+                                        int bottomTextPosition = MPPUtility.getShort(data, explodedIdCount * cu + offset + 71);
                                         int topTextAlignment = MPPUtility.getShort(data, explodedIdCount * cu + offset + 75);
                                         int bottomTextAlignment = MPPUtility.getShort(data, explodedIdCount * cu + offset + 79);
                                         int textPosition2 = MPPUtility.getShort(data, explodedIdCount * cu + offset + 83);
@@ -846,8 +846,8 @@ namespace ValdeTra.Mpp
                                         if (topTextAlignment != 65535 && sizeType < showView.TextTop.Length)
                                             showView.TextTop[sizeType] = 1;
 
-                                        int rightFromStyleColour2 = MPPUtility.getShort(data, explodedIdCount * cu + offset + ASSIGNMENT_TEXT2);
-                                        string text = MPPUtility.getUnicodeString(data, explodedIdCount * cu + offset + ASSIGNMENT_TEXT4);
+                                        int rightFromStyleColour2 = MPPUtility.getShort(data, explodedIdCount * cu + offset + 89);
+                                        string text = MPPUtility.getUnicodeString(data, explodedIdCount * cu + offset + 91);
                                         if (sizeType >= showView.BarRows)
                                             showView.BarRows = sizeType + 1;
                                         timeScalePosition1 = SwitchScheduled(timeScalePosition1);
@@ -904,7 +904,7 @@ namespace ValdeTra.Mpp
                         switch (screenType)
                         {
                             case ScreenTypes.GANTT_CHART:
-                                explodedIdCount = ASSIGNMENT_RTF_NOTES_KEY;
+                                explodedIdCount = 71;
                                 fimptMax = data.Length / explodedIdCount;
                                 for (int j = 0; j < fimptMax; j++)
                                 {
@@ -913,7 +913,7 @@ namespace ValdeTra.Mpp
                                     int data1 = MPPUtility.getByte(data, explodedIdCount * j + 6);
                                     int data2 = MPPUtility.getByte(data, explodedIdCount * j + 7);
                                     int formatColor = MPPUtility.getInt(data, explodedIdCount * j + 8);
-                                    int leftFromStyle = MPPUtility.getByte(data, explodedIdCount * j + ASSIGNMENT_RESUME_DATE);
+                                    int leftFromStyle = MPPUtility.getByte(data, explodedIdCount * j + 20);
                                     if (leftFromStyle > 74) leftFromStyle = (Int32)0;
                                     int leftFromStyle1 = leftFromStyle % 25;
                                     int leftFromStyle2 = leftFromStyle / 25;
@@ -925,7 +925,7 @@ namespace ValdeTra.Mpp
                                     int rightFromStyle2 = rightFromStyle / 25;
                                     int rightFormatColor = MPPUtility.getInt(data, explodedIdCount * j + 34);
                                     if (rightFromStyle1 > 24) rightFromStyle1 = (Int32)0;
-                                    int topTextPosition = MPPUtility.getShort(data, explodedIdCount * j + ASSIGNMENT_DATA_REMAINING_KEY);
+                                    int topTextPosition = MPPUtility.getShort(data, explodedIdCount * j + 49);
                                     int bottomTextPosition = MPPUtility.getShort(data, explodedIdCount * j + 53);
                                     int topTextAlignment = MPPUtility.getShort(data, explodedIdCount * j + 57);
                                     int bottomTextAlignment = MPPUtility.getShort(data, explodedIdCount * j + 61);
@@ -972,7 +972,7 @@ namespace ValdeTra.Mpp
                         switch (screenType)
                         {
                             case ScreenTypes.TEAM_PLANNER:
-                                explodedIdCount = ASSIGNMENT_START;
+                                explodedIdCount = 12;
                                 fimptMax = data.Length / explodedIdCount;
                                 for (int j = 0; j < fimptMax; j++)
                                 {
@@ -1013,9 +1013,9 @@ namespace ValdeTra.Mpp
                             column = MPPUtility.getShort(data, explodedIdCount * j + 4);
                             int info1 = MPPUtility.getByte(data, explodedIdCount * j + 8);
                             int info2 = MPPUtility.getByte(data, explodedIdCount * j + 11);
-                            int colorId = MPPUtility.getInt(data, explodedIdCount * j + ASSIGNMENT_START);
+                            int colorId = MPPUtility.getInt(data, explodedIdCount * j + 12);
                             int backColorId = MPPUtility.getInt(data, explodedIdCount * j + 24);
-                            int backPattern = MPPUtility.getByte(data, explodedIdCount * j + ASSIGNMENT_BASELINE_START);
+                            int backPattern = MPPUtility.getByte(data, explodedIdCount * j + 36);
 
                             int rows = 0;
 
@@ -1118,7 +1118,7 @@ namespace ValdeTra.Mpp
                                 key.backColor = backColorId;
                                 key.backPattern = backPattern;
                                 key.colorRGB = true;
-                                key.isTextColorUnset = key.IsAutoColor(colorId, true) && (data[ASSIGNMENT_BASELINE_FINISH] & 0x08) == 0;
+                                key.isTextColorUnset = key.IsAutoColor(colorId, true) && (data[40] & 0x08) == 0;
 
                                 if (file.MPPFonts.ContainsKey(info1))
                                 {
@@ -1762,7 +1762,7 @@ namespace ValdeTra.Mpp
                     }
                 }
                 //S_0300000B - HeaderFooterRTFCenter - Memory ArrayByte
-                data = viewVarData.getArray(viewData1.ID, ASSIGNMENT_RESUME_DATE);
+                data = viewVarData.getArray(viewData1.ID, 20);
                 if (data != null)
                 {
                     try
@@ -1771,14 +1771,14 @@ namespace ValdeTra.Mpp
                         lengthString = MPPUtility.getInt(data, 0);
                         int lengthString1 = MPPUtility.getInt(data, 4);
                         int lengthString2 = MPPUtility.getInt(data, 8);
-                        int lengthString3 = MPPUtility.getInt(data, ASSIGNMENT_START);
+                        int lengthString3 = MPPUtility.getInt(data, 12);
                         int lengthString4 = MPPUtility.getInt(data, 16);
-                        int lengthString5 = MPPUtility.getInt(data, ASSIGNMENT_RESUME_DATE);
+                        int lengthString5 = MPPUtility.getInt(data, 20);
                         int lengthString6 = MPPUtility.getInt(data, 24);
                         int lengthString7 = MPPUtility.getInt(data, 28);
-                        int lengthString8 = MPPUtility.getInt(data, DURATION_CONFIRMED_MASK);
+                        int lengthString8 = MPPUtility.getInt(data, 32);
 
-                        int offsetToString = ASSIGNMENT_BASELINE_START;
+                        int offsetToString = 36;
                         byte[] stringByte;
                         if (lengthString > 0 && offsetToString + lengthString <= data.Length)
                         {
