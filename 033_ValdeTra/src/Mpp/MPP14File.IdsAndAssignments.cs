@@ -683,7 +683,7 @@ namespace ValdeTra.Mpp
             // Units are ignored for this file format while assignments are read.
             file.IgnoreUnits = true;
 
-            int assnOffsetSize = ASSIGNMENT_ACTUAL_COST;
+            int assnOffsetSize = 110;
             FixedMeta assnMeta = new FixedMeta((Stream)(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("FixedMeta")))), 34);
             FixedData assnFixedData = new FixedData(assnOffsetSize, (Stream)(new DocumentInputStream(((DocumentEntry)assnDir.getEntry("FixedData")))));
 
@@ -710,8 +710,8 @@ namespace ValdeTra.Mpp
             int RESUME_OFFSET = file.IsFrom2013 ? 60 : ASSIGNMENT_RESUME_DATE;
             int STOP_OFFSET = file.IsFrom2013 ? 104 : ASSIGNMENT_BASELINE_START;
             int START_OFFSET = file.IsFrom2013 ? 52 : ASSIGNMENT_START;
-            int UNITS_OFFSET = file.IsFrom2013 ? ASSIGNMENT_START : 46;
-            int WORK_OFFSET = file.IsFrom2013 ? ASSIGNMENT_RESUME_DATE : ASSIGNMENT_UNITS;
+            int UNITS_OFFSET = file.IsFrom2013 ? 12 : 46;
+            int WORK_OFFSET = file.IsFrom2013 ? 20 : 54;
 
             int itemCount = assnMeta.ItemCount;
             byte[] data2;

@@ -516,8 +516,8 @@ namespace ValdeTra.Mpp
                             int fd1Cost = file.IsFrom2013 ? 68 : 86;
 
 
-                            int fd2Units = file.IsFrom2013 ? ASSIGNMENT_START : 46;
-                            int fd2TaskWork = file.IsFrom2013 ? ASSIGNMENT_RESUME_DATE : ASSIGNMENT_UNITS;
+                            int fd2Units = file.IsFrom2013 ? 12 : 46;
+                            int fd2TaskWork = file.IsFrom2013 ? 20 : 54;
                             int fd2Start = file.IsFrom2013 ? 52 : ASSIGNMENT_START;
 
 
