@@ -56,7 +56,7 @@ namespace ValdeTra.Mpp
                 }
 
                 // Shorter records are skipped because the name scan reads from
-                // 110 onward.
+                // offset 110 onward.
                 if (data.Length < 110) continue;
                 // Only records whose meta byte 8 has every bit of 23 (0x17) set are read.
                 // ShowInMenu below also needs bit 0x08, since 31 is 0x1F.
@@ -82,7 +82,7 @@ namespace ValdeTra.Mpp
                     {
                         // Entries of 8 bytes follow the count, and entry i sits at 0x76 + 8 * i,
                         // so entry 2 is at 0x86. Its value at +4 is relative to
-                        // 110. When several entries match, the last one wins.
+                        // offset 110. When several entries match, the last one wins.
                         int target = 0x76 + i * 8;
                         int type_field = MPPUtility.getInt2(data, target);
                         if (type_field == 541065225)
