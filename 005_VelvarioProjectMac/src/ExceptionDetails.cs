@@ -1187,8 +1187,8 @@ namespace Velvario.ProjectMac
 			// The loop keeps running the modal session until the window closes; WindowWillClose
 			// clears running and stops the modal run.
 			session = NSApplication.SharedApplication.BeginModalSession(Window);
-			int result = (int)NSApplicationResponse.Continue;
-			while (running || result == (int)NSApplicationResponse.Continue)
+			int result = (int)NSRunResponse.Continues;
+			while (running || result == (int)NSRunResponse.Continues)
 			{
 				result = (int)NSApplication.SharedApplication.RunModalSession(session);
 				NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

@@ -23,7 +23,6 @@ namespace AppKit
 		Stopped = -1000,
 		Aborted = -1001,
 		Continues = -1002,
-		Continue = Continues,
 	}
 
 	public enum NSModalResponse : long
@@ -33,18 +32,6 @@ namespace AppKit
 		Stop = -1000,
 		Abort = -1001,
 		Continue = -1002,
-	}
-
-	public enum NSApplicationResponse : long
-	{
-		Stopped = -1000,
-		Aborted = -1001,
-		Continue = -1002,
-	}
-
-	public static class NSApplicationUI
-	{
-		public const long NSModalResponseContinue = -1002;
 	}
 
 	public enum NSPanelButtonType : long

@@ -704,9 +704,9 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
             // loop by clearing _running, and EndModalSession must then follow.
             _session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            var result = (int)NSApplicationUI.NSModalResponseContinue;
+            var result = (int)NSModalResponse.Continue;
 
-            while (_running && result == (int)NSApplicationUI.NSModalResponseContinue)
+            while (_running && result == (int)NSModalResponse.Continue)
             {
                 result = (int)NSApplication.SharedApplication.RunModalSession(_session);
                 // RunUntil blocks until an input source fires, so the loop re-checks _running once

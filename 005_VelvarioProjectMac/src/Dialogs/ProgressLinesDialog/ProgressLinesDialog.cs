@@ -1083,8 +1083,8 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
             running = true;
             session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            var returned = (int)NSRunResponse.Continue;
-            while (running && returned == (int)NSRunResponse.Continue)
+            var returned = (int)NSRunResponse.Continues;
+            while (running && returned == (int)NSRunResponse.Continues)
             {
                 returned = (int)NSApplication.SharedApplication.RunModalSession(session);
                 // Runs the run loop so that events outside the modal session are also handled
