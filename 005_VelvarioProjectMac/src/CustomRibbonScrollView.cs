@@ -51,14 +51,14 @@ namespace Velvario.ProjectMac
             {
                 this.Layer.BorderColor = NSColor.White.CGColor; // Set border color
                 this.Layer.BorderWidth = 0; // Set border width
-                this.BorderType = NSBorderType.None; // Remove any additional borders                                                         
+                this.BorderType = NSBorderType.NoBorder; // Remove any additional borders                                                         
             }
 
             this.HasHorizontalScroller = true;
             this.ContentView.AccessibilityOrientation = NSAccessibilityOrientation.Horizontal;
             this.HasVerticalScroller = false;
             this.AutohidesScrollers = true;
-            this.BorderType = NSBorderType.None;
+            this.BorderType = NSBorderType.NoBorder;
         }
 
         /// <summary>

@@ -42,7 +42,7 @@ namespace Velvario.ProjectMac
         {
             base.AwakeFromNib();
             // The border is cleared after nib loading, so any border set in the nib is overridden.
-            this.BorderType = NSBorderType.None;
+            this.BorderType = NSBorderType.NoBorder;
         }
 
         CustomRibbonScrollView _scrollView

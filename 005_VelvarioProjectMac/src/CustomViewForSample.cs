@@ -55,7 +55,7 @@ namespace Velvario.ProjectMac
                 cell.BackgroundStyle = NSBackgroundStyle.Normal;
                 cell.Bezeled = false;
                 cell.Bordered = false;
-                cell.CellType = NSCellType.TextCell;
+                cell.CellType = NSCellType.Text;
                 cell.LineBreakMode = NSLineBreakMode.Clipping;
                 cell.Alignment = NSTextAlignment.Center;
                 cell.UsesSingleLineMode = true;

@@ -53,7 +53,7 @@ namespace Velvario.ProjectMac
                 Font = NSFont.SystemFontOfSize(NSFont.SystemFontSize),
                 TextColor = NSColor.Black,
                 Alignment = NSTextAlignment.Left,
-                LineBreakMode = NSLineBreakMode.ByTruncatingTail
+                LineBreakMode = NSLineBreakMode.TruncatingTail
             };
 
             StartTrialButton = new NSButton

@@ -151,11 +151,11 @@ namespace Velvario.ProjectMac
 
 			// Restore, more-info, terms and privacy are all drawn as centred, underlined text in
 			// the theme colour so they read as links.
-			restoreEditor.AttributedTitle = new NSAttributedString(restoreEditor.Title, restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);
+			restoreEditor.AttributedTitle = new NSAttributedString(restoreEditor.Title, restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);
 			restoreEditor.Alignment = NSTextAlignment.Center;
-			restoreViewer.AttributedTitle = new NSAttributedString(restoreViewer.Title, restoreViewer.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);
+			restoreViewer.AttributedTitle = new NSAttributedString(restoreViewer.Title, restoreViewer.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);
 			restoreViewer.Alignment = NSTextAlignment.Center;
-			moreInfoButton.AttributedTitle = new NSAttributedString(moreInfoButton.Title, moreInfoButton.Font, AppDelegate.themeColor, null, null, null, null, NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            moreInfoButton.Alignment = NSTextAlignment.Center;
+			moreInfoButton.AttributedTitle = new NSAttributedString(moreInfoButton.Title, moreInfoButton.Font, AppDelegate.themeColor, null, null, null, null, NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            moreInfoButton.Alignment = NSTextAlignment.Center;
 			moreInfoButton.Activated += (sender, e) =>
 			{
             	NSWorkspace.SharedWorkspace.OpenUrl(new NSUrl(moreInfoUrl));
@@ -178,7 +178,7 @@ namespace Velvario.ProjectMac
 			termsButton.BezelStyle = this.restoreEditor.BezelStyle;
 			termsButton.Bordered = this.restoreEditor.Bordered;
 			termsButton.Font = this.restoreEditor.Font;
-			termsButton.AttributedTitle = new NSAttributedString(AppDelegate.lang.ValueForKey("kiOS_SubscriptionTerms"), restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            termsButton.Alignment = NSTextAlignment.Center;
+			termsButton.AttributedTitle = new NSAttributedString(AppDelegate.lang.ValueForKey("kiOS_SubscriptionTerms"), restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            termsButton.Alignment = NSTextAlignment.Center;
 			termsButton.Activated += (sender, e) => {
 				SubscriptionTermsDialog dialog = new SubscriptionTermsDialog();
 				dialog.showDialog();
@@ -187,8 +187,8 @@ namespace Velvario.ProjectMac
 			// The frame is set after AddSubview, with coordinates taken from termsOfUse but
 			// applied inside restoreEditor's superview.
 			termsButton.Frame = termsFrame;
-			privacyPolicy.AttributedTitle = new NSAttributedString(privacyPolicy.Title, privacyPolicy.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            privacyPolicy.Alignment = NSTextAlignment.Center;
-			termsOfUse.AttributedTitle = new NSAttributedString(termsOfUse.Title, termsOfUse.Font, AppDelegate.themeColor, null, null, null, null, NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            termsOfUse.Alignment = NSTextAlignment.Center;
+			privacyPolicy.AttributedTitle = new NSAttributedString(privacyPolicy.Title, privacyPolicy.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            privacyPolicy.Alignment = NSTextAlignment.Center;
+			termsOfUse.AttributedTitle = new NSAttributedString(termsOfUse.Title, termsOfUse.Font, AppDelegate.themeColor, null, null, null, null, NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            termsOfUse.Alignment = NSTextAlignment.Center;
 
 			string termsUrl = "https://www.vendor-site.example/about/terms.html";
 			string privacyUrl = "https://www.vendor-site.example/about/privacy.html";
@@ -214,7 +214,7 @@ namespace Velvario.ProjectMac
             upsButton.BezelStyle = this.restoreEditor.BezelStyle;
             upsButton.Bordered = this.restoreEditor.Bordered;
             upsButton.Font = this.restoreEditor.Font;
-            upsButton.AttributedTitle = new NSAttributedString(AppDelegate.lang.ValueForKey("kUPS_SignIn"), restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Standard, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            upsButton.Alignment = NSTextAlignment.Center;
+            upsButton.AttributedTitle = new NSAttributedString(AppDelegate.lang.ValueForKey("kUPS_SignIn"), restoreEditor.Font, AppDelegate.themeColor, null, null, null, null,  NSUnderlineStyle.Single, NSUnderlineStyle.None, new NSMutableParagraphStyle() { Alignment = NSTextAlignment.Center }, 0, null, null, false, null, NSLigatureType.Default, 0, 0, 0, 0, null, null, 0, null, null, false, NSTextLayoutOrientation.Horizontal, null, 0);            upsButton.Alignment = NSTextAlignment.Center;
             upsButton.Activated += (sender, e) => {
                 UPSHelper.Instance.SignIn();
             };

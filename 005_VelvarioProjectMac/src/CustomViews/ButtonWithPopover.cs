@@ -50,7 +50,7 @@ namespace Velvario.ProjectMac.CustomViews
             ImageScaling = NSImageScale.None;
             ImagePosition = NSCellImagePosition.ImageBelow;
             State = NSCellStateValue.On;
-            LineBreakMode = NSLineBreakMode.ByTruncatingTail;
+            LineBreakMode = NSLineBreakMode.TruncatingTail;
             // ContentTintColor is set only on Mojave or later; earlier systems keep the default
             // tint.
             if (AppDelegate.IsMojaveOrHigher)

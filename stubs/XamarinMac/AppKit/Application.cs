@@ -45,7 +45,6 @@ namespace AppKit
 		First = 1000,
 		Second = 1001,
 		Third = 1002,
-		Default = First,
 	}
 
 	class NSModalSession

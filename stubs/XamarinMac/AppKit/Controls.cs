@@ -13,7 +13,6 @@ namespace AppKit
 		Null,
 		Text,
 		Image,
-		TextCell = Text,
 	}
 
 	[Register ("NSActionCell", true)]

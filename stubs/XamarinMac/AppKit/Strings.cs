@@ -30,7 +30,6 @@ namespace AppKit
 		None,
 		Default,
 		All,
-		Standard = Default,
 	}
 
 	public enum NSTextLayoutOrientation : long

@@ -875,7 +875,6 @@ namespace AppKit
 		TruncatingHead,
 		TruncatingTail,
 		TruncatingMiddle,
-		ByTruncatingTail = TruncatingTail,
 	}
 
 	public enum NSUserInterfaceLayoutDirection : long
@@ -1177,7 +1176,6 @@ namespace AppKit
 	public enum NSBorderType : ulong
 	{
 		NoBorder,
-		None = NoBorder,
 		LineBorder,
 		BezelBorder,
 		GrooveBorder,
