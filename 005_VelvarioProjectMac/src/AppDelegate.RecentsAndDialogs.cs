@@ -51,7 +51,7 @@ namespace Velvario.ProjectMac
 		public static NSScrollView CopyGridForPrint(GridView grid, MyDocument document)
 		{
 			GridView newGrid = new GridView();
-			newGrid.GridStyleMask = NSTableViewGridStyle.Horizontal | NSTableViewGridStyle.Vertical;
+			newGrid.GridStyleMask = NSTableViewGridStyle.SolidHorizontalLine | NSTableViewGridStyle.SolidVerticalLine;
 			newGrid.firstColumnIsFixed = false;
 			newGrid.RowHeight = grid.RowHeight;
 			newGrid.IntercellSpacing = grid.IntercellSpacing;

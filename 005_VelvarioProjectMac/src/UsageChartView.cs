@@ -50,7 +50,7 @@ namespace Velvario.ProjectMac
 			tableColumn.HeaderCell = new MyTableHeaderCell();
 
 		
-			this.GridStyleMask = NSTableViewGridStyle.SolidHorizontalGridLineMask | NSTableViewGridStyle.SolidVerticalGridLineMask;
+			this.GridStyleMask = NSTableViewGridStyle.SolidHorizontalLine | NSTableViewGridStyle.SolidVerticalLine;
 
 			this.AddColumn(tableColumn);
 			timescale = new TimescaleView();

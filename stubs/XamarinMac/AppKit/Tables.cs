@@ -13,12 +13,8 @@ namespace AppKit
 	{
 		None = 0,
 		SolidVerticalLine = 1,
-		SolidVerticalGridLineMask = 1,
 		SolidHorizontalLine = 2,
-		SolidHorizontalGridLineMask = 2,
-		DashedHorizontalGridLineMask = 8,
-		Vertical = 1,
-		Horizontal = 2,
+		DashedHorizontalGridLine = 8,
 	}
 
 	[Flags]
