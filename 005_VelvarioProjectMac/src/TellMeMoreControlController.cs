@@ -421,7 +421,7 @@ namespace Velvario.ProjectMac
             }
 
             {
-                //Fix for #8268: TellMe More pops above the screen when Ribbon is minimized
+                // Keeps Tell Me More from popping above the screen when the ribbon is minimized
                 _tellMeCustomView.Frame = new CGRect(new CGPoint(xPos, yPos), _tellMeCustomView.Frame.Size);
             }
 

@@ -320,7 +320,7 @@ namespace ValdeTra.Mpp {
             return _remaining_hours;
         }
 
-        public int GetMinutesTillDayEnd(DateTime _date) { // for ScheduleStats SFC-1220
+        public int GetMinutesTillDayEnd(DateTime _date) { // for ScheduleStats
             if (isWorkingDate(_date) == false) { // no hours remaining
                 return 0;
             }
@@ -347,7 +347,7 @@ namespace ValdeTra.Mpp {
             return _remaining_minutes;
         }
 
-        public int GetMinutesTillDayBegins(DateTime _date) { // for ScheduleStats SFC-1220
+        public int GetMinutesTillDayBegins(DateTime _date) { // for ScheduleStats
             if (isWorkingDate(_date) == false) { // no hours remaining
                 return 0;
             }

@@ -1596,7 +1596,7 @@ namespace ValdeTra.Mpp
 
                     Timescale.TopTier.UseFiscalYear = Timescale.MiddleTier.UseFiscalYear = Timescale.BottomTier.UseFiscalYear = true;
 
-                    // #refer TMS-349, ie if you change back to project zoom then select the timeline zoom and save
+                    // As when you change back to project zoom, then select the timeline zoom and save
 
                     Timescale.Show = (int)TimescaleValues.ShowOptions.Middle_Bottom;
 
@@ -2421,11 +2421,11 @@ namespace ValdeTra.Mpp
             mFile.CalculateProject();
         }
 
-        // Filter duplicate/excess tasks refer TMS-535
+        // Filter duplicate/excess tasks
         private static ICollection<Task> FilterChildrenFromTasksList(ICollection<Task> tasks)
         {
             // With one task or none there is nothing to filter.
-            if (tasks.Count <=1)//TMS 624 Indent/outdent: Indent the subtask and then click on outdent action after selecting the subtask
+            if (tasks.Count <=1)//Indent/outdent: Indent the subtask and then click on outdent action after selecting the subtask
                 return tasks;
             var tasksClone = new HashSet<Task>(tasks);
             ICollection<Task> result = new HashSet<Task>();
@@ -2515,7 +2515,7 @@ namespace ValdeTra.Mpp
         }
 
         /// <summary>
-        /// Kanban TFS-187. This function is used when
+        /// Kanban. This function is used when
         /// demoting tasks after indent and outdent. If such action 
         /// results in parent task becoming the successor or the
         /// predecessor of it's child, this function removes
