@@ -565,10 +565,10 @@ namespace Velvario.ProjectMac
         {
             running = true;
             session = NSApplication.SharedApplication.BeginModalSession(Window);
-            int result = (int)NSApplication.NSModalResponseContinue;
+            int result = (int)NSModalResponse.Continue;
             // The loop keeps running until the window closes and also while the session reports
             // Continue, pumping the run loop between modal session steps.
-            while ((running) || (result == (int)NSApplication.NSModalResponseContinue))
+            while ((running) || (result == (int)NSModalResponse.Continue))
             {
                 result = (int)NSApplication.SharedApplication.RunModalSession(session);
                 NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

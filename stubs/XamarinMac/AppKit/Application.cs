@@ -82,8 +82,6 @@ namespace AppKit
 	[Register ("NSApplication", true)]
 	public class NSApplication : NSResponder
 	{
-		public const long NSModalResponseContinue = -1002;
-
 		readonly Stack<NSModalSession> modalSessions = new Stack<NSModalSession> ();
 		nint nextSession;
 		bool terminated;
@@ -261,7 +259,7 @@ namespace AppKit
 
 		public nint BeginModalSession (NSWindow theWindow)
 		{
-			var session = new NSModalSession { Id = ++nextSession, Window = theWindow, Code = (nint) NSModalResponseContinue };
+			var session = new NSModalSession { Id = ++nextSession, Window = theWindow, Code = (nint) (long) NSModalResponse.Continue };
 			theWindow?.MakeKeyAndOrderFront (this);
 			modalSessions.Push (session);
 			return session.Id;
@@ -272,7 +270,7 @@ namespace AppKit
 			Poll ();
 			MainLoop.RunOnce ();
 			var running = modalSessions.FirstOrDefault (s => s.Id == session);
-			return running == null || running.Stopped ? running?.Code ?? (nint) (long) NSRunResponse.Aborted : (nint) NSModalResponseContinue;
+			return running == null || running.Stopped ? running?.Code ?? (nint) (long) NSRunResponse.Aborted : (nint) (long) NSModalResponse.Continue;
 		}
 
 		public void EndModalSession (nint session)

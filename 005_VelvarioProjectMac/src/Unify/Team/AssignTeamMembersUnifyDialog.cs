@@ -472,9 +472,9 @@ namespace Velvario.ProjectMac.Unify.Team
 
 			session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-			nint code = (nint)NSApplication.NSModalResponseContinue;
+			nint code = (nint)(long)NSModalResponse.Continue;
 
-			while (running && code == (nint)NSApplication.NSModalResponseContinue)
+			while (running && code == (nint)(long)NSModalResponse.Continue)
 			{
 				code = (nint)NSApplication.SharedApplication.RunModalSession(session);
 				// Blocks until a run loop source fires, so each event gets one pass of
