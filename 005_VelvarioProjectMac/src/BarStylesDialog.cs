@@ -97,13 +97,12 @@ namespace Velvario.ProjectMac
             }
             running = true;
             session = NSApplication.SharedApplication.BeginModalSession(Window);
-            // -1002 is the AppKit response meaning the modal session should continue. The loop
-            // also ends once running is cleared when the window closes.
-            int result = -1002;
+            // The loop also ends once running is cleared when the window closes.
+            int result = (int)NSModalResponse.Continue;
 
             // If the application starts the termination process,
             // stop the modal session
-            while (running && result == -1002)
+            while (running && result == (int)NSModalResponse.Continue)
             {
                 result = (int)NSApplication.SharedApplication.RunModalSession(session);
                 NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

@@ -66,12 +66,12 @@ namespace Velvario.ProjectMac
 		public void showDialog ()
 		{
 			running = true;
-			// RunModalSession returns NSModalResponse.Continue (-1002) while the session is still
+			// RunModalSession returns NSModalResponse.Continue while the session is still
 			// active; any other value ends the loop. WindowWillClose clears running, which also
 			// ends it.
 			session = NSApplication.SharedApplication.BeginModalSession (Window);
-			int result = -1002;
-			while (running && result == -1002) {
+			int result = (int)NSModalResponse.Continue;
+			while (running && result == (int)NSModalResponse.Continue) {
 				result = (int)NSApplication.SharedApplication.RunModalSession (session);
 				// Each pass blocks until the run loop handles an input source, so the loop does
 				// not spin. Web view callbacks and main-thread invokes are processed here while

@@ -2216,7 +2216,7 @@ namespace Velvario.ProjectMac
 
         /// <summary>
         /// Runs the window as a modal session, not with RunModalForWindow. The loop keeps pumping
-        /// while RunModalSession returns -1002, the AppKit "continues" response. It also stops when
+        /// while RunModalSession returns Continue. It also stops when
         /// WindowWillClose clears _running, so closing the window is the only normal exit. If the
         /// rights check fails, nothing is shown and the call returns at once.
         /// </summary>
@@ -2228,12 +2228,12 @@ namespace Velvario.ProjectMac
 
             _session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            var result = -1002;
+            var result = (int)NSModalResponse.Continue;
 
             // Both conditions are needed. _running ends the loop when the window closes from code,
             // through OK, Cancel or the protect buttons. The result check ends it when AppKit
             // stops the session itself.
-            while (_running && result == -1002)
+            while (_running && result == (int)NSModalResponse.Continue)
             {
                 result = (int)NSApplication.SharedApplication.RunModalSession(_session);
                 // Runs the current run loop so that timers and other sources are served between

@@ -47,11 +47,9 @@ namespace Velvario.ProjectMac
 			// Runs its own modal session loop, rather than RunModal, so the web view keeps loading
 			// while the dialog blocks the caller.
 			session = NSApplication.SharedApplication.BeginModalSession(Window);
-			// The value matches NSRunContinuesResponse, which RunModalSession returns while the
-			// session should keep going.
-			int exitCode = -1002;
+			int exitCode = (int)NSModalResponse.Continue;
 
-			while (running && (exitCode == -1002))
+			while (running && (exitCode == (int)NSModalResponse.Continue))
 			{
 				exitCode = (int)(nint)NSApplication.SharedApplication.RunModalSession(session);
 				NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

@@ -207,12 +207,11 @@ namespace Velvario.ProjectMac.Dialogs
             _session = NSApplication.SharedApplication.BeginModalSession(Window);
 
             _windowIsShowing = true;
-            // -1002 matches NSRunResponse continues, so the loop keeps pumping the modal session
-            // until the window stops or closes the session.
-            int result = -1002;
+            // The loop keeps pumping the modal session until the window stops or closes the session.
+            int result = (int)NSModalResponse.Continue;
             // Close and WindowWillClose clear _running, which is the other way out of this loop
             // besides a non-continue session result.
-            while (_running && result == -1002)
+            while (_running && result == (int)NSModalResponse.Continue)
             {
                 result = (int)NSApplication.SharedApplication.RunModalSession(_session);
                 // Runs the default run loop until an event source fires, so web view callbacks and

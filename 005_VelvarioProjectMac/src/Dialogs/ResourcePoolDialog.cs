@@ -256,10 +256,9 @@ namespace Velvario.ProjectMac.Dialogs {
 		public void ShowDialog () {
 			_running = true;
 			_session = NSApplication.SharedApplication.BeginModalSession (Window);
-			// -1002 is the value this loop treats as "session still running"; any other return
-			// from RunModalSession ends it.
-			nint response = -1002;
-			while (_running && response == -1002) {
+			// Any other return from RunModalSession ends the loop.
+			nint response = (int)NSModalResponse.Continue;
+			while (_running && response == (int)NSModalResponse.Continue) {
 				response = NSApplication.SharedApplication.RunModalSession (_session);
 				// Blocks until a run-loop event arrives, so the loop does not spin while idle.
 				NSRunLoop.Current.RunUntil (NSRunLoopMode.Default, NSDate.DistantFuture);

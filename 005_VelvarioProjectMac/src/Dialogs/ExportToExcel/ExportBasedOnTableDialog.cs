@@ -120,10 +120,10 @@ namespace Velvario.ProjectMac.Dialogs.ExportToExcel
             running = true;
             session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            nint result = unchecked((nint)(-1002));
+            nint result = (int)NSModalResponse.Continue;
             // Leaves once WindowWillClose clears running or RunModalSession returns anything other
-            // than -1002.
-            while (running && result == (nint)(-1002))
+            // than Continue.
+            while (running && result == (int)NSModalResponse.Continue)
             {
                 result = NSApplication.SharedApplication.RunModalSession(session);
                 // Waits for one input source per pass rather than spinning.

@@ -190,10 +190,10 @@ namespace Velvario.ProjectMac.Dialogs.ExportToMyCalendar
             _running = true;
             _session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            nint result = unchecked((nint)(-1002));
-            // The loop runs while _running is true and RunModalSession keeps returning -1002. Any
+            nint result = (int)NSModalResponse.Continue;
+            // The loop runs while _running is true and RunModalSession keeps returning Continue. Any
             // other response, or WindowWillClose, ends it.
-            while (_running && result == (nint)(-1002))
+            while (_running && result == (int)NSModalResponse.Continue)
             {
                 result = NSApplication.SharedApplication.RunModalSession(_session);
                 // Blocks until one input source is handled, so each pass waits for an event

@@ -101,17 +101,17 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
         }
 
         /// <summary>
-        /// Runs its own modal session loop. -1002 is the value RunModalSession returns while the
-        /// session is still running, so the loop exits once StopModal from WindowWillClose ends it.
+        /// Runs its own modal session loop, which exits once StopModal from WindowWillClose ends the
+        /// session.
         /// </summary>
         public void ShowDialog()
         {
             m_Running = true;
             m_Session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            var response = -1002;
+            var response = (int)NSModalResponse.Continue;
             Window.Center();
-            while (m_Running && response == -1002)
+            while (m_Running && response == (int)NSModalResponse.Continue)
             {
                 response = (int)NSApplication.SharedApplication.RunModalSession(m_Session);
                 NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

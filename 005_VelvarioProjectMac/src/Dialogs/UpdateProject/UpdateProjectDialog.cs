@@ -317,9 +317,9 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
             m_Running = true;
             m_Session = NSApplication.SharedApplication.BeginModalSession(Window);
 
-            var response = -1002;
+            var response = (int)NSModalResponse.Continue;
             Window.Center();
-            while (m_Running && response == -1002)
+            while (m_Running && response == (int)NSModalResponse.Continue)
             {
                 response = (int)NSApplication.SharedApplication.RunModalSession(m_Session);
                 NSRunLoop.Current.RunUntil(NSRunLoopMode.Default, NSDate.DistantFuture);

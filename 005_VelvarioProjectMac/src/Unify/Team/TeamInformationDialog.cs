@@ -386,12 +386,12 @@ namespace Velvario.ProjectMac.Unify.Team
 
             session = NSApplication.SharedApplication.BeginModalSession (Window);
 
-            nint value = -1002; //NSModalResponseContinue
+            nint value = (int)NSModalResponse.Continue;
 
             // The loop keeps pumping while the window is open, and also while the last session
-            // result was NSModalResponseContinue (-1002), so one more pass runs after the close
+            // result was NSModalResponseContinue, so one more pass runs after the close
             // before the session is ended.
-            while (running || value == -1002)
+            while (running || value == (int)NSModalResponse.Continue)
             {
                 value = (int)NSApplication.SharedApplication.RunModalSession (session);
 
