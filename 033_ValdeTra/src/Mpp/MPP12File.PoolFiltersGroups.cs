@@ -68,7 +68,7 @@ internal partial class MPP12File
                 fixedData = (DocumentEntry)assnDir.getEntry("FixedData");
                 fixedDataData = new FixedData(142, new DocumentInputStream(fixedData));
                 varMeta = (DocumentEntry)assnDir.getEntry("VarMeta");
-                varMetaData = new VarMeta(new DocumentInputStream(varMeta), ASSIGNMENT_START);
+                varMetaData = new VarMeta(new DocumentInputStream(varMeta), 12);
                 varData = (DocumentEntry)assnDir.getEntry("Var2Data");
                 varData2 = new Var2Data(varMetaData, new DocumentInputStream(varData));
                 tasksNotFound = fixedDataData.ItemCount;
@@ -320,7 +320,7 @@ internal partial class MPP12File
             int filterid = -2;
 
             dir = (DirectoryEntry)projectDir.getEntry("CEdl");
-            meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), ASSIGNMENT_START);
+            meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), 12);
             var = new Var2Data(meta, new DocumentInputStream((DocumentEntry)dir.getEntry("Var2Data")));
 
             FixedMeta fm = new FixedMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("FixedMeta")), 10, true);
@@ -333,10 +333,10 @@ internal partial class MPP12File
                 data = d.getByteArrayValue(matches);
                 if (data.Length > 129)
                 {
-                    int foo = MPPUtility.getByte(data, 128);
-                    if (foo > 0)
+                    int defaultFilterId = MPPUtility.getByte(data, 128);
+                    if (defaultFilterId > 0)
                     {
-                        filterid = foo;
+                        filterid = defaultFilterId;
                         fixFilterString = true;
                         break;
                     }
@@ -359,8 +359,8 @@ internal partial class MPP12File
 
                 data = (byte[])var.m_map.GetByIndex(j);
                 aList = new SortedList();
-                offset = ASSIGNMENT_FINISH;
-                while (offset < data.Length - ASSIGNMENT_START)
+                offset = 16;
+                while (offset < data.Length - 12)
                 {
                     size = MPPUtility.getInt(data, offset);
                     id = MPPUtility.getInt(data, offset + 4);
@@ -371,7 +371,7 @@ internal partial class MPP12File
                         size++;
                     }
 
-                    size += ASSIGNMENT_START;
+                    size += 12;
                     if ((offset + size) > data.Length)
                     {
                         break;
@@ -388,14 +388,14 @@ internal partial class MPP12File
                     file.DefaultVisibleItems = new ArrayList();
                     array = (byte[])aList[641728565];
                     int offsetSize = MPPUtility.getInt(array);
-                    int count = (offsetSize - ASSIGNMENT_START) / 4;
+                    int count = (offsetSize - 12) / 4;
 
                     if (array.Length >= offsetSize)
                     {
                         if (count > 0)
                         {
                             for (matches = 0; matches < count; matches++)
-                                file.DefaultVisibleItems.Add(MPPUtility.getInt(array, ASSIGNMENT_START + (matches * 4)));
+                                file.DefaultVisibleItems.Add(MPPUtility.getInt(array, 12 + (matches * 4)));
                         }
                     }
                 }
@@ -404,7 +404,7 @@ internal partial class MPP12File
                 {
                     array = (byte[])aList[641728536];
 
-                    NAME = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(array, ASSIGNMENT_START));
+                    NAME = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(array, 12));
                     if (found)
                     {
                         if (file.Views.ContainsKey(NAME))
@@ -440,7 +440,7 @@ internal partial class MPP12File
         dir = (DirectoryEntry)projectDir.getEntry("CFilter");
         var fm = new FixedMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("FixedMeta")), 10);
         var d = new FixedData(230, new DocumentInputStream((DocumentEntry)dir.getEntry("FixedData")));
-        var meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), ASSIGNMENT_START);
+        var meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), 12);
         var var = new Var2Data(meta, new DocumentInputStream((DocumentEntry)dir.getEntry("Var2Data")));
 
         for (matches = 0; matches < d.ItemCount; matches++)
@@ -453,7 +453,7 @@ internal partial class MPP12File
                 continue;
             }
 
-            if (data.Length >= ASSIGNMENT_ACTUAL_COST)
+            if (data.Length >= 110)
             {
                 if ((array[8] & 23) == 23)
                 {
@@ -473,7 +473,7 @@ internal partial class MPP12File
                 }
             }
         }
-        offset = ASSIGNMENT_RESUME_DATE;
+        offset = 20;
         size = 80;
         for (j = 0; j < var.m_map.Count; j++)
         {
@@ -705,7 +705,7 @@ internal partial class MPP12File
         dir = (DirectoryEntry)projectDir.getEntry("CGrouping");
         var fm = new FixedMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("FixedMeta")), 10);
         var d = new FixedData(230, new DocumentInputStream((DocumentEntry)dir.getEntry("FixedData")));
-        var meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), ASSIGNMENT_START);
+        var meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), 12);
         var var = new Var2Data(meta, new DocumentInputStream((DocumentEntry)dir.getEntry("Var2Data")));
 
         for (matches = 0; matches < d.ItemCount; matches++)
@@ -718,7 +718,7 @@ internal partial class MPP12File
                 continue;
             }
 
-            if (data.Length >= ASSIGNMENT_ACTUAL_COST)
+            if (data.Length >= 110)
             {
                 if ((array[8] & 23) == 23)
                 {
@@ -816,7 +816,7 @@ internal partial class MPP12File
             SortedList aList = new SortedList();
 
             dir = (DirectoryEntry)projectDir.getEntry("CReport");
-            meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), ASSIGNMENT_START);
+            meta = new VarMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("VarMeta")), 12);
             var = new Var2Data(meta, new DocumentInputStream((DocumentEntry)dir.getEntry("Var2Data")));
 
             FixedMeta fm = new FixedMeta(new DocumentInputStream((DocumentEntry)dir.getEntry("FixedMeta")), 10, true);
