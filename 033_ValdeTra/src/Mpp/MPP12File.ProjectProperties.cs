@@ -68,7 +68,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 120: {
-                                    id = ASSIGNMENT_UNITS;
+                                    id = 54;
                                     break;
                                 }
 
@@ -108,7 +108,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 128: {
-                                    id = ASSIGNMENT_ACTUAL_WORK;
+                                    id = 70;
                                     break;
                                 }
 
@@ -148,7 +148,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 136: {
-                                    id = ASSIGNMENT_WORK;
+                                    id = 62;
                                     break;
                                 }
 
@@ -708,7 +708,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 288: {
-                                    id = MINIMUM_EXPECTED_TASK_SIZE;
+                                    id = 264;
                                     break;
                                 }
                             }
@@ -763,7 +763,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 57: {
-                                    id = DURATION_CONFIRMED_MASK;
+                                    id = 32;
                                     break;
                                 }
 
@@ -893,7 +893,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 83: {
-                                    id = ASSIGNMENT_COST;
+                                    id = 102;
                                     break;
                                 }
 
@@ -928,7 +928,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 96: {
-                                    id = ASSIGNMENT_ACTUAL_COST;
+                                    id = 110;
                                     break;
                                 }
 
@@ -1098,7 +1098,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 124: {
-                                    id = ASSIGNMENT_REMAINING_COST;
+                                    id = 118;
                                     break;
                                 }
 
@@ -1288,7 +1288,7 @@ namespace ValdeTra.Mpp {
                                 }
 
                                 case 175: {
-                                    id = ASSIGNMENT_BASELINE_COST;
+                                    id = 126;
                                     break;
                                 }
 
@@ -1478,13 +1478,13 @@ namespace ValdeTra.Mpp {
                         int calc = MPPUtility.getByte(entryData, 2);
 
                         // The flag tests run in order and later ones win. With both the
-                        // ASSIGNMENT_FINISH and DURATION_CONFIRMED_MASK bits set, CustomAttribute
+                        // 0x10 and 0x20 bits set, CustomAttribute
                         // ends as ValueList. With both 0x40 and 0x80 set, Calculation ends as
                         // UseFormula. A clear bit leaves whatever value the field already had.
-                        if ((attribute & ASSIGNMENT_FINISH) != 0) {
+                        if ((attribute & 0x10) != 0) {
                             field.CustomAttribute = CustomField.CustomAttributes.Formula;
                         }
-                        if ((attribute & DURATION_CONFIRMED_MASK) != 0) {
+                        if ((attribute & 0x20) != 0) {
                             field.CustomAttribute = CustomField.CustomAttributes.ValueList;
                         }
                         if ((attribute & 0x40) != 0) {
@@ -1632,14 +1632,14 @@ namespace ValdeTra.Mpp {
                 if (props12.m_map.ContainsKey(Props.OUTLINE_MASK)) {
                     OutlineCode.MaskCode code = null;
                     byte[] outlineCodeData = (byte[])props12.m_map[Props.OUTLINE_MASK];
-                    // Parsing starts at offset ASSIGNMENT_FINISH. When the int there equals
-                    // -16777216, a further ASSIGNMENT_RESUME_DATE bytes are skipped before the
+                    // Parsing starts at offset 16. When the int there equals
+                    // -16777216, a further 20 bytes are skipped before the
                     // usual 4-byte step.
-                    int offset = ASSIGNMENT_FINISH;
+                    int offset = 16;
 
                     int length = MPPUtility.getInt(outlineCodeData, offset);
                     if (length == -16777216) {
-                        offset += ASSIGNMENT_RESUME_DATE;
+                        offset += 20;
                     }
                     offset += 4;
 
@@ -1654,7 +1654,7 @@ namespace ValdeTra.Mpp {
                     offset += 4;
 
                     // Each level record is a short sequence, a short length and a UTF-16 separator
-                    // starting 4 bytes in. Records are ASSIGNMENT_START bytes apart. Level is
+                    // starting 4 bytes in. Records are 12 bytes apart. Level is
                     // 1-based while the MaskTable key is 0-based, so level 1 is stored under key
                     // 0.
                     for (int loop1 = 0; loop1 < length; loop1++) {
@@ -1664,7 +1664,7 @@ namespace ValdeTra.Mpp {
                         code.Length = MPPUtility.getShort(outlineCodeData, offset + 2);
                         code.Separator = MPPUtility.getUnicodeString(outlineCodeData, offset + 4);
                         file.Outline_Code.MaskTable.Add(loop1, code);
-                        offset += ASSIGNMENT_START;
+                        offset += 12;
                     }
 
                     // This runs only after every level has been added to the mask table.
