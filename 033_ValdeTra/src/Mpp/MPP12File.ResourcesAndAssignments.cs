@@ -144,7 +144,7 @@ namespace ValdeTra.Mpp
             }
 
             int splitCount = MPPUtility.getShort(data, 0);
-            int offset = ASSIGNMENT_FINISH;
+            int offset = 16;
 
             for (int loop = 0; loop < splitCount; loop++)
             {
@@ -156,7 +156,7 @@ namespace ValdeTra.Mpp
                     file.BaselineTaskSplits.Add(new MPXTaskSplit(taskId, start, finish));
                 }
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
             }
         }
 
@@ -166,30 +166,30 @@ namespace ValdeTra.Mpp
             {
                 Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String hyperlink = MPPUtility.getUnicodeString(data, offset);
                 offset += (hyperlink.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String address = MPPUtility.getUnicodeString(data, offset);
                 offset += (address.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String subaddress = MPPUtility.getUnicodeString(data, offset);
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) != 1)
+                if (MPPUtility.getByte(data, 16) != 1)
                 {
                     task.Hyperlink = hyperlink;
                     task.HyperlinkAddress = address;
                     task.HyperlinkSubAddress = subaddress;
                 }
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) == 1)
+                if (MPPUtility.getByte(data, 16) == 1)
                 {
                     task.Hyperlink = address;
                     task.HyperlinkAddress = hyperlink;
@@ -214,30 +214,30 @@ namespace ValdeTra.Mpp
             {
                 Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String hyperlink = MPPUtility.getUnicodeString(data, offset);
                 offset += (hyperlink.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String address = MPPUtility.getUnicodeString(data, offset);
                 offset += (address.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String subaddress = MPPUtility.getUnicodeString(data, offset);
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) != 1)
+                if (MPPUtility.getByte(data, 16) != 1)
                 {
                     resource.Hyperlink = hyperlink;
                     resource.HyperlinkAddress = address;
                     resource.HyperlinkSubAddress = subaddress;
                 }
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) == 1)
+                if (MPPUtility.getByte(data, 16) == 1)
                 {
                     resource.Hyperlink = address;
                     resource.HyperlinkAddress = hyperlink;
@@ -593,20 +593,20 @@ namespace ValdeTra.Mpp
             if (past != null && past.Length >= 2)
             {
                 itemCount = MPPUtility.getShort(past, 0);
-                itemOffset = ASSIGNMENT_BASELINE_START;
+                itemOffset = 36;
 
                 for (int loop = 0; loop < itemCount; loop++)
                 {
-                    if (itemOffset < 0 || itemOffset + 8 > past.Length || itemOffset + ASSIGNMENT_FINISH + 4 > past.Length)
+                    if (itemOffset < 0 || itemOffset + 8 > past.Length || itemOffset + 16 + 4 > past.Length)
                     {
                         break;
                     }
 
-                    tpFinishWorkNumeric = MPPUtility.getInt(past, itemOffset + ASSIGNMENT_FINISH) / 80;
+                    tpFinishWorkNumeric = MPPUtility.getInt(past, itemOffset + 16) / 80;
 
                     if (tpFinishWorkNumeric == tpStartWorkNumeric)
                     {
-                        itemOffset += ASSIGNMENT_RESUME_DATE;
+                        itemOffset += 20;
                         continue;
                     }
 
@@ -641,7 +641,7 @@ namespace ValdeTra.Mpp
 
                     tpPreviousTotalWork = tpTotalWork;
                     tpStartWorkNumeric = tpFinishWorkNumeric;
-                    itemOffset += ASSIGNMENT_RESUME_DATE;
+                    itemOffset += 20;
                 }
             }
 
@@ -666,7 +666,7 @@ namespace ValdeTra.Mpp
 
                 if (tpFinishWorkNumeric != 0)
                 {
-                    tpTotalWork = (int)(MPPUtility.getDouble(data, ASSIGNMENT_FINISH) / 1000.0);
+                    tpTotalWork = (int)(MPPUtility.getDouble(data, 16) / 1000.0);
                     tpValueWork = (double)(tpTotalWork) / (double)(tpFinishWorkNumeric);
 
                     if (tpValueWork != 0.0)
@@ -683,7 +683,7 @@ namespace ValdeTra.Mpp
                 tpStartWork = resumeDate;
                 tpFinishWork = resumeDate;
 
-                itemOffset = ASSIGNMENT_STOP_DATE;
+                itemOffset = 44;
                 tpPreviousTotalWork = 0;
                 tpStartWorkNumeric = 0;
                 for (int loop = 0; loop < itemCount; loop++)
