@@ -28,7 +28,7 @@ namespace ValdeTra.Mpp
             }
             FixedMeta fmeta = legacyTableMeta ? fmetaLegacy : fmeta2010;
             FixedData fdata = new FixedData(fmeta, new DocumentInputStream((DocumentEntry)table_dir.getEntry("FixedData")));
-            VarMeta vmeta = new VarMeta(new DocumentInputStream((DocumentEntry)table_dir.getEntry("VarMeta")), ASSIGNMENT_START);
+            VarMeta vmeta = new VarMeta(new DocumentInputStream((DocumentEntry)table_dir.getEntry("VarMeta")), 12);
             Var2Data vdata = new Var2Data(vmeta, new DocumentInputStream((DocumentEntry)table_dir.getEntry("Var2Data")));
             byte[] fixedData;
             byte[] data;
@@ -178,9 +178,9 @@ namespace ValdeTra.Mpp
                     }
                 }
                 // Header wrapping shares the title alignment byte and uses bit 0x10.
-                column.HeaderWrapping = ((MPPUtility.getByte(data, pos + 8) & ASSIGNMENT_FINISH) != 0);
+                column.HeaderWrapping = ((MPPUtility.getByte(data, pos + 8) & 0x10) != 0);
                 table.addColumn(column);
-                pos += ASSIGNMENT_START;
+                pos += 12;
             }
         }
 
