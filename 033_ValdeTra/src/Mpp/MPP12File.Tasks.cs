@@ -147,7 +147,7 @@ namespace ValdeTra.Mpp
 						MPP14File.processTask14(mFile, mpxjTask, data, null, metaData, null, varData, uniqueID);
 						// The parent UID is stored for linking after the loop, because the parent
 						// may not have been read yet.
-						int parentTaskID = MPPUtility.getShort(data, (ASSIGNMENT_BASELINE_START)); // Parent
+						int parentTaskID = MPPUtility.getShort(data, 36); // Parent
 						outlineHash.Add(uniqueID, parentTaskID);
 						mFile.IsFrom2010 = true;
 					}
@@ -242,7 +242,7 @@ namespace ValdeTra.Mpp
 						mpxjTask.BCWP = mpxjTask.ACWP; //Earned
 						mpxjTask.BCWS = mpxjTask.ACWP; //Budgeted
 						mpxjTask.BookingType = new MPPBookingType(mFile, MPPBookingTypeEnum.PROPOSED);
-						mpxjTask.Collapsed = ((metaData[ASSIGNMENT_START] & 2) != 0);
+						mpxjTask.Collapsed = ((metaData[12] & 2) != 0);
 						mpxjTask.Confirmed = new MPPBool(mFile, false);
 						mpxjTask.ConstraintDate = new MPPDate(mFile, MPPUtility.getTimestamp(data, 112));
 						mpxjTask.ConstraintType = new MPPConstraintType(mFile, MPPUtility.getShort(data, 80));
@@ -337,7 +337,7 @@ namespace ValdeTra.Mpp
 						mpxjTask.EarlyFinish = new MPPDate(mFile, MPPUtility.getTimestamp(data, 8));
 						mpxjTask.EarlyStart = new MPPDate(mFile, MPPUtility.getTimestamp(data, 148));
 						mpxjTask.EarnedValueMethod = new MPPEarnedValueMethod(mFile, MPPEarnedValueMethodEnum.PERCENT_COMPLETE);
-						mpxjTask.EffortDriven = new MPPBool(mFile, (metaData[11] & ASSIGNMENT_FINISH) != 0);
+						mpxjTask.EffortDriven = new MPPBool(mFile, (metaData[11] & 0x10) != 0);
 						mpxjTask.ExternalTask_ID = varData.getInt(uniqueID, TASK_EXTERNAL_ID);
 						// The external UID is taken from the low 22 bits, and the external project
 						// number from bits 22 and up, minus 1. A stored 0x00C00005 gives UID 5 and
@@ -359,11 +359,11 @@ namespace ValdeTra.Mpp
 						mpxjTask.ExternalPredecessor = new MPPBool(mFile, false);
 						mpxjTask.ExternalSuccessor = new MPPBool(mFile, false);
 						mpxjTask.Finish = new MPPDate(mFile, MPPUtility.getTimestamp(data, 92));
-						mpxjTask.FinishSlack = new MPPDuration(mFile, MPPUtility.getInt(data, DURATION_CONFIRMED_MASK), MPPUtility.getShort(data, 64));
+						mpxjTask.FinishSlack = new MPPDuration(mFile, MPPUtility.getInt(data, 32), MPPUtility.getShort(data, 64));
 						mpxjTask.Finish1 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 53, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Finish2 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 56, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Finish3 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 59, mFile.Outline_Code.LookupTableValues)));
-						mpxjTask.Finish4 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, ASSIGNMENT_WORK, mFile.Outline_Code.LookupTableValues)));
+						mpxjTask.Finish4 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 62, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Finish5 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 65, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Finish6 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 283, mFile.Outline_Code.LookupTableValues)));
 						mpxjTask.Finish7 = new MPPDate(mFile, MPPUtility.getTimestamp(varData.getArray(uniqueID, 285, mFile.Outline_Code.LookupTableValues)));
@@ -373,41 +373,41 @@ namespace ValdeTra.Mpp
 
 						mpxjTask.FixedCost = new MPPCost(mFile, MPPUtility.getDouble(data, 208));
 						mpxjTask.FixedCostAccrual = new MPPAccrueType(MPPUtility.getShort(data, 128));
-						mpxjTask.Flag1 = new MPPBool(mFile, (metaData[37] & DURATION_CONFIRMED_MASK) != 0);
+						mpxjTask.Flag1 = new MPPBool(mFile, (metaData[37] & 0x20) != 0);
 						mpxjTask.Flag2 = new MPPBool(mFile, (metaData[37] & 0x40 /*64*/) != 0);
 						mpxjTask.Flag3 = new MPPBool(mFile, (metaData[37] & 0x80 /*128*/) != 0);
 						mpxjTask.Flag4 = new MPPBool(mFile, (metaData[38] & 0x01 /*1*/) != 0);
 						mpxjTask.Flag5 = new MPPBool(mFile, (metaData[38] & 0x02 /*2*/) != 0);
 						mpxjTask.Flag6 = new MPPBool(mFile, (metaData[38] & 0x04 /*4*/) != 0);
 						mpxjTask.Flag7 = new MPPBool(mFile, (metaData[38] & 0x08 /*8*/) != 0);
-						mpxjTask.Flag8 = new MPPBool(mFile, (metaData[38] & ASSIGNMENT_FINISH /*16*/) != 0);
-						mpxjTask.Flag9 = new MPPBool(mFile, (metaData[38] & DURATION_CONFIRMED_MASK /*32*/) != 0);
+						mpxjTask.Flag8 = new MPPBool(mFile, (metaData[38] & 0x10 /*16*/) != 0);
+						mpxjTask.Flag9 = new MPPBool(mFile, (metaData[38] & 0x20 /*32*/) != 0);
 						mpxjTask.Flag10 = new MPPBool(mFile, (metaData[38] & 0x40 /*64*/) != 0);
 						mpxjTask.Flag11 = new MPPBool(mFile, (metaData[38] & 0x80 /*128*/) != 0);
 						mpxjTask.Flag12 = new MPPBool(mFile, (metaData[39] & 0x01 /*1*/) != 0);
 						mpxjTask.Flag13 = new MPPBool(mFile, (metaData[39] & 0x02 /*2*/) != 0);
 						mpxjTask.Flag14 = new MPPBool(mFile, (metaData[39] & 0x04 /*4*/) != 0);
 						mpxjTask.Flag15 = new MPPBool(mFile, (metaData[39] & 0x08 /*8*/) != 0);
-						mpxjTask.Flag16 = new MPPBool(mFile, (metaData[39] & ASSIGNMENT_FINISH/*16*/) != 0);
-						mpxjTask.Flag17 = new MPPBool(mFile, (metaData[39] & DURATION_CONFIRMED_MASK/*32*/) != 0);
+						mpxjTask.Flag16 = new MPPBool(mFile, (metaData[39] & 0x10/*16*/) != 0);
+						mpxjTask.Flag17 = new MPPBool(mFile, (metaData[39] & 0x20/*32*/) != 0);
 						mpxjTask.Flag18 = new MPPBool(mFile, (metaData[39] & 0x40/*64*/) != 0);
 						mpxjTask.Flag19 = new MPPBool(mFile, (metaData[39] & 0x80/*128*/) != 0);
-						mpxjTask.Flag20 = new MPPBool(mFile, (metaData[ASSIGNMENT_BASELINE_FINISH] & 0x01 /*1*/) != 0);
+						mpxjTask.Flag20 = new MPPBool(mFile, (metaData[40] & 0x01 /*1*/) != 0);
 						mpxjTask.FreeSlack = new MPPDuration(mFile, MPPUtility.getInt(data, 24), MPPUtility.getShort(data, 64));
 						mpxjTask.GroupBySummary = new MPPBool(mFile, false);
 						mpxjTask.HideBar = new MPPBool(mFile, (metaData[10] & 0x80) != 0);
 						processHyperlinkData(mpxjTask, varData.getByteArray(uniqueID, 215));
 						mpxjTask.IgnoreResourceCalendar = new MPPBool(mFile, false);
 						mpxjTask.LateFinish = new MPPDate(mFile, MPPUtility.getTimestamp(data, 152));
-						mpxjTask.LateStart = new MPPDate(mFile, MPPUtility.getTimestamp(data, ASSIGNMENT_START));
+						mpxjTask.LateStart = new MPPDate(mFile, MPPUtility.getTimestamp(data, 12));
 						mpxjTask.LevelAssignments = new MPPBool(mFile, (metaData[13] & 4) != 0);
 						mpxjTask.LevelingCanSplit = new MPPBool(mFile, (metaData[13] & 2) != 0);
 						// The stored leveling delay is divided by 3 before it is kept, so a stored
 						// 1440 becomes 480.
-						mpxjTask.LevelingDelay = new MPPDuration(mFile, ((decimal)(MPPUtility.getInt(data, 82)) / 3), MPPUtility.getShort(data, ASSIGNMENT_REMAINING_WORK));
+						mpxjTask.LevelingDelay = new MPPDuration(mFile, ((decimal)(MPPUtility.getInt(data, 82)) / 3), MPPUtility.getShort(data, 86));
 						mpxjTask.LinkedFields = new MPPBool(mFile, false);
 						mpxjTask.Marked = new MPPBool(mFile, (metaData[9] & 0x40) != 0);
-						mpxjTask.Milestone = new MPPBool(mFile, (metaData[8] & DURATION_CONFIRMED_MASK) != 0);
+						mpxjTask.Milestone = new MPPBool(mFile, (metaData[8] & 0x20) != 0);
 						mpxjTask.Name = varData.getUnicodeString(uniqueID, 14);
 						mpxjTask.Notes = varData.getString(uniqueID, TASK_RTF_NOTES);
 						if (skipLtv)
@@ -471,12 +471,12 @@ namespace ValdeTra.Mpp
 						mpxjTask.Objects = 0;
 						// OutlineLevelOriginal keeps the level as read, so it can be compared
 						// after the level is changed.
-						mpxjTask.OutlineLevel = MPPUtility.getShort(data, (ASSIGNMENT_BASELINE_FINISH));
+						mpxjTask.OutlineLevel = MPPUtility.getShort(data, 40);
 						mpxjTask.OutlineLevelOriginal = mpxjTask.OutlineLevel;
 						mpxjTask.Overallocated = new MPPBool(mFile, false);
 						mpxjTask.OvertimeCost = new MPPCost(mFile, varData.getDouble(uniqueID, 168));
 						mpxjTask.OvertimeWork = new MPPWork(mFile, 0);
-						int _parent = MPPUtility.getShort(data, (ASSIGNMENT_BASELINE_START)); // Parent
+						int _parent = MPPUtility.getShort(data, 36); // Parent
 						outlineHash.Add(uniqueID, _parent);
 						mpxjTask.PercentComplete = new MPPPercent(mFile, MPPUtility.getShort(data, 122));
 						mpxjTask.PercentWorkComplete = new MPPPercent(mFile, MPPUtility.getShort(data, 124));
@@ -495,12 +495,12 @@ namespace ValdeTra.Mpp
 						if (mpxjTask.Recurring) processRecurringData(mpxjTask, recurringData);
 						mpxjTask.RegularWork = new MPPWork(mFile, 0);
 						mpxjTask.RemainingCost = new MPPCost(mFile, MPPUtility.getDouble(data, 224));
-						mpxjTask.RemainingDuration = new MPPDuration(mFile, MPPUtility.getInt(data, ASSIGNMENT_ACTUAL_WORK), MPPUtility.getShort(data, 64));
+						mpxjTask.RemainingDuration = new MPPDuration(mFile, MPPUtility.getInt(data, 70), MPPUtility.getShort(data, 64));
 						mpxjTask.RemainingOvertimeCost = new MPPCost(mFile, varData.getDouble(uniqueID, 170));
 						mpxjTask.RemainingOvertimeWork = new MPPWork(mFile, varData.getDouble(uniqueID, 165));
 						mpxjTask.RemainingWork = new MPPWork(mFile, MPPUtility.getDouble(data, 192));
 						mpxjTask.ResponsePending = new MPPBool(mFile, false);
-						mpxjTask.Resume = new MPPDate(mFile, MPPUtility.getTimestamp(data, ASSIGNMENT_RESUME_DATE));
+						mpxjTask.Resume = new MPPDate(mFile, MPPUtility.getTimestamp(data, 20));
 						mpxjTask.Rollup = new MPPBool(mFile, (metaData[10] & 0x08) != 0);
 						mpxjTask.SPI = new MPPNumber(mFile, mpxjTask.BCWS.Cost != 0 ? mpxjTask.BCWP.Cost / mpxjTask.BCWS.Cost : 0);  //Schedule performance index (SPI)         
 						mpxjTask.Start = new MPPDate(mFile, MPPUtility.getTimestamp(data, 88));
@@ -532,7 +532,7 @@ namespace ValdeTra.Mpp
 							if (tmpDate >= tmpProjectStatusDate) mpxjTask.Status.StatusType = MPPStatusTypeEnum.ON_SCHEDULE;
 							else mpxjTask.Status.StatusType = MPPStatusTypeEnum.LATE;
 						}
-						mpxjTask.Stop = new MPPDate(mFile, MPPUtility.getTimestamp(data, ASSIGNMENT_FINISH));
+						mpxjTask.Stop = new MPPDate(mFile, MPPUtility.getTimestamp(data, 16));
 						mpxjTask.SubprojectFile = mFile.ProjectPath;
 						mpxjTask.SubprojectReadonly = new MPPBool(mFile, false);
 						mpxjTask.Successors = new MPPRelationList();
@@ -541,7 +541,7 @@ namespace ValdeTra.Mpp
 						mpxjTask.SVPercent = new MPPPercent(mFile, mpxjTask.BCWS.Cost != 0 ? mpxjTask.SV.Cost / mpxjTask.BCWS.Cost * 100 : 0);  //Schedule variance in percent (SV%)
 						mpxjTask.TeamStatusPending = new MPPBool(mFile, false);
 						mpxjTask.Text1 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 51, mFile.Outline_Code.LookupTableValues));
-						mpxjTask.Text2 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, ASSIGNMENT_UNITS, mFile.Outline_Code.LookupTableValues));
+						mpxjTask.Text2 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 54, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text3 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 57, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text4 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 60, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text5 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 63, mFile.Outline_Code.LookupTableValues));
@@ -549,7 +549,7 @@ namespace ValdeTra.Mpp
 						mpxjTask.Text7 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 67, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text8 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 68, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text9 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 69, mFile.Outline_Code.LookupTableValues));
-						mpxjTask.Text10 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, ASSIGNMENT_ACTUAL_WORK, mFile.Outline_Code.LookupTableValues));
+						mpxjTask.Text10 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 70, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text11 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 317, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text12 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 318, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text13 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 319, mFile.Outline_Code.LookupTableValues));
@@ -571,14 +571,14 @@ namespace ValdeTra.Mpp
 						mpxjTask.Text29 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 335, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.Text30 = MPPUtility.getUnicodeString(varData.getArray(uniqueID, 336, mFile.Outline_Code.LookupTableValues));
 						mpxjTask.TotalSlack = new MPPDuration(mFile, 0, -1);
-						mpxjTask.Type = new MPPTaskType(mFile, MPPUtility.getShort(data, ASSIGNMENT_BASELINE_COST));
+						mpxjTask.Type = new MPPTaskType(mFile, MPPUtility.getShort(data, 126));
 						mpxjTask.UniqueIDPredecessors = mpxjTask.Predecessors;
 						mpxjTask.UniqueIDSuccessors = mpxjTask.Successors;
 						mpxjTask.UpdateNeeded = new MPPBool(mFile, false);
 						// VAC uses the EAC worked out above, so it shows the same fallback for
 						// CPI.
 						mpxjTask.VAC = mpxjTask.BaselineCost - mpxjTask.EAC; //Variance at Completion
-						mpxjTask.CustomWBS = varData.getUnicodeString(uniqueID, ASSIGNMENT_FINISH);
+						mpxjTask.CustomWBS = varData.getUnicodeString(uniqueID, 16);
 						mpxjTask.WBSPredecessors = mpxjTask.Predecessors; //Not valid for Task objects WBSpred relation is for Resource Assignments
 						mpxjTask.WBSSuccessors = mpxjTask.Successors; //Not valid for Task objects WBSsucc relation is for Resource Assignments      
 						// Work is taken as actual plus remaining work, not read from the file.
