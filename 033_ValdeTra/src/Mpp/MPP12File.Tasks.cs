@@ -476,8 +476,8 @@ namespace ValdeTra.Mpp
 						mpxjTask.Overallocated = new MPPBool(mFile, false);
 						mpxjTask.OvertimeCost = new MPPCost(mFile, varData.getDouble(uniqueID, 168));
 						mpxjTask.OvertimeWork = new MPPWork(mFile, 0);
-						int _parent = MPPUtility.getShort(data, 36); // Parent
-						outlineHash.Add(uniqueID, _parent);
+						int parentTaskID = MPPUtility.getShort(data, 36); // Parent
+						outlineHash.Add(uniqueID, parentTaskID);
 						mpxjTask.PercentComplete = new MPPPercent(mFile, MPPUtility.getShort(data, 122));
 						mpxjTask.PercentWorkComplete = new MPPPercent(mFile, MPPUtility.getShort(data, 124));
 						mpxjTask.PhysicalPercentComplete = new MPPPercent(mFile, varData.getShort(uniqueID, 1119));
