@@ -68,7 +68,7 @@ namespace ValdeTra.Mpp
 
                 data = new ViewData();
 
-                data.Layout = (ViewData.LayoutType)MPPUtility.getByte(memData, ASSIGNMENT_ACTUAL_COST);
+                data.Layout = (ViewData.LayoutType)MPPUtility.getByte(memData, 110);
                 data.ID = MPPUtility.getInt(memData, 0);
                 data.Name = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(memData, 4));
                 if (data.Name == string.Empty)
@@ -126,7 +126,7 @@ namespace ValdeTra.Mpp
 
             dir_entry = (DirectoryEntry)projectDir.getEntry("CV_iew");
             FixedData fixedData2 = new FixedData(122, new DocumentInputStream((DocumentEntry)dir_entry.getEntry("FixedData")));
-            VarMeta varMeta2 = new VarMeta(new DocumentInputStream((DocumentEntry)dir_entry.getEntry("VarMeta")), ASSIGNMENT_START);
+            VarMeta varMeta2 = new VarMeta(new DocumentInputStream((DocumentEntry)dir_entry.getEntry("VarMeta")), 12);
             Var2Data varData2 = new Var2Data(varMeta2, new DocumentInputStream((DocumentEntry)dir_entry.getEntry("Var2Data")));
 
 
@@ -136,10 +136,10 @@ namespace ValdeTra.Mpp
             entryS.Read(memData, 0, memData.Length);
             if (memData.Length > 64)
             {
-                file.ProjectHeader.IndentName = ((memData[ASSIGNMENT_WORK] & 2) == 2);
-                file.ProjectHeader.ShowOutlineNumber = ((memData[ASSIGNMENT_WORK] & 4) == 4);
-                file.ProjectHeader.ShowOutlineSymbol = ((memData[ASSIGNMENT_WORK] & 8) == 8);
-                file.ProjectHeader.ShowSummaryTasks = ((memData[ASSIGNMENT_WORK] & 1) == 1);
+                file.ProjectHeader.IndentName = ((memData[62] & 2) == 2);
+                file.ProjectHeader.ShowOutlineNumber = ((memData[62] & 4) == 4);
+                file.ProjectHeader.ShowOutlineSymbol = ((memData[62] & 8) == 8);
+                file.ProjectHeader.ShowSummaryTasks = ((memData[62] & 1) == 1);
             }
 
 
@@ -187,12 +187,12 @@ namespace ValdeTra.Mpp
                     iter = 1;
                     SortedList sortedmap = new SortedList();
 
-                    for (i = ASSIGNMENT_FINISH; i < memArray.Length - ASSIGNMENT_START; )
+                    for (i = 16; i < memArray.Length - 12; )
                     {
                         var size = MPPUtility.getInt(memArray, i);
                         var id = MPPUtility.getInt(memArray, i + 4);
                         if (size % 2 == 1) size++; // make even
-                        i += ASSIGNMENT_START;
+                        i += 12;
 
                         if (size < 0 || size > memArray.Length - i)
                         {
@@ -224,10 +224,10 @@ namespace ValdeTra.Mpp
                         if (memData.Length > 24)
                         {
                             viewTableData.Sort_Criteria_1 = MPPUtility.getShort(memData, 8);
-                            viewTableData.Sort_Criteria_1_Ascending = (MPPUtility.getByte(memData, ASSIGNMENT_START) == 1);
+                            viewTableData.Sort_Criteria_1_Ascending = (MPPUtility.getByte(memData, 12) == 1);
                             viewTableData.Sort_Criteria_2 = MPPUtility.getShort(memData, 14);
                             viewTableData.Sort_Criteria_2_Ascending = (MPPUtility.getByte(memData, 18) == 1);
-                            viewTableData.Sort_Criteria_3 = MPPUtility.getShort(memData, ASSIGNMENT_RESUME_DATE);
+                            viewTableData.Sort_Criteria_3 = MPPUtility.getShort(memData, 20);
                             viewTableData.Sort_Criteria_3_Ascending = (MPPUtility.getByte(memData, 24) == 1);
                         }
                         if (memData.Length > 35)
@@ -247,7 +247,7 @@ namespace ValdeTra.Mpp
 
                         var coef = ((MPPUtility.getByte(memData, 23) & 1) == 0 ? 1000.0 : 2540.0);
 
-                        viewTableData.LegendWidth = (double)MPPUtility.getInt(memData, ASSIGNMENT_FINISH) / coef;
+                        viewTableData.LegendWidth = (double)MPPUtility.getInt(memData, 16) / coef;
                         viewTableData.LegendType = (LegendType)(MPPUtility.getByte(memData, 24) & 3);
 
 
@@ -276,11 +276,11 @@ namespace ValdeTra.Mpp
                         viewTableData.IsScaledToAdjust = ((MPPUtility.getByte(memData, 27) & 1) == 0);
 
                         viewTableData.FitToXPagesWide = MPPUtility.getShort(memData, 34);
-                        viewTableData.FitByYTall = MPPUtility.getShort(memData, ASSIGNMENT_BASELINE_START);
+                        viewTableData.FitByYTall = MPPUtility.getShort(memData, 36);
 
 
                         viewTableData.BordersAroundEveryPage = (MPPUtility.getByte(memData, 25) > 0);
-                        viewTableData.PrintFirstXColumns = MPPUtility.getByte(memData, DURATION_CONFIRMED_MASK);
+                        viewTableData.PrintFirstXColumns = MPPUtility.getByte(memData, 32);
                         viewTableData.PrintAllSheetColumns = (MPPUtility.getByte(memData, 28) != 0);
                         viewTableData.PrintFirstColumns = (MPPUtility.getByte(memData, 29) != 0);
                         viewTableData.PrintBlankPages = (MPPUtility.getByte(memData, 30) != 0);
@@ -325,7 +325,7 @@ namespace ValdeTra.Mpp
                         var filterPos = 8;
 
                         var count = MPPUtility.getShort(memData, filterPos);
-                        filterPos = ASSIGNMENT_START;
+                        filterPos = 12;
 
                         for (var k = 0; k < count; k++)
                         {
@@ -354,7 +354,7 @@ namespace ValdeTra.Mpp
 
 
                             var nbRows = MPPUtility.getShort(memFilterTest, 14);
-                            var firstRow = ASSIGNMENT_RESUME_DATE;
+                            var firstRow = 20;
                             size = 80;
                             if (firstRow + nbRows * size > memFilterTest.Length) nbRows = Math.Max(0, (memFilterTest.Length - firstRow) / size);
 
@@ -367,7 +367,7 @@ namespace ValdeTra.Mpp
 
                                 if (val == 7)
                                 {
-                                    var v = MPPUtility.getShort(memFilterTest, (firstRow + l * size + ASSIGNMENT_RESUME_DATE));
+                                    var v = MPPUtility.getShort(memFilterTest, (firstRow + l * size + 20));
                                     if (v == 3) ConditionType = AutoFilter.ColumnTypes.FIELD_NAME;
                                     if (v == 4) ConditionType = AutoFilter.ColumnTypes.VALUES;
                                 }
@@ -411,37 +411,37 @@ namespace ValdeTra.Mpp
                                                 var offSp = MPPUtility.getShort(memFilterTest, (firstRow + l * size + 72));
                                                 value = MPPUtility.getUnicodeString(memFilterTest, firstRow + nbRows * size + offSp);
 
-                                                filterValue.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(memFilterTest, (firstRow + l * size + ASSIGNMENT_BASELINE_FINISH));
+                                                filterValue.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(memFilterTest, (firstRow + l * size + 40));
                                                 break;
                                             case AutoFilterValue.ValueEnum.FIELD:
-                                                filterValue.Add(new AutoFilterItemValue(null, MPPUtility.getShort(memFilterTest, firstRow + l * size + ASSIGNMENT_BASELINE_FINISH), fieldType, viewTableData.ItemsType));
+                                                filterValue.Add(new AutoFilterItemValue(null, MPPUtility.getShort(memFilterTest, firstRow + l * size + 40), fieldType, viewTableData.ItemsType));
                                                 break;
                                             case AutoFilterValue.ValueEnum.VALUE:
-                                                filterValue.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(memFilterTest, (firstRow + l * size + ASSIGNMENT_BASELINE_FINISH));
+                                                filterValue.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(memFilterTest, (firstRow + l * size + 40));
                                                 switch (filterValue.DataType)
                                                 {
                                                     case AutoFilterValue.DataTypes.BOOL:
-                                                        value = MPPUtility.getByte(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK);
+                                                        value = MPPUtility.getByte(memFilterTest, firstRow + l * size + 32);
                                                         break;
                                                     case AutoFilterValue.DataTypes.COST:
-                                                        value = MPPUtility.getDouble(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK);
+                                                        value = MPPUtility.getDouble(memFilterTest, firstRow + l * size + 32);
                                                         break;
                                                     case AutoFilterValue.DataTypes.TIME:
                                                     case AutoFilterValue.DataTypes.DATE:
                                                         value = MPPUtility.getDate(memFilterTest, firstRow + l * size + 34);
                                                         break;
                                                     case AutoFilterValue.DataTypes.WORK:
-                                                        value = Math.Floor(MPPUtility.getDouble(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK));
+                                                        value = Math.Floor(MPPUtility.getDouble(memFilterTest, firstRow + l * size + 32));
                                                         break;
                                                     case AutoFilterValue.DataTypes.DURATION:
-                                                        value = MPPUtility.getInt(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK);
+                                                        value = MPPUtility.getInt(memFilterTest, firstRow + l * size + 32);
                                                         break;
                                                     case AutoFilterValue.DataTypes.ENUMERATION:
                                                     case AutoFilterValue.DataTypes.SHORT:
-                                                        value = MPPUtility.getShort(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK);
+                                                        value = MPPUtility.getShort(memFilterTest, firstRow + l * size + 32);
                                                         break;
                                                     case AutoFilterValue.DataTypes.PERCENT:
-                                                        value = (MPPUtility.getShort(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK)).ToString();
+                                                        value = (MPPUtility.getShort(memFilterTest, firstRow + l * size + 32)).ToString();
                                                         break;
                                                     case AutoFilterValue.DataTypes.STRING:
                                                         var offDe = MPPUtility.getShort(memFilterTest, (firstRow + l * size + 68));
@@ -449,7 +449,7 @@ namespace ValdeTra.Mpp
                                                         else value = "";
                                                         break;
                                                     default:
-                                                        value = MPPUtility.getShort(memFilterTest, firstRow + l * size + DURATION_CONFIRMED_MASK);
+                                                        value = MPPUtility.getShort(memFilterTest, firstRow + l * size + 32);
                                                         break;
                                                 }
                                                 break;
@@ -500,26 +500,26 @@ namespace ValdeTra.Mpp
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(memData, 8);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Day = (ProgressLinesRecurringIntervals.RecurringDaily.RecurringDailyEnum)MPPUtility.getByte(memData, 10);
 
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(memData, ASSIGNMENT_START);
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(memData, 12);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sun = (MPPUtility.getByte(memData, 14) == 1);
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Mon = (MPPUtility.getByte(memData, ASSIGNMENT_FINISH) == 1);
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Mon = (MPPUtility.getByte(memData, 16) == 1);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Tue = (MPPUtility.getByte(memData, 18) == 1);
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = (MPPUtility.getByte(memData, ASSIGNMENT_RESUME_DATE) == 1);
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = (MPPUtility.getByte(memData, 20) == 1);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Thu = (MPPUtility.getByte(memData, 22) == 1);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Fri = (MPPUtility.getByte(memData, 24) == 1);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sat = (MPPUtility.getByte(memData, 26) == 1);
 
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(memData, DURATION_CONFIRMED_MASK);
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(memData, 32);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayEvery = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(memData, 28);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(memData, 30);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayValue = MPPUtility.getByte(memData, 34);
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(memData, ASSIGNMENT_BASELINE_START);
-                        if (MPPUtility.getByte(memData, ASSIGNMENT_BASELINE_FINISH) == 1)
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(memData, 36);
+                        if (MPPUtility.getByte(memData, 40) == 1)
                             viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When = ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.FIRST;
                         else
                             viewTableData.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When = ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.LAST;
 
-                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.BeginAt.Begin = (ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum)MPPUtility.getByte(memData, ASSIGNMENT_STOP_DATE);
+                        viewTableData.ProgressLines.ProgressLinesRecurringInterval.BeginAt.Begin = (ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum)MPPUtility.getByte(memData, 44);
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.BeginAt.DateProjectStart = mFile.ProjectHeader.StartDate;
                         viewTableData.ProgressLines.ProgressLinesRecurringInterval.BeginAt.DateCustom = MPPUtility.getDate(memData, 46);
 
@@ -528,23 +528,23 @@ namespace ValdeTra.Mpp
 
                         viewTableData.ProgressLines.ProgressLinesRelationTo.Value = (ProgressLinesRelationTo.ValueEnum)MPPUtility.getByte(memData, 52);
 
-                        for (var k = 0; k < MPPUtility.getByte(memData, ASSIGNMENT_DATA_PAST_KEY); k++)
+                        for (var k = 0; k < MPPUtility.getByte(memData, 50); k++)
                         {
                             if (viewTableData.ProgressLines.ProgressLinesDateList.List == null)
                                 viewTableData.ProgressLines.ProgressLinesDateList.List = new ArrayList();
                             viewTableData.ProgressLines.ProgressLinesDateList.List.Add(MPPUtility.getDate(memData, 72 + k * 2));
                         }
-                        viewTableData.ProgressLines.ProgressLinesType.Type = (ProgressLinesType.TypeEnum)MPPUtility.getByte(memData, ASSIGNMENT_UNITS);
+                        viewTableData.ProgressLines.ProgressLinesType.Type = (ProgressLinesType.TypeEnum)MPPUtility.getByte(memData, 54);
 
-                        viewTableData.ProgressLines.ProgressLinesLineStyle.LineColorCurrent = (MPPUtility.getByte(memData, 64) % ASSIGNMENT_FINISH);
+                        viewTableData.ProgressLines.ProgressLinesLineStyle.LineColorCurrent = (MPPUtility.getByte(memData, 64) % 16);
                         viewTableData.ProgressLines.ProgressLinesLineStyle.LineTypeCurrent = (ProgressLinesLineStyle.LineDashStyleEnum)MPPUtility.getByte(memData, 65);
-                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointColorCurrent = (MPPUtility.getByte(memData, 66) % ASSIGNMENT_FINISH);
+                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointColorCurrent = (MPPUtility.getByte(memData, 66) % 16);
                         viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = MPPUtility.getByte(memData, 67);
 
-                        viewTableData.ProgressLines.ProgressLinesLineStyle.LineColorAllOther = (MPPUtility.getByte(memData, 68) % ASSIGNMENT_FINISH);
+                        viewTableData.ProgressLines.ProgressLinesLineStyle.LineColorAllOther = (MPPUtility.getByte(memData, 68) % 16);
                         viewTableData.ProgressLines.ProgressLinesLineStyle.LineTypeAllOther = (ProgressLinesLineStyle.LineDashStyleEnum)MPPUtility.getByte(memData, 69);
-                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointColorAllOther = (MPPUtility.getByte(memData, ASSIGNMENT_ACTUAL_WORK) % ASSIGNMENT_FINISH);
-                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = MPPUtility.getByte(memData, ASSIGNMENT_RTF_NOTES_KEY);
+                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointColorAllOther = (MPPUtility.getByte(memData, 70) % 16);
+                        viewTableData.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = MPPUtility.getByte(memData, 71);
 
                         viewTableData.ProgressLines.ProgressLinesDateDisplay.Show = (MPPUtility.getByte(memData, 56) == 1);
                         viewTableData.ProgressLines.ProgressLinesDateDisplay.Value = MPPUtility.getByte(memData, 58);
@@ -618,7 +618,7 @@ namespace ValdeTra.Mpp
                         {
                             case ScreenTypes.CALENDAR:
                                 typeTxtStyle = 4;
-                                len = ASSIGNMENT_FINISH;
+                                len = 16;
                                 offTxtStyle = 26;
                                 break;
                             case ScreenTypes.GANTT_CHART:
@@ -771,17 +771,17 @@ namespace ValdeTra.Mpp
                                         rPattern = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + 6)) / 21;
 
                                         t = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 8));
-                                        fTop = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_START));
-                                        start = MPPUtility.getLong(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_FINISH));
+                                        fTop = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 12));
+                                        start = MPPUtility.getLong(memData, (lenGraphStyle * k + offGraphStyle + 16));
                                         finish = MPPUtility.getLong(memData, (lenGraphStyle * k + offGraphStyle + 24));
-                                        row = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + DURATION_CONFIRMED_MASK));
+                                        row = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + 32));
 
                                         c = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 34));
                                         c1 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 38));
                                         c3 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 42));
                                         c4 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 46));
 
-                                        p = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_DATA_PAST_KEY));
+                                        p = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 50));
 
                                         if (c4 != 65535) viewTableData.TextBottom[row] = 1;
                                         if (c3 != 65535) viewTableData.TextTop[row] = 1;
@@ -845,16 +845,16 @@ namespace ValdeTra.Mpp
                                         rPattern = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + 6)) / 21;
 
                                         t = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 8));
-                                        fTop = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_START));
-                                        start = MPPUtility.getLong(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_FINISH));
-                                        row = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + DURATION_CONFIRMED_MASK));
+                                        fTop = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 12));
+                                        start = MPPUtility.getLong(memData, (lenGraphStyle * k + offGraphStyle + 16));
+                                        row = MPPUtility.getByte(memData, (lenGraphStyle * k + offGraphStyle + 32));
 
                                         c = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 34));
                                         c1 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 38));
                                         c3 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 42));
                                         c4 = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 46));
 
-                                        p = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + ASSIGNMENT_DATA_PAST_KEY));
+                                        p = MPPUtility.getShort(memData, (lenGraphStyle * k + offGraphStyle + 50));
 
                                         if (c4 != 65535) viewTableData.TextBottom[row] = 1;
                                         if (c3 != 65535) viewTableData.TextTop[row] = 1;
@@ -902,16 +902,16 @@ namespace ValdeTra.Mpp
                                     lShape = MPPUtility.getByte(memData, (lenTextAssign * k + 10));
 
                                     rColor = MPPUtility.getByte(memData, (lenTextAssign * k + 11)) % 21;
-                                    rShape = MPPUtility.getByte(memData, (lenTextAssign * k + ASSIGNMENT_START));
+                                    rShape = MPPUtility.getByte(memData, (lenTextAssign * k + 12));
 
                                     lPattern = MPPUtility.getByte(memData, (lenTextAssign * k + 13));
                                     rPattern = MPPUtility.getByte(memData, (lenTextAssign * k + 14));
 
-                                    c = MPPUtility.getShort(memData, (lenTextAssign * k + ASSIGNMENT_FINISH));
-                                    c1 = MPPUtility.getShort(memData, (lenTextAssign * k + ASSIGNMENT_RESUME_DATE));
+                                    c = MPPUtility.getShort(memData, (lenTextAssign * k + 16));
+                                    c1 = MPPUtility.getShort(memData, (lenTextAssign * k + 20));
                                     c3 = MPPUtility.getShort(memData, (lenTextAssign * k + 24));
                                     c4 = MPPUtility.getShort(memData, (lenTextAssign * k + 28));
-                                    p = MPPUtility.getShort(memData, (lenTextAssign * k + DURATION_CONFIRMED_MASK));
+                                    p = MPPUtility.getShort(memData, (lenTextAssign * k + 32));
 
                                     if (viewTableData.BarStyles != null)
                                     foreach (BarStyleGanttChart barStyle in viewTableData.BarStyles)
@@ -957,7 +957,7 @@ namespace ValdeTra.Mpp
                                     viewTableData.BoxStyles = new ArrayList();
                                 }
 
-                                int lenBoxStyle = ASSIGNMENT_FINISH;
+                                int lenBoxStyle = 16;
                                 len = 14;
 
                                 for (var k = 0; k < len; k++)
@@ -971,7 +971,7 @@ namespace ValdeTra.Mpp
                                     boxStyle.Width = MPPUtility.getByte(memData, (lenBoxStyle * k) + 9);
                                     boxStyle.BackgroundColor = MPPUtility.getByte(memData, (lenBoxStyle * k) + 10);
                                     boxStyle.BackgroundPattern = MPPUtility.getByte(memData, (lenBoxStyle * k) + 11);
-                                    boxStyle.ShowHorizontalGridlines = (MPPUtility.getByte(memData, (lenBoxStyle * k) + ASSIGNMENT_START) == 1);
+                                    boxStyle.ShowHorizontalGridlines = (MPPUtility.getByte(memData, (lenBoxStyle * k) + 12) == 1);
                                     boxStyle.ShowVerticalGridlines = (MPPUtility.getByte(memData, (lenBoxStyle * k) + 13) == 1);
 
 
@@ -989,7 +989,7 @@ namespace ValdeTra.Mpp
 
                         memData = (byte[])sortedmap[0x2240000C];
 
-                        int lenRow = ASSIGNMENT_FINISH;
+                        int lenRow = 16;
 
                         len = memData.Length / lenRow;
 
@@ -1003,7 +1003,7 @@ namespace ValdeTra.Mpp
                             var styleFlags = MPPUtility.getByte(memData, lenRow * k + 9);
                             i6_color = MPPUtility.getByte(memData, lenRow * k + 10);
                             i4_pattern = MPPUtility.getByte(memData, lenRow * k + 11);
-                            var backFlags = MPPUtility.getByte(memData, lenRow * k + ASSIGNMENT_START);
+                            var backFlags = MPPUtility.getByte(memData, lenRow * k + 12);
                             var rows = MPPUtility.getByte(memData, lenRow * k + 13);
 
                             if (styleFlags == 0xf) continue;
@@ -1187,7 +1187,7 @@ namespace ValdeTra.Mpp
                                 dif.BottomTier.TickLines = (MPPUtility.getByte(memData, 228) & 0x02) != 0;
 
                                 dif.MiddleTier.UseFiscalYear = (MPPUtility.getByte(memData, 228) & 0x08) != 0;
-                                dif.BottomTier.UseFiscalYear = (MPPUtility.getByte(memData, 228) & ASSIGNMENT_FINISH) != 0;
+                                dif.BottomTier.UseFiscalYear = (MPPUtility.getByte(memData, 228) & 0x10) != 0;
 
                                 dif.MiddleTier.Label = MPPUtility.getByte(memData, 250);
                                 dif.BottomTier.Label = MPPUtility.getByte(memData, 252);
@@ -1222,15 +1222,15 @@ namespace ValdeTra.Mpp
                                 var dif = viewTableData.Timescale;
 
                                 dif.TopTier.Units = (UnitsTypes)MPPUtility.getByte(memData, 30);
-                                dif.TopTier.Count = MPPUtility.getByte(memData, DURATION_CONFIRMED_MASK);
-                                dif.TopTier.Align = MPPUtility.getByte(memData, ASSIGNMENT_BASELINE_START) & 0x03;
+                                dif.TopTier.Count = MPPUtility.getByte(memData, 32);
+                                dif.TopTier.Align = MPPUtility.getByte(memData, 36) & 0x03;
 
                                 dif.TopTier.TickLines = ((MPPUtility.getByte(memData, 48) & 0x01) != 0);
                                 dif.TopTier.UseFiscalYear = ((MPPUtility.getByte(memData, 60) & 0x01) != 0);
 
                                 dif.TopTier.Label = MPPUtility.getByte(memData, 34);
 
-                                dif.Show += 1 - (MPPUtility.getByte(memData, ASSIGNMENT_DATA_PAST_KEY) & 0x01);
+                                dif.Show += 1 - (MPPUtility.getByte(memData, 50) & 0x01);
                                 dif.HeightRows = MPPUtility.getByte(memData);
                                 if (dif.HeightRows < dif.Show) dif.HeightRows = dif.Show;
                                 dif.HeightFixed = (dif.HeightRows > dif.Show);
@@ -1332,7 +1332,7 @@ namespace ValdeTra.Mpp
                         viewTableData.GGridlines.CurrentDate.Type = MPPUtility.getByte(memData, 182);
                         viewTableData.GGridlines.CurrentDate.Color = MPPUtility.getByte(memData, 179);
 
-                        viewTableData.GGridlines.SheetRows.Type = MPPUtility.getByte(memData, ASSIGNMENT_COST);
+                        viewTableData.GGridlines.SheetRows.Type = MPPUtility.getByte(memData, 102);
                         viewTableData.GGridlines.SheetRows.Color = MPPUtility.getByte(memData, 99);
                         viewTableData.GGridlines.SheetRows.SInterval = MPPUtility.getByte(memData, 103);
                         viewTableData.GGridlines.SheetRows.SType = MPPUtility.getByte(memData, 104);
@@ -1409,14 +1409,14 @@ namespace ValdeTra.Mpp
                         var headerLeftLength = MPPUtility.getInt(memArray, 0);
                         var headerCenterLength = MPPUtility.getInt(memArray, 4);
                         var headerRightLength = MPPUtility.getInt(memArray, 8);
-                        var footerLeftLength = MPPUtility.getInt(memArray, ASSIGNMENT_START);
-                        var footerCenterLength = MPPUtility.getInt(memArray, ASSIGNMENT_FINISH);
-                        var footerRightLength = MPPUtility.getInt(memArray, ASSIGNMENT_RESUME_DATE);
+                        var footerLeftLength = MPPUtility.getInt(memArray, 12);
+                        var footerCenterLength = MPPUtility.getInt(memArray, 16);
+                        var footerRightLength = MPPUtility.getInt(memArray, 20);
                         var legendLeftLength = MPPUtility.getInt(memArray, 24);
                         var legendCenterLength = MPPUtility.getInt(memArray, 28);
-                        var legendRightLength = MPPUtility.getInt(memArray, DURATION_CONFIRMED_MASK);
+                        var legendRightLength = MPPUtility.getInt(memArray, 32);
 
-                        int offSetHeaderFooter = ASSIGNMENT_BASELINE_START;
+                        int offSetHeaderFooter = 36;
 
                         if (headerLeftLength > 0)
                         {
