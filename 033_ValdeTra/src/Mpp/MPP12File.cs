@@ -196,7 +196,7 @@ namespace ValdeTra.Mpp
 	   /// </summary>
 	   private List<TaskMap> createTaskMap(FixedMeta taskFixedMeta, FixedData taskFixedData, FixedData taskFixed2Data, MPPFile file, SortedSet<int> uidSet)
 	   {
-		  List<TaskMap> tmp = new List<TaskMap>();
+		  List<TaskMap> taskMaps = new List<TaskMap>();
 		  SortedDictionary<long, TaskMap> map = new SortedDictionary<long, TaskMap>();
 		  HashSet<long> set = new HashSet<long>();
 		  TaskMap item;
@@ -299,11 +299,11 @@ namespace ValdeTra.Mpp
 		  foreach (TaskMap tm in map.Values)
 		  {
 			 tm.id = id++;
-			 tmp.Add(tm);
+			 taskMaps.Add(tm);
 			 uidSet.Add(tm.uid);
 		  }
 
-		  return tmp;
+		  return taskMaps;
 	   }
 
 	   private void processOutlineCode(FixedMeta mOutlineCodeFixedMeta, FixedData mOutlineCodeFixedData, VarMeta mOutlineCodeVarMeta, Var2Data mOutlineCodeVarData)
