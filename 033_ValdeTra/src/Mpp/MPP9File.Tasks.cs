@@ -223,7 +223,7 @@ namespace ValdeTra.Mpp
 						task.BCWP = new MPPCost(mFile, 0.0);
 						task.BCWS = new MPPCost(mFile, 0.0);
 						task.BookingType = new MPPBookingType(mFile, MPPBookingTypeEnum.PROPOSED);
-						task.Collapsed = ((data[ASSIGNMENT_START] & 2) != 0);
+						task.Collapsed = ((data[12] & 2) != 0);
 						task.Confirmed = new MPPBool(mFile, false);
 						task.ConstraintDate = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 112));
 						task.ConstraintType = new MPPConstraintType(mFile, MPPUtility.getShort(metaData, 80));
@@ -313,7 +313,7 @@ namespace ValdeTra.Mpp
 						task.EarlyFinish = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 8));
 						task.EarlyStart = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 148));
 						task.EarnedValueMethod = new MPPEarnedValueMethod(mFile, MPPEarnedValueMethodEnum.PERCENT_COMPLETE);
-						task.EffortDriven = new MPPBool(mFile, ((data[11] & ASSIGNMENT_FINISH) != 0));
+						task.EffortDriven = new MPPBool(mFile, ((data[11] & 0x10) != 0));
 						
 						task.PhysicalPercentComplete = new MPPPercent(mFile, 0);
 						byte[] extData = varMeta.getByteArray(uniqueID, TASK_EXTENDED_DATA);
@@ -382,23 +382,23 @@ namespace ValdeTra.Mpp
 										task.EnterpriseFlag1 = new MPPBool(mFile, (extData[dataOffset] & 2) != 0);
 										task.EnterpriseFlag2 = new MPPBool(mFile, (extData[dataOffset] & 4) != 0);
 										task.EnterpriseFlag3 = new MPPBool(mFile, (extData[dataOffset] & 8) != 0);
-										task.EnterpriseFlag4 = new MPPBool(mFile, (extData[dataOffset] & ASSIGNMENT_FINISH) != 0);
-										task.EnterpriseFlag5 = new MPPBool(mFile, (extData[dataOffset] & DURATION_CONFIRMED_MASK) != 0);
+										task.EnterpriseFlag4 = new MPPBool(mFile, (extData[dataOffset] & 0x10) != 0);
+										task.EnterpriseFlag5 = new MPPBool(mFile, (extData[dataOffset] & 0x20) != 0);
 										task.EnterpriseFlag6 = new MPPBool(mFile, (extData[dataOffset] & 0x40) != 0);
 										task.EnterpriseFlag7 = new MPPBool(mFile, (extData[dataOffset] & 0x80) != 0);
 										task.EnterpriseFlag8 = new MPPBool(mFile, (extData[dataOffset + 1] & 1) != 0);
 										task.EnterpriseFlag9 = new MPPBool(mFile, (extData[dataOffset + 1] & 2) != 0);
 										task.EnterpriseFlag10 = new MPPBool(mFile, (extData[dataOffset + 1] & 4) != 0);
 										task.EnterpriseFlag11 = new MPPBool(mFile, (extData[dataOffset + 1] & 8) != 0);
-										task.EnterpriseFlag12 = new MPPBool(mFile, (extData[dataOffset + 1] & ASSIGNMENT_FINISH) != 0);
-										task.EnterpriseFlag13 = new MPPBool(mFile, (extData[dataOffset + 1] & DURATION_CONFIRMED_MASK) != 0);
+										task.EnterpriseFlag12 = new MPPBool(mFile, (extData[dataOffset + 1] & 0x10) != 0);
+										task.EnterpriseFlag13 = new MPPBool(mFile, (extData[dataOffset + 1] & 0x20) != 0);
 										task.EnterpriseFlag14 = new MPPBool(mFile, (extData[dataOffset + 1] & 0x40) != 0);
 										task.EnterpriseFlag15 = new MPPBool(mFile, (extData[dataOffset + 1] & 0x80) != 0);
 										task.EnterpriseFlag16 = new MPPBool(mFile, (extData[dataOffset + 1] & 1) != 0);
 										task.EnterpriseFlag17 = new MPPBool(mFile, (extData[dataOffset + 1] & 2) != 0);
 										task.EnterpriseFlag18 = new MPPBool(mFile, (extData[dataOffset + 1] & 4) != 0);
 										task.EnterpriseFlag19 = new MPPBool(mFile, (extData[dataOffset + 1] & 8) != 0);
-										task.EnterpriseFlag20 = new MPPBool(mFile, (extData[dataOffset + 1] & ASSIGNMENT_FINISH) != 0);
+										task.EnterpriseFlag20 = new MPPBool(mFile, (extData[dataOffset + 1] & 0x10) != 0);
 									}
 									else if (fieldType >= 799 && fieldType <= 838)
 									{
@@ -446,7 +446,7 @@ namespace ValdeTra.Mpp
 						task.ExternalPredecessor = new MPPBool(mFile, false);
 						task.ExternalSuccessor = new MPPBool(mFile, false);
 						task.Finish = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 92));
-						task.FinishSlack = new MPPDuration(mFile, MPPUtility.getInt(metaData, DURATION_CONFIRMED_MASK), MPPUtility.getShort(metaData, 64));
+						task.FinishSlack = new MPPDuration(mFile, MPPUtility.getInt(metaData, 32), MPPUtility.getShort(metaData, 64));
 						task.Finish1 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_FINISH1));
 						task.Finish2 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_FINISH2));
 						task.Finish3 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_FINISH3));
@@ -459,26 +459,26 @@ namespace ValdeTra.Mpp
 						task.Finish10 = new MPPDate(mFile, varMeta.getTimestamp(uniqueID, TASK_FINISH10));
 						task.FixedCost = new MPPCost(mFile, MPPUtility.getDouble(metaData, 208));
 						task.FixedCostAccrual = new MPPAccrueType(MPPUtility.getShort(metaData, 128));
-						task.Flag1 = new MPPBool(mFile, ((data[37] & DURATION_CONFIRMED_MASK) != 0));
+						task.Flag1 = new MPPBool(mFile, ((data[37] & 0x20) != 0));
 						task.Flag2 = new MPPBool(mFile, ((data[37] & 0x40) != 0));
 						task.Flag3 = new MPPBool(mFile, ((data[37] & 0x80) != 0));
 						task.Flag4 = new MPPBool(mFile, ((data[38] & 1) != 0));
 						task.Flag5 = new MPPBool(mFile, ((data[38] & 2) != 0));
 						task.Flag6 = new MPPBool(mFile, ((data[38] & 4) != 0));
 						task.Flag7 = new MPPBool(mFile, ((data[38] & 8) != 0));
-						task.Flag8 = new MPPBool(mFile, ((data[38] & ASSIGNMENT_FINISH) != 0));
-						task.Flag9 = new MPPBool(mFile, ((data[38] & DURATION_CONFIRMED_MASK) != 0));
+						task.Flag8 = new MPPBool(mFile, ((data[38] & 0x10) != 0));
+						task.Flag9 = new MPPBool(mFile, ((data[38] & 0x20) != 0));
 						task.Flag10 = new MPPBool(mFile, ((data[38] & 0x40) != 0));
 						task.Flag11 = new MPPBool(mFile, ((data[38] & 0x80) != 0));
 						task.Flag12 = new MPPBool(mFile, ((data[39] & 1) != 0));
 						task.Flag13 = new MPPBool(mFile, ((data[39] & 2) != 0));
 						task.Flag14 = new MPPBool(mFile, ((data[39] & 4) != 0));
 						task.Flag15 = new MPPBool(mFile, ((data[39] & 8) != 0));
-						task.Flag16 = new MPPBool(mFile, ((data[39] & ASSIGNMENT_FINISH) != 0));
-						task.Flag17 = new MPPBool(mFile, ((data[39] & DURATION_CONFIRMED_MASK) != 0));
+						task.Flag16 = new MPPBool(mFile, ((data[39] & 0x10) != 0));
+						task.Flag17 = new MPPBool(mFile, ((data[39] & 0x20) != 0));
 						task.Flag18 = new MPPBool(mFile, ((data[39] & 0x40) != 0));
 						task.Flag19 = new MPPBool(mFile, ((data[39] & 0x80) != 0));
-						task.Flag20 = new MPPBool(mFile, ((data[ASSIGNMENT_BASELINE_FINISH] & 1) != 0));
+						task.Flag20 = new MPPBool(mFile, ((data[40] & 1) != 0));
 						task.FreeSlack = new MPPDuration(mFile, MPPUtility.getInt(metaData, 24), MPPUtility.getShort(metaData, 64));
 						task.GroupBySummary = new MPPBool(mFile, false);
 						task.HideBar = new MPPBool(mFile, ((data[10] & 0x80) != 0));
@@ -487,13 +487,13 @@ namespace ValdeTra.Mpp
 						
 						task.IgnoreResourceCalendar = new MPPBool(mFile, false);
 						task.LateFinish = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 152));
-						task.LateStart = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, ASSIGNMENT_START));
+						task.LateStart = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 12));
 						task.LevelAssignments = new MPPBool(mFile, ((data[13] & 4) != 0));
 						task.LevelingCanSplit = new MPPBool(mFile, ((data[13] & 2) != 0));
 						task.LevelingDelay = new MPPDuration(mFile, (decimal) MPPUtility.getInt(metaData, 82) / 3, MPPUtility.getShort(metaData, 86));
 						task.LinkedFields = new MPPBool(mFile, false);
 						task.Marked = new MPPBool(mFile, ((data[9] & 0x40) != 0));
-						task.Milestone = new MPPBool(mFile, ((data[8] & DURATION_CONFIRMED_MASK) != 0));
+						task.Milestone = new MPPBool(mFile, ((data[8] & 0x20) != 0));
 						task.Name = varMeta.getUnicodeString(uniqueID, TASK_NAME);
 
 						task.Notes = varMeta.getString(uniqueID, TASK_NOTES);
@@ -566,7 +566,7 @@ namespace ValdeTra.Mpp
 							task.OutlineCode10 = mFile.Outline_Code.GetCode(varMeta.getInt(uniqueID, TASK_OUTLINECODE10));
 						}
 						task.Objects = 0;
-						task.OutlineLevel = MPPUtility.getShort(metaData, ASSIGNMENT_BASELINE_FINISH);
+						task.OutlineLevel = MPPUtility.getShort(metaData, 40);
 						task.OutlineLevelOriginal = task.OutlineLevel;
 						task.Overallocated = new MPPBool(mFile, false);
 						task.OvertimeCost = new MPPCost(mFile, varMeta.getDouble(uniqueID, TASK_OVERTIME_COST));
@@ -582,12 +582,12 @@ namespace ValdeTra.Mpp
 						task.Recurring = new MPPBool(mFile, false);
 						task.RegularWork = new MPPWork(mFile, 0);
 						task.RemainingCost = new MPPCost(mFile, MPPUtility.getDouble(metaData, 224));
-						task.RemainingDuration = new MPPDuration(mFile, MPPUtility.getInt(metaData, ASSIGNMENT_ACTUAL_WORK), MPPUtility.getShort(metaData, 64));						
+						task.RemainingDuration = new MPPDuration(mFile, MPPUtility.getInt(metaData, 70), MPPUtility.getShort(metaData, 64));						
 						task.RemainingOvertimeCost = new MPPCost(mFile, varMeta.getDouble(uniqueID, TASK_REMAINING_OVERTIME_COST));
 						task.RemainingOvertimeWork = new MPPWork(mFile, varMeta.getDouble(uniqueID, TASK_REMAINING_OVERTIME_WORK));						
 						task.RemainingWork = new MPPWork(mFile, MPPUtility.getDouble(metaData, 192));
 						task.ResponsePending = new MPPBool(mFile, false);
-						task.Resume = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, ASSIGNMENT_RESUME_DATE));
+						task.Resume = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 20));
 						task.Rollup = new MPPBool(mFile, ((data[10] & 8) != 0));
 						
 						task.SPI = new MPPNumber(mFile, (task.BCWS.Cost != decimal.Zero) ? task.BCWP.Cost / task.BCWS.Cost : decimal.Zero);
@@ -625,7 +625,7 @@ namespace ValdeTra.Mpp
 								task.Status.StatusType = MPPStatusTypeEnum.LATE;
 						}
 						
-						task.Stop = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, ASSIGNMENT_FINISH));
+						task.Stop = new MPPDate(mFile, MPPUtility.getTimestamp(metaData, 16));
 						task.SubprojectFile = mFile.ProjectPath;
 						task.SubprojectReadonly = new MPPBool(mFile, false);
 						task.Successors = new MPPRelationList();
@@ -664,7 +664,7 @@ namespace ValdeTra.Mpp
 						task.Text29 = varMeta.getUnicodeString2(uniqueID, TASK_TEXT29);
 						task.Text30 = varMeta.getUnicodeString2(uniqueID, TASK_TEXT30);
 						task.TotalSlack = new MPPDuration(mFile, 0, - 1);
-						task.Type = new MPPTaskType(mFile, MPPUtility.getShort(metaData, ASSIGNMENT_BASELINE_COST));
+						task.Type = new MPPTaskType(mFile, MPPUtility.getShort(metaData, 126));
 						task.UniqueIDPredecessors = task.Predecessors;
 						task.UniqueIDSuccessors = task.Successors;
 						task.UpdateNeeded = new MPPBool(mFile, false);
