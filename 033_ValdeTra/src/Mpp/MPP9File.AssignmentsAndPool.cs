@@ -26,7 +26,7 @@ namespace ValdeTra.Mpp
             }
 
             int splitCount = MPPUtility.getShort(data, 0);
-            int offset = ASSIGNMENT_FINISH;
+            int offset = 16;
 
             for (int loop = 0; loop < splitCount; loop++)
             {
@@ -39,7 +39,7 @@ namespace ValdeTra.Mpp
                     file.BaselineTaskSplits.Add(new MPXTaskSplit(taskId, start, finish));
                 }
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
             }
         }
 
@@ -54,37 +54,37 @@ namespace ValdeTra.Mpp
             {
                 Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
                 // Next four bytes mirror the analogous MPX fields,
                 // but are less useful since they are not contained in the
                 // general data block
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String hyperlink = MPPUtility.getUnicodeString(data, offset);
                 // Strings are UTF-16 with a 2-byte terminator, so "abc" advances the offset by 8
                 // bytes.
                 offset += (hyperlink.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String address = MPPUtility.getUnicodeString(data, offset);
                 offset += (address.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String subaddress = MPPUtility.getUnicodeString(data, offset);
 
                 // When the flag byte is 1, the first two strings are stored in swapped order, so
                 // the display text and address are exchanged.
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) != 1)
+                if (MPPUtility.getByte(data, 16) != 1)
                 {
                     task.Hyperlink = hyperlink;
                     task.HyperlinkAddress = address;
                     task.HyperlinkSubAddress = subaddress;
                 }
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) == 1)
+                if (MPPUtility.getByte(data, 16) == 1)
                 {
                     task.Hyperlink = address;
                     task.HyperlinkAddress = hyperlink;
@@ -120,33 +120,33 @@ namespace ValdeTra.Mpp
                 // The resource pattern accepts two schemes that the task pattern does not.
                 Regex regex = new Regex("^((mailto|https?|ftp|gopher|telnet|file|notes|ms-help):((//)|(\\\\\\\\)|())+[\\w\\d:#@%/;$()~_?\\+-=\\\\\\.&]*)");
 
-                int offset = ASSIGNMENT_START;
+                int offset = 12;
 
                 // Next four bytes mirror the analogous MPX fields,
                 // but are less useful since they are not contained in the
                 // general data block
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String hyperlink = MPPUtility.getUnicodeString(data, offset);
                 offset += (hyperlink.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String address = MPPUtility.getUnicodeString(data, offset);
                 offset += (address.Length + 1) * 2;
 
-                offset += ASSIGNMENT_START;
+                offset += 12;
 
                 String subaddress = MPPUtility.getUnicodeString(data, offset);
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) != 1)
+                if (MPPUtility.getByte(data, 16) != 1)
                 {
                     resource.Hyperlink = hyperlink;
                     resource.HyperlinkAddress = address;
                     resource.HyperlinkSubAddress = subaddress;
                 }
 
-                if (MPPUtility.getByte(data, ASSIGNMENT_FINISH) == 1)
+                if (MPPUtility.getByte(data, 16) == 1)
                 {
                     resource.Hyperlink = address;
                     resource.HyperlinkAddress = hyperlink;
@@ -225,17 +225,17 @@ namespace ValdeTra.Mpp
 
                             if (link1 != null && link2 != null)
                             {
-                                int type = MPPUtility.getShort(fixedData, ASSIGNMENT_START);
+                                int type = MPPUtility.getShort(fixedData, 12);
 
                                 // The relation is recorded on both ends with the same type and
                                 // lag, so each task sees the link.
                                 MPPRelation rel = link2.addPredecessor(link1, file);
                                 rel.Type = (RelationEnum)(type);
-                                rel.Duration = new MPPDuration(file, MPPUtility.getInt(fixedData, ASSIGNMENT_FINISH), MPPUtility.getShort(fixedData, 14));
+                                rel.Duration = new MPPDuration(file, MPPUtility.getInt(fixedData, 16), MPPUtility.getShort(fixedData, 14));
 
                                 MPPRelation targetRelation = link1.addSuccessor(link2, file);
                                 targetRelation.Type = (RelationEnum)(type);
-                                targetRelation.Duration = new MPPDuration(file, MPPUtility.getInt(fixedData, ASSIGNMENT_FINISH), MPPUtility.getShort(fixedData, 14));
+                                targetRelation.Duration = new MPPDuration(file, MPPUtility.getInt(fixedData, 16), MPPUtility.getShort(fixedData, 14));
                             }
                         }
                     }
@@ -518,20 +518,20 @@ namespace ValdeTra.Mpp
             if (past != null && past.Length >= 2)
             {
                 itemCount = MPPUtility.getShort(past, 0);
-                itemOffset = ASSIGNMENT_BASELINE_START;
+                itemOffset = 36;
 
                 for (int loop = 0; loop < itemCount; loop++)
                 {
                     // This stops reading past items when the declared count exceeds what the
                     // buffer holds.
-                    if (itemOffset < 0 || itemOffset + 8 > past.Length || itemOffset + ASSIGNMENT_FINISH + 4 > past.Length)
+                    if (itemOffset < 0 || itemOffset + 8 > past.Length || itemOffset + 16 + 4 > past.Length)
                     {
                         break;
                     }
 
                     // The raw finish offset is divided by 80 before use, so a stored 4800 becomes
                     // 60. Every offset and difference in this loop is in that scaled unit.
-                    tpFinishWorkNumeric = MPPUtility.getInt(past, itemOffset + ASSIGNMENT_FINISH) / 80;
+                    tpFinishWorkNumeric = MPPUtility.getInt(past, itemOffset + 16) / 80;
 
                     if (tpFinishWorkNumeric == tpStartWorkNumeric)
                     {
@@ -540,7 +540,7 @@ namespace ValdeTra.Mpp
                         //to extra items of nonwork in the past work
                         //in any event the timephasedcomparator chokes on repeated dates since
                         //it is a tree set, so we just skip them, since they come in in date order
-                        itemOffset += ASSIGNMENT_RESUME_DATE;
+                        itemOffset += 20;
                         continue;
                     }
 
@@ -584,7 +584,7 @@ namespace ValdeTra.Mpp
                     // Skipped repeats therefore do not reset the baseline for the next difference.
                     tpPreviousTotalWork = tpTotalWork;
                     tpStartWorkNumeric = tpFinishWorkNumeric;
-                    itemOffset += ASSIGNMENT_RESUME_DATE;
+                    itemOffset += 20;
                 }
             }
 
@@ -611,7 +611,7 @@ namespace ValdeTra.Mpp
 
                 if (tpFinishWorkNumeric != 0)
                 {
-                    tpTotalWork = (int)(MPPUtility.getDouble(data, ASSIGNMENT_FINISH) / 1000.0);
+                    tpTotalWork = (int)(MPPUtility.getDouble(data, 16) / 1000.0);
                     // For example, a raw finish of 38400 becomes 480, and a total of 960000
                     // becomes 960, giving a rate of 2.0.
                     tpValueWork = (double)(tpTotalWork) / (double)(tpFinishWorkNumeric);
@@ -632,7 +632,7 @@ namespace ValdeTra.Mpp
                 tpStartWork = resumeDate;
                 tpFinishWork = resumeDate;
 
-                itemOffset = ASSIGNMENT_STOP_DATE;
+                itemOffset = 44;
                 tpPreviousTotalWork = 0;
                 tpStartWorkNumeric = 0;
                 for (int loop = 0; loop < itemCount; loop++)
@@ -1088,7 +1088,7 @@ namespace ValdeTra.Mpp
 
                 // Var data items start after a 16-byte header. Each item holds a length, a key and
                 // a third int, followed by its payload.
-                cGetPos = ASSIGNMENT_FINISH; //index to vardata starts at 16  ASSIGNMENT_FINISH= 16
+                cGetPos = 16; //index to vardata starts at 16
 
                 // The loop needs at least 12 bytes left to read the three ints of an item header.
                 while (cGetPos < (fixedData.Length - 12))
@@ -1105,11 +1105,11 @@ namespace ValdeTra.Mpp
                     // 8, before the header bytes are added.
                     if ((tempInt % 2) == 1) tempInt += 1;
 
-                    tempInt += ASSIGNMENT_START; //length + 4 bytes before
+                    tempInt += 12; //length + 4 bytes before
 
                     // This stops the copy when the block would run past the buffer, or when the
                     // length is negative enough to make tempInt smaller than the header.
-                    if (tempInt < ASSIGNMENT_START || tempInt > (fixedData.Length - cGetPos))
+                    if (tempInt < 12 || tempInt > (fixedData.Length - cGetPos))
                     {
                         // Bad Vardata block - so give up;
                         break;
@@ -1144,7 +1144,7 @@ namespace ValdeTra.Mpp
                     // len1 counts the header bytes too. The rest is read as 4-byte ints, so the
                     // record count is (len1 minus header) / 4, and a value below the header gives
                     // a count of zero or less, which reads nothing.
-                    int recordcount = (len1 - ASSIGNMENT_START) / 4;
+                    int recordcount = (len1 - 12) / 4;
 
 
                     // This reads only when the declared length fits inside the block, so a short
@@ -1155,7 +1155,7 @@ namespace ValdeTra.Mpp
                         {
                             for (int j = 0; j < recordcount; j++)
                             {
-                                file.DefaultVisibleItems.Add(MPPUtility.getInt(tempvar, ASSIGNMENT_START + (j * 4)));
+                                file.DefaultVisibleItems.Add(MPPUtility.getInt(tempvar, 12 + (j * 4)));
                             }
                         }
                     }
