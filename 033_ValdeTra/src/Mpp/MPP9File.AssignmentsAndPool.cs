@@ -1020,7 +1020,7 @@ namespace ValdeTra.Mpp
 
             byte[] fixedData;
             byte[] var2value;
-            int tempInt;
+            int itemLength;
             DirectoryEntry clineViewData;
 
             clineViewData = (DirectoryEntry)projectDir.getEntry("CEdl");
@@ -1049,11 +1049,11 @@ namespace ValdeTra.Mpp
 
                 if (fixedData.Length > 129)
                 {
-                    tempInt = MPPUtility.getByte(fixedData, 128);
+                    int filterIndex = MPPUtility.getByte(fixedData, 128);
 
-                    if (tempInt > 0)
+                    if (filterIndex > 0)
                     {
-                        indexFix = tempInt;
+                        indexFix = filterIndex;
                         foundIndex = true;
                         break;
                     }
@@ -1073,17 +1073,16 @@ namespace ValdeTra.Mpp
             }
 
             int cGetPos;
-            int tempInt2;
-            int tempInt3;
+            int itemKey;
 
-            SortedList tempSortList;
+            SortedList itemList;
 
             for (int i = 0; i < clineViewVarData.m_map.Count; i++)
             {
                 fixedData = (byte[])clineViewVarData.m_map.GetByIndex(i);
 
 
-                tempSortList = new SortedList();
+                itemList = new SortedList();
 
 
                 // Var data items start after a 16-byte header. Each item holds a length, a key and
@@ -1094,43 +1093,41 @@ namespace ValdeTra.Mpp
                 while (cGetPos < (fixedData.Length - 12))
                 {
 
-                    tempInt = MPPUtility.getInt(fixedData, cGetPos);
+                    itemLength = MPPUtility.getInt(fixedData, cGetPos);
 
-                    tempInt2 = MPPUtility.getInt(fixedData, cGetPos + 4);
-
-                    tempInt3 = MPPUtility.getInt(fixedData, cGetPos + 8);
+                    itemKey = MPPUtility.getInt(fixedData, cGetPos + 4);
 
 
                     // An odd length is rounded up to the next even number, so a stored 7 becomes
                     // 8, before the header bytes are added.
-                    if ((tempInt % 2) == 1) tempInt += 1;
+                    if ((itemLength % 2) == 1) itemLength += 1;
 
-                    tempInt += 12; //length + 4 bytes before
+                    itemLength += 12; //length + 4 bytes before
 
                     // This stops the copy when the block would run past the buffer, or when the
-                    // length is negative enough to make tempInt smaller than the header.
-                    if (tempInt < 12 || tempInt > (fixedData.Length - cGetPos))
+                    // length is negative enough to make itemLength smaller than the header.
+                    if (itemLength < 12 || itemLength > (fixedData.Length - cGetPos))
                     {
                         // Bad Vardata block - so give up;
                         break;
                     }
 
-                    var2value = new byte[tempInt];
+                    var2value = new byte[itemLength];
 
-                    System.Buffer.BlockCopy((Array)fixedData, (int)cGetPos, (Array)var2value, 0, (int)(tempInt));
+                    System.Buffer.BlockCopy((Array)fixedData, (int)cGetPos, (Array)var2value, 0, (int)(itemLength));
 
-                    cGetPos += tempInt;
+                    cGetPos += itemLength;
 
                     // If a key repeats, the first block read keeps the slot and later ones are
                     // dropped.
-                    if (tempSortList.Contains(tempInt2) == false) tempSortList.Add(tempInt2, var2value);
+                    if (itemList.Contains(itemKey) == false) itemList.Add(itemKey, var2value);
 
 
                 }
 
                 //self describing array - first int is size of array (4 int 4 octets inc)... then an array of these items.
 
-                if (tempSortList.Contains(0x26400035))
+                if (itemList.Contains(0x26400035))
                 {
 
 
@@ -1138,24 +1135,24 @@ namespace ValdeTra.Mpp
 
                     file.DefaultVisibleItems = new ArrayList();
 
-                    byte[] tempvar = (byte[])tempSortList[0x26400035];
+                    byte[] visibleItemsData = (byte[])itemList[0x26400035];
 
-                    int len1 = MPPUtility.getInt(tempvar);
-                    // len1 counts the header bytes too. The rest is read as 4-byte ints, so the
-                    // record count is (len1 minus header) / 4, and a value below the header gives
-                    // a count of zero or less, which reads nothing.
-                    int recordcount = (len1 - 12) / 4;
+                    int visibleItemsLength = MPPUtility.getInt(visibleItemsData);
+                    // visibleItemsLength counts the header bytes too. The rest is read as 4-byte
+                    // ints, so the record count is (visibleItemsLength minus header) / 4, and a
+                    // value below the header gives a count of zero or less, which reads nothing.
+                    int recordcount = (visibleItemsLength - 12) / 4;
 
 
                     // This reads only when the declared length fits inside the block, so a short
                     // block leaves DefaultVisibleItems empty but not null.
-                    if (len1 >= 0 && tempvar.Length >= len1)
+                    if (visibleItemsLength >= 0 && visibleItemsData.Length >= visibleItemsLength)
                     {
                         if (recordcount > 0)
                         {
                             for (int j = 0; j < recordcount; j++)
                             {
-                                file.DefaultVisibleItems.Add(MPPUtility.getInt(tempvar, 12 + (j * 4)));
+                                file.DefaultVisibleItems.Add(MPPUtility.getInt(visibleItemsData, 12 + (j * 4)));
                             }
                         }
                     }
