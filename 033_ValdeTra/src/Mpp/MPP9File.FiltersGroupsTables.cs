@@ -19,7 +19,7 @@ namespace ValdeTra.Mpp
             byte[] metaData;
 
             FixedMeta fixedMeta = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("FixedMeta")), 9);
-            FixedData fixedData = new FixedData(ASSIGNMENT_ACTUAL_COST, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("FixedData")));
+            FixedData fixedData = new FixedData(110, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("FixedData")));
 
             VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("VarMeta")));
             Var2Data var2Data = new Var2Data(varMeta, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("Var2Data")));
@@ -37,7 +37,7 @@ namespace ValdeTra.Mpp
 
                 MPPUtility.Decrypt(data);
 
-                if (data.Length < ASSIGNMENT_ACTUAL_COST)
+                if (data.Length < 110)
                 {
                     continue;
                 }
@@ -63,7 +63,7 @@ namespace ValdeTra.Mpp
                 }
             }
 
-            int itemHeaderOffset = ASSIGNMENT_RESUME_DATE;
+            int itemHeaderOffset = 20;
             int itemHeaderSize = 80;
 
             int itemCount;
@@ -118,7 +118,7 @@ namespace ValdeTra.Mpp
 
                     if (id == 7)
                     {
-                        int rt = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_RESUME_DATE);
+                        int rt = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 20);
                         if (rt == 3) //id3 is the field name to test on
                         {
                             ct = Filter.ColumnTypes.FIELD_NAME;
@@ -162,7 +162,7 @@ namespace ValdeTra.Mpp
                             }
                         case Filter.ColumnTypes.FIELD_NAME:
                             {
-                                row.FieldID = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_BASELINE_FINISH);
+                                row.FieldID = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 40);
                                 break;
                             }
                         case Filter.ColumnTypes.VALUES:
@@ -177,29 +177,29 @@ namespace ValdeTra.Mpp
                                         {
                                             int offset = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 72);
                                             fv.Text = MPPUtility.getUnicodeString(data, (itemHeaderOffset + (itemCount * itemHeaderSize) + offset));
-                                            fv.DataType = (FilterValue.DataTypes)MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_BASELINE_FINISH);
+                                            fv.DataType = (FilterValue.DataTypes)MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 40);
                                             filter.RequestValues = true;
                                             break;
                                         }
                                     case FilterValue.ValueTypes.FIELD:
                                         {
-                                            fv.Value = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_BASELINE_FINISH);
+                                            fv.Value = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 40);
                                             break;
                                         }
                                     case FilterValue.ValueTypes.VALUE:
                                         {
-                                            fv.DataType = (FilterValue.DataTypes)MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_BASELINE_FINISH);
+                                            fv.DataType = (FilterValue.DataTypes)MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 40);
                                             
                                             switch (fv.DataType)
                                             {
                                                 case FilterValue.DataTypes.BOOL:
                                                     {
-                                                        fv.Value = MPPUtility.getByte(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK);
+                                                        fv.Value = MPPUtility.getByte(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32);
                                                         break;
                                                     }
                                                 case FilterValue.DataTypes.COST:
                                                     {
-                                                        fv.Value = MPPUtility.getDouble(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK);
+                                                        fv.Value = MPPUtility.getDouble(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32);
                                                         break;
                                                     }
                                                 case FilterValue.DataTypes.TIME:
@@ -207,17 +207,17 @@ namespace ValdeTra.Mpp
                                                     fv.Value = MPPUtility.getDate(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 34);
                                                     break;
                                                 case FilterValue.DataTypes.WORK:
-                                                    fv.Value = Math.Floor(MPPUtility.getDouble(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK));
+                                                    fv.Value = Math.Floor(MPPUtility.getDouble(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32));
                                                     break;
                                                 case FilterValue.DataTypes.DURATION:
-                                                    fv.Value = MPPUtility.getInt(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK);
+                                                    fv.Value = MPPUtility.getInt(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32);
                                                     break;
                                                 case FilterValue.DataTypes.ENUMERATION:
                                                 case FilterValue.DataTypes.SHORT:
-                                                    fv.Value = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK);
+                                                    fv.Value = MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32);
                                                     break;
                                                 case FilterValue.DataTypes.PERCENT:
-                                                    fv.Value = (MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK));
+                                                    fv.Value = (MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32));
                                                     break;
                                                 case FilterValue.DataTypes.STRING:
                                                     int offset = (MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 68));
@@ -227,7 +227,7 @@ namespace ValdeTra.Mpp
                                                         fv.Value = "";
                                                     break;
                                                 default:
-                                                    fv.Value = (MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK));
+                                                    fv.Value = (MPPUtility.getShort(data, itemHeaderOffset + (loop2 * itemHeaderSize) + 32));
                                                     break;
                                             }
                                             break;
@@ -268,7 +268,7 @@ namespace ValdeTra.Mpp
 
             FixedMeta fixedMeta = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("FixedMeta")), 9, true);
             from12 = (fixedMeta.ItemCount > 0 ? fixedMeta.getByteArrayValue(0).Length == 10 : false);
-            int length = (from12 ? 230 : ASSIGNMENT_ACTUAL_COST);
+            int length = (from12 ? 230 : 110);
             FixedData fixedData = new FixedData(length, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("FixedData")));
             VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("VarMeta")));
             Var2Data var2Data = new Var2Data(varMeta, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cfilterDir.getEntry("Var2Data")));
@@ -286,7 +286,7 @@ namespace ValdeTra.Mpp
 
                 MPPUtility.Decrypt(data);
 
-                if (data.Length < ASSIGNMENT_ACTUAL_COST)
+                if (data.Length < 110)
                 {
                     continue;
                 }
@@ -338,7 +338,7 @@ namespace ValdeTra.Mpp
                     gb.FieldType = MPPUtility.getShort(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 5));
 
                     gb.Order = (MPPUtility.getShort(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 4)) == 1);
-                    gb.CellBackground = (MPPUtility.getShort(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_START)));
+                    gb.CellBackground = (MPPUtility.getShort(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 12)));
                     gb.Pattern = (MPPUtility.getShort(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 13))) & 15;
 
                     gb.Style = new TextStyle();
@@ -359,11 +359,11 @@ namespace ValdeTra.Mpp
 
                     gb.Interval = new Group.GroupInterval();
                     gb.Interval.GroupOn = (Group.GroupOn)MPPUtility.getByte(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 14));
-                    int startAtType = MPPUtility.getByte(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_FINISH));
-                    int intervalType = MPPUtility.getByte(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + DURATION_CONFIRMED_MASK));
+                    int startAtType = MPPUtility.getByte(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 16));
+                    int intervalType = MPPUtility.getByte(data, (itemHeaderOffset + (loop2 * itemHeaderSize) + 32));
 
                     gb.Interval.StartAt = ReadType(data, startAtType, itemHeaderOffset + (loop2 * itemHeaderSize) + 24);
-                    gb.Interval.Interval = ReadType(data, intervalType, itemHeaderOffset + (loop2 * itemHeaderSize) + ASSIGNMENT_BASELINE_FINISH);
+                    gb.Interval.Interval = ReadType(data, intervalType, itemHeaderOffset + (loop2 * itemHeaderSize) + 40);
 
                     group.Rows.Add(gb);
                 }
@@ -413,7 +413,7 @@ namespace ValdeTra.Mpp
             }
             catch
             {
-                fixedData = new FixedData(ASSIGNMENT_ACTUAL_COST, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cTable.getEntry("FixedData")));
+                fixedData = new FixedData(110, new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cTable.getEntry("FixedData")));
                 fixedMeta = new FixedMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cTable.getEntry("FixedMeta")));
             }
             VarMeta varMeta = new VarMeta(new ValdeTra.poifs.filesystem.DocumentInputStream((DocumentEntry)cTable.getEntry("VarMeta")));
@@ -465,7 +465,7 @@ namespace ValdeTra.Mpp
                     continue;
                 }
 
-                item.ResourceFlag = MPPUtility.getShort(data, ASSIGNMENT_ACTUAL_COST-2) == 1;
+                item.ResourceFlag = MPPUtility.getShort(data, 108) == 1;
                 item.ShowInMenu = ((MPPUtility.getByte(metaData, 8) & 8) != 0);
                 item.DateFormat = (columnData==null?255:MPPUtility.getByte(columnData, 7));
                 item.RowHeight = (columnData==null?(byte)1:MPPUtility.getByte(columnData, 6));
@@ -544,7 +544,7 @@ namespace ValdeTra.Mpp
 
                 item.HeaderWrapping = ((MPPUtility.getByte(data, offset + 8) & 16) != 0);
                 table.addColumn(item);
-                offset += ASSIGNMENT_START;
+                offset += 12;
             }
         }
         private void process_29_CUdm(MPPFile file, DirectoryEntry projectDir)
