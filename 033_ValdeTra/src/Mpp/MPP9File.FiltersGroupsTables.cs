@@ -242,15 +242,15 @@ namespace ValdeTra.Mpp
 
                 for (int loop2 = 0; loop2 < filter.Rows.Count; loop2++)
                 {
-                    Filter.AndOrTypes tmp = ((Filter.Row)filter.Rows[loop2]).AndOr;
+                    Filter.AndOrTypes andOr = ((Filter.Row)filter.Rows[loop2]).AndOr;
 
-                    if (tmp == Filter.AndOrTypes.DEFAULT && (prev == Filter.AndOrTypes.AND || prev == Filter.AndOrTypes.OR))
+                    if (andOr == Filter.AndOrTypes.DEFAULT && (prev == Filter.AndOrTypes.AND || prev == Filter.AndOrTypes.OR))
                     {
                         ((Filter.Row)filter.Rows[loop2]).AndOr = prev;
-                        tmp = prev;
+                        andOr = prev;
                     }
 
-                    prev = tmp;
+                    prev = andOr;
                 }
 
             }
@@ -372,17 +372,17 @@ namespace ValdeTra.Mpp
 
         private int ReadType(byte[] data, int type, int offset)
         {
-            int tmp = 0;
+            int value = 0;
             switch (type)
             {
                 case 3:
-                    tmp = MPPUtility.getInt(data, offset);
+                    value = MPPUtility.getInt(data, offset);
                     break;
                 case 5:
-                    tmp = MPPUtility.getInt(data, offset);
+                    value = MPPUtility.getInt(data, offset);
                     break;
             }
-            return tmp;
+            return value;
         }
 
         /**
@@ -507,7 +507,7 @@ namespace ValdeTra.Mpp
             int offset = 8;
             int titleOffset;
             Column item;
-            int tmp;
+            int titleFlags;
             int align, align_data;
 
             for (int loop = 0; loop < noColumns; loop++)
@@ -522,8 +522,8 @@ namespace ValdeTra.Mpp
                 {
                     item.Title = MPPUtility.getUnicodeString(data, titleOffset);
                 }
-                tmp = MPPUtility.getByte(data, offset + 8);
-                align = tmp & 3;
+                titleFlags = MPPUtility.getByte(data, offset + 8);
+                align = titleFlags & 3;
 
                 if (align == 0)
                     item.AlignTitle = 1; //Left
