@@ -87,7 +87,7 @@ namespace ValdeTra.Mpp
                             switch (index)
                             {
                                 case 0x77: { id = 51; break; }
-                                case 0x78: { id = ASSIGNMENT_UNITS; break; }
+                                case 0x78: { id = 54; break; }
                                 case 0x79: { id = 57; break; }
                                 case 0x7A: { id = 60; break; }
                                 case 0x7B: { id = 63; break; }
@@ -95,7 +95,7 @@ namespace ValdeTra.Mpp
                                 case 0x7D: { id = 67; break; }
                                 case 0x7E: { id = 68; break; }
                                 case 0x7F: { id = 69; break; }
-                                case 0x80: { id = ASSIGNMENT_ACTUAL_WORK; break; }
+                                case 0x80: { id = 70; break; }
                                 case 0x81: { id = 52; break; }
                                 case 0x82: { id = 53; break; }
                                 case 0x83: { id = 55; break; }
@@ -103,7 +103,7 @@ namespace ValdeTra.Mpp
                                 case 0x85: { id = 58; break; }
                                 case 0x86: { id = 59; break; }
                                 case 0x87: { id = 61; break; }
-                                case 0x88: { id = ASSIGNMENT_WORK; break; }
+                                case 0x88: { id = 62; break; }
                                 case 0x89: { id = 64; break; }
                                 case 0x8A: { id = 65; break; }
                                 case 0x8B: { id = 282; break; }
@@ -215,7 +215,7 @@ namespace ValdeTra.Mpp
                                 case 0x11D: { id = 261; break; } // Task Duration7
                                 case 0x11E: { id = 262; break; } // Task Duration8
                                 case 0x11F: { id = 263; break; } // Task Duration9
-                                case 0x120: { id = MINIMUM_EXPECTED_TASK_SIZE; break; } // Task Duration10
+                                case 0x120: { id = 264; break; } // Task Duration10
                             }
 
                             // Teh else case handles the case of a 'space' in the task custom field name.
@@ -258,7 +258,7 @@ namespace ValdeTra.Mpp
                                 case 0x36: { id = 9; break; }
                                 case 0x37: { id = 30; break; }
                                 case 0x38: { id = 31; break; }
-                                case 0x39: { id = DURATION_CONFIRMED_MASK; break; }
+                                case 0x39: { id = 32; break; }
                                 case 0x3A: { id = 97; break; }
                                 case 0x3B: { id = 98; break; }
                                 case 0x3C: { id = 99; break; }
@@ -284,14 +284,14 @@ namespace ValdeTra.Mpp
                                 case 0x50: { id = 242; break; }
                                 case 0x51: { id = 243; break; }
                                 case 0x52: { id = 244; break; }
-                                case 0x53: { id = ASSIGNMENT_COST; break; }
+                                case 0x53: { id = 102; break; }
                                 case 0x5D: { id = 107; break; }
                                 case 0x54: { id = 103; break; }
                                 case 0x5E: { id = 108; break; }
                                 case 0x55: { id = 104; break; }
                                 case 0x5F: { id = 109; break; }
                                 case 0x56: { id = 105; break; }
-                                case 0x60: { id = ASSIGNMENT_ACTUAL_COST; break; }
+                                case 0x60: { id = 110; break; }
                                 case 0x57: { id = 106; break; }
                                 case 0x61: { id = 111; break; }
                                 case 0x58: { id = 220; break; }
@@ -363,7 +363,7 @@ namespace ValdeTra.Mpp
                                 case 0xAC: { id = 133; break; }
                                 case 0xAD: { id = 134; break; }
                                 case 0xAE: { id = 135; break; }
-                                case 0xAF: { id = ASSIGNMENT_BASELINE_COST; break; }
+                                case 0xAF: { id = 126; break; }
                                 case 0xB0: { id = 195; break; }
                                 case 0xB1: { id = 196; break; }
                                 case 0xB2: { id = 197; break; }
@@ -480,12 +480,12 @@ namespace ValdeTra.Mpp
                         // These tests run in order, and later ones overwrite earlier ones. With
                         // both attribute bits set the field ends as ValueList, and with both 64
                         // and 128 set it ends as UseFormula.
-                        if ((fieldFlags & ASSIGNMENT_FINISH) != 0)
+                        if ((fieldFlags & 0x10) != 0)
                         {
                             customField.CustomAttribute = CustomField.CustomAttributes.Formula;
                         }
 
-                        if ((fieldFlags & DURATION_CONFIRMED_MASK) != 0)
+                        if ((fieldFlags & 0x20) != 0)
                         {
                             customField.CustomAttribute = CustomField.CustomAttributes.ValueList;
                         }
@@ -516,12 +516,12 @@ namespace ValdeTra.Mpp
                             customField.Indicators.ShowValues = (fieldFlags & 0x01) != 0;
 
                             // Three criteria lists are read. Their start offsets are consecutive
-                            // ints at ASSIGNMENT_RESUME_DATE, and each list ends at the next int,
+                            // ints at 20, and each list ends at the next int,
                             // so four ints are read. List 2 uses the ints at +8 and +12.
                             for (int loop = 0; loop < 3; loop++)
                             {
-                                int startOffset = MPPUtility.getInt(fieldData, loop * 4 + ASSIGNMENT_RESUME_DATE);
-                                int endOffset = MPPUtility.getInt(fieldData, (loop + 1) * 4 + ASSIGNMENT_RESUME_DATE);
+                                int startOffset = MPPUtility.getInt(fieldData, loop * 4 + 20);
+                                int endOffset = MPPUtility.getInt(fieldData, (loop + 1) * 4 + 20);
                                 int blockSize = endOffset - startOffset;
 
                                 // Each row takes a 4-byte image id, a 4-byte test type and then as
@@ -765,12 +765,12 @@ namespace ValdeTra.Mpp
                         int fieldFlags = MPPUtility.getByte(fieldData, 0);
                         int fieldRollup = MPPUtility.getByte(fieldData, 2);
 
-                        if ((fieldFlags & ASSIGNMENT_FINISH) != 0)
+                        if ((fieldFlags & 0x10) != 0)
                         {
                             customField.CustomAttribute = CustomField.CustomAttributes.Formula;
                         }
 
-                        if ((fieldFlags & DURATION_CONFIRMED_MASK) != 0)
+                        if ((fieldFlags & 0x20) != 0)
                         {
                             customField.CustomAttribute = CustomField.CustomAttributes.ValueList;
                         }
@@ -799,8 +799,8 @@ namespace ValdeTra.Mpp
 
                             for (int loop = 0; loop < 3; loop++)
                             {
-                                int startOffset = MPPUtility.getInt(fieldData, loop * 4 + ASSIGNMENT_RESUME_DATE);
-                                int endOffset = MPPUtility.getInt(fieldData, (loop + 1) * 4 + ASSIGNMENT_RESUME_DATE);
+                                int startOffset = MPPUtility.getInt(fieldData, loop * 4 + 20);
+                                int endOffset = MPPUtility.getInt(fieldData, (loop + 1) * 4 + 20);
                                 int blockSize = endOffset - startOffset;
 
                                 for (int indicatorEntryDataIndex = 0; indicatorEntryDataIndex < blockSize;)
@@ -910,7 +910,7 @@ namespace ValdeTra.Mpp
                     OutlineCode.MaskCode mask = null;
                     byte[] data1 = (byte[])props9.m_map[Props.OUTLINE_MASK];
                     // The first int is skipped. The count sits at offset 4 and records start at 8.
-                    // Each record is ASSIGNMENT_START bytes long: a 2-byte sequence, a 2-byte
+                    // Each record is 12 bytes long: a 2-byte sequence, a 2-byte
                     // length and a UTF-16 separator from +4. Levels are 1-based while the table
                     // keys are 0-based.
                     int offset = 4;
@@ -928,7 +928,7 @@ namespace ValdeTra.Mpp
 
                         file.Outline_Code.MaskTable.Add(loop, mask);
 
-                        offset += ASSIGNMENT_START;
+                        offset += 12;
                     }
                     // Runs once, after the whole mask table is filled.
                     file.Outline_Code.ProcessCodes();
