@@ -892,10 +892,10 @@ namespace ValdeTra.Mpp
                 if (props9.m_map.ContainsKey(Props.WBS_DEFINE_CODE))
                 {
                     WBSCode.Row row;
-                    byte[] data1 = (byte[])props9.m_map[Props.WBS_DEFINE_CODE];
+                    byte[] wbsCodeData = (byte[])props9.m_map[Props.WBS_DEFINE_CODE];
                     // Only the count at the start of the block is read, and the rows are added
                     // empty.
-                    int rows = MPPUtility.getShort(data1); //WBS code definition count
+                    int rows = MPPUtility.getShort(wbsCodeData); //WBS code definition count
                     for (int i = 0; i < rows; i++)
                     {
                         row = new WBSCode.Row();
@@ -908,13 +908,13 @@ namespace ValdeTra.Mpp
                 if (props9.m_map.ContainsKey(Props.OUTLINE_MASK))
                 {
                     OutlineCode.MaskCode mask = null;
-                    byte[] data1 = (byte[])props9.m_map[Props.OUTLINE_MASK];
+                    byte[] outlineMaskData = (byte[])props9.m_map[Props.OUTLINE_MASK];
                     // The first int is skipped. The count sits at offset 4 and records start at 8.
                     // Each record is 12 bytes long: a 2-byte sequence, a 2-byte
                     // length and a UTF-16 separator from +4. Levels are 1-based while the table
                     // keys are 0-based.
                     int offset = 4;
-                    int codeCount = MPPUtility.getInt(data1, offset);
+                    int codeCount = MPPUtility.getInt(outlineMaskData, offset);
                     offset += 4;
 
                     for (int loop = 0; loop < codeCount; loop++)
@@ -922,9 +922,9 @@ namespace ValdeTra.Mpp
                         mask = new OutlineCode.MaskCode();
                         mask.Level = (loop + 1);
 
-                        mask.Sequence = MPPUtility.getShort(data1, offset);
-                        mask.Length = MPPUtility.getShort(data1, offset + 2);
-                        mask.Separator = MPPUtility.getUnicodeString(data1, offset + 4);
+                        mask.Sequence = MPPUtility.getShort(outlineMaskData, offset);
+                        mask.Length = MPPUtility.getShort(outlineMaskData, offset + 2);
+                        mask.Separator = MPPUtility.getUnicodeString(outlineMaskData, offset + 4);
 
                         file.Outline_Code.MaskTable.Add(loop, mask);
 
