@@ -44,10 +44,10 @@ namespace ValdeTra.Mpp
 			inStream.Read(merit1Attributes, 0, merit1Attributes.Length);
 			if (merit1Attributes.Length > 64)
 			{
-				file.ProjectHeader.IndentName = (merit1Attributes[ASSIGNMENT_WORK]&0x02)==0x02;
-				file.ProjectHeader.ShowOutlineNumber = (merit1Attributes[ASSIGNMENT_WORK]&0x04)==0x04;
-				file.ProjectHeader.ShowOutlineSymbol = (merit1Attributes[ASSIGNMENT_WORK]&0x08)==0x08;
-				file.ProjectHeader.ShowSummaryTasks = (merit1Attributes[ASSIGNMENT_WORK]&0x01)==0x01;
+				file.ProjectHeader.IndentName = (merit1Attributes[62]&0x02)==0x02;
+				file.ProjectHeader.ShowOutlineNumber = (merit1Attributes[62]&0x04)==0x04;
+				file.ProjectHeader.ShowOutlineSymbol = (merit1Attributes[62]&0x08)==0x08;
+				file.ProjectHeader.ShowSummaryTasks = (merit1Attributes[62]&0x01)==0x01;
 			}
 
 
@@ -64,7 +64,7 @@ namespace ValdeTra.Mpp
 				MPPUtility.Decrypt(merit1Attributes);
 
 				view = new ViewData();
-				view.Layout = (ViewData.LayoutType)MPPUtility.getByte(merit1Attributes, ASSIGNMENT_ACTUAL_COST);
+				view.Layout = (ViewData.LayoutType)MPPUtility.getByte(merit1Attributes, 110);
 
 				view.ID = MPPUtility.getInt(merit1Attributes, 0); //0x0
 				view.Name = MPPUtility.RemoveAmp(MPPUtility.getUnicodeString(merit1Attributes, 4));
@@ -124,8 +124,8 @@ namespace ValdeTra.Mpp
 					type = (int)v.ScreenType;
 
 					SortedList itemsblocks = new SortedList();
-					pos = ASSIGNMENT_FINISH;
-					while (pos < (merit1Attributes.Length-ASSIGNMENT_START))
+					pos = 16;
+					while (pos < (merit1Attributes.Length-12))
 					{
 						data1Length = MPPUtility.getInt(merit1Attributes, pos);
 						codeType = MPPUtility.getInt(merit1Attributes, pos + 4);
@@ -133,7 +133,7 @@ namespace ValdeTra.Mpp
 						{
 							data1Length++;
 						}
-						pos = pos + ASSIGNMENT_START;
+						pos = pos + 12;
 						if (data1Length<0 || data1Length>merit1Attributes.Length-pos)
 						{
 							break;
@@ -152,7 +152,7 @@ namespace ValdeTra.Mpp
 					{
 						meta = (byte[])itemsblocks[574619657];
 						double k = ((MPPUtility.getByte(meta, 23)&0x1)==0)?1000d:2540d;
-						v.LegendWidth = (MPPUtility.getInt(meta, ASSIGNMENT_FINISH)/k);
+						v.LegendWidth = (MPPUtility.getInt(meta, 16)/k);
 						v.LegendType = (LegendType)(MPPUtility.getByte(meta, 24)&0x3);
 						v.LegendBarLabelsColor = MPPColors.GetColor(MPPUtility.getByte(meta, 130));
 
@@ -187,9 +187,9 @@ namespace ValdeTra.Mpp
 						v.AdjustTo = MPPUtility.getInt(meta,38);
 						v.IsScaledToAdjust = (MPPUtility.getByte(meta, 27) & 0x1) == 0;
 						v.FitToXPagesWide = MPPUtility.getShort(meta,34);
-						v.FitByYTall = MPPUtility.getShort(meta,ASSIGNMENT_BASELINE_START);
+						v.FitByYTall = MPPUtility.getShort(meta,36);
 						v.BordersAroundEveryPage = MPPUtility.getByte(meta,25)>0;
-						v.PrintFirstXColumns = MPPUtility.getByte(meta,DURATION_CONFIRMED_MASK);
+						v.PrintFirstXColumns = MPPUtility.getByte(meta,32);
 						v.PrintAllSheetColumns =MPPUtility.getByte(meta,28)!=0;
 						v.PrintFirstColumns = MPPUtility.getByte(meta, 29) != 0;
 						v.PrintBlankPages = MPPUtility.getByte(meta, 30) != 0;
@@ -205,10 +205,10 @@ namespace ValdeTra.Mpp
 						if (vsettings.Length>24)
 						{
 							v.Sort_Criteria_1 = MPPUtility.getShort(vsettings, 8);
-							v.Sort_Criteria_1_Ascending = MPPUtility.getByte(vsettings, ASSIGNMENT_START)==1;
+							v.Sort_Criteria_1_Ascending = MPPUtility.getByte(vsettings, 12)==1;
 							v.Sort_Criteria_2 = MPPUtility.getShort(vsettings, 14);
 							v.Sort_Criteria_2_Ascending = MPPUtility.getByte(vsettings, 18)==1;
-							v.Sort_Criteria_3 = MPPUtility.getShort(vsettings, ASSIGNMENT_RESUME_DATE);
+							v.Sort_Criteria_3 = MPPUtility.getShort(vsettings, 20);
 							v.Sort_Criteria_3_Ascending = MPPUtility.getByte(vsettings, 24)==1;
 						}
 						if (vsettings.Length>35)
@@ -243,7 +243,7 @@ namespace ValdeTra.Mpp
 						pos = 8;
 
 						int ignoredColumns = MPPUtility.getShort(meta, pos);
-						pos = ASSIGNMENT_START;
+						pos = 12;
 						for (int columnIndex = 0; columnIndex < ignoredColumns; columnIndex++)
 						{
 							if (pos > meta.Length - 8)
@@ -264,7 +264,7 @@ namespace ValdeTra.Mpp
 							pos = pos +codeType-4;
 
 							int filterClausesCount = MPPUtility.getShort(filter, 14);
-							index = ASSIGNMENT_RESUME_DATE;
+							index = 20;
 							int filterElm = 80;
 
 							// Filter Clauses
@@ -281,7 +281,7 @@ namespace ValdeTra.Mpp
 
 								if (height==0x07)
 								{
-									int valueKind = MPPUtility.getShort(filter, index + icol*filterElm + ASSIGNMENT_RESUME_DATE);
+									int valueKind = MPPUtility.getShort(filter, index + icol*filterElm + 20);
 									if (valueKind==3)
 									{
 										columnType = AutoFilter.ColumnTypes.FIELD_NAME;
@@ -342,37 +342,37 @@ namespace ValdeTra.Mpp
 											case AutoFilterValue.ValueEnum.READ:
 												int tOffset = MPPUtility.getShort(filter, index + icol * filterElm + 72);
 												o = MPPUtility.getUnicodeString(filter, index + filterClausesCount * filterElm + tOffset);
-												tAfv.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(filter, index + icol * filterElm + ASSIGNMENT_BASELINE_FINISH);
+												tAfv.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(filter, index + icol * filterElm + 40);
 												break;
 											case AutoFilterValue.ValueEnum.FIELD:
-												tAfv.Add(new AutoFilterItemValue(null, MPPUtility.getShort(filter, index + icol * filterElm + ASSIGNMENT_BASELINE_FINISH), col, v.ItemsType));
+												tAfv.Add(new AutoFilterItemValue(null, MPPUtility.getShort(filter, index + icol * filterElm + 40), col, v.ItemsType));
 												break;
 											case AutoFilterValue.ValueEnum.VALUE:
-												tAfv.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(filter, index + icol * filterElm + ASSIGNMENT_BASELINE_FINISH);
+												tAfv.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(filter, index + icol * filterElm + 40);
 												switch (tAfv.DataType)
 												{
 													case AutoFilterValue.DataTypes.BOOL:
-														o = MPPUtility.getByte(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK);
+														o = MPPUtility.getByte(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.COST:
-														o = MPPUtility.getDouble(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK);
+														o = MPPUtility.getDouble(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.TIME:
 													case AutoFilterValue.DataTypes.DATE:
 														o = MPPUtility.getDate(filter, index + icol * filterElm + 34);
 														break;
 													case AutoFilterValue.DataTypes.WORK:
-														o = Math.Floor(MPPUtility.getDouble(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK));
+														o = Math.Floor(MPPUtility.getDouble(filter, index + icol * filterElm + 32));
 														break;
 													case AutoFilterValue.DataTypes.DURATION:
-														o = MPPUtility.getInt(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK);
+														o = MPPUtility.getInt(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.ENUMERATION:
 													case AutoFilterValue.DataTypes.SHORT:
-														o = MPPUtility.getShort(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK);
+														o = MPPUtility.getShort(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.PERCENT:
-														o = (MPPUtility.getShort(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK)).ToString();
+														o = (MPPUtility.getShort(filter, index + icol * filterElm + 32)).ToString();
 														break;
 													case AutoFilterValue.DataTypes.STRING:
 														int tOffset2 = MPPUtility.getShort(filter, index + icol * filterElm + 68);
@@ -386,7 +386,7 @@ namespace ValdeTra.Mpp
 														}
 														break;
 													default:
-														o = MPPUtility.getShort(filter, index + icol * filterElm + DURATION_CONFIRMED_MASK);
+														o = MPPUtility.getShort(filter, index + icol * filterElm + 32);
 														break;
 												}
 												break;
@@ -430,20 +430,20 @@ namespace ValdeTra.Mpp
 						v.ProgressLines.ProgressLinesRecurringInterval.Value = (ProgressLinesRecurringIntervals.RecurringValueEnum)MPPUtility.getByte(meta, 6);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(meta, 8);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalDaily.Day = (ProgressLinesRecurringIntervals.RecurringDaily.RecurringDailyEnum)MPPUtility.getByte(meta, 10);
-						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(meta, ASSIGNMENT_START);
+						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(meta, 12);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sun = MPPUtility.getByte(meta, 14)==1;
-						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Mon = MPPUtility.getByte(meta, ASSIGNMENT_FINISH)==1;
+						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Mon = MPPUtility.getByte(meta, 16)==1;
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Tue = MPPUtility.getByte(meta, 18)==1;
-						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = MPPUtility.getByte(meta, ASSIGNMENT_RESUME_DATE)==1;
+						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Wed = MPPUtility.getByte(meta, 20)==1;
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Thu = MPPUtility.getByte(meta, 22)==1;
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Fri = MPPUtility.getByte(meta, 24)==1;
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalWeekly.Sat = MPPUtility.getByte(meta, 26)==1;
-						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(meta, DURATION_CONFIRMED_MASK);
+						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Value = (ProgressLinesRecurringIntervals.RecurringMonthly.ValueEnum)MPPUtility.getByte(meta, 32);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayEvery = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(meta, 28);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Every = (ProgressLinesRecurringIntervals.EveryEnum)MPPUtility.getByte(meta, 30);
 						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.DayValue = MPPUtility.getByte(meta, 34);
-						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(meta, ASSIGNMENT_BASELINE_START);
-						if (MPPUtility.getByte(meta, ASSIGNMENT_BASELINE_FINISH)==1)
+						v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.Type = (ProgressLinesRecurringIntervals.RecurringMonthly.TypeEnum)MPPUtility.getByte(meta, 36);
+						if (MPPUtility.getByte(meta, 40)==1)
 						{
 							v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When=ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.FIRST;
 						}
@@ -451,7 +451,7 @@ namespace ValdeTra.Mpp
 						{
 							v.ProgressLines.ProgressLinesRecurringInterval.IntervalMonthly.When=ProgressLinesRecurringIntervals.RecurringMonthly.WhenEnum.LAST;
 						}
-						v.ProgressLines.ProgressLinesRecurringInterval.BeginAt.Begin = (ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum)MPPUtility.getByte(meta, ASSIGNMENT_STOP_DATE);
+						v.ProgressLines.ProgressLinesRecurringInterval.BeginAt.Begin = (ProgressLinesRecurringIntervals.RecurringBeginAt.ValueEnum)MPPUtility.getByte(meta, 44);
 						v.ProgressLines.ProgressLinesRecurringInterval.BeginAt.DateProjectStart = mFile.ProjectHeader.StartDate;
 						v.ProgressLines.ProgressLinesRecurringInterval.BeginAt.DateCustom = MPPUtility.getDate(meta, 46);
 						v.ProgressLines.ProgressLinesDateList.Status = MPPUtility.getByte(meta, 48)==1;
@@ -466,15 +466,15 @@ namespace ValdeTra.Mpp
 							}
 							v.ProgressLines.ProgressLinesDateList.List.Add(MPPUtility.getDate(meta, 72 + index * 2));
 						}
-						v.ProgressLines.ProgressLinesType.Type= (ProgressLinesType.TypeEnum)MPPUtility.getByte(meta, ASSIGNMENT_UNITS);
+						v.ProgressLines.ProgressLinesType.Type= (ProgressLinesType.TypeEnum)MPPUtility.getByte(meta, 54);
 
-						v.ProgressLines.ProgressLinesLineStyle.LineColorCurrent = MPPUtility.getByte(meta,64)%ASSIGNMENT_FINISH;
+						v.ProgressLines.ProgressLinesLineStyle.LineColorCurrent = MPPUtility.getByte(meta,64)%16;
 						v.ProgressLines.ProgressLinesLineStyle.LineTypeCurrent = (ProgressLinesLineStyle.LineDashStyleEnum)MPPUtility.getByte(meta,65);
-						v.ProgressLines.ProgressLinesLineStyle.LinePointColorCurrent = MPPUtility.getByte(meta,66)%ASSIGNMENT_FINISH;
+						v.ProgressLines.ProgressLinesLineStyle.LinePointColorCurrent = MPPUtility.getByte(meta,66)%16;
 						v.ProgressLines.ProgressLinesLineStyle.LinePointShapeCurrent = MPPUtility.getByte(meta,67);
-						v.ProgressLines.ProgressLinesLineStyle.LineColorAllOther = MPPUtility.getByte(meta,68)%ASSIGNMENT_FINISH;
+						v.ProgressLines.ProgressLinesLineStyle.LineColorAllOther = MPPUtility.getByte(meta,68)%16;
 						v.ProgressLines.ProgressLinesLineStyle.LineTypeAllOther = (ProgressLinesLineStyle.LineDashStyleEnum)MPPUtility.getByte(meta,69);
-						v.ProgressLines.ProgressLinesLineStyle.LinePointColorAllOther = MPPUtility.getByte(meta,ASSIGNMENT_ACTUAL_WORK)%ASSIGNMENT_FINISH;
+						v.ProgressLines.ProgressLinesLineStyle.LinePointColorAllOther = MPPUtility.getByte(meta,70)%16;
 						v.ProgressLines.ProgressLinesLineStyle.LinePointShapeAllOther = MPPUtility.getByte(meta,71);
 
 						v.ProgressLines.ProgressLinesDateDisplay.Show = MPPUtility.getByte(meta,32+24)==1;
@@ -527,7 +527,7 @@ namespace ValdeTra.Mpp
 						{
 							case ScreenTypes.CALENDAR:
 								dataPos = 4;
-								data1Length = ASSIGNMENT_FINISH;
+								data1Length = 16;
 								pos = 26;
 								break;
 							case ScreenTypes.GANTT_CHART:
@@ -663,9 +663,9 @@ namespace ValdeTra.Mpp
 										pattern = MPPUtility.getByte(meta, dataPos * index + pos + 7);
 										barlineType = MPPUtility.getByte(meta, dataPos * index + pos + 6) / 21;
 										barRightFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 8);
-										barLeftFieldId = MPPUtility.getShort(meta, dataPos * index + pos + ASSIGNMENT_START);
-										var = MPPUtility.getLong(meta, dataPos * index + pos + ASSIGNMENT_FINISH);
-										row = MPPUtility.getByte(meta, dataPos * index + pos + DURATION_CONFIRMED_MASK);
+										barLeftFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 12);
+										var = MPPUtility.getLong(meta, dataPos * index + pos + 16);
+										row = MPPUtility.getByte(meta, dataPos * index + pos + 32);
 										centerFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 34);
 										field = MPPUtility.getShort(meta, dataPos * index + pos + 38);
 										barTopFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 42);
@@ -717,15 +717,15 @@ namespace ValdeTra.Mpp
 										int Style_RowColor = MPPUtility.getByte(meta, dataPos * entry+9) % 21;
 										int Style_BarColor = MPPUtility.getByte(meta, dataPos * entry+10);
 										int Style_BarPattern = MPPUtility.getByte(meta, dataPos * entry+11) % 21;
-										int backgroundColor = MPPUtility.getByte(meta, dataPos * entry+ASSIGNMENT_START);
+										int backgroundColor = MPPUtility.getByte(meta, dataPos * entry+12);
 										int Style_RowPattern = MPPUtility.getByte(meta, dataPos * entry+13);
 										int Style_BarPattern2 = MPPUtility.getByte(meta, dataPos * entry+14);
 
-										int style_IFAlign = MPPUtility.getShort(meta, dataPos * entry+ASSIGNMENT_FINISH);
-										int style_LeftAlign = MPPUtility.getShort(meta, dataPos * entry+ASSIGNMENT_RESUME_DATE);
+										int style_IFAlign = MPPUtility.getShort(meta, dataPos * entry+16);
+										int style_LeftAlign = MPPUtility.getShort(meta, dataPos * entry+20);
 										int style_TopAlign = MPPUtility.getShort(meta, dataPos * entry+24);
 										int style_BottomAlign = MPPUtility.getShort(meta, dataPos * entry+28);
-										int style_RightAlign = MPPUtility.getShort(meta, dataPos * entry+DURATION_CONFIRMED_MASK);
+										int style_RightAlign = MPPUtility.getShort(meta, dataPos * entry+32);
 
 										if (v.BarStyles != null)
 										foreach (BarStyleGanttChart barstyle in v.BarStyles)
@@ -799,7 +799,7 @@ namespace ValdeTra.Mpp
 								{
 									v.BoxStyles = new ArrayList();
 								}
-								dataPos = ASSIGNMENT_FINISH;
+								dataPos = 16;
 								pos = 0;
 								data1Length = 14;
 								for (index=0; index<data1Length; index++)
@@ -811,7 +811,7 @@ namespace ValdeTra.Mpp
 									boxstyle.Width = MPPUtility.getByte(meta, dataPos * index + 9);
 									boxstyle.BackgroundColor = MPPUtility.getByte(meta, dataPos * index + 10);
 									boxstyle.BackgroundPattern = MPPUtility.getByte(meta, dataPos * index + 11);
-									boxstyle.ShowHorizontalGridlines = MPPUtility.getByte(meta, dataPos * index + ASSIGNMENT_START)==1;
+									boxstyle.ShowHorizontalGridlines = MPPUtility.getByte(meta, dataPos * index + 12)==1;
 									boxstyle.ShowVerticalGridlines = MPPUtility.getByte(meta, dataPos * index + 13)==1;
 									v.BoxStyles.Add(boxstyle);
 								}
@@ -823,7 +823,7 @@ namespace ValdeTra.Mpp
 					if (itemsblocks.Contains(574619660))
 					{
 						meta = (byte[])itemsblocks[574619660];
-						dataPos = ASSIGNMENT_FINISH;
+						dataPos = 16;
 						data1Length = meta.Length / dataPos;
 						for (int entry=0; entry<data1Length; entry++)
 						{
@@ -833,7 +833,7 @@ namespace ValdeTra.Mpp
 							int fontIndex = MPPUtility.getByte(meta, dataPos * entry + 8);
 							bitmask = MPPUtility.getByte(meta, dataPos * entry + 9);
 							int fontColor = MPPUtility.getByte(meta, dataPos* entry +10);
-							xPos = MPPUtility.getByte(meta, dataPos* entry + ASSIGNMENT_START);
+							xPos = MPPUtility.getByte(meta, dataPos* entry + 12);
 							int att = MPPUtility.getByte(meta, dataPos * entry + 13);
 							if (bitmask == 0xf)
 							{
@@ -1009,7 +1009,7 @@ namespace ValdeTra.Mpp
 								ts.MiddleTier.TickLines = (MPPUtility.getByte(meta, 0xE4) & 0x01) != 0; //228
 								ts.BottomTier.TickLines = (MPPUtility.getByte(meta, 0xE4) & 0x02) != 0;
 								ts.MiddleTier.UseFiscalYear = (MPPUtility.getByte(meta, 0xE4) & 0x08) != 0;
-								ts.BottomTier.UseFiscalYear = (MPPUtility.getByte(meta, 0xE4) & ASSIGNMENT_FINISH) != 0;
+								ts.BottomTier.UseFiscalYear = (MPPUtility.getByte(meta, 0xE4) & 0x10) != 0;
 								ts.MiddleTier.Label = MPPUtility.getByte(meta, 0xFA); //250
 								ts.BottomTier.Label = MPPUtility.getByte(meta, 0xFC); //252
 								ts.Show = 2 - (MPPUtility.getByte(meta, 0x102) & 0x01); //258
@@ -1035,8 +1035,8 @@ namespace ValdeTra.Mpp
 								Timescale ts = v.Timescale;
 
 								ts.TopTier.Units = (UnitsTypes)MPPUtility.getByte(meta, 0x1E); //30
-								ts.TopTier.Count = MPPUtility.getByte(meta, DURATION_CONFIRMED_MASK);
-								ts.TopTier.Align = MPPUtility.getByte(meta, ASSIGNMENT_BASELINE_START) & 0x3;
+								ts.TopTier.Count = MPPUtility.getByte(meta, 32);
+								ts.TopTier.Align = MPPUtility.getByte(meta, 36) & 0x3;
 								ts.TopTier.TickLines = (MPPUtility.getByte(meta, 0x30) & 0x01) != 0; //48
 								ts.TopTier.UseFiscalYear = (MPPUtility.getByte(meta, 0x3C) & 0x01) != 0; //60
 								ts.TopTier.Label = MPPUtility.getByte(meta, 0x22); //34
@@ -1157,7 +1157,7 @@ namespace ValdeTra.Mpp
 						v.GGridlines.CurrentDate.Type=MPPUtility.getByte(meta,0xB6); //currdate
 						v.GGridlines.CurrentDate.Color=MPPUtility.getByte(meta,0xB3);
 
-						v.GGridlines.SheetRows.Type=MPPUtility.getByte(meta,ASSIGNMENT_COST); //srows
+						v.GGridlines.SheetRows.Type=MPPUtility.getByte(meta,102); //srows
 						v.GGridlines.SheetRows.Color=MPPUtility.getByte(meta,0x63);
 						v.GGridlines.SheetRows.SInterval=MPPUtility.getByte(meta,0x67);
 						v.GGridlines.SheetRows.SType=MPPUtility.getByte(meta,0x68);
@@ -1196,19 +1196,19 @@ namespace ValdeTra.Mpp
 
 				//--------------------------------------------------
 				merit1Attributes = vardata.getByteArray(view.ID, 3);
-				if ((merit1Attributes!=null) && (merit1Attributes.Length>=ASSIGNMENT_BASELINE_START))
+				if ((merit1Attributes!=null) && (merit1Attributes.Length>=36))
 				{
 					ViewData vc = view;
 					height = MPPUtility.getInt(merit1Attributes, 0);
 					int footerLeftLength = MPPUtility.getInt(merit1Attributes, 4);
 					int footerCenterLength = MPPUtility.getInt(merit1Attributes, 8);
-					int footerRightLength = MPPUtility.getInt(merit1Attributes, ASSIGNMENT_START);
-					int captionLeftLength = MPPUtility.getInt(merit1Attributes, ASSIGNMENT_FINISH);
-					int captionCenterLength = MPPUtility.getInt(merit1Attributes, ASSIGNMENT_RESUME_DATE);
+					int footerRightLength = MPPUtility.getInt(merit1Attributes, 12);
+					int captionLeftLength = MPPUtility.getInt(merit1Attributes, 16);
+					int captionCenterLength = MPPUtility.getInt(merit1Attributes, 20);
 					int captionRightLength = MPPUtility.getInt(merit1Attributes, 24);
 					int footerLabelLength = MPPUtility.getInt(merit1Attributes, 28);
 
-					int offset = ASSIGNMENT_BASELINE_START;
+					int offset = 36;
 					byte[] data;
 					if ((height>0) && !(height>merit1Attributes.Length-offset))
 					{ //Top Left
@@ -1267,7 +1267,7 @@ namespace ValdeTra.Mpp
 						offset+=footerLabelLength;
 					}
 
-					int legendRightLength = MPPUtility.getInt(merit1Attributes, DURATION_CONFIRMED_MASK);
+					int legendRightLength = MPPUtility.getInt(merit1Attributes, 32);
 					if ((legendRightLength>0) && !(legendRightLength>merit1Attributes.Length-offset))
 					{ //Legend Right
 						data = new byte[legendRightLength];
