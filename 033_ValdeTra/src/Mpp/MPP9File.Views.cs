@@ -336,12 +336,12 @@ namespace ValdeTra.Mpp
 										break;
 									case AutoFilter.ColumnTypes.VALUES:
 										tAfv.ValueType = (AutoFilterValue.ValueEnum)height;
-										Object o = null;
+										Object value = null;
 										switch (tAfv.ValueType)
 										{
 											case AutoFilterValue.ValueEnum.READ:
 												int tOffset = MPPUtility.getShort(filter, index + icol * filterElm + 72);
-												o = MPPUtility.getUnicodeString(filter, index + filterClausesCount * filterElm + tOffset);
+												value = MPPUtility.getUnicodeString(filter, index + filterClausesCount * filterElm + tOffset);
 												tAfv.DataType = (AutoFilterValue.DataTypes)MPPUtility.getShort(filter, index + icol * filterElm + 40);
 												break;
 											case AutoFilterValue.ValueEnum.FIELD:
@@ -352,49 +352,49 @@ namespace ValdeTra.Mpp
 												switch (tAfv.DataType)
 												{
 													case AutoFilterValue.DataTypes.BOOL:
-														o = MPPUtility.getByte(filter, index + icol * filterElm + 32);
+														value = MPPUtility.getByte(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.COST:
-														o = MPPUtility.getDouble(filter, index + icol * filterElm + 32);
+														value = MPPUtility.getDouble(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.TIME:
 													case AutoFilterValue.DataTypes.DATE:
-														o = MPPUtility.getDate(filter, index + icol * filterElm + 34);
+														value = MPPUtility.getDate(filter, index + icol * filterElm + 34);
 														break;
 													case AutoFilterValue.DataTypes.WORK:
-														o = Math.Floor(MPPUtility.getDouble(filter, index + icol * filterElm + 32));
+														value = Math.Floor(MPPUtility.getDouble(filter, index + icol * filterElm + 32));
 														break;
 													case AutoFilterValue.DataTypes.DURATION:
-														o = MPPUtility.getInt(filter, index + icol * filterElm + 32);
+														value = MPPUtility.getInt(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.ENUMERATION:
 													case AutoFilterValue.DataTypes.SHORT:
-														o = MPPUtility.getShort(filter, index + icol * filterElm + 32);
+														value = MPPUtility.getShort(filter, index + icol * filterElm + 32);
 														break;
 													case AutoFilterValue.DataTypes.PERCENT:
-														o = (MPPUtility.getShort(filter, index + icol * filterElm + 32)).ToString();
+														value = (MPPUtility.getShort(filter, index + icol * filterElm + 32)).ToString();
 														break;
 													case AutoFilterValue.DataTypes.STRING:
 														int tOffset2 = MPPUtility.getShort(filter, index + icol * filterElm + 68);
 														if (tOffset2 != 65535)
 														{
-															o = MPPUtility.getUnicodeString(filter, index + filterClausesCount * filterElm + tOffset2);
+															value = MPPUtility.getUnicodeString(filter, index + filterClausesCount * filterElm + tOffset2);
 														}
 														else
 														{
-															o = "";
+															value = "";
 														}
 														break;
 													default:
-														o = MPPUtility.getShort(filter, index + icol * filterElm + 32);
+														value = MPPUtility.getShort(filter, index + icol * filterElm + 32);
 														break;
 												}
 												break;
 										}
-										if (o != null)
+										if (value != null)
 										{
-											o = MPPField.CreateField(mFile, v.ItemsType, col, o);
-											tAfv.Add(new AutoFilterItemValue(null, o, col, v.ItemsType));
+											value = MPPField.CreateField(mFile, v.ItemsType, col, value);
+											tAfv.Add(new AutoFilterItemValue(null, value, col, v.ItemsType));
 										}
 										break;
 								}
@@ -624,8 +624,8 @@ namespace ValdeTra.Mpp
 								}
 								break;
 							case ScreenTypes.GANTT_CHART:
-								string s;
-								long var;
+								string styleName;
+								long showForTasks;
 								int tmp;
 								int barRightFieldId;
 								int field;
@@ -664,7 +664,7 @@ namespace ValdeTra.Mpp
 										barlineType = MPPUtility.getByte(meta, dataPos * index + pos + 6) / 21;
 										barRightFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 8);
 										barLeftFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 12);
-										var = MPPUtility.getLong(meta, dataPos * index + pos + 16);
+										showForTasks = MPPUtility.getLong(meta, dataPos * index + pos + 16);
 										row = MPPUtility.getByte(meta, dataPos * index + pos + 32);
 										centerFieldId = MPPUtility.getShort(meta, dataPos * index + pos + 34);
 										field = MPPUtility.getShort(meta, dataPos * index + pos + 38);
@@ -680,13 +680,13 @@ namespace ValdeTra.Mpp
 											v.TextTop[row] = 1;
 										}
 										int backgroundColor = MPPUtility.getShort(meta, dataPos * index + pos + 56);
-										s = MPPUtility.getUnicodeString(meta, textPos);
-										textPos = textPos + (s.Length + 1) * 2;
+										styleName = MPPUtility.getUnicodeString(meta, textPos);
+										textPos = textPos + (styleName.Length + 1) * 2;
 										if (row >= v.BarRows)
 										{
 											v.BarRows = row + 1;
 										}
-										v.BarStyles.Add(new BarStyleGanttChart(tmp, barType, align, from, to, number, barline, barlineType, pattern, centerFieldId, field, barTopFieldId, barBottomFieldId, barIFFieldId, s, var, row, barRightFieldId, barLeftFieldId, backgroundColor));
+										v.BarStyles.Add(new BarStyleGanttChart(tmp, barType, align, from, to, number, barline, barlineType, pattern, centerFieldId, field, barTopFieldId, barBottomFieldId, barIFFieldId, styleName, showForTasks, row, barRightFieldId, barLeftFieldId, backgroundColor));
 									}
 
 								}
