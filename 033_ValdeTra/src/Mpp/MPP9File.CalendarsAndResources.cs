@@ -25,7 +25,7 @@ namespace ValdeTra.Mpp
             int shortValuesCount;
 
             int id = -1;
-            int tempoId;
+            int taskUniqueId;
 
             int SubprojectType;
             for (int i = 0; i < count && pos < blockEnd; i++)
@@ -60,15 +60,15 @@ namespace ValdeTra.Mpp
 
                 if (info.SubProjectPath != "" )
                 {
-                    tempoId = info.TaskUniqueId;
+                    taskUniqueId = info.TaskUniqueId;
                     SubprojectType = info.Type;
                     if ((SubprojectType & 1) != 0)
                     {
-                        if (tempoId >= 0)
+                        if (taskUniqueId >= 0)
                         {
-                            if (TUID.ContainsKey(tempoId) && !file.SubProjectsInfo.Contains(tempoId))
+                            if (TUID.ContainsKey(taskUniqueId) && !file.SubProjectsInfo.Contains(taskUniqueId))
                             {
-                                file.SubProjectsInfo.Add(tempoId, info);
+                                file.SubProjectsInfo.Add(taskUniqueId, info);
                                 if (!info.Exists)
                                     missing.Add(info.TaskUniqueId, info);
                             }
