@@ -416,15 +416,15 @@ namespace ValdeTra.Mpp
             {
 
                 data = assnFixedData.getByteArrayValue(loop);
-                assignID = MPPUtility.getInt(data, 0);
+                assignID = MPPUtility.getInt(data, ASSIGNMENT_UNIQUEID);
 
                 if (!assnVarMeta.m_table.ContainsKey(assignID))
                 {
                     continue;
                 }
 
-                taskID = MPPUtility.getInt(data, 4);
-                resourceID = MPPUtility.getInt(data, 8);
+                taskID = MPPUtility.getInt(data, ASSIGNMENT_TASK_UNIQUEID);
+                resourceID = MPPUtility.getInt(data, ASSIGNMENT_RESOURCE_UNIQUEID);
 
                 task = file.getTaskByUniqueID(taskID);
                 resource = file.getResourceByUniqueID(resourceID);

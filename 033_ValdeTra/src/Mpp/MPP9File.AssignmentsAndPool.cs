@@ -300,7 +300,7 @@ namespace ValdeTra.Mpp
                 }
 
 
-                assignID = MPPUtility.getInt(data, 0);
+                assignID = MPPUtility.getInt(data, ASSIGNMENT_UNIQUEID);
 
                 // Assignments without a var meta entry are skipped before any task or resource
                 // lookup, so they are never added to the file.
@@ -314,8 +314,8 @@ namespace ValdeTra.Mpp
                     continue;
                 }
 
-                taskID = MPPUtility.getInt(data, 4);
-                resourceID = MPPUtility.getInt(data, 8);
+                taskID = MPPUtility.getInt(data, ASSIGNMENT_TASK_UNIQUEID);
+                resourceID = MPPUtility.getInt(data, ASSIGNMENT_RESOURCE_UNIQUEID);
 
                 task = file.getTaskByUniqueID(taskID);
                 resource = file.getResourceByUniqueID(resourceID);
@@ -789,7 +789,7 @@ namespace ValdeTra.Mpp
                         }
 
 
-                        assignID = MPPUtility.getInt(data, 0);
+                        assignID = MPPUtility.getInt(data, ASSIGNMENT_UNIQUEID);
 
                         if (!assnVarMeta.m_table.ContainsKey(assignID))
                         {
@@ -801,8 +801,8 @@ namespace ValdeTra.Mpp
                             continue;
                         }
 
-                        taskID = MPPUtility.getInt(data, 4);
-                        resourceID = MPPUtility.getInt(data, 8);
+                        taskID = MPPUtility.getInt(data, ASSIGNMENT_TASK_UNIQUEID);
+                        resourceID = MPPUtility.getInt(data, ASSIGNMENT_RESOURCE_UNIQUEID);
                         task = new Task();
 
                         task.ID = -1;
