@@ -5,7 +5,7 @@ using Nevron.Nov.UI;
 namespace Nevron.Nov.Internal
 {
 	/// <summary>
-	/// A <see cref="NativeClipboardFormat"/> under its short names.
+	/// A handle on a <see cref="NativeClipboardFormat"/>; each member hands on to it.
 	/// </summary>
 	internal class ClipboardFormatHandle
 	{

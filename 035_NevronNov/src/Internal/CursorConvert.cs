@@ -3,7 +3,7 @@ using Nevron.Nov.UI;
 namespace Nevron.Nov.Internal
 {
 	/// <summary>
-	/// Cursor conversion under its short name; it hands on to <see cref="NMacCursor"/>.
+	/// Cursor conversion; it hands on to <see cref="NMacCursor"/>.
 	/// </summary>
 	internal static class CursorConvert
 	{

@@ -3,7 +3,7 @@ using System.Threading;
 namespace Nevron.Nov.Internal
 {
 	/// <summary>
-	/// The native drawing thread under its short names; each member hands on to
+	/// The native drawing thread; each member hands on to
 	/// <see cref="NativeDrawingThread"/>.
 	/// </summary>
 	internal static class DrawingThread

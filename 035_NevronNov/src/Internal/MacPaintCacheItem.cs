@@ -588,13 +588,13 @@ namespace Nevron.Nov.Internal
                         ENTileMode mode = pBrush2.Onpb;
                         NImageSource imageSource = pBrush2.fUpb;
 
-                        // Flip tile modes are wrapped in CtKj before the texture lookup, so the
+                        // Flip tile modes are wrapped in TiledImageSource before the texture lookup, so the
                         // texture is built from the wrapped source.
                         if (mode == ENTileMode.FlipX ||
                             mode == ENTileMode.FlipY ||
                             mode == ENTileMode.FlipXY)
                         {
-                            imageSource = new CtKj(mode, imageSource);
+                            imageSource = new TiledImageSource(mode, imageSource);
                         }
 
 

@@ -192,7 +192,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnMouseEntered(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				Nevron.Nov.UI.NMouse.YjO(HostedNovWindow, CreateMouseData(ENMouseButtons.None));
 			}
@@ -200,7 +200,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnMouseWheel(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				// DeltaY is scaled by 40 and truncated toward zero. A delta of 1.5 gives 60, while
 				// a delta of 0.02 gives 0, so very small trackpad deltas reach the toolkit as
@@ -211,7 +211,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnMouseMoved(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				NMouse.MjO(HostedNovWindow, CreateMouseData(ENMouseButtons.None));
 			}
@@ -219,7 +219,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnLeftMouseDown(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				Nevron.Nov.UI.NMouse.pjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Left, ENMouseButtonState.Pressed, (int)theEvent.ClickCount));
 			}
@@ -227,7 +227,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnLeftMouseUp(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				Nevron.Nov.UI.NMouse.SjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Left, ENMouseButtonState.Released, (int)theEvent.ClickCount));
 			}
@@ -235,7 +235,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnRightMouseDown(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				Nevron.Nov.UI.NMouse.pjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Right, ENMouseButtonState.Pressed, (int)theEvent.ClickCount));
 			}
@@ -243,7 +243,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnRightMouseUp(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				Nevron.Nov.UI.NMouse.SjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Right, ENMouseButtonState.Released, (int)theEvent.ClickCount));
 			}
@@ -255,7 +255,7 @@ namespace Nevron.Nov.Internal
 			// other extra button are dropped.
 			if (theEvent.ButtonNumber == 2)
 			{
-				using (new hQKj(this, theEvent))
+				using (new NativeEventScope(this, theEvent))
 				{
 					NMouse.pjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Middle, ENMouseButtonState.Pressed, (int)theEvent.ClickCount));
 				}
@@ -266,7 +266,7 @@ namespace Nevron.Nov.Internal
 		{
 			if (theEvent.ButtonNumber == 2)
 			{
-				using (new hQKj(this, theEvent))
+				using (new NativeEventScope(this, theEvent))
 				{
 					NMouse.SjO(HostedNovWindow, CreateMouseData(ENMouseButtons.Middle, ENMouseButtonState.Released, (int)theEvent.ClickCount));
 				}
@@ -275,7 +275,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnKeyUp(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				NKeyEventData arg = CreateKeyData(theEvent, false);
 				NKeyboard.hQO(HostedNovWindow, arg);
@@ -284,7 +284,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnKeyDown(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				NKeyEventData arg = CreateKeyData(theEvent, true);
 				// Character input is sent only when the toolkit did not handle the key-down. Each
@@ -317,7 +317,7 @@ namespace Nevron.Nov.Internal
 
 		internal override void OnMouseExited(AppKit.NSEvent theEvent)
 		{
-			using (new hQKj(this, theEvent))
+			using (new NativeEventScope(this, theEvent))
 			{
 				NMouse.CKO(HostedNovWindow, CreateMouseData(ENMouseButtons.None));
 			}

@@ -6,7 +6,7 @@ using Nevron.Nov.UI;
 namespace Nevron.Nov.Internal
 {
 	/// <summary>
-	/// The converter between toolkit and Quartz values under its short names; each member hands on to
+	/// The converter between toolkit and Quartz values; each member hands on to
 	/// <see cref="NConvertNov"/>.
 	/// </summary>
 	internal static class NativeConvert

@@ -3,7 +3,7 @@ using Nevron.Nov.Graphics;
 namespace Nevron.Nov.Internal
 {
 	/// <summary>
-	/// The native image cache under its short names; it hands on to <see cref="NativeImageCache"/>.
+	/// The native image cache; it hands on to <see cref="NativeImageCache"/>.
 	/// </summary>
 	internal sealed class ImageCache
 	{
@@ -43,16 +43,5 @@ namespace Nevron.Nov.Internal
 		}
 
 		private readonly NativeImageCacheItem m_Item;
-	}
-
-	/// <summary>
-	/// <see cref="TiledImageSource"/> under its short name.
-	/// </summary>
-	internal class CtKj : TiledImageSource
-	{
-		internal CtKj(ENTileMode tileMode, NImageSource imageSource)
-			: base(tileMode, imageSource)
-		{
-		}
 	}
 }
