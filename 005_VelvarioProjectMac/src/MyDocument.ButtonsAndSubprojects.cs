@@ -632,7 +632,7 @@ namespace Velvario.ProjectMac
                 alert.AddButton("Cancel");
                 // 1000 is the first added button, OK. Any other choice aborts the insert, and no
                 // task is created.
-                if (alert.RunModal() != 1000)
+                if (alert.RunModal() != (int)NSAlertButtonReturn.First)
                     return null;
             }
 

@@ -164,7 +164,7 @@ namespace Velvario.ProjectMac
 				alert.AddButton("Make it a working day");
 			alert.AddButton("Cancel");
 			nint answer = alert.RunModal();
-			return answer == 1000 ? 1 : nonWorking && answer == 1001 ? 2 : 0;
+			return answer == (int)NSAlertButtonReturn.First ? 1 : nonWorking && answer == (int)NSAlertButtonReturn.Second ? 2 : 0;
 		}
 
 		/// <summary>

@@ -303,11 +303,11 @@ namespace Velvario.ProjectMac
                     // With two buttons, 1000 is Save and 1001 is Don't save. Any other result
                     // leaves the document open.
                     var actionResult = messageDialog.RunSheetModal(WindowForSheet);
-                    if (actionResult == 1000)
+                    if (actionResult == (int)NSAlertButtonReturn.First)
                     {
                         DoSaveActions();
                     }
-                    if (actionResult == 1001)
+                    if (actionResult == (int)NSAlertButtonReturn.Second)
                     {
                         DoDontSaveActions();
                     }
@@ -459,7 +459,7 @@ namespace Velvario.ProjectMac
                     // NSAlert returns 1000 for the first added button, 1001 for the second and
                     // 1002 for the third, so these codes follow the AddButton order above.
                     // Reordering the buttons changes which branch runs.
-                    if (actionResult == 1000)
+                    if (actionResult == (int)NSAlertButtonReturn.First)
                     {
                         // User clicked "Yes"
                         SaveDocument(this);
@@ -467,7 +467,7 @@ namespace Velvario.ProjectMac
                         // on this path, so the close at the end is not repeated.
                         Close();
                     }
-                    else if (actionResult == 1001)
+                    else if (actionResult == (int)NSAlertButtonReturn.Second)
                     {
                         // User clicked "No"
                         doNotSave = true;
@@ -550,7 +550,7 @@ namespace Velvario.ProjectMac
                     var actionResult = messageDialog.RunSheetModal(WindowForSheet);
                     // Here the buttons are Save, Cancel, Don't save, so 1001 is Cancel and 1002 is
                     // Don't save, unlike the two-button alert in Close.
-                    if (actionResult == 1000)
+                    if (actionResult == (int)NSAlertButtonReturn.First)
                     {
                         if (AppDelegate.AllowLastSave)
                         {
@@ -577,7 +577,7 @@ namespace Velvario.ProjectMac
                     // applies to one prompt only.
                     AppDelegate.AllowLastSave = false;
 
-                    if (actionResult == 1002)
+                    if (actionResult == (int)NSAlertButtonReturn.Third)
                     {
                         doNotSave = true;
                         shouldClose = true;
@@ -805,7 +805,7 @@ namespace Velvario.ProjectMac
                     };
                     alert.AddButton(AppDelegate.lang.ValueForKey("kBool_yes"));
                     alert.AddButton(AppDelegate.lang.ValueForKey("kBool_no"));
-                    if (alert.RunSheetModal(WindowForSheet) == 1000)
+                    if (alert.RunSheetModal(WindowForSheet) == (int)NSAlertButtonReturn.First)
                     {
                         ValdeTra.Mpp.Task subprojectTask = mppFile.getTaskByUniqueID(selectedTask.MasterTaskUniqueId);
                         SubprojectInfo subprojectInfo = subprojectTask.SubPrjInfo;

@@ -903,7 +903,7 @@ namespace Velvario.ProjectMac {
 						nint res = sAlert.RunModal();
 						// 1000 is the first added button, "yes". "No" returns 1001 and leaves the
 						// document open.
-						if (res == 1000) {
+						if (res == (int)NSAlertButtonReturn.First) {
                             doc.Close();
 						}
 					}
