@@ -1590,7 +1590,7 @@ namespace Velvario.ProjectMac
             var res = alert.RunModal();
             // NSAlert returns 1000 for the first added button, which is OK here. Any other button
             // cancels.
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 // The confirmation is shown before the checks, so a protected view asks first and
                 // then warns.
@@ -1765,7 +1765,7 @@ namespace Velvario.ProjectMac
             alert.AddButton(MyDocument.GetRibbonText("kOK"));
             alert.AddButton(MyDocument.GetRibbonText("kCancel"));
             var res = alert.RunModal();
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 if (this.CheckTable(selFile, selItem))
                 {
@@ -1914,7 +1914,7 @@ namespace Velvario.ProjectMac
             alert.AddButton(MyDocument.GetRibbonText("kOK"));
             alert.AddButton(MyDocument.GetRibbonText("kCancel"));
             var res = alert.RunModal();
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 if (this.CheckFilter(selItem))
                 {
@@ -2052,7 +2052,7 @@ namespace Velvario.ProjectMac
             alert.AddButton(MyDocument.GetRibbonText("kOK"));
             alert.AddButton(MyDocument.GetRibbonText("kCancel"));
             var res = alert.RunModal();
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 if (this.CheckGroup(selItem))
                 {
@@ -2183,7 +2183,7 @@ namespace Velvario.ProjectMac
             alert.AddButton(MyDocument.GetRibbonText("kOK"));
             alert.AddButton(MyDocument.GetRibbonText("kCancel"));
             var res = alert.RunModal();
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 if (this.CheckCalendar(selItem))
                 {
@@ -2333,7 +2333,7 @@ namespace Velvario.ProjectMac
             alert.AddButton(MyDocument.GetRibbonText("kOK"));
             alert.AddButton(MyDocument.GetRibbonText("kCancel"));
             var res = alert.RunModal();
-            if (res == 1000)
+            if (res == (int)NSAlertButtonReturn.First)
             {
                 if (this.CheckReport(selItem))
                 {

@@ -1389,7 +1389,7 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
 
                     // 1000 is the return value of the first button added to an NSAlert, which here
                     // is "yes". Any other answer cancels the copy.
-                    allowedToCopy = confirmDialog.RunModal() == 1000;
+                    allowedToCopy = confirmDialog.RunModal() == (int)NSAlertButtonReturn.First;
                 }
                 else if (existsItem is SolroTro.Models.TemplateOptions.Report)
                 {
@@ -1402,7 +1402,7 @@ namespace Velvario.ProjectMac.Unify.GlobalSettings
                     confirmDialog.AddButton(GetText("kBool_yes"));
                     confirmDialog.AddButton(GetText("kBool_no"));
 
-                    allowedToCopy = confirmDialog.RunModal() == 1000;
+                    allowedToCopy = confirmDialog.RunModal() == (int)NSAlertButtonReturn.First;
                 }
             }
 
