@@ -439,7 +439,7 @@ namespace Velvario.ProjectMac
             alert.AccessoryView = new NSTextField(new CGRect(0, 0, alert.Window.ContentView.Bounds.Width, 24));
             (alert.AccessoryView as NSTextField).StringValue = "https://www.vendor.example/samplempp/projectoffice.mpp";
 
-            if (alert.RunModal() == 1000)
+            if (alert.RunModal() == (int)NSAlertButtonReturn.First)
             {
                 OpenFromUrlFlag = true;
                 OpenFromUrl((alert.AccessoryView as NSTextField).StringValue.Trim());

@@ -485,7 +485,7 @@ namespace Velvario.ProjectMac
                 var dialogResult = alert.RunModal();
                 // 1000 is NSAlertFirstButtonReturn, meaning the first button added, "yes". Any
                 // other result closes without opening settings.
-                if (dialogResult == 1000)
+                if (dialogResult == (int)NSAlertButtonReturn.First)
                 {
                     // The dialog edits the project in the current document, not a new one. No new
                     // project is created on this path.

@@ -234,7 +234,7 @@ namespace Velvario.ProjectMac
                                     // Any other button, including "No", leaves the dialog open and
                                     // saves nothing.
                                     int response = (int)alert.RunModal();
-                                    if (response != 1000)
+                                    if (response != (int)NSAlertButtonReturn.First)
                                     {
                                         /*If return value is NSAlertSecondButtonReturn, we respect the (default) cancel button logic
                                          */
@@ -637,7 +637,7 @@ namespace Velvario.ProjectMac
                         int response = (int)alert.RunModal();
                         // 1000 is the first button, "yes". Any other answer leaves the file in
                         // place.
-                        if (response == 1000)
+                        if (response == (int)NSAlertButtonReturn.First)
                         {
                             ((Drive365Consumer)consumer).DeleteFile(cloudItem);
                             // Pop, then show: ShowFolderContents pushes the folder again, so the

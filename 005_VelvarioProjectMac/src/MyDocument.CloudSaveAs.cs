@@ -455,7 +455,7 @@ namespace Velvario.ProjectMac
 
 			alert.AccessoryView = new NSTextField(new CGRect(0, 0, alert.Window.ContentView.Bounds.Width, 24));
 			// 1000 is the result of the first button added, here OK.
-			if (alert.RunModal() == 1000) {
+			if (alert.RunModal() == (int)NSAlertButtonReturn.First) {
 				// Spaces are removed from the task-list name before saving.
 				var fileName = ((alert.AccessoryView as NSTextField).StringValue).Replace(" ", "");
 				SaveToSharepointTaskList(fileName, consumer);
@@ -493,7 +493,7 @@ namespace Velvario.ProjectMac
 			}
 			else if (NSUserDefaults.StandardUserDefaults["sharepointServer"] != null)
 				(alert.AccessoryView as NSTextField).StringValue = (NSUserDefaults.StandardUserDefaults["sharepointServer"] as NSString).ToString();
-			if (alert.RunModal() == 1000) {
+			if (alert.RunModal() == (int)NSAlertButtonReturn.First) {
 				var urlString0 = ((alert.AccessoryView as NSTextField).StringValue);
 				// Input without a scheme defaults to plain http.
 				if (!urlString0.StartsWith("http"))

@@ -340,7 +340,7 @@ namespace Velvario.ProjectMac.Dialogs
 			overwriteCheckAlert.AddButton (Global.lang.ValueForKey("kBool_no"));
 			overwriteCheckAlert.AddButton (Global.lang.ValueForKey("kBool_yes"));
 			// Buttons return 1000, 1001 in the order added, so 1001 is Yes.
-			return overwriteCheckAlert.RunModal() == 1001;
+			return overwriteCheckAlert.RunModal() == (int)NSAlertButtonReturn.Second;
 		}
 
 		void DontSaveButton_Activated(object sender, EventArgs e)

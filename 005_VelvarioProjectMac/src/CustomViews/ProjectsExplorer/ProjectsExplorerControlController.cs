@@ -931,7 +931,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
             myAlert.AddButton(global::AlveTra.Global.lang.ValueForKey("kBool_no"));
             myAlert.AddButton(global::AlveTra.Global.lang.ValueForKey("kBool_yes"));
             // Yes is the second button added, so it returns 1001.
-            return myAlert.RunModal() == 1001;
+            return myAlert.RunModal() == (int)NSAlertButtonReturn.Second;
         }
         /// <summary>
         /// WHENEVER SENDING TO GETSAVEFOLDERID THE VALUE OF dashmode THE CURRENT FOLDER ID NEEDS TO BE UDPATED BEFORE
@@ -1104,7 +1104,7 @@ namespace Velvario.ProjectMac.CustomViews.ProjectsExplorer {
                 var myAlert = new NSAlert() { AlertStyle = NSAlertStyle.Warning, InformativeText = body, MessageText = AppDelegate.ApplicationName };
                 myAlert.AddButton(global::AlveTra.Global.lang.ValueForKey("kBool_no"));
                 myAlert.AddButton(global::AlveTra.Global.lang.ValueForKey("kBool_yes"));
-                if (myAlert.RunModal() == 1001) {
+                if (myAlert.RunModal() == (int)NSAlertButtonReturn.Second) {
                     DisableActionsDuringLoading();
                     ToggleContentVisibility(false);
                     Task.Run(() => {
