@@ -332,7 +332,7 @@ namespace Velvario.ProjectMac
 
                 // 1000 is the result for the first added button, here "yes"; any other result
                 // leaves the history as it is.
-                if (result == 1000)
+                if (result == (int)NSAlertButtonReturn.First)
                 {
                     var deletefo = (NSApplication.SharedApplication.Delegate as AppDelegate);
                     deletefo.DeleteRecentFolders();

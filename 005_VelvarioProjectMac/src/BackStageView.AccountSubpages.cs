@@ -197,7 +197,7 @@ namespace Velvario.ProjectMac
 					// NSAlert returns 1000 (NSAlertFirstButtonReturn) for the first added button,
 					// which is "Yes" here. Any other value, including "No", leaves the account
 					// untouched.
-					if (_res == 1000) {
+					if (_res == (int)NSAlertButtonReturn.First) {
 						// Yes
 						if (!ShowingAlertForNoInternetConnection ()) {
 							RequestDeleteAccountDialog requestDeleteAccountDialog = new RequestDeleteAccountDialog ();

@@ -347,7 +347,7 @@ namespace Velvario.ProjectMac
             // NSAlert returns 1000 for the first added button ("Save"), 1001 for the second
             // ("Cancel") and 1002 for the third ("Don't save"). The button order above must match
             // these codes.
-            if (result == 1000)
+            if (result == (int)NSAlertButtonReturn.First)
             {
                 // Save swaps the edited calendar object into the file's lists at the same
                 // position, in Calendars and also in BaseCalendars when it is a base calendar. The
@@ -366,7 +366,7 @@ namespace Velvario.ProjectMac
             }
             // Don't save discards the edits to exceptions, work weeks and the base calendar.
             // Cancel keeps the edits and leaves _changesUnsaved true.
-            if (result == 1002)
+            if (result == (int)NSAlertButtonReturn.Third)
             {
                 RestoreExceptionsAndRecalculate();
                 InitializeCellValuesForExceptions();

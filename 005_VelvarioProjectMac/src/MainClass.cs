@@ -97,7 +97,7 @@ namespace Velvario.ProjectMac
 						bodyAlert.AddButton("Exit");
 						// 1000 is the first added button, which is "Save project".
 						int ans = (int)bodyAlert.RunModal();
-						if(ans == 1000)
+						if(ans == (int)NSAlertButtonReturn.First)
 						{
 							MyDocument current = MyDocument.CurrentDocument;
 							// Falls back to the first open document. If none is open, current

@@ -1084,7 +1084,7 @@ namespace Velvario.ProjectMac
 								show = false;
 								// 1001 is AppKit's value for the second alert button, here Cancel,
 								// which aborts the whole edit.
-								if (result != 1001)
+								if (result != (int)NSAlertButtonReturn.Second)
 								{
 									tasksToDelete.Add(task);
 								}

@@ -216,7 +216,7 @@ namespace Velvario.ProjectMac.Dialogs
 
                     // 1000 is the response for the first button added, "Yes"; any other button
                     // counts as a refusal.
-                    if (response == 1000)
+                    if (response == (int)NSAlertButtonReturn.First)
                         return true;
                     return false;
                 };

@@ -86,7 +86,7 @@ namespace Velvario.ProjectMac.Dialogs.EnterpriseReports
             alertDialog.AddButton(MyDocument.GetRibbonText("kBool_no"));
             var result = alertDialog.RunSheetModal(_dialog?.Window);
             // 1000 is the response for the first button added, "yes".
-            if (result == 1000)
+            if (result == (int)NSAlertButtonReturn.First)
             {
                 completionHandler(true);
                 return;

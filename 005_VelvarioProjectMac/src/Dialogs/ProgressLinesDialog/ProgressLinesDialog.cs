@@ -308,7 +308,7 @@ namespace Velvario.ProjectMac.Dialogs.ProgressLinesDialog
             result.AddButton("Ok");
             result.AddButton("Cancel");
             // 1000 is the return code of the first button added, here "Ok".
-            if (result.RunSheetModal(Window) == 1000)
+            if (result.RunSheetModal(Window) == (int)NSAlertButtonReturn.First)
             {
                 _showWarning = false;
                 _cancelSaving = false;

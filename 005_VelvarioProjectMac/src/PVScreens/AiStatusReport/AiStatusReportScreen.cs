@@ -404,10 +404,10 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
                 var response = alert.RunModal();
                 switch (response)
                 {
-                    case 1000:
+                    case (int)NSAlertButtonReturn.First:
                         action = AiStatusReportDialogActions.Save;
                         break;
-                    case 1001:
+                    case (int)NSAlertButtonReturn.Second:
                         action = AiStatusReportDialogActions.Discard;
                         break;
                 }
@@ -563,7 +563,7 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
             alert.AddButton(GetTranslationByKey("kFormYesBtn"));
             alert.AddButton(GetTranslationByKey("kFormNoBtn"));
             // True only for the first button, Yes; No or closing the alert gives false.
-            return alert.RunModal() == 1000;
+            return alert.RunModal() == (int)NSAlertButtonReturn.First;
         }
 
         #endregion

@@ -89,7 +89,7 @@ namespace Velvario.ProjectMac.Unify.Divisions
 			mesg.AddButton(MyDocument.GetRibbonText("kBool_yes"));
 			// 1001 is the second added button, "yes"; "no" is 1000, so only an explicit yes
 			// deletes.
-			if (mesg.RunModal() == 1001)
+			if (mesg.RunModal() == (int)NSAlertButtonReturn.Second)
 			{
 				Close();
 				if (OnDelete != null)

@@ -285,7 +285,7 @@ namespace Velvario.ProjectMac.Unify.Team
 
 
             // 1001 is the response for the second added button, which is Yes.
-            if (confirmationAlert.RunModal() == 1001) // Yes was pressed
+            if (confirmationAlert.RunModal() == (int)NSAlertButtonReturn.Second) // Yes was pressed
             {
 
                 UPSHelper.RemoveTeamMember(teamMemberInfo.Email);
