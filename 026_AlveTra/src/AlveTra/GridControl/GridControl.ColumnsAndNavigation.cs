@@ -676,8 +676,8 @@ namespace AlveTra.GridControl
                 foreach (TColumn col in TColumns)
                 {
                     index++;
-                    if ((mView.ItemsType == ClassType.Task && col.FieldType == 14)
-                        || (mView.ItemsType == ClassType.Resource && col.FieldType == 1))
+                    if ((mView.ItemsType == ClassType.Task && col.FieldType == Column.TASK_NAME)
+                        || (mView.ItemsType == ClassType.Resource && col.FieldType == Column.RESOURCE_NAME))
                     {
                         IndexOfNameColumnValue = index;
                         return index;

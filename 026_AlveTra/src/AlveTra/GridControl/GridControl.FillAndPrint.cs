@@ -779,7 +779,7 @@ namespace AlveTra.GridControl
                 TColumns[column].Width = pos - start;
 
                 // A change in this column's width triggers a recount of the wrapped row counts.
-                if (TColumns[column].ColumnType == ClassType.TASK && TColumns[column].GetColumnBase().FieldType == 14)
+                if (TColumns[column].ColumnType == ClassType.TASK && TColumns[column].GetColumnBase().FieldType == Column.TASK_NAME)
                 {
                     ResetNumberOfRowsForWrappedRows();
                 }

@@ -385,11 +385,11 @@ namespace AlveTra.GridControl
 
             // These field ids switch the cell to icon mode. So does any indicator definition on a
             // column whose row holds a matching task or resource.
-            UseImages = (PColumn.FieldType == 205 && isTaskColumn)
-                || (PColumn.FieldType == 86 && isResourceColumn)
+            UseImages = (PColumn.FieldType == Column.TASK_INDICATORS && isTaskColumn)
+                || (PColumn.FieldType == Column.RESOURCE_INDICATORS && isResourceColumn)
                 || (PColumn.FieldType == Column.TASK_STATUS && isTaskColumn)
                 || (PColumn.FieldType == Column.TASK_TASK_MODE && isTaskColumn);
-            isIndicator = (PColumn.FieldType == 205 && isTaskColumn) || (PColumn.FieldType == 86 && isResourceColumn);
+            isIndicator = (PColumn.FieldType == Column.TASK_INDICATORS && isTaskColumn) || (PColumn.FieldType == Column.RESOURCE_INDICATORS && isResourceColumn);
             GI = PColumn.Indicators != null
                 && (isTaskColumn ? PRow.Tag is ValdeTra.Mpp.Task : PRow.Tag is ValdeTra.Mpp.Resource);
             UseImages = UseImages || GI;
@@ -1999,19 +1999,19 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 94:
+                    case Column.TASK_NOTES:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 32:
+                    case Column.TASK_PERCENT_COMPLETE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.CompleteUpAndDown;
                         break;
-                    case 33:
+                    case Column.TASK_PERCENT_WORK_COMPLETE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.CompleteUpAndDown;
                         break;
-                    case 1119:
+                    case Column.TASK_PHYSICAL_PERCENT_COMPLETE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.CompleteUpAndDown;
                         break;
@@ -2035,11 +2035,11 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DurationUpAndDown;
                         break;
-                    case 47:
+                    case Column.TASK_PREDECESSORS:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 48:
+                    case Column.TASK_SUCCESSORS:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
@@ -2047,7 +2047,7 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithCheckBoxes;
                         break;
-                    case 402:
+                    case Column.TASK_TASK_CALENDAR:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
@@ -2055,11 +2055,11 @@ namespace AlveTra.GridControl
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case 0:
+                    case Column.TASK_WORK:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.WorkUpAndDown;
                         break;
-                    case 128:
+                    case Column.TASK_TYPE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
@@ -2075,21 +2075,21 @@ namespace AlveTra.GridControl
                         else
                             parametersForEditor = TodayAtTimeOf(PColumn.ParentGrid.mFile.DateTimeSettings.DefaultEndTimeAsDate);
                         break;
-                    case 5:
+                    case Column.TASK_COST:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 8:
+                    case Column.TASK_FIXED_COST:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 217:
-                    case 218:
-                    case 219:
+                    case Column.TASK_HYPERLINK:
+                    case Column.TASK_HYPERLINK_ADDRESS:
+                    case Column.TASK_HYPERLINK_SUBADDRESS:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 437:
+                    case Column.TASK_DEADLINE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task) && ((ValdeTra.Mpp.Task)Tag).Deadline.Date != DateTime.MinValue)
@@ -2097,17 +2097,17 @@ namespace AlveTra.GridControl
                         else
                             parametersForEditor = TodayAtTimeOf(PColumn.ParentGrid.mFile.DateTimeSettings.DefaultEndTimeAsDate);
                         break;
-                    case 1407:
-                    case 1408:
-                    case 1409:
+                    case Column.TASK_BOARD_STATUS:
+                    case Column.TASK_AGILE:
+                    case Column.TASK_SPRINT:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case 1279:
+                    case Column.TASK_ACTIVE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case 1122:
+                    case Column.TASK_EARNED_VALUE_METHOD:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
@@ -2302,11 +2302,11 @@ namespace AlveTra.GridControl
                         }
 
                         break;
-                    case 20:
+                    case Column.TASK_LEVELING_DELAY:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DurationUpAndDown;
                         break;
-                    case 41:
+                    case Column.TASK_ACTUAL_START:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task))
@@ -2326,7 +2326,7 @@ namespace AlveTra.GridControl
                             parametersForEditor = value;
                         }
                         break;
-                    case 42:
+                    case Column.TASK_ACTUAL_FINISH:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DateTimePicker;
                         if (Tag != null && (Tag).GetType() == typeof(ValdeTra.Mpp.Task))
@@ -2346,13 +2346,13 @@ namespace AlveTra.GridControl
                             parametersForEditor = value;
                         }
                         break;
-                    case 28:
-                    case 31:
+                    case Column.TASK_ACTUAL_DURATION:
+                    case Column.TASK_REMAINING_DURATION:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.DurationUpAndDown;
                         break;
-                    case 2:
-                    case 4:
+                    case Column.TASK_ACTUAL_WORK:
+                    case Column.TASK_REMAINING_WORK:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.WorkUpAndDown;
                         break;
@@ -2367,25 +2367,25 @@ namespace AlveTra.GridControl
                 switch (PColumn.FieldType)
                 {
                     case Column.RESOURCE_NAME:
-                    case 28:
-                    case 2:
-                    case 6:
-                    case 10:
-                    case 18:
+                    case Column.RESOURCE_NOTES:
+                    case Column.RESOURCE_INITIALS:
+                    case Column.RESOURCE_STANDARD_RATE:
+                    case Column.RESOURCE_CODE:
+                    case Column.RESOURCE_COST_PER_USE:
                     case Column.RESOURCE_MATERIAL_LABEL:
-                    case 3:
+                    case Column.RESOURCE_GROUP:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.Text;
                         break;
-                    case 300:
+                    case Column.RESOURCE_TYPE:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
-                    case 4:
+                    case Column.RESOURCE_MAX_UNITS:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.MaxUnitsUpAndDown;
                         break;
-                    case 5:
+                    case Column.RESOURCE_BASE_CALENDAR:
                         UpdateField = new UpdateFieldDelegate(OnUpdateField);
                         EditControlType = InputType.ComboBoxWithText;
                         break;
@@ -3164,11 +3164,11 @@ namespace AlveTra.GridControl
                 // dates and remaining duration. Manual tasks lock their constraints.
                 if (task.Summary.Bool)
                 {
-                    if (PColumn.FieldType == 28
-                        || PColumn.FieldType == 31
+                    if (PColumn.FieldType == Column.TASK_ACTUAL_DURATION
+                        || PColumn.FieldType == Column.TASK_REMAINING_DURATION
                         || PColumn.FieldType == Column.TASK_RESOURCE_NAMES
-                        || PColumn.FieldType == 47
-                        || PColumn.FieldType == 0)
+                        || PColumn.FieldType == Column.TASK_PREDECESSORS
+                        || PColumn.FieldType == Column.TASK_WORK)
                         return true;
 
                     if (!task.IsManual)

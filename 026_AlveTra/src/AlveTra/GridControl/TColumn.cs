@@ -237,13 +237,13 @@ namespace AlveTra.GridControl
             if (FieldType != 65535)
             {
 
-                if ((FieldType == 205) && (ColumnType == ClassType.Task)) HasImage = true;
-                else if ((FieldType == 86) && (ColumnType == ClassType.Resource)) HasImage = true;
+                if ((FieldType == Column.TASK_INDICATORS) && (ColumnType == ClassType.Task)) HasImage = true;
+                else if ((FieldType == Column.RESOURCE_INDICATORS) && (ColumnType == ClassType.Resource)) HasImage = true;
                 else HasImage = false;
 
                 bool hasNoTitle;
-                if ((FieldType == 23) && (ColumnType == ClassType.Task)) hasNoTitle = true;
-                else if ((FieldType == 0) && (ColumnType == ClassType.Resource)) hasNoTitle = true;
+                if ((FieldType == Column.TASK_ID) && (ColumnType == ClassType.Task)) hasNoTitle = true;
+                else if ((FieldType == Column.RESOURCE_ID) && (ColumnType == ClassType.Resource)) hasNoTitle = true;
                 else hasNoTitle = false;
 
                 if ((mColumn.Title != null) && (mColumn.Title != string.Empty)) { Title = mColumn.Title; }

@@ -434,7 +434,7 @@ namespace AlveTra.GridControl
                     Task mTask = (Task)Tag;
 
 					// Null tasks only render field 23; null resources only render field 0.
-					if (!mTask.IsNull || mFieldType == 23)
+					if (!mTask.IsNull || mFieldType == Column.TASK_ID)
 						{
                         if (this.ParentGrid != null && this.ParentGrid.ScreenType == ScreenTypes.GanttResourceUsage)
                         {
@@ -450,7 +450,7 @@ namespace AlveTra.GridControl
                         else
                         {
                             result = mTask.GetTaskFieldText(mFieldType, ParentGrid.DatePattern, Global.lang);
-                            if (mFieldType == 94)
+                            if (mFieldType == Column.TASK_NOTES)
                             {
                                 result = result.Replace("\n", "");
                             }
@@ -475,12 +475,12 @@ namespace AlveTra.GridControl
                     }
                     else
                     {
-                        if (!mResource.IsNull || mFieldType == 0)
+                        if (!mResource.IsNull || mFieldType == Column.RESOURCE_ID)
                         {
                             result = mResource.GetResourceFieldText(mFieldType, ParentGrid.DatePattern, Global.lang);
 
 
-                            if (mFieldType == 28)
+                            if (mFieldType == Column.RESOURCE_NOTES)
                             {
                                 result = result.Replace("\n", "");
                             }
@@ -508,17 +508,17 @@ namespace AlveTra.GridControl
                     {
                         switch (mFieldType)
                         {
-                            case 0:
-                                result = 23;
+                            case Column.RESOURCE_ID:
+                                result = Column.TASK_ID;
                                 break;
-                            case 1:
-                                result = 14;
+                            case Column.RESOURCE_NAME:
+                                result = Column.TASK_NAME;
                                 break;
-                            case 13:
-                                result = 0;
+                            case Column.RESOURCE_WORK:
+                                result = Column.TASK_WORK;
                                 break;
-                            case 12:
-                                result = 5;
+                            case Column.RESOURCE_COST:
+                                result = Column.TASK_COST;
                                 break;
                             default:
                                 break;
@@ -533,26 +533,26 @@ namespace AlveTra.GridControl
                     {
                         switch (mFieldType)
                         {
-                            case 23:
-                                result = 0;
+                            case Column.TASK_ID:
+                                result = Column.RESOURCE_ID;
                                 break;
-                            case 14:
-                                result = 1;
+                            case Column.TASK_NAME:
+                                result = Column.RESOURCE_NAME;
                                 break;
-                            case 5:
-                                result = 12;
+                            case Column.TASK_COST:
+                                result = Column.RESOURCE_COST;
                                 break;
-                            case 0:
-                                result = 13;
+                            case Column.TASK_WORK:
+                                result = Column.RESOURCE_WORK;
                                 break;
                             case 29:
                                 result = 29;
                                 break;
-                            case 35:
-                                result = 265;
+                            case Column.TASK_START:
+                                result = Column.RESOURCE_START;
                                 break;
-                            case 36:
-                                result = 262;
+                            case Column.TASK_FINISH:
+                                result = Column.RESOURCE_FINISH;
                                 break;
                                 
                             default:
