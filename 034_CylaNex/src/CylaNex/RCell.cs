@@ -164,7 +164,7 @@ namespace CylaNex
             this.PRow = _Row;
             this.Tag = _Tag;
             // Only one task field and one resource field show icons instead of text.
-            this.UseImages = ((this.PColumn.FieldType == 0xcd) && (this.PColumn.ColumnType == ClassType.Task)) || ((this.PColumn.FieldType == 0x56) && (this.PColumn.ColumnType == ClassType.Resource));
+            this.UseImages = ((this.PColumn.FieldType == Column.TASK_INDICATORS) && (this.PColumn.ColumnType == ClassType.Task)) || ((this.PColumn.FieldType == Column.RESOURCE_INDICATORS) && (this.PColumn.ColumnType == ClassType.Resource));
             this.UseIndent = false;
             this.Images = this.SetImages();
             // Style lookup needs PColumn and PRow, so they are assigned first.

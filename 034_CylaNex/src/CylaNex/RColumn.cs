@@ -121,7 +121,7 @@ namespace CylaNex
 			FieldType = _Column.FieldType;
 			if (_Column.Parent.ResourceFlag)
 			{
-				if (_Column.FieldType == 1)
+				if (_Column.FieldType == Column.RESOURCE_NAME)
 				{
 					AlignData = 1;
 					AlignTitle = 1;
@@ -134,7 +134,7 @@ namespace CylaNex
 			}
 			else
 			{
-				if (_Column.FieldType == 14)
+				if (_Column.FieldType == Column.TASK_NAME)
 				{
 					AlignData = 1;
 					AlignTitle = 1;
@@ -157,8 +157,8 @@ namespace CylaNex
 			// FieldType 65535 blanks the column: no title and zero width, so Draw paints nothing.
 			if (FieldType != 65535)
 			{
-				HasImage = ((FieldType == 205) && (ColumnType == ValdeTra.Mpp.ClassType.Task)) ||
-							((FieldType == 86) && (ColumnType == ValdeTra.Mpp.ClassType.Resource));
+				HasImage = ((FieldType == Column.TASK_INDICATORS) && (ColumnType == ValdeTra.Mpp.ClassType.Task)) ||
+							((FieldType == Column.RESOURCE_INDICATORS) && (ColumnType == ValdeTra.Mpp.ClassType.Resource));
 				if ((mColumn.Title != null) && (mColumn.Title != string.Empty))
 					Title = mColumn.Title;
 				else if ((!HasImage) && (mColumnTitles != null))
@@ -167,12 +167,12 @@ namespace CylaNex
 					{
 						// The fixed first column keeps an empty title for these field types
 						// instead of taking the stock one.
-						if ((!Fixed) || (mColumn.FieldType != 23))
+						if ((!Fixed) || (mColumn.FieldType != Column.TASK_ID))
 							Title = mColumnTitles.TASK_COLUMNS[mColumn.FieldType];
 					}
 					else
 					{
-						if ((!Fixed) || (mColumn.FieldType != 0))
+						if ((!Fixed) || (mColumn.FieldType != Column.RESOURCE_ID))
 							Title = mColumnTitles.RESOURCE_COLUMNS[mColumn.FieldType];
 					}
 				}

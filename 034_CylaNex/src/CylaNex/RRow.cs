@@ -281,7 +281,7 @@ namespace CylaNex {
                                 Result = r2.GetAssignmentFieldText(mFieldType, r2, ClassType.Task, ParentGrid.DatePattern, ParentGrid.Lang);
                             }
                         }
-                        else if (!r.IsNull || mFieldType == 0) {
+                        else if (!r.IsNull || mFieldType == Column.RESOURCE_ID) {
                             Result = r.GetResourceFieldText(mFieldType, ParentGrid.DatePattern, ParentGrid.Lang);
                         }
                     }
@@ -304,17 +304,17 @@ namespace CylaNex {
             if (mFieldType != 65535) {
                 if (this.Tag != null && this.Tag is Task && ParentGrid != null && ParentGrid.ScreenType == ScreenTypes.ResourceStatus) {
                     switch (mFieldType) {
-                        case 0:
-                            result = 23;
+                        case Column.RESOURCE_ID:
+                            result = Column.TASK_ID;
                             break;
-                        case 1:
-                            result = 14;
+                        case Column.RESOURCE_NAME:
+                            result = Column.TASK_NAME;
                             break;
-                        case 13:
-                            result = 0;
+                        case Column.RESOURCE_WORK:
+                            result = Column.TASK_WORK;
                             break;
-                        case 12:
-                            result = 5;
+                        case Column.RESOURCE_COST:
+                            result = Column.TASK_COST;
                             break;
                         default:
                             break;
@@ -322,26 +322,26 @@ namespace CylaNex {
                 }
                 if (this.Tag != null && this.Tag is Resource && ParentGrid != null && ParentGrid.ScreenType == ScreenTypes.TaskStatus) {
                     switch (mFieldType) {
-                        case 23:
-                            result = 0;
+                        case Column.TASK_ID:
+                            result = Column.RESOURCE_ID;
                             break;
-                        case 14:
-                            result = 1;
+                        case Column.TASK_NAME:
+                            result = Column.RESOURCE_NAME;
                             break;
-                        case 5:
-                            result = 12;
+                        case Column.TASK_COST:
+                            result = Column.RESOURCE_COST;
                             break;
-                        case 0:
-                            result = 13;
+                        case Column.TASK_WORK:
+                            result = Column.RESOURCE_WORK;
                             break;
                         case 29:
                             result = 29;
                             break;
-                        case 35:
-                            result = 265;
+                        case Column.TASK_START:
+                            result = Column.RESOURCE_START;
                             break;
-                        case 36:
-                            result = 262;
+                        case Column.TASK_FINISH:
+                            result = Column.RESOURCE_FINISH;
                             break;
                         default:
                             break;
