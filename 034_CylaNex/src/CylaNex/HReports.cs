@@ -367,9 +367,9 @@ namespace CylaNex
 			// that sort level unused, as in the other reports.
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 5,
+				Sort_Criteria_1 = Column.TASK_COST,
 				Sort_Criteria_1_Ascending = false,
-				Sort_Criteria_2 = 23,
+				Sort_Criteria_2 = Column.TASK_ID,
 				Sort_Criteria_2_Ascending = true,
 				Sort_Criteria_3 = 65535,
 				Sort_Criteria_3_Ascending = true,
@@ -412,16 +412,16 @@ namespace CylaNex
 				Name = Global.lang.ValueForKey("kFRMRep_CompletedTasks") + " ",
 				Fields = new HashSet<int>(new int[7]
 				{
-					23,
-					14,
-					35,
-					36,
-					32,
-					4,
-					49
+					Column.TASK_ID,
+					Column.TASK_NAME,
+					Column.TASK_START,
+					Column.TASK_FINISH,
+					Column.TASK_PERCENT_COMPLETE,
+					Column.TASK_REMAINING_WORK,
+					Column.TASK_RESOURCE_NAMES
 				}),
 				FilterName = Global.lang.ValueForKey("kFRMFilter_Filters_CompletedTasks"),
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				IsResourceReport = false,
 				ShowHierarchy = false
@@ -469,16 +469,16 @@ namespace CylaNex
 				Name = Global.lang.ValueForKey("kFRMRep_CriticalTasks") + " ",
 				Fields = new HashSet<int>(new int[7]
 				{
-					23,
-					14,
-					35,
-					36,
-					32,
-					4,
-					49
+					Column.TASK_ID,
+					Column.TASK_NAME,
+					Column.TASK_START,
+					Column.TASK_FINISH,
+					Column.TASK_PERCENT_COMPLETE,
+					Column.TASK_REMAINING_WORK,
+					Column.TASK_RESOURCE_NAMES
 				}),
 				FilterName = Global.lang.ValueForKey("kFRMFilter_Filters_Critical"),
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				IsResourceReport = false,
 				ShowHierarchy = false
@@ -527,16 +527,16 @@ namespace CylaNex
 				Name = "Late Tasks",
 				Fields = new HashSet<int>(new int[7]
 				{
-					23,
-					14,
-					35,
-					36,
-					32,
-					4,
-					49
+					Column.TASK_ID,
+					Column.TASK_NAME,
+					Column.TASK_START,
+					Column.TASK_FINISH,
+					Column.TASK_PERCENT_COMPLETE,
+					Column.TASK_REMAINING_WORK,
+					Column.TASK_RESOURCE_NAMES
 				}),
 				FilterName = Global.lang.ValueForKey("kFilter_Late_Tasks"),
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				IsResourceReport = false,
 				ShowHierarchy = false
@@ -587,7 +587,7 @@ namespace CylaNex
 			details.ShowTotals = true;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -609,13 +609,13 @@ namespace CylaNex
 				Name = Global.lang.ValueForKey("kFRMRep_Milestones") + " ",
 				Fields = new HashSet<int>(new int[4]
 				{
-					23,
-					14,
-					36,
-					543
+					Column.TASK_ID,
+					Column.TASK_NAME,
+					Column.TASK_FINISH,
+					Column.TASK_STATUS
 				}),
 				FilterName = Global.lang.ValueForKey("kFRMFilter_Filters_Milestones"),
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				IsResourceReport = false,
 				ShowHierarchy = false
@@ -670,7 +670,7 @@ namespace CylaNex
 			details.ShowTotals = true;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 1,
+				Sort_Criteria_1 = Column.RESOURCE_NAME,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -712,7 +712,7 @@ namespace CylaNex
 			details.ShowTotals = true;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 24,
+				Sort_Criteria_1 = Column.RESOURCE_COST_VARIANCE,
 				Sort_Criteria_1_Ascending = false,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -751,7 +751,7 @@ namespace CylaNex
 			details.ShowTotals = true;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 9,
+				Sort_Criteria_1 = Column.TASK_COST_VARIANCE,
 				Sort_Criteria_1_Ascending = false,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -837,7 +837,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 0,
+				Sort_Criteria_1 = Column.RESOURCE_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -875,7 +875,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 0,
+				Sort_Criteria_1 = Column.RESOURCE_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -913,7 +913,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 0,
+				Sort_Criteria_1 = Column.RESOURCE_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -951,9 +951,9 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
-				Sort_Criteria_2 = 23,
+				Sort_Criteria_2 = Column.TASK_ID,
 				Sort_Criteria_2_Ascending = true,
 				Sort_Criteria_3 = 65535,
 				Sort_Criteria_3_Ascending = true,
@@ -989,7 +989,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -1027,7 +1027,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -1067,9 +1067,9 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
-				Sort_Criteria_2 = 23,
+				Sort_Criteria_2 = Column.TASK_ID,
 				Sort_Criteria_2_Ascending = true,
 				Sort_Criteria_3 = 65535,
 				Sort_Criteria_3_Ascending = true,
@@ -1105,9 +1105,9 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
-				Sort_Criteria_2 = 23,
+				Sort_Criteria_2 = Column.TASK_ID,
 				Sort_Criteria_2_Ascending = true,
 				Sort_Criteria_3 = 65535,
 				Sort_Criteria_3_Ascending = true,
@@ -1144,7 +1144,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -1185,7 +1185,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 23,
+				Sort_Criteria_1 = Column.TASK_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -1223,9 +1223,9 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sortInformation = new Sort
 			{
-				Sort_Criteria_1 = 35,
+				Sort_Criteria_1 = Column.TASK_START,
 				Sort_Criteria_1_Ascending = true,
-				Sort_Criteria_2 = 23,
+				Sort_Criteria_2 = Column.TASK_ID,
 				Sort_Criteria_2_Ascending = true,
 				Sort_Criteria_3 = 65535,
 				Sort_Criteria_3_Ascending = true,
@@ -1261,7 +1261,7 @@ namespace CylaNex
 			details.ShowTotals = false;
 			Sort sort = new Sort
 			{
-				Sort_Criteria_1 = 0,
+				Sort_Criteria_1 = Column.RESOURCE_ID,
 				Sort_Criteria_1_Ascending = true,
 				Sort_Criteria_2 = 65535,
 				Sort_Criteria_2_Ascending = true,
@@ -1316,9 +1316,9 @@ namespace CylaNex
 			{
 				Sort_Criteria_1 = ParentFile.RiskManagement.RiskFieldId,
 				Sort_Criteria_1_Ascending = false,
-				Sort_Criteria_2 = 35,
+				Sort_Criteria_2 = Column.TASK_START,
 				Sort_Criteria_2_Ascending = true,
-				Sort_Criteria_3 = 23,
+				Sort_Criteria_3 = Column.TASK_ID,
 				KeepOutlineStructure = false
 			};
 			SimpleReport simpleReport = new SimpleReport(m_ParentFile, m_ReportsPrintSettings, definition, details, sort);
@@ -1354,9 +1354,9 @@ namespace CylaNex
 			{
 				Sort_Criteria_1 = ParentFile.RiskManagement.RiskFieldId,
 				Sort_Criteria_1_Ascending = false,
-				Sort_Criteria_2 = 35,
+				Sort_Criteria_2 = Column.TASK_START,
 				Sort_Criteria_2_Ascending = true,
-				Sort_Criteria_3 = 23,
+				Sort_Criteria_3 = Column.TASK_ID,
 				KeepOutlineStructure = false
 			};
 			SimpleReport simpleReport = new SimpleReport(m_ParentFile, m_ReportsPrintSettings, definition, details, sort);
@@ -1392,9 +1392,9 @@ namespace CylaNex
 			{
 				Sort_Criteria_1 = ParentFile.RiskManagement.RiskFieldId,
 				Sort_Criteria_1_Ascending = false,
-				Sort_Criteria_2 = 35,
+				Sort_Criteria_2 = Column.TASK_START,
 				Sort_Criteria_2_Ascending = true,
-				Sort_Criteria_3 = 23,
+				Sort_Criteria_3 = Column.TASK_ID,
 				KeepOutlineStructure = false
 			};
 			SimpleReport simpleReport = new SimpleReport(m_ParentFile, m_ReportsPrintSettings, definition, details, sort);
@@ -1429,9 +1429,9 @@ namespace CylaNex
 			{
 				Sort_Criteria_1 = ParentFile.RiskManagement.RiskFieldId,
 				Sort_Criteria_1_Ascending = false,
-				Sort_Criteria_2 = 35,
+				Sort_Criteria_2 = Column.TASK_START,
 				Sort_Criteria_2_Ascending = true,
-				Sort_Criteria_3 = 23,
+				Sort_Criteria_3 = Column.TASK_ID,
 				KeepOutlineStructure = false
 			};
 			SimpleReport simpleReport = new SimpleReport(m_ParentFile, m_ReportsPrintSettings, definition, details, sort);
