@@ -270,8 +270,8 @@ namespace Velvario.CommonAppLogic {
 					cell.isEditable = MPPFile.IsFieldEditable(mppFile.ActiveViewData.ItemsType, cell.fieldType, cell.mppItem, mppFile.ActiveViewData.ScreenType, false);
 					// Outline and collapse data is set only on one column per view: field 14 for
 					// task views and field 1 for resource views.
-					if ((column.FieldType == 14 && this.mppFile.ActiveViewData.ItemsType == ClassType.MPP_TASK) ||
-						(column.FieldType == 1 && this.mppFile.ActiveViewData.ItemsType == ClassType.MPP_RESOURCE)) {
+					if ((column.FieldType == Column.TASK_NAME && this.mppFile.ActiveViewData.ItemsType == ClassType.MPP_TASK) ||
+						(column.FieldType == Column.RESOURCE_NAME && this.mppFile.ActiveViewData.ItemsType == ClassType.MPP_RESOURCE)) {
 						int outline;
 						if (row is ResourceAssignment && this.mppFile.ActiveViewData.ScreenType == ScreenTypes.TASK)
 							outline = (row as ResourceAssignment).Task.OutlineLevel + 1 + (this.mppFile.ProjectHeader.ShowProjectSummaryTask ? 1 : 0);
@@ -413,7 +413,7 @@ namespace Velvario.CommonAppLogic {
 			List<string> ret = new List<string>();
 			if (t != null) {
 				switch (fieldID) {
-					case 205: {
+					case Column.TASK_INDICATORS: {
 							// The percentage is truncated to an int, so 99.9 counts as not
 							// complete.
 							int percentComplete = (int)t.PercentComplete.Percent;
@@ -474,7 +474,7 @@ namespace Velvario.CommonAppLogic {
 						break;
 					// Field 1121 is the status column, which shows one icon for Complete, Late or
 					// On schedule. Any other status shows none.
-					case 1121:
+					case Column.TASK_STATUS_INDICATOR:
 						switch (t.Status.StatusType) {
 							case MPPStatusTypeEnum.COMPLETE:
 								ret.Add("Complete.gif");
@@ -499,7 +499,7 @@ namespace Velvario.CommonAppLogic {
 				}
 			}
 			if (r != null) {
-				if (fieldID == 86) {
+				if (fieldID == Column.RESOURCE_INDICATORS) {
 					if (!string.IsNullOrEmpty(r.NotesText)) {
 						ret.Add("TaskIconNotes.gif");
 					}
@@ -568,7 +568,7 @@ namespace Velvario.CommonAppLogic {
 
 			if (t != null) {
 				switch (fieldID) {
-					case 205: {
+					case Column.TASK_INDICATORS: {
 							int percentComplete = (int)t.PercentComplete.Percent;
 							DateTime tStart = (DateTime)t.Start;
 							DateTime tFinish = (DateTime)t.Finish;
@@ -654,7 +654,7 @@ namespace Velvario.CommonAppLogic {
 							}
 						}
 						break;
-					case 1121:
+					case Column.TASK_STATUS_INDICATOR:
 						switch (t.Status.StatusType) {
 							case MPPStatusTypeEnum.COMPLETE:
 								mouseover = language.ValueForKey("kTooltip_StatusIndicators_Complete").Replace("%1", t.SubprojectFile);
@@ -680,7 +680,7 @@ namespace Velvario.CommonAppLogic {
 				}
 			}
 			if (r != null) {
-				if (fieldID == 86) {
+				if (fieldID == Column.RESOURCE_INDICATORS) {
 					if (!string.IsNullOrEmpty(r.NotesText)) {
 						mouseover = language.ValueForKey("kFRMTaskInfo_Notes_Notes") + "\n" + r.NotesText;
 						ret.Add(new ImageAndTooltipModel("TaskIconNotes.gif", mouseover));

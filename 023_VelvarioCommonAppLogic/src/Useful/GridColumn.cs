@@ -231,11 +231,11 @@ namespace Velvario.CommonAppLogic.Useful
 
             // Offsets are only set for the resource name column (field 1) in resource views and
             // field 14 in task views; every other cell keeps the default offset.
-            if (classType == ClassType.RESOURCE && this.FieldType == 1)
+            if (classType == ClassType.RESOURCE && this.FieldType == Column.RESOURCE_NAME)
             {
                 c.Offset = 32; //indenting because this is a row header info
             }
-            if (classType == ClassType.TASK && this.FieldType == 14)
+            if (classType == ClassType.TASK && this.FieldType == Column.TASK_NAME)
             {
                 // Indents 32 units per outline level, so a task at level 3 is offset by 96.
                 c.Offset = resourceAssignment.Task.OutlineLevel * 32;
@@ -274,8 +274,8 @@ namespace Velvario.CommonAppLogic.Useful
             {
                 // Only field 205 in task tables and field 86 in resource tables are image columns;
                 // image and fixed columns without a stored title keep an empty title.
-                HasImage = ((FieldType == 205 && ColumnType == ClassType.TASK)
-                            || (FieldType == 86 && ColumnType == ClassType.RESOURCE));
+                HasImage = ((FieldType == Column.TASK_INDICATORS && ColumnType == ClassType.TASK)
+                            || (FieldType == Column.RESOURCE_INDICATORS && ColumnType == ClassType.RESOURCE));
 
                 /**
                  * So, this is a bit complicated. When a column is shown or added by the user through the interface
