@@ -389,22 +389,22 @@ namespace Velvario.ProjectMac
 					t.DateFormat = 255;
 					vd.TableName = "Dashboard";
 					Column col = new Column(t);
-					col.FieldType = 23;
+					col.FieldType = Column.TASK_ID;
 					col.AlignData = col.AlignTitle = 1;
 					col.Width = 7;
 					col.HeaderWrapping = true;
 					t.addColumn(col);
 					foreach (int fieldid in _document.mppFile.DashboardColumns)
 					{
-						if (fieldid != 23)
+						if (fieldid != Column.TASK_ID)
 						{
 							col = new Column(t);
 							col.FieldType = fieldid;
 							col.AlignData = col.AlignTitle = 1;
 							// Field 14 gets width 50, field 29 width 30, and all others width 20.
-							if (fieldid == 14)
+							if (fieldid == Column.TASK_NAME)
 								col.Width = 50;
-							else if (fieldid == 29)
+							else if (fieldid == Column.TASK_DURATION)
 								col.Width = 30;
 							else
 								col.Width = 20;

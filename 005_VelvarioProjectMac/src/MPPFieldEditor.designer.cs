@@ -1579,7 +1579,7 @@ namespace Velvario.ProjectMac
                 }
             }
 
-            if (fieldType == 1279 && newValue.Equals("no", StringComparison.OrdinalIgnoreCase) && this.parentFile.FocusedTask.PercentComplete.ToString() != "0%")
+            if (fieldType == ValdeTra.Mpp.Column.TASK_ACTIVE && newValue.Equals("no", StringComparison.OrdinalIgnoreCase) && this.parentFile.FocusedTask.PercentComplete.ToString() != "0%")
             {
                 NSAlert alert = new NSAlert();
                 alert.MessageText = MyDocument.GetRibbonText("kInactivate_ProgressError");

@@ -890,7 +890,7 @@ namespace Velvario.ProjectMac
 				break;
 			case GridControl.TCell.InputType.ComboBoxWithCheckBoxes:
 				EditControl.mppDataType = MPPFieldType.MPPTextList;
-				if (cell.Tag is Task && cell.PColumn.FieldType == 49) {
+				if (cell.Tag is Task && cell.PColumn.FieldType == Column.TASK_RESOURCE_NAMES) {
 					EditControl.mppData = (cell.Tag as Task).ResourceNames;
 				} else {
 					if(cell.Tag == null){

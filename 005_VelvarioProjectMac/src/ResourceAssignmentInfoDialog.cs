@@ -154,8 +154,8 @@ namespace Velvario.ProjectMac
             resourceLabel3.StringValue = resource.GetResourceFieldText(Column.RESOURCE_NAME, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
             //Work
-            workLabel1.StringValue = assignment.GetAssignmentFieldText(0, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            workLabel2.StringValue = assignment.GetAssignmentFieldText(0, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            workLabel1.StringValue = assignment.GetAssignmentFieldText(Column.TASK_WORK, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            workLabel2.StringValue = assignment.GetAssignmentFieldText(Column.TASK_WORK, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
             // This writes a Flat contour into the assignment itself, not only into the label. The
             // assignment keeps that contour after the dialog closes.
@@ -167,28 +167,28 @@ namespace Velvario.ProjectMac
             // of 50 becomes "50%".
             unitsLabel.StringValue = assignment.Units.Percent.ToString() + "%";
 
-            startLabel.StringValue = assignment.GetAssignmentFieldText(35, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            finishLabel.StringValue = assignment.GetAssignmentFieldText(36, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            startLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_START, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            finishLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_FINISH, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
             // Both cost rate table labels always show the fixed text "A".
             costRateTableLabel.StringValue = "A";
             costRateTableLabel2.StringValue = "A";
-            bookingLabel.StringValue = assignment.GetAssignmentFieldText(1128, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            costLabel.StringValue = assignment.GetAssignmentFieldText(5, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            ownerLabel.StringValue = assignment.GetAssignmentFieldText(1170, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            actualWorkLabel.StringValue = assignment.GetAssignmentFieldText(2, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            bookingLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_BOOKING_TYPE, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            costLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_COST, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            ownerLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_ASSIGNMENT_OWNER, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            actualWorkLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_ACTUAL_WORK, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
             // When there is no actual start, the translated "not available" text replaces the
             // formatted field.
-            if(assignment.ActualStart != null)  actualStartLabel.StringValue = assignment.GetAssignmentFieldText(41, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            if(assignment.ActualStart != null)  actualStartLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_ACTUAL_START, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
             else actualStartLabel.StringValue = AppDelegate.lang.ValueForKey("kDate_NotAvailable");
             // The actual finish label uses the same fallback as the actual start label.
-            if (assignment.ActualFinish != null) actualFinishLabel.StringValue = assignment.GetAssignmentFieldText(42, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            if (assignment.ActualFinish != null) actualFinishLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_ACTUAL_FINISH, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
             else actualFinishLabel.StringValue  = AppDelegate.lang.ValueForKey("kDate_NotAvailable");
-            actualCostLabel.StringValue = assignment.GetAssignmentFieldText(7, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            workCompleteLabel.StringValue = assignment.GetAssignmentFieldText(33, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
-            remainingWorkLabel.StringValue = assignment.GetAssignmentFieldText(4, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            actualCostLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_ACTUAL_COST, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            workCompleteLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_PERCENT_WORK_COMPLETE, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            remainingWorkLabel.StringValue = assignment.GetAssignmentFieldText(Column.TASK_REMAINING_WORK, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
 
-            notesText.Value = assignment.GetAssignmentFieldText(94, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
+            notesText.Value = assignment.GetAssignmentFieldText(Column.TASK_NOTES, assignment, ClassType.Task, assignment.ParentFile.OptionsViewDate.Default, assignment.ParentFile.Lang);
         }
 
         public void showDialog()

@@ -59,7 +59,7 @@ namespace Velvario.ProjectMac
             bool showCurrencySymbol = TryGetCurrencySymbol(ISOCurrencySymbol, out string currencySymbol);
 			
 			if (isDurationCheck) {
-				stringBuilder.Append("\nDuration: " + GetStringValue(mainTask, 29) + ".");
+				stringBuilder.Append("\nDuration: " + GetStringValue(mainTask, Column.TASK_DURATION) + ".");
 			}
 			if (isStartDateFieldCheck) {
 				stringBuilder.Append("\nStart: " + mainTask.Start.Date.ToString(GetProjectDateFormat(mainTask)) + ".");
@@ -68,7 +68,7 @@ namespace Velvario.ProjectMac
 				stringBuilder.Append("\nFinish: " + mainTask.Finish.Date.ToString(GetProjectDateFormat(mainTask)) + ".");
 			}
 			if (isWorkFieldCheck) {
-				stringBuilder.Append("\nWork: " + GetStringValue(mainTask, 0) + ".");
+				stringBuilder.Append("\nWork: " + GetStringValue(mainTask, Column.TASK_WORK) + ".");
 			}
             if(isCostFieldCheck)
             {
@@ -85,7 +85,7 @@ namespace Velvario.ProjectMac
                 + (showCurrencySymbol ? currencySymbol + (isMoreThanOne ? "s" : "") : ISOCurrencySymbol) + ".");
             }
 			if(isRemainingisDurationCheck) {
-				stringBuilder.Append("\nRemaining Duration: " + GetStringValue(mainTask, 31) + ".");
+				stringBuilder.Append("\nRemaining Duration: " + GetStringValue(mainTask, Column.TASK_REMAINING_DURATION) + ".");
 			}
 			if (isPercentCompleteFieldCheck) {
 				stringBuilder.Append("\nPercent Complete: " + mainTask.PercentComplete + ".");
@@ -150,17 +150,17 @@ namespace Velvario.ProjectMac
 
 			switch (fieldType)
 			{
-				case 29:
+				case Column.TASK_DURATION:
 					builder.Append(mainTask.Duration.GetDurationAsString());
 					value = mainTask.Duration.Duration;
 					timeUnit = mainTask.Duration.Type;
 					break;
-				case 31:
+				case Column.TASK_REMAINING_DURATION:
 					builder.Append(mainTask.RemainingDuration.GetDurationAsString());
 					value = mainTask.RemainingDuration.Duration;
 					timeUnit = mainTask.RemainingDuration.Type;
 					break;
-				case 0:
+				case Column.TASK_WORK:
 					builder.Append(mainTask.Work.GetWorkAsString());
 					value = mainTask.Work.Work;
 					timeUnit = mainTask.Work.Type;

@@ -184,7 +184,7 @@ namespace Velvario.ProjectMac
                 return;
             }
 
-			if (fieldId == 49 || fieldId == 35 || fieldId == 36)
+			if (fieldId == Column.TASK_RESOURCE_NAMES || fieldId == Column.TASK_START || fieldId == Column.TASK_FINISH)
 			{
 				if (newValue == oldValue) {
 					return;

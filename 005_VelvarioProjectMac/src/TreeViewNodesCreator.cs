@@ -78,8 +78,8 @@ namespace Velvario.ProjectMac
         {
             switch (fieldType)
             {
-                case 262:
-                case 265:
+                case Column.RESOURCE_FINISH:
+                case Column.RESOURCE_START:
                     CreateNodesForDate(arrayList, fieldType, treeViewDataSource, includeAssignments);
                     break;
                 default:
@@ -92,15 +92,15 @@ namespace Velvario.ProjectMac
         {
             switch (fieldType)
             {
-                case 14:
+                case Column.TASK_NAME:
                     // This is kept so the recursive name builder can admit only child tasks that
                     // are in the list being filtered. It must be assigned before
                     // CreateNodesForTaskName runs.
                     m_TaskItems = arrayList;
                     CreateNodesForTaskName(arrayList, treeViewDataSource, includeAssignments);
                     break;
-                case 35:
-                case 36:
+                case Column.TASK_START:
+                case Column.TASK_FINISH:
                     CreateNodesForDate(arrayList, fieldType, treeViewDataSource, includeAssignments);
                     break;
                 default:

@@ -43,7 +43,7 @@ namespace Velvario.ProjectMac.CustomViews.CollaborationControls
 			{
 				// Field types listed here by number get a checkbox even when MPPFile does not
 				// report them as editable.
-				return MPPFile.IsFieldEditable (ClassType.Task, _fieldType) || _fieldType == 18 || _fieldType == 17 || _fieldType == 109 || _fieldType == 82 || _fieldType == 399 || _fieldType == 24;
+				return MPPFile.IsFieldEditable (ClassType.Task, _fieldType) || _fieldType == Column.TASK_CONSTRAINT_DATE || _fieldType == Column.TASK_CONSTRAINT_TYPE || _fieldType == Column.TASK_HIDEBAR || _fieldType == Column.TASK_ROLLUP || _fieldType == Column.TASK_IGNORE_RESOURCE_CALENDAR || _fieldType == Column.TASK_MILESTONE;
 			}
 		}
 
