@@ -74,7 +74,7 @@ namespace Velvario.CommonAppLogic
 
                         // Summary tasks show completion in the last line; other tasks show
                         // resources.
-                        textStrings.Add(task.Summary ? (GetText("kFRMNetwork_Compl") + " " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : (GetText("kFRMNetwork_Res") + " " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
+                        textStrings.Add(task.Summary ? (GetText("kFRMNetwork_Compl") + " " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : (GetText("kFRMNetwork_Res") + " " + task.GetTaskFieldText(Column.TASK_RESOURCE_NAMES, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
 
                     }
                 }
@@ -92,7 +92,7 @@ namespace Velvario.CommonAppLogic
                         textStrings.Add("Dur: " + task.GetTaskFieldText(Column.TASK_DURATION, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang));
 
 
-                        textStrings.Add(task.Summary ? ("Comp: " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : ("Res: " + task.GetTaskFieldText(49, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
+                        textStrings.Add(task.Summary ? ("Comp: " + task.GetTaskFieldText(Column.TASK_PERCENT_COMPLETE, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)) : ("Res: " + task.GetTaskFieldText(Column.TASK_RESOURCE_NAMES, task.ParentFile.OptionsViewDate.Default, task.ParentFile.Lang)));
 
                     }
                 }
