@@ -236,9 +236,9 @@ namespace CylaNex.Core.Data
                 try
                 {
                     var value = task.GetTaskFieldText(fieldId, projectFile.OptionsViewDate.Default, projectFile.Lang);
-                    if (fieldId == 14 && tableDef.ShowHierarchy)
+                    if (fieldId == Column.TASK_NAME && tableDef.ShowHierarchy)
                         value = padding + value;
-                    if(fieldId == 84)
+                    if(fieldId == Column.TASK_PROJECT)
                     {
                         // The ".mpp" suffix is dropped from field 84 without regard to case, so
                         // "Plan.MPP" becomes "Plan".
@@ -485,7 +485,7 @@ namespace CylaNex.Core.Data
                 // an empty cell.
                 var task = goal.GetTask(projectFile) as Task;
                 var value = task.GetTaskFieldText(taskField, projectFile.OptionsViewDate.Default, projectFile.Lang);
-                if (taskField == 84)
+                if (taskField == Column.TASK_PROJECT)
                 {
                     if (value?.EndsWith(".mpp", StringComparison.InvariantCultureIgnoreCase) == true)
                         value = value.Remove(value.Length - 4);

@@ -68,7 +68,7 @@ namespace CylaNex.Presets.Reports
       // Fields and ColumnWidths both hold seven entries in the same order; change them together.
       report.Insert(new TableVisualElement
       {
-        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Miscellaneous, Fields = new int[] { 23, 14, 35, 36, 32, 4, 49 } },
+        Fields = new FieldsList { ItemType = FieldTypes.Task, Category = FieldCategory.Miscellaneous, Fields = new int[] { Column.TASK_ID, Column.TASK_NAME, Column.TASK_START, Column.TASK_FINISH, Column.TASK_PERCENT_COMPLETE, Column.TASK_REMAINING_WORK, Column.TASK_RESOURCE_NAMES } },
         Filter = projectFile?.Lang.ValueForKey("kFilter_Critical") ?? "Critical",
         FilterValues = new FilterValue[] { },
         GroupBy = null,

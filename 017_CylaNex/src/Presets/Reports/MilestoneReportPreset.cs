@@ -112,7 +112,7 @@ namespace CylaNex.Presets.Reports
                 {
                     ItemType = FieldTypes.Task,
                     Category = FieldCategory.Data,
-                    Fields = new int[] {(int) TaskFieldIDs.UniqueID, (int) TaskFieldIDs.Name, (int) TaskFieldIDs.BaselineStart, 543}
+                    Fields = new int[] {(int) TaskFieldIDs.UniqueID, (int) TaskFieldIDs.Name, (int) TaskFieldIDs.BaselineStart, Column.TASK_STATUS}
                 },
                 BorderThickness = 1,
                 BorderStyle = ReportVisualElementBorderTypes.Dashed,
