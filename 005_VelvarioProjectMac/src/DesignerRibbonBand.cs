@@ -332,7 +332,7 @@ namespace Velvario.ProjectMac {
 			openFile.AllowedFileTypes = new string[] { "png", "jpg", "jpeg", "gif" };
 			openFile.AllowsMultipleSelection = false;
 			// RunModal returns 1 when the user confirms with OK.
-			if (openFile.RunModal() == 1) {
+			if (openFile.RunModal() == (int)NSModalResponse.OK) {
 				var url = openFile.Url;
 				byte[] dataBytes = NSData.FromUrl(url).ToArray();
 				// The whole file is read before the size check, so the limit applies to the file

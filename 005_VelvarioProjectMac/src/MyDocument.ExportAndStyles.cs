@@ -185,7 +185,7 @@ namespace Velvario.ProjectMac
 
 				// RunModal returns 1 when the user confirms; the URL is also checked because the
 				// write needs a destination.
-				if (panel.RunModal() == 1 && panel.Url != null)
+				if (panel.RunModal() == (int)NSModalResponse.OK && panel.Url != null)
 				{
 					DisableScreenEvents();
 					ExportToExcelDialog exportToExcelDialog = new ExportToExcelDialog(mppFile);

@@ -143,8 +143,7 @@ namespace Velvario.ProjectMac.Dialogs
 			openPanel.AllowsMultipleSelection = false;
 			openPanel.Prompt = "Set as Default Folder";
 
-			// RunModal returns 1 when the user confirms the panel.
-			if (openPanel.RunModal() == 1) {
+			if (openPanel.RunModal() == (int)AppKit.NSModalResponse.OK) {
 
 				var url = openPanel.Urls[0];
 				NSError error;

@@ -130,7 +130,7 @@ namespace Velvario.ProjectMac.Dialogs.CompareProjects
             opPanel.CanChooseDirectories = false;
             opPanel.AllowedFileTypes = new string[] { "mpp" };
             // A value of 1 means the user confirmed the panel.
-            if (opPanel.RunModal() == 1)
+            if (opPanel.RunModal() == (int)NSModalResponse.OK)
             {
                 try
                 {

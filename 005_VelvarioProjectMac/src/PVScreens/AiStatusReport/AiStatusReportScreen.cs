@@ -530,7 +530,7 @@ namespace Velvario.ProjectMac.PVScreens.AiStatusReport
 
                 // 1 is the OK response of the save panel; cancelling writes nothing and returns
                 // false.
-                if (panel.RunModal() == 1 && panel.Url != null)
+                if (panel.RunModal() == (int)NSModalResponse.OK && panel.Url != null)
                 {
                     File.WriteAllBytes(panel.Url.Path, pdfBytes);
                     return true;
