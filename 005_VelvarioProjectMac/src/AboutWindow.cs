@@ -125,11 +125,6 @@ namespace Velvario.ProjectMac
                     this.imageView.Image = MacUtils.loadImageFromBundle("Images/bigLogo.png");
                 }
 
-
-                // This line sets the image again, so this logo is the one shown whatever the
-                // branch above chose.
-                this.imageView.Image = MacUtils.loadImageFromBundle("Images/bigLogoPP.png");
-
                 String licenseName = "";
                 if (appDelegate.SubscriptionMode == SubscriptionMode.Free) {
                     licenseName = "Free subscription";

@@ -198,7 +198,6 @@ namespace Velvario.ProjectMac
                     this.imageView.Image = MacUtils.loadImageFromBundle("Images/bigLogo.png");
                 }
 
-                this.imageView.Image = MacUtils.loadImageFromBundle("Images/bigLogoPP.png");
                 if (AppDelegate.HPPMode && appDelegate.SubscriptionMode == SubscriptionMode.Free) {
                 } else {
                     string licenseSubscriptionMode = appDelegate.SubscriptionMode == SubscriptionMode.ViewerPlus ? "Advanced Viewer" : "Standard Editor";

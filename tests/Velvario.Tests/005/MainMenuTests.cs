@@ -26,5 +26,25 @@ namespace Velvario.Tests.App005
             var names = EngineProject.Reopen(File.ReadAllBytes(path), path).AllTasks.Cast<Task>().Where(t => t.ID > 0).Select(t => t.Name);
             Assert.Equal(new[] { "Design" }, names.ToArray());
         }
+
+        /// <summary>
+        /// The application menu's About shows the logo chosen for the product mode: outside the free
+        /// HPP mode, bigLogo.
+        /// </summary>
+        [Fact]
+        public void AboutShowsTheLogoOfTheProductMode()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            string path = EngineProject.Save(f, "about");
+            string logo = null;
+
+            TheApplication.Run(path, "AppDelegate.aboutMenuItem", (Action)(() =>
+            {
+                var about = (AboutWindowVelvario)AppKit.NSApplication.SharedApplication.ModalWindow.WindowController;
+                logo = ((AppKit.NSImageView)typeof(AboutWindowVelvario).GetProperty("imageView", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(about)).Image.Name;
+            }), "AboutWindowVelvario.okButton", "quit");
+
+            Assert.EndsWith("/Images/bigLogo.png", logo);
+        }
     }
 }
