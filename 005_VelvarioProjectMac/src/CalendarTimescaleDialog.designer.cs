@@ -51,6 +51,8 @@ namespace Velvario.ProjectMac
         public CalendarTimescaleDialog(MPPFile mppFile) : base("CalendarTimescaleDialog")
         {
             _mppFile = mppFile;
+            _calendars = mppFile.Calendars;
+            _projectCalendar = mppFile.GetProjectCalendar().UniqueID;
             Initialize();
         }
 

@@ -121,6 +121,24 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// The calendar timescale dialog made on the project file lists the file's calendars as its
+        /// window loads, the project's own marked.
+        /// </summary>
+        [Fact]
+        public void TheCalendarTimescaleDialogMadeOnTheFileListsItsCalendars()
+        {
+            System.Collections.Generic.IList<string> listed = null;
+            Run(Project(), (Action)(() =>
+            {
+                var dialog = new CalendarTimescaleDialog(NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single().mppFile);
+                _ = dialog.Window;
+                listed = ((StrictComboBox)typeof(CalendarTimescaleDialog).GetProperty("calendarComboBox", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog)).items;
+            }), "quit");
+
+            Assert.Contains("Standard (Project Calendar)", listed);
+        }
+
+        /// <summary>
         /// Replace in Task Usage on the assignment row Find stops at (Bob under A): the application
         /// stays open and saves the project.
         /// </summary>
