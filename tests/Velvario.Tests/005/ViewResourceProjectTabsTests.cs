@@ -368,6 +368,43 @@ namespace Velvario.Tests.App005
             Assert.Empty(saved.ProjectAccessData.TeamMemberEmails);
         }
 
+        /// <summary>
+        /// A field removed in the dialog that modifies a group of Allow Edit Fields, which is then cancelled,
+        /// stays in the group.
+        /// </summary>
+        [Fact]
+        public void AFieldRemovedFromAGroupInACancelledModifyStaysInIt()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            var group = new ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel { GroupName = "Names", Type = ClassType.TASK, FieldList = { Column.TASK_NAME } };
+            Run(f, (Action)(() => _ = new Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields.NewFieldDialogController(Document.mppFile, group).Window),
+                "NewFieldDialogController.selectedFieldsTableView[0]", "NewFieldDialogController.removeFieldButton", "NewFieldDialogController.cancelButton", "quit");
+
+            Assert.Equal(new[] { Column.TASK_NAME }, group.FieldList);
+        }
+
+        /// <summary>
+        /// A group renamed in the dialog that modifies it comes back as a new group on OK: the group given stays
+        /// as it was until Allow Edit Fields' own OK puts the new one in its place.
+        /// </summary>
+        [Fact]
+        public void AGroupRenamedInModifyComesBackAsANewGroupOnOk()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d");
+            var group = new ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel
+            {
+                GroupName = "Names", Type = ClassType.TASK, FieldList = { Column.TASK_NAME },
+                AccessDataModel = new ValdeTra.support.RestrictProjectEditing.Model.AccessDataModel { Password = "pw" }
+            };
+            ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel modified = null;
+            Run(f, (Action)(() => _ = new Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields.NewFieldDialogController(Document.mppFile, group) { OkButtonActivated = m => modified = m }.Window),
+                "NewFieldDialogController.titleInput=Titles", "NewFieldDialogController.okButton", "quit");
+
+            Assert.Equal(new[] { "Names", "Titles" }, new[] { group.GroupName, modified?.GroupName });
+        }
+
         [Fact]
         public void RiskIsEnabledFromTheRibbon()
         {

@@ -45,8 +45,8 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         public NewFieldDialogController(MPPFile mppFile, ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel model = null) : base("NewFieldDialog")
         {
             _mppFile = mppFile;
-            // The lists read from the model are held by reference, so adding or removing fields
-            // edits the model's own list even before OK is pressed.
+            // InitFields takes copies of the model's lists, so adding or removing fields or team
+            // members changes the model only on OK.
             _newModel = model ?? new ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel();
             _selectedTeamMembers = _newModel.AccessDataModel.TeamMemberEmails;
             _editOnlyAssignedTask = _newModel.EditOnlyAssignedTask;
@@ -96,10 +96,10 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         void InitFields()
         {
             // Repeats the constructor's assignments so that the values the controls show come from
-            // the model as it is when the nib wakes.
-            _selectedTeamMembers = _newModel.AccessDataModel.TeamMemberEmails;
+            // the model as it is when the nib wakes; the lists are copies, edited until OK.
+            _selectedTeamMembers = _newModel.AccessDataModel.TeamMemberEmails.ToList();
             _editOnlyAssignedTask = _newModel.EditOnlyAssignedTask;
-            _selectedFields = _newModel.FieldList;
+            _selectedFields = _newModel.FieldList.ToList();
 
             titleInput.StringValue = _newModel.GroupName ?? "";
             passwordInput.StringValue = _newModel.AccessDataModel.Password ?? "";
@@ -176,11 +176,12 @@ namespace Velvario.ProjectMac.Dialogs.RestrictProjectEditing.AllowEditFields
         }
 
         /// <summary>
-        /// Copies the dialog state into the model only once OK has been accepted. AccessDataModel
-        /// is replaced with a new object instead of being changed in place.
+        /// Copies the dialog state into a new model only once OK has been accepted, so the group
+        /// given to the dialog is left alone until the caller puts the new one in its place.
         /// </summary>
         void UpdateNewModel()
         {
+            _newModel = new ValdeTra.support.RestrictProjectEditing.Model.FieldGroupModel();
             _newModel.GroupName = titleInput.StringValue;
             _newModel.Type = _classType;
             _newModel.FieldList = _selectedFields;
