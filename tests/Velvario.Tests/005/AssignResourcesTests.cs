@@ -32,6 +32,32 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Assign Resources opened on tasks A (Bob) and B together: Ann, assigned in the dialog, goes to both, and
+        /// Bob, shown as on some of them, stays on A alone.
+        /// </summary>
+        [Fact]
+        public void AssignsTheResourceToEveryTaskTheDialogIsOpenedOn()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            EngineProject.Add(f, "B", "2d");
+            EngineProject.AddResource(f, "Ann");
+            string path = EngineProject.Save(f, "assignall");
+            string saved = Path.ChangeExtension(path, ".saved.mpp");
+
+            TheApplication.Run(path, (Action)(() => AppKit.NSApplication.SharedApplication.BeginInvokeOnMainThread(() =>
+            {
+                var document = AppKit.NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Single();
+                document.ShowAssignResources(document.mppFile, new ValdeTra.Support.Collections.ArrayList { EngineProject.Task(document.mppFile, "A"), EngineProject.Task(document.mppFile, "B") }, true);
+            })), "AssignResourcesDialog.grid[2,1]", "AssignResourcesDialog.assignBtn", "AssignResourcesDialog.okBtn", "AppDelegate.saveAsMenuItem", saved, "quit");
+
+            var file = EngineProject.Reopen(File.ReadAllBytes(saved), saved);
+            string[] names(string task) => EngineProject.Task(file, task).ResourceAssignments.Cast<ResourceAssignment>().Select(a => a.Resource?.Name).OrderBy(n => n).ToArray();
+            Assert.Equal(new[] { "Ann", "Bob" }, names("A"));
+            Assert.Equal(new[] { "Ann" }, names("B"));
+        }
+
+        /// <summary>
         /// Task B's row is clicked, Task Information opened from the ribbon and Bob's name typed into
         /// the first row of its Resources grid (the resources' combo box), then OK; File > Save As writes
         /// the assignment to the file.

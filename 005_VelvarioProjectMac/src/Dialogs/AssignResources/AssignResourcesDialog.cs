@@ -58,7 +58,7 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
 
         /// <summary>
         /// tasksList must hold at least one task. The first one supplies the name label and the
-        /// file, and it receives the saved assignments.
+        /// file; every task in it receives the saved assignments.
         /// </summary>
         public AssignResourcesDialog(MyDocument doc, MPPFile file, ValdeTra.Support.Collections.ArrayList tasksList, bool isEditable) : base("AssignResourcesDialog")
         {
@@ -686,7 +686,21 @@ namespace Velvario.ProjectMac.Dialogs.AssignResources
                     }
                 }
             }
-            mTask.SetField(Column.TASK_RESOURCE_NAMES, resources);
+            // Every selected task gets the rows assigned to all of them and keeps its own
+            // assignments of the rows assigned to only some of them.
+            foreach (ValdeTra.Mpp.Task task in tasks)
+            {
+                string taskResources = resources;
+                foreach (ResourceAssignment assign in task.ResourceAssignments)
+                {
+                    var row = grid.gridContent.FirstOrDefault(r => r != null && assign.Resource != null && (Resource)r[(int)GridColumns.ResourceName].mppItem == assign.Resource);
+                    if (row != null && row[(int)GridColumns.AssignedMark].text.Contains("√") && !row[(int)GridColumns.AssignedMark].text.Contains(ZeroWidthSpace.ZERO_WIDTH_SPACE))
+                    {
+                        taskResources += (taskResources != string.Empty ? "," : "") + assign.Resource.Name;
+                    }
+                }
+                task.SetField(Column.TASK_RESOURCE_NAMES, taskResources);
+            }
             document.ChangesWereMade = true;
             document.RefreshScreen(false);
             Close();
