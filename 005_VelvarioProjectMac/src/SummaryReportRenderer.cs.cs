@@ -350,7 +350,7 @@ namespace Velvario.ProjectMac
             xmlNode2.InnerText = _report.sCBaselineStart;
             xmlNode1.AppendChild(xmlNode2);
             xmlNode2 = doc.CreateNode(System.Xml.XmlNodeType.Element, "Actual", "");
-            xmlNode2.InnerText = _report.sCBaselineStart;
+            xmlNode2.InnerText = _report.sCBaselineWork;
             xmlNode1.AppendChild(xmlNode2);
             xmlNode2 = doc.CreateNode(System.Xml.XmlNodeType.Element, "Variance", "");
             xmlNode2.InnerText = _report.sCWorkVariance;

@@ -221,6 +221,28 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Project Summary exported as XML for CostProject's Build half done, with no baseline: the costs' Actual
+        /// is the actual cost, half of $5,760, and not the baseline's $0.00.
+        /// </summary>
+        [Fact]
+        public void ProjectSummaryXmlGivesTheActualCost()
+        {
+            string xml = Temp(".xml");
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_STANDARD_RATE, "48");
+            var build = EngineProject.Add(f, "Build", "15d");
+            build.SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            build.SetField(Column.TASK_PERCENT_COMPLETE, "50");
+            Run(EngineProject.Save(f, "r18"), new Input(_ => AppDelegate.LicenseMode = LicenseModeEnum.EDIT,
+                "MyDocumentController.overviewMenuItem", "ReportsWindow.listView[0]", "ReportsWindow.exportButton",
+                "ChooseReportExportType.fileTypeComboBox=XML", "ChooseReportExportType.okButton", xml));
+
+            var costs = System.Xml.Linq.XDocument.Load(xml).Descendants("Costs").Single();
+            Assert.Equal("$0.00", costs.Element("Baseline_start").Value);
+            Assert.Equal("$2,880.00", costs.Element("Actual").Value);
+        }
+
+        /// <summary>
         /// Project Status exported as XML for CostProject's Build under the deadline and max cost status method,
         /// its max cost (Cost1) $1,000: the over-budget task's Cost is its cost, $5,760.
         /// </summary>
