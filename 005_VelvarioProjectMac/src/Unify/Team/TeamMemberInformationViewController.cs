@@ -386,7 +386,7 @@ namespace Velvario.ProjectMac.Unify.Team
 				header.textAlignment = 1;
 				header.isEditable = _isEditable;
 			});
-			nameHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDuration;
+			nameHeader.dataType = ValdeTra.Mpp.MPPFieldType.STRING;
 			nameHeader.mppData = "[Unnamed]";
 			startHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
 			finishHeader.dataType = ValdeTra.Mpp.MPPFieldType.MPPDate;
