@@ -1005,7 +1005,7 @@ namespace Velvario.Graph.Mpp
 						new EmailFieldModel { FieldName = "**Work**", Value = projectModel.TotalWorkString },
 						new EmailFieldModel { FieldName = "**Work Progress**", Value = projectModel.WorkPercentCompleteString },
 						new EmailFieldModel { FieldName = "**Work Start Date**", Value = projectModel.WorkStartedDate.ToString() },
-						new EmailFieldModel { FieldName = "**Work Finish Date**", Value = projectModel.WorkStartedDate.ToString() },
+						new EmailFieldModel { FieldName = "**Work Finish Date**", Value = projectModel.WorkFinishedDate.ToString() },
 						new EmailFieldModel { FieldName = "**Current Progress**", Value = projectModel.Progress },
 						new EmailFieldModel { FieldName = "**Actual Work**", Value = projectModel.ActualWorkString },
 						new EmailFieldModel { FieldName = "**Remaining Work**", Value = projectModel.RemainingWorkString },

@@ -58,6 +58,20 @@ namespace Velvario.Tests.Graph012
         }
 
         [Fact]
+        public void WorksEmailGivesTheProjectsActualFinishAsItsWorkFinishDate()
+        {
+            var project = EngineProject.Create(new DateTime(2026, 12, 14));
+            project.ProjectHeader.ActualStart = new DateTime(2026, 12, 14, 8, 0, 0);
+            project.ProjectHeader.ActualFinish = new DateTime(2026, 12, 18, 17, 0, 0);
+
+            var fields = ((List<object>)Query(project, "{ projectWorksEmailFields { fieldName value } }")["projectWorksEmailFields"])
+                .Cast<Dictionary<string, object>>().ToDictionary(f => (string)f["fieldName"], f => (string)f["value"]);
+
+            Assert.Equal(new DateTime(2026, 12, 14, 8, 0, 0).ToString(), fields["**Work Start Date**"]);
+            Assert.Equal(new DateTime(2026, 12, 18, 17, 0, 0).ToString(), fields["**Work Finish Date**"]);
+        }
+
+        [Fact]
         public void TaskGoingOnIntoTheSecondWeekIsAmongTheResourcesTasksThatWeek()
         {
             var project = EngineProject.Create(new DateTime(2026, 12, 14));
