@@ -69,7 +69,7 @@ namespace SolroTro.src
                     return false;
                 }
 
-                return true;
+                return false;
             }
         }
 
@@ -149,7 +149,7 @@ namespace SolroTro.src
                     return false;
                 }
 
-                return true;
+                return false;
             }
         }
 

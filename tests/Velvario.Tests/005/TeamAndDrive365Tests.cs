@@ -148,5 +148,25 @@ namespace Velvario.Tests.App005
 			server.StopAsync().Wait();
 			steps.Failure?.Throw();
 		}
+
+		/// <summary>A share the account service refuses (a token that is no longer signed in) is reported as failed.</summary>
+		[Fact]
+		public void AShareTheServiceRefusesIsReportedAsFailed()
+		{
+			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"" } } }");
+			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
+			server.StartAsync().Wait();
+			var share = new SolroTro.src.ShareClient(Services.Url + "/ups/api/");
+			SolroTro.Models.Share.ShareRequest Request(string token) => new SolroTro.Models.Share.ShareRequest
+				{ Email = "owner@team.test", Token = token, ShareAs = "link", ToEmails = "ann@team.test", ProjectName = "Plan" };
+
+			try
+			{
+				Assert.True(share.Share(Request("t0k3n")));
+				Assert.False(share.Share(Request("expired")));
+			}
+			finally { server.StopAsync().Wait(); }
+		}
 	}
 }
