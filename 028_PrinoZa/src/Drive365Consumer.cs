@@ -156,7 +156,7 @@ namespace PrinoZa
 				// The extension match is case-insensitive and applies only to names that end with
 				// it. An empty fileExtensions returns no files at all. Division folders added
 				// earlier stay at the front of the list.
-				innerException = TryGetExceptionAndSetResetEvent(() => list.AddRange(args.Result.Where(item => fileExtensions.Any(fileExtension => item.Name.ToLower().EndsWith(fileExtension.ToLower()))).Select(CreateCloudItem)), evt);
+				TryGetExceptionAndSetResetEvent(() => list.AddRange(args.Result.Where(item => fileExtensions.Any(fileExtension => item.Name.ToLower().EndsWith(fileExtension.ToLower()))).Select(CreateCloudItem)), evt, out innerException);
 			};
 			Task.Run(() =>
 			{
@@ -341,7 +341,7 @@ namespace PrinoZa
             ManualResetEvent evt = new ManualResetEvent(false);
             client.GetRootFolderIdCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() => result = args.Result, evt);
+                TryGetExceptionAndSetResetEvent(() => result = args.Result, evt, out innerException);
             };
             Task.Run(() => { client.GetRootFolderIdAsync(Credentials.Email, Credentials.Token, UseBetaService); });
             evt.WaitOne(30000);
@@ -360,7 +360,7 @@ namespace PrinoZa
             Exception innerException = null;
             client.SaveOverwriteDocumentCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() => result = CreateCloudItem(args.Result), evt);
+                TryGetExceptionAndSetResetEvent(() => result = CreateCloudItem(args.Result), evt, out innerException);
             };
             // The full stream is read into a byte array, from its current position to the end,
             // before the upload.
@@ -392,7 +392,7 @@ namespace PrinoZa
             Exception innerException = null;
             client.SaveCreateDocumentOrgCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() => result = CreateCloudItem(args.Result), evt);
+                TryGetExceptionAndSetResetEvent(() => result = CreateCloudItem(args.Result), evt, out innerException);
             };
             Task.Run(() => { client.SaveCreateDocumentOrgAsync(Credentials.Email, Credentials.Token, UseBetaService, ReadFully(content), fileName, contentType, folderId); });
             evt.WaitOne(30000);
@@ -419,7 +419,7 @@ namespace PrinoZa
 			Exception innerException = null;
 			client.GetFileMetadataAsCloudItemCompleted += (sender, args) =>
 			{
-				innerException = TryGetExceptionAndSetResetEvent(() => cloudItem = CreateCloudItem(args.Result), evt);
+				TryGetExceptionAndSetResetEvent(() => cloudItem = CreateCloudItem(args.Result), evt, out innerException);
 			};
 			Task.Run(() =>
 			{
@@ -460,13 +460,13 @@ namespace PrinoZa
 			Exception innerException = null;
 			client.GetDocumentCompleted += (sender, args) =>
 			{
-				innerException = TryGetExceptionAndSetResetEvent(() =>
+				TryGetExceptionAndSetResetEvent(() =>
 				{
 					// The whole document is held in memory as a byte array before being wrapped in
 					// a stream.
 					var array = args.Result.fileByteArray;
 					result = new MemoryStream(array);
-				}, evt);				
+				}, evt, out innerException);				
 			};
 			Task.Run(() =>
 			{
@@ -497,7 +497,7 @@ namespace PrinoZa
                     FileId = fileId
                 };
                 var content = new StringContent(JsonConvert.SerializeObject(req), Encoding.UTF8, "application/json");
-                innerException = TryGetExceptionAndSetResetEvent(() =>
+                TryGetExceptionAndSetResetEvent(() =>
                 {
                     // .Result blocks inside Task.Run, which keeps the wait off the caller's
                     // thread. The caller is released only by the event set below.
@@ -509,7 +509,7 @@ namespace PrinoZa
                     // The returned stream is the HTTP response body. The caller reads it and owns
                     // it.
                     result = response.Content.ReadAsStreamAsync().Result;
-                }, evt);
+                }, evt, out innerException);
             });
             evt.WaitOne(30000);
             if (innerException != null)
@@ -540,7 +540,7 @@ namespace PrinoZa
 			Exception innerException = null;
 			client.DeleteFileCompleted += (sender, args) =>
 			{
-				innerException = TryGetExceptionAndSetResetEvent(() => result = args.Result, evt);
+				TryGetExceptionAndSetResetEvent(() => result = args.Result, evt, out innerException);
 			};
 			Task.Run(() =>
 			{
@@ -571,11 +571,12 @@ namespace PrinoZa
 
         /// <summary>
         /// Runs the action, captures any exception and always sets the event, so a failing handler
-        /// cannot leave the waiter blocked. Returns null on success.
+        /// cannot leave the waiter blocked. The exception, null on success, is in result before the
+        /// event is set, so the waiter sees it.
         /// </summary>
-        private Exception TryGetExceptionAndSetResetEvent(Action action, ManualResetEvent evt)
+        private void TryGetExceptionAndSetResetEvent(Action action, ManualResetEvent evt, out Exception result)
 		{
-			Exception result = null;
+			result = null;
 			try
 			{
 				if(action != null)
@@ -591,7 +592,6 @@ namespace PrinoZa
 			{
 				evt.Set();
 			}
-			return result;
 		}
 
 		public override bool RenameItem(CloudItem item, string newName)
@@ -602,7 +602,7 @@ namespace PrinoZa
 			Exception innerException = null;
 			client.RenameProjectCompleted += (sender, args) =>
 			{
-				innerException = TryGetExceptionAndSetResetEvent(() => result = args.Result, evt);
+				TryGetExceptionAndSetResetEvent(() => result = args.Result, evt, out innerException);
 			};
 			Task.Run(() =>
 			{
@@ -625,7 +625,7 @@ namespace PrinoZa
             Exception innerException = null;
             client.ListFilesInPersonalFolderCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() => list.AddRange(args.Result.Where(item => fileExtensions.Any(fileExtension => item.Name.ToLower().EndsWith(fileExtension.ToLower()))).Select(CreateCloudItem)), evt);
+                TryGetExceptionAndSetResetEvent(() => list.AddRange(args.Result.Where(item => fileExtensions.Any(fileExtension => item.Name.ToLower().EndsWith(fileExtension.ToLower()))).Select(CreateCloudItem)), evt, out innerException);
             };
             Task.Run(() => { client.ListFilesInPersonalFolderAsync(Credentials.Email, Credentials.Token, UseBetaService); });
             evt.WaitOne(30000);

@@ -148,10 +148,10 @@ namespace PrinoZa
             
             client.GetConnectedUserCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() =>
+                TryGetExceptionAndSetResetEvent(() =>
                 {
                     result = args.Result;
-                }, evt);
+                }, evt, out innerException);
             };
 
             Task.Run((() =>
@@ -177,10 +177,10 @@ namespace PrinoZa
             
             client.CanConnectCompleted += (sender, args) =>
             {
-                innerException = TryGetExceptionAndSetResetEvent(() =>
+                TryGetExceptionAndSetResetEvent(() =>
                 {
                     result = args.Result;
-                }, evt);
+                }, evt, out innerException);
             };
 
             Task.Run((() =>
@@ -213,10 +213,10 @@ namespace PrinoZa
 
                     client.ConnectRequestCompleted += (sender, args) =>
                     {
-                        innerException = TryGetExceptionAndSetResetEvent(() =>
+                        TryGetExceptionAndSetResetEvent(() =>
                         {
                             result = args.Result;
-                        }, evt);
+                        }, evt, out innerException);
                     };
 
                     Task.Run((() =>
@@ -249,10 +249,10 @@ namespace PrinoZa
 
                 client.DisconnectCompleted += (sender, args) =>
                 {
-                    innerException = TryGetExceptionAndSetResetEvent(() =>
+                    TryGetExceptionAndSetResetEvent(() =>
                     {
 
-                    }, evt);
+                    }, evt, out innerException);
                 };
                 Task.Run((() => { client.DisconnectAsync(Credentials.Email, Credentials.Token, mppId, _guid); }));
                 // The first failure throws and skips the remaining ids; callers run this in a task
@@ -265,11 +265,11 @@ namespace PrinoZa
 
         /// <summary>
         /// Runs the completion work, always signals the event even if reading the result throws,
-        /// and returns any exception for the waiting thread to rethrow.
+        /// and hands any exception to the waiting thread, to rethrow, before signalling it.
         /// </summary>
-        private Exception TryGetExceptionAndSetResetEvent(Action action, ManualResetEvent evt)
+        private void TryGetExceptionAndSetResetEvent(Action action, ManualResetEvent evt, out Exception innerException)
         {
-            Exception innerException = null;
+            innerException = null;
             try
             {
                 action?.Invoke();
@@ -282,8 +282,6 @@ namespace PrinoZa
             {
                 evt.Set();
             }
-
-            return innerException;
         }
     }
 }

@@ -149,6 +149,24 @@ namespace Velvario.Tests.App005
 			steps.Failure?.Throw();
 		}
 
+		/// <summary>A call Drive365 refuses (renaming a file that is gone) throws the service's fault to its caller, every time.</summary>
+		[Fact]
+		public void ACallDrive365RefusesThrowsItsFaultEveryTime()
+		{
+			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"" } } }");
+			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
+			server.StartAsync().Wait();
+			var drive365 = new Drive365Consumer { Credentials = new Drive365Consumer.Drive365Credentials { Email = "owner@team.test", Token = "t0k3n" } };
+
+			try
+			{
+				for (var i = 0; i < 300; i++)
+					Assert.ThrowsAny<Exception>(() => drive365.RenameItem(new CloudItem { Id = "gone" }, "Plan.mpp"));
+			}
+			finally { server.StopAsync().Wait(); }
+		}
+
 		/// <summary>A share the account service refuses (a token that is no longer signed in) is reported as failed.</summary>
 		[Fact]
 		public void AShareTheServiceRefusesIsReportedAsFailed()
