@@ -8,6 +8,7 @@ using AlveTra.Screens;
 using Velvario.HPV_Solo.Screens.Calendar;
 using Velvario.HPV_Solo.Screens.Network_Diagram;
 using Velvario.HPV_Solo.Screens.Resource_Usage;
+using Velvario.HPV_Solo.Screens.Task_Usage;
 using Velvario.HPV_Solo.Screens.Team_Planner;
 using Velvario.HPV_Solo.src.Screens.Task_Board;
 using ValdeTra.Mpp;
@@ -91,6 +92,36 @@ namespace Velvario.Tests
 
             f.undoManager.Undo();
             Assert.Equal("3 days", a.Duration.ToString());
+        }
+
+        /// <summary>
+        /// Copying the Name cell of task A in the Task Usage sheet (as the Copy menu item reaches
+        /// the screen shown) puts its text, and a line break, on the project's clipboard, where a
+        /// paste into another sheet reads it.
+        /// </summary>
+        [Fact]
+        public void TaskUsageCopyPutsTheCellsTextOnTheClipboard()
+        {
+            var f = EngineProject.Build();
+            RecordingGraphics.SetUp();
+            Global.app.SwitchFill = true;
+            try
+            {
+                string name = EngineProject.Lang.ValueForKey("kView_Task_Usage");
+                f.ActiveViewData = f.Views[name];
+                var s = new STaskUsage();
+                RecordingGraphics.Show(f, s);
+                s.mppTree.Size = s.panelTaskUsage.Size = new Size(400, 300);
+                s.View = f.ActiveViewData;
+                s.View.MinRowHeight = 22;
+                s.Fill(f, name);
+                var a = EngineProject.Task(f, "A");
+                s.mppTree.SelectCell(s.mppTree.TRows.Cast<TRow>().First(r => r.Tag == a).Cells.Single(c => c.PColumn?.FieldType == Column.TASK_NAME));
+
+                Assert.True(s.CopyToClipboard());
+                Assert.Equal("A" + Environment.NewLine, f.clipboardData?.UnicodeText);
+            }
+            finally { Global.app.SwitchFill = false; }
         }
 
         /// <summary>

@@ -416,8 +416,9 @@ namespace AlveTra.GridControl
                     builder.Append(cell.Text);
                     first = false;
                 }
-                builder.Append("\r\n");
+                builder.Append(Environment.NewLine);
             }
+            mView.SetClipboardData(builder.ToString());
             return true;
         }
 
