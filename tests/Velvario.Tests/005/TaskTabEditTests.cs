@@ -146,6 +146,19 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// Update Tasks on every task with an actual finish typed as a date alone: each task finishes at the end of
+        /// that day, as one task alone does.
+        /// </summary>
+        [Fact]
+        public void UpdateTasksOfSeveralTasksFinishesThemAtTheEndOfTheDayTyped()
+        {
+            var f = Run("MyDocument.selectAllButton", "MyDocument.markOnTrackDownTriangle", "MarkOnTrackPopover.updateTasksButton",
+                "UpdateTasksDialog.actualFinish=12/15/2026", "UpdateTasksDialog.btnOk");
+
+            Assert.Equal(ValdeTra.src.util.DateUtil.AddDefaultStartOrEndTimeOfDay(f, new DateTime(2026, 12, 15), true), EngineProject.Task(f, "Alpha").ActualFinish.Date);
+        }
+
+        /// <summary>
         /// A task, a milestone and a summary inserted at a clicked Name cell are each taken back by one Undo (each
         /// click on another cell: a click on the focused one opens its editor, and Undo waits for the edit).
         /// </summary>

@@ -304,12 +304,10 @@ namespace Velvario.ProjectMac.Dialogs.UpdateProject
                 var todayStartDate = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, today, false);
                 var todayFinishDate = DateUtil.AddDefaultStartOrEndTimeOfDay(MppFile, today, true);
 
-                // Here the fourth argument binds to forDuration, not displayNoneAsOption, so these
-                // date editors get the default none option setting and no finish-date flag.
-                InitMppFieldEditor(actualStart, new MPPDate(MppFile, todayStartDate), MPPFieldType.MPPDate, false);
+                InitMppFieldEditor(actualStart, new MPPDate(MppFile, todayStartDate), MPPFieldType.MPPDate, displayNoneAsOption: true);
                 actualStart.SetText(string.Empty);
 
-                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, todayFinishDate), MPPFieldType.MPPDate, false);
+                InitMppFieldEditor(actualFinish, new MPPDate(MppFile, todayFinishDate), MPPFieldType.MPPDate, displayNoneAsOption: true, isForFinishDate: true);
                 actualFinish.SetText(string.Empty);
 
                 tbCurrentStart.StringValue = string.Empty;
