@@ -107,10 +107,12 @@ namespace Velvario.ProjectMac
             {
                 int index = 0;
                 // mControls was filled from the User-type values of this row only, in the same
-                // order, so this index lines up with the controls only when every value in the row
-                // is of that type.
+                // order, so the other values are skipped to keep this index in line with the
+                // controls.
                 foreach (FilterValue value in ((Filter.Row)mFilter.Rows[currentRow]).Values)
                 {
+                    if (!value.IsInteractive)
+                        continue;
                     NSControl textBox = mControls[index];
                     index++;
                     Type fieldType = MPPFields.GetType(((Filter.Row)mFilter.Rows[currentRow]).FieldID, mFilter.Type);

@@ -266,6 +266,29 @@ namespace Velvario.Tests.App005
             Assert.Equal(new[] { "Milestone: No", "A" }, rows);
         }
 
+        /// <summary>
+        /// A filter of the project, Start within a date it gives itself and a date asked of the user, applied from
+        /// More Filters: OK on the date asked keeps both dates, and the tasks starting between them are shown.
+        /// </summary>
+        [Fact]
+        public void AFilterAskingOneOfItsTwoDatesShowsTheTasksBetweenThem()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            EngineProject.Add(f, "A", "2d");
+            EngineProject.Link(EngineProject.Add(f, "B", "3d"), "1");
+            EngineProject.Link(EngineProject.Add(f, "C", "1d"), "2");
+            var row = new Filter.Row { FieldID = Column.TASK_START, Test = Filter.TestTypes.IS_WITHIN };
+            row.Values.Add(new FilterValue { ValueType = FilterValue.ValueTypes.VALUE, DataType = FilterValue.DataTypes.DATE, Value = new DateTime(2026, 12, 16) });
+            row.Values.Add(new FilterValue { ValueType = FilterValue.ValueTypes.READ, DataType = FilterValue.DataTypes.DATE, Text = "To:", Value = new DateTime(2026, 12, 18, 23, 59, 0) });
+            var filter = new Filter { Name = "A started in range", Type = ClassType.TASK, RequestValues = true, Rows = new ValdeTra.Support.Collections.ArrayList { row } };
+            string[] rows = null;
+            var run = System.Threading.Tasks.Task.Run(() => Run(f, (Action)(() => Document.mppFile.Filters.Add(filter)), "MyDocumentController.filterMenuItem",
+                "MoreFiltersWindow.filtersTable[0]", "MoreFiltersWindow.applyButton", "FilterValues.buttonOK", (Action)(() => rows = Rows()), "quit"));
+            Assert.True(run.Wait(TimeSpan.FromMinutes(2)), "the filter's OK never ended");
+            Assert.Equal(new DateTime(2026, 12, 16), ((FilterValue)row.Values[0]).Value);
+            Assert.Equal(new[] { "B" }, rows);
+        }
+
         [Fact]
         public void HideSubtasksCollapsesTheSelectedSummary()
         {
