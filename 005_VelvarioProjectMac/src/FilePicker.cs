@@ -340,6 +340,7 @@ namespace Velvario.ProjectMac
                             catch (Exception ex)
                             {
                                 saveStatus = false;
+                                chosenItem = null;
                                 ErrorHandler.ShowError(nameof(FilePicker), "openBtn.Activated", ex);
                             }
                             //stopping long poll conection
