@@ -212,6 +212,7 @@ namespace Velvario.ProjectMac
 		public override void DrawString(string text, Font font, Brush brush, RectangleF rect, StringFormat format,int forPrinting =0, bool isUsingFontForPrinting = false)
 		{
 			if (string.IsNullOrEmpty(text)) return;
+			format = format ?? new StringFormat();
 			NSStringAttributes attr;
 			if (font.Style.HasFlag(FontStyle.Strikeout)&& font.Style.HasFlag(FontStyle.Underline))
 			{
@@ -268,12 +269,12 @@ namespace Velvario.ProjectMac
 				}
 		}
 		/// <summary>
-		/// The format parameter defaults to null but is read without a check, so callers must pass
-		/// one.
+		/// A null format, the default, draws as a new StringFormat does.
 		/// </summary>
 		public override void DrawString(string text, Font font, Brush brush, float x, float y, float width, float height, StringFormat format = null)
 		{
 			if (string.IsNullOrEmpty(text)) return;
+			format = format ?? new StringFormat();
 			NSStringAttributes attr;
 			if (font.Style.HasFlag(FontStyle.Strikeout) && font.Style.HasFlag(FontStyle.Underline))
 			{
