@@ -43,8 +43,8 @@ namespace Velvario.ProjectMac
 		#endregion
 		public override void AwakeFromNib ()
 		{
-			RefreshButtonStates();
 			outlineLevelButtons = new List<NSButton> { outline1Button, outline2Button, outline3Button, outline4Button, outline5Button, outline6Button, outline7Button, outline8Button, outline9Button};
+			RefreshButtonStates();
 
 			string levelTemplate = MyDocument.GetRibbonText ("kProject_ShowOutlineLevel");
 			int buttonNumber = 0;
