@@ -530,7 +530,7 @@ namespace Velvario.ProjectMac
 				ShowEditorRequiredOrWhyUpgradeForSaveAs(false, () => SaveAsToCloud(cloudName, userWasForcedToLogin, dashboardMode, filename, openingFolder), cloudName);
 				return;
 			}
-			if (mppFile.IsDashboardFile)
+			if (mppFile.IsDashboardFile && !dashboardMode)
 			{
 				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kDashboard_CannotSave"));
 				return;
@@ -593,7 +593,12 @@ namespace Velvario.ProjectMac
 					    
 					 }
 					 else
-						OpenFilePickerForSaveAs(cloud, cloudName, dashboardMode, null, filename, openingFolder);
+					 {
+						// A dashboard is uploaded as the XML its export writes.
+						MemoryStream dashboardStream = null;
+						if (dashboardMode) mppFile.ExportDashboardToXML(dashboardStream = new MemoryStream());
+						OpenFilePickerForSaveAs(cloud, cloudName, dashboardMode, dashboardStream, filename, openingFolder);
+					 }
 			        }
 			        else
 			        {
