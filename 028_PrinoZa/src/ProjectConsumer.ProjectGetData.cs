@@ -620,7 +620,6 @@ namespace PrinoZa
 					resourceAssignment.AssignmentUniqueID = taskID;
 					resourceAssignment.ActualCost = new MPPCost(file, assign.ActualCost);
 					resourceAssignment.ActualFinish = new MPPDate(file, assign.ActualFinish);
-					resourceAssignment.AssignmentPeakUnits = resourceAssignment.Units.Percent / 100;
 					resourceAssignment.ActualStart = new MPPDate(file, assign.ActualStart);
 					resourceAssignment.ActualWork = new MPPWork(file, assign.ActualWorkTimeSpan);
 					resourceAssignment.BaselineCost = new MPPCost(file, assign.BaselineCost);
@@ -638,6 +637,7 @@ namespace PrinoZa
 					resourceAssignment.Start = new MPPDate(file, assign.Start);
 					// Capacity is a fraction, so 0.5 becomes 50 percent units.
 					resourceAssignment.Units = new MPPPercent(file, assign.ResourceCapacity * 100);
+					resourceAssignment.AssignmentPeakUnits = resourceAssignment.Units.Percent / 100;
 					resourceAssignment.Work = new MPPWork(file, assign.WorkTimeSpan);
 					resourceAssignment.WorkContour = new MPPWorkContour(file, 0);
 

@@ -186,5 +186,27 @@ namespace Velvario.Tests.App005
 			}
 			finally { server.StopAsync().Wait(); }
 		}
+
+		/// <summary>A Project Online plan read into a project: its task's assignment at half capacity has 50% units and a peak of 0.5.</summary>
+		[Fact]
+		public void AProjectOnlineAssignmentTakesItsPeakFromItsUnits()
+		{
+			var online = new ProjectConsumer(EngineProject.Lang);
+			var file = EngineProject.Create(new DateTime(2026, 12, 14));
+			var project = new ProjectConsumer.PublishedProject(Guid.Empty) { ProjectSummaryTask = new ProjectConsumer.PublishedTask(), Tasks = new ProjectConsumer.ProjectTasks(),
+				TaskLinks = new ProjectConsumer.ProjectLinks(), ProjectResources = new ProjectConsumer.ProjectResources(), Assignments = new ProjectConsumer.ProjectAssignments() };
+			var fields = new ProjectConsumer.ProjectCustomFields();
+			string none = @"{ ""d"": { ""results"": [] } }", id = Guid.NewGuid().ToString();
+			fields.Update(none); project.TaskLinks.Update(none); project.ProjectResources.Update(none);
+			project.Tasks.Update(@"{ ""d"": { ""results"": [ { ""Id"": """ + id + @""", ""Name"": ""Design"", ""Start"": ""2026-12-14T08:00:00"", ""Parent"": {} } ] } }");
+			project.Assignments.Update(@"{ ""d"": { ""results"": [ { ""ResourceCapacity"": 0.5, ""Task"": { ""Id"": """ + id + @""" }, ""Resource"": {} } ] } }");
+			var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic;
+			typeof(ProjectConsumer).GetField("customFields", flags).SetValue(online, fields);
+			typeof(ProjectConsumer).GetField("file", flags).SetValue(online, file);
+
+			typeof(ProjectConsumer).GetMethod("ProjectGetData", flags).Invoke(online, new object[] { project, file });
+			var assignment = (ResourceAssignment)file.AssignmentsByAssignID[1];
+			Assert.Equal((50m, 0.5m), (assignment.Units.Percent, assignment.AssignmentPeakUnits));
+		}
 	}
 }
