@@ -12,8 +12,7 @@ namespace SolroTro
         private const string LiveApiUrl = "https://www.planning-service.example/kitmanagement/api/kits/";
         private int _timeOutInSeconds = 0;
         /// <summary>
-        /// Only the useBeta constructor sets this. The parameterless constructor leaves it empty,
-        /// so only instances built with useBeta have a host to query.
+        /// Set by the useBeta constructor; the parameterless constructor takes the live host.
         /// </summary>
         readonly string _apiUrl = "";
 
@@ -30,7 +29,7 @@ namespace SolroTro
             _timeOutInSeconds = timeOutInSeconds;
         }
 
-        public KitsLandingPagesClient() { }
+        public KitsLandingPagesClient() : this(false) { }
 
         /// <summary>
         /// GETs the kit for appCode, which is appended to the base URL as given. Only 200 OK is
