@@ -153,6 +153,16 @@ namespace Velvario.Tests.Reports
             Assert.Contains(f.OptionsViewDate.GetDefaultDate(exception.FromDate, f).Replace('\u202f', ' ').Trim(), texts);
         }
 
+        /// <summary>Critical Tasks on a 5 by 3 inch card, the whole sheet in points as the print renderer gives it: a row taller than a page's room takes a page.</summary>
+        [Fact]
+        public void CriticalTasksReportPaginatesOnACard()
+        {
+            var report = (AlveTra.IPrintable)ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CriticalTasks);
+            var pages = System.Threading.Tasks.Task.Run(() => { report.PrintStart(new AlveTra.RectangleF(0, 0, 360, 216)); return report.NumberOfPages; });
+            Assert.True(pages.Wait(10000));
+            Assert.True(pages.Result > 2);
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {

@@ -308,7 +308,8 @@ namespace PrileFen.Reports.NewVisualReports
             }
             // A row too tall for a whole page is split. Continuation rows filled from the front of
             // its relation and schedule lists are inserted before it, each on its own page row,
-            // until the remainder fits. The loop ends only when items can be moved each pass.
+            // until the remainder fits. A pass that can move nothing ends the loop, and the rest
+            // of the row takes a page row of its own.
             while (tRowHeight + tRow.Height + tRow.ExtraInfoHeight >= tHMax)
             {
               RRow tRow1 = new RRow(tRow.ParentGrid, tRow.Tag, tGrid.TColumns.GetList(), tRow.Parent, tRow.Tag2);
@@ -333,6 +334,8 @@ namespace PrileFen.Reports.NewVisualReports
                 tRow1.ExtraInfoHeight += (int)tHeightMax;
                 tRow.ExtraInfoHeight -= (int)tHeightMax;
               }
+              if (tRow1.ExtraInfoHeight == 0)
+                break;
               // The inserted row takes index tI; incrementing tI keeps tRow's own index in step
               // after the shift.
               tGrid.TRows.InsertAt(tI, tRow1);
