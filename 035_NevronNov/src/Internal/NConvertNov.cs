@@ -34,8 +34,8 @@ internal class NConvertNov
 		return new NMatrix
 		(
 			  matrix.xx
-			, matrix.xy
 			, matrix.yx
+			, matrix.xy
 			, matrix.yy
 			, matrix.x0
 			, matrix.y0
