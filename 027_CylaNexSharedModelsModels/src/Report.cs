@@ -58,9 +58,12 @@ namespace CylaNex.SharedModels.Models
         public void Update(ChartVisualElement definition, ChartData data)
         {
             var chartDefinition = GetChartDefinitionByGuid(definition.Guid);
+            if (chartDefinition == null)
+            {
+                // An unknown chart Guid leaves both the definition and the data unchanged.
+                return;
+            }
 
-            // Unlike the table overload, a chart Guid not in the definition gives null here and
-            // this call throws.
             chartDefinition.CopyFrom(definition);
 
             Data.ChartsData[chartDefinition.Guid] = data;

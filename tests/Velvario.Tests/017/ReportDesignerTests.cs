@@ -29,5 +29,14 @@ namespace Velvario.Tests.ReportDesigner
             Assert.Equal(new[] { "Actual Cost", "Remaining Cost", "Baseline Cost" }, chart.DataSets.Select(d => d.Label));
             Assert.Equal(new[] { 240f, 0f }, chart.DataSets[1].Data);
         }
+
+        [Fact]
+        public void ReportLeavesItselfUnchangedWhenAChartItLacksIsUpdated()
+        {
+            var definition = TaskCostOverviewReportPreset.Build(ReportPages.Project());
+            var report = new CylaNex.SharedModels.Models.Report { Definition = definition, Data = new CylaNex.SharedModels.Models.ReportData.ReportData() };
+            report.Update(new ChartVisualElement(), new CylaNex.SharedModels.Models.ReportData.ChartData());
+            Assert.Empty(report.Data.ChartsData);
+        }
     }
 }
