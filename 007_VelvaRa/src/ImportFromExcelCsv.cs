@@ -832,13 +832,13 @@ namespace VelvaRa
             }
             DumpColumnName(sortedColumnsDebug, viewData.mFile);
 
-            // Hidden tasks are counted in AllTasks, so with hidden tasks present the first new
-            // task sits at Count minus hidden plus one.
+            // Hidden tasks are counted in AllTasks, but an insert at the count of visible tasks
+            // adds each new task after all of them, so the first new task sits at Count either way.
             var currentTaskIdx = 0;
             if (hiddenTasksInProject == 0)
                 currentTaskIdx = viewData.AllTasks.Count;
             else
-                currentTaskIdx = viewData.AllTasks.Count - hiddenTasksInProject + 1;
+                currentTaskIdx = viewData.AllTasks.Count;
 
             // All rows are inserted before any field is set, so new tasks occupy a block of
             // consecutive indexes.

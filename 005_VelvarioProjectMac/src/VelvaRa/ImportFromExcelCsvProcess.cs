@@ -244,9 +244,9 @@ namespace VelvaRa
             }
             else
             {
-                // With hidden tasks the first new task sits one past the visible count; this must
-                // agree with the insert position used below.
-                tasksCounter = viewData.AllTasks.Count - numberOfHidenTasks + 1;
+                // Hidden tasks are counted in AllTasks, but the insert below at the visible count
+                // adds each new task after all of them, so the first new task sits at Count too.
+                tasksCounter = viewData.AllTasks.Count;
             }
 
             foreach (var row in taskTable.Rows)

@@ -85,6 +85,29 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             }
         }
 
+        /// <summary>A summary collapsed over two subtasks: the imported rows fill the new tasks and leave the hidden ones be.</summary>
+        [Fact]
+        public void CsvIntoAProjectWithCollapsedTasksFillsTheNewTasks()
+        {
+            var project = EngineProject.Create();
+            var summary = EngineProject.Add(project, "S", "1d");
+            foreach (var name in new[] { "A", "B" })
+                EngineProject.Add(project, name, "1d").SetField(Column.TASK_OUTLINE_LEVEL, "2");
+            summary.Collapsed = true;
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            File.WriteAllText(path, Title(project, Column.TASK_NAME) + "\r\nX\r\nY\r\n");
+            try
+            {
+                MapAndImport(new ImportFromExcelCsv(path), project);
+
+                Assert.Equal(new[] { "S", "A", "B", "X", "Y" }, TaskNames(project));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
