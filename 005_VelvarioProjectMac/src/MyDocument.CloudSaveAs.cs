@@ -166,8 +166,10 @@ namespace Velvario.ProjectMac
 						}
 					}
 					else
-					{ // Bookmark is outdated for some reason - probably, the folder was moved. Save user's attempt to open on error log
+					{ // Bookmark is outdated for some reason - probably, the folder was moved. Save user's attempt to open on error log, then save through the normal flow
 						ValdeTra.src.support.Tracking.Tracking.TrackError(new Exception("Bookmark is stale for URL: " + newUrl));
+						if (useNormalSaveFlow != null)
+							useNormalSaveFlow();
 						return;
 					}
 				}
