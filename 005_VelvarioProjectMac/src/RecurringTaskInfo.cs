@@ -541,7 +541,7 @@ namespace Velvario.ProjectMac
 								}
 								_tasksToInsert.Add(date);
 							}
-							date = _recurringInfo.DailyBoxRadioIndex == 1 ? calendar.getNextWorkingDate(date.AddDays(1).Add(date.TimeOfDay)) : date.AddDays(1).Add(date.TimeOfDay);
+							date = _recurringInfo.DailyBoxRadioIndex == 1 ? calendar.getNextWorkingDate(date.Date.AddDays(1).Add(date.TimeOfDay)) : date.Date.AddDays(1).Add(date.TimeOfDay);
 							day++;
 						}
 					}

@@ -159,6 +159,20 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// A recurring task every 2 days on workdays, ended by a date: its occurrences start every other day from
+        /// the 8 AM start, not drifting by the time of day.
+        /// </summary>
+        [Fact]
+        public void RecurringTaskEveryTwoWorkdaysUntilADateKeepsItsInterval()
+        {
+            var f = Run("MyDocument.insertDownTriangle", "InsertPopover.insertRecurringButton", "RecurringTaskInfo.taskNameField=Sync",
+                "RecurringTaskInfo.dailyRadio", "RecurringTaskInfo.workdaysRadio", "RecurringTaskInfo.everyEditor=2",
+                "RecurringTaskInfo.endByRadio", "RecurringTaskInfo.endByEditor=12/24/2026", "RecurringTaskInfo.okButton");
+
+            Assert.Equal(new[] { 14, 16, 18, 22 }, EngineProject.Task(f, "Sync").ChildTasks.Cast<Task>().Select(t => ((DateTime)t.Start).Day));
+        }
+
+        /// <summary>
         /// A task, a milestone and a summary inserted at a clicked Name cell are each taken back by one Undo (each
         /// click on another cell: a click on the focused one opens its editor, and Undo waits for the edit).
         /// </summary>
