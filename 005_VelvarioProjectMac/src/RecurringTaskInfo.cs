@@ -511,7 +511,7 @@ namespace Velvario.ProjectMac
 						date = calendar.getNextWorkingDate(date);
 					}
 					
-					while (DateTime.Compare(date, endDate) <= 0)
+					while (DateTime.Compare(date.Date, endDate.Date) <= 0)
 					{
 						if (dailyCombo == 1)
 						{

@@ -169,7 +169,7 @@ namespace Velvario.Tests.App005
                 "RecurringTaskInfo.dailyRadio", "RecurringTaskInfo.workdaysRadio", "RecurringTaskInfo.everyEditor=2",
                 "RecurringTaskInfo.endByRadio", "RecurringTaskInfo.endByEditor=12/24/2026", "RecurringTaskInfo.okButton");
 
-            Assert.Equal(new[] { 14, 16, 18, 22 }, EngineProject.Task(f, "Sync").ChildTasks.Cast<Task>().Select(t => ((DateTime)t.Start).Day));
+            Assert.Equal(new[] { 14, 16, 18, 22, 24 }, EngineProject.Task(f, "Sync").ChildTasks.Cast<Task>().Select(t => ((DateTime)t.Start).Day));
         }
 
         /// <summary>
