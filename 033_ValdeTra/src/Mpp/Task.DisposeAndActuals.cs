@@ -814,10 +814,11 @@ namespace ValdeTra.Mpp
             {
                 throw new ArgumentNullException("newActualStart");
             }
-            // The scheduled start follows the actual start, including when it is cleared to
-            // MinValue.
+            // The scheduled start follows the actual start; clearing it to MinValue leaves the
+            // scheduled start where it is.
             ActualStart = newActualStart;
-            m_Start.Date = newActualStart.Date;
+            if (newActualStart.Date != DateTime.MinValue)
+                m_Start.Date = newActualStart.Date;
             // Removing the actual start also removes progress, so percent complete is reset to 0.
             if (ActualStart.Date == DateTime.MinValue)
             {

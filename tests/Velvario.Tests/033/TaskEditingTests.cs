@@ -130,5 +130,16 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(new[] { "S", "A", "A1", "B", "X" }, f.AllTasks.Cast<Task>().Where(t => t.UniqueID != 0 && !t.IsNull).Select(t => t.Name));
             Assert.Equal(1, EngineProject.Task(f, "X").OutlineLevel);
         }
+
+        /// <summary>Clearing an actual start typed in the Tracking table keeps the task's start.</summary>
+        [Fact]
+        public void ClearingAnActualStartKeepsTheStart()
+        {
+            var a = EngineProject.Add(EngineProject.Create(Monday), "A", "3d");
+            a.SetField(Column.TASK_ACTUAL_START, "3/5/2024");
+            a.SetField(Column.TASK_ACTUAL_START, "NA");
+            Assert.Equal(DateTime.MinValue, a.ActualStart.Date);
+            Assert.Equal(Monday.AddDays(1), a.Start.Date);
+        }
     }
 }
