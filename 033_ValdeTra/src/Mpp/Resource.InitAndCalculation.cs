@@ -509,14 +509,13 @@ namespace ValdeTra.Mpp {
             // 1.5 is stored as 150. This must run after the assignments have been gathered above,
             // because GetPeak reads ResourceAssignments.
             Peak.Percent = (decimal)(GetPeak() * 100);
-            // IsOverallocated compares m_Peak with m_MaxUnits. It must come after Peak is set, and
-            // MaxUnits is only copied from the first child further down. The result therefore uses
-            // whatever MaxUnits held before this call.
-            Overallocated.Bool = IsOverallocated();
 
             Resource firstChild = Children[0];
 
             MaxUnits.Percent = firstChild.MaxUnits.Percent;
+            // IsOverallocated compares m_Peak with m_MaxUnits, so it comes after Peak is set and
+            // MaxUnits is copied from the first child.
+            Overallocated.Bool = IsOverallocated();
             Initials = firstChild.Initials;
             Code = firstChild.Code;
             Group = firstChild.Group;

@@ -150,6 +150,24 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(800m, EngineProject.Task(g, "A").Cost.Cost);
         }
 
+        /// <summary>Opened with merging on, a resource assigned beyond its max units is overallocated.</summary>
+        [Fact]
+        public void AnOpenedResourceAssignedBeyondItsMaxUnitsIsOverallocated()
+        {
+            var f = EngineProject.Create(Monday);
+            EngineProject.AddResource(f, "Bob").SetField(Column.RESOURCE_MAX_UNITS, "50%");
+            EngineProject.Add(f, "A", "3d").SetField(Column.TASK_RESOURCE_NAMES, "Bob");
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+            // as the application opens a file with merging on: read, merged, then scheduled
+            var g = EngineProject.Reopen(ms.ToArray(), "plan.mpp");
+            g.MergeResources = true;
+            g.AllResourcesMerged = new System.Collections.Generic.Dictionary<string, Resource>();
+            g.MergeAllResources(g.AllResources);
+            g.Import(true);
+            Assert.True(g.AllResourcesMerged["Bob"].Overallocated.Bool);
+        }
+
         /// <summary>A new project starts today at the default start time, and keeps it saved.</summary>
         [Fact]
         public void ANewProjectStartsTodayAtTheDefaultStartTime()
