@@ -1251,12 +1251,12 @@ namespace ValdeTra.Mpp
 
             if (ts != DateTime.MinValue && ts > (DateTime)m_Start)
 			{
-				decimal duration = (decimal)TPDList.GetDurationForInterval((DateTime)m_Start, ts, false).getDuration(TimeUnit.Minutes);
+				decimal duration = (decimal)TPDList.GetDurationForInterval((DateTime)m_Start, ts, false).getDuration(TimeUnit.Hours);
 				duration *= AssignmentPeakUnits;
 				decimal workHours = (decimal)m_Work.Span().TotalHours;
 				if (workHours > 0)
 				{
-					// The cost fraction is the worked minutes at peak units divided by the work
+					// The cost fraction is the worked hours at peak units divided by the work
 					// hours. Only a positive work total is used as the divisor.
 					decimal workTime = duration / workHours;
 					value += StdRateCalculated * workTime;
