@@ -343,9 +343,9 @@ namespace ValdeTra.Mpp
 										{
 											case 0:
 											case 1: if (HasBytes(extData, dataOffset, 4)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDate(mFile, MPPUtility.getTimestamp(extData, dataOffset))); break;
-											case 2: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPCost(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
+											case 5: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPCost(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
 											case 3: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPWork(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
-											case 5: if (HasBytes(extData, dataOffset, 6)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDuration(mFile, MPPUtility.getInt(extData, dataOffset), MPPUtility.getShort(extData, dataOffset + 4), getDurationEstimated(MPPUtility.getShort(extData, dataOffset + 4)))); break;
+											case 2: if (HasBytes(extData, dataOffset, 6)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDuration(mFile, MPPUtility.getInt(extData, dataOffset), MPPUtility.getShort(extData, dataOffset + 4), getDurationEstimated(MPPUtility.getShort(extData, dataOffset + 4)))); break;
 										}
 									}
 									else if (fieldType >= 1317 && fieldType <= 1331)
@@ -355,9 +355,9 @@ namespace ValdeTra.Mpp
 										{
 											case 0:
 											case 1: if (HasBytes(extData, dataOffset, 4)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDate(mFile, MPPUtility.getTimestamp(extData, dataOffset))); break;
-											case 2: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPCost(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
+											case 5: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPCost(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
 											case 3: if (HasBytes(extData, dataOffset, 8)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPWork(mFile, MPPUtility.getDouble(extData, dataOffset))); break;
-											case 5: if (HasBytes(extData, dataOffset, 6)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDuration(mFile, MPPUtility.getInt(extData, dataOffset), MPPUtility.getShort(extData, dataOffset + 4), getDurationEstimated(MPPUtility.getShort(extData, dataOffset + 4)))); break;
+											case 2: if (HasBytes(extData, dataOffset, 6)) MPPFields.SetTaskPropertyValue(fieldType, task, new MPPDuration(mFile, MPPUtility.getInt(extData, dataOffset), MPPUtility.getShort(extData, dataOffset + 4), getDurationEstimated(MPPUtility.getShort(extData, dataOffset + 4)))); break;
 										}
 									}
 									else if (fieldType >= 599 && fieldType <= 608 && HasBytes(extData, dataOffset, 8))
