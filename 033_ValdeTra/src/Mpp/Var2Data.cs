@@ -287,9 +287,9 @@ namespace ValdeTra.Mpp
                 if (data1 != null)
                 {
                     // The second block is appended after the first. For 10 and 6 bytes the result
-                    // is 16 bytes, with the second starting at index 10. Requires a block for type
-                    // whenever type2 has one.
-                    var temp2 = (byte[])data.Clone();
+                    // is 16 bytes, with the second starting at index 10. With no block for type, a
+                    // zero four-byte value stands before it, so a duration keeps its units.
+                    var temp2 = (byte[])data?.Clone() ?? new byte[4];
                     data = new byte[temp2.Length + data1.Length];
                     temp2.CopyTo(data, 0);
                     data1.CopyTo(data, temp2.Length);
