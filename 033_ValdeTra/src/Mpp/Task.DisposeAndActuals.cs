@@ -822,7 +822,7 @@ namespace ValdeTra.Mpp
             // Removing the actual start also removes progress, so percent complete is reset to 0.
             if (ActualStart.Date == DateTime.MinValue)
             {
-                return SetFieldPercentComplete("0");
+                SetFieldPercentComplete("0");
             }
             return (true);
         }

@@ -131,14 +131,16 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(1, EngineProject.Task(f, "X").OutlineLevel);
         }
 
-        /// <summary>Clearing an actual start typed in the Tracking table keeps the task's start.</summary>
+        /// <summary>Clearing an actual start typed in the Tracking table keeps a manual task's start and clears the project's.</summary>
         [Fact]
         public void ClearingAnActualStartKeepsTheStart()
         {
-            var a = EngineProject.Add(EngineProject.Create(Monday), "A", "3d");
+            var f = EngineProject.Create(Monday);
+            var a = EngineProject.Add(f, "A", "3d");
+            a.TaskMode = new MPPTaskMode(f, MPPTaskModeEnum.MANUALLY_SCHEDULED);
             a.SetField(Column.TASK_ACTUAL_START, "3/5/2024");
             a.SetField(Column.TASK_ACTUAL_START, "NA");
-            Assert.Equal(DateTime.MinValue, a.ActualStart.Date);
+            Assert.Equal((DateTime.MinValue, DateTime.MinValue), (a.ActualStart.Date, ((Task)f.AllTasks[0]).ActualStart.Date));
             Assert.Equal(Monday.AddDays(1), a.Start.Date);
         }
     }
