@@ -339,6 +339,11 @@ namespace Velvario.ProjectMac
                 NSEvent.RemoveMonitor(_eventMonitor);
             }
 
+            if (_fullScreenShortcutMonitor != null)
+            {
+                NSEvent.RemoveMonitor(_fullScreenShortcutMonitor);
+            }
+
             subprojectsUpdaterCancellation?.Cancel();
         }
 

@@ -77,6 +77,7 @@ namespace Velvario.ProjectMac
         #region SharedControllersInstances
 
         NSObject _eventMonitor;
+        NSObject _fullScreenShortcutMonitor;
 
         public Dictionary<string, AbstractPVScreen> pvScreens = new Dictionary<string, AbstractPVScreen>();
 

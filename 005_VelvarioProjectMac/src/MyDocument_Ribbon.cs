@@ -948,14 +948,15 @@ namespace Velvario.ProjectMac
 
 			// A local monitor sees key-down events of this app only. Returning the event lets
 			// normal handling continue, so Command+Control+F both toggles full screen and still
-			// reaches the responder chain.
-			NSEvent.AddLocalMonitorForEventsMatchingMask(NSEventMask.KeyDown, (keyEvent) =>
+			// reaches the responder chain. Each document's monitor acts for the document in front
+			// only, and is removed when the document closes.
+			_fullScreenShortcutMonitor = NSEvent.AddLocalMonitorForEventsMatchingMask(NSEventMask.KeyDown, (keyEvent) =>
 			{
 				// Each flag is tested on its own bit, so extra modifiers such as Shift do not stop
 				// the shortcut from matching.
 				bool commandKeyPressed = ((int)keyEvent.ModifierFlags & (int)NSEventModifierMask.CommandKeyMask) == (int)NSEventModifierMask.CommandKeyMask;
 				bool controlKeyPressed = ((int)keyEvent.ModifierFlags & (int)NSEventModifierMask.ControlKeyMask) == (int)NSEventModifierMask.ControlKeyMask;
-				if (commandKeyPressed && controlKeyPressed)
+				if (commandKeyPressed && controlKeyPressed && CurrentDocument == this)
 				{
 					if (keyEvent.KeyCode == 3) // F key
 					{

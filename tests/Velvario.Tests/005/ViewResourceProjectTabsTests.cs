@@ -458,5 +458,23 @@ namespace Velvario.Tests.App005
                     .Single(r => (r.Tag as Resource)?.Name == "Type: Work").Expanded), "quit");
             Assert.True(expanded);
         }
+
+        /// <summary>
+        /// Command-Control-F pressed with a second project open (the first edited, so it stays open): the project in
+        /// front goes full screen, the other stays.
+        /// </summary>
+        [Fact]
+        public void FullScreenShortcutTogglesOnlyTheFrontDocument()
+        {
+            bool[] full = null;
+            Run(EngineProject.Build(), "MyDocument.insertTaskButton", "AppDelegate.blankProjectMenuItem", (Action)(() =>
+            {
+                var window = MyDocument.CurrentDocument.WindowControllers[0].Window;
+                window.SendEvent(NSEvent.KeyEvent(NSEventType.KeyDown, default, NSEventModifierMask.CommandKeyMask | NSEventModifierMask.ControlKeyMask,
+                    0, window.WindowNumber, null, "f", "f", false, 3));
+                full = NSDocumentController.SharedDocumentController.Documents.OfType<MyDocument>().Select(d => d == MyDocument.CurrentDocument == d.IsInFullScreenMode()).ToArray();
+            }), "quit");
+            Assert.Equal(new[] { true, true }, full);
+        }
     }
 }
