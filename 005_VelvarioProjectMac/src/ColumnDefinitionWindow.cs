@@ -281,9 +281,9 @@ namespace Velvario.ProjectMac
             // 1" used when the form is loaded.
             column.AlignData = (int)Enum.Parse(typeof(AlignTypes), GetEnglishVersion(alignDataCombo)) + 1;
             column.AlignTitle = (int)Enum.Parse(typeof(AlignTypes), GetEnglishVersion(alignTitleCombo)) + 1;
-            // The stepper text is parsed as a plain integer. Text that isn't a whole number makes
-            // Parse throw, and the column is left partly updated.
-            column.Width = Int32.Parse(widthStepper.StringValue);
+            // The stepper text is parsed as a plain integer. Text that isn't a whole number gives
+            // the width the stepper's model holds, the one the dialog opened with.
+            column.Width = Int32.TryParse(widthStepper.StringValue, out int width) ? width : (int)((TextFieldWithStepper.StepperModel)widthStepper.mppData).Value;
             column.HeaderWrapping = headerWrappingCheckbox.State == NSCellStateValue.On;
             column.ContentWrapping = wrapTextCheckBox.State == NSCellStateValue.On;
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Velvario.ProjectMac;
 using Xunit;
 
@@ -46,6 +47,20 @@ namespace Velvario.Tests.App005
             var g = EngineProject.Reopen(File.ReadAllBytes(saved), saved);
             Assert.Equal(new DateTime(2026, 12, 18, 17, 0, 0), (DateTime)EngineProject.Task(g, "Design").Finish);
             Assert.Equal(new DateTime(2026, 12, 21, 8, 0, 0), (DateTime)EngineProject.Task(g, "Build").Start);
+        }
+
+        /// <summary>A column inserted at the Name cell with text typed for its width: it is inserted at the width offered, 10.</summary>
+        [Fact]
+        public void AColumnInsertedWithAWidthNotANumberKeepsTheWidthOffered()
+        {
+            var f = EngineProject.Build();
+            int[] Widths(ValdeTra.Mpp.MPPFile p) => p.Views[EngineProject.Lang.ValueForKey("kView_Gantt_Chart")].Table.Columns.Cast<ValdeTra.Mpp.Column>().Select(c => c.Width).OrderBy(w => w).ToArray();
+            string path = EngineProject.Save(f, "sheet");
+            string error = TheApplication.StandardError(() => TheApplication.Main(new StringReader("NewGanttChartScreen.gridControl@150,45\nMyDocument.insertColumnButton\n" +
+                "ColumnDefinitionWindow.widthStepper=abc\nColumnDefinitionWindow.okButton\nAppDelegate.saveMenuItem\nquit\n"), path));
+
+            Assert.DoesNotContain("An error has occurred", error);
+            Assert.Equal(Widths(f).Append(10).OrderBy(w => w), Widths(EngineProject.Reopen(File.ReadAllBytes(path), path)));
         }
     }
 }
