@@ -31,9 +31,9 @@ namespace Velvario.ProjectMac.CustomViews.Subprojects {
             get => View.Frame.Size;
             set
             {
-                View.Frame = new CGRect(View.Frame.X, View.Frame.Y, value.Width, value.Height);
                 _popoverWidth = (int)value.Width;
                 _popoverHeight = (int)value.Height;
+                View.Frame = new CGRect(View.Frame.X, View.Frame.Y, value.Width, value.Height);
             }
         }
 
