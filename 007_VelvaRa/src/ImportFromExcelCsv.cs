@@ -833,12 +833,8 @@ namespace VelvaRa
             DumpColumnName(sortedColumnsDebug, viewData.mFile);
 
             // Hidden tasks are counted in AllTasks, but an insert at the count of visible tasks
-            // adds each new task after all of them, so the first new task sits at Count either way.
-            var currentTaskIdx = 0;
-            if (hiddenTasksInProject == 0)
-                currentTaskIdx = viewData.AllTasks.Count;
-            else
-                currentTaskIdx = viewData.AllTasks.Count;
+            // adds each new task after all of them, so the first new task sits at Count.
+            var currentTaskIdx = viewData.AllTasks.Count;
 
             // All rows are inserted before any field is set, so new tasks occupy a block of
             // consecutive indexes.

@@ -236,18 +236,9 @@ namespace VelvaRa
                 sortedIndexes.Add(taskTable.Header.FieldTypes[sortedColumns[i]]);
             }
             DumpColumnName(sortedIndexes, viewData.mFile);
-            int tasksCounter = 0;
-
-            if (numberOfHidenTasks == 0)
-            {
-                tasksCounter = viewData.AllTasks.Count;
-            }
-            else
-            {
-                // Hidden tasks are counted in AllTasks, but the insert below at the visible count
-                // adds each new task after all of them, so the first new task sits at Count too.
-                tasksCounter = viewData.AllTasks.Count;
-            }
+            // Hidden tasks are counted in AllTasks, but the insert below at the visible count
+            // adds each new task after all of them, so the first new task sits at Count.
+            int tasksCounter = viewData.AllTasks.Count;
 
             foreach (var row in taskTable.Rows)
             {

@@ -814,15 +814,16 @@ namespace ValdeTra.Mpp
             {
                 throw new ArgumentNullException("newActualStart");
             }
-            // The scheduled start follows the actual start; clearing it to MinValue leaves the
-            // scheduled start where it is.
+            // The scheduled start follows the actual start. Removing the actual start leaves the
+            // scheduled start where it is and removes progress, so percent complete is reset to 0.
             ActualStart = newActualStart;
-            if (newActualStart.Date != DateTime.MinValue)
-                m_Start.Date = newActualStart.Date;
-            // Removing the actual start also removes progress, so percent complete is reset to 0.
             if (ActualStart.Date == DateTime.MinValue)
             {
                 SetFieldPercentComplete("0");
+            }
+            else
+            {
+                m_Start.Date = newActualStart.Date;
             }
             return (true);
         }
