@@ -99,7 +99,7 @@ namespace Nevron.Nov.Internal
 
             switch (NImageFormat.DecoderPreference)
             {
-                case ENCodecPreference.NativeFirst:
+                case ENCodecPreference.NETFirst:
                 {
                     NativeImage image = null;
                     try
@@ -112,7 +112,7 @@ namespace Nevron.Nov.Internal
 
                     return image ?? new NativeImage(new MemoryStream(data, false));
                 }
-                case ENCodecPreference.NETFirst:
+                case ENCodecPreference.NativeFirst:
                     try
                     {
                         return new NativeImage(new MemoryStream(data, false));
