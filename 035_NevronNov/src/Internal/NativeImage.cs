@@ -146,10 +146,9 @@ namespace Nevron.Nov.Internal
 				case ENPixelFormat.ARGB32:
 					info = BitmapFlags;
 					break;
+				// 64-bit pixels have no 32-bit layout to wrap; they and other formats are converted to
+				// premultiplied 32-bit before wrapping.
 				case ENPixelFormat.RGBA64:
-					info = CGBitmapFlags.ByteOrder32Big | CGBitmapFlags.Last;
-					break;
-				// Other formats are converted to premultiplied 32-bit before wrapping.
 				default:
 					info = BitmapFlags;
 					raster = raster.Convert(NPixelFormat.PARGB32, false);
