@@ -257,7 +257,6 @@ namespace Nevron.Nov.Internal
 	{
 		private NImageSource m_ImageSource;
 		private ENTileMode m_TileMode;
-		const int TileMargin = 10;
 
 		internal TiledImageSource(ENTileMode tileMode, NImageSource imageSource)
 		{
@@ -304,15 +303,16 @@ namespace Nevron.Nov.Internal
 		{
 			int width = (int)m_ImageSource.Width;
 			int height = (int)m_ImageSource.Height;
-			int TWidth = width + NMath.Min(TileMargin, width);
-			int THeight = height + NMath.Min(TileMargin, height);
+			// The same size as the raster Ib makes.
+			int TWidth = width + (m_TileMode == ENTileMode.FlipX || m_TileMode == ENTileMode.FlipXY ? width : 0);
+			int THeight = height + (m_TileMode == ENTileMode.FlipY || m_TileMode == ENTileMode.FlipXY ? height : 0);
 
 			rGQb = new NRasterImageInfo(TWidth, THeight, 96, NPixelFormat.PARGB32);
 		}
 
 		/// <summary>
 		/// Draws the image once, then adds mirrored copies to the right and/or below according to
-		/// the tile mode. Example: a 100x50 image with XY gives a 200x100 raster. The acquired
+		/// the tile mode. Example: a 100x50 image with FlipXY gives a 200x100 raster. The acquired
 		/// cache reference is released in finally.
 		/// </summary>
 		unsafe internal override NRaster Ib()
@@ -323,8 +323,8 @@ namespace Nevron.Nov.Internal
 
 			try
 			{
-				bool tileX = m_TileMode == ENTileMode.X || m_TileMode == ENTileMode.XY;
-				bool tileY = m_TileMode == ENTileMode.Y || m_TileMode == ENTileMode.XY;
+				bool tileX = m_TileMode == ENTileMode.FlipX || m_TileMode == ENTileMode.FlipXY;
+				bool tileY = m_TileMode == ENTileMode.FlipY || m_TileMode == ENTileMode.FlipXY;
 				int width = (int)m_ImageSource.Width;
 				int height = (int)m_ImageSource.Height;
 
