@@ -346,7 +346,7 @@ namespace Nevron.Nov.Internal
 						switch (i)
 						{
 							case 0:
-								matrix.Translate(0, height);
+								matrix.Translate(0, THeight - height);
 								break;
 							case 1:
 								if (!tileX)
@@ -354,7 +354,7 @@ namespace Nevron.Nov.Internal
 									continue;
 								}
 								matrix.Scale(-1, 1);
-								matrix.Translate(2 * width, height);
+								matrix.Translate(2 * width, THeight - height);
 								break;
 							case 2:
 								if (!tileY)
