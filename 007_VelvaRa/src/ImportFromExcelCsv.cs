@@ -322,9 +322,9 @@ namespace VelvaRa
             // deeper than 1; otherwise names keep their spaces.
             if (outlineLevelPerRowFromName.Values.Count > 0 && outlineLevelPerRowFromName.Values.Min() > 0 && outlineLevelPerRowFromName.Values.Max() > 1)
             {
-                // Cells hold only mapped columns and -1/-2 are still in FieldTypes, so this index
-                // matches the cell position only when no column before Name was skipped.
-                var nameColumnIndex = importTable.Header.FieldTypes.IndexOf(NameField);
+                // Cells hold only mapped columns and -1/-2 are still in FieldTypes, so the Name
+                // cell's position counts only the mapped columns before it.
+                var nameColumnIndex = importTable.Header.FieldTypes.Where(f => f != NotImportedColumn && f != UnmappedColumn).ToList().IndexOf(NameField);
                 importTable.Header.FieldTypes.Add(OutlineLevelField);
                 // Name-derived levels start at 1, so the minimum is at least 1 and
                 // GetCorectValueForField adds no offset.

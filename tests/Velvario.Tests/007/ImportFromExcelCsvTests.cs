@@ -108,6 +108,25 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             }
         }
 
+        /// <summary>An unmapped column before Name: names indented by levels still lose their leading spaces.</summary>
+        [Fact]
+        public void IndentedNamesAfterAnUnmappedColumnAreTrimmed()
+        {
+            var project = EngineProject.Create();
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            File.WriteAllText(path, "Scratch," + Title(project, Column.TASK_NAME) + "\r\nx,Phase\r\ny,   Step\r\n");
+            try
+            {
+                MapAndImport(new ImportFromExcelCsv(path), project);
+
+                Assert.Equal(new[] { "Phase", "Step" }, TaskNames(project));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
