@@ -257,9 +257,10 @@ namespace PrinoZa
                 response =  new StreamReader(request.GetResponse().GetResponseStream()).ReadToEnd();
                 request.Abort();
             }
-            catch (Exception)
+            catch (WebException e) when (type == "GET" && (e.Response as HttpWebResponse)?.StatusCode == HttpStatusCode.NotFound)
             {
-                
+                // Only a GET of an item that is not there gives "", which ProjectCheckStatus reads
+                // as a missing project; any other failure reaches the caller.
             }
             return response;
         }

@@ -187,6 +187,41 @@ namespace Velvario.Tests.App005
 			finally { server.StopAsync().Wait(); }
 		}
 
+		/// <summary>A Project Server that creates the project but refuses its check-out: saving to it fails, not reports the project saved.</summary>
+		[Fact]
+		public void ASaveTheProjectServerRefusesFails()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var site = "http://localhost:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			var server = new HttpListener();
+			server.Prefixes.Add(site + "/");
+			server.Start();
+			var serving = System.Threading.Tasks.Task.Run(() =>
+			{
+				while (server.IsListening)
+				{
+					var context = server.GetContext();
+					var path = context.Request.Url.AbsolutePath;
+					string reply = path.EndsWith("/contextinfo") ? @"{ ""d"": { ""GetContextWebInformation"": { ""FormDigestValue"": ""digest"" } } }"
+						: path.EndsWith("/Projects/Add") ? @"{ ""d"": { ""__metadata"": { ""uri"": """ + site + @"/_api/ProjectServer/Projects('x')"" } } }"
+						: context.Request.HttpMethod == "GET" && path.Contains("/Projects(") ? @"{ ""d"": { ""IsCheckedOut"": false } }" : null;
+					context.Response.StatusCode = reply == null && context.Request.HttpMethod != "HEAD" ? 500 : 200;
+					using (var writer = new StreamWriter(context.Response.OutputStream))
+						writer.Write(reply ?? "");
+				}
+			});
+			var online = new ProjectConsumer(EngineProject.Lang);
+			online.SetAuthorizeUri(site);
+			var content = new MemoryStream();
+			EngineProject.Create(new DateTime(2026, 12, 14)).Save(content, "MPP");
+			content.Position = 0;
+
+			try { Assert.ThrowsAny<WebException>(() => online.SaveCreateDocument(content, "Plan")); }
+			finally { server.Stop(); }
+		}
+
 		/// <summary>A Project Online plan read into a project: its task's assignment at half capacity has 50% units and a peak of 0.5.</summary>
 		[Fact]
 		public void AProjectOnlineAssignmentTakesItsPeakFromItsUnits()
