@@ -123,14 +123,15 @@ namespace PrinoZa
             if (_useTimer)
                 _timer?.Dispose();
 
+            var cloneList = _mppIds.Select(item => item).ToList();
+            // The set is replaced rather than cleared, so a ToList already running in a timer
+            // callback keeps its own snapshot; it is replaced here, not in the task, so an id
+            // added right after this call stays.
+            _mppIds = new HashSet<string>();
             Task.Run(() =>
             {
                 try
                 {
-                    var cloneList = _mppIds.Select(item => item).ToList();
-                    // The set is replaced rather than cleared, so a ToList already running in a
-                    // timer callback keeps its own snapshot.
-                    _mppIds = new HashSet<string>();
                     Disconnect(cloneList);
                 }
                 catch (Exception)

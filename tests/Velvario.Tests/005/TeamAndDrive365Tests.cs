@@ -167,6 +167,19 @@ namespace Velvario.Tests.App005
 			finally { server.StopAsync().Wait(); }
 		}
 
+		/// <summary>A file opened right after the exclusive-mode connections were dropped stays among those the client keeps connected.</summary>
+		[Fact]
+		public void AFileConnectedRightAfterTheDisconnectStaysConnected()
+		{
+			var client = new Drive365OnlineUsersClient(false) { Credentials = new Drive365Consumer.Drive365Credentials { Email = "owner@team.test", Token = "t0k3n" } };
+			client.SendConnectingRequests("first");
+			client.StopSendingRequestsAndDisconnect();
+			client.SendConnectingRequests("second");
+			Thread.Sleep(1000);
+
+			Assert.True(client.HasMppIds());
+		}
+
 		/// <summary>A share the account service refuses (a token that is no longer signed in) is reported as failed.</summary>
 		[Fact]
 		public void AShareTheServiceRefusesIsReportedAsFailed()
