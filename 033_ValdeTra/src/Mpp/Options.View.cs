@@ -608,8 +608,7 @@ namespace ValdeTra.Mpp {
             OrderList.Add(key, count);
             OrderListHPS.Add(key, count);
 
-            // Japanese ID 7 forces en-US for the time part. The date part in DateFormat.ToString
-            // is still formatted with the current culture.
+            // Japanese ID 7 forces en-US, so its month names are English.
             df.CInfo = IsJp ? CInfoEn : mLang.ApplicationCulture;
 
             switch (_Order) {
@@ -1278,7 +1277,8 @@ namespace ValdeTra.Mpp {
 
 
         /// <summary>
-        /// The date part always uses the current culture, and CInfo only picks the time pattern.
+        /// The date part is formatted with CInfo when set (the current culture otherwise), and CInfo
+        /// also picks the time pattern.
         /// Out-of-range years return mNotAvailable, as in GetDate.
         /// </summary>
         internal string ToString(DateTime mDate, ref string mNotAvailable) {
@@ -1286,7 +1286,7 @@ namespace ValdeTra.Mpp {
 
             if (mDate.Year > DateTime.MinValue.Year && mDate.Year < DateTime.MaxValue.Year) {
                 if (Pattern != string.Empty) {
-                    wDate = mDate.ToString(Pattern, CultureInfo.CurrentCulture);
+                    wDate = mDate.ToString(Pattern, CInfo ?? CultureInfo.CurrentCulture);
                 }
                 if (HasTime) {
                     if (Pattern != string.Empty) {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ValdeTra.Mpp;
@@ -142,6 +143,22 @@ namespace Velvario.Tests.Engine033
             a.SetField(Column.TASK_ACTUAL_START, "NA");
             Assert.Equal((DateTime.MinValue, DateTime.MinValue), (a.ActualStart.Date, ((Task)f.AllTasks[0]).ActualStart.Date));
             Assert.Equal(Monday.AddDays(1), a.Start.Date);
+        }
+
+        /// <summary>The user date format shows its own slash in a region whose dates use dots.</summary>
+        [Fact]
+        public void UserDateFormatKeepsItsSlash()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("3/4/2024", new OptionsViewDate(EngineProject.Lang, true).GetDate(Monday, 1, null));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
