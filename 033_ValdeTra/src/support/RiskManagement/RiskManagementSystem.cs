@@ -153,7 +153,8 @@ namespace ValdeTra.src.support.RiskManagement
             UpdateRiskFieldTitle(-1,true);
        
             ( m_RiskTable.Columns[3] as Column ).FieldType = RiskFieldId;
-            ( m_RiskGroup.Rows[0] as GroupBy ).FieldName = RiskFieldId;
+            if ( m_RiskGroup != null )
+                ( m_RiskGroup.Rows[0] as GroupBy ).FieldName = RiskFieldId;
         }
 
         public void Disable()
@@ -238,7 +239,8 @@ namespace ValdeTra.src.support.RiskManagement
             }
 
             ( m_RiskTable.Columns[3] as Column ).FieldType = RiskFieldId;
-            ( m_RiskGroup.Rows[0] as GroupBy ).FieldName = RiskFieldId;
+            if ( m_RiskGroup != null )
+                ( m_RiskGroup.Rows[0] as GroupBy ).FieldName = RiskFieldId;
         }
 
         private void AddRiskGroup()
@@ -330,7 +332,7 @@ namespace ValdeTra.src.support.RiskManagement
             VD.EnglishName = "Risk View";
             VD.Name = m_ParentFile.Lang.ValueForKey( "kRiskMngRiskView" );
             VD.Group = m_RiskGroup;
-            VD.GroupName = m_RiskGroup.Name;
+            VD.GroupName = m_RiskGroup?.Name;
             VD.ShowInMenu = true;
             VD.Filter = filter;
             VD.FilterName = filter.Name;
