@@ -444,6 +444,32 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// With risk management on, a file opened against a global template with no groups has its
+        /// risk view, and risk management turns on for it.
+        /// </summary>
+        [Fact]
+        public void RiskManagementWorksWithAGlobalTemplateWithNoGroups()
+        {
+            var f = EngineProject.Create(new DateTime(2026, 12, 14));
+            var ms = new MemoryStream();
+            f.Save(ms, "MPP");
+            f.Global.Groups.Clear();
+            var available = ValdeTra.src.support.RiskManagement.RiskManagementSystem.FeatureAvailable;
+            ValdeTra.src.support.RiskManagement.RiskManagementSystem.FeatureAvailable = true;
+            try
+            {
+                var g = new MPPFile(new MemoryStream(ms.ToArray()), "plan.mpp", f.Lang, false, f.Global);
+                Assert.Contains(g.Views.Values, v => v.EnglishName == "Risk View");
+                g.RiskManagement.Enable(Column.TASK_OUTLINE_CODE1);
+                Assert.Equal(Column.TASK_OUTLINE_CODE1, g.RiskManagement.RiskFieldId);
+            }
+            finally
+            {
+                ValdeTra.src.support.RiskManagement.RiskManagementSystem.FeatureAvailable = available;
+            }
+        }
+
+        /// <summary>
         /// On the Resource Sheet grouped by Resource Type, the group row collapsed and expanded again with its
         /// outline symbol (x = 83 in its Name cell) stays expanded when a resource is inserted.
         /// </summary>

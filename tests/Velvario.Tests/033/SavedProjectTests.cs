@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using ValdeTra.Mpp;
 using ValdeTra.src.schedule.MultipleBaselines;
-using ValdeTra.src.support.RiskManagement;
 using Xunit;
 
 namespace Velvario.Tests.Engine033
@@ -128,32 +127,6 @@ namespace Velvario.Tests.Engine033
 
             var g = new MPPFile(new MemoryStream(ms.ToArray()), "plan.mpp", f.Lang, false, f.Global);
             Assert.Contains(g.Filters.Cast<Filter>(), x => x.Name == "Key dates");
-        }
-
-        /// <summary>
-        /// With risk management on, a file opened against a global template with no groups has its
-        /// risk view, and risk management turns on for it.
-        /// </summary>
-        [Fact]
-        public void RiskManagementWorksWithAGlobalTemplateWithNoGroups()
-        {
-            var f = EngineProject.Create(Monday);
-            var ms = new MemoryStream();
-            f.Save(ms, "MPP");
-            f.Global.Groups.Clear();
-            var available = RiskManagementSystem.FeatureAvailable;
-            RiskManagementSystem.FeatureAvailable = true;
-            try
-            {
-                var g = new MPPFile(new MemoryStream(ms.ToArray()), "plan.mpp", f.Lang, false, f.Global);
-                Assert.Contains(g.Views.Values, v => v.EnglishName == "Risk View");
-                g.RiskManagement.Enable(Column.TASK_OUTLINE_CODE1);
-                Assert.Equal(Column.TASK_OUTLINE_CODE1, g.RiskManagement.RiskFieldId);
-            }
-            finally
-            {
-                RiskManagementSystem.FeatureAvailable = available;
-            }
         }
 
         /// <summary>
