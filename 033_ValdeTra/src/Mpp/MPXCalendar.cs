@@ -3298,9 +3298,11 @@ namespace ValdeTra.Mpp {
             }
 
             IsDisposed = true;
-            // The handler is removed before the file reference is cleared. After Dispose, hours
-            // lookups are no longer possible, since the hours array and cache are gone.
-            m_ParentFile.OnInvalidateCalendarsCache -= new EventHandler(OnInvalidateCalendarsCache);
+            // The handler is removed before the file reference is cleared; a calendar made without
+            // a file has none. After Dispose, hours lookups are no longer possible, since the hours
+            // array and cache are gone.
+            if (m_ParentFile != null)
+                m_ParentFile.OnInvalidateCalendarsCache -= new EventHandler(OnInvalidateCalendarsCache);
 
             m_ParentFile = null;
             m_BaseCalendar = null;

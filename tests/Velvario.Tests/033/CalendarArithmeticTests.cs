@@ -76,5 +76,14 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(0, copy.WorkWeeks[0].GetWorkingDay(2));
             Assert.Equal(1, standard.WorkWeeks[0].GetWorkingDay(2));
         }
+
+        /// <summary>A calendar made without a file (the US standard week) can be disposed.</summary>
+        [Fact]
+        public void ACalendarWithoutAFileDisposes()
+        {
+            var cal = new MPXCalendar();
+            cal.Dispose();
+            Assert.True(cal.IsDisposed);
+        }
     }
 }
