@@ -1907,11 +1907,11 @@ namespace ValdeTra.Mpp {
             List<IntervalItem> intervals = new List<IntervalItem>();
 
             intervals.AddRange(getInterval(baseHours.FromTime1, baseHours.ToTime1, baseHours.Interval1, 1.0));
-            intervals.AddRange(getInterval(baseHours.FromTime2, baseHours.ToTime2, baseHours.Interval1, 1.0));
-            intervals.AddRange(getInterval(baseHours.FromTime3, baseHours.ToTime3, baseHours.Interval1, 1.0));
+            intervals.AddRange(getInterval(baseHours.FromTime2, baseHours.ToTime2, baseHours.Interval2, 1.0));
+            intervals.AddRange(getInterval(baseHours.FromTime3, baseHours.ToTime3, baseHours.Interval3, 1.0));
             intervals.AddRange(getInterval(resHours.FromTime1, resHours.ToTime1, resHours.Interval1, 1.0));
-            intervals.AddRange(getInterval(resHours.FromTime2, resHours.ToTime2, resHours.Interval1, 1.0));
-            intervals.AddRange(getInterval(resHours.FromTime3, resHours.ToTime3, resHours.Interval1, 1.0));
+            intervals.AddRange(getInterval(resHours.FromTime2, resHours.ToTime2, resHours.Interval2, 1.0));
+            intervals.AddRange(getInterval(resHours.FromTime3, resHours.ToTime3, resHours.Interval3, 1.0));
             processIntervals(intervals);
 
             IntervalItem start = null;

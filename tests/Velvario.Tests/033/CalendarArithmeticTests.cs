@@ -77,6 +77,21 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(1, standard.WorkWeeks[0].GetWorkingDay(2));
         }
 
+        /// <summary>
+        /// A resource whose Monday holds only an afternoon shift, kept as the day's second interval: the
+        /// task it works on keeps that afternoon as working time.
+        /// </summary>
+        [Fact]
+        public void AResourcesSecondShiftAloneStaysWorkingTime()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var t = EngineProject.Add(f, "T", "1d");
+            var r = EngineProject.AddResource(f, "R");
+            t.SetField(Column.TASK_RESOURCE_NAMES, "R");
+            r.ResourceCalendar.addCalendarHours(2).SetInterval(new DateTime(1, 1, 1, 13, 0, 0), new DateTime(1, 1, 1, 17, 0, 0), IntervalType.Interval_2);
+            Assert.Equal(4.0, t.GetCalendar(refresh: true).getCalendarHours(2).IntervalTotal);
+        }
+
         /// <summary>A calendar made without a file (the US standard week) can be disposed.</summary>
         [Fact]
         public void ACalendarWithoutAFileDisposes()
