@@ -2974,6 +2974,8 @@ namespace ValdeTra.Mpp {
         /// set default calendar hours
         /// </summary>
         private void SetSaveStandard() {
+            // The one the last save built is let go, so its file no longer signals it.
+            m_standard?.Dispose();
             m_standard = new MPXCalendar(m_ParentFile);
             m_standard.SetUSStandard();
             // A calendar counts as standard only with US default hours, no exceptions and no work
@@ -2982,13 +2984,13 @@ namespace ValdeTra.Mpp {
         }
 
         internal bool IsStandard() {
-            MPXCalendar standard = new MPXCalendar(m_ParentFile);
+            using MPXCalendar standard = new MPXCalendar(m_ParentFile);
             standard.SetStandard();
             return SameCalendar(standard);
         }
 
         internal bool IsUSStandard() {
-            MPXCalendar standard = new MPXCalendar(m_ParentFile);
+            using MPXCalendar standard = new MPXCalendar(m_ParentFile);
             standard.SetUSStandard();
             return SameCalendar(standard);
         }

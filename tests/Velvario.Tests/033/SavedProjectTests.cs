@@ -188,5 +188,19 @@ namespace Velvario.Tests.Engine033
 
             Assert.True(SaveAndOpen(f).AutoFilterActive);
         }
+
+        /// <summary>
+        /// A second save leaves the project with as many calendar listeners as the first did: the
+        /// standard week a save builds to compare each calendar against is let go.
+        /// </summary>
+        [Fact]
+        public void ASecondSaveLeavesNoMoreCalendarListeners()
+        {
+            var f = EngineProject.Create(Monday);
+            f.Save(new MemoryStream(), "MPP");
+            int listeners = f.OnInvalidateCalendarsCache.GetInvocationList().Length;
+            f.Save(new MemoryStream(), "MPP");
+            Assert.Equal(listeners, f.OnInvalidateCalendarsCache.GetInvocationList().Length);
+        }
     }
 }
