@@ -588,8 +588,12 @@ namespace ValdeTra.Mpp
                                 assign.WorkContour = new MPPWorkContour(file, wc);
                             }
                             // Time-phased processing needs the calendar, dates, units and data
-                            // arrays to be set first.
+                            // arrays to be set first. It may reset the header dates to task 0's, so
+                            // the range widened over the earlier assignments is put back after it.
+                            DateTime headerStart = file.ProjectHeader.StartDate, headerFinish = file.ProjectHeader.FinishDate;
                             processTimePhasedData14(file, assign);
+                            file.ProjectHeader.StartDate = headerStart;
+                            file.ProjectHeader.FinishDate = headerFinish;
 
                             // A year before 1980 is treated as an unset header date and is
                             // replaced outright before widening.
