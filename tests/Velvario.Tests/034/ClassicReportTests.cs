@@ -3,6 +3,8 @@ using System.Linq;
 using System.IO;
 using System.Text;
 using CylaNex;
+using PrileFen.Reports.NewVisualReports;
+using PrileFen.Reports.NewVisualReports.VisualElements;
 using ValdeTra.Mpp;
 using Xunit;
 
@@ -161,6 +163,15 @@ namespace Velvario.Tests.Reports
             var pages = System.Threading.Tasks.Task.Run(() => { report.PrintStart(new AlveTra.RectangleF(0, 0, 360, 216)); return report.NumberOfPages; });
             Assert.True(pages.Wait(10000));
             Assert.True(pages.Result > 2);
+        }
+
+        /// <summary>Completed Tasks with no task completed, on a page its title and both charts fit across: that page is printed.</summary>
+        [Fact]
+        public void CompletedTasksReportWithNoCompletedTaskPrintsItsTitleAndCharts()
+        {
+            var report = (AlveTra.IPrintable)ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CompletedTasks);
+            report.PrintStart(new AlveTra.RectangleF(0, 0, 900, 900));
+            Assert.Equal(1, report.NumberOfPages);
         }
 
         [Fact]

@@ -132,8 +132,9 @@ namespace PrileFen.Reports.NewVisualReports
         // Height already used on the current page: the lowest element bottom plus a 10 unit gap,
         // or 0 when the page is empty.
         tHeightSum = tPageInfo.VisualElements.Count == 0 ? 0 : tPageInfo.VisualElements.Select(el => el.DrawOffset.Y + el.VisualElement.Rectangle.Height).Max() + 10;
-        // Leave the grid to start on a fresh page when under 100 units remain.
-        if (tHeightSum + 100 > (PageSize.Height))
+        // Leave the grid to start on a fresh page when under 100 units remain. With no grid rows
+        // the page is closed as it stands, as no grid page takes it over.
+        if (tHeightSum + 100 > (PageSize.Height) || tGrid.ItemsCount == 0)
         {
           tPageInfo.PageIndex = tColumnPages;
           tPageInfo.ColumnIndex = 1;
