@@ -174,6 +174,17 @@ namespace Velvario.Tests.Reports
             Assert.Equal(1, report.NumberOfPages);
         }
 
+        /// <summary>Three charts on a tall page one chart wide: each chart that wraps starts below the one above it.</summary>
+        [Fact]
+        public void VisualReportStacksEachWrappedChartBelowTheOneAbove()
+        {
+            var f = ReportPages.Project();
+            var report = (VisualTableReport)ReportPages.Reports(f).GetReport(ReportsStandardEnum.CriticalTasks);
+            report.m_Charts.Add(new ChartElement(f, report.MppReportDefinition.Charts[0]));
+            report.PrintStart(new AlveTra.RectangleF(0, 0, 650, 1500));
+            Assert.Equal(new[] { 42f, 342f, 642f }, report.Computations.PagesInfo[0].VisualElements.Where(e => e.VisualElement is ChartElement).Select(e => e.DrawOffset.Y));
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {

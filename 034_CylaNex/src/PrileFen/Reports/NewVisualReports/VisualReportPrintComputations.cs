@@ -72,8 +72,8 @@ namespace PrileFen.Reports.NewVisualReports
         chart.Rectangle.X = 0;
         chart.Rectangle.Y = 0;
         // Charts flow left to right and wrap to a new line when the next one would pass the page
-        // width. tTemp tracks the lowest bottom reached so far, and that becomes the next line's
-        // top.
+        // width. tTemp tracks the lowest bottom reached so far on the page, and that becomes the
+        // next line's top.
         if (tWidthSum1 + chart.Rectangle.Width <= PageSize.Width)
         {
           chart.Rectangle.Offset(tWidthSum1, tHeightSum);
@@ -99,6 +99,7 @@ namespace PrileFen.Reports.NewVisualReports
           }
           chart.Rectangle.Offset(tWidthSum1, tHeightSum);
           tWidthSum1 += chart.Rectangle.Width;
+          tTemp = chart.Rectangle.Bottom;
         }
 
         PageInfoVisualTableReport.VisualElementInfo tVisualElementInfo = new PageInfoVisualTableReport.VisualElementInfo(chart, chart.Rectangle.Location);
