@@ -185,6 +185,15 @@ namespace Velvario.Tests.Reports
             Assert.Equal(new[] { 42f, 342f, 642f }, report.Computations.PagesInfo[0].VisualElements.Where(e => e.VisualElement is ChartElement).Select(e => e.DrawOffset.Y));
         }
 
+        /// <summary>Critical Tasks on a wide, low page: the chart after a full page starts at the next page's top left.</summary>
+        [Fact]
+        public void CriticalTasksReportStartsTheChartAfterAFullPageAtItsTopLeft()
+        {
+            var report = (VisualTableReport)ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CriticalTasks);
+            report.PrintStart(new AlveTra.RectangleF(0, 0, 900, 600));
+            Assert.Equal(AlveTra.PseudoDrawing.PointF.Empty, report.Computations.PagesInfo[1].VisualElements[0].DrawOffset);
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {

@@ -106,7 +106,7 @@ namespace PrileFen.Reports.NewVisualReports
 
         tPageInfo.VisualElements.Add(tVisualElementInfo);
         // A page holding a chart that leaves less than 400 units below it is closed right after
-        // that chart.
+        // that chart, and the next chart starts at the top left of a new page.
         if (tHeightSum + 400 >= (PageSize.Height))
         {
           tPageInfo.PageIndex = tHorizontalPages * tColumnPages + 1;
@@ -123,6 +123,9 @@ namespace PrileFen.Reports.NewVisualReports
           tColumnPages++;
 
           tPageInfo = new PageInfoVisualTableReport();
+          tWidthSum1 = 0;
+          tHeightSum = 0;
+          tTemp = 0;
         }
       }
       // Grid page rows are counted from here; the earlier rows hold charts only.
