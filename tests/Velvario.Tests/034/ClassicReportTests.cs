@@ -194,6 +194,15 @@ namespace Velvario.Tests.Reports
             Assert.Equal(AlveTra.PseudoDrawing.PointF.Empty, report.Computations.PagesInfo[1].VisualElements[0].DrawOffset);
         }
 
+        /// <summary>Critical Tasks on a Letter sheet: the page its charts fill comes first, then the grid's two pages across.</summary>
+        [Fact]
+        public void CriticalTasksReportNumbersItsChartPageFirst()
+        {
+            var report = (VisualTableReport)ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CriticalTasks);
+            report.PrintStart(new AlveTra.RectangleF(100, 100, 650, 900));
+            Assert.Equal(new[] { 1, 3, 4 }, report.Computations.PagesInfo.Select(p => p.PageIndex));
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {

@@ -87,9 +87,9 @@ namespace PrileFen.Reports.NewVisualReports
           // Starts a new page when fewer than 100 units remain below the wrapped line.
           if (tHeightSum + 100 >= (PageSize.Height))
           {
-            // tHorizontalPages is still 0 here, so this yields tColumnPages + 1. The horizontal
-            // split pass below treats PageIndex as a page row when it renumbers.
-            tPageInfo.PageIndex = tHorizontalPages * tColumnPages + 1;
+            // PageIndex holds the 0-based page row here; the horizontal split pass below
+            // renumbers it once the number of horizontal pages is known.
+            tPageInfo.PageIndex = tColumnPages;
             tPageInfo.ColumnIndex = 1;
             PagesInfo.Add(tPageInfo);
             tColumnPages++;
@@ -109,7 +109,7 @@ namespace PrileFen.Reports.NewVisualReports
         // that chart, and the next chart starts at the top left of a new page.
         if (tHeightSum + 400 >= (PageSize.Height))
         {
-          tPageInfo.PageIndex = tHorizontalPages * tColumnPages + 1;
+          tPageInfo.PageIndex = tColumnPages;
           tPageInfo.ColumnIndex = 1;
 
           // On iOS the chart is moved below the title height. This reads Report.m_Title without a
