@@ -87,10 +87,12 @@ namespace CylaNex
 			ReportsKeys.Add(ReportsStandardEnum.BudgetReport, Global.lang.HPVDictionary["kFRMRep_BudgetReport"].ToString());
 			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CashFlow"].ToString(), ReportsStandardEnum.CashFlow);
 			ReportsKeys.Add(ReportsStandardEnum.CashFlow, Global.lang.HPVDictionary["kFRMRep_CashFlow"].ToString());
-			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString(), ReportsStandardEnum.CompletedTasks);
-			ReportsKeys.Add(ReportsStandardEnum.CompletedTasks, Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString());
-			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString(), ReportsStandardEnum.CriticalTasks);
-			ReportsKeys.Add(ReportsStandardEnum.CriticalTasks, Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString());
+			// As for Milestones below, the trailing space is part of these keys and must match the
+			// Name given in Add_CompletedTasks_Report and Add_CriticalTasks_Report.
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString() + " ", ReportsStandardEnum.CompletedTasks);
+			ReportsKeys.Add(ReportsStandardEnum.CompletedTasks, Global.lang.HPVDictionary["kFRMRep_CompletedTasks"].ToString() + " ");
+			ReportsNames.Add(Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString() + " ", ReportsStandardEnum.CriticalTasks);
+			ReportsKeys.Add(ReportsStandardEnum.CriticalTasks, Global.lang.HPVDictionary["kFRMRep_CriticalTasks"].ToString() + " ");
 			// This name is a fixed English string, not a localized lookup, and must stay equal to
 			// the Name set in Add_LateTasks_Report.
 			ReportsNames.Add("Late Tasks", ReportsStandardEnum.LateTasks);
@@ -207,8 +209,8 @@ namespace CylaNex
 			{
 				return new VisualTableReport(ParentFile, m_ReportsPrintSettings, report);
 			}
-			// Names are matched exactly, including trailing spaces, so the Milestones name must be
-			// passed with its appended space to be found here.
+			// Names are matched exactly, including trailing spaces, so the Completed Tasks, Critical
+			// Tasks and Milestones names must be passed with their appended space to be found here.
 			if (ReportsNames.ContainsKey(_ReportName))
 			{
 				ReportsStandardEnum reportType = (ReportsStandardEnum)ReportsNames[_ReportName];
@@ -403,8 +405,7 @@ namespace CylaNex
 		public ReportBase Add_CompletedTasks_Report()
 		{
 			// Id -1 marks a report built in code, not one read from the file's custom reports. The
-			// trailing space on Name must match the key used in ReportsNames, if one is
-			// registered.
+			// trailing space on Name must match the key used in ReportsNames.
 			src.mpp.Report report = new src.mpp.Report
 			{
 				ParentFile = m_ParentFile,

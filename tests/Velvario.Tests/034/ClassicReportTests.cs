@@ -203,6 +203,18 @@ namespace Velvario.Tests.Reports
             Assert.Equal(new[] { 1, 3, 4 }, report.Computations.PagesInfo.Select(p => p.PageIndex));
         }
 
+        /// <summary>Completed Tasks and Critical Tasks are found by the names they carry.</summary>
+        [Fact]
+        public void CompletedAndCriticalTasksReportsAreFoundByTheirNames()
+        {
+            var reports = ReportPages.Reports(ReportPages.Project());
+            foreach (var name in new[] { ReportsStandardEnum.CompletedTasks, ReportsStandardEnum.CriticalTasks }.Select(t => reports.GetReport(t).Name))
+            {
+                Assert.NotNull(reports.GetReport(name));
+                Assert.True(reports.IsCustomizableReport(name));
+            }
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {
