@@ -215,6 +215,17 @@ namespace Velvario.Tests.Reports
             }
         }
 
+        /// <summary>Critical Tasks on US Legal less 1 inch margins: each chart ends above the bottom of its page.</summary>
+        [Fact]
+        public void CriticalTasksReportEndsEachChartAboveItsPagesBottom()
+        {
+            var report = (VisualTableReport)ReportPages.Reports(ReportPages.Project()).GetReport(ReportsStandardEnum.CriticalTasks);
+            report.PrintStart(new AlveTra.RectangleF(100, 100, 412, 808));
+            var computations = report.Computations;
+            Assert.All(computations.PagesInfo.SelectMany(p => p.VisualElements).Where(e => e.VisualElement is ChartElement),
+                e => Assert.True(e.DrawOffset.Y + e.VisualElement.Rectangle.Height <= computations.PageSize.Height));
+        }
+
         [Fact]
         public void CashFlowExportsEachTasksCostInTheWeeksItRunsBesideItsSummary()
         {

@@ -84,8 +84,8 @@ namespace PrileFen.Reports.NewVisualReports
         {
           tWidthSum1 = 0;
           tHeightSum = tTemp;
-          // Starts a new page when fewer than 100 units remain below the wrapped line.
-          if (tHeightSum + 100 >= (PageSize.Height))
+          // Starts a new page when the wrapped chart would pass the bottom of this one.
+          if (tHeightSum + chart.Rectangle.Height >= (PageSize.Height))
           {
             // PageIndex holds the 0-based page row here; the horizontal split pass below
             // renumbers it once the number of horizontal pages is known.
