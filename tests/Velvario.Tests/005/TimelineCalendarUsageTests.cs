@@ -121,6 +121,21 @@ namespace Velvario.Tests.App005
         }
 
         /// <summary>
+        /// A project whose enhanced calendar names a calendar it no longer has shows the enhanced calendar on the
+        /// project calendar.
+        /// </summary>
+        [Fact]
+        public void AnEnhancedCalendarOfACalendarNoLongerThereShowsTheProjectCalendar()
+        {
+            Run(Project(), "MyDocument.enhancedCalendarViewButton", "AppDelegate.saveMenuItem", "quit");
+            var f = Saved();
+            f.EnhancedCalendarDefinition.CalendarName = "Night";
+            Run(f, "MyDocument.enhancedCalendarViewButton", "AppDelegate.saveMenuItem", "quit");
+
+            Assert.Equal("Standard", Saved().EnhancedCalendarDefinition.CalendarName);
+        }
+
+        /// <summary>
         /// The calendar timescale dialog made on the project file lists the file's calendars as its
         /// window loads, the project's own marked.
         /// </summary>

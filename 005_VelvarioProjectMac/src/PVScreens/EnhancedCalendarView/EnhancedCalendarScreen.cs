@@ -91,9 +91,9 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView
             }
             
             Controller.RefreshResources();
-            // Picks the calendar by name; if no calendar matches, cal is null and that null is
-            // passed to ChangeCalendar.
-            var cal = projectFile.Calendars.Cast<MPXCalendar>().ToList().FirstOrDefault(cal => cal.Name == projectFile.EnhancedCalendarDefinition.CalendarName);
+            // Picks the calendar by name; if no calendar matches (it was renamed or deleted), the
+            // project calendar is shown.
+            var cal = projectFile.Calendars.Cast<MPXCalendar>().ToList().FirstOrDefault(cal => cal.Name == projectFile.EnhancedCalendarDefinition.CalendarName) ?? projectFile.GetProjectCalendar();
             Controller.ChangeCalendar(cal);
         }
 
@@ -385,9 +385,9 @@ namespace Velvario.ProjectMac.PVScreens.EnhancedCalendarView
         {
 	        var mFile = GetProjectFile();
 	        var cal = mFile.Calendars.Cast<MPXCalendar>().ToList()
-		        .FirstOrDefault(cal => cal.Name == mFile.EnhancedCalendarDefinition.CalendarName);
-	        // A result of 0 means the dialog was cancelled. This throws if the named calendar was
-	        // not found, because cal is null.
+		        .FirstOrDefault(cal => cal.Name == mFile.EnhancedCalendarDefinition.CalendarName) ?? mFile.GetProjectCalendar();
+	        // A result of 0 means the dialog was cancelled. A stored name that matches no calendar
+	        // starts the dialog on the project calendar.
 	        var newCalUniqeId = Document.ShowCalendarTimescale(mFile.Calendars, mFile.GetProjectCalendar().UniqueID,
 		        cal.UniqueID);
 
