@@ -235,6 +235,54 @@ namespace Velvario.Tests.App005
 			finally { server.Stop(); }
 		}
 
+		/// <summary>The steps, with this machine as the host whose reachability tells the application it is online.</summary>
+		static void Online(Action steps)
+		{
+			var reachability = typeof(MacUtils).GetField("reachability", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+			var offline = reachability.GetValue(null);
+			reachability.SetValue(null, new SystemConfiguration.NetworkReachability("127.0.0.1"));
+			try { steps(); }
+			finally
+			{
+				reachability.SetValue(null, offline);
+				MacUtils.isInternetAvailable(true);
+			}
+		}
+
+		static T Outlet<T>(object dialog, string name) =>
+			(T)dialog.GetType().GetProperty(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(dialog);
+
+		/// <summary>The divisions list, opened once the account service has stopped answering, says so and hides its loading overlay.</summary>
+		[Fact]
+		public void ADivisionsListTheServiceDoesNotAnswerIsReported()
+		{
+			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"", ""Team"": ""owner@team.test"",
+				""Subscription"": { ""SubscriptionType"": ""PMO"", ""SubscriptionStatus"": ""Active"", ""FinishDate"": ""2099-01-01T00:00:00"", ""TeamType"": ""Business"", ""IsAdmin"": true } } } }");
+			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
+			server.StartAsync().Wait();
+			var error = new StringWriter();
+			bool reported = false;
+			var steps = new Steps(() => Online(() =>
+			{
+				UPSHelper.Instance.SignInAndRefreshSubscription("owner@team.test", "t0k3n");
+				var stopping = server.StopAsync();
+				RunLoopUntil(() => stopping.IsCompleted);
+				var dialog = new Velvario.ProjectMac.Unify.Divisions.DivisionsDialog();
+				_ = dialog.Window;
+				var overlay = Outlet<NSView>(dialog, "loadingOverlay");
+				reported = RunLoopUntil(() => { lock (Console.Error) return error.ToString().Contains("Alert: Check your internet connection") && overlay.Hidden; });
+				dialog.Close();
+			}));
+			var standardError = Console.Error;
+			Console.SetError(error);
+			try { TheApplication.Main(steps); }
+			finally { Console.SetError(standardError); }
+			server.StopAsync().Wait();
+			steps.Failure?.Throw();
+			Assert.True(reported);
+		}
+
 		/// <summary>A Project Online plan read into a project: its task's assignment at half capacity has 50% units and a peak of 0.5.</summary>
 		[Fact]
 		public void AProjectOnlineAssignmentTakesItsPeakFromItsUnits()

@@ -73,7 +73,8 @@ namespace Velvario.ProjectMac.Unify.Divisions
 		private async Task LoadDivisionsData()
         {
 			var divArray = await UPSHelper.Instance.DivisionsClient.GetDivisionsForTeamAsync();
-            DivisionInformation[] divisions = divArray;
+            // A refused call gives null, and fails the load as a thrown error does.
+            DivisionInformation[] divisions = divArray ?? throw new Exception();
 
             // The data source and table may only be touched on the main thread, and the list is
             // re-sorted before reload so new data keeps the current order.
@@ -224,7 +225,7 @@ namespace Velvario.ProjectMac.Unify.Divisions
 				// current sort.
 				await UPSHelper.Instance.DivisionsClient.RemoveDivisionAsync(divisionInfo.Id, action);
 
-                await LoadDivisionsData();
+                await LoadDataFromUPS();
             });
         }
 
@@ -295,17 +296,31 @@ namespace Velvario.ProjectMac.Unify.Divisions
         {
             if (!MacUtils.isInternetAvailable(true))
             {
-                var alert = new NSAlert();
-                alert.MessageText = "You need internet connection for this option";
-                alert.RunModal();
+                // The first load runs off the main thread, so the alert is queued to it.
+                BeginInvokeOnMainThread(() =>
+                {
+                    var alert = new NSAlert();
+                    alert.MessageText = "You need internet connection for this option";
+                    alert.RunModal();
+                });
                 return;
             }
 
             ToggleContentVisibility(true);
 
-			await LoadDivisionsData();
-
-			ToggleContentVisibility(false);
+            // A failed fetch is reported, and the loading overlay is hidden whatever the outcome.
+            try
+            {
+                await LoadDivisionsData();
+            }
+            catch (Exception)
+            {
+                BeginInvokeOnMainThread(() => ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kUPS_PleaseCheckInternet"), NSAlertStyle.Informational));
+            }
+            finally
+            {
+                ToggleContentVisibility(false);
+            }
 		}
 
 		private void SetLanguage()
