@@ -251,7 +251,7 @@ namespace SolroTro.src
 
         // ******************** SET MEMBERS ********************
 
-        public void SetMembers(int divisionId, string[] emails)
+        public bool SetMembers(int divisionId, string[] emails)
         {
             CheckCredentials();
 
@@ -263,8 +263,8 @@ namespace SolroTro.src
             request.MemberEmails = emails;
 
             var content = new StringContent(JsonConvert.SerializeObject(request), System.Text.Encoding.UTF8, "application/json");
-            // Blocks on the post. Only transport failures surface, as AggregateException; the
-            // method returns normally on any status.
+            // Blocks on the post. Transport failures surface as AggregateException; a non-success
+            // status returns false.
             HttpResponseMessage response = m_HttpClient.PostAsync(GetUriForEndpoint(Endpoints.SetMembers), content).Result;
 
             if (response.IsSuccessStatusCode)
@@ -285,6 +285,8 @@ namespace SolroTro.src
                         break;
                 }
             }
+
+            return response.IsSuccessStatusCode;
         }
 
         /// <summary>

@@ -283,6 +283,35 @@ namespace Velvario.Tests.App005
 			Assert.True(reported);
 		}
 
+		/// <summary>
+		/// Division members the account service refuses to save (the account is in no team) are reported, and the
+		/// division's dialog does not report them edited.
+		/// </summary>
+		[Fact]
+		public void DivisionMembersTheServiceRefusesAreNotReportedAsSaved()
+		{
+			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"",
+				""Subscription"": { ""SubscriptionType"": ""PMO"", ""SubscriptionStatus"": ""Active"", ""FinishDate"": ""2099-01-01T00:00:00"", ""TeamType"": ""Business"", ""IsAdmin"": true } } } }");
+			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
+			server.StartAsync().Wait();
+			bool edited = false;
+			var steps = new Steps(() => Online(() =>
+			{
+				UPSHelper.Instance.SignInAndRefreshSubscription("owner@team.test", "t0k3n");
+				var dialog = new Velvario.ProjectMac.Unify.Divisions.DivisionInformationDialog(new SolroTro.DivisionInformation { Id = 1, Name = "Sales" });
+				_ = dialog.Window;
+				dialog.OnDivisionEdited += () => edited = true;
+				Outlet<NSButton>(dialog, "okButton").PerformClick(null);
+				dialog.Close();
+			}));
+			string error = TheApplication.StandardError(() => TheApplication.Main(steps));
+			server.StopAsync().Wait();
+			steps.Failure?.Throw();
+			Assert.False(edited);
+			Assert.Contains("Alert: Check your internet connection", error);
+		}
+
 		/// <summary>A Project Online plan read into a project: its task's assignment at half capacity has 50% units and a peak of 0.5.</summary>
 		[Fact]
 		public void AProjectOnlineAssignmentTakesItsPeakFromItsUnits()

@@ -405,9 +405,22 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 
 			var memberEmails = GetTeamMemberEmails();
 
-			// SetMembers is not awaited, so the dialog closes and OnDivisionEdited fires without
-			// waiting for the save to finish.
-			UPSHelper.Instance.DivisionsClient.SetMembers(_divisionInformation.Id, memberEmails);
+			// The dialog closes and OnDivisionEdited fires only once the members are saved; a
+			// refused or failed call keeps it open with a message.
+			bool saved = false;
+			try
+			{
+				saved = UPSHelper.Instance.DivisionsClient.SetMembers(_divisionInformation.Id, memberEmails);
+			}
+			catch (Exception)
+			{
+			}
+
+			if (!saved)
+			{
+				ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kUPS_PleaseCheckInternet"), NSAlertStyle.Informational);
+				return;
+			}
 
 			Close();
 
@@ -455,11 +468,13 @@ namespace Velvario.ProjectMac.Unify.Divisions {
 
 				var memberEmails = GetTeamMemberEmails();
 
-				// Members are sent only when rows exist. Divisions are then fetched again so the
-				// caller sees the new one when OnDivisionCreated runs.
+				// Members are sent only when rows exist; a refused save is reported, and the new
+				// division still stands. Divisions are then fetched again so the caller sees the new
+				// one when OnDivisionCreated runs.
 				if (memberEmails.Length > 0)
 				{
-					client.SetMembers(createResult.Id, memberEmails);
+					if (!client.SetMembers(createResult.Id, memberEmails))
+						ErrorHandler.ShowMessage(AppDelegate.lang.ValueForKey("kUPS_PleaseCheckInternet"), NSAlertStyle.Informational);
 				}
 
 				await UPSHelper.Instance.FetchDivisions();
