@@ -264,12 +264,13 @@ namespace SolroTro.src
 
             var content = new StringContent(JsonConvert.SerializeObject(request), System.Text.Encoding.UTF8, "application/json");
             // Blocks on the post. Transport failures surface as AggregateException; a non-success
-            // status returns false.
+            // status, or a reply carrying service errors, returns false.
             HttpResponseMessage response = m_HttpClient.PostAsync(GetUriForEndpoint(Endpoints.SetMembers), content).Result;
 
             if (response.IsSuccessStatusCode)
             {
                 string responseContent = response.Content.ReadAsStringAsync().Result;
+                return JsonConvert.DeserializeObject<BaseDivisionResponse>(responseContent).Errors.Count == 0;
             }
             else
             {

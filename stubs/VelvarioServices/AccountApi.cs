@@ -185,10 +185,16 @@ namespace VelvarioServices
 			{
 				var team = Team(email);
 				var id = (int)r["DivisionId"];
+				var response = new BaseDivisionResponse();
+				if (!team.Divisions.Any(d => d.Id == id))
+				{
+					response.Errors.Add(BaseDivisionResponse.ErrorTypes.OtherErrors);
+					return response;
+				}
 				var emails = r["MemberEmails"]?.ToObject<string[]>() ?? new string[0];
 				foreach (var member in team.Members)
 					member.Divisions = member.Divisions.Where(d => d != id).Concat(emails.Contains(member.Email, StringComparer.OrdinalIgnoreCase) ? new[] { id } : new int[0]).ToArray();
-				return new BaseDivisionResponse();
+				return response;
 			});
 			Post("Divisions/CreateDivisionFolder", (r, email) =>
 			{

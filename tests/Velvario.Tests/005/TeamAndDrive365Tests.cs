@@ -284,14 +284,16 @@ namespace Velvario.Tests.App005
 		}
 
 		/// <summary>
-		/// Division members the account service refuses to save (the account is in no team) are reported, and the
-		/// division's dialog does not report them edited.
+		/// Division members the account service refuses to save (the account is in no team: a refused status; the
+		/// division is not the team's: a reply with errors) are reported, and the division's dialog does not report them edited.
 		/// </summary>
-		[Fact]
-		public void DivisionMembersTheServiceRefusesAreNotReportedAsSaved()
+		[Theory]
+		[InlineData("")]
+		[InlineData(@"""Team"": ""owner@team.test"",")]
+		public void DivisionMembersTheServiceRefusesAreNotReportedAsSaved(string team)
 		{
 			var data = Directory.CreateTempSubdirectory("velvario-services").FullName;
-			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"",
+			File.WriteAllText(Path.Combine(data, "store.json"), @"{ ""Accounts"": { ""owner@team.test"": { ""Token"": ""t0k3n"", " + team + @"
 				""Subscription"": { ""SubscriptionType"": ""PMO"", ""SubscriptionStatus"": ""Active"", ""FinishDate"": ""2099-01-01T00:00:00"", ""TeamType"": ""Business"", ""IsAdmin"": true } } } }");
 			var server = VelvarioServices.Program.Build(new[] { "--urls", Services.Url, "--data", data });
 			server.StartAsync().Wait();
