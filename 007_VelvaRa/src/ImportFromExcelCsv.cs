@@ -990,8 +990,8 @@ namespace VelvaRa
         }
 
         /// <summary>
-        /// Adds a copy of the project calendar and makes it the project calendar, then sets working
-        /// and nonworking hours for day types 1 and 7.
+        /// Adds a copy of the project calendar and makes it the project calendar, then sets the
+        /// working hours 8:00-12:00 and 13:00-17:00 for day types 1 and 7 (Sunday and Saturday).
         /// </summary>
         private static void SetCalendarSettings(MPPFile mppFile)
         {
@@ -1001,11 +1001,11 @@ namespace VelvaRa
 
             var hours = newCalendar.addCalendarHours(1);
             hours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 8, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 12, 0, 0), IntervalType.WORKING);
-            hours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.NONWORKING);
+            hours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.Interval_2);
 
             var weekendHours = newCalendar.addCalendarHours(7);
             weekendHours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 8, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 12, 0, 0), IntervalType.WORKING);
-            weekendHours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.NONWORKING);
+            weekendHours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.Interval_2);
         }
 
         private static void ImportResources(Table resourceTable, ViewData viewData)

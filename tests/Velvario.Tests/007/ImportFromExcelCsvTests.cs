@@ -127,6 +127,33 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             }
         }
 
+        /// <summary>With weekends working, a Saturday and a Sunday of the project calendar work the hours of a weekday.</summary>
+        [Fact]
+        public void WeekendsWorkingGivesWeekendDaysAWeekdaysHours()
+        {
+            var project = EngineProject.Create();
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            File.WriteAllText(path, Title(project, Column.TASK_NAME) + "\r\nPlan\r\n");
+            try
+            {
+                var importer = new ImportFromExcelCsv(path);
+                importer.Model.WeekendsAreWorking = true;
+                MapAndImport(importer, project);
+
+                var calendar = project.GetProjectCalendar();
+                var monday = calendar.getCalHours(new DateTime(2024, 6, 3));
+                foreach (var day in new[] { new DateTime(2024, 6, 1), new DateTime(2024, 6, 2) })
+                {
+                    var hours = calendar.getCalHours(day);
+                    Assert.Equal((monday.FromTime1, monday.ToTime1, monday.FromTime2, monday.ToTime2, monday.IntervalTotal), (hours.FromTime1, hours.ToTime1, hours.FromTime2, hours.ToTime2, hours.IntervalTotal));
+                }
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
