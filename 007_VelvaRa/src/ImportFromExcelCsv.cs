@@ -990,8 +990,9 @@ namespace VelvaRa
         }
 
         /// <summary>
-        /// Adds a copy of the project calendar and makes it the project calendar, then sets the
-        /// working hours 8:00-12:00 and 13:00-17:00 for day types 1 and 7 (Sunday and Saturday).
+        /// Adds a copy of the project calendar and makes it the project calendar, then makes day
+        /// types 1 and 7 (Sunday and Saturday) working days with the working hours 8:00-12:00 and
+        /// 13:00-17:00.
         /// </summary>
         private static void SetCalendarSettings(MPPFile mppFile)
         {
@@ -999,10 +1000,12 @@ namespace VelvaRa
             mppFile.ProjectHeader.Calendar = newCalendar.Name;
             mppFile.ActiveViewData.Timescale.Calendar = mppFile.GetProjectCalendar().UniqueID;
 
+            newCalendar.SetWorkingDay(1, true);
             var hours = newCalendar.addCalendarHours(1);
             hours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 8, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 12, 0, 0), IntervalType.WORKING);
             hours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.Interval_2);
 
+            newCalendar.SetWorkingDay(7, true);
             var weekendHours = newCalendar.addCalendarHours(7);
             weekendHours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 8, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 12, 0, 0), IntervalType.WORKING);
             weekendHours.SetInterval(new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 13, 0, 0), new DateTime(DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, 17, 0, 0), IntervalType.Interval_2);

@@ -154,6 +154,32 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             }
         }
 
+        /// <summary>The weekend days of an import with weekends working keep their hours in a project saved as MS Project XML.</summary>
+        [Fact]
+        public void WeekendsWorkingKeepTheirHoursInMsProjectXml()
+        {
+            var project = EngineProject.Create();
+            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
+            File.WriteAllText(path, Title(project, Column.TASK_NAME) + "\r\nPlan\r\n");
+            try
+            {
+                MapAndImport(new ImportFromExcelCsv(path), project);
+                var xml = new MemoryStream();
+                project.Save(xml, "XML");
+                var reopened = new MPPFile(EngineProject.Lang);
+                reopened.ImportFromXML(new MemoryStream(xml.ToArray()));
+
+                var calendar = reopened.GetProjectCalendar();
+                Assert.Equal("Standard with weekend working", calendar.Name);
+                Assert.Equal(8.0, calendar.getCalHours(new DateTime(2024, 6, 1)).IntervalTotal);
+                Assert.Equal(8.0, calendar.getCalHours(new DateTime(2024, 6, 2)).IntervalTotal);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
         [Fact]
         public void WorkbookLandsInTheProjectAndAMalformedOneIsRefused()
         {
