@@ -511,7 +511,7 @@ namespace ValdeTra.Mpp {
                                 if (_hours.FromTime2 != DateTime.MinValue) {
                                     _interval = (int)(_hours.Interval2 * 60.0);
                                     if (_interval >= _work_to_do) {
-                                        _result = new DateTime(date.Year, date.Month, date.Day, _hours.FromTime1.Hour, _hours.FromTime1.Minute, 0);
+                                        _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime2.Hour, _hours.ToTime2.Minute, 0);
                                         _result = _result.AddMinutes(-_work_to_do);
                                         _work_to_do = 0;
                                     } else {

@@ -92,6 +92,17 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(4.0, t.GetCalendar(refresh: true).getCalendarHours(2).IntervalTotal);
         }
 
+        /// <summary>
+        /// Walking back from Tuesday 9:00 past its first working hour ends in Monday's afternoon
+        /// interval, counted back from its end.
+        /// </summary>
+        [Fact]
+        public void WalkingBackIntoAnEarlierDaysAfternoon()
+        {
+            var cal = EngineProject.Create(D(4, 8)).GetProjectCalendar();
+            Assert.Equal(D(4, 16), cal.GetDateNegative(D(5, 9), -120));
+        }
+
         /// <summary>A calendar made without a file (the US standard week) can be disposed.</summary>
         [Fact]
         public void ACalendarWithoutAFileDisposes()
