@@ -482,12 +482,30 @@ namespace ValdeTra.Mpp {
                         } else if (_hours.IntervalContains(_start, IntervalType.Interval_3)) {
                             if (_hours.FromTime3 != DateTime.MinValue) {
                                 _tmp = new DateTime(_start.Ticks - new DateTime(_start.Year, _start.Month, _start.Day).Ticks);
-                                _interval = (int)((_tmp.Ticks / 600000000L) - (_hours.Interval3 * 60.0));
+                                _interval = (int)((_tmp.Ticks - _hours.FromTime3.Ticks) / 600000000.0);
                                 if (_interval >= _work_to_do) {
                                     _result = _start.AddMinutes(-_work_to_do);
                                     _work_to_do = 0;
                                 } else {
-                                    throw new Exception("GetDate - Total interval mismatched the current value.");
+                                    _work_to_do -= _interval;
+                                    if (_hours.FromTime2 != DateTime.MinValue) {
+                                        _interval = (int)(_hours.Interval2 * 60.0);
+                                        if (_interval >= _work_to_do) {
+                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime2.Hour, _hours.ToTime2.Minute, 0);
+                                            _result = _result.AddMinutes(-_work_to_do);
+                                            _work_to_do = 0;
+                                        } else {
+                                            _work_to_do -= _interval;
+                                            _interval = (int)(_hours.Interval1 * 60.0);
+                                            if (_interval >= _work_to_do) {
+                                                _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, _hours.ToTime1.Minute, 0);
+                                                _result = _result.AddMinutes(-_work_to_do);
+                                                _work_to_do = 0;
+                                            } else {
+                                                throw new Exception("GetDate - Total interval mismatched the current value.");
+                                            }
+                                        }
+                                    }
                                 }
                             }
                         }
@@ -627,12 +645,30 @@ namespace ValdeTra.Mpp {
                         } else if (_hours.IntervalContains(_start, IntervalType.Interval_3)) {
                             if (_hours.FromTime3 != DateTime.MinValue) {
                                 _tmp = new DateTime(_start.Ticks - new DateTime(_start.Year, _start.Month, _start.Day).Ticks);
-                                _interval = (int)((_tmp.Ticks / 600000000L) - (_hours.Interval3 * 60.0));
+                                _interval = (int)((_tmp.Ticks - _hours.FromTime3.Ticks) / 600000000.0);
                                 if (_interval >= _work_to_do) {
                                     _result = _start.AddMinutes(-_work_to_do);
                                     _work_to_do = 0;
                                 } else {
-                                    throw new Exception("GetDate - Total interval mismatched the current value.");
+                                    _work_to_do -= _interval;
+                                    if (_hours.FromTime2 != DateTime.MinValue) {
+                                        _interval = (int)(_hours.Interval2 * 60.0);
+                                        if (_interval >= _work_to_do) {
+                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime2.Hour, _hours.ToTime2.Minute, 0);
+                                            _result = _result.AddMinutes(-_work_to_do);
+                                            _work_to_do = 0;
+                                        } else {
+                                            _work_to_do -= _interval;
+                                            _interval = (int)(_hours.Interval1 * 60.0);
+                                            if (_interval >= _work_to_do) {
+                                                _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, _hours.ToTime1.Minute, 0);
+                                                _result = _result.AddMinutes(-_work_to_do);
+                                                _work_to_do = 0;
+                                            } else {
+                                                throw new Exception("GetDate - Total interval mismatched the current value.");
+                                            }
+                                        }
+                                    }
                                 }
                             }
                         }

@@ -103,6 +103,23 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(D(4, 16), cal.GetDateNegative(D(5, 9), -120));
         }
 
+        /// <summary>
+        /// A Monday of three shifts, 8-12, 13-17 and 18-20: walking back two hours from 19:00 takes
+        /// the hour since 18:00, then the last hour of the afternoon.
+        /// </summary>
+        [Fact]
+        public void WalkingBackFromTheThirdShift()
+        {
+            var cal = EngineProject.Create(D(4, 8)).GetProjectCalendar();
+            var h = cal.addCalendarHours(2);
+            h.SetInterval(new DateTime(1, 1, 1, 8, 0, 0), new DateTime(1, 1, 1, 12, 0, 0), IntervalType.Interval_1);
+            h.SetInterval(new DateTime(1, 1, 1, 13, 0, 0), new DateTime(1, 1, 1, 17, 0, 0), IntervalType.Interval_2);
+            h.SetInterval(new DateTime(1, 1, 1, 18, 0, 0), new DateTime(1, 1, 1, 20, 0, 0), IntervalType.Interval_3);
+            Assert.Equal(D(4, 16), cal.GetDateNegative(D(4, 19), -120));
+            Assert.Equal(D(4, 16), cal.GetDateTimeNegative(D(4, 19), -120));
+            Assert.Equal(D(4, 11), cal.GetDateNegative(D(4, 19), -360));
+        }
+
         /// <summary>A calendar made without a file (the US standard week) can be disposed.</summary>
         [Fact]
         public void ACalendarWithoutAFileDisposes()
