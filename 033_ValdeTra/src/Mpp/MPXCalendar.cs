@@ -1935,8 +1935,8 @@ namespace ValdeTra.Mpp {
 
         /// <summary>
         /// Combines two days' hours with a sweep. Time where the overlap count reaches peak is
-        /// kept, up to three intervals. For example, 8-12 and 10-14 with peak 2 give 10-12, and
-        /// with peak 1 give 8-10, 10-12, 12-14.
+        /// kept, up to three intervals; pieces that touch join. For example, 8-12 and 10-14 with
+        /// peak 2 give 10-12, and with peak 1 give 8-14.
         /// </summary>
         internal MPXCalendarHours Common(MPXCalendarHours baseHours, MPXCalendarHours resHours, Double peak = 2) {
             MPXCalendarHours calHours = new MPXCalendarHours(m_ParentFile, this);
@@ -1952,6 +1952,7 @@ namespace ValdeTra.Mpp {
 
             IntervalItem start = null;
             TimeSpan span;
+            DateTime from = DateTime.MinValue, to = DateTime.MinValue;
             int sequence = 1;
             foreach (IntervalItem item in intervals) {
                 if (item.Type == IntervalItemTypes.Start) start = item;
@@ -1961,20 +1962,25 @@ namespace ValdeTra.Mpp {
                     if (start.PeakValue >= peak) {
                         span = item.DateValue.Subtract(start.DateValue);
                         calHours.IntervalTotal += span.TotalHours;
+                        // The sweep splits the day at every boundary: a piece that begins where the
+                        // last kept one ends goes on in that interval.
+                        if (sequence > 1 && start.DateValue == to) sequence--; else from = start.DateValue;
+                        to = item.DateValue;
+                        span = to.Subtract(from);
                         if (sequence == 1) {
                             calHours.Interval1 = span.TotalHours;
-                            calHours.FromTime1 = start.DateValue;
-                            calHours.ToTime1 = item.DateValue;
+                            calHours.FromTime1 = from;
+                            calHours.ToTime1 = to;
                         }
                         if (sequence == 2) {
                             calHours.Interval2 = span.TotalHours;
-                            calHours.FromTime2 = start.DateValue;
-                            calHours.ToTime2 = item.DateValue;
+                            calHours.FromTime2 = from;
+                            calHours.ToTime2 = to;
                         }
                         if (sequence == 3) {
                             calHours.Interval3 = span.TotalHours;
-                            calHours.FromTime3 = start.DateValue;
-                            calHours.ToTime3 = item.DateValue;
+                            calHours.FromTime3 = from;
+                            calHours.ToTime3 = to;
                         }
                         sequence++;
                     }

@@ -120,6 +120,23 @@ namespace Velvario.Tests.Engine033
             Assert.Equal(D(4, 11), cal.GetDateNegative(D(4, 19), -360));
         }
 
+        /// <summary>
+        /// A task worked by a resource on the standard week and one working Mondays 10-14: the task
+        /// works Monday from 8:00 to 17:00, the union of both.
+        /// </summary>
+        [Fact]
+        public void TwoResourcesOverlappingHoursJoin()
+        {
+            var f = EngineProject.Create(D(4, 8));
+            var t = EngineProject.Add(f, "T", "1d");
+            EngineProject.AddResource(f, "R1");
+            var r2 = EngineProject.AddResource(f, "R2");
+            r2.ResourceCalendar.addCalendarHours(2).SetInterval(new DateTime(1, 1, 1, 10, 0, 0), new DateTime(1, 1, 1, 14, 0, 0), IntervalType.Interval_1);
+            t.SetField(Column.TASK_RESOURCE_NAMES, "R1,R2");
+            var h = t.GetCalendar(refresh: true).getCalendarHours(2);
+            Assert.Equal((new DateTime(1, 1, 1, 8, 0, 0), new DateTime(1, 1, 1, 17, 0, 0), 9.0), (h.FromTime1, h.ToTime1, h.IntervalTotal));
+        }
+
         /// <summary>A calendar made without a file (the US standard week) can be disposed.</summary>
         [Fact]
         public void ACalendarWithoutAFileDisposes()
