@@ -439,7 +439,7 @@ namespace ValdeTra.Mpp {
                                     if (_hours.FromTime1 != DateTime.MinValue) {
                                         _interval = (int)(_hours.Interval1 * 60.0);
                                         if (_interval >= _work_to_do) {
-                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, 0, 0);
+                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, _hours.ToTime1.Minute, 0);
                                             _result = _result.AddMinutes(-_work_to_do);
                                             _work_to_do = 0;
                                         } else {
@@ -537,7 +537,7 @@ namespace ValdeTra.Mpp {
                                         if (_hours.FromTime1 != DateTime.MinValue) {
                                             _interval = (int)(_hours.Interval1 * 60.0);
                                             if (_interval >= _work_to_do) {
-                                                _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, 0, 0);
+                                                _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, _hours.ToTime1.Minute, 0);
                                                 _result = _result.AddMinutes(-_work_to_do);
                                                 _work_to_do = 0;
                                             } else {
@@ -602,7 +602,7 @@ namespace ValdeTra.Mpp {
                                     if (_hours.FromTime1 != DateTime.MinValue) {
                                         _interval = (int)(_hours.Interval1 * 60.0);
                                         if (_interval >= _work_to_do) {
-                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, 0, 0);
+                                            _result = new DateTime(date.Year, date.Month, date.Day, _hours.ToTime1.Hour, _hours.ToTime1.Minute, 0);
                                             _result = _result.AddMinutes(-_work_to_do);
                                             _work_to_do = 0;
                                         } else {

@@ -121,6 +121,23 @@ namespace Velvario.Tests.Engine033
         }
 
         /// <summary>
+        /// A Monday worked 8:00-12:30 and 13:30-17:00: walking back into the morning counts back
+        /// from 12:30.
+        /// </summary>
+        [Fact]
+        public void WalkingBackIntoAMorningThatEndsOnTheHalfHour()
+        {
+            var cal = EngineProject.Create(D(4, 8)).GetProjectCalendar();
+            var h = cal.addCalendarHours(2);
+            h.SetInterval(new DateTime(1, 1, 1, 8, 0, 0), new DateTime(1, 1, 1, 12, 30, 0), IntervalType.Interval_1);
+            h.SetInterval(new DateTime(1, 1, 1, 13, 30, 0), new DateTime(1, 1, 1, 17, 0, 0), IntervalType.Interval_2);
+            var halfPastEleven = D(4, 11).AddMinutes(30);
+            Assert.Equal(halfPastEleven, cal.GetDateNegative(D(4, 14).AddMinutes(30), -120));
+            Assert.Equal(halfPastEleven, cal.GetDateTimeNegative(D(4, 14).AddMinutes(30), -120));
+            Assert.Equal(halfPastEleven, cal.GetDateNegative(D(5, 9), -330));
+        }
+
+        /// <summary>
         /// A task worked by a resource on the standard week and one working Mondays 10-14: the task
         /// works Monday from 8:00 to 17:00, the union of both.
         /// </summary>
