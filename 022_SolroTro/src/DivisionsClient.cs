@@ -287,7 +287,7 @@ namespace SolroTro.src
                 }
             }
 
-            return response.IsSuccessStatusCode;
+            return false;
         }
 
         /// <summary>

@@ -127,7 +127,10 @@ namespace Velvario.Tests.ImportFromExcelCsv007
             }
         }
 
-        /// <summary>With weekends working, a Saturday and a Sunday of the project calendar work the hours of a weekday.</summary>
+        /// <summary>
+        /// With weekends working, a Saturday and a Sunday of the project calendar work the hours of a weekday, and keep
+        /// them in a project saved as MS Project XML.
+        /// </summary>
         [Fact]
         public void WeekendsWorkingGivesWeekendDaysAWeekdaysHours()
         {
@@ -147,29 +150,12 @@ namespace Velvario.Tests.ImportFromExcelCsv007
                     var hours = calendar.getCalHours(day);
                     Assert.Equal((monday.FromTime1, monday.ToTime1, monday.FromTime2, monday.ToTime2, monday.IntervalTotal), (hours.FromTime1, hours.ToTime1, hours.FromTime2, hours.ToTime2, hours.IntervalTotal));
                 }
-            }
-            finally
-            {
-                File.Delete(path);
-            }
-        }
 
-        /// <summary>The weekend days of an import with weekends working keep their hours in a project saved as MS Project XML.</summary>
-        [Fact]
-        public void WeekendsWorkingKeepTheirHoursInMsProjectXml()
-        {
-            var project = EngineProject.Create();
-            var path = Path.Combine(Path.GetTempPath(), $"import-{Guid.NewGuid():N}.csv");
-            File.WriteAllText(path, Title(project, Column.TASK_NAME) + "\r\nPlan\r\n");
-            try
-            {
-                MapAndImport(new ImportFromExcelCsv(path), project);
                 var xml = new MemoryStream();
                 project.Save(xml, "XML");
                 var reopened = new MPPFile(EngineProject.Lang);
                 reopened.ImportFromXML(new MemoryStream(xml.ToArray()));
-
-                var calendar = reopened.GetProjectCalendar();
+                calendar = reopened.GetProjectCalendar();
                 Assert.Equal("Standard with weekend working", calendar.Name);
                 Assert.Equal(8.0, calendar.getCalHours(new DateTime(2024, 6, 1)).IntervalTotal);
                 Assert.Equal(8.0, calendar.getCalHours(new DateTime(2024, 6, 2)).IntervalTotal);
